@@ -1,0 +1,16 @@
+using UnityEngine;
+
+using Lobby;
+using Lobby.Inventory;
+using Server.Item;
+using StaticData;
+
+/// <summary>
+/// Has no behaviour of its own.
+/// </summary>
+public class AvatarShopController : MonoBehaviour {
+
+	void Start () {
+	
+	}
+}

@@ -1,0 +1,4 @@
+public interface DamageScatter
+{
+	float Scatter(float damage);
+}

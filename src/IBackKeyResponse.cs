@@ -1,0 +1,6 @@
+public interface IBackKeyResponse
+{
+	void PushStack();
+	void RemoveStack();
+	void BackKeyResponse();
+}

@@ -1,0 +1,5 @@
+public interface IChangePage
+{
+	void ChangePageLeft();
+	void ChangePageRight();
+}

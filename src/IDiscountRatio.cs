@@ -1,0 +1,5 @@
+public interface IDiscountRatio
+{
+	void SetDiscountRatio(float discountRatio);
+	float GetDiscountRatio();
+}

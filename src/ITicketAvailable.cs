@@ -1,0 +1,4 @@
+public interface ITicketAvailable
+{
+	bool IsTicketAvailable();
+}

@@ -1,0 +1,5 @@
+public interface IUIGameEvent
+{
+	void SetGameEvent(GameEvent gameEvent);
+	void GameEventEnded(string id);
+}

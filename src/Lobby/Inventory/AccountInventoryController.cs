@@ -1,0 +1,18 @@
+using UnityEngine;
+using KritikaMobile.Network.Model;
+using StaticData;
+using Network;
+using Network.Base;
+
+namespace Lobby.Inventory
+{
+    /// <summary>
+    /// Inventory for the account tab; everything else comes from the base controller.
+    /// </summary>
+    public class AccountInventoryController :  AbstractInventoryController
+    {
+        public AccountInventoryController() : base(ItemData.InventoryTabType.ACCOUNT_TAB)
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+public interface NetworkReconnector
+{
+	long CurrentDelay();
+	bool IsInDelay();
+	void Reset();
+	bool Next();
+}

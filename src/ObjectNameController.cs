@@ -1,0 +1,9 @@
+using UnityEngine;
+using StaticData;
+
+public class ObjectNameController : MonoBehaviour {
+    
+
+	public ObjectNameController() {
+	}
+}

@@ -1,0 +1,4 @@
+using UnityEngine;
+using StaticData;
+
+public class SingleAction { }

@@ -1,0 +1,755 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using StaticData;
+using UnityEngine;
+
+[RequireComponent(typeof(PlayerController))]
+public class SkillController : MonoBehaviour
+{
+	public const string SkillPostFix = "_skill";
+
+	private Transform tr;
+
+	private bool isPlayer;
+
+	public GameObject prevTarget;
+
+	private ObjectBase objectBase;
+
+	private StateController stateController;
+
+	private ActionController actionController;
+
+	private List<Skill> skillList = new List<Skill>();
+
+	private List<Skill> skillSlotList = new List<Skill>();
+
+	private Skill _exSkill;
+
+	private Skill _dashSkill;
+
+	private List<Skill> instanceSkillList;
+
+	private List<Skill> delayedSkillList;
+
+	public string defaultAttackID;
+
+	public string defaultEscapeId;
+
+	private ClassData.ClassType _classType;
+
+	public List<Skill> SkillSlotList
+	{
+		get
+		{
+			return skillSlotList;
+		}
+	}
+
+	private void Awake()
+	{
+		objectBase = GetComponent<ObjectBase>();
+		if ((bool)objectBase)
+		{
+			isPlayer = objectBase.IsPlayer();
+		}
+		stateController = GetComponent<StateController>();
+		actionController = GetComponent<ActionController>();
+	}
+
+	public ReadOnlyCollection<Skill> GetSkillSlotList()
+	{
+		if (skillSlotList == null)
+		{
+			return null;
+		}
+		return skillSlotList.AsReadOnly();
+	}
+
+	public Skill GetSkillSlot(int index)
+	{
+		if (skillSlotList.Count > index)
+		{
+			return skillSlotList[index];
+		}
+		return null;
+	}
+
+	public bool hasExSkill
+	{
+		get
+		{
+			return _exSkill != null;
+		}
+	}
+
+	public Skill exSkill
+	{
+		get
+		{
+			return _exSkill;
+		}
+	}
+
+	public bool hasDashSkill
+	{
+		get
+		{
+			return _dashSkill != null;
+		}
+	}
+
+	public Skill dashSkill
+	{
+		get
+		{
+			return _dashSkill;
+		}
+	}
+
+	public void Init()
+	{
+		_exSkill = null;
+		tr = base.transform;
+		PlayerController component = base.gameObject.GetComponent<PlayerController>();
+		_classType = component.ClassInfo.ClassTypeName;
+		SkillData skillData = SingletonMonoBehaviour<StaticDataManager>.Instance.skill[_classType.ToString()];
+		SkillData skillData2 = SingletonMonoBehaviour<StaticDataManager>.Instance.skill["Item"];
+		List<CharInfo.Skill> skillList = new List<CharInfo.Skill>();
+		List<string> skillSlotList = new List<string>();
+		List<ItemData.ItemSkill> itemSkillList = new List<ItemData.ItemSkill>();
+		skillList = component.GetSkillList();
+		skillSlotList = component.GetSkillSlotList();
+		itemSkillList = component.GetItemSkillList();
+		List<KritikaMobile.Network.Model.SeasonClassInfoModel> list = component.GetSeasonClassList();
+		Dictionary<string, SkillInfoPerLevel> dictionary = new Dictionary<string, SkillInfoPerLevel>();
+		SkillModifier skillModifier = component.GetSkillModifier();
+		SeasonSkillModifier ssm = component.ssm;
+		instanceSkillList = new List<Skill>();
+		delayedSkillList = new List<Skill>();
+		foreach (ItemData.ItemSkill item in itemSkillList)
+		{
+			if (string.IsNullOrEmpty(item.skillId) || !skillData2.IsContain(item.skillId))
+			{
+				continue;
+			}
+			StaticData.Skill skill = skillData2[item.skillId];
+			// PVP stages swap in a mode-specific variant of the item skill when one exists under
+			// the suffixed id. Otherwise the base skill is kept.
+			if (SingletonMonoBehaviour<StageManager>.Instance.isPvpMode && skill.hasPvpAltSkill)
+			{
+				string text = string.Empty;
+				if (SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.RIVAL_BATTLE)
+				{
+					text = item.skillId + "_Rival";
+				}
+				else if (SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.TEAM_ARENA)
+				{
+					text = item.skillId + "_TeamArena";
+				}
+				else if (component is ArenaOpponentController)
+				{
+					switch (SingletonMonoBehaviour<ArenaManager>.Instance.OpponentRank)
+					{
+					case ArenaManager.OpponentRankType.EASY:
+						text = item.skillId + "_Arena_Easy";
+						break;
+					case ArenaManager.OpponentRankType.NORMAL:
+						text = item.skillId + "_Arena_Normal";
+						break;
+					default:
+						text = item.skillId + "_Arena_Hard";
+						break;
+					}
+				}
+				if (skillData2.IsContain(text))
+				{
+					skill = skillData2[text];
+				}
+			}
+			else if (SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.GUILD_WAR && skill.hasPvpAltSkill)
+			{
+				string text2 = item.skillId + "_GuildWar";
+				if (skillData2.IsContain(text2))
+				{
+					skill = skillData2[text2];
+				}
+			}
+			Skill skill2 = new Skill(skill, item.skillLevel);
+			if (skill2.SkillData.skillType == StaticData.SkillBase.SkillType.INSTANT)
+			{
+				instanceSkillList.Add(skill2);
+			}
+			else
+			{
+				// In guild war these two pet skills are held back and only join skillList when
+				// UseDelayedSkillList runs.
+				if (SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.GUILD_WAR && (skill2.SkillData.id.StartsWith("Pet_004_Superior_Skill01") || skill2.SkillData.id.StartsWith("Pet_003_Superior_Skill01")))
+				{
+					delayedSkillList.Add(skill2);
+					continue;
+				}
+				this.skillList.Add(skill2);
+				// Mod skills from items and season classes are recorded before the class skills
+				// are built, because CreateSkill reads the dictionary for extra levels. Moving
+				// this loop after the class loop would drop those levels.
+				AddModSkill(dictionary, skill, item.skillLevel);
+			}
+		}
+		foreach (CharInfo.Skill item2 in skillList)
+		{
+			if (string.IsNullOrEmpty(item2.skillId) || !skillData.IsContain(item2.skillId))
+			{
+				continue;
+			}
+			// A base EmergencyEscape is skipped when an awakened version is also owned, so only
+			// one escape skill exists.
+			if (item2.skillId.StartsWith("EmergencyEscape") && SingletonMonoBehaviour<GameUtilManager>.Instance.statusModule.IsAwakenVersionExist(item2.skillId, _classType.ToString(), skillList))
+			{
+				continue;
+			}
+			Skill skill3 = CreateSkill(skillData[item2.skillId], item2.skillLevel, dictionary, skillModifier, ssm);
+			this.skillList.Add(skill3);
+			if (skillData[item2.skillId].isDeadlySkill)
+			{
+				if (_exSkill == null)
+				{
+					// The special skill is set only from the newest owned awaken version, and the
+					// first match wins.
+					string currentSkillVersionId = GetCurrentSkillVersionId(item2.skillId, skillData, skillList);
+					if (currentSkillVersionId == item2.skillId)
+					{
+						_exSkill = skill3;
+					}
+				}
+			}
+			else if (item2.skillId.StartsWith("Dash_SuperAwaken"))
+			{
+				_dashSkill = skill3;
+			}
+			else if (item2.skillId.StartsWith(Constants.DASH_SKILL_AWAKEN_ID))
+			{
+				if (_dashSkill == null)
+				{
+					_dashSkill = skill3;
+				}
+				else if (_dashSkill.SkillData.id.Length < item2.skillId.Length)
+				{
+					_dashSkill = skill3;
+				}
+			}
+			else if (item2.skillId == Constants.DASH_SKILL_ID && _dashSkill == null)
+			{
+				_dashSkill = skill3;
+			}
+		}
+		foreach (string item3 in skillSlotList)
+		{
+			string skillId = item3;
+			// EmergencyEscape and empty ids keep their slot position as null, so slot indices stay
+			// aligned with the saved slot list.
+			if (string.IsNullOrEmpty(skillId) || skillId.StartsWith("EmergencyEscape"))
+			{
+				this.skillSlotList.Add(null);
+				continue;
+			}
+			// A slot whose skill was not loaded becomes null.
+			this.skillSlotList.Add(this.skillList.Find((Skill obj) => obj.SkillData.id == skillId));
+		}
+		// With an active daily premium on a main or sub character, the real season list is
+		// replaced by every season class at level 70, so all season skills load at level 7.
+		if (SingletonMonoBehaviour<AccountManager>.Instance.dailyPremiumKaratModule.remainDays > -1 && (SingletonMonoBehaviour<GameUtilManager>.Instance.IsMainCharacter(SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.order) || SingletonMonoBehaviour<GameUtilManager>.Instance.IsSubCharacter(SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.order)))
+		{
+			if (list == null)
+			{
+				list = new List<KritikaMobile.Network.Model.SeasonClassInfoModel>();
+			}
+			list.Clear();
+			foreach (SeasonClassInfo item4 in SingletonMonoBehaviour<StaticDataManager>.Instance.seasonClassData.seasonClassList)
+			{
+				KritikaMobile.Network.Model.SeasonClassInfoModel seasonClassInfoModel = new KritikaMobile.Network.Model.SeasonClassInfoModel();
+				seasonClassInfoModel.className = item4.className.ToString();
+				seasonClassInfoModel.level = 70;
+				list.Add(seasonClassInfoModel);
+			}
+		}
+		if (list != null)
+		{
+			foreach (KritikaMobile.Network.Model.SeasonClassInfoModel item5 in list)
+			{
+				SeasonClassInfo seasonClassInfoByLevel = StaticFunctions.GetSeasonClassInfoByLevel(item5);
+				if (seasonClassInfoByLevel == null || string.IsNullOrEmpty(seasonClassInfoByLevel.skillId))
+				{
+					continue;
+				}
+				// Season skill level from character level: level 70 gives (70-5)/10+1 = 7, and
+				// level 15 gives 2. Integer division, so below level 15 the result is 1 or less.
+				int num = (item5.level - 5) / 10 + 1;
+				StaticData.Skill skill4 = SingletonMonoBehaviour<StaticDataManager>.Instance.skill["SeasonClass"][seasonClassInfoByLevel.skillId];
+				Skill skill5 = new Skill(skill4, num);
+				if (skill5.SkillData.skillType == StaticData.SkillBase.SkillType.INSTANT)
+				{
+					instanceSkillList.Add(skill5);
+				}
+				else
+				{
+					this.skillList.Add(skill5);
+					AddModSkill(dictionary, skill4, num);
+				}
+			}
+		}
+		AddSeasonSkill(ssm);
+		defaultAttackID = GetCurrentSkillVersionId(Constants.NORMAL_ATTACK, skillData, skillList);
+		defaultEscapeId = GetCurrentSkillVersionId("EmergencyEscape", skillData, skillList);
+		UseInstanceSkillList();
+	}
+
+	private void AddSeasonSkill(SeasonSkillModifier ssm)
+	{
+		if (ssm == null || ssm.skillList == null)
+		{
+			return;
+		}
+		foreach (string skillId in ssm.skillList)
+		{
+			StaticData.Skill skill = SingletonMonoBehaviour<StaticDataManager>.Instance.skill["SeasonClass"][skillId];
+			if (skill.skillType == StaticData.SkillBase.SkillType.INSTANT)
+			{
+				Skill item = new Skill(skill, ssm.skillLevel);
+				instanceSkillList.Add(item);
+			}
+		}
+	}
+
+	private void UseInstanceSkillList()
+	{
+		if (instanceSkillList != null)
+		{
+			foreach (Skill instanceSkill in instanceSkillList)
+			{
+				UseSkill(instanceSkill, tr.forward);
+			}
+		}
+	}
+
+	public void UseDelayedSkillList()
+	{
+		if (delayedSkillList == null || delayedSkillList.Count == 0)
+		{
+			return;
+		}
+		foreach (Skill delayedSkill in delayedSkillList)
+		{
+			skillList.Add(delayedSkill);
+		}
+		delayedSkillList.Clear();
+	}
+
+	private Skill CreateSkill(StaticData.Skill skillData, int skillLevel, Dictionary<string, SkillInfoPerLevel> modSkillDic, SkillModifier skillModifier, SeasonSkillModifier seasonSkillModifier)
+	{
+		if (modSkillDic.ContainsKey(skillData.id))
+		{
+			skillLevel += modSkillDic[skillData.id].skillModInfo.additionalLevel;
+		}
+		Skill skill = new Skill(skillData, skillLevel);
+		if (skillModifier != null)
+		{
+			skill.bonusApr = skillModifier.GetModifier(skillData.baseSkill.id);
+		}
+		if (seasonSkillModifier != null)
+		{
+			skill.bonusApr += seasonSkillModifier.GetModifier(skillData.baseSkill.id);
+		}
+		return skill;
+	}
+
+	private void AddModSkill(Dictionary<string, SkillInfoPerLevel> modSkillDic, StaticData.Skill skillData, int skillLevel)
+	{
+		// Level is 1-based, so skillLevel 0 would index -1 and throw. The first mod entry for a
+		// target id wins, and later duplicates are ignored.
+		if (skillData.skillType != StaticData.SkillBase.SkillType.MOD_SKILL || skillData.skillIdList == null || skillData.skillInfoPerLevelList[skillLevel - 1].skillModInfo == null)
+		{
+			return;
+		}
+		for (int i = 0; i < skillData.skillIdList.Length; i++)
+		{
+			if (!modSkillDic.ContainsKey(skillData.skillIdList[i]))
+			{
+				modSkillDic.Add(skillData.skillIdList[i], skillData.skillInfoPerLevelList[skillLevel - 1]);
+			}
+		}
+	}
+
+	public void ReInit()
+	{
+		// The check is on skillSlotList, but it resets cooldowns across all of skillList. Instant
+		// skills are fired again after the reset.
+		if (skillSlotList != null)
+		{
+			foreach (Skill skill in skillList)
+			{
+				if (skill != null)
+				{
+					skill.CoolDown = (SecureTypeForUnity.SecureFloat)0f;
+					skill.activationCooltime = 0f;
+				}
+			}
+		}
+		UseInstanceSkillList();
+	}
+
+	public float ConsumeMp(Skill skill)
+	{
+		if (skill == null)
+		{
+			return 0f;
+		}
+		return skill.ConsumeMp(objectBase);
+	}
+
+	public void StartSkill(MessageData data)
+	{
+		Skill skill = FindSkill(data.Get("skill") as string);
+		// Use decides whether the skill may fire. On false, nothing happens.
+		if (skill != null && skill.Use(base.gameObject))
+		{
+			UseSkill(skill, (Vector3)data.Get("direction"));
+		}
+	}
+
+	public void StartSkillForce(string skillName, Vector3 direction, int skillLevel)
+	{
+		Skill skill = FindSkill(skillName);
+		// Forced use bypasses Use. An unknown name is built from class data, then item data, and
+		// is not added to skillList.
+		if (skill == null)
+		{
+			skill = CreateSkill(skillName, skillLevel);
+		}
+		else if (skillLevel > 0)
+		{
+			// A positive level makes a temporary copy at that level, and the owned skill's
+			// cooldown state is left alone.
+			skill = new Skill(skill.SkillData, skillLevel);
+		}
+		if (skill != null)
+		{
+			UseSkill(skill, direction);
+		}
+	}
+
+	private Skill CreateSkill(string skillName, int skillLevel)
+	{
+		SkillData skillData = SingletonMonoBehaviour<StaticDataManager>.Instance.skill[_classType.ToString()];
+		SkillData skillData2 = SingletonMonoBehaviour<StaticDataManager>.Instance.skill["Item"];
+		StaticData.Skill skill = null;
+		if (skillData.IsContain(skillName))
+		{
+			skill = skillData[skillName];
+		}
+		else
+		{
+			if (!skillData2.IsContain(skillName))
+			{
+				return null;
+			}
+			skill = skillData2[skillName];
+		}
+		// Level 0 or below falls back to level 1.
+		int skillLevel2 = ((skillLevel <= 0) ? 1 : skillLevel);
+		Skill result = new Skill(skill, skillLevel2);
+		return result;
+	}
+
+	public void StartSkillForce(string skillName, Vector3 direction)
+	{
+		StartSkillForce(skillName, direction, -1);
+	}
+
+	private void UseSkill(Skill skill, Vector3 direction)
+	{
+		Vector3 direction2 = AutoTarget(skill.SkillData, direction);
+		SkillInfoPerLevel levelInfo = skill.levelInfo;
+		if (!string.IsNullOrEmpty(levelInfo.actionId) && (bool)actionController)
+		{
+			actionController.StartAction(levelInfo.actionId, direction2);
+		}
+		StateBase[] stateList = levelInfo.stateList;
+		if (!ListExtension.IsNullOrEmpty(stateList) && (bool)stateController)
+		{
+			// The state key is built from actionId, not the skill id, so skills that share an
+			// action share the state key.
+			stateController.AddState(levelInfo.actionId + "_skill", stateList);
+		}
+		if (!isPlayer)
+		{
+			return;
+		}
+		// In team arena, use is reported only while the round is being logged. Non-player objects
+		// never report.
+		if (SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.TEAM_ARENA)
+		{
+			if (SingletonMonoBehaviour<ArenaManager>.Instance.isLogingRound())
+			{
+				SingletonMonoBehaviour<BattleManager>.Instance.UseSkill(skill.SkillData.id);
+			}
+		}
+		else
+		{
+			SingletonMonoBehaviour<BattleManager>.Instance.UseSkill(skill.SkillData.id);
+		}
+	}
+
+	public List<Skill> GetSkillList()
+	{
+		return skillList;
+	}
+
+	public Skill FindSkill(string _skillName)
+	{
+		string skillName = _skillName;
+		// NORMAL_ATTACK resolves to the owned awaken version chosen in Init.
+		if (skillName == StaticData.Constants.NORMAL_ATTACK)
+		{
+			skillName = defaultAttackID;
+		}
+		return skillList.Find((Skill obj) => obj.SkillData.id == skillName);
+	}
+
+	public void Update()
+	{
+		float deltaTime = SingletonMonoBehaviour<StageManager>.Instance.GetDeltaTime(isPlayer);
+		foreach (Skill skill in skillList)
+		{
+			skill.Update(deltaTime, objectBase);
+		}
+	}
+
+	public bool isSkillAvailable
+	{
+		get
+		{
+			foreach (Skill skillSlot in skillSlotList)
+			{
+				if (skillSlot != null && skillSlot.CoolDown <= 0f)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+	}
+
+	public int availableMinSkillIndex
+	{
+		get
+		{
+			if (skillSlotList.Count > 0 && isSkillAvailable && (bool)objectBase)
+			{
+				BuffController component = base.gameObject.GetComponent<BuffController>();
+				if (component != null && !component.superAwakenBuffBonusAprSkillDictionary.IsNullOrEmpty())
+				{
+					// Index 4 is the fifth slot. It is only offered while a super-awaken bonus
+					// buff is active; otherwise the loop below stops before it. This needs at
+					// least five slots, or the read throws.
+					Skill skill = skillSlotList[4];
+					if (skill != null && skill.IsUsable(objectBase))
+					{
+						return 5;
+					}
+				}
+				for (int i = 0; i < skillSlotList.Count; i++)
+				{
+					if (i == 4)
+					{
+						break;
+					}
+					Skill skill2 = skillSlotList[i];
+					if (skill2 != null && skill2.IsUsable(objectBase))
+					{
+						// Returns a 1-based slot number, and 0 means none is usable. Example: slot
+						// index 2 usable gives 3.
+						return i + 1;
+					}
+				}
+			}
+			return 0;
+		}
+	}
+
+	public Vector3 AutoTarget(StaticData.Skill skill, Vector3 forward)
+	{
+		return AutoTarget(skill.distance.V2, skill.angle.V2, forward, skill.enablePriorityTargeting);
+	}
+
+	public Vector3 AutoTarget(Vector2 distance, Vector2 twoAngle, Vector3 forward, bool enablePriorityTargeting)
+	{
+		Vector3 zero = Vector3.zero;
+		// A zero range or zero cone turns auto-aim off, and the skill fires along the given
+		// forward.
+		if (distance.magnitude <= 0f || twoAngle.magnitude <= 0f)
+		{
+			return forward;
+		}
+		GameObject gameObject = null;
+		Collider[] array = Physics.OverlapSphere(base.transform.position, distance.magnitude);
+		Collider[] array2 = array;
+		foreach (Collider collider in array2)
+		{
+			ObjectBase component = collider.GetComponent<ObjectBase>();
+			// Skips self, anything without ObjectBase, the dead, and players when this object is a
+			// STRIKER.
+			if (collider.gameObject == base.gameObject || component == null || component.isDead || (objectBase.ObjectBaseType() == ObjectBase.ObjectType.STRIKER && component.IsPlayer()))
+			{
+				continue;
+			}
+			Vector3 vector = collider.transform.position.ToXZ() - tr.position.ToXZ();
+			float magnitude = vector.magnitude;
+			// The ring runs from distance.x to distance.y on the XZ plane. The sphere query uses
+			// the vector's full magnitude as its radius, so it is at least as large as distance.y.
+			if (!(magnitude >= distance.x) || !(magnitude <= distance.y))
+			{
+				continue;
+			}
+			float num = Vector3.Angle(forward, vector);
+			float num2 = (tr.worldToLocalMatrix.MultiplyVector(vector).x < 0f) ? twoAngle.x : twoAngle.y;
+			num2 = Mathf.Abs(num2);
+			if (!(num <= num2))
+			{
+				continue;
+			}
+			if (!gameObject)
+			{
+				gameObject = collider.gameObject;
+				continue;
+			}
+			Vector3 vector2 = gameObject.transform.position - tr.position;
+			if (enablePriorityTargeting)
+			{
+				EnemyController component2 = gameObject.GetComponent<EnemyController>();
+				EnemyController enemyController = component as EnemyController;
+				if (component2 != null && enemyController != null && component2.npcData.Rank < enemyController.npcData.Rank && enemyController.npcData.Rank != NpcData.NPCRankType.EVENT)
+				{
+					gameObject = collider.gameObject;
+					continue;
+				}
+			}
+			float num3 = Vector3.Angle(forward, vector2);
+			// The candidate replaces the current pick only when the pick sits at a wider angle. So
+			// the target closest to the facing direction wins, and ties go to the nearer target,
+			// then to the one further right in local space.
+			if (num3 > num)
+			{
+				gameObject = collider.gameObject;
+			}
+			else
+			{
+				if (!(num3 == num))
+				{
+					continue;
+				}
+				float magnitude2 = vector2.magnitude;
+				if (magnitude2 > magnitude)
+				{
+					gameObject = collider.gameObject;
+				}
+				else if (magnitude2 == magnitude)
+				{
+					float x = tr.worldToLocalMatrix.MultiplyVector(vector).x;
+					float x2 = tr.worldToLocalMatrix.MultiplyVector(vector2).x;
+					if (x > x2)
+					{
+						gameObject = collider.gameObject;
+						// On a full tie, a candidate that was last call's target is kept and the
+						// scan stops, so the aim does not flip between equal targets from one call
+						// to the next.
+						if (prevTarget == collider.gameObject)
+						{
+							break;
+						}
+					}
+				}
+			}
+		}
+		if ((bool)gameObject)
+		{
+			zero = gameObject.transform.position.ToXZ() - base.transform.position.ToXZ();
+		}
+		// With no target found, or a target exactly on this position, the caller's forward is used
+		// so the result is never a zero vector.
+		if (zero == Vector3.zero)
+		{
+			zero = forward;
+		}
+		prevTarget = gameObject;
+		return zero;
+	}
+
+	public UseSkillResult UseSkillRequest(BuffData buffData, int buffLevel)
+	{
+		UseSkillResult useSkillResult = new UseSkillResult();
+		// The result is passed through every skill in order, so each one can build on the earlier
+		// ones' changes.
+		for (int i = 0; i < skillList.Count; i++)
+		{
+			useSkillResult = skillList[i].Use(useSkillResult, buffData, buffLevel);
+		}
+		return useSkillResult;
+	}
+
+	/// <summary>
+	/// Follows awaken chains recursively to the deepest owned version, taking the first owned entry
+	/// at each step. Throws if id is not in classSkillData.
+	/// </summary>
+	public static string GetCurrentSkillVersionId(string id, SkillData classSkillData, List<CharInfo.Skill> skillList)
+	{
+		string result = id;
+		if (classSkillData[id].awakenVersionIDs != null && classSkillData[id].awakenVersionIDs.Length != 0)
+		{
+			string awakenVersionID;
+			foreach (string item in classSkillData[id].awakenVersionIDs)
+			{
+				awakenVersionID = item;
+				if (skillList.Find((CharInfo.Skill obj) => obj.skillId == awakenVersionID) != null)
+				{
+					result = GetCurrentSkillVersionId(awakenVersionID, classSkillData, skillList);
+					break;
+				}
+			}
+		}
+		return result;
+	}
+}
+public class SkillInfoWithBonus
+{
+	private SkillInfoPerLevel _levelInfo;
+
+	private float _bonusApr;
+
+	public SkillInfoPerLevel levelInfo
+	{
+		get
+		{
+			return _levelInfo;
+		}
+	}
+
+	public float bonusApr
+	{
+		get
+		{
+			return _bonusApr;
+		}
+	}
+
+	public SkillInfoWithBonus(SkillInfoPerLevel levelInfo, float bonusApr)
+	{
+		_levelInfo = levelInfo;
+		_bonusApr = bonusApr;
+	}
+}
+public class UseSkillResult
+{
+	public float additionalBuffDuration;
+}

@@ -1,0 +1,37 @@
+using System;
+using ClassData;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace StaticData.GuideMissionCondition
+{
+    [Serializable]
+    public class SkillLevelup : Base
+    {
+        public int MinimumSkillLevel;
+        public override bool IsDone(ref int current)
+        {
+            int result = CountTotal();
+            current = result;
+            return result >= Max;
+        }
+        public int CountTotal()
+        {
+            int result = 0;
+            foreach (var skill in PlayerManager.Instance.currentCharacterInfo.skillContainer.skillList)
+            {
+                // Only non-awakened skills count here; awakened ones are counted by the separate
+                // awakened-skill condition.
+                if (skill.IsAwaken == false && skill.skillLevel >= MinimumSkillLevel)
+                {
+                    result++;
+                }
+            }
+            return result;
+        }
+        public override string Localize(int current)
+        {
+            return string.Format(Locale.Locale.Localize("UI.GuideMission.Condition.Skill.Levelup"), Max, current, MinimumSkillLevel);
+        }
+    }
+}

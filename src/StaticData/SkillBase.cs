@@ -1,0 +1,67 @@
+using System;
+using System.Xml;
+using System.Xml.Serialization;
+
+using ClassData;
+
+namespace StaticData
+{
+	[Serializable]
+	[XmlType("TargetSkill")]
+	public class TargetSkill
+	{
+		[XmlElement("SkillId")]
+		public string 	skillId;
+
+		[XmlElement("ClassTypeName")]
+		public ClassType 		classTypeName = ClassType.None;
+	}
+
+	/// <summary>
+	/// XmlInclude lets Skill and SkillOpal be read where a SkillBase is expected.
+	/// </summary>
+	[Serializable]
+	[XmlInclude(typeof(Skill))]
+	[XmlInclude(typeof(SkillOpal))]
+	[XmlType("SkillBase")]
+	public class SkillBase
+	{
+		[XmlType("SkillType")]
+		public enum	SkillType
+		{
+			PASSIVE = 0,
+			ACTIVE = 1,
+			SPECIAL = 2,
+			EVENT = 3,
+			UNIQUE_PASSIVE_SKILL = 4,
+			MOD_BUFF = 5,
+			MOD_SKILL = 6,
+			INSTANT = 7,
+			MOD_SKILL_APR = 8
+		}
+
+		[XmlAttribute("Id")]
+		public string 				id;
+
+		[XmlElement("SkillType")]
+		public SkillType			skillType;
+
+		/// <summary>
+		/// These casts return null when the instance is another subclass, so callers must check.
+		/// </summary>
+		public Skill AsSkill()
+		{
+			return this as Skill;
+		}
+
+		public SkillOpal AsSkillOpal()
+		{
+			return this as SkillOpal;
+		}
+
+		public SkillMeteor AsSkillMeteor()
+		{
+			return this as SkillMeteor;
+		}
+	}
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Xml.Serialization;
+
+namespace StaticData
+{
+    [Serializable]
+    public class SocketOpenCondition
+    {
+        public int Level;
+
+        public int Cash;
+    }
+}
