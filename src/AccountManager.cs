@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Ralratia.Local;
 using KritikaMobile.Network;
 using KritikaMobile.Network.Model;
 using LitJson;
@@ -9,7 +8,6 @@ using Locale;
 using SecureTypeForUnity;
 using StaticData;
 using UnityEngine;
-using UserInfoProtocol;
 
 public class AccountManager : SingletonMonoBehaviour<AccountManager>
 {

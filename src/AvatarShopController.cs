@@ -2,7 +2,6 @@ using UnityEngine;
 
 using Lobby;
 using Lobby.Inventory;
-using Server.Item;
 using StaticData;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System.Text;
 using Locale;
 using UnityEngine;
-using HeavyDutyInspector;
 using StaticData;
 
 /// <summary>

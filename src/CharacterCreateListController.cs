@@ -15,7 +15,7 @@ public class CharacterCreateListController : MonoBehaviour
 		for (int i = 0, maxI = totalCnt; i < maxI; ++i)
 		{
 			
-			GameObject tmpGo = UnityEngine.Instantiate ( UnityEngine.Resources.Load ( "UI/CharacterCreateSelectButton" ) ) as GameObject; 
+			GameObject tmpGo = UnityEngine.Object.Instantiate ( UnityEngine.Resources.Load ( "UI/CharacterCreateSelectButton" ) ) as GameObject; 
 			CharacterCreateSelectButtonList.Add ( tmpGo.GetComponent<CharacterCreateSelectButton>() );
 		}
 

@@ -1,11 +1,9 @@
-using STObject;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using KritikaMobile.Network;
 using KritikaMobile.Network.Model;
 using Lobby.Inventory;
-using KritikaMobile.StaticData.Data;
 
 /// <summary>
 /// Result screen for a normal stage clear. It fills the score labels once, then walks Step from

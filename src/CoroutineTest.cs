@@ -1,5 +1,4 @@
 using UnityEngine;
-using HeavyDutyInspector;
 using System.Collections;
 
 /// <summary>

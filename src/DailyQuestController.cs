@@ -4,7 +4,6 @@ using KritikaMobile.Network.Model;
 using LitJson;
 using Stage.Quest.UIStruct;
 using StaticData;
-using QuestInfo = StaticData.QuestInfo;
 
 /// <summary>
 /// Daily quests; isNew stays true after Clear until the next server list arrives.
@@ -103,7 +102,7 @@ public class DailyQuestController : IQuestController
 
 		List<Stage.Quest.UIStruct.QuestInfo> uiInfoList = new List<Stage.Quest.UIStruct.QuestInfo> ();
 
-		foreach (StaticData.QuestInfo info in questContainer.Values) {
+		foreach (QuestInfo info in questContainer.Values) {
 			Stage.Quest.UIStruct.QuestInfo uiInfo = new Stage.Quest.UIStruct.QuestInfo ();
 			uiInfo.QuestData = info.QuestData;
 			uiInfo.State = info.State;

@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using System.Text;
 
 using Lobby;
-using Lobby.StaticStructures;
 using StaticData;
-using StaticData.ClassData;
-using StaticData.ItemData;
+using Status = StaticData.ClassData.Status;
+using static StaticData.ItemData;
 using System.Reflection;
 
 /// <summary>

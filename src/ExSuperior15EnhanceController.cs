@@ -5,7 +5,6 @@ using System;
 using Lobby;
 using Lobby.Inventory;
 using StaticData;
-using Network;
 
 
 /// <summary>

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Lobby;
 using Lobby.Inventory;
 using StaticData;
-using Network;
 
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using STObject;
 
 /// <summary>
 /// Shows a fast start tooltip. The tooltip text is set once in Start.

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using STObject;
-using KritikaMobile.StaticData.Data;
 using System.Collections;
 
 /// <summary>

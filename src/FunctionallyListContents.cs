@@ -3,8 +3,6 @@ using System.Linq;
 using System.Text;
 using System.Reflection;
 using UnityEngine;
-using Nettention.Proud;
-using ServerEnumType;
 
 public class FunctionallyListContents : MonoBehaviour 
 {

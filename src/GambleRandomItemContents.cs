@@ -3,9 +3,9 @@ using UnityEngine;
 using Lobby.GambleBox.UIStruct;
 using Lobby.Inventory;
 using KritikaMobile.Network.Model;
-using StaticData.ItemData.Equip;
-using StaticData.ItemData;
-using StaticData.ItemDropRule.RandomDropInfoStruct;
+using static StaticData.ItemData.Equip;
+using static StaticData.ItemData;
+using static StaticData.ItemDropRule.RandomDropInfoStruct;
 
 
 public class GambleRandomItemContents : MonoBehaviour 

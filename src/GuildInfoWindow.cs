@@ -5,7 +5,6 @@ using System.Text;
 using UIControl;
 using KritikaMobile.Network.Model;
 using Locale;
-using Matrix;
 using StaticData;
 using UnityEngine;
 

@@ -3,7 +3,6 @@ using System.Text;
 using UIControl;
 using KritikaMobile.Network.Model;
 using Locale;
-using Matrix;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Matrix;
 
 public class GuildListOptionController : MonoBehaviour {
 

@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 
-using KritikaMobile.StaticData.Data;
 using KritikaMobile.Network;
 using KritikaMobile.Network.Model;
-using STObject;
 
 /// <summary>
 /// Result screen for the guild tower. A clear reloads the tower scene, and a fail first shows the
@@ -100,7 +98,7 @@ public class GuildTowerClearController : MonoBehaviour
 
 		if(isClear)
 		{
-            SceneLoader.Load(STObject.StaticData.StaticdataConstants.SCENE_GUILDTOWER, StageManager.Instance.CurrentStageID);
+            SceneLoader.Load(StaticData.StaticdataConstants.SCENE_GUILDTOWER, StageManager.Instance.CurrentStageID);
 		}
 		else
 		{
@@ -119,6 +117,6 @@ public class GuildTowerClearController : MonoBehaviour
 
     public void OnClosed()
     {
-        SceneLoader.Load(STObject.StaticData.StaticdataConstants.SCENE_GUILDTOWER, StageManager.Instance.CurrentStageID);
+        SceneLoader.Load(StaticData.StaticdataConstants.SCENE_GUILDTOWER, StageManager.Instance.CurrentStageID);
     }
 }

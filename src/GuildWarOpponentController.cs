@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using KritikaMobile.Network.Model;
 using StaticData;
-using CharInfo;
 
 /// <summary>
 /// Opponent in a guild-war tower battle, built from GuildWarManager.Instance.opponentModel rather

@@ -1,9 +1,7 @@
 using UnityEngine;
 
-using KritikaMobile.StaticData.Data;
 using KritikaMobile.Network;
 using KritikaMobile.Network.Model;
-using STObject;
 using Lobby.Inventory;
 
 public class GuildWarRewardController : MonoBehaviour
@@ -60,11 +58,11 @@ public class GuildWarRewardController : MonoBehaviour
 
         // The previous scene stack entry is popped before the guild tower scene loads.
         PlayerManager.Instance.ForcePopPrevSceneStack();
-        SceneLoader.Load(STObject.StaticData.StaticdataConstants.SCENE_GUILDTOWER);
+        SceneLoader.Load(StaticData.StaticdataConstants.SCENE_GUILDTOWER);
     }
 
     public void OnClosed()
     {
-        SceneLoader.Load(STObject.StaticData.StaticdataConstants.SCENE_GUILDTOWER, StageManager.Instance.CurrentStageID);
+        SceneLoader.Load(StaticData.StaticdataConstants.SCENE_GUILDTOWER, StageManager.Instance.CurrentStageID);
     }
 }

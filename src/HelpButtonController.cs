@@ -1,5 +1,4 @@
 using UnityEngine;
-using HeavyDutyInspector;
 
 public class HelpButtonController : MonoBehaviour
 {

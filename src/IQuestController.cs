@@ -3,7 +3,6 @@ using Stage.Quest;
 using Stage.Quest.UIStruct;
 using StaticData;
 using UnityEngine;
-using QuestInfo = StaticData.QuestInfo;
 
 /// <summary>
 /// Holds quests by id; a quest's state only moves forward, apart from COMPLETABLE to COMPLETED.

@@ -1,6 +1,5 @@
 using Locale;
 using UnityEngine;
-using HeavyDutyInspector;
 using System.Collections;
 using System.Text;
 

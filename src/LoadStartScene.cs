@@ -1,5 +1,4 @@
 using StaticData;
-using StaticData.StaticDataEnum;
 using KritikaMobile.Network;
 using UnityEngine;
 using System.Collections;

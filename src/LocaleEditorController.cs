@@ -2,7 +2,6 @@ using SecureTypeForUnity;
 using StaticData;
 using Lobby;
 using KritikaMobile.Network;
-using KritikaMobile.Network.Http;
 using KritikaMobile.Network.Model;
 using UnityEngine;
 using Locale;

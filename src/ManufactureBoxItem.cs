@@ -1,5 +1,4 @@
 using UnityEngine;
-using GambleBoxController = Lobby.GambleBoxController;
 
 /// <summary>
 /// One selectable gear part in the crafting popup; Id is the part key that picks its label, icon

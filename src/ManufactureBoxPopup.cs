@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using GambleBoxController = Lobby.GambleBoxController;
 
 /// <summary>
 /// Popup that confirms crafting one box of the chosen part and grade, covering any material

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Text;
 
-using GambleBoxController = Lobby.GambleBoxController;
 
 /// <summary>
 /// One grade tile within a part panel; shows the grade's box, material icon and required material

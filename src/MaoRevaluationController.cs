@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using UnityEngine;
-using KritikaMobile.Network.Login;
 using StaticData;
 using Locale;
 

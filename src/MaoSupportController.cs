@@ -5,7 +5,6 @@ using System.Text;
 using LitJson;
 using KritikaMobile.Network;
 using KritikaMobile.Network.Model;
-using MatrixNS;
 using StaticData;
 using UnityEngine;
 

@@ -2,9 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using KritikaMobile.Network.Model;
 using StaticData;
-using StaticData.ConstantsData;
 using Lobby.Inventory;
-using StaticData.MeteorPriceData.MeteorIdentify;
 
 /// <summary>
 /// Re-identify screen: pick one Superior gem, then pay with tickets, premium currency or coins to

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using StageData;
+using static StageData;
 
 /// <summary>
 /// One difficulty toggle in a monster wave stage entry.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Network = KritikaMobile.Network;
 using StaticData;
-using StageData;
 
 public class MonsterWaveInfo : MonoBehaviour
 {	

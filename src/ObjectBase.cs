@@ -2,10 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using StaticData;
-using CharInfo;
-using FloatingHeader;
+using static FloatingHeader;
 using KritikaMobile.Network.Model;
-using Scene;
 
 using N = StaticData.NpcData;
 

@@ -3,7 +3,6 @@ using Lobby.Inventory;
 using System.Collections.Generic;
 using StaticData;
 using Lobby;
-using DClient;
 
 /// <summary>
 /// Collection-book page: lists every pet in UIPetManager's total list, with StackCount set to how

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using StaticData;
  
 using Lobby;
-using DClient;
 using System.Text;
 
 /// <summary>

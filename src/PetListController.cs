@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 using Lobby.Inventory;
-using StaticData.ItemData;
 using StaticData;
 
 public class PetListController : UIListController<SlotData> {

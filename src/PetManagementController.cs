@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Text;
 using Lobby.Inventory;
 using StaticData;
-using StaticData.ItemData;
-using StaticData.ItemData.Equip;
-using StaticData.ClassData;
+using static StaticData.ItemData;
+using static StaticData.ItemData.Equip;
+using Status = StaticData.ClassData.Status;
 using UnityEngine;
 using SecureTypeForUnity;
 

@@ -1,5 +1,5 @@
 using KritikaMobile.Network.Model;
-using MiniJSON;
+using SecureTypeForUnity;
 using StaticData;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Text;
 using StaticData;
-using Lobby.LocalNotification;
 
 /// <summary>
 /// Reusable dialog built from prefabs; each one registers with BackKeyManager while it is enabled

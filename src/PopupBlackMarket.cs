@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 
-using Boomlagoon.JSON;
 
 using KritikaMobile.Network;
 using KritikaMobile.Network.Model;

@@ -5,7 +5,6 @@ using KritikaMobile.Network.Model;
 using LitJson;
 using StaticData;
 using Lobby.Inventory;
-using KrFoundation;
 
 public class PopupBuyMaoSupport : PopupWindow {
 	[SerializeField]

@@ -9,15 +9,11 @@ using KritikaMobile.Network.Model;
 using SecureTypeForUnity;
 
 using StaticData;
-using StaticData.ClassData;
-using StaticData.ItemData;
+using Status = StaticData.ClassData.Status;
+using static StaticData.ItemData;
 
-using CharInfo = RankingInfo.CharInfo;
-using Skill = RankingInfo.RankingSkillInfo;
 
-using Tooltip = Lobby.Item.Component.ItemSlotTooltipController;
 
-using Lobby.ArenaMode.Pvp;
 
 /// <summary>
 /// Popup showing another player's character: stats, equipped gear with gem sockets, meteors, guild

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 
-using Boomlagoon.JSON;
 
 using KritikaMobile.Network;
 using KritikaMobile.Network.Model;

@@ -2,11 +2,10 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Lobby.Inventory;
-using LocalNotification;
 using KritikaMobile.Network;
 using KritikaMobile.Network.Model;
 using LitJson;
-using StaticData.ItemData.Equip;
+using static StaticData.ItemData.Equip;
 using StaticData;
 using Locale;
 

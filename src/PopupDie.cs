@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Random = Matrix.Random;
 
 /// <summary>
 /// Defeat popup: pauses time, shows run results and offers revival for cash, priced with a shared

@@ -2,7 +2,6 @@ using UnityEngine;
 using StaticData;
 using Lobby.Inventory;
 using Locale;
-using Network;
 
 public class PopupEnhanceEquipmentResult : PopupEnhanceResult
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Text;
 using StaticData;
 using Lobby;
-using CS.Common;
 using System;
 using Locale;
 

@@ -1,4 +1,3 @@
-using Cooperator;
 using KritikaMobile.Network;
 using System.Collections.Generic;
 using UnityEngine;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Lobby.Shop.UIStruct;
 using System.Collections;
 using StaticData;
-using StaticData.Shop;
+using CategoryType = StaticData.Shop.CategoryType;
 using System.Text;
 
 /// <summary>

@@ -6,7 +6,6 @@ using KritikaMobile.Network;
 using StaticData;
 using Lobby.Inventory;
 using Lobby.GambleBox.UIStruct;
-using Lobby.Pet.UIStruct;
 using KritikaMobile.Network.Model;
 using GambleBox = Lobby.GambleBox.UIStruct.GambleBox;
 

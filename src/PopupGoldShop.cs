@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using Lobby.Shop;
-using StaticData.Shop;
 using StaticData;
 
 /// <summary>

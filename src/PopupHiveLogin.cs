@@ -1,7 +1,5 @@
 using UnityEngine;
-using Lobby.ExchangeShop;
 
-using RalraTia.Network;
 
 public class PopupHiveLogin : Popup
 {

@@ -3,7 +3,6 @@ using System.Text;
 using StaticData;
 using Lobby.Inventory;
 using UnityEngine;
-using Protocols._5_1.FuryGacha;
 using Locale;
 using Lobby;
 

@@ -446,7 +446,7 @@ public class PopupPetSummonsResult : PopupWindow, IBackKeyResponse
         builder.Length = 0;
         builder.Append(StaticFunctions.GetColorItemGrade(resultSlotData.itemData.Grade));
         builder.Append("[");
-        builder.Append(KritikaMobile.Locale.Locale.Localize("UI.ItemGrade." + resultSlotData.itemData.Grade.ToString()));
+        builder.Append(Locale.Locale.Localize("UI.ItemGrade." + resultSlotData.itemData.Grade.ToString()));
         builder.Append("] ");
         builder.Append(resultSlotData.itemData.Name);
         builder.Append("[-]");
@@ -534,7 +534,7 @@ public class PopupPetSummonsResult : PopupWindow, IBackKeyResponse
                         {
                             builder.Length = 0;
                             builder.Append("[980606]");
-                            builder.Append(KritikaMobile.Locale.Locale.Localize(skill.nameId));
+                            builder.Append(Locale.Locale.Localize(skill.nameId));
                             builder.Append("[-]");
                             specialAbilityLabel[index].text = builder.ToString();
                             ++index;
@@ -595,11 +595,11 @@ public class PopupPetSummonsResult : PopupWindow, IBackKeyResponse
             // least one summon is affordable. Otherwise it shows the single-summon text.
             if ((SingletonMonoBehaviour<UIPetManager>.Instance.SummonCount > 1) && (getSummonCount() != 0))
             {
-                buttonLabel.text = string.Format(KritikaMobile.Locale.Locale.Localize("UI.Pet.Summons.ManyMore"), getSummonCount());
+                buttonLabel.text = string.Format(Locale.Locale.Localize("UI.Pet.Summons.ManyMore"), getSummonCount());
             }
             else
             {
-                buttonLabel.text = KritikaMobile.Locale.Locale.Localize("UI.Pet.Summons.OneMore");
+                buttonLabel.text = Locale.Locale.Localize("UI.Pet.Summons.OneMore");
             }
         }
     }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Lobby.Inventory;
-using Network;
 using StaticData;
 using UnityEngine;
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using KritikaMobile.StaticData;
+using StaticData;
 using KritikaMobile.Network.Model;
 
 /// <summary>
@@ -73,7 +73,7 @@ public class PopupSelectGuildTower : PopupWindow {
         string strFloor = floor.ToString();
         
         // Floor 0 shows "--" instead of a number in the floor title.
-        string strResultFloor = string.Format(KritikaMobile.Locale.Locale.Localize("UI.TowerTrial.Reward.ResultFloor"), floor == 0 ? "--" : floor.ToString());
+        string strResultFloor = string.Format(Locale.Locale.Localize("UI.TowerTrial.Reward.ResultFloor"), floor == 0 ? "--" : floor.ToString());
         
         guildTowerData = StaticDataManager.Instance.guildTowerData[strTowerId];
        
@@ -93,13 +93,13 @@ public class PopupSelectGuildTower : PopupWindow {
         builder.Append(guildTowerData.Name);
         labelGuildTowerName.text = builder.ToString();
 
-        labelSkillLevel.text = string.Format(KritikaMobile.Locale.Locale.Localize("UI.Common.Level"), strFloor.ToString());
+        labelSkillLevel.text = string.Format(Locale.Locale.Localize("UI.Common.Level"), strFloor.ToString());
         lableSkillName.text = guildTowerData.SkillTitle;
         lableSkillDesc.text = guildTowerData.SkillDesc;
         
         //current Skill status
         System.Text.StringBuilder sb = new System.Text.StringBuilder();
-        sb.AppendFormat("{0} {1}", string.Format(KritikaMobile.Locale.Locale.Localize("UI.Common.Level"), strFloor.ToString()),  lableSkillName.text.ToString());
+        sb.AppendFormat("{0} {1}", string.Format(Locale.Locale.Localize("UI.Common.Level"), strFloor.ToString()),  lableSkillName.text.ToString());
         sb.AppendLine();
         labelcurrentskillName.text = sb.ToString();
 
@@ -110,7 +110,7 @@ public class PopupSelectGuildTower : PopupWindow {
             
             System.Text.StringBuilder sb1 = new System.Text.StringBuilder();
             // FloorList is zero-based, so the current floor's value is at floor - 1.
-            sb1.AppendFormat("{0} : {1}", KritikaMobile.Locale.Locale.Localize("UI.Status." + guildTowerData.Status.ToString()), Matrix.StaticFunctions.GetSkillValueStr(guildTowerData.Status, guildTowerData.FloorList[floor - 1].StatusValue));
+            sb1.AppendFormat("{0} : {1}", Locale.Locale.Localize("UI.Status." + guildTowerData.Status.ToString()), StaticFunctions.GetSkillValueStr(guildTowerData.Status, guildTowerData.FloorList[floor - 1].StatusValue));
             labelcurrentskillSpec.text = sb1.ToString();
         }
 
@@ -139,13 +139,13 @@ public class PopupSelectGuildTower : PopupWindow {
             buttonAddExpansion.isEnabled = true;
 
             System.Text.StringBuilder sb2 = new System.Text.StringBuilder();
-            sb2.AppendFormat("{0} {1}", string.Format(KritikaMobile.Locale.Locale.Localize("UI.Common.Level"), (floor + 1).ToString()), lableSkillName.text.ToString());
+            sb2.AppendFormat("{0} {1}", string.Format(Locale.Locale.Localize("UI.Common.Level"), (floor + 1).ToString()), lableSkillName.text.ToString());
             sb2.AppendLine();
             labelnextskillName.text = sb2.ToString();
 
             System.Text.StringBuilder sb3 = new System.Text.StringBuilder();
             // The next floor's value is at index floor, one past the current floor's index.
-            sb3.AppendFormat("{0} : {1}", KritikaMobile.Locale.Locale.Localize("UI.Status." + guildTowerData.Status.ToString()), Matrix.StaticFunctions.GetSkillValueStr(guildTowerData.Status, guildTowerData.FloorList[floor].StatusValue));
+            sb3.AppendFormat("{0} : {1}", Locale.Locale.Localize("UI.Status." + guildTowerData.Status.ToString()), StaticFunctions.GetSkillValueStr(guildTowerData.Status, guildTowerData.FloorList[floor].StatusValue));
             sb3.AppendLine();
             labelnextskillSpec.text = sb3.ToString();
         }
@@ -160,18 +160,18 @@ public class PopupSelectGuildTower : PopupWindow {
             
             System.Text.StringBuilder sb1 = new System.Text.StringBuilder();
             sb1.Append("[eda423]");
-            sb1.Append(string.Format(KritikaMobile.Locale.Locale.Localize("UI.GuildTower.GuildTowerScore"), KritikaMobile.Locale.Locale.GetFormattedNumber((long)SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.guildController.myGuild.victoryPoint)));
+            sb1.Append(string.Format(Locale.Locale.Localize("UI.GuildTower.GuildTowerScore"), Locale.Locale.GetFormattedNumber((long)SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.guildController.myGuild.victoryPoint)));
             sb1.Append("[-]");
             sb1.Append("\n");
 
             sb1.Append("[55bcff]");
-            sb1.Append(string.Format(KritikaMobile.Locale.Locale.Localize("UI.GuildTower.GuildToweSupplies"), KritikaMobile.Locale.Locale.GetFormattedNumber((long)SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.guildController.myGuild.guildSupplies)));
+            sb1.Append(string.Format(Locale.Locale.Localize("UI.GuildTower.GuildToweSupplies"), Locale.Locale.GetFormattedNumber((long)SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.guildController.myGuild.guildSupplies)));
             sb1.Append("[-]");
 
             labelGuildWarScoreOnlyAddTower.text = sb1.ToString();
 
-            labelExpansionPoints.text = string.Format(KritikaMobile.Locale.Locale.Localize("UI.GuildTower.BuildTowerVP.Title"), (floor + 1).ToString());
-            labelSummonsPoints.text = string.Format(KritikaMobile.Locale.Locale.Localize("UI.GuildTower.BuildTowerSupplies.Title"), (floor + 1).ToString());
+            labelExpansionPoints.text = string.Format(Locale.Locale.Localize("UI.GuildTower.BuildTowerVP.Title"), (floor + 1).ToString());
+            labelSummonsPoints.text = string.Format(Locale.Locale.Localize("UI.GuildTower.BuildTowerSupplies.Title"), (floor + 1).ToString());
 
             summonsGaugeBg.spriteName = "gauge_exp";
 
@@ -213,15 +213,15 @@ public class PopupSelectGuildTower : PopupWindow {
             System.Text.StringBuilder sb1 = new System.Text.StringBuilder();
             // Activity point cap comes from the guild level table; myGuildLevel is one-based, so
             // level 1 reads index 0.
-            sb1.AppendFormat("{0} : {1}/{2}", KritikaMobile.Locale.Locale.Localize("UI.Guild.GuildPoint"), KritikaMobile.Locale.Locale.GetFormattedNumber(SingletonMonoBehaviour<UIGuildTowerManager>.Instance.myGuildActivityPoints), KritikaMobile.Locale.Locale.GetFormattedNumber(SingletonMonoBehaviour<StaticDataManager>.Instance.guildLevelTable.guildLevelDataList[SingletonMonoBehaviour<UIGuildTowerManager>.Instance.myGuildLevel - 1].GuildMaxAP));
+            sb1.AppendFormat("{0} : {1}/{2}", Locale.Locale.Localize("UI.Guild.GuildPoint"), Locale.Locale.GetFormattedNumber(SingletonMonoBehaviour<UIGuildTowerManager>.Instance.myGuildActivityPoints), Locale.Locale.GetFormattedNumber(SingletonMonoBehaviour<StaticDataManager>.Instance.guildLevelTable.guildLevelDataList[SingletonMonoBehaviour<UIGuildTowerManager>.Instance.myGuildLevel - 1].GuildMaxAP));
             labelActivityPoints.text = sb1.ToString();
 
-            labelExpansionPoints.text = string.Format(KritikaMobile.Locale.Locale.Localize("UI.GuildTower.BuildTowerAP.Title"), (floor + 1).ToString());
+            labelExpansionPoints.text = string.Format(Locale.Locale.Localize("UI.GuildTower.BuildTowerAP.Title"), (floor + 1).ToString());
             if (guildTowerData.FloorList.Count - 1 < floor) expansionBar.OnSetGauege(0, 0);
             else expansionBar.OnSetGauege(SingletonMonoBehaviour<UIGuildTowerManager>.Instance.myGuildActivityPoints, (long)guildTowerData.FloorList[floor].BuildTowerAP, true);
             // The summon cost is for repeating the floor already built, so it uses floor, not
             // floor + 1.
-            labelSummonsPoints.text = string.Format(KritikaMobile.Locale.Locale.Localize("UI.GuildTower.RepeatClearAP.Title"), floor.ToString());
+            labelSummonsPoints.text = string.Format(Locale.Locale.Localize("UI.GuildTower.RepeatClearAP.Title"), floor.ToString());
             // No built floor means nothing to summon, so the summon gauge is zeroed before
             // FloorList[finishFloor - 1] could read index -1.
             if (info.finishFloor <= 0) summonsBar.OnSetGauege(0, 0);

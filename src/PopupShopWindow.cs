@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using KritikaMobile.Network.Service;
 using KritikaMobile.Network.Model;
 using StaticData;
 using Lobby;

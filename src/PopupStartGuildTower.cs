@@ -1,7 +1,5 @@
-using com.ootii.Messages;
-using KritikaMobile.Locale;
 using KritikaMobile.Network.Model;
-using KritikaMobile.StaticData;
+using StaticData;
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -113,7 +111,7 @@ public class PopupStartGuildTower : PopupWindow
         string strFloor = (currentFloor + 1).ToString();
 
         // strFloor is at least "1" here, so the "--" case never happens.
-        strCurrentFloor = string.Format(KritikaMobile.Locale.Locale.Localize("UI.TowerTrial.Reward.ResultFloor"), (strFloor == "0" ? "--" : strFloor));
+        strCurrentFloor = string.Format(Locale.Locale.Localize("UI.TowerTrial.Reward.ResultFloor"), (strFloor == "0" ? "--" : strFloor));
         
         guildTowerData = StaticDataManager.Instance.guildTowerData[info.towerInfo.strTowerId];
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using Locale;
 using StaticData;
 using System.Text;
-using JsonFx.Json;
 
 /// <summary>
 /// VIP tier window: shows the player's level and experience gauge, and pages through tier info two

@@ -1,13 +1,9 @@
 using System.Collections.Generic;
 using KritikaMobile;
 using StaticData;
-using StaticData.ItemData;
-using StaticData.ItemData.Equip;
-using StaticData.ItemData.CashPackage;
-using StaticData.ClassData;
+using static StaticData.ClassData;
 using StaticData.Quest;
 using KritikaMobile.Network.Model;
-using Matrix;
 using Locale;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using DataType;
 
 using KritikaMobile.Network;
 

@@ -1,7 +1,7 @@
 using Locale;
 using StaticData;
-using StaticData.ItemData;
-using StaticData.ItemData.Equip;
+using static StaticData.ItemData;
+using static StaticData.ItemData.Equip;
 using UnityEngine;
 
 /// <summary>

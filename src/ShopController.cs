@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using StaticData;
-using StaticData.Shop;
+using static StaticData.Shop;
 using Lobby.Shop;
 using Lobby.Shop.UIStruct;
 using Lobby.Inventory;

@@ -7,8 +7,6 @@ using StaticData;
 using Stage.Quest.UIStruct;
 using Locale;
 
-using DataType;
-using HeroType = Stage.Monsters.HeroType;
 
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using StaticData;
 using KritikaMobile.Network.Model;
-using Network;
 
 public class SinglePackageButtonContents : MonoBehaviour {
 	public string InAppId;

@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using Lobby.Inventory;
-using StaticData.ItemData;
-using StaticData.ClassData;
+using static StaticData.ItemData;
+using static StaticData.ClassData;
 using Locale;
 using System;
 using StaticData;
-using StaticData.ItemData.Equip;
+using static StaticData.ItemData.Equip;
 using KritikaMobile.Network.Model;
 using Common;
 

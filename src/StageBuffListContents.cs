@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using KritikaMobile.Network.Model;
 using StaticData;
 using SecureTypeForUnity;
-using StageData;
 using Locale;
 
 /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using KritikaMobile.Network.Model;
 using StaticData;
-using StageData;
 
 /// <summary>
 /// Holds the buff slots of one screen and the pending gold and cash cost of checked buffs.

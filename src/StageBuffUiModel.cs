@@ -1,4 +1,3 @@
-using StageData;
 using StaticData;
 
 /// <summary>

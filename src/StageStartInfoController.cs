@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Random = Matrix.Random;
 
 /// <summary>
 /// Stage intro banner; Start fills name and difficulty once, StartAnimation may be called again

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Text;
-using StageData;
 using StaticData;
 
 /// <summary>

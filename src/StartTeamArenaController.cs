@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using KritikaMobile.Network;
 using KritikaMobile.Network.Model;
-using KritikaMobile.Util;
 using LitJson;
 
 /// <summary>

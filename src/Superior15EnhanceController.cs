@@ -1,4 +1,3 @@
-using Boo.Core;
 using Lobby.Inventory;
 using UnityEngine;
 using StaticData;

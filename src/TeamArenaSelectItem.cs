@@ -1,7 +1,6 @@
 using Lobby.Inventory;
 using SecureTypeForUnity;
 using System.Text;
-using UI;
 using UnityEngine;
 using Locale;
 using StaticData;

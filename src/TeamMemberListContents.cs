@@ -1,5 +1,4 @@
 using StaticData;
-using UI;
 using UnityEngine;
 using Locale;
 

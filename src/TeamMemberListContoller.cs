@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using StaticData;
-using UI;
 using UnityEngine;
 
 [RequireComponent( typeof( UIGrid ) )] 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Random = Matrix.Random;
 
 public class TextFieldHeader : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Locale;
 using KritikaMobile.Network.Model;
-using KritikaMobile.Network.StaticModel;
 using Lobby.Inventory;
 using StaticData;
 

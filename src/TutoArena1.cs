@@ -1,5 +1,4 @@
 using UnityEngine;
-using KnightMMORPG;
 
 /// <summary>
 /// TutorialManager calls this tutorial's methods. Init starts loading the tutorial prefab as a

@@ -1,5 +1,4 @@
 using UnityEngine;
-using KnightMMORPG;
 
 /// <summary>
 /// Step 8 must run before step 9, because step 9 uses the controller that step 8 stores.

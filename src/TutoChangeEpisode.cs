@@ -1,5 +1,4 @@
 using UnityEngine;
-using KnightMMORPG;
 
 public class TutoChangeEpisode : MonoBehaviour, ITutorial 
 {

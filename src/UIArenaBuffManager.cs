@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Lobby;
 using KritikaMobile.Network.Model;
-using Network.Easynet.Model;
 using Lobby.Inventory;
 
 

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using KritikaMobile.Message;
 using LitJson;
 using StaticData;
 using KritikaMobile.Network;

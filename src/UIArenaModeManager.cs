@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using LitJson;
-using ContentsCommon;
-using ContentsModel;
 using StaticData;
 using KritikaMobile.Network.Model;
 using KritikaMobile.Network;

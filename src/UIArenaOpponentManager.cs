@@ -5,12 +5,8 @@ using UnityEngine;
 using KritikaMobile.Network;
 using KritikaMobile.Network.Model;
 using StaticData;
-using UIRankingInfo;
-using StaticResponse.Ranking;
-using StaticData.BinaryData;
 using LitJson;
 using System;
-using SimpleFramework.Resource;
 
 
 public class UIArenaOpponentManager : SingletonMonoBehaviour<UIArenaOpponentManager>, IBackKeyResponse {

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Text;
 using UnityEngine;
 using KritikaMobile.Network.Model;
-using Chatting;
+using static Chatting;
 
 public class UICombineManager : SingletonMonoBehaviour<UICombineManager>, IBackKeyResponse
 {

@@ -5,9 +5,9 @@ using System.Collections.Generic;
 using System.Text;
 
 using StaticData;
-using StaticData.ClassData;
+using Status = StaticData.ClassData.Status;
 
-using Chatting;
+using static Chatting;
 using Locale;
 using Lobby.Inventory;
 

@@ -1,4 +1,4 @@
-using Chatting;
+using static Chatting;
 using KritikaMobile.Network.Model;
 using Lobby.GambleBox.UIStruct;
 using Lobby.Inventory;

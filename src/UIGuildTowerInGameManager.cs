@@ -7,7 +7,6 @@ using KritikaMobile.Network.Model;
 using Locale;
 using KritikaMobile.Network;
 using StaticData;
-using UI;
 
 public class UIGuildTowerInGameManager : SingletonMonoBehaviour< UIGuildTowerInGameManager >
 {

@@ -8,8 +8,6 @@ using Lobby.Ranking.UIStruct;
 using SkillModule;
 using StaticData;
 using UnityEngine;
-using UI.TitleControl;
-using StaticData.SkillTree;
 
 
 /// <summary>

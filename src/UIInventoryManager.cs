@@ -6,8 +6,8 @@ using System.Text;
 using KritikaMobile.Network.Model;
 using Lobby.Inventory;
 using StaticData;
-using StaticData.ItemData;
-using StaticData.ItemData.Equip;
+using static StaticData.ItemData;
+using static StaticData.ItemData.Equip;
 using UnityEngine;
 
 public class UIInventoryManager : SingletonMonoBehaviour<UIInventoryManager>, IBackKeyResponse, IChangePage

@@ -6,7 +6,6 @@ using StaticData;
 using System;
 using System.Collections.Generic;
 using System.Text;
-using TutorialState;
 using UnityEngine;
 using GambleBox = Lobby.GambleBox.UIStruct.GambleBox;
 

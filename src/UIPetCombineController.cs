@@ -1,9 +1,6 @@
 using UnityEngine;
-using Boo.Core;
 using StaticData;
-using Boo.Lobby;
 using Lobby.Inventory;
-using Lobby.Item.UIStruct;
 
 /// <summary>
 /// Panel used for both pet combine and pet enhance. It swaps titles and backgrounds by mode and

@@ -1,7 +1,5 @@
-using Facebook.MiniJSON;
 using KritikaMobile.Network;
 using KritikaMobile.Network.Model;
-using KritikaMobile.Window;
 using Locale;
 using StaticData;
 using System.Collections;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using KritikaMobile.Network.Model;
-using KritikaMobile.Window;
 using UnityEngine;
 using Common;
 

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using KritikaMobile.Network.Model;
-using KritikaMobile.Window;
 using UnityEngine;
 
 /// <summary>

@@ -4,8 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using StaticData;
 using System.Linq;
-using Lobby.GemStone;
-using Mail;
 using Lobby.Item;
 using System;
 using System.Text;

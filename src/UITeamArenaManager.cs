@@ -5,7 +5,7 @@ using UnityEngine;
 
 using KritikaMobile.Network;
 using KritikaMobile.Network.Model;
-using KritikaMobile.Network.Model.OpponentModel;
+using static KritikaMobile.Network.Model.OpponentModel;
 using System.Text;
 
 public class UITeamArenaManager : SingletonMonoBehaviour<UITeamArenaManager>

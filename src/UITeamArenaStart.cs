@@ -5,7 +5,6 @@ using UnityEngine;
 using KritikaMobile.Network.Model;
 using Common;
 using Locale;
-using StaticData.Repeater;
 using StaticData;
 using Lobby.Inventory;
 using TeamArenaSlot = TeamArenaSelectItem;

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Locale;
 using KritikaMobile.Network.Model;
-using KritikaMobile.Network.StaticModel;
 using StaticData;
 using Lobby.Inventory;
 

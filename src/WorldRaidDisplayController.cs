@@ -1,7 +1,6 @@
 using System;
 using KritikaMobile.Network.Model;
 using UnityEngine;
-using UnityEngine.UI;
 using System.Collections;
 using System.Text;
 

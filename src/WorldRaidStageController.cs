@@ -3,7 +3,6 @@ using System.Collections;
 using StaticData;
 
 using SecureTypeForUnity;
-using UnityEngine.SocialPlatforms;
 using KritikaMobile.Behavior;
 
 /// <summary>

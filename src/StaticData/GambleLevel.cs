@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using System.Collections.Generic;
-using ClassData;
 using KritikaMobile.Network.Model;
 
 namespace StaticData

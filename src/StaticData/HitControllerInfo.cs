@@ -1,7 +1,6 @@
 using ICSharpCode.SharpZipLib;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Unit;
 
 namespace StaticData
 {

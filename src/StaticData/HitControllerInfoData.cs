@@ -1,6 +1,5 @@
 using ICSharpCode.SharpZipLib;
 using System.Xml.Serialization;
-using Unit;
 
 namespace StaticData
 {

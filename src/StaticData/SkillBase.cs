@@ -2,7 +2,7 @@ using System;
 using System.Xml;
 using System.Xml.Serialization;
 
-using ClassData;
+using static StaticData.ClassData;
 
 namespace StaticData
 {

@@ -5,9 +5,7 @@ namespace StaticData
     using System.Collections.Generic;
     using System.Diagnostics;
     using Locale;
-    using ProjectileControllers.Hit;
     using UnityEngine;
-    using Utility;
     using Debug = UnityEngine.Debug;
 
     public class StaticDataManager : SingletonMonoBehaviour<StaticDataManager>

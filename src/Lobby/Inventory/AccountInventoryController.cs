@@ -1,8 +1,6 @@
 using UnityEngine;
 using KritikaMobile.Network.Model;
 using StaticData;
-using Network;
-using Network.Base;
 
 namespace Lobby.Inventory
 {

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using KritikaMobile.Network.Model;
 using StaticData;
-using Network;
-using Network.Base;
 
 namespace Lobby.Inventory
 {

@@ -8,8 +8,8 @@ using KritikaMobile.Network;
 using KritikaMobile.Network.Model;
 
 using StaticData;
-using StaticData.ItemData.Equip;
-using StaticData.ItemData;
+using static StaticData.ItemData.Equip;
+using static StaticData.ItemData;
 
 namespace Lobby.Inventory
 {

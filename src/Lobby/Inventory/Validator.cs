@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
-using StaticData.ItemData;
-using StaticData.ItemData.Equip;
+using static StaticData.ItemData;
+using static StaticData.ItemData.Equip;
 
 namespace Lobby.Inventory
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Stage.Quest.Utility;
 using StaticData;
 using StaticData.Quest.Condition;
 using Condition = StaticData.Quest.Condition;

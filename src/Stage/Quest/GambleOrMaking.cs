@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using StaticData;
-using StaticData.GambleBox;
+using static StaticData.GambleBox;
 using StaticData.Quest.Condition;
 using Condition = StaticData.Quest.Condition;
 

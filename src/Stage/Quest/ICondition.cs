@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using StaticData;
 using StaticData.Quest.Condition;
-using Stage.Quest.Utility;
 
 namespace Stage.Quest
 {

@@ -1,5 +1,4 @@
 using System;
-using ClassData;
 using UnityEngine;
 using Object = UnityEngine.Object;
 namespace StaticData.GuideMissionCondition

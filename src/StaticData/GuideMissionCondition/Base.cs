@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using System.Text;
-using ClassData;
 using UnityEngine;
 using KritikaMobile.Network.Model;
 using Object = UnityEngine.Object;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ClassData;
 using KritikaMobile.Network.Model;
 using Lobby.Inventory;
 

@@ -1,5 +1,4 @@
 using System;
-using ClassData;
 using KritikaMobile.Network.Model;
 using Lobby.Inventory;
 

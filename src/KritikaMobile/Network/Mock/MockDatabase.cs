@@ -1,5 +1,5 @@
 using KritikaMobile.Network.Model;
-using KritikaMobile.StaticData;
+using StaticData;
 using System.Collections.Generic;
 using UnityEngine;
 

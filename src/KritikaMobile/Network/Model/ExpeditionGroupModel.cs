@@ -1,5 +1,4 @@
 using System;
-using KritikaMobile.Expedition;
 
 namespace KritikaMobile.Network.Model
 {

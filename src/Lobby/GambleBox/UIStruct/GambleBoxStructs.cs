@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using StaticData;
-using Lobby.GambleBox.UI;
-using NetUI;
 
 namespace Lobby.GambleBox.UIStruct
 {

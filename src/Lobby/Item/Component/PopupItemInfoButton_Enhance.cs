@@ -1,5 +1,4 @@
 using UnityEngine;
-using StaticData.ItemData;
 using System.Text;
 
 namespace Lobby.Item.Component

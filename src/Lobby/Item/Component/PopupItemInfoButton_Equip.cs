@@ -1,5 +1,5 @@
 using UnityEngine;
-using StaticData.ItemData.Equip;
+using static StaticData.ItemData.Equip;
 
 namespace Lobby.Item.Component
 {

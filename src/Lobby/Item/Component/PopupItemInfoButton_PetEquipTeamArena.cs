@@ -1,4 +1,3 @@
-using Lobby.ArenaMode.Pvp;
 using UnityEngine;
 
 namespace Lobby.Item.Component

@@ -1,5 +1,4 @@
 using UnityEngine;
-using StaticData.ItemData;
 using KritikaMobile.Network;
 using SecureTypeForUnity;
 using LitJson;

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using StaticData;
-using StaticData.ItemData;
-using StaticData.ItemData.Equip;
-using StaticData.ClassData;
+using static StaticData.ItemData;
+using Status = StaticData.ClassData.Status;
 using Locale;
 
 namespace Lobby.Shop.UIStruct

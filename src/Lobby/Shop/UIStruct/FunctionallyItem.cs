@@ -1,6 +1,5 @@
 using System;
 using StaticData;
-using StaticData.ItemData;
 using Locale;
 
 namespace Lobby.Shop.UIStruct

@@ -1,4 +1,3 @@
-using Unit;
 using System.Xml.Serialization;
 
 namespace StaticData.Quest.Condition
