@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine): WWW, a download; file:// URLs and plain paths read from disk, http(s) goes through System.Net.Http in the background.
+// Stand-in for the Unity engine (UnityEngine): WWW, a download or a POST; file:// URLs and plain paths read from disk, http(s) goes through System.Net.Http in the background.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Text;
@@ -17,12 +18,15 @@ namespace UnityEngine
         string errorText;
         bool done;
 
-        public WWW(string url)
+        public WWW(string url) : this(url, null, null) { }
+
+        // postData가 있으면 POST (headers의 Content-Type 포함), 없으면 GET.
+        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
             if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
             {
-                request = Download(url, cancel.Token);
+                request = Download(url, postData, headers, cancel.Token);
                 return;
             }
             string path = url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? Uri.UnescapeDataString(url.Substring(7)) : url;
@@ -31,19 +35,30 @@ namespace UnityEngine
             done = true;
         }
 
-        static async Task<byte[]> Download(string url, CancellationToken token)
+        // 엔진처럼 HTTP 에러 상태에서도 본문은 남기고 error에 상태를 적는다.
+        async Task<byte[]> Download(string url, byte[] postData, Dictionary<string, string> headers, CancellationToken token)
         {
-            using (HttpResponseMessage response = await http.GetAsync(url, token).ConfigureAwait(false))
+            var message = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
+            if (postData != null) message.Content = new ByteArrayContent(postData);
+            if (headers != null)
+                foreach (var h in headers)
+                    if (!message.Headers.TryAddWithoutValidation(h.Key, h.Value) && message.Content != null)
+                        message.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+            using (message)
+            using (HttpResponseMessage response = await http.SendAsync(message, token).ConfigureAwait(false))
             {
-                if (!response.IsSuccessStatusCode) throw new HttpRequestException((int)response.StatusCode + " " + response.ReasonPhrase);
-                return await response.Content.ReadAsByteArrayAsync(token).ConfigureAwait(false);
+                byte[] body = await response.Content.ReadAsByteArrayAsync(token).ConfigureAwait(false);
+                if (!response.IsSuccessStatusCode) statusError = (int)response.StatusCode + " " + response.ReasonPhrase;
+                return body;
             }
         }
+
+        string statusError;
 
         void Poll()
         {
             if (done || request == null || !request.IsCompleted) return;
-            if (request.IsCompletedSuccessfully) data = request.Result;
+            if (request.IsCompletedSuccessfully) { data = request.Result; errorText = statusError; }
             else errorText = request.IsCanceled ? "Request aborted" : (request.Exception.GetBaseException().Message);
             done = true;
         }
