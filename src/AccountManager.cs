@@ -976,7 +976,7 @@ public class AccountManager : SingletonMonoBehaviour<AccountManager>
 
         foreach (InventoryModel v in charInfo.inventory)
         {
-            if (v.tabIndex != (int)ItemData.InventoryTab.EQUIP)
+            if (v.tabIndex != (int)ItemData.InventoryTabType.EQUIPMENT_TAB)
             {
                 continue;
             }
@@ -1010,7 +1010,7 @@ public class AccountManager : SingletonMonoBehaviour<AccountManager>
         foreach (var v in charInfo.inventory)
         {
             ItemData itemdata = SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo[v.itemId];
-            if ((ItemData.Equip.PartType)v.equipPart == ItemData.Equip.PartType.BODY)
+            if ((ItemData.Equip.PartType)v.equipPart == ItemData.Equip.PartType.AVATAR_BODY)
             {
                 result = itemdata.EquipInfo.MeshPath;
                 break;

@@ -245,7 +245,7 @@ public class ActionCommandController : MonoBehaviour {
 	private LinkedSkill FindSkill(string command){
 		LinkedSkill result = null;
 		// the flag expresses whether this command is premised on existed nextSkill's type
-		Skill skill = skillData[command];
+		StaticData.Skill skill = skillData[command];
 		bool typeIsActiveSkill = skill.skillType == SkillBase.SkillType.ACTIVE;
 		bool typeIsSpecialSkill = skill.skillType == SkillBase.SkillType.SPECIAL;
 		bool typeIsEvnetSkill 	=skill.skillType == SkillBase.SkillType.EVENT;

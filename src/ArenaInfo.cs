@@ -434,7 +434,7 @@ public class ArenaInfo : MonoBehaviour
         List<UIRevengeModel> uiModelList = new List<UIRevengeModel>();
 
         // The list shown last time. A revengeId that is not in it counts as new.
-        List<UIRevengeModel> localList = SingletonMonoBehaviour<PlayerPrefsManager>.Instance.Get<List<UIRevengeModel>>(PlayerPrefsManager.PlayerPrefs.ArenaRevengeList.ToString());
+        List<UIRevengeModel> localList = SingletonMonoBehaviour<PlayerPrefsManager>.Instance.Get<List<UIRevengeModel>>("ArenaRevengeList");
 
         // Without the opponent UI nothing is flagged, shown or saved.
         if (!SingletonMonoBehaviour<UIArenaOpponentManager>.IsInit)
@@ -494,7 +494,7 @@ public class ArenaInfo : MonoBehaviour
                 item.isNew = false;
             }
 
-            SingletonMonoBehaviour<PlayerPrefsManager>.Instance.Set<List<UIRevengeModel>>(PlayerPrefsManager.PlayerPrefs.ArenaRevengeList.ToString(), uiModelList);
+            SingletonMonoBehaviour<PlayerPrefsManager>.Instance.Set<List<UIRevengeModel>>("ArenaRevengeList", uiModelList);
         }
     }
 
@@ -507,7 +507,7 @@ public class ArenaInfo : MonoBehaviour
     {
         // The key is the ArenaSeason name plus "_" and the season, for example "_3" for season 3,
         // stored with the season as its value. Any stored value above -1 means already shown.
-        if (SingletonMonoBehaviour<PlayerPrefsManager>.Instance.GetInt(PlayerPrefsManager.PlayerPrefs.ArenaSeason.ToString() + "_" + season, -1) > -1)
+        if (SingletonMonoBehaviour<PlayerPrefsManager>.Instance.GetInt("ArenaSeason" + "_" + season, -1) > -1)
         {
             // The field keeps it shown for this panel's life, even without the saved key.
             isArenaPowerRewardPointShown = true;
@@ -521,7 +521,7 @@ public class ArenaInfo : MonoBehaviour
         {
             // Saving before returning true limits the popup to one showing per season on this
             // device.
-            SingletonMonoBehaviour<PlayerPrefsManager>.Instance.SetInt(PlayerPrefsManager.PlayerPrefs.ArenaSeason.ToString() + "_" + season, season);
+            SingletonMonoBehaviour<PlayerPrefsManager>.Instance.SetInt("ArenaSeason" + "_" + season, season);
             isArenaPowerRewardPointShown = true;
             return true;
         }

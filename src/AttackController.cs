@@ -24,7 +24,7 @@ public class AttackController
         sMtApr = _sMtApr;
     }
 
-    public void Attack(GameObject attacker, GameObject defender, Projectile projectileData, bool isDoubleAtk, Skill skillData)
+    public void Attack(GameObject attacker, GameObject defender, Projectile projectileData, bool isDoubleAtk, StaticData.Skill skillData)
     {
         if (!attacker || !defender)
             return;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using GameTag = TagManager;
 
 public class AutoPlayerAiScript : MonoBehaviour
 {
@@ -332,7 +333,7 @@ public class AutoPlayerAiScript : MonoBehaviour
 
 	bool IsExSkillStage()
 	{
-		return StageManager.Instance.CurrentStageType == StageData.StageType.NORMAL_1
+		return StageManager.Instance.CurrentStageType == StageData.StageType.NORMAL
 			|| StageManager.Instance.CurrentStageType == StageData.StageType.GUILD_TOWER
 			|| StageManager.Instance.CurrentStageType == StageData.StageType.WORLD_RAID;
 	}

@@ -61,7 +61,7 @@ public class AwakenPointMissionListContents : AwakenQuestContentBase
 
 		// Normal and awakening-point missions wait on one cooldown, and any other mission type
 		// waits on the super-awakening cooldown.
-		if(info.missionType == StaticData.AwakenMissionData.MissionType.NORMAL
+		if(info.missionType == StaticData.AwakenMissionData.MissionType.Awakening
 		   || info.missionType == StaticData.AwakenMissionData.MissionType.AwakeningPoint)
 		{
 			if(SingletonMonoBehaviour<AwakeningManager>.Instance.nextMissionStart > 0)

@@ -272,7 +272,7 @@ public class AwakenQuest
 		buffer.Append(grade);
 		if (part == StaticData.ItemData.Equip.PartType.NONE)
 		{
-			if (grade != StaticData.ItemData.ItemGrade.Common && enhancementLevel > 0)
+			if (grade != StaticData.ItemData.ItemGrade.Low && enhancementLevel > 0)
 			{
 				format = string.Format(global::Locale.Locale.Localize("UI.Lobby.Awaken.Quest.Equipment1"), new object[]
 				{
@@ -282,15 +282,15 @@ public class AwakenQuest
 					currentCount
 				});
 			}
-			else if (grade != StaticData.ItemData.ItemGrade.Common && enhancementLevel <= 0)
+			else if (grade != StaticData.ItemData.ItemGrade.Low && enhancementLevel <= 0)
 			{
 				format = string.Format(global::Locale.Locale.Localize("UI.Lobby.Awaken.Quest.Equipment2"), global::Locale.Locale.Localize(buffer.ToString()), maxCount, currentCount);
 			}
-			else if (grade == StaticData.ItemData.ItemGrade.Common && enhancementLevel > 0)
+			else if (grade == StaticData.ItemData.ItemGrade.Low && enhancementLevel > 0)
 			{
 				format = string.Format(global::Locale.Locale.Localize("UI.Lobby.Awaken.Quest.Equipment3"), enhancementLevel, maxCount, currentCount);
 			}
-			else if (grade == StaticData.ItemData.ItemGrade.Common && enhancementLevel <= 0)
+			else if (grade == StaticData.ItemData.ItemGrade.Low && enhancementLevel <= 0)
 			{
 				format = string.Format(global::Locale.Locale.Localize("UI.Lobby.Awaken.Quest.Equipment4"), maxCount, currentCount);
 			}

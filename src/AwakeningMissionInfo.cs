@@ -63,7 +63,7 @@ public class AwakeningMissionInfo
         // A negative count is treated as zero, which leaves the base target unchanged.
         if (missionCount <= 0)
             missionCount = 0;
-        if (_missionData.Type == AwakenMissionData.MissionType.Normal || _missionData.Type == AwakenMissionData.MissionType.AwakeningPoint)
+        if (_missionData.Type == AwakenMissionData.MissionType.Awakening || _missionData.Type == AwakenMissionData.MissionType.AwakeningPoint)
         {
             // From 15 missions the growth becomes sublinear: count^0.7*0.04 + 0.33. At 15 that is
             // about 0.266+0.33, so base 100 becomes 100 + ceil(59.6) = 160, slightly above the

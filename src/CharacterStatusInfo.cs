@@ -52,7 +52,7 @@ public class CharacterStatusInfo : MonoBehaviour, IBackKeyResponse
 			Vector3 createEffectPos = new Vector3(enhanceEffectGuideLocalPos.x, enhanceEffectGuideLocalPos.y - (i * 32), enhanceEffectGuideLocalPos.z);
 			UILabel createEffectLabel = cloneLabel(lbEnhanceEffectGuide, enhanceSetInfo, createEffectPos);
 			createEffectLabel.name = lbEnhanceEffectGuide.name + i;
-			createEffectLabel.text = string.Format(Locale.Localize("UI.Rank.PopupCharInfo.SetEffect.EnhanceEffectDesc"), enhanceLevelSet.attackPower);
+			createEffectLabel.text = string.Format(Locale.Locale.Localize("UI.Rank.PopupCharInfo.SetEffect.EnhanceEffectDesc"), enhanceLevelSet.attackPower);
 		}
 
         Vector3 exSuperiorCountGuideLocalPos = lbExSuperiorCountGuide.transform.localPosition;
@@ -86,7 +86,7 @@ public class CharacterStatusInfo : MonoBehaviour, IBackKeyResponse
                 effectDescText = "UI.Rank.PopupCharInfo.SetEffect.ExSuperiorMagicalEffectDesc";
             }
             // The rate is a fraction, so 0.05 shows as 5.00.
-            createEffectLabel.text = string.Format(Locale.Localize(effectDescText), (exSuperiorCountSet.attackPowerRate * 100).ToString("F2"));
+            createEffectLabel.text = string.Format(Locale.Locale.Localize(effectDescText), (exSuperiorCountSet.attackPowerRate * 100).ToString("F2"));
         }
 	}
 
@@ -141,28 +141,28 @@ public class CharacterStatusInfo : MonoBehaviour, IBackKeyResponse
     {
         CultureInfo cultureInfo = System.Globalization.CultureInfo.CurrentCulture;
         Dictionary<string, string> statusInfo = new Dictionary<string, string>();
-        statusInfo.Add("Power", Locale.GetFormattedNumber((int)Mathf.FloorToInt(_power)));
-        statusInfo.Add("AttackPower", Locale.GetFormattedNumber((int)Mathf.FloorToInt(_status.AttackPower)));
-        statusInfo.Add("Armor", Locale.GetFormattedNumber((int)Mathf.FloorToInt(_status.Armor)));
+        statusInfo.Add("Power", Locale.Locale.GetFormattedNumber((int)Mathf.FloorToInt(_power)));
+        statusInfo.Add("AttackPower", Locale.Locale.GetFormattedNumber((int)Mathf.FloorToInt(_status.AttackPower)));
+        statusInfo.Add("Armor", Locale.Locale.GetFormattedNumber((int)Mathf.FloorToInt(_status.Armor)));
         // Shown HP includes the bonus rate, e.g. 1000 x 1.2 = 1200.
-        statusInfo.Add("HealthPoint", Locale.GetFormattedNumber((int)Mathf.FloorToInt(_status.HealthPoint * _status.BonusHealthPointRate)));
-        statusInfo.Add("Mana", Locale.GetFormattedNumber((int)Mathf.FloorToInt(_status.Mana)));
-        statusInfo.Add("CriticalChance", Locale.GetFormattedNumber((int)Mathf.FloorToInt(_status.CriticalChance)));
+        statusInfo.Add("HealthPoint", Locale.Locale.GetFormattedNumber((int)Mathf.FloorToInt(_status.HealthPoint * _status.BonusHealthPointRate)));
+        statusInfo.Add("Mana", Locale.Locale.GetFormattedNumber((int)Mathf.FloorToInt(_status.Mana)));
+        statusInfo.Add("CriticalChance", Locale.Locale.GetFormattedNumber((int)Mathf.FloorToInt(_status.CriticalChance)));
 
         builder.Length = 0;
         // At or above the cap the value turns red and gets a max suffix.
         if (_status.AttackDamage >= Constants.STATUS_ATTACKDAMAGE_MAX)
         {
             builder.Append("[FF0000]");
-            builder.Append(Locale.GetFormattedNumber((double)(_status.AttackDamage * 100), "N"));
+            builder.Append(Locale.Locale.GetFormattedNumber((double)(_status.AttackDamage * 100), "N"));
             builder.Append("%");
             builder.Append("(");
-            builder.Append(Locale.Localize("UI.Guild.ExpMax"));
+            builder.Append(Locale.Locale.Localize("UI.Guild.ExpMax"));
             builder.Append(")");
         }
         else
         {
-            builder.Append(Locale.GetFormattedNumber((double)(_status.AttackDamage * 100), "N"));
+            builder.Append(Locale.Locale.GetFormattedNumber((double)(_status.AttackDamage * 100), "N"));
             builder.Append("%");
         }
         statusInfo.Add("AttackDamage", builder.ToString());
@@ -171,36 +171,36 @@ public class CharacterStatusInfo : MonoBehaviour, IBackKeyResponse
         if(_status.ReceivingDamageReduction >= Constants.STATUS_DAMAGEREDUCTION_MAX)
         {
             builder.Append("[FF0000]");
-            builder.Append(Locale.GetFormattedNumber((double)(_status.ReceivingDamageReduction * 100), "N"));
+            builder.Append(Locale.Locale.GetFormattedNumber((double)(_status.ReceivingDamageReduction * 100), "N"));
             builder.Append("%");
             builder.Append("(");
-            builder.Append(Locale.Localize("UI.Guild.ExpMax"));
+            builder.Append(Locale.Locale.Localize("UI.Guild.ExpMax"));
             builder.Append(")");
         }
         else
         {
-            builder.Append(Locale.GetFormattedNumber((double)(_status.ReceivingDamageReduction * 100), "N"));
+            builder.Append(Locale.Locale.GetFormattedNumber((double)(_status.ReceivingDamageReduction * 100), "N"));
             builder.Append("%");
         }
         statusInfo.Add("ReceivingDamageReduction", builder.ToString());
 
         builder.Length = 0;
-        builder.Append(Locale.GetFormattedNumber((double)(_status.PTAttackPowerRate * 100), "N"));
+        builder.Append(Locale.Locale.GetFormattedNumber((double)(_status.PTAttackPowerRate * 100), "N"));
         builder.Append("%");
         statusInfo.Add("PTAttackPowerRate", builder.ToString());
 
         builder.Length = 0;
-        builder.Append(Locale.GetFormattedNumber((double)(_status.MTAttackPowerRate * 100), "N"));
+        builder.Append(Locale.Locale.GetFormattedNumber((double)(_status.MTAttackPowerRate * 100), "N"));
         builder.Append("%");
         statusInfo.Add("MTAttackPowerRate", builder.ToString());
 
         builder.Length = 0;
-        builder.Append(Locale.GetFormattedNumber((double)(_status.PTDamageReductionRate * 100), "N"));
+        builder.Append(Locale.Locale.GetFormattedNumber((double)(_status.PTDamageReductionRate * 100), "N"));
         builder.Append("%");
         statusInfo.Add("PTDamageReductionRate", builder.ToString());
 
         builder.Length = 0;
-        builder.Append(Locale.GetFormattedNumber((double)(_status.MTDamageReductionRate * 100), "N"));
+        builder.Append(Locale.Locale.GetFormattedNumber((double)(_status.MTDamageReductionRate * 100), "N"));
         builder.Append("%");
         statusInfo.Add("MTDamageReductionRate", builder.ToString());
 
@@ -219,7 +219,7 @@ public class CharacterStatusInfo : MonoBehaviour, IBackKeyResponse
             if (count < statusLabels.Count)
             {
                 builder.Length = 0;
-                builder.Append(Locale.Localize(statusTag + statusInfo.Key));
+                builder.Append(Locale.Locale.Localize(statusTag + statusInfo.Key));
                 builder.Append(" : ");
                 statusLabels[count].transform.parent.gameObject.GetComponent<UILabel>().text = builder.ToString();
                 statusLabels[count].GetComponent<UILabel>().text = statusInfo.Value;

@@ -112,7 +112,7 @@ public class ChattingChannelController : MonoBehaviour
 
 	public bool SetPage(PopupChattingWindow.TabMenuType selectedType)
 	{
-		if (selectedType == PopupChattingWindow.TabMenuType.ALL)
+		if (selectedType == PopupChattingWindow.TabMenuType.All)
 		{
 			gameObject.SetActive(true);
 			

@@ -132,7 +132,7 @@ public class ChattingComponent : MonoBehaviour
 
 		if (msgType == MatriXClient.KM_MessageType.Whisper)
 		{
-			if (chattingWindow == null || !chattingWindow.gameObject.activeSelf || chattingWindow.selectedType == PopupChattingWindow.TabMenuType.ALL)
+			if (chattingWindow == null || !chattingWindow.gameObject.activeSelf || chattingWindow.selectedType == PopupChattingWindow.TabMenuType.All)
 			{
 				messageTarget = from;
 			}

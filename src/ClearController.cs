@@ -119,7 +119,7 @@ public class ClearController : MonoBehaviour {
             // Converts the bonus factor to percent, e.g. a factor of 1.25 gives 25.
             bonusAmount = (PlayerManager.Instance.StageExpBonus(StageManager.Instance.CurrentStageID) - 1f) * 100f;
 
-            labelAddedExp.text = string.Format(Locale.Localize("UI.Hall.SubAddedExp"), bonusAmount.ToString("f2"));
+            labelAddedExp.text = string.Format(Locale.Locale.Localize("UI.Hall.SubAddedExp"), bonusAmount.ToString("f2"));
             addedExp.SetActive(true);
         }
 

@@ -11,7 +11,8 @@ public class DetailRankingController : MonoBehaviour
 	public enum TabMenuType {
 		LeagueRank,
 		TotalRank,
-		None
+		None,
+		MasterRank
     }
     public enum ButtonType {
 		Button_CharInfo,
@@ -388,7 +389,7 @@ public class DetailRankingController : MonoBehaviour
         {
             // The first weapon or normal part found supplies the character effect; later matches
             // are ignored.
-            if (equipment.equipPart == (int)StaticData.ItemData.Equip.PartType.WEAPON || equipment.equipPart == (int)StaticData.ItemData.Equip.PartType.NORMAL)
+            if (equipment.equipPart == (int)StaticData.ItemData.Equip.PartType.WEAPON || equipment.equipPart == (int)StaticData.ItemData.Equip.PartType.AVATAR_WEAPON)
             {
                 effect = SingletonMonoBehaviour<StaticData.StaticDataManager>.Instance.itemInfo[equipment.itemId].EquipInfo.EffectPath;
                 break;

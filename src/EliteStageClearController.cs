@@ -72,7 +72,7 @@ public class EliteStageClearController : MonoBehaviour
         {
             bonusAmount = (PlayerManager.Instance.StageExpBonus(StageManager.Instance.CurrentStageID) - 1f) * 100f;
 
-            labelAddedExp.text = string.Format(Locale.Localize("UI.Hall.SubAddedExp"), bonusAmount.ToString("f2"));
+            labelAddedExp.text = string.Format(Locale.Locale.Localize("UI.Hall.SubAddedExp"), bonusAmount.ToString("f2"));
             addedExp.SetActive(true);
         }
 

@@ -155,7 +155,7 @@ public class EnhanceChangeAbillityInfo : MonoBehaviour
         if (StaticData.StaticdataConstants.SCENE_ENHANCE == Application.loadedLevelName)
         {
             // 무기, 방어구 탭
-            if (UIEnhanceManager.Instance.selectedType != UIEnhanceManager.TabMenuType.Default)
+            if (UIEnhanceManager.Instance.selectedType != UIEnhanceManager.TabMenuType.Enhance)
                 return;
 
             this.dicEnhanceLevelInfo = InventoryManager.Instance.GetEnhanceInfoList(ItemData.InventoryTabType.EQUIPMENT_TAB, UIEnhanceManager.Instance.selectedItemData.UniqueId);

@@ -71,7 +71,7 @@ public class EnhanceSocketInfo : MonoBehaviour
         {
             // Equip1 items show what they absorbed from the first absorb entry; absorbInfo must
             // hold at least one entry here.
-            if (itemSlotInfo.itemData.InventoryTab == SlotData.InventoryTabIndex.Equip1)
+            if (itemSlotInfo.itemData.InventoryTab == StaticData.ItemData.InventoryTabType.EQUIPMENT_TAB)
             {
                 if (labelOpalDescription != null && labelOpalClass != null)
                 {

@@ -261,7 +261,7 @@ public class EquipItemTooltip : MonoBehaviour, IBackKeyResponse
 			{
 				// A gem in the matching socket part adds 120% of its stats, and any other gem adds
 				// 60%.
-				if (ItemData.CategoryTypeToSocketCarvingPart(gemInfo.itemData.EquipInfo.Category) == _data.gemSocketType)
+				if (ItemData.CategoryTypeToSocketCarvingPart(gemInfo.itemData.EquipInfo.Category) == (ItemData.SocketCarvingPart)_data.gemSocketType)
 				{
 					gemValue = (float)field.GetValue (gemInfo.TotalItemStatus) * 1.2f;
 				}

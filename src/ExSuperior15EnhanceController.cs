@@ -34,7 +34,7 @@ public class ExSuperior15EnhanceController : Superior15EnhanceController
         subMaterial.SetItemNull();
         builder.Length = 0;
         builder.Append(StaticFunctions.GetColorItemGrade(ItemData.ItemGrade.Superior));
-        builder.Append(Locale.Localize("UI.Pet.Superior"));
+        builder.Append(Locale.Locale.Localize("UI.Pet.Superior"));
         builder.Append("[-]");
         subMaterialLabel.text = builder.ToString();
     }
@@ -76,7 +76,7 @@ public class ExSuperior15EnhanceController : Superior15EnhanceController
 
             if (filteringList.Count == 0)
             {
-                parent.petListController.SetHelpPopup(string.Format(Locale.Localize("UI.Pet.ExSuperior.Enhance.Sub"), targetName.text));
+                parent.petListController.SetHelpPopup(string.Format(Locale.Locale.Localize("UI.Pet.ExSuperior.Enhance.Sub"), targetName.text));
             }
         }
         else
@@ -158,7 +158,7 @@ public class ExSuperior15EnhanceController : Superior15EnhanceController
                 data.itemData = StaticDataManager.Instance.itemInfo["DarkEssence"];
             }
 
-            essenceLabel.text = string.Format(Locale.Localize("UI.Pet.Essence.Dark"), requiredEssenceCount);
+            essenceLabel.text = string.Format(Locale.Locale.Localize("UI.Pet.Essence.Dark"), requiredEssenceCount);
         }
         else if(target.itemData.EssenceType == ItemData.ItemEssenceType.LightEssence)
         {
@@ -171,7 +171,7 @@ public class ExSuperior15EnhanceController : Superior15EnhanceController
                 data.itemData = StaticDataManager.Instance.itemInfo["LightEssence"];
             }
 
-            essenceLabel.text = string.Format(Locale.Localize("UI.Pet.Essence.Light"), requiredEssenceCount);
+            essenceLabel.text = string.Format(Locale.Locale.Localize("UI.Pet.Essence.Light"), requiredEssenceCount);
         }
 
         else if(target.itemData.EssenceType == ItemData.ItemEssenceType.NatureEssence)
@@ -185,7 +185,7 @@ public class ExSuperior15EnhanceController : Superior15EnhanceController
                 data.itemData = StaticDataManager.Instance.itemInfo["NatureEssence"];
             }
 
-            essenceLabel.text = string.Format(Locale.Localize("UI.Pet.Essence.Nature"), requiredEssenceCount);
+            essenceLabel.text = string.Format(Locale.Locale.Localize("UI.Pet.Essence.Nature"), requiredEssenceCount);
         }
 
         // The slot shows the essence icon only when the player has enough. Otherwise it is

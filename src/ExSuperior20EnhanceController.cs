@@ -27,7 +27,7 @@ public class ExSuperior20EnhanceController: ExSuperior15EnhanceController
         subMaterial2.SetItemNull();
         builder.Length = 0;
         builder.Append(StaticFunctions.GetColorItemGrade(ItemData.ItemGrade.Superior));
-        builder.Append(Locale.Localize("UI.Pet.Superior"));
+        builder.Append(Locale.Locale.Localize("UI.Pet.Superior"));
         builder.Append("[-]");
         subMaterial2Label.text = builder.ToString();
     }
@@ -79,7 +79,7 @@ public class ExSuperior20EnhanceController: ExSuperior15EnhanceController
 
                 if (filteringList.Count == 0)
                 {
-                    parent.petListController.SetHelpPopup(string.Format(Locale.Localize("UI.Pet.ExSuperior.Enhance.Sub2"), targetName.text));
+                    parent.petListController.SetHelpPopup(string.Format(Locale.Locale.Localize("UI.Pet.ExSuperior.Enhance.Sub2"), targetName.text));
                 }
             }
         }

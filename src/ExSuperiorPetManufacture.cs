@@ -88,31 +88,31 @@ public class ExSuperiorPetManufacture: PopupWindow
         builder.Append("+25");
         builder.Append("[-]");
         mainPetLabel.text = builder.ToString();
-        mainPetHelpLabel.text = string.Format(Locale.Localize("UI.Pet.ExSuperior.MainPet.Help"), builder.ToString());
+        mainPetHelpLabel.text = string.Format(Locale.Locale.Localize("UI.Pet.ExSuperior.MainPet.Help"), builder.ToString());
         materialPet.SetItemNull();
-        materialPetLabel.text = Locale.Localize("UI.Pet.ExSuperior.Enhanced25");
+        materialPetLabel.text = Locale.Locale.Localize("UI.Pet.ExSuperior.Enhanced25");
         // This stores whether the player has enough essence. UpdateEssence recomputes it after the
         // counts change.
         isEssenceEnough = essence.SetEssenceData(exSuperiorPet, exSuperiorPetInfo.requirdEssenceCount);
 
         if(exSuperiorPetInfo.requiredEssence == "DarkEssence")
         {
-            essenceLabel.text = string.Format(Locale.Localize("UI.Pet.Essence.Dark"), exSuperiorPetInfo.requirdEssenceCount);
+            essenceLabel.text = string.Format(Locale.Locale.Localize("UI.Pet.Essence.Dark"), exSuperiorPetInfo.requirdEssenceCount);
         }
         else if(exSuperiorPetInfo.requiredEssence == "LightEssence")
         {
-            essenceLabel.text = string.Format(Locale.Localize("UI.Pet.Essence.Light"), exSuperiorPetInfo.requirdEssenceCount);
+            essenceLabel.text = string.Format(Locale.Locale.Localize("UI.Pet.Essence.Light"), exSuperiorPetInfo.requirdEssenceCount);
         }
         else if(exSuperiorPetInfo.requiredEssence == "NatureEssence")
         {
-            essenceLabel.text = string.Format(Locale.Localize("UI.Pet.Essence.Nature"), exSuperiorPetInfo.requirdEssenceCount);
+            essenceLabel.text = string.Format(Locale.Locale.Localize("UI.Pet.Essence.Nature"), exSuperiorPetInfo.requirdEssenceCount);
         }
 
         expectedPet.SetItemSlotInfo(exSuperiorPet);
         builder.Length = 0;
         builder.Append(StaticFunctions.GetColorItemGrade(StaticData.ItemData.ItemGrade.ExSuperior));
         builder.Append("[");
-        builder.Append(Locale.Localize("UI.Pet.ExSuperior.Grade"));
+        builder.Append(Locale.Locale.Localize("UI.Pet.ExSuperior.Grade"));
         builder.Append("] ");
         builder.Append(exSuperiorPet.itemData.Name);
         builder.Append("[-]");
@@ -132,7 +132,7 @@ public class ExSuperiorPetManufacture: PopupWindow
                     var skill = skillData[itemSkill.skillId];
                     if (skill != null)
                     {
-                        builder.Append(Locale.Localize(skill.nameId));
+                        builder.Append(Locale.Locale.Localize(skill.nameId));
                         if(i<exSuperiorPet.itemData.ItemSkillList.Count-1)
                             builder.Append("\n");
                     }
@@ -141,9 +141,9 @@ public class ExSuperiorPetManufacture: PopupWindow
             skillLabel1.text = builder.ToString();
         }
         // The third skill line shows a hint until a material pet decides which skill it will be.
-        skillLabel3.text = Locale.Localize("UI.Pet.ExSuperior.Skill");
+        skillLabel3.text = Locale.Locale.Localize("UI.Pet.ExSuperior.Skill");
 
-        manufactureGoldLabel.text = Locale.GetFormattedNumber(exSuperiorPetInfo.requiredGold);
+        manufactureGoldLabel.text = Locale.Locale.GetFormattedNumber(exSuperiorPetInfo.requiredGold);
     }
 
     void setMainPetList()
@@ -212,19 +212,19 @@ public class ExSuperiorPetManufacture: PopupWindow
         builder.Append(mainPet.itemSlotInfo.itemData.Name);
         builder.Append(" + 25");
         builder.Append("[-]");
-        helpLabel.text = string.Format(Locale.Localize("UI.Pet.ExSuperior.Help.Main"), expectedPetNameLabel.text, builder.ToString());
+        helpLabel.text = string.Format(Locale.Locale.Localize("UI.Pet.ExSuperior.Help.Main"), expectedPetNameLabel.text, builder.ToString());
     }
 
     void setSubPetHelp()
     {
         helpPopup.SetActive(true);
-        helpLabel.text = Locale.Localize("UI.Pet.ExSuperior.Help.Sub");
+        helpLabel.text = Locale.Locale.Localize("UI.Pet.ExSuperior.Help.Sub");
     }
 
     void setInventoryLabel(int count)
     {
         builder.Length = 0;
-        builder.Append(Locale.Localize("UI.Inven.ItemCount"));
+        builder.Append(Locale.Locale.Localize("UI.Inven.ItemCount"));
         builder.Append(" : ");
         builder.Append(count);
         inventoryCountLabel.text = builder.ToString();
@@ -302,19 +302,19 @@ public class ExSuperiorPetManufacture: PopupWindow
             if (exSuperiorPetInfo.requiredEssence == "DarkEssence")
             {
                 SingletonMonoBehaviour<UIPetManager>.Instance.popupType = UIPetManager.PopupType.NotEnoughDarkEssence;
-                SingletonMonoBehaviour<UIPetManager>.Instance.UI_OnShowPopup(Popup.PopupSetType.OneButton, Locale.Localize("UI.Pet.Management.Enhance.NotEnough.DarkEssence"));
+                SingletonMonoBehaviour<UIPetManager>.Instance.UI_OnShowPopup(Popup.PopupSetType.OneButton, Locale.Locale.Localize("UI.Pet.Management.Enhance.NotEnough.DarkEssence"));
                 return;
             }
             else if (exSuperiorPetInfo.requiredEssence == "LightEssence")
             {
                 SingletonMonoBehaviour<UIPetManager>.Instance.popupType = UIPetManager.PopupType.NotEnoughLightEssence;
-                SingletonMonoBehaviour<UIPetManager>.Instance.UI_OnShowPopup(Popup.PopupSetType.OneButton, Locale.Localize("UI.Pet.Management.Enhance.NotEnough.LightEssence"));
+                SingletonMonoBehaviour<UIPetManager>.Instance.UI_OnShowPopup(Popup.PopupSetType.OneButton, Locale.Locale.Localize("UI.Pet.Management.Enhance.NotEnough.LightEssence"));
                 return;
             }
             else if (exSuperiorPetInfo.requiredEssence == "NatureEssence")
             {
                 SingletonMonoBehaviour<UIPetManager>.Instance.popupType = UIPetManager.PopupType.NotEnoughNatureEssence;
-                SingletonMonoBehaviour<UIPetManager>.Instance.UI_OnShowPopup(Popup.PopupSetType.OneButton, Locale.Localize("UI.Pet.Management.Enhance.NotEnough.NatureEssence"));
+                SingletonMonoBehaviour<UIPetManager>.Instance.UI_OnShowPopup(Popup.PopupSetType.OneButton, Locale.Locale.Localize("UI.Pet.Management.Enhance.NotEnough.NatureEssence"));
                 return;
             }
         }
@@ -332,9 +332,9 @@ public class ExSuperiorPetManufacture: PopupWindow
 
     public void UpdateEssence()
     {
-        darkEssenceLabel.text = Locale.GetFormattedNumber(InventoryManager.Instance.GetCharacterTicketCount("DarkEssence"));
-        lightEssenceLabel.text = Locale.GetFormattedNumber(InventoryManager.Instance.GetCharacterTicketCount("LightEssence"));
-        natureEssenceLabel.text = Locale.GetFormattedNumber(InventoryManager.Instance.GetCharacterTicketCount("NatureEssence"));
+        darkEssenceLabel.text = Locale.Locale.GetFormattedNumber(InventoryManager.Instance.GetCharacterTicketCount("DarkEssence"));
+        lightEssenceLabel.text = Locale.Locale.GetFormattedNumber(InventoryManager.Instance.GetCharacterTicketCount("LightEssence"));
+        natureEssenceLabel.text = Locale.Locale.GetFormattedNumber(InventoryManager.Instance.GetCharacterTicketCount("NatureEssence"));
         // This recomputes the flag that Manufacture reads, so it must be called after the essence
         // counts change.
         isEssenceEnough = essence.SetEssenceData(exSuperiorPet, exSuperiorPetInfo.requirdEssenceCount);

@@ -313,7 +313,7 @@ public class ExpeditionBattleMemberContents : MonoBehaviour {
 				skillName = GetNormalAttackStr();
 			} else {
 				bool isChangeAttack = false;
-				Skill skill = SingletonMonoBehaviour<StaticDataManager>.Instance.skill[classType.ToString()][skillName];
+				StaticData.Skill skill = SingletonMonoBehaviour<StaticDataManager>.Instance.skill[classType.ToString()][skillName];
 				SkillInfoPerLevel skillInfo = skill.skillInfoPerLevelList.Length > 0 ? skill.skillInfoPerLevelList[0] : null;
 				if (skillInfo != null) {
 					// A skill whose first level has no physical or magical attack value is also

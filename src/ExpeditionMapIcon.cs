@@ -48,7 +48,7 @@ public class ExpeditionMapIcon : MonoBehaviour {
 	void Update() {
 	}
 
-	public void OnSetData(Expedition.StageInfo _info) {
+	public void OnSetData(StaticData.Expedition.StageInfo _info) {
 		// The stage's reward image path must be a GambleBoxLevel name, otherwise Enum.Parse
 		// throws; the sprite number is the level value plus one.
 		rewardType = (GambleBox.GambleBoxLevel)Enum.Parse(typeof(GambleBox.GambleBoxLevel), _info.RewardImagePath);

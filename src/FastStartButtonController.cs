@@ -14,7 +14,7 @@ public class FastStartButtonController : MonoBehaviour
 	// Use this for initialization
 	void Start ()
     {
-        ToolTipLabel.text = Locale.Localize("UI.Result.Reward.FastStart.ToolTip2");
+        ToolTipLabel.text = Locale.Locale.Localize("UI.Result.Reward.FastStart.ToolTip2");
 	}
 
     public void OnOpenFastStartToolTip()

@@ -58,7 +58,7 @@ public class ForceSelectLabelController : MonoBehaviour {
 	{
 		while(i > 0)
 		{
-			label.text = string.Format(Locale.Localize("UI.Stage.ForceSelect"), "[ffff00]" + i + "[-]");
+			label.text = string.Format(Locale.Locale.Localize("UI.Stage.ForceSelect"), "[ffff00]" + i + "[-]");
 			// Records the remaining seconds so that a resume continues from this value.
 			time = i;
 			

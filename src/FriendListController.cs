@@ -66,7 +66,7 @@ public class FriendListController : MonoBehaviour
 		if (playerMeshController != null) {
 			playerMeshController.Clear ();
 		}
-		playerMeshController = new PlayerMeshController (ClassData);
+		playerMeshController = new PlayerMeshController (ClassData, true);
 		playerMeshController.LoadPlayerMesh (baseModel, info.weaponMesh);
 
 	}

@@ -48,7 +48,7 @@ public class FunctionallyListContents : MonoBehaviour
 	{
 		string imageName = string.Empty;
 
-		if(type == UIShopManager.ShopListType.Energy)
+		if(type == UIShopManager.ShopListType.STAMINA)
 		{
 			imageName = "icon_stamina";
 		}

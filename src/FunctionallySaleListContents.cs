@@ -216,7 +216,7 @@ public class FunctionallySaleListContents : MonoBehaviour
 
         // 상품 아이콘
         // 상품 타입에 따라 다르게 추가한다.
-        if (_type == UIShopManager.ShopListType.Stamina)
+        if (_type == UIShopManager.ShopListType.STAMINA)
         {
             spriteName = "icon_stamina";
         }

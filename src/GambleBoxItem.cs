@@ -1,6 +1,7 @@
 using UnityEngine;
 using Lobby.GambleBox.UIStruct;
 using StaticData;
+using GambleBox = Lobby.GambleBox.UIStruct.GambleBox;
 //Desc:     GambleBoxItem.cs 박스 하나하나 정보 파싱해주는 스크립트
 
 public class GambleBoxItem : MonoBehaviour
@@ -35,7 +36,7 @@ public class GambleBoxItem : MonoBehaviour
         {
             if (Id == "GoldenBox" || Id == "SilverBox")
             {
-                UIGambleManager.LevelType level = Id == "GoldenBox" ? UIGambleManager.LevelType.RareUp : UIGambleManager.LevelType.Normal; 
+                UIGambleManager.LevelType level = Id == "GoldenBox" ? UIGambleManager.LevelType.Golden : UIGambleManager.LevelType.Silver; 
                 // A negative remaining time means the free open is available now; zero or more
                 // means the timer is still running.
                 System.TimeSpan remainTime = manager.GetFreeBoxRemainTime(level);

@@ -20,6 +20,14 @@ public class GambleBoxOpenMotion : MonoBehaviour, IBackKeyResponse
 
 	public CustomTweenController tweenController;
 
+	private UIGambleManager manager;
+
+	public UIGambleManager Manager
+	{
+		get { return manager; }
+		set { manager = value; }
+	}
+
 	public void OnSetData(GambleBoxController.BoxId _boxId, GambleBoxController.QualityType _grade)
 	{
 		// The motion is drawn at the origin while playing and returned to y = -38 when it ends.
@@ -122,7 +130,11 @@ public class GambleBoxOpenMotion : MonoBehaviour, IBackKeyResponse
 		tweenController.isActivated = false;
 		// Completion goes to the gamble-box manager if it exists, otherwise to the manufacture
 		// manager; with neither, nothing is notified.
-		if (SingletonMonoBehaviour<UIGambleBoxManager>.IsInit)
+		if (manager != null)
+		{
+			manager.UI_OpenMotionEnd_RequestOpen();
+		}
+		else if (SingletonMonoBehaviour<UIGambleBoxManager>.IsInit)
 		{
 			SingletonMonoBehaviour<UIGambleBoxManager>.Instance.UI_OpenMotionEnd_RequestOpen();
 		}

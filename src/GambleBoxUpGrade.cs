@@ -29,6 +29,14 @@ public class GambleBoxUpGrade : MonoBehaviour
 	private int upgradeGold;
 	private int levelUpGold;
 
+	private UIGambleManager manager;
+
+	public UIGambleManager Manager
+	{
+		get { return manager; }
+		set { manager = value; }
+	}
+
 	private enum ButtonType
 	{
 		Button_LevelUp,
@@ -103,6 +111,21 @@ public class GambleBoxUpGrade : MonoBehaviour
 		OnSetDataItem ();
 	}
 
+	/// <summary>
+	/// The socket box tab has no box level: the panel shows no level and both buttons are off.
+	/// </summary>
+	public void OnSetDataSocket()
+	{
+		labelTitle.text = Locale.Locale.Localize ("UI.GambleBox.SocketBox");
+		labelDesc.text = string.Empty;
+		labelUpgrade.text = "0";
+		labelLevelup.text = "0";
+		labelLevel.text = string.Empty;
+		button_upgrade.isEnabled = false;
+		button_levelup.isEnabled = false;
+		gaugeExp.value = 0;
+	}
+
 	public void OnSetEndData()
 	{
 		labelTitle.text = title;
@@ -129,7 +152,7 @@ public class GambleBoxUpGrade : MonoBehaviour
 				levelupPrefab = Resources.Load("UI/SmallLevelup") as GameObject;
 			}
 			GameObject objEffect = Instantiate(levelupPrefab) as GameObject;
-			objEffect.GetComponent<SmallLevelupDirect>().StartDirect(labelLevel.transform);
+			objEffect.GetComponent<SmallLevelupDirect>().StartDirect(labelLevel.transform, 0f, 0f, 100, null);
 			if(!objEffect.GetComponent<UISoundController>())
 			{
 				objEffect.AddComponent<UISoundController>();
@@ -222,7 +245,11 @@ public class GambleBoxUpGrade : MonoBehaviour
 			switch ((ButtonType)Enum.Parse (typeof(ButtonType), _go.name)) 
 			{
 			case ButtonType.Button_LevelUp:
-				if(SingletonMonoBehaviour<UIGambleBoxManager>.IsInit)
+				if(manager != null)
+				{
+					manager.UI_RequestLevelUp();
+				}
+				else if(SingletonMonoBehaviour<UIGambleBoxManager>.IsInit)
 				{
 					SingletonMonoBehaviour<UIGambleBoxManager>.Instance.UI_RequestLevelUp();
 				}
@@ -232,7 +259,11 @@ public class GambleBoxUpGrade : MonoBehaviour
 				}
 				break;
 			case ButtonType.Button_Upgrade:
-				if(SingletonMonoBehaviour<UIGambleBoxManager>.IsInit)
+				if(manager != null)
+				{
+					manager.UI_RequestExpUp();
+				}
+				else if(SingletonMonoBehaviour<UIGambleBoxManager>.IsInit)
 				{
 					SingletonMonoBehaviour<UIGambleBoxManager>.Instance.UI_RequestExpUp();
 				}

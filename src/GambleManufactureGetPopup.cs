@@ -25,6 +25,20 @@ public class GambleManufactureGetPopup : PopupWindow, IBackKeyResponse
 	public GameObject OpenMotion;
 	public GameObject ManufactureIconEffect;
 
+	private UIGambleManager manager;
+
+	public UIGambleManager Manager
+	{
+		get { return manager; }
+		set { manager = value; }
+	}
+
+	// 결과를 보여 주기 전에 아이템 칸을 처음 자리로 돌린다.
+	public void Init()
+	{
+		OnResetGetItems();
+	}
+
 	/// <summary>
 	/// Layouts keyed by item count, as "x,y" local positions; one to five per row, two rows from
 	/// five items up.

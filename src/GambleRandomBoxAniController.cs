@@ -30,6 +30,14 @@ public class GambleRandomBoxAniController : PopupWindow, IBackKeyResponse
 
 	#region PUBLIC_FIELDS
 
+	private UIGambleManager manager;
+
+	public UIGambleManager Manager
+	{
+		get { return manager; }
+		set { manager = value; }
+	}
+
 	/// <summary>
 	/// Step order matters: GoNextStep increments the current value, so inserting a member shifts
 	/// every transition, including the jumps in OnClick and OnHide.
@@ -287,7 +295,11 @@ public class GambleRandomBoxAniController : PopupWindow, IBackKeyResponse
 
                 // Only the first manager that is initialised gets the request, in this fixed
                 // priority.
-                if ( SingletonMonoBehaviour<UIGambleBoxManager>.IsInit == true )
+                if ( manager != null )
+                {
+                    manager.UI_OpenMotionEnd_RequestOpen();
+                }
+                else if ( SingletonMonoBehaviour<UIGambleBoxManager>.IsInit == true )
                 {
                     SingletonMonoBehaviour<UIGambleBoxManager>.Instance.UI_OpenMotionEnd_RequestOpen();
                 }

@@ -118,7 +118,7 @@ public class GooglePlayManager : SingletonMonoBehaviour<GooglePlayManager>
         }
     }
 
-    public void showGooglePlayServiceBoard(int nType, string strID)
+    public void showGooglePlayServiceBoard(int nType, string strID = "")
     {
         using (AndroidJavaClass jc = new AndroidJavaClass("com.ralratia.kritikamobile.android.google.global.normal.GooglePlayServicePlugin"))
         {

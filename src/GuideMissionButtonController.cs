@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using LitJson;
 using StaticData;
+using GuideMissionCondition = StaticData.GuideMissionCondition;
 using Lobby.Inventory;
 using KritikaMobile.Network;
 using KritikaMobile.Network.Model;

@@ -43,5 +43,25 @@ public class GuildMember
     ACCEPT = 1,
     LEAVE = 2,
     BAN = 3,
+    UNKNOWN = 4,    // 가입 신청 중: 신청한 길드의 결과를 아직 모름
+  }
+
+  /// <summary>
+  /// grade 값 (GUILDMEMBER_GRADE_*).
+  /// </summary>
+  public enum GradeType
+  {
+    COMMON = GUILDMEMBER_GRADE_COMMON,
+    COMMANDER = GUILDMEMBER_GRADE_MANAGER,
+    MASTER = GUILDMEMBER_GRADE_MASTER,
+  }
+
+  /// <summary>
+  /// 부길드장(COMMANDER)의 권한 (authority): 0 전체 관리, 1 길드 타워만.
+  /// </summary>
+  public enum AuthorityType
+  {
+    ADMIN = 0,
+    GUILD_TOWER = 1,
   }
 }

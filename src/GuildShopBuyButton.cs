@@ -1,4 +1,5 @@
 using Lobby.Shop;
+using UIStruct = Lobby.Shop.UIStruct;
 using UnityEngine;
 
 public class GuildShopBuyButton : MonoBehaviour

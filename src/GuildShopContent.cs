@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Lobby.Shop;
+using UIStruct = Lobby.Shop.UIStruct;
 using UnityEngine;
 
 public class GuildShopContent : MonoBehaviour

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Lobby.Shop;
+using UIStruct = Lobby.Shop.UIStruct;
 using UnityEngine;
 
 public class GuildShopItemInfo : MonoBehaviour
@@ -57,7 +58,7 @@ public class GuildShopItemInfo : MonoBehaviour
 			}
 			// The label chosen depends on the slot group: equipment parts, avatar parts, then
 			// everything else.
-			if (slotData.itemData.EquipInfo.Part == StaticData.ItemData.Equip.PartType.ALL || 
+			if (slotData.itemData.EquipInfo.Part == StaticData.ItemData.Equip.PartType.WEAPON || 
 			    slotData.itemData.EquipInfo.Part == StaticData.ItemData.Equip.PartType.HEAD || 
 			    slotData.itemData.EquipInfo.Part == StaticData.ItemData.Equip.PartType.UPPER || 
 			    slotData.itemData.EquipInfo.Part == StaticData.ItemData.Equip.PartType.LOWER || 
@@ -89,7 +90,7 @@ public class GuildShopItemInfo : MonoBehaviour
 			// A 9999 cooldown on a bought item shows the no-repurchase text instead of a
 			// countdown.
 			text2 = ((content.shopData.CoolTimeHour != 9999 || content.notPurchased) ? string.Format(Locale.Locale.Localize("UI.Guild.Shop.TimeLeft"), arg, arg2, arg3) : Locale.Locale.Localize("UI.Guild.Shop.Purchase.DisableRepurchase"));
-			if (slotData.itemData.EquipInfo.Part == StaticData.ItemData.Equip.PartType.ALL || 
+			if (slotData.itemData.EquipInfo.Part == StaticData.ItemData.Equip.PartType.WEAPON || 
 			    slotData.itemData.EquipInfo.Part == StaticData.ItemData.Equip.PartType.HEAD || 
 			    slotData.itemData.EquipInfo.Part == StaticData.ItemData.Equip.PartType.UPPER || 
 			    slotData.itemData.EquipInfo.Part == StaticData.ItemData.Equip.PartType.LOWER || 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Lobby.Shop;
+using UIStruct = Lobby.Shop.UIStruct;
 using StaticData;
 using UnityEngine;
 using KritikaMobile.Network.Model;

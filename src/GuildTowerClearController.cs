@@ -64,13 +64,13 @@ public class GuildTowerClearController : MonoBehaviour
         builder.Remove(0, builder.Length);
         builder.Append(guildTower.Name.Localize());
         builder.Append(" ");
-        builder.Append(string.Format(Locale.Localize("UI.TowerTrial.Reward.ResultFloor"), StageManager.Instance.guildTowerFloor));
+        builder.Append(string.Format(Locale.Locale.Localize("UI.TowerTrial.Reward.ResultFloor"), StageManager.Instance.guildTowerFloor));
         labelTowerFloor.text = builder.ToString();
 
         labelBossName.text = _resultModel.BossName;
 
         if (_resultModel.RemainTime.TotalSeconds <= 0)
-            labelRemainTime.text = string.Format("{0}{1}", Locale.Localize("UI.MailContents.limitTime"), "00:00:00");
+            labelRemainTime.text = string.Format("{0}{1}", Locale.Locale.Localize("UI.MailContents.limitTime"), "00:00:00");
         else
         {
             builder.Length = 0;
@@ -80,11 +80,11 @@ public class GuildTowerClearController : MonoBehaviour
             builder.Append(_resultModel.RemainTime.Minutes.ToString("D2"));
             builder.Append(":");
             builder.Append(_resultModel.RemainTime.Seconds.ToString("D2"));
-            labelRemainTime.text = string.Format("{0}{1}", Locale.Localize("UI.MailContents.limitTime"), builder.ToString());
+            labelRemainTime.text = string.Format("{0}{1}", Locale.Locale.Localize("UI.MailContents.limitTime"), builder.ToString());
         }
 
-        labeBossDamage.text = Locale.GetFormattedNumber(_resultModel.BossDamage);
-        labeTotallDamage.text = Locale.GetFormattedNumber(_resultModel.TotalDamage);
+        labeBossDamage.text = Locale.Locale.GetFormattedNumber(_resultModel.BossDamage);
+        labeTotallDamage.text = Locale.Locale.GetFormattedNumber(_resultModel.TotalDamage);
 
         // Shows the remaining battles, so with a max of 5 and 2 battles used it reads "3 / 5".
         labelBattleCount.text = string.Format("{0} / {1}", (StaticData.Constants.GUILD_TOWER_COUNT_MAX - _resultModel.BattleCount).ToString(), StaticData.Constants.GUILD_TOWER_COUNT_MAX.ToString());

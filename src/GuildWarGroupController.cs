@@ -103,8 +103,8 @@ public class GuildWarGroupController : MonoBehaviour
         // The push button is shown only while the war status is 0, to the master, or to a
         // submaster whose authority is 0.
         buttonSendPush.gameObject.SetActive(global::GuildWarManager.Instance.guildWarInfo.warStatus == 0
-                && (global::PlayerManager.Instance.currentCharacterInfo.guildController.myGuildMember.grade == (int)global::GuildEnum.Grade.MASTER
-               || (global::PlayerManager.Instance.currentCharacterInfo.guildController.myGuildMember.grade == (int)global::GuildEnum.Grade.SUBMASTER
+                && (global::PlayerManager.Instance.currentCharacterInfo.guildController.myGuildMember.grade == (int)global::GuildMember.GradeType.MASTER
+               || (global::PlayerManager.Instance.currentCharacterInfo.guildController.myGuildMember.grade == (int)global::GuildMember.GradeType.COMMANDER
 		               && global::PlayerManager.Instance.currentCharacterInfo.guildController.myGuildMember.authority == 0)));
     }
 

@@ -48,7 +48,7 @@ public class GuildWarRewardController : MonoBehaviour
             SystemManager.Instance.AddSystemMessage(slotData);
 
         if (_isClear)
-            SystemManager.Instance.AddSystemMessage(string.Format(Locale.Localize("UI.GuildWar.Stage.Message.WinningPoint"), _resultModel.WinningPoint));
+            SystemManager.Instance.AddSystemMessage(string.Format(Locale.Locale.Localize("UI.GuildWar.Stage.Message.WinningPoint"), _resultModel.WinningPoint));
         SystemManager.Instance.ShowSystemMessageForNoneMonoBehaviour();
     }
 

@@ -95,17 +95,17 @@ public class HitActionController {
         }
         break;
       case StaticData.AttackEffectToShieldState.SuperArmorCrash:
-        if (defShieldType > StaticData.SetShieldState.ShieldType.SUPER_ARMOR) {
+        if (defShieldType > StaticData.SetShieldState.ShieldType.SUPERARMOR) {
           return true;
         }
         break;
       case StaticData.AttackEffectToShieldState.SsuperArmorCrash:
-        if (defShieldType > StaticData.SetShieldState.ShieldType.SSUPER_ARMOR) {
+        if (defShieldType > StaticData.SetShieldState.ShieldType.SSUPERARMOR) {
           return true;
         }
         break;
       case StaticData.AttackEffectToShieldState.SssuperAromrCrash:
-        if (defShieldType > StaticData.SetShieldState.ShieldType.SSSUPER_ARMOR) {
+        if (defShieldType > StaticData.SetShieldState.ShieldType.SSSUPERARMOR) {
           return true;
         }
         break;
@@ -127,7 +127,7 @@ public class HitActionController {
       }
     } else {
       CrashArmor(defObject);
-      if (defObject.ShieldState >= StaticData.SetShieldState.ShieldType.SUPER_ARMOR) {
+      if (defObject.ShieldState >= StaticData.SetShieldState.ShieldType.SUPERARMOR) {
         return;
       }
     }
@@ -342,7 +342,7 @@ public class HitActionController {
       return;
     }
 
-    if (shieldType >= StaticData.SetShieldState.ShieldType.SUPER_ARMOR) {
+    if (shieldType >= StaticData.SetShieldState.ShieldType.SUPERARMOR) {
       return;
     }
 

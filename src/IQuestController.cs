@@ -3,6 +3,7 @@ using Stage.Quest;
 using Stage.Quest.UIStruct;
 using StaticData;
 using UnityEngine;
+using LogUtil = FenberixLogger;
 
 /// <summary>
 /// Holds quests by id; a quest's state only moves forward, apart from COMPLETABLE to COMPLETED.

@@ -65,26 +65,26 @@ public class InGameChatController : MonoBehaviour
         ToggleExpansion(false);
     }
 
-    void OnMessage(MatriXClient.KM_MessageType msgType, string from, string message)
+    void OnMessage(MatriXClient.KM_MessageType msgType, string conference, string from, string message)
     {
         // Group messages marked as system messages are rebuilt into readable text and skip the
         // forbidden-word filter; tower messages and item messages use different parsers.
         if (msgType == MatriXClient.KM_MessageType.Group && Chatting.IsSystemMessage(message)) //system message
         {
             string _systemMessage;
-            if (Chatting.IsTowerMessage(message))
+            if (TowerMessage.IsTowerMessage(message))
             {
-                Chatting.TowerMessage data = new Chatting.TowerMessage(message);
+                TowerMessage data = new TowerMessage(message);
                 _systemMessage = data.GetChattingMessage(from);
             }
             else
             {
-                Chatting.ItemMessage data = new Chatting.ItemMessage(message);
+                ItemMessage data = new ItemMessage(message);
                 _systemMessage = data.GetChattingMessage(from);
             }
 
             if (chattingWindow != null)
-                chattingWindow.OnMessage(_systemMessage);
+                chattingWindow.chattingComponent.OnMessage(msgType, conference, from, message);
 
             // The preview is only stored here; Update writes it to the label on the main thread.
             if (messageLabel != null)
@@ -96,7 +96,7 @@ public class InGameChatController : MonoBehaviour
             message = Chatting.ProcessForbiddenWords(message);
 
             if (chattingWindow != null)
-                chattingWindow.OnMessage(msgType, from, message);
+                chattingWindow.chattingComponent.OnMessage(msgType, conference, from, message);
 
             if (messageLabel != null)
             {

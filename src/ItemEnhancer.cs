@@ -16,7 +16,7 @@ public class ItemEnhancer
     public static StaticData.ClassData.Status GetEnhancedStatus(StaticData.ItemData.Equip.PartType part, StaticData.ClassData.Status status, int enhanceLevel)
     {
         StaticData.ClassData.Status status2 = new StaticData.ClassData.Status();
-        float num;
+        StaticData.ClassData.Status num;
         if(part == StaticData.ItemData.Equip.PartType.SOCKET)
         {
             // A level at or past the table's end returns a freshly constructed Status rather than
@@ -45,20 +45,20 @@ public class ItemEnhancer
             }
             num = StaticDataManager.Instance.equipmentEnhanceTable.EnhanceValuePerLevel[enhanceLevel] + 1f;
         }
-        status2.Armor = status.Armor * num;
-        status2.AttackPower = status.AttackPower * num;
-        status2.HealthPoint = status.HealthPoint * num;
-        status2.Mana = status.Mana * num;
-        status2.CriticalChance = status.CriticalChance * num;
+        status2.Armor = status.Armor * num.Armor;
+        status2.AttackPower = status.AttackPower * num.AttackPower;
+        status2.HealthPoint = status.HealthPoint * num.HealthPoint;
+        status2.Mana = status.Mana * num.Mana;
+        status2.CriticalChance = status.CriticalChance * num.CriticalChance;
         // These two get the bonus added, not multiplied, rounded to 4 decimals: 0.05 with bonus
         // 0.1 gives 0.15. Zero values are left unset, so they get no bonus.
         if(status.AttackDamage != 0f)
         {
-            status2.AttackDamage = Mathf.Round((status.AttackDamage + num - 1f) * 10000f) / 10000f;
+            status2.AttackDamage = Mathf.Round((status.AttackDamage + num.AttackDamage - 1f) * 10000f) / 10000f;
         }
         if(status.ReceivingDamageReduction != 0f)
         {
-            status2.ReceivingDamageReduction = Mathf.Round((status.ReceivingDamageReduction + num - 1f) * 10000f) / 10000f;
+            status2.ReceivingDamageReduction = Mathf.Round((status.ReceivingDamageReduction + num.ReceivingDamageReduction - 1f) * 10000f) / 10000f;
         }
         return status2;
     }

@@ -171,7 +171,7 @@ public class ItemSlot : UIListController<SlotData>.IListItem
 		}
 		else if (Application.loadedLevelName == StaticData.StaticdataConstants.SCENE_SOCKET)
 		{
-			if (SingletonMonoBehaviour<UISocketManager>.Instance.currentTab == UISocketManager.Tab.SOCKET)
+			if (SingletonMonoBehaviour<UISocketManager>.Instance.currentTab == UISocketManager.TabMenuType.SOCKET)
 				SetEquip(itemSlotInfo.Part == StaticData.ItemData.Equip.PartType.SOCKET);
 			else
 				SetEquip(itemSlotInfo.Part == StaticData.ItemData.Equip.PartType.SOCKET_CARVING || (itemSlotInfo.Part >= 0 && itemSlotInfo.Part <= StaticData.ItemData.Equip.PartType.PET));
@@ -212,6 +212,30 @@ public class ItemSlot : UIListController<SlotData>.IListItem
 			SetGemcrafting(itemSlotInfo.reidentifyCount);
 		else
 			SetGemcrafting(0);
+	}
+
+	// ItemSlotController 의 페이지 메시지 (MessageConstants.UI_SET_…) 를 받는다. null 이면 빈 칸.
+	public void SetItemInfo(MessageData data)
+	{
+		object info = data.Get("itemInfo");
+		if (info is ItemData)
+		{
+			SlotData slot = new SlotData();
+			slot.itemData = (ItemData)info;
+			SetItemSlotInfo(slot);
+		}
+		else
+			SetItemSlotInfo(info as SlotData);
+	}
+
+	public void SetItemSlotData(MessageData data)
+	{
+		SetItemSlotInfo(data.Get("slotData") as SlotData);
+	}
+
+	public void SetItemInvenInfo(MessageData data)
+	{
+		SetItemSlotInfo(data.Get("itemInvenInfo") as SlotData);
 	}
 
 	public void ChangeLockState()

@@ -6,6 +6,7 @@ using Stage.Quest;
 using KritikaMobile.Network;
 using KritikaMobile.Network.Model;
 using LitJson;
+using LogUtil = FenberixLogger;
 
 /// <summary>
 /// Tracks one main quest at a time, keyed by currentQuestId in questContainer. Finishing it

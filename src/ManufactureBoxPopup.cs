@@ -20,6 +20,14 @@ public class ManufactureBoxPopup : PopupWindow {
     public List<ManufactureBoxItem> ArmorItemList = new List<ManufactureBoxItem>();
     public List<ManufactureBoxItem> AccessoryItemList = new List<ManufactureBoxItem>();
 
+    private UIGambleManager manager;
+
+    public UIGambleManager Manager
+    {
+        get { return manager; }
+        set { manager = value; }
+    }
+
     /// <summary>
     /// Show is called first so the item lists are active before they are filled; currentCnt is the
     /// material count held by the player for this grade.

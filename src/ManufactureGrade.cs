@@ -22,6 +22,9 @@ public class ManufactureGrade : MonoBehaviour {
     [HideInInspector]
     public int ingredientCount;
 
+    // 인스펙터에서 켜는, 아직 열리지 않은 등급 칸 (UIGambleManager 가 장신구 칸의 클릭을 무시한다)
+    public bool disable;
+
     private UISprite icon_img;
 
     private UISprite icon_box;

@@ -9,6 +9,9 @@ public static class MessageConstants
     public static readonly string UI_USE_ITEM = "OnUseItem";
     public static readonly string ON_TYPE_BUTTON = "OnClickTypeButton";
     public static readonly string ON_CLICK_ITEMSLOT = "OnClickItemSlot";
+    public static readonly string UI_SET_ITEMINFO = "SetItemInfo";
+    public static readonly string UI_SET_ITEMSLOTINFO = "SetItemSlotData";
+    public static readonly string UI_SET_ITEMINVENINFO = "SetItemInvenInfo";
 
     public static readonly string INIT = "Init";
     public static readonly string REINIT = "ReInit";

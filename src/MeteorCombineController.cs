@@ -175,7 +175,7 @@ public class MeteorCombineController : MonoBehaviour
     private void SelectCombineTarget(SlotData data)
     {
         // Legend grade and above cannot be used as a target.
-        if (data.itemData.Grade >= ItemGrade.Legend)
+        if (data.itemData.Grade >= ItemData.ItemGrade.Legendary)
         {
             Popup.ShowPopup(Popup.PopupSetType.OneButton, "Root Panel", 490, 300, Locale.Locale.Localize("UI.Meteor.Error.UnableToCombineLegendary"), 20);
             return;
@@ -193,13 +193,13 @@ public class MeteorCombineController : MonoBehaviour
 
     private void SelectEvolutionTarget(SlotData data)
     {
-        if (data.itemData.Grade >= ItemGrade.Legend)
+        if (data.itemData.Grade >= ItemData.ItemGrade.Legendary)
         {
             Popup.ShowPopup(Popup.PopupSetType.OneButton, "Root Panel", 490, 300, Locale.Locale.Localize("UI.Meteor.Error.UnableToCombineLegendary"), 20);
             return;
         }
         // Evolution-category meteors of Rare grade or higher cannot evolve again.
-        if (data.itemData.Grade >= ItemGrade.Rare && data.itemData.EquipInfo.Category == ItemData.Equip.CategoryType.METEOR_EVOLUTION)
+        if (data.itemData.Grade >= ItemData.ItemGrade.Rare && data.itemData.EquipInfo.Category == ItemData.Equip.CategoryType.METEOR_EVOLUTION)
         {
             Popup.ShowPopup(Popup.PopupSetType.OneButton, "Root Panel", 490, 300, Locale.Locale.Localize("UI.Meteor.Error.UnableToEvolveRareEvolution"), 20);
             return;

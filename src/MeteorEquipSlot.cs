@@ -8,7 +8,7 @@ using StaticData;
 /// One equip slot: shows the equipped meteor and, for non-negative indexes, the unlock condition
 /// taken from the static open list.
 /// </summary>
-public class MeteorEquipSlot : IListControllerListener<SlotData>
+public class MeteorEquipSlot : UIControl.IListControllerListener<SlotData>
 {
     public delegate void SelectedEventDelegate(SlotData obj);
     private SelectedEventDelegate _selectEventListener;

@@ -104,7 +104,7 @@ public class MeteorReidentifyController : MonoBehaviour
 
         // Find returns null when no section has this type, and reading Count then throws, so the
         // constants must contain a MeteorIdentify entry.
-        maoCoin = SingletonMonoBehaviour<StaticDataManager>.Instance.constants.maoCoin.maoCoinSectionList.Find(o => o.Type == MaoCoinType.MeteorIdentify).Count;
+        maoCoin = SingletonMonoBehaviour<StaticDataManager>.Instance.constants.maoCoin.maoCoinSectionList.Find(o => o.Type == ConstantsData.MaoCoinType.MeteorIdentify).Count;
 
         labelUseTicket.text = string.Empty + ticketValue;
         labelUseCash.text = string.Empty + cashValue;

@@ -45,7 +45,7 @@ public class MeteorSlotController : MonoBehaviour
         {
             case State.Manage:
                 popupMeteorInfo.gameObject.SetActive(true);
-                popupMeteorInfo.ShowMenu();
+                popupMeteorInfo.ShowMenu(true);
                 popupMeteorInfo.Set(obj);
                 popupMeteorInfo.EnableCollider(true);
 

@@ -20,6 +20,7 @@ public abstract class ObjectBase : MonoBehaviour
         PET
     }
 
+    [System.Xml.Serialization.XmlType("ObjectBaseStatusType")]
     public enum StatusType
     {
         NONE = -1,

@@ -244,7 +244,7 @@ public class PetAiScript : MonoBehaviour
     protected void Move(Vector3 direction)
     {
         // Flattened so the run never has a vertical component.
-        direction.SetY(0);
+        direction = direction.SetY(0);
         actionController.StartAction("Run", direction);
     }
 

@@ -41,7 +41,7 @@ public class PetBookController : MonoBehaviour, IPetPage {
 
             totalList.Add(item);
             }
-        petListController.SetList(totalList);
+        petListController.SetList(totalList, null);
             petInfoView.Init();
 
         // The info view gets the full pet list, not the counted clones built above.

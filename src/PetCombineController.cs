@@ -83,7 +83,7 @@ public class PetCombineController : MonoBehaviour, IPetPage {
                         {
                             selectMaterialController.gameObject.SetActive(false);
                             petListController.ChangeDisplay(4, 4);
-                            petListController.Reset();
+                            petListController.Reset(null);
                             SingletonMonoBehaviour<UIPetManager>.Instance.UI_PetEquiped();
 
                             SingletonMonoBehaviour<UIPetManager>.Instance.ChangeTab(UIPetManager.TabMenuType.Summons);
@@ -108,7 +108,7 @@ public class PetCombineController : MonoBehaviour, IPetPage {
                     Popup.ShowPopup(Popup.PopupSetType.TwoButton, "Root Panel", 600, 300, Locale.Locale.Localize("UI.Pet.CombineAll.Error.LegendaryTicketFull"), 120, string.Empty, Locale.Locale.Localize("UI.Common.Yes"), Locale.Locale.Localize("UI.Common.No"), delegate() {
                             selectMaterialController.gameObject.SetActive(false);
                             petListController.ChangeDisplay(4, 4);
-                            petListController.Reset();
+                            petListController.Reset(null);
                             SingletonMonoBehaviour<UIPetManager>.Instance.UI_PetEquiped();
 
                             SingletonMonoBehaviour<UIPetManager>.Instance.ChangeTab(UIPetManager.TabMenuType.Summons);
@@ -251,7 +251,7 @@ public class PetCombineController : MonoBehaviour, IPetPage {
         {
             selectMaterialController.gameObject.SetActive(false);
             petListController.ChangeDisplay(4, 4);
-            petListController.Reset();
+            petListController.Reset(null);
             SingletonMonoBehaviour<UIPetManager>.Instance.UI_PetEquiped();
             normalEnhanceController.Canceled();
         }
@@ -385,7 +385,7 @@ public class PetCombineController : MonoBehaviour, IPetPage {
         labelItemCount.text = builder.ToString();
 
         petListController.SetList(petList, StaticFunctions.PetSortFunction);
-        petListController.Reset();
+        petListController.Reset(null);
         
         // The material filter is applied again after the refresh, so a new list still hides pets
         // that don't qualify while a target is open.

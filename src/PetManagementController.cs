@@ -148,7 +148,7 @@ public class PetManagementController : MonoBehaviour, IPetPage
                     var itemSkills = SingletonMonoBehaviour<StaticDataManager>.Instance.skill["Item"];
                     if (itemSkills != null && !itemSkills.empty)
                     {
-                        Skill skill = itemSkills[itemSkill.skillId];
+                        StaticData.Skill skill = itemSkills[itemSkill.skillId];
                         if (skill != null)
                         {
                             sb.Append(Locale.Locale.Localize((string)skill.nameId) + "\n");
@@ -245,7 +245,7 @@ public class PetManagementController : MonoBehaviour, IPetPage
 
                     GameObject go = GameObject.Instantiate(levelupPrefab) as GameObject;
                     SmallLevelupDirect direct = go.GetComponent<SmallLevelupDirect>();
-                    direct.StartDirect(this.transform.parent, -480f, -240f, 100);
+                    direct.StartDirect(this.transform.parent, -480f, -240f, 100, null);
                 }
                 
                 
@@ -304,7 +304,7 @@ public class PetManagementController : MonoBehaviour, IPetPage
                         
                         GameObject go = GameObject.Instantiate(levelupPrefab) as GameObject;
                         SmallLevelupDirect direct = go.GetComponent<SmallLevelupDirect>();
-                        direct.StartDirect(this.transform.parent, -480f, -240f, 100);
+                        direct.StartDirect(this.transform.parent, -480f, -240f, 100, null);
                     }
                 }
             }
@@ -441,7 +441,7 @@ public class PetManagementController : MonoBehaviour, IPetPage
                 {
                     currentTrainingType = TrainingType.Gold;
                     popupPetmanagement.Init(ButtonType.Button_TrainingByGold,
-                        SingletonMonoBehaviour<UIPetManager>.Instance.selectedPet);
+                        SingletonMonoBehaviour<UIPetManager>.Instance.selectedPet, null);
                     popupPetmanagement.Show();
                 }
                 break;

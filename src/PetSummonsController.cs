@@ -92,12 +92,12 @@ public class PetSummonsController : MonoBehaviour, IPetPage
         foreach (SlotData pet in petList)
         {
             if (pet.itemData.Grade >= Chatting.MessageFilterLevel.GainItemGrade ||
-                summonBoxId == "PetSummonBox_Middle" && pet.itemData.Grade >= 3) // 에픽이상 고등급소환서만 3등급팻 대화그룹!
+                summonBoxId == "PetSummonBox_Middle" && (int)pet.itemData.Grade >= 3) // 에픽이상 고등급소환서만 3등급팻 대화그룹!
             {
                 builder.Length = 0;
                 builder.Append("PetSummons_");
                 builder.Append(summonsType);
-                ItemMessage chatMsg = new ItemMessage(pet.itemData, (Chatting.EventFrom)System.Enum.Parse(typeof(Chatting.EventFrom), builder.ToString()));
+                ItemMessage chatMsg = new ItemMessage(pet.itemData, (Chatting.EventFrom)System.Enum.Parse(typeof(Chatting.EventFrom), builder.ToString()), pet.enhanceLevel);
                 SingletonMonoBehaviour<MatriXClient>.Instance.SendRoomMessage(chatMsg.GetSendMessage());
             }
         }

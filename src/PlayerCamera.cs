@@ -90,9 +90,9 @@ public class PlayerCamera : MonoBehaviour{
 		BattleHeight = Height;
 		BattleDistance = Distance;
 
-		if(SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.STAGE || SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.TOWER_TRIAL)
+		if(SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.NORMAL || SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.TOWER_TRIAL)
 		{
-			if (SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.STAGE)
+			if (SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.NORMAL)
 			{
 				var stageController = SingletonMonoBehaviour<StageManager>.Instance.CurrentStage as StageController;
 				if (stageController.IsEliteStage)
@@ -195,7 +195,7 @@ public class PlayerCamera : MonoBehaviour{
 			zoomHeight.Start(Height, MoveHeight, time);
 
 			// 곤지로 시작하는 것으로 확실해 질 때만 처리하자
-			if(SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.STAGE)
+			if(SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.NORMAL)
 			{
 				currentState = State.MOVE;
 			}
@@ -490,7 +490,7 @@ public class PlayerCamera : MonoBehaviour{
 			{
 				lastActionId = string.Empty;
 				
-				if(SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.STAGE)
+				if(SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.NORMAL)
 				{
 					var stage = SingletonMonoBehaviour<StageManager>.Instance.CurrentStage as StageController;
 					if(stage.IsEliteStage)

@@ -1,3 +1,4 @@
+using System;
 using KritikaMobile.Network.Model;
 using SecureTypeForUnity;
 using StaticData;
@@ -5,6 +6,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using UnityEngine;
 using Utils;
+using SkillType = StaticData.SkillBase.SkillType;
 
 public class PlayerController : SecureObjectBase, IActionChanged {
     private class MaterialColor {

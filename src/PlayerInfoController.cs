@@ -210,7 +210,7 @@ public class PlayerInfoController : SingletonMonoBehaviour<PlayerInfoController>
         {
             // Shows experience still needed, e.g. 1000 - 450 = 550. In the capped, no-master case
             // nextMaxExp is still the negative table entry, so this value is negative.
-            labelExp.text = "EXP " + Locale.GetFormattedNumber((long)(nextMaxExp - exp));
+            labelExp.text = "EXP " + Locale.Locale.GetFormattedNumber((long)(nextMaxExp - exp));
         }
 
         if(labelExp2 != null)
@@ -248,7 +248,7 @@ public class PlayerInfoController : SingletonMonoBehaviour<PlayerInfoController>
             {
                 updatePowerDirectingFlag = false;
                 string tmp = labelPower.text;
-                labelPower.text = string.Format(Locale.Localize("UI.Status.PowerValue"), Locale.GetFormattedNumber(SingletonMonoBehaviour< PlayerManager >.Instance.GetPower()));
+                labelPower.text = string.Format(Locale.Locale.Localize("UI.Status.PowerValue"), Locale.Locale.GetFormattedNumber(SingletonMonoBehaviour< PlayerManager >.Instance.GetPower()));
                 {
                     // A change popup needs three things: the text really changed, a baseline
                     // exists, and the stored power differs. The first refresh after load therefore
@@ -264,10 +264,10 @@ public class PlayerInfoController : SingletonMonoBehaviour<PlayerInfoController>
                         
                         //#각성
                         if (prevPower < (int)SingletonMonoBehaviour< PlayerManager >.Instance.currentCharacterInfo.power)
-                            SingletonMonoBehaviour< PlayerManager >.Instance.UpdateAwakeningMissionList(AwakenMission.Condition.ConditionType.AchievePower, (int)SingletonMonoBehaviour< PlayerManager >.Instance.currentCharacterInfo.power);
+                            SingletonMonoBehaviour< PlayerManager >.Instance.UpdateAwakeningMissionList(StaticData.AwakenMission.Condition.ConditionType.AchievePower, (int)SingletonMonoBehaviour< PlayerManager >.Instance.currentCharacterInfo.power);
                         // This runs on every power change, gain or loss, unlike the AchievePower
                         // update just above, which only runs on gains.
-                        SingletonMonoBehaviour< PlayerManager >.Instance.UpdateAwakeningMissionList(AwakenMission.Condition.ConditionType.AchieveStatus, 1);
+                        SingletonMonoBehaviour< PlayerManager >.Instance.UpdateAwakeningMissionList(StaticData.AwakenMission.Condition.ConditionType.AchieveStatus, 1);
         
                         SingletonMonoBehaviour< StaticDataManager >.Instance.StartCoroutine( SingletonMonoBehaviour< SystemManager >.Instance.ShowSystemMessage() );
                         
@@ -277,7 +277,7 @@ public class PlayerInfoController : SingletonMonoBehaviour<PlayerInfoController>
                         // power goes from below its Max to a new value, so a gain that crosses Max
                         // does not fire twice later.
                         if (missionModel != null && !missionModel.isDone 
-                            && missionModel.guideMission.CompleteCondition[0] is GuideMissionCondition.CharacterPower 
+                            && missionModel.guideMission.CompleteCondition[0] is StaticData.GuideMissionCondition.CharacterPower 
                             && prevPower < missionModel.guideMission.CompleteCondition[0].Max)
                         {
                             SingletonMonoBehaviour< SystemManager >.Instance.AddSystemMessage(missionModel.guideMission.CompleteCondition[0].LocalizePrefix((int)SingletonMonoBehaviour< PlayerManager >.Instance.currentCharacterInfo.power));
@@ -350,7 +350,7 @@ public class PlayerInfoController : SingletonMonoBehaviour<PlayerInfoController>
         // progress.
         if (SingletonMonoBehaviour<UITeamArenaStart>.IsInit == true)
         {
-            if (SingletonMonoBehaviour<UITeamArenaStart>.Instance.currentState != UITeamArenaStart.WebRequestState.None)
+            if (SingletonMonoBehaviour<UITeamArenaStart>.Instance.currentState != UITeamArenaStart.TeamArenaState.NONE)
             {
                 return;
             }

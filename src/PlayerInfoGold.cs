@@ -38,7 +38,7 @@ public class PlayerInfoGold : MonoBehaviour, PlayerInfoController.IPlayerInfo
         {
             // A value of int.MaxValue marks capped gold and is tinted red. The buff bonus is added
             // after that check, so a capped total plus a bonus overflows int.
-            labelGold.text = ( SingletonMonoBehaviour< PlayerManager >.Instance.gold == int.MaxValue ? "[FF0000]" : string.Empty) + Locale.GetFormattedNumber(SingletonMonoBehaviour< PlayerManager >.Instance.gold + plusGold);
+            labelGold.text = ( SingletonMonoBehaviour< PlayerManager >.Instance.gold == int.MaxValue ? "[FF0000]" : string.Empty) + Locale.Locale.GetFormattedNumber(SingletonMonoBehaviour< PlayerManager >.Instance.gold + plusGold);
         }
     }
 
@@ -50,7 +50,7 @@ public class PlayerInfoGold : MonoBehaviour, PlayerInfoController.IPlayerInfo
             stageBuffListController.ChangeGold = 0;
         }
 
-        labelGold.text = ( SingletonMonoBehaviour< PlayerManager >.Instance.gold == int.MaxValue ? "[FF0000]" : string.Empty ) + Locale.GetFormattedNumber(SingletonMonoBehaviour< PlayerManager >.Instance.gold);
+        labelGold.text = ( SingletonMonoBehaviour< PlayerManager >.Instance.gold == int.MaxValue ? "[FF0000]" : string.Empty ) + Locale.Locale.GetFormattedNumber(SingletonMonoBehaviour< PlayerManager >.Instance.gold);
     }
 
     void OnClickButtonEvent(GameObject _go)

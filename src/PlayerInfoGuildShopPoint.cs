@@ -16,7 +16,7 @@ public class PlayerInfoGuildShopPoint : MonoBehaviour, PlayerInfoController.IPla
     {
         if (SingletonMonoBehaviour< PlayerManager >.Instance.currentCharacterInfo.guildController.myGuildMember != null)
         {
-            label.text = Locale.GetFormattedNumber(SingletonMonoBehaviour< PlayerManager >.Instance.currentCharacterInfo.guildController.myGuildMember.guildStorePoint);
+            label.text = Locale.Locale.GetFormattedNumber(SingletonMonoBehaviour< PlayerManager >.Instance.currentCharacterInfo.guildController.myGuildMember.guildStorePoint);
         }
     }
 }

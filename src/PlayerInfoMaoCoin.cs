@@ -17,7 +17,7 @@ public class PlayerInfoMaoCoin : MonoBehaviour, PlayerInfoController.IPlayerInfo
         if (labelMaoCoin != null)
         {
             int ticket = SingletonMonoBehaviour<InventoryManager>.Instance.GetAccountTicketCount(StaticData.StaticdataConstants.MAO_COIN);
-            labelMaoCoin.text = (ticket == int.MaxValue ? "[FF0000]" : string.Empty) + Locale.GetFormattedNumber(ticket);
+            labelMaoCoin.text = (ticket == int.MaxValue ? "[FF0000]" : string.Empty) + Locale.Locale.GetFormattedNumber(ticket);
         }
     }
 
@@ -29,7 +29,7 @@ public class PlayerInfoMaoCoin : MonoBehaviour, PlayerInfoController.IPlayerInfo
         if (labelMaoCoin != null)
         {
             int ticket = SingletonMonoBehaviour<InventoryManager>.Instance.GetAccountTicketCount(StaticData.StaticdataConstants.MAO_COIN);
-            labelMaoCoin.text = (ticket == int.MaxValue ? "[FF0000]" : string.Empty) + Locale.GetFormattedNumber(ticket);
+            labelMaoCoin.text = (ticket == int.MaxValue ? "[FF0000]" : string.Empty) + Locale.Locale.GetFormattedNumber(ticket);
         }
     }
 

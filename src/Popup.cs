@@ -33,6 +33,12 @@ public class Popup : MonoBehaviour, IBackKeyResponse
 		TwoButtonReversed,
 	}
 
+	// 버튼 구성 (팝업 depth 자리에 정수로도 넘긴다)
+	public enum PopupButtonType
+	{
+		OK,
+	}
+
 	public delegate void CallbackFunc();
 
 	public GameObject	sendMessageTarget;
@@ -284,7 +290,7 @@ public class Popup : MonoBehaviour, IBackKeyResponse
 		}
 	}
 
-	public static void ShowPopup( PopupSetType type, string parent, int sizeX, int sizeY, string message, int depth )
+	public static void ShowPopup( PopupSetType type, string parent, int sizeX, int sizeY, string message, int depth = 20 )
 	{
 		ShowPopup(type, parent, sizeX, sizeY, message, depth, string.Empty);
 	}

@@ -2,6 +2,7 @@ using KritikaMobile.Network;
 using KritikaMobile.Network.Model;
 using Locale;
 using StaticData;
+using GuideMissionCondition = StaticData.GuideMissionCondition;
 using System;
 using System.Collections;
 using System.Collections.Generic;

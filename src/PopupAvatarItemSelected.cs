@@ -74,7 +74,7 @@ public class PopupAvatarItemSelected : PopupWindow
                 // The state flips right after the request is sent, not on a reply, and is copied
                 // to the shop's selected avatar list so both agree.
                 IsWore = !IsWore;
-                SingletonMonoBehaviour<UIShopManager>.Instance.selectedAvaterList.IsWore = IsWore;
+                SingletonMonoBehaviour<UIShopManager>.Instance.selectedAvatarList.IsWore = IsWore;
                 break;
             case PopupAvatarItemSelected.ButtonType.Button_Buying:
                 SingletonMonoBehaviour<UIShopManager>.Instance.OnBuyProduct(info);                

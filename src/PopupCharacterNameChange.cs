@@ -11,6 +11,7 @@ using LitJson;
 
 using Lobby.Shop;
 using Lobby.Shop.UIStruct;
+using Product = Lobby.Shop.UIStruct.Product;
 
 using UnityEngine;
 

@@ -308,7 +308,7 @@ public class PopupCombineResult : PopupWindow, IBackKeyResponse {
 
 		//-- Mao Coin埋込180926 --//
 		if(resultItem.itemData.Grade == StaticData.ItemData.ItemGrade.Superior && remainReCombineCount > 0) {
-			if(UICombineManager.Instance.selectedType == UICombineManager.TabMenuType.RE_COMBINE || 
+			if(UICombineManager.Instance.selectedType == UICombineManager.TabMenuType.UPGRADE || 
 				(UICombineManager.Instance.selectedType == UICombineManager.TabMenuType.CHANGE_PART && UICombineManager.Instance.isSuperiorRandom)) {
 
 				labelMaoCoinInfo.text	= InventoryManager.Instance.GetAccountTicketCount(StaticData.StaticdataConstants.MAO_COIN).ToString();

@@ -831,7 +831,7 @@ public class PopupCombineSelectGrade : PopupWindow
 						// again on the new list just after this.
 						SingletonMonoBehaviour<UICombineManager>.Instance.GetExSuperiorMaterials(_item.itemData.EquipInfo.Part);
 						
-						if(_item.itemData.EquipInfo.Part == ItemData.Equip.PartType.BODY || _item.itemData.EquipInfo.Part == ItemData.Equip.PartType.EAR || _item.itemData.EquipInfo.Part == ItemData.Equip.PartType.FINGER || _item.itemData.EquipInfo.Part == ItemData.Equip.PartType.NECK)
+						if(_item.itemData.EquipInfo.Part == ItemData.Equip.PartType.WEAPON || _item.itemData.EquipInfo.Part == ItemData.Equip.PartType.EAR || _item.itemData.EquipInfo.Part == ItemData.Equip.PartType.FINGER || _item.itemData.EquipInfo.Part == ItemData.Equip.PartType.NECK)
 						{
 							maxSlotNum = 4;
 						}

@@ -2,6 +2,7 @@ using KritikaMobile.Network.Model;
 using Lobby.Inventory;
 using StaticData;
 using System;
+using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 

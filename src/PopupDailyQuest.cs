@@ -245,7 +245,7 @@ public class PopupDailyQuest : PopupWindow
         }
     }
 
-	public void OnSetData(List<QuestInfo> list)
+	public void OnSetData(List<Stage.Quest.UIStruct.QuestInfo> list)
     {
 		// Quest data that arrives while the guide tab is shown is ignored, so the daily list is
 		// refilled when that tab is selected again.

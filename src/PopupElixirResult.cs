@@ -18,6 +18,6 @@ public class PopupElixirResult : Popup
 		resultStamina.text = result.ToString();
 		int maxItemCount = SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo[StaticData.Constants.ITEM_STAMINA_ELIXIR_STRING].MaxPossessionLimit;
 		int currentItemCount = SingletonMonoBehaviour<InventoryManager>.Instance.GetCharacterKeyOrTicketCount(StaticData.Constants.ITEM_STAMINA_ELIXIR_STRING);
-		labelMessage.text = string.Format(Locale.Localize("UI.Common.Stamina_Elixir.Result"),currentItemCount,maxItemCount);
+		labelMessage.text = string.Format(Locale.Locale.Localize("UI.Common.Stamina_Elixir.Result"),currentItemCount,maxItemCount);
 	}			
 }

@@ -516,7 +516,7 @@ public class PopupEnhanceResult : PopupWindow, IBackKeyResponse
 						int index = 0;
 						foreach(ItemData.ItemSkill itemSkill in selectedItemData.itemData.ItemSkillList)
 						{
-							Skill skill = skillSet[itemSkill.skillId];
+							StaticData.Skill skill = skillSet[itemSkill.skillId];
 							if( skill != null )
 							{
 								builder.Length = 0;

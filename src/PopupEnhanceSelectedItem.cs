@@ -156,7 +156,7 @@ public class PopupEnhanceSelectedItem : PopupWindow
                     if (isWarningActive)
                     {
                         // Grades below EX and grades from EX up get different warning texts.
-                        if (value.itemData.Grade < ItemGrade.EX)
+                        if (value.itemData.Grade < ItemData.ItemGrade.Superior)
                         {
                             setWarningLabel(Locale.Locale.Localize("UI.Enhance.RevaluationTicketWarning"));
                         }
@@ -379,7 +379,7 @@ public class PopupEnhanceSelectedItem : PopupWindow
             // button; every other case uses the regular material list. Exactly one of the two
             // lists ends up active.
             if (SingletonMonoBehaviour<UIEnhanceManager>.Instance.PopupEnhanceSelectedItem.SelectedItemData != null &&
-                SingletonMonoBehaviour<UIEnhanceManager>.Instance.PopupEnhanceSelectedItem.SelectedItemData.itemData.Grade >= ItemGrade.EX &&
+                SingletonMonoBehaviour<UIEnhanceManager>.Instance.PopupEnhanceSelectedItem.SelectedItemData.itemData.Grade >= ItemData.ItemGrade.Superior &&
                 SingletonMonoBehaviour<UIEnhanceManager>.Instance.selectedType == UIEnhanceManager.TabMenuType.Revaluation)
             {
                 maoRevaluationMaterialList.gameObject.SetActive(true);
@@ -638,7 +638,7 @@ public class PopupEnhanceSelectedItem : PopupWindow
             return false;
         }
 
-        if(selectedItemData.itemData.Grade < ItemGrade.I)
+        if(selectedItemData.itemData.Grade < ItemData.ItemGrade.Legendary)
         {
             SingletonMonoBehaviour<UIEnhanceManager>.Instance.UI_OnShowPopup(Popup.PopupSetType.OneButton, "UI.Enhance.EnhanceSuccession.Error.IngredientItemGradeIsTooLow");
             return false;

@@ -105,7 +105,7 @@ public class PopupFunctionallyList : MonoBehaviour, IBackKeyResponse
 		// every level up to the current one.
 		VipData targetVipData = SingletonMonoBehaviour<StaticDataManager>.Instance.vipStaticData.VipDataList[(int)vipLevel];
 		
-		string vipLevelString = string.Format(Locale.Localize("UI.Event.VipLevel"), vipLevel.ToString());
+		string vipLevelString = string.Format(Locale.Locale.Localize("UI.Event.VipLevel"), vipLevel.ToString());
 		labelVipLevel.text = vipLevelString;
 		
 		// A negative RequiredExp marks the top level. The gauge is then filled from the
@@ -114,7 +114,7 @@ public class PopupFunctionallyList : MonoBehaviour, IBackKeyResponse
 		{
 			builder.Length = 0;
 			builder.Append("[fede05]");
-			builder.Append(Locale.Localize("UI.Event.VipLevelMax"));
+			builder.Append(Locale.Locale.Localize("UI.Event.VipLevelMax"));
 			builder.Append("[-]");
 			labelVipNextInfo.text = builder.ToString();
 			VipData data = SingletonMonoBehaviour<StaticDataManager>.Instance.vipStaticData.VipDataList[
@@ -125,7 +125,7 @@ public class PopupFunctionallyList : MonoBehaviour, IBackKeyResponse
 		{
 			// Remaining exp is the level's requirement minus current exp. For example, 1500
 			// required and 1200 held shows 300 to reach level vipLevel+1.
-			labelVipNextInfo.text = string.Format(Locale.Localize("UI.Event.VipNextInfo"), 
+			labelVipNextInfo.text = string.Format(Locale.Locale.Localize("UI.Event.VipNextInfo"), 
 					(targetVipData.RequiredExp - SingletonMonoBehaviour<AccountManager>.Instance.vipExp).ToString(), 
 					(vipLevel+1).ToString());
 			vipLevelGauge.OnSetGauege(SingletonMonoBehaviour<AccountManager>.Instance.vipExp, targetVipData.RequiredExp);
@@ -233,7 +233,7 @@ public class PopupFunctionallyList : MonoBehaviour, IBackKeyResponse
 				// Shows the current day of the monthly package. For example, with a maximum of 30
 				// days and 28 remaining, it shows day 3 of 30. When no days remain the label is
 				// blank.
-				string tmpDays = string.Format(Locale.Localize("UI.Event.MonthlyDays"), (StaticData.Constants.DAILY_KARAT_MAX_DAYS + 1 - remainKaratPackageDays) .ToString(), StaticData.Constants.DAILY_KARAT_MAX_DAYS.ToString());
+				string tmpDays = string.Format(Locale.Locale.Localize("UI.Event.MonthlyDays"), (StaticData.Constants.DAILY_KARAT_MAX_DAYS + 1 - remainKaratPackageDays) .ToString(), StaticData.Constants.DAILY_KARAT_MAX_DAYS.ToString());
 				labelMothlyPackage.text = remainKaratPackageDays < 1 ? string.Empty : tmpDays;
 			}
 			
@@ -316,7 +316,7 @@ public class PopupFunctionallyList : MonoBehaviour, IBackKeyResponse
 		
 		PopupFunctionallyList scr = GameObject.Find("PopupFunctionallyList").GetComponent<PopupFunctionallyList>();
 		
-		if( scr.shopType == UIShopManager.ShopListType.Stamina) {
+		if( scr.shopType == UIShopManager.ShopListType.STAMINA) {
 			foreach (Product p in productList )
 			{
 				if(p.ItemId == StaticData.Constants.ITEM_STAMINA_STRING || 
@@ -454,11 +454,11 @@ public class PopupFunctionallyList : MonoBehaviour, IBackKeyResponse
 		builder.Length = 0;
 		builder.Append("UI.Common.");
 		builder.Append(shopType);
-		labelTitle.text = string.Format(Locale.Localize("UI.Shop.BuyFuntion"), Locale.Localize(builder.ToString()));
+		labelTitle.text = string.Format(Locale.Locale.Localize("UI.Shop.BuyFuntion"), Locale.Locale.Localize(builder.ToString()));
 		
 		string spriteName = string.Empty;
 		
-		if(shopType == UIShopManager.ShopListType.Stamina)
+		if(shopType == UIShopManager.ShopListType.STAMINA)
 		{
 			spriteName = "icon_stamina";
 		}
@@ -513,7 +513,7 @@ public class PopupFunctionallyList : MonoBehaviour, IBackKeyResponse
 			{
 				// Only KARAT and MONTHLY_CARAT pids become rows. Index counts only these, so it
 				// can differ from the position in sortedList.
-				if(SingletonMonoBehaviour<StaticDataManager>.Instance.inAppPurchaseInfo.GetTypeOfPid(desc.pid) == StaticData.InAppPurchaseProduct.ProductType.KARAT ||
+				if(SingletonMonoBehaviour<StaticDataManager>.Instance.inAppPurchaseInfo.GetTypeOfPid(desc.pid) == StaticData.InAppPurchaseProduct.ProductType.CARAT ||
 					SingletonMonoBehaviour<StaticDataManager>.Instance.inAppPurchaseInfo.GetTypeOfPid(desc.pid) == StaticData.InAppPurchaseProduct.ProductType.MONTHLY_CARAT)
 				{
 					FunctionallySaleListContents nexProductContents = instantiateKaratButton(index.ToString());
@@ -534,13 +534,13 @@ public class PopupFunctionallyList : MonoBehaviour, IBackKeyResponse
 							{
 								if( SingletonMonoBehaviour<AccountManager>.Instance.productPackageController.dic[int.Parse(iapProduct.packageId)].count < 1)
 								{
-									nexProductContents.labelFirstOfMonth.text = string.Format(Locale.Localize("Shop.Product.Cash.Bonus"), "+"+desc.localizedTitle);
+									nexProductContents.labelFirstOfMonth.text = string.Format(Locale.Locale.Localize("Shop.Product.Cash.Bonus"), "+"+desc.localizedTitle);
 									nexProductContents.labelFirstOfMonth.transform.parent.gameObject.SetActive( true);
 								}
 							}
 							else
 							{
-								nexProductContents.labelFirstOfMonth.text = string.Format(Locale.Localize("Shop.Product.Cash.Bonus"), "+"+desc.localizedTitle);
+								nexProductContents.labelFirstOfMonth.text = string.Format(Locale.Locale.Localize("Shop.Product.Cash.Bonus"), "+"+desc.localizedTitle);
 								nexProductContents.labelFirstOfMonth.transform.parent.gameObject.SetActive( true);
 							}
 						}
@@ -556,7 +556,7 @@ public class PopupFunctionallyList : MonoBehaviour, IBackKeyResponse
 		{
 			//일반
 			
-			if(shopType == UIShopManager.ShopListType.Stamina)
+			if(shopType == UIShopManager.ShopListType.STAMINA)
 			{
 				builder.Length = 0;
 				builder.Append(SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.stamina);
@@ -596,7 +596,7 @@ public class PopupFunctionallyList : MonoBehaviour, IBackKeyResponse
 				labelCount.text = builder.ToString();
 			}
 
-			if(shopType == UIShopManager.ShopListType.Stamina)
+			if(shopType == UIShopManager.ShopListType.STAMINA)
 			{
 				tmpBonusList = bonusStaminaList;
 			}	
@@ -693,7 +693,7 @@ public class PopupFunctionallyList : MonoBehaviour, IBackKeyResponse
 			}
 		}
 			
-		if( scr.shopType == UIShopManager.ShopListType.Stamina) {
+		if( scr.shopType == UIShopManager.ShopListType.STAMINA) {
 			scr.labelCount.text = SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.stamina + "/500";
 			
 			if(Application.loadedLevelName == StaticData.StaticdataConstants.SELECT_STAGE)
@@ -751,9 +751,9 @@ public class PopupFunctionallyList : MonoBehaviour, IBackKeyResponse
 	{
 		resultSuccess.SetActive(true);
 		
-		string locale = Locale.Localize("UI.Shop.BuyResultSuccess");
+		string locale = Locale.Locale.Localize("UI.Shop.BuyResultSuccess");
 		
-		string successStr = string.Format(locale, Locale.Localize("UI.Common." + shopType.ToString()));
+		string successStr = string.Format(locale, Locale.Locale.Localize("UI.Common." + shopType.ToString()));
 		
 		labelSuccess.text = successStr;
 		

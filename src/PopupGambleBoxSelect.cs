@@ -388,7 +388,7 @@ public class PopupGambleBoxSelect : PopupWindow
                 Popup.ShowPopup(Popup.PopupSetType.TwoButton, "Root Panel", 450, 300, Locale.Locale.Localize("UI.SelectStage.NotEnoughRequestCash"), 20, string.Empty, Locale.Locale.Localize("UI.Common.Yes"), Locale.Locale.Localize("UI.Common.No")
                     , () =>
                     {
-                        PopupFunctionallyList.ShowPopupFunctionallyList("Root Panel", UIShopManager.ShopListType.Cash);
+                        PopupFunctionallyList.ShowPopupFunctionallyList("Root Panel", UIShopManager.ShopListType.Cash, 100);
                     }
                     , null
                     );
@@ -398,7 +398,7 @@ public class PopupGambleBoxSelect : PopupWindow
                 Popup.ShowPopup(Popup.PopupSetType.TwoButton, "Root Panel", 450, 300, Locale.Locale.Localize("UI.SelectStage.NotEnoughRequestGold"), 20, string.Empty, Locale.Locale.Localize("UI.Common.Yes"), Locale.Locale.Localize("UI.Common.No")
                     , () =>
                     {
-                        PopupFunctionallyList.ShowPopupFunctionallyList("Root Panel", UIShopManager.ShopListType.Gold);
+                        PopupFunctionallyList.ShowPopupFunctionallyList("Root Panel", UIShopManager.ShopListType.Gold, 100);
                     }
                     , null
                     );

@@ -3,6 +3,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Lobby.Shop;
 using StaticData;
+using UIStruct = Lobby.Shop.UIStruct;
 
 /// <summary>
 /// Gold shop pop-up. A single instance is created lazily under "Root Panel" and kept in a static
@@ -88,7 +89,7 @@ public class PopupGoldShop : PopupWindow
 
 	private void OnResultProductList(UIShopManager.ErrorType errorType, BetterList<UIStruct.Product> productList)
 	{
-		if (errorType != UIShopManager.ErrorType.None)
+		if (errorType != UIShopManager.ErrorType.Succeess)
 		{
 			return;
 		}

@@ -6,6 +6,12 @@ using LitJson;
 
 public class PopupGuildWarResult : PopupWindow
 {
+    // 지난 대전 결과 (GuildWarInfoModel.prevBattleResult). 0 은 대전 기록 없음.
+    public enum RESULT { INVALID = 0, WIN = 1, LOSE = 2, DRAW = 3 }
+
+    // 결과별로 얻는 길드 코인.
+    public enum SCORE { LOSE = 0, DRAW = 1, WIN = 3 }
+
     //승
     [SerializeField]
     private GameObject win;

@@ -9,6 +9,8 @@ using LitJson;
 using KritikaMobile.Network;
 
 public class PopupGuildWarStartSeason : PopupWindow {
+    // 순위 보상 슬롯 (rewardItemList) 의 자리.
+    public enum RANKING { FIRST, SECOND }
 	public UILabel labelTitle;
     public UILabel labelMyRank;
 
@@ -86,7 +88,7 @@ public class PopupGuildWarStartSeason : PopupWindow {
                 // RANK tiers include both ends; RATE tiers exclude Max, so the last tier also
                 // accepts exactly 100%. Example: rank 5 of 200 gives 2.5%. The first matching tier
                 // wins.
-                if ((data.Type == RankingRewardItem.RankingOrder.RANK && data.Min <= rankings.myRanking.ranking && rankings.myRanking.ranking <= data.Max) ||
+                if ((data.Type == RankingRewardItem.RankingOrder.COUNT && data.Min <= rankings.myRanking.ranking && rankings.myRanking.ranking <= data.Max) ||
                     (data.Type == RankingRewardItem.RankingOrder.RATE && (float)data.Min <= rankingRate && rankingRate < (float)data.Max) ||
                     (data.Max == 100 && rankingRate == 100f))
                 {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Lobby.Shop;
 using System.Text;
+using UIStruct = Lobby.Shop.UIStruct;
 
 /// <summary>
 /// Confirmation popup for one shop product, or a monthly-package notice when built through the

@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Collections.Generic;
 using UnityEngine;
 
 using Locale;
@@ -11,6 +12,7 @@ using Lobby.Inventory;
 using KritikaMobile.Network;
 using KritikaMobile.Network.Model;
 using StaticData;
+using Product = KritikaMobile.Network.Model.Product;
 
 /// <summary>
 /// Shows a named cash package with its contents and price, and buys it with cash (karat).

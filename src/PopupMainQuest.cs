@@ -52,7 +52,7 @@ public class PopupMainQuest : PopupWindow
 	/// the quest is completable, otherwise from the accepting NPC, as "NPC_" plus the upper-cased
 	/// portrait path.
 	/// </summary>
-	public void Init(QuestInfo _data)
+	public void Init(Stage.Quest.UIStruct.QuestInfo _data)
 	{
 		dialogCount = 0;
 

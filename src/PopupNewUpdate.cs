@@ -43,14 +43,14 @@ public class PopupNewUpdate : UnityEngine.MonoBehaviour, IBackKeyResponse
 	}
 	public void PushStack()
 	{
-		Lobby.BackKeyManager.Instance.PushPopup(this);
+		BackKeyManager.Instance.PushPopup(this);
 	}
 	
 	public void RemoveStack()
 	{
-		if (Lobby.BackKeyManager.IsInit)
+		if (BackKeyManager.IsInit)
 		{
-			Lobby.BackKeyManager.Instance.RemovePopup(this);
+			BackKeyManager.Instance.RemovePopup(this);
 		}
 	}
 	public void BackKeyResponse()

@@ -426,7 +426,7 @@ public class PopupPetSummonsResult : PopupWindow, IBackKeyResponse
         }
 
         // 1회뽑기
-        if (isOnceSummon && resultSlotData.itemData.Grade >= StaticData.ItemData.ItemGrade.Great)
+        if (isOnceSummon && resultSlotData.itemData.Grade >= StaticData.ItemData.ItemGrade.Legendary)
         {
             SingletonMonoBehaviour<SystemManager>.Instance.AddSystemMessage(resultSlotData);
             StartCoroutine(SingletonMonoBehaviour<SystemManager>.Instance.ShowSystemMessage());
@@ -528,7 +528,7 @@ public class PopupPetSummonsResult : PopupWindow, IBackKeyResponse
 
                     foreach (ItemData.ItemSkill itemSkill in resultSlotData.itemData.ItemSkillList)
                     {
-                        Skill skill = skillData[itemSkill.skillId];
+                        StaticData.Skill skill = skillData[itemSkill.skillId];
 
                         if (skill != null)
                         {
@@ -712,7 +712,7 @@ public class PopupPetSummonsResult : PopupWindow, IBackKeyResponse
     {
         // A temporary SlotData is built only to look up the item's grade.
         var slotData = new Lobby.Inventory.SlotData(new InventoryModel { itemId = _data.ItemId, enhanceLevel = _data.EnhanceLevel, count = _data.Count });
-        if (slotData.itemData.Grade > StaticData.ItemData.ItemGrade.Smart)
+        if (slotData.itemData.Grade > StaticData.ItemData.ItemGrade.High)
         {
             return true;
         }

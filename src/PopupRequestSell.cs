@@ -1,6 +1,7 @@
 using UnityEngine;
 using Lobby.Inventory;
 using StaticData;
+using System.Collections.Generic;
 using System.Text;
 
 /// <summary>

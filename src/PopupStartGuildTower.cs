@@ -88,7 +88,7 @@ public class PopupStartGuildTower : PopupWindow
             builder.Append(" ");
             builder.Append(guildTowerData.Name);
             builder.Append("[ff0000] (");
-            builder.Append(Locale.Localize("UI.MailContents.limitTime"));
+            builder.Append(Locale.Locale.Localize("UI.MailContents.limitTime"));
             builder.Append(strRemainTime);
             builder.Append(")[-]");
             labelTowerName.text = builder.ToString();
@@ -128,20 +128,20 @@ public class PopupStartGuildTower : PopupWindow
         builder.Append(" ");
         builder.Append(guildTowerData.Name);
         builder.Append("[ff0000] (");
-        builder.Append(Locale.Localize("UI.MailContents.limitTime"));
+        builder.Append(Locale.Locale.Localize("UI.MailContents.limitTime"));
         builder.Append(strRemainTime);
         builder.Append(")[-]");
         // Initial title uses the placeholder "00:00:00" until Update fills in the countdown.
         labelTowerName.text = builder.ToString();
 
-        string desc = "[decdaf]" + string.Format(Locale.Localize("UI.GuildTower.StartInfo"), _info.towerInfo.floor.ToString()) + "[-]";
+        string desc = "[decdaf]" + string.Format(Locale.Locale.Localize("UI.GuildTower.StartInfo"), _info.towerInfo.floor.ToString()) + "[-]";
         // A floor beyond finishFloor means the fight is building a new floor, so it gets the build
         // description.
-        if (_info.towerInfo.finishFloor != _info.towerInfo.floor) desc = "[decdaf]" + string.Format(Locale.Localize("UI.GuildTower.StartBuildInfo"), _info.towerInfo.floor.ToString()) + "[-]";
+        if (_info.towerInfo.finishFloor != _info.towerInfo.floor) desc = "[decdaf]" + string.Format(Locale.Locale.Localize("UI.GuildTower.StartBuildInfo"), _info.towerInfo.floor.ToString()) + "[-]";
 
         labelTowerDesc.text = desc;
 
-        labelRewardName.text = info.towerInfo.finishFloor < info.towerInfo.floor ? string.Format(Locale.Localize("UI.SelectStage.FirstClearReward"), (string)strCurrentFloor) : string.Format(Locale.Localize("UI.SelectStage.RepeatClearReward"), (string)strCurrentFloor);
+        labelRewardName.text = info.towerInfo.finishFloor < info.towerInfo.floor ? string.Format(Locale.Locale.Localize("UI.SelectStage.FirstClearReward"), (string)strCurrentFloor) : string.Format(Locale.Locale.Localize("UI.SelectStage.RepeatClearReward"), (string)strCurrentFloor);
         labelRewardGsp.text = SingletonMonoBehaviour<UIGuildTowerManager>.Instance.rewardGsp.ToString();
 
         builder.Length = 0;
@@ -156,7 +156,7 @@ public class PopupStartGuildTower : PopupWindow
         builder.Length = 0;
         builder.Append("UI.GuildTower.Tip.");
         builder.Append(strTowerId);
-        labelTowerTip.text = Locale.Localize(builder.ToString());
+        labelTowerTip.text = Locale.Locale.Localize(builder.ToString());
 
         iconBoss.spriteName = info.towerInfo.finishFloor == info.towerInfo.floor ? "icon_guard01" : "icon_guard";
 
@@ -243,7 +243,7 @@ public class PopupStartGuildTower : PopupWindow
                     else if (SingletonMonoBehaviour<UIGuildTowerManager>.Instance.isMeteorInvenFull)
                     {                                                
 
-                        Popup.ShowPopup(Popup.PopupSetType.TwoButton, "Root Panel", 500, 300, "UI.Meteor.RequestOpenSlot", 16, string.Empty, Locale.Localize("UI.Common.Yes"), Locale.Localize("UI.Common.No"), delegate()
+                        Popup.ShowPopup(Popup.PopupSetType.TwoButton, "Root Panel", 500, 300, "UI.Meteor.RequestOpenSlot", 16, string.Empty, Locale.Locale.Localize("UI.Common.Yes"), Locale.Locale.Localize("UI.Common.No"), delegate()
                         {
                             SceneLoader.Load(StaticdataConstants.SCENE_METEOR);
                         }, null);
@@ -316,7 +316,7 @@ public class PopupStartGuildTower : PopupWindow
     {
         // With no personal record the rank shows "--" and 0 damage.
         if (info.myInfo == null || info.battleMemberList == null)
-            labelMyRank.text = string.Format(Locale.Localize("UI.GuildTower.MyRank"), "--", 0);
+            labelMyRank.text = string.Format(Locale.Locale.Localize("UI.GuildTower.MyRank"), "--", 0);
         else
         {
             for (int i = 0, loopMax = info.battleMemberList.Count; i < loopMax; ++i)
@@ -326,8 +326,8 @@ public class PopupStartGuildTower : PopupWindow
                 if (SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.name == info.battleMemberList[i].characterName)
                 {
                     if (selectedTabType == GuildTowerRankListContents.TabType.MaxDamage)
-                        labelMyRank.text = string.Format(Locale.Localize("UI.GuildTower.MyRank"), (i + 1), Locale.GetFormattedNumber(info.myInfo.maxDamage));
-                    else labelMyRank.text = string.Format(Locale.Localize("UI.GuildTower.MyRank"), (i + 1), Locale.GetFormattedNumber(info.myInfo.damage));
+                        labelMyRank.text = string.Format(Locale.Locale.Localize("UI.GuildTower.MyRank"), (i + 1), Locale.Locale.GetFormattedNumber(info.myInfo.maxDamage));
+                    else labelMyRank.text = string.Format(Locale.Locale.Localize("UI.GuildTower.MyRank"), (i + 1), Locale.Locale.GetFormattedNumber(info.myInfo.damage));
                 }
             }
         }

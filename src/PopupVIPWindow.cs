@@ -229,14 +229,14 @@ public class PopupVIPWindow : MonoBehaviour, IBackKeyResponse
 
 	public void PushStack()
 	{
-		Lobby.BackKeyManager.Instance.PushPopup(this);
+		BackKeyManager.Instance.PushPopup(this);
 	}
 	
 	public void RemoveStack()
 	{
-		if (Lobby.BackKeyManager.IsInit)
+		if (BackKeyManager.IsInit)
 		{
-			Lobby.BackKeyManager.Instance.RemovePopup(this);
+			BackKeyManager.Instance.RemovePopup(this);
 		}
 	}
 	public void BackKeyResponse()

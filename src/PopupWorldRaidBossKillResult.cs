@@ -60,7 +60,7 @@ public class PopupWorldRaidBossKillResult : PopupWindow
                 // come last.
                 foreach (var info in list)
                 {
-                    if (info.Type == StaticData.RankingRewardStaticData.RankingType.Ranking)
+                    if (info.Type == StaticData.RankingRewardItem.RankingOrder.COUNT)
                     {
                         if (info.Min <= ranking && ranking <= info.Max)
                         {
@@ -116,7 +116,7 @@ public class PopupWorldRaidBossKillResult : PopupWindow
 
                 foreach (var info in list)
                 {
-                    if (info.Type == StaticData.RankingRewardStaticData.RankingType.Ranking)
+                    if (info.Type == StaticData.RankingRewardItem.RankingOrder.COUNT)
                     {
                         if (info.Min <= ranking && ranking <= info.Max)
                         {

@@ -3,6 +3,7 @@ using Stage.Quest;
 using StaticData;
 using StaticData.Quest;
 using StaticData.Quest.Condition;
+using LogUtil = FenberixLogger;
 
 /// <summary>
 /// Holds the runtime conditions of one quest in static data order and passes each event to all of

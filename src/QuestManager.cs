@@ -25,6 +25,59 @@ public class QuestManager : SingletonMonoBehaviour<QuestManager>
 
     bool isNew = false;    
 
+    /// <summary>
+    /// Kinds of play events that quest conditions count.
+    /// </summary>
+    public enum ObjectType
+    {
+        KillNpc,
+        Combo,
+        StageClear,
+        GambleOrMaking,
+        WinOfArena,
+        TimeAttack,
+        Enchant,
+    }
+
+    // 조건 진행 값 (퀘스트 id + 이벤트 종류 -> 값 목록). 캐릭터마다 PlayerPrefs 에 남는다.
+    private Dictionary<string, List<string>> savedQuestInfo;
+
+    private Dictionary<string, List<string>> SavedQuestInfo
+    {
+        get
+        {
+            if (savedQuestInfo == null)
+            {
+                savedQuestInfo = PlayerPrefsManager.Instance.Get<Dictionary<string, List<string>>>(PlayerPrefsManager.SavedQuestInfo) ?? new Dictionary<string, List<string>>();
+            }
+            return savedQuestInfo;
+        }
+    }
+
+    private static string SaveKey(string questId, ObjectType objectType)
+    {
+        return questId + ":" + objectType.ToString();
+    }
+
+    /// <summary>
+    /// The progress values saved for a quest condition, or defaultValues when none were saved.
+    /// </summary>
+    public List<string> GetSaveQuestInfo(string questId, ObjectType objectType, List<string> defaultValues)
+    {
+        List<string> values;
+        if (SavedQuestInfo.TryGetValue(SaveKey(questId, objectType), out values))
+        {
+            return new List<string>(values);
+        }
+        return defaultValues;
+    }
+
+    public void UpdateSaveQuestInfo(string questId, ObjectType objectType, List<string> values)
+    {
+        SavedQuestInfo[SaveKey(questId, objectType)] = new List<string>(values);
+        PlayerPrefsManager.Instance.Set(PlayerPrefsManager.SavedQuestInfo, SavedQuestInfo);
+    }
+
     public override void Init()
     {
         DontDestroyOnLoad(this.gameObject);

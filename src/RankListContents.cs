@@ -152,7 +152,7 @@ public class RankListContents : MonoBehaviour {
         }
 
 		if (UISelectWorldRaidManager.IsInit) {
-            if (UISelectWorldRaidManager.Instance.selectedType == UISelectWorldRaidManager.TabMenuType.WorldRank)
+            if (UISelectWorldRaidManager.Instance.selectedType == UISelectWorldRaidManager.TabMenuType.TotalRank)
             {
                 OnSetRankIcon(_data.rankingInfo.rank);
                 labelRank.text = (_data.rankingInfo.point == 0) ? "-" : _data.rankingInfo.rank.ToString();

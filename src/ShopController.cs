@@ -412,7 +412,7 @@ public class ShopController
 		{
 			keyValue = enumerator.Current;
 			if (keyValue.Value.ItemId == itemId &&
-				keyValue.Value.OnSale == true)
+				keyValue.Value.avataState == AvataStateType.OnSale)
 			{
 				return true;
 			}

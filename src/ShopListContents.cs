@@ -4,6 +4,7 @@ using Lobby.Shop;
 using Lobby.Inventory;
 using Locale;
 using StaticData;
+using UIStruct = Lobby.Shop.UIStruct;
 
 /// <summary>
 /// Shop list contents.

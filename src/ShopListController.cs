@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Lobby.Shop;
 using StaticData;
 using Lobby.Inventory;
+using UIStruct = Lobby.Shop.UIStruct;
 
 [RequireComponent(typeof(UIGrid))]
 /// <summary>

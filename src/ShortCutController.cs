@@ -347,7 +347,7 @@ public class ShortCutController : SingletonMonoBehaviour<ShortCutController>, IB
 	/// <summary>
 	/// List results are dropped unless the panel exists and is active.
 	/// </summary>
-	public void ResultDailyQuestList(List<QuestInfo> list)
+	public void ResultDailyQuestList(List<Stage.Quest.UIStruct.QuestInfo> list)
 	{
 		if(panelDailyQuest != null && panelDailyQuest.gameObject.activeSelf == true)
 		{

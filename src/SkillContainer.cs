@@ -1,5 +1,7 @@
 using KritikaMobile.Network;
 using StaticData;
+using GuideMissionCondition = StaticData.GuideMissionCondition;
+using AwakenMission = StaticData.AwakenMission;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -253,7 +255,7 @@ public class SkillContainer
 
         SkillData skillData = StaticDataManager.Instance.skill[classType];
 
-        Skill SkillStaticData = skillData[skillId];
+        StaticData.Skill SkillStaticData = skillData[skillId];
 
         // Runs after UpdateSkillInfo, so the built info should show the new level.
         SkillInfo skillInfo = BuildSkillInfo(SkillStaticData); // UI 데이터 변경
@@ -297,7 +299,7 @@ public class SkillContainer
         }
     }
 
-    private SkillInfo BuildSkillInfo(Skill skillData)
+    private SkillInfo BuildSkillInfo(StaticData.Skill skillData)
     {
         ClassData.Status status;
         ClassData.ClassType classType = PlayerManager.Instance.currentCharacterInfo.classType;
@@ -334,7 +336,7 @@ public class SkillContainer
 
         foreach (var skill in skillData.values)
         {
-            var skillInfo = this.BuildSkillInfo(skill);
+            var skillInfo = this.BuildSkillInfo(skill as StaticData.Skill);
             if (skillInfo != null)
             {
                 retList.Add(skillInfo);
@@ -370,7 +372,7 @@ public class SkillContainer
         return this.BuildSkillInfo(this.GetBaseSkillStaticData(classType, id));
     }
 
-    public Skill GetBaseSkillStaticData(string id)
+    public StaticData.Skill GetBaseSkillStaticData(string id)
     {
         var classType = PlayerManager.Instance.currentCharacterInfo.classTypeString;
         return this.GetBaseSkillStaticData(classType, id);
@@ -380,7 +382,7 @@ public class SkillContainer
     /// Follows the first prerequisite until it reaches a skill without one; a loop of prerequisites
     /// would never stop.
     /// </summary>
-    public Skill GetBaseSkillStaticData(string classType,string id)
+    public StaticData.Skill GetBaseSkillStaticData(string classType,string id)
     {
         SkillData skillData = StaticDataManager.Instance.skill[classType];
         var skill = skillData.IsContain(id) ? skillData[id] : null;
@@ -438,7 +440,7 @@ public class SkillContainer
         // updateSkillList에 없을 경우 -> skillData의 firstLevel 확인 하고 firstLevel의 minLevel이 현재 레벨보다 낮을 경우 new처리
         foreach (var skill in skillData.values)
         {
-            Skill skillData2 = skill;
+            StaticData.Skill skillData2 = skill as StaticData.Skill;
             var targetSkill = updateSkillList.Find(obj => obj.skillId == skillData2.id);
 
             if (targetSkill == null)
@@ -464,7 +466,7 @@ public class SkillContainer
         for (int i = 0; i < updateSkillList.Count; ++i)
         {
             // A learned id missing from the static data is skipped.
-            Skill skillData2 = skillData[updateSkillList[i].skillId];
+            StaticData.Skill skillData2 = skillData[updateSkillList[i].skillId];
             if (skillData2 == null)
                 continue;
 

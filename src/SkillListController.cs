@@ -136,10 +136,10 @@ public class SkillListController : MonoBehaviour
         {
             return null;
         }
-        Skill skillDataNew = SingletonMonoBehaviour<StaticData.StaticDataManager>.Instance.skill[this.classType][id];
+        StaticData.Skill skillDataNew = SingletonMonoBehaviour<StaticData.StaticDataManager>.Instance.skill[this.classType][id];
         foreach (GameObject go in this.skillSlotList)
         {
-            Skill skillDataOld = SingletonMonoBehaviour<StaticData.StaticDataManager>.Instance.skill[this.classType][go.GetComponent<SkillSlot>().skillId];
+            StaticData.Skill skillDataOld = SingletonMonoBehaviour<StaticData.StaticDataManager>.Instance.skill[this.classType][go.GetComponent<SkillSlot>().skillId];
             if (skillDataNew.BaseSkillId == skillDataOld.BaseSkillId)
             {
                 return go;

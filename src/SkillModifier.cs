@@ -25,7 +25,7 @@ public class SkillModifier{
             // Unequipped slots contribute nothing.
             if (!item.IsEquipped) {
                 continue;
-            } else if (item.itemData.EquipInfo.Part == PartType.METEOR && item.itemData.ProductId != StaticData.GmItemProductId.METEOR600) {
+            } else if (item.itemData.EquipInfo.Part == PartType.METEOR && item.itemData.Id != StaticData.GmItemProductId.METEOR600) {
                 if (!item.itemSkillId.IsNullOrEmpty<string>()) {
                     // Only the first meteor skill id is used.
                     SkillMeteor skill = SingletonMonoBehaviour<StaticDataManager>.Instance.skill["Meteor"].Get(item.itemSkillId[0]).AsSkillMeteor();
@@ -91,10 +91,14 @@ public class SkillModifier{
 					SkillMeteor skill = SingletonMonoBehaviour<StaticDataManager>.Instance.skill["Meteor"].Get(info.itemSkillId[0]).AsSkillMeteor();
 					AddModifier(skill, info.level);
 				}
-			} else if (!string.IsNullOrEmpty(info.gemSocketItemId)) {
-				foreach (ItemSkill it in SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo[info.gemSocketItemId].ItemSkillList) {
+			} else if (info.gemSocketItemId != 0) {
+				Common.Equipment gem = socketedOpalItems.Find(o => o.id == info.gemSocketItemId);
+				if (gem == null) {
+					continue;
+				}
+				foreach (ItemSkill it in SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo[gem.itemId].ItemSkillList) {
 					SkillOpal skill = SingletonMonoBehaviour<StaticDataManager>.Instance.skill["Opal"].Get(it.skillId).AsSkillOpal();
-					AddModifier(skill, info.gemSocketEnhanceLevel);
+					AddModifier(skill, gem.enhanceLevel);
 				}
 			}
 		}

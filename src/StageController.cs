@@ -151,7 +151,7 @@ public class StageController : StageBase
 
 		if ((bool)playerCamera)
 		{
-			playerCamera.cameraAngle = data.CameraRotation + StaticdataConstants.DEFAULT_CAMERA_ROTATION;
+			playerCamera.cameraAngle = data.CameraRotation + DEFAULT_CAMERA_ROTATION;
 		}
 	}
 
@@ -444,7 +444,7 @@ public class StageController : StageBase
 		SingletonMonoBehaviour<StageManager>.Instance.SetClear();
 		SingletonMonoBehaviour<UIStageManager>.Instance.UI_HideFilmScreen();
 
-		playerCamera.SetCameraPosition(data.CameraRotation + StaticdataConstants.DEFAULT_CAMERA_ROTATION, 4.9f, 4.9f, 60.0f);
+		playerCamera.SetCameraPosition(data.CameraRotation + DEFAULT_CAMERA_ROTATION, 4.9f, 4.9f, 60.0f);
 		mainCam.transform.localPosition = Vector3.zero;
 		SingletonMonoBehaviour<StageManager>.Instance.CurrentStage.playerTimeScale = 1;
 		SingletonMonoBehaviour<StageManager>.Instance.CurrentStage.ResetEnemyTimeScale();
@@ -759,77 +759,9 @@ public class StageController : StageBase
     }
 }
 
-[System.Serializable]
-public class StageData
+public partial class StageData
 {
-    /// <summary>
-    /// 스테이지 난이도 (EASY/ NORMAL/ HARD)
-    /// </summary>
-    public enum StageDifficultyType      
-    {
-        NULL = -1,
-        EASY,
-        NORMAL,
-        HARD,
-        ALL,
-        HELL
-    }
-
-    public enum StageType
-    {
-        NORMAL,
-        ARENA, 
-        MONSTER_WAVE,
-        RIVAL_BATTLE,
-        TEAM_ARENA,
-        TOWER_TRIAL,
-        GUILD_TOWER,
-        WORLD_RAID,
-        GUILD_WAR
-    }
-
-    public enum PaymentType
-    {
-        KEY_ITEM,
-        CASH
-    }
-
-    public Vector3 PlayerPosition;
-    public float PlayerRotation;
-    public int CameraRotation;
-
-    SecureInt _monsterLevel = 1;
-    SecureInt _monsterStatusLevel = 1;
-    public string NpcDifficultyStatusRatePostFix = string.Empty;
-
-    public int MonsterLevel { get { return _monsterLevel; } set { _monsterLevel = value; } }
-    public int MonsterStatusLevel { get { return _monsterStatusLevel; } set { _monsterStatusLevel = value; } }
-    public int Fatigue { get; set; }
-
-    public string NormalBGM { get; set; }
-    public string BossBGM { get; set; }
-
-    [System.Serializable]
-    public class SpawnData
-    {
-        public int SectorID;
-        public List<WaveData> WaveDataList;
-    }
-
-    [System.Serializable]
-    public class WaveData
-    {
-        public int StartEnemyCount;
-        public float StartSecond;
-    }
-
-    [System.Serializable]
-    public class MonsterWaveData
-    {
-        public int MaxEnemyCount;
-    }
-
-    public static Lobby.Inventory.PetInventoryController.PetEquipType StageTypeToPetEquipType(StageData.StageType stageType, bool isPlayer)
+    public static Lobby.Inventory.PetInventoryController.PetEquipType StageTypeToPetEquipType(StageData.StageType stageType, bool isPlayer = true)
     {
         if (stageType == StageData.StageType.TOWER_TRIAL)
         {

@@ -61,7 +61,7 @@ public class StageStartInfoController : MonoBehaviour
 
 		// Difficulty text is shown only for normal stages; elite stages and other types leave the
 		// label as it was.
-		if (SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.STAGE && !SingletonMonoBehaviour<StageManager>.Instance.IsSelectEliteStage)
+		if (SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.NORMAL && !SingletonMonoBehaviour<StageManager>.Instance.IsSelectEliteStage)
 		{
 			this.builder.Length = 0;
 			this.builder.AppendFormat("{0} - ", Locale.Locale.Localize("UI.Common.Difficulty"));

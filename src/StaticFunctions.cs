@@ -703,7 +703,7 @@ public class StaticFunctions
                 {
                     itemCount += inGameAcquiredItemCount;
                 }
-                else if (SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StaticData.StageData.StageDifficultyType.NORMAL
+                else if (SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.NORMAL
                     && itemData.Id == StaticData.Constants.ITEM_MONSTERWAVE_TICKET_STRING)
                 {
                     itemCount += inGameAcquiredItemCount;

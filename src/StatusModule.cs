@@ -302,6 +302,16 @@ public class StatusModule
     }
 
     /// <summary>
+    /// 스킬 계수 없이 기본 스테이터스만으로 센 전투력 (StageStatusCalculator 와 같은 식).
+    /// </summary>
+    public int GetPower(float attackPower, float armor, float criticalChance, float attackDamage,
+            float receivingDamageReduction, float hp, float mp)
+    {
+        return Mathf.RoundToInt((attackPower + 0.5f * armor + 0.5f * criticalChance + 0.12f * hp + 0.25f * mp)
+            * (1.00f + attackDamage) * (1.00f + receivingDamageReduction));
+    }
+
+    /// <summary>
     /// 해당 skillID의 각성스킬이 목표캐릭터명을 제거한 캐릭터에 존재하는지 체크
     /// </summary>
     /// <param name="skillId"></param>
@@ -1459,7 +1469,7 @@ public class StatusModule
         List<Lobby.Inventory.SlotData> tempEquipmentList = new List<Lobby.Inventory.SlotData>();
         foreach (var iter in itemList)
         {
-            if (iter.itemData.InventoryTab != StaticData.ItemData.InventoryType.Equipment)
+            if (iter.itemData.InventoryTab != StaticData.ItemData.InventoryTabType.EQUIPMENT_TAB)
                 continue;
             // Only parts whose enum value lies strictly between NONE and PET count as set
             // equipment.

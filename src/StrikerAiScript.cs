@@ -297,7 +297,7 @@ public class StrikerAiScript : MonoBehaviour
 
 	protected void Move(Vector3 direction)
 	{
-		direction.SetY(0.0f);
+		direction = direction.SetY(0.0f);
 		actionController.StartAction("StrikerRun", direction);
 	}
 

@@ -7,6 +7,7 @@ using UnityEngine;
 using StaticData;
 using Stage.Quest;
 using Lobby;
+using UIStruct = Stage.Quest.UIStruct;
 
 /// <summary>
 /// Holds system and mission notices and shows them one at a time; it survives scene loads through

@@ -21,8 +21,8 @@ public class TeamArenaIconController : MonoBehaviour {
 		classIcon.spriteName = SingletonMonoBehaviour<StaticDataManager>.Instance.ClassInfo[info.classTypeString].ingameSpriteName;
 		levelLabel.text = string.Format(Locale.Locale.Localize("UI.Common.Level"), info.level.ToString());
 		// Class type values from 100 to 199 count as awakened, and 200 and up as super awakened.
-		awakenEffect.SetActive(info.classType >= (ClassComponent.ClassType)100 && info.classType < (ClassComponent.ClassType)200);
-		superAwakenEffect.SetActive(info.classType >= (ClassComponent.ClassType)200);
+		awakenEffect.SetActive(info.classType >= (StaticData.ClassData.ClassType)100 && info.classType < (StaticData.ClassData.ClassType)200);
+		superAwakenEffect.SetActive(info.classType >= (StaticData.ClassData.ClassType)200);
 	}
 
 
@@ -33,8 +33,8 @@ public class TeamArenaIconController : MonoBehaviour {
 
 		classIcon.spriteName = SingletonMonoBehaviour<StaticDataManager>.Instance.ClassInfo[info.classType.ToString()].ingameSpriteName;
 		levelLabel.text = string.Format(Locale.Locale.Localize("UI.Common.Level"), info.level.ToString());
-		awakenEffect.SetActive(info.classType >= (ClassComponent.ClassType)100 && info.classType < (ClassComponent.ClassType)200);
-		superAwakenEffect.SetActive(info.classType >= (ClassComponent.ClassType)200);
+		awakenEffect.SetActive(info.classType >= (StaticData.ClassData.ClassType)100 && info.classType < (StaticData.ClassData.ClassType)200);
+		superAwakenEffect.SetActive(info.classType >= (StaticData.ClassData.ClassType)200);
 	}
 	
 	public void SetResult(bool isWon)

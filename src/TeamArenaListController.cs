@@ -64,8 +64,8 @@ public class TeamArenaListController : MonoBehaviour
 			
 			TeamArenaSelectItem item = teamMemberList[_index];
 			item.OnSetData(_list[_index]);
-			item.goAwakeningAnim.SetActive(_list[_index].classType >= (ClassComponent.ClassType)100 && _list[_index].classType < (ClassComponent.ClassType)200);
-			item.goSuperAwakeningAnim.SetActive(_list[_index].classType >= (ClassComponent.ClassType)200);
+			item.goAwakeningAnim.SetActive(_list[_index].classType >= (StaticData.ClassData.ClassType)100 && _list[_index].classType < (StaticData.ClassData.ClassType)200);
+			item.goSuperAwakeningAnim.SetActive(_list[_index].classType >= (StaticData.ClassData.ClassType)200);
 
 			// Characters are matched to the stored teammates by name, not by id.
 			foreach(CharInfo info in SingletonMonoBehaviour<ArenaManager>.Instance.teamMate)

@@ -43,10 +43,10 @@ public class TeamArenaOpponentController : TeamArenaCharacterController {
 	public override void InitStatus() {
 		// Strips every pet entry, not just the first, so repeated calls never leave duplicates
 		// before the round's pet is added back.
-		Common.Equipment pet = this.opponent.equipments.Find(o => o.equipPart == StaticData.ItemData.Equip.PartType.PET);
+		Common.Equipment pet = this.opponent.equipments.Find(o => o.equipPart == (int)StaticData.ItemData.Equip.PartType.PET);
 		while(pet != null) {
 			this.opponent.equipments.Remove(pet); 
-			pet = this.opponent.equipments.Find(o => o.equipPart == StaticData.ItemData.Equip.PartType.PET);
+			pet = this.opponent.equipments.Find(o => o.equipPart == (int)StaticData.ItemData.Equip.PartType.PET);
 		} 
 
 		int currentRound = SingletonMonoBehaviour<UITeamArenaManager> .Instance.teamArenaStageController.CurrentRound;

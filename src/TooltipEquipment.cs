@@ -176,7 +176,7 @@ public class TooltipEquipment : TooltipWindow {
 			// A gem counts 1.2x when its category matches the socket type and 0.6x otherwise. A
 			// gem stat of 10 adds 12 or 6.
 			if (itemSlotInfoClone.gemSocketItemId > 0) {
-				if (ItemData.CategoryTypeToSocketCarvingPart(gemInfo.itemData.EquipInfo.Category) == itemSlotInfoClone.gemSocketType) {
+				if (ItemData.CategoryTypeToSocketCarvingPart(gemInfo.itemData.EquipInfo.Category) == (ItemData.SocketCarvingPart)itemSlotInfoClone.gemSocketType) {
 					gemValue = (float)field.GetValue(gemInfo.TotalItemStatus) * 1.2f;
 				} else {
 					gemValue = (float)field.GetValue(gemInfo.TotalItemStatus) * 0.6f;
@@ -276,7 +276,7 @@ public class TooltipEquipment : TooltipWindow {
 		}
 
 		// The socket view is shown only when the item has a socket type.
-		if (socketCarving != null && itemSlotInfo.gemSocketType > ItemData.SocketCarvingPart.NONE) {
+		if (socketCarving != null && (ItemData.SocketCarvingPart)itemSlotInfo.gemSocketType > ItemData.SocketCarvingPart.NONE) {
 			socketCarving.Set(itemSlotInfo, gemInfo);
 		} else if (socketCarving != null) {
 			socketCarving.gameObject.SetActive(false);

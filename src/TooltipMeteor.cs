@@ -89,7 +89,7 @@ public class TooltipMeteor : TooltipWindow
 			if (flag2)
 			{
 				MeteorListManagerController meteorListManagerController = UnityEngine.Object.FindObjectOfType<MeteorListManagerController>();
-				if (meteorListManagerController.mode == MeteorListManagerController.EquipFormType.HIDDEN)
+				if (meteorListManagerController.mode == MeteorListManagerController.InvenMode.Manage)
 				{
 					flag = true;
 				}

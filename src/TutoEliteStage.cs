@@ -13,7 +13,7 @@ public class TutoEliteStage : MonoBehaviour, ITutorial
 		GameObject[] gObjs = GameObject.FindGameObjectsWithTag("UI_Button");
 		foreach(GameObject gObj in gObjs)
 		{
-			if(gObj.GetComponent<ModeListContents>() != null && gObj.GetComponent<ModeListContents>().type == ModeListController.StageModeType.CHALLENGE)
+			if(gObj.GetComponent<ModeListContents>() != null && gObj.GetComponent<ModeListContents>().type == ModeListController.StageModeType.MONSTERWAVE)
 			{
 				TutorialManager.Instance.SetCorrectTouchTarget(gObj);
 				break;

@@ -20,7 +20,7 @@ public class TutoSt1_6 : MonoBehaviour, ITutorial
             if(go.GetComponent<ModeListContents>() != null){
                     // The first challenge-mode entry wins; the break stops later duplicates from
                     // overriding it.
-                    if(go.GetComponent<ModeListContents>().type == ModeListController.StageModeType.CHALLENGE){   
+                    if(go.GetComponent<ModeListContents>().type == ModeListController.StageModeType.MONSTERWAVE){   
                         SingletonMonoBehaviour<TutorialManager>.Instance.SetCorrectTouchTarget(go);
                         break;
                     }

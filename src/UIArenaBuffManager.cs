@@ -414,7 +414,7 @@ public class UIArenaBuffManager : SingletonMonoBehaviour<UIArenaBuffManager>, IB
         List<AbstractInventoryController> _inventories = InventoryManager.Instance.GetInventories();
 
         foreach (AbstractInventoryController _inventory in _inventories) {
-            if (_inventory.InvenType == StaticData.ItemData.InventoryTabType.EQUIP_TAB) {
+            if (_inventory.InvenType == StaticData.ItemData.InventoryTabType.EQUIPMENT_TAB) {
                 // If several inventories share a tab type, the last one checked decides the flag.
                 isInvenFull = _inventory.ItemCount > _inventory.Size;
             }

@@ -201,7 +201,7 @@ public partial class UIArenaManager : SingletonMonoBehaviour<UIArenaManager>
     
     public void OnClickButtonEvent(GameObject _go)
     {
-        ButtonType type = (ButtonType)Enum.Parse(typeof(ButtonType), _go.name);
+        UIStageManager.ButtonType type = (UIStageManager.ButtonType)Enum.Parse(typeof(UIStageManager.ButtonType), _go.name);
     }
     
     /// <summary>

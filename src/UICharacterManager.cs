@@ -841,7 +841,7 @@ public class UICharacterManager : SingletonMonoBehaviour<UICharacterManager>, IB
 						// Only characters in the Main through Sub3 order slots count toward the
 						// party bonus, but any qualifying character counts toward the individual
 						// bonus in DkNum.
-						if (charinfo.order >= (int)MySql.CharacterOrder.Main && charinfo.order <= (int)MySql.CharacterOrder.Sub3)
+						if (charinfo.order >= (int)CharacterOrder.Main && charinfo.order <= (int)CharacterOrder.Sub3)
 						{
 							++sumNum;
 							curNum = j;

@@ -663,7 +663,7 @@ public class UIEnhanceManager : SingletonMonoBehaviour<UIEnhanceManager>, IBackK
 				UI_GetRevaluationMaterials(selectedItemData.UniqueId, selectedItemData.itemData);
 				
 				// 높은 등급의 장비는 재세공 모드 변경
-				if(selectedItemData.itemData.Grade >= ItemGrade.GODDESS)
+				if(selectedItemData.itemData.Grade >= ItemData.ItemGrade.Superior)
 				{
 					PopupEnhanceSelectedItem.SetMaoCoinRevaluationMode();
 				}
@@ -1342,7 +1342,7 @@ public class UIEnhanceManager : SingletonMonoBehaviour<UIEnhanceManager>, IBackK
 				// A maxed item of UNIQUE grade or higher gets the two-button congratulation popup.
 				// Its title button is handled in SendPopupTitleOk, which opens the mailbox in the
 				// lobby. Lower grades only get the max-level error.
-				if(selectedItemData.isMaxEnhanced() && selectedItemData.itemData.Grade >= ItemGrade.UNIQUE)
+				if(selectedItemData.isMaxEnhanced() && selectedItemData.itemData.Grade >= ItemData.ItemGrade.Rare)
 				{
 					// 강화 창 닫기
 					PopupEnhanceSelectedItem.Hide();

@@ -10,6 +10,7 @@ using Lobby.GambleBox.UIStruct;
 using GambleBox = Lobby.GambleBox.UIStruct.GambleBox;
 
 using System.Collections.Generic;
+using LogUtil = FenberixLogger;
 
 public partial class UIGambleManager : MonoBehaviour
 {
@@ -596,7 +597,7 @@ public partial class UIGambleManager : MonoBehaviour
 		var inven = SingletonMonoBehaviour<InventoryManager>.Instance.GetInventoriesInfo();
 		foreach (var item in inven)
 		{
-			if (item.InvenType == InventoryManager.InvenType.SOCKET)
+			if (item.InvenType == ItemData.InventoryTabType.SOCKET_TAB)
 			{
 				// The socket inventory counts as full if opening openCount more would pass its
 				// size. If no socket inventory is listed, this also reports full, which blocks the
@@ -803,7 +804,7 @@ public partial class UIGambleManager : MonoBehaviour
 		levelType = Locale.Locale.Localize("UI.GambleBox.LevelType." + currentGambleBoxType.ToString() + "." + type.ToString());
 
 		string desc = Locale.Locale.Localize("UI.GambleBox.LevelType.Desc." + currentGambleBoxType.ToString() + "." + type.ToString());
-		gambleBoxUpGrade.OnSetDataItem(currentExp, totalExp, this.level, expUpGold, levelUpGold, desc);
+		gambleBoxUpGrade.OnSetDataItem(currentGambleBoxType, currentExp, totalExp, level, expUpGold, levelUpGold);
 	}
 
 	public enum TabMenuType
@@ -866,7 +867,7 @@ public partial class UIGambleManager : MonoBehaviour
 			case StaticData.GambleBox.GambleBoxType.MAKING:
 				gambleManufactureGetPopup.Show();
 				gambleManufactureGetPopup.Init();
-				gambleManufactureGetPopup.OnSetData(selectBoxId, resultGambleBoxOpen.items, currentGrade);
+				gambleManufactureGetPopup.OnSetData(resultGambleBoxOpen.items, currentGrade);
 				foreach (var item in resultGambleBoxOpen.items)
 				{
 					ItemData addItem = SingletonMonoBehaviour<StaticData.StaticDataManager>.Instance.itemInfo[item.ItemId];
@@ -903,7 +904,7 @@ public partial class UIGambleManager : MonoBehaviour
 				gameObject.GetComponent<UISoundController>().Play();
 				if (popupGambleItemGet != null)
 				{
-					popupGambleItemGet.OnSetData(selectBoxId, resultGambleBoxOpen.items);
+					popupGambleItemGet.OnSetData((GambleBoxController.BoxId)Enum.Parse(typeof(GambleBoxController.BoxId), selectBoxId.ToString()), resultGambleBoxOpen.items);
 				}
 				else
 				{
@@ -959,12 +960,12 @@ public partial class UIGambleManager : MonoBehaviour
 					}
 					else
 					{
-						gambleBoxOpenMotion.OnSetData(selectBoxId);
+						gambleBoxOpenMotion.OnSetData((GambleBoxController.BoxId)Enum.Parse(typeof(GambleBoxController.BoxId), selectBoxId.ToString()), currentGrade);
 						if (isFreeLevelType) UpdateFreeBoxRemainTime(selectLevelType);
 					}
 					break;
 				case StaticData.GambleBox.GambleBoxType.MAKING:
-					gambleBoxOpenMotion.OnSetData(selectBoxId, currentGrade);
+					gambleBoxOpenMotion.OnSetData((GambleBoxController.BoxId)Enum.Parse(typeof(GambleBoxController.BoxId), selectBoxId.ToString()), currentGrade);
 					break;
 			}
 

@@ -43,7 +43,8 @@ public class UIGuildTowerManager : SingletonMonoBehaviour<UIGuildTowerManager>, 
         Raid_TW_MTAP,
         Raid_TW_PTDR,
         Raid_TW_MTDR,
-        Raid_TW_ADD
+        Raid_TW_ADD,
+        Redemption      // 길드 VP 와 보급품으로 짓는 탑 (길드전 점수 전용)
     }
 
     public enum PopupType

@@ -232,7 +232,7 @@ public class UIGuildWarEntranceManager : SingletonMonoBehaviour<UIGuildWarEntran
 			{
 				var skillData =
 					SingletonMonoBehaviour<StaticDataManager>.Instance.skill[defenderModel.classType.ToString()][find.skillId];
-				var skillInfo = SkillModule.StaticFunctions.BuildSkillInfo(defenderModel.level, _data.Status, skillData, find);
+				var skillInfo = SkillModule.StaticFunctions.BuildSkillInfo(defenderModel.level, _data.Status, skillData, find, 0f);
 				skillSlotList[index].gameObject.SetActive(true);
 				skillSlotList[index].OnSetData(index, skillInfo, modInfo.ContainsKey(skillInfo.id) ? modInfo[skillInfo.id].skillModInfo.additionalLevel : 0);
 				index++;

@@ -26,6 +26,22 @@ public class UIGuildWarManager : SingletonMonoBehaviour<UIGuildWarManager>, IBac
 
 	public static int GUILD_WAR_MINIMUM_MEMBER_COUNT = 24;
 
+	// 길드전 진행 상태 (GuildWarInfoModel.warStatus): 0 대전 중, 1 정산 중, 2 종료.
+	public enum GuildWarStatus
+	{
+		Processing = 0,
+		Calculating = 1,
+		Ended = 2,
+	}
+
+	// 길드전 매칭 결과 (GuildWarInfoModel.errorCode).
+	public enum GuildMatchErrorCode
+	{
+		Success = 0,
+		CountMismatch = 1,	// 길드원 수 부족
+		LevelMismatch = 2,	// 맞는 레벨의 상대 길드 없음
+	}
+
 	public int GuildMatchState
 	{
 		get;

@@ -31,7 +31,7 @@ public class UIInGameManager : SingletonMonoBehaviour<UIInGameManager>, IBackKey
 	{
 		get
 		{
-			return SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.MONSTER_WAVE || SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.ADVENTURE || SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.TOWER_TRIAL || SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.GUILD_TOWER || SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.WORLD_RAID || SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.GUILD_WAR;
+			return SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.MONSTER_WAVE || SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.NORMAL || SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.TOWER_TRIAL || SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.GUILD_TOWER || SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.WORLD_RAID || SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.GUILD_WAR;
 		}
 	}
 
@@ -301,7 +301,7 @@ public class UIInGameManager : SingletonMonoBehaviour<UIInGameManager>, IBackKey
 		}
 	}
 
-	public void UI_OnGetMainQuestInfo(QuestInfo data)
+	public void UI_OnGetMainQuestInfo(Stage.Quest.UIStruct.QuestInfo data)
 	{
 		if (isStage)
 		{
@@ -312,7 +312,7 @@ public class UIInGameManager : SingletonMonoBehaviour<UIInGameManager>, IBackKey
 	public void OnSetStageBuffStage()
 	{
 		// Only ADVENTURE and MONSTER_WAVE show the stage buff; other stage types skip it.
-		if (isStage && (SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.ADVENTURE || SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.MONSTER_WAVE))
+		if (isStage && (SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.NORMAL || SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.MONSTER_WAVE))
 		{
 			SingletonMonoBehaviour<UIStageManager>.Instance.OnSetStageBuffStage();
 		}
@@ -341,7 +341,7 @@ public class UIInGameManager : SingletonMonoBehaviour<UIInGameManager>, IBackKey
 	/// </summary>
 	public void OnClear()
 	{
-		if (SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.ADVENTURE)
+		if (SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.NORMAL)
 		{
 			// Clearing is held back while the reconnect popup is showing, so the result screen
 			// does not open over it.
@@ -436,7 +436,7 @@ public class UIInGameManager : SingletonMonoBehaviour<UIInGameManager>, IBackKey
 		}
 	}
 
-	public void OnActivatedSkill(Skill skill)
+	public void OnActivatedSkill(StaticData.Skill skill)
 	{
 		if (isStage)
 		{
@@ -448,7 +448,7 @@ public class UIInGameManager : SingletonMonoBehaviour<UIInGameManager>, IBackKey
 		}
 	}
 
-	public void OnDeactivatedSkill(Skill skill)
+	public void OnDeactivatedSkill(StaticData.Skill skill)
 	{
 		if (isStage)
 		{
@@ -523,7 +523,7 @@ public class UIInGameManager : SingletonMonoBehaviour<UIInGameManager>, IBackKey
 			{
 				SingletonMonoBehaviour<UITowerTrialManager>.Instance.UI_OnShowMsgAcquiredItem(_item, inGameAcquiredItemCount);
 			}
-			else if (SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.ADVENTURE)
+			else if (SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.NORMAL)
 			{
 				SingletonMonoBehaviour<UIStageManager>.Instance.UI_OnShowMsgAcquiredItem(_item, inGameAcquiredItemCount);
 			}

@@ -115,7 +115,7 @@ public class UIInventoryManager : SingletonMonoBehaviour<UIInventoryManager>, IB
 
 	private int openableSlotNum;
 
-	private List<int> newItemIconList = new List<int>();
+	private List<long> newItemIconList = new List<long>();
 
 	private int currentInvenPage = 1;
 
@@ -581,6 +581,17 @@ public class UIInventoryManager : SingletonMonoBehaviour<UIInventoryManager>, IB
 	public void UI_ResultNewItemList(ErrorType errorType)
 	{
 		OnErrorUIInventory(errorType);
+	}
+
+	// 새로 들어온 아이템들의 고유 id 를 받아 새 표시를 다시 붙인다
+	public void UI_ResultNewItemList(BetterList<long> newItemList)
+	{
+		newItemIconList.Clear();
+		for (int i = 0; newItemList != null && i < newItemList.size; i++)
+		{
+			newItemIconList.Add(newItemList.buffer[i]);
+		}
+		OnSetNewItemIcon();
 	}
 
 	/// <summary>

@@ -62,6 +62,12 @@ public class UILobbyManager : SingletonMonoBehaviour<UILobbyManager>, IBackKeyRe
 		AllCompleted
 	}
 
+	public enum ViewMode
+	{
+		LOBBY,
+		STAGE
+	}
+
 	public enum ErrorType
 	{
 		Success = 0,
@@ -212,6 +218,12 @@ public class UILobbyManager : SingletonMonoBehaviour<UILobbyManager>, IBackKeyRe
 
 	[HideInInspector]
 	public PopupType popupType;
+
+	// STAGE: the lobby shows the stage view, so reading a mail goes back to the world map.
+	public ViewMode currentViewMode;
+
+	[HideInInspector]
+	public Stage.Quest.UIStruct.QuestInfo mainQuestInfo;
 
 	private string popupTitle = string.Empty;
 
@@ -944,7 +956,7 @@ public class UILobbyManager : SingletonMonoBehaviour<UILobbyManager>, IBackKeyRe
 			SingletonMonoBehaviour<LimitedPackageManager>.Instance.InstantiateEventLimitedPopup(LimitedPackageManager.LimitedPackageType.EventLevelup, true);
 		}
 		GuideMissionModel currentMission = SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.currentGuidMission;
-		if (currentMission != null && !currentMission.isDone && currentMission.guideMission.CompleteCondition[0] is GuideMissionCondition.CharacterLevelup)
+		if (currentMission != null && !currentMission.isDone && currentMission.guideMission.CompleteCondition[0] is StaticData.GuideMissionCondition.CharacterLevelup)
 		{
 			SingletonMonoBehaviour<SystemManager>.Instance.AddSystemMessage(currentMission.guideMission.CompleteCondition[0].LocalizePrefix(SingletonMonoBehaviour<PlayerManager>.Instance.level));
 			StartCoroutine(SingletonMonoBehaviour<SystemManager>.Instance.ShowSystemMessage());
@@ -1332,7 +1344,7 @@ public class UILobbyManager : SingletonMonoBehaviour<UILobbyManager>, IBackKeyRe
 		}
 	}
 
-	public void UI_ResultDailyQuestList(ErrorType errorType, List<QuestInfo> list)
+	public void UI_ResultDailyQuestList(ErrorType errorType, List<Stage.Quest.UIStruct.QuestInfo> list)
 	{
 		if (errorType == ErrorType.Success)
 		{
@@ -1343,6 +1355,26 @@ public class UILobbyManager : SingletonMonoBehaviour<UILobbyManager>, IBackKeyRe
 				OnActiveNewIcon(ButtonType.Button_DailyQuest, SingletonMonoBehaviour<PlayerManager>.Instance.IsDailyQuestNewMark || SingletonMonoBehaviour<PlayerManager>.Instance.IsGuideMissionNewMark);
 			}
 		}
+	}
+
+	/// <summary>
+	/// New and Completable daily quests turn the mission mark on, as does a guide mission with a
+	/// new mark. Like the list result, the mark changes only once daily quests are unlocked.
+	/// </summary>
+	public void UI_DailyQuestStatus(DailyQuestStatus status)
+	{
+		if (dicTut["DailyQuest"] <= SingletonMonoBehaviour<PlayerManager>.Instance.level)
+		{
+			OnActiveNewIcon(ButtonType.Button_DailyQuest, status == DailyQuestStatus.New || status == DailyQuestStatus.Completable || SingletonMonoBehaviour<PlayerManager>.Instance.IsGuideMissionNewMark);
+		}
+	}
+
+	/// <summary>
+	/// The lobby keeps the main quest that MainQuestController last sent.
+	/// </summary>
+	public void UI_OnGetMainQuestInfo(Stage.Quest.UIStruct.QuestInfo data)
+	{
+		mainQuestInfo = data;
 	}
 
 	public void SetLobbyMissionIconNewMark()
@@ -2123,6 +2155,15 @@ public class UILobbyManager : SingletonMonoBehaviour<UILobbyManager>, IBackKeyRe
 	private void LoadScence(string _scene)
 	{
 		SceneLoader.Load(_scene, null, true, false, null);
+	}
+
+	/// <summary>
+	/// Waits delay seconds, then opens the world map (stage selection).
+	/// </summary>
+	public IEnumerator GotoWorldMapScence(float delay)
+	{
+		yield return new WaitForSeconds(delay);
+		LoadScence(StaticdataConstants.SELECT_STAGE);
 	}
 
 	/// <summary>

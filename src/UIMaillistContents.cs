@@ -305,7 +305,7 @@ public class UIMaillistContents : MonoBehaviour
                 SlotData slotData = new SlotData(gainItem.itemId);
                 slotData.StackCount = gainItem.count;
 
-                if (slotData.itemData.Grade == ItemGrade.SSR)
+                if (slotData.itemData.Grade == ItemData.ItemGrade.Empty)
                 {
                     if (gainItem.itemId == Constants.ITEM_ARENA_TICKET_STRING
                         || gainItem.itemId == Constants.ITEM_MONSTERWAVE_SWEEP_TICKET

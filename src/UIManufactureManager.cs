@@ -193,7 +193,7 @@ public class UIManufactureManager : SingletonMonoBehaviour<UIManufactureManager>
 
         foreach(AbstractInventoryController _getInventories in getInventories)
         {
-            if(_getInventories.InvenType == InventoryType.EQUIP)
+            if(_getInventories.InvenType == StaticData.ItemData.InventoryTabType.EQUIPMENT_TAB)
             {
                 // This uses a strict greater-than, so a bag holding exactly Size items does not
                 // count as full. Only the first EQUIP inventory found is checked.

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -74,11 +75,11 @@ public class UIPetManager : SingletonMonoBehaviour<UIPetManager>, IBackKeyRespon
     [HideInInspector]
     public SlotData selectedPet = null;
     [HideInInspector]
-    public ClassData.Status originalStatus = null;
+    public ClassData.Status originalStatus = new ClassData.Status();
     [HideInInspector]
-    public ClassData.Status currentStatus = null;
+    public ClassData.Status currentStatus = new ClassData.Status();
     [HideInInspector]
-    public ClassData.Status nextStatus = null;
+    public ClassData.Status nextStatus = new ClassData.Status();
     [HideInInspector]
     public bool useTicket = false;
     [HideInInspector]
@@ -277,7 +278,7 @@ public class UIPetManager : SingletonMonoBehaviour<UIPetManager>, IBackKeyRespon
 
             // These ids only serve as display slots for the catalogue. They are random, so two
             // entries can share an id.
-            itemModel.id = Random.Range(0, 1000000);
+            itemModel.id = UnityEngine.Random.Range(0, 1000000);
             itemModel.level = 1;
             itemModel.identifyInfo = new List<ItemIdentifyModel>();
             itemModel.itemId = enumerator.Current;
@@ -1764,7 +1765,7 @@ public class UIPetManager : SingletonMonoBehaviour<UIPetManager>, IBackKeyRespon
         {
             isUpdatePet = true;
         }
-        else if (selectedType == TabMenuType.Summons && itemData2.InventorySubTab == ItemData.InventorySubTabType.ONE_TIME_PRODUCT_TAB)
+        else if (selectedType == TabMenuType.Summons && itemData2.InventorySubTab == ItemData.AccountTicketType.ONE_TIME_PRODUCT_TAB)
         {
             var PetSummonController = pageList[(int)selectedType] as PetSummonsController;
             PetSummonController.UpdateByMail();

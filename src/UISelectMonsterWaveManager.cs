@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using StaticData;
+using AwakenMission = StaticData.AwakenMission;
 using UnityEngine;
 using Lobby.Inventory;
 using Stage.Quest.UIStruct;
@@ -967,7 +968,7 @@ public class UISelectMonsterWaveManager : SingletonMonoBehaviour<UISelectMonster
 
         foreach (AbstractInventoryController inven in invenList)
         {
-            if (inven.InvenType == ItemData.InventoryTabType.ALL_TAB)
+            if (inven.InvenType == ItemData.InventoryTabType.EQUIPMENT_TAB)
             {
                 // The main inventory counts as full only when it is over capacity. Socket and
                 // meteor tabs count as full when they reach capacity.

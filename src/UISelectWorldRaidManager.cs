@@ -811,7 +811,7 @@ public class UISelectWorldRaidManager : SingletonMonoBehaviour<UISelectWorldRaid
 
         foreach (var info in infoList)
         {
-            if (info.InvenType == StaticData.ItemData.InventoryTabType.ITEM_TAB)
+            if (info.InvenType == StaticData.ItemData.InventoryTabType.EQUIPMENT_TAB)
             {
                 // Each flag is full when item count reaches capacity. A tab type that is missing
                 // keeps its previous flag.

@@ -6,6 +6,7 @@ using KritikaMobile.Network.Model;
 using KritikaMobile.Network;
 using StaticData;
 using Lobby.Shop.UIStruct;
+using Product = Lobby.Shop.UIStruct.Product;
 
 public partial class UIShopManager : SingletonMonoBehaviour<UIShopManager>, IBackKeyResponse
 {
@@ -914,7 +915,7 @@ public partial class UIShopManager : SingletonMonoBehaviour<UIShopManager>, IBac
         else
         {
             this.PopupItemBuying.Show();
-            this.PopupItemBuying.Init(_info);
+            this.PopupItemBuying.Init(_info, null);
         }
         SetShopListType(_info.ItemId);
     }
@@ -962,7 +963,7 @@ public partial class UIShopManager : SingletonMonoBehaviour<UIShopManager>, IBac
             }
             else
             {
-                shopController.BuyByCash(product.ProductId);
+                shopController.BuyByCash(product.ProductId, null, null);
             }
         }
     }

@@ -105,7 +105,7 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 	public int rateValue;
 
 	[HideInInspector]
-	public SocketPageListController.FilterType itemFilterType = SocketPageListController.FilterType.ALL;
+	public SocketPageListController.FilterType itemFilterType = SocketPageListController.FilterType.All;
 	[HideInInspector]
 	public PopupType popupType = PopupType.None;
 	[HideInInspector]
@@ -144,9 +144,9 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 		tabs[1].gameObject.GetComponent<TabButtonController>().Type 			= TabMenuType.EQUIPMENT.ToString();
 		tabs[2].gameObject.GetComponent<TabButtonController>().Type 			= TabMenuType.ENHANCE.ToString();
 
-		tabs[0].gameObject.GetComponent<TabButtonController>().Title 			= Locale.Localize ("UI.Socket.Tab." + TabMenuType.SOCKET.ToString());
-		tabs[1].gameObject.GetComponent<TabButtonController>().Title 			= Locale.Localize ("UI.Socket.Tab." + TabMenuType.EQUIPMENT.ToString());
-		tabs[2].gameObject.GetComponent<TabButtonController>().Title 			= Locale.Localize ("UI.Socket.Tab." + TabMenuType.ENHANCE.ToString());
+		tabs[0].gameObject.GetComponent<TabButtonController>().Title 			= Locale.Locale.Localize ("UI.Socket.Tab." + TabMenuType.SOCKET.ToString());
+		tabs[1].gameObject.GetComponent<TabButtonController>().Title 			= Locale.Locale.Localize ("UI.Socket.Tab." + TabMenuType.EQUIPMENT.ToString());
+		tabs[2].gameObject.GetComponent<TabButtonController>().Title 			= Locale.Locale.Localize ("UI.Socket.Tab." + TabMenuType.ENHANCE.ToString());
 		#endregion
 
 		// The inventory is sorted before the socket and item lists are requested, so the first
@@ -273,7 +273,7 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 			{
 				if(labels[i].name == "Label_EnhanceRateUp")
 				{
-					labels[i].text = string.Format(Locale.Localize("UI.Event.EnhanceRateUp"), (rateValue - 100).ToString());
+					labels[i].text = string.Format(Locale.Locale.Localize("UI.Event.EnhanceRateUp"), (rateValue - 100).ToString());
 					break;
 				}
 			}
@@ -567,7 +567,7 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 		if (index > GetOpenSocketCount()) return;
 		string text_key, _text;
 		text_key = "UI.Socket.RequestOpenSocket";
-        _text = string.Format(Locale.Localize(text_key).ToString(), cost);
+        _text = string.Format(Locale.Locale.Localize(text_key).ToString(), cost);
 		popupType = PopupType.RequestOpenSocket;
 		UI_OnShowPopup( Popup.PopupSetType.TwoButton, _text );
 	}
@@ -581,7 +581,7 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 			gameObject.GetComponent<UISoundController>().Play();	
 		} else {
 			popupType = PopupType.Error;
-			UI_OnShowPopup ( Popup.PopupSetType.OneButton, Locale.Localize ("UI.Socket.Enhance.Error." + error.ToString()) );
+			UI_OnShowPopup ( Popup.PopupSetType.OneButton, Locale.Locale.Localize ("UI.Socket.Enhance.Error." + error.ToString()) );
 		}
 	}
 
@@ -603,7 +603,7 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 		}
 		else{
 			popupType = PopupType.Error;
-			UI_OnShowPopup( Popup.PopupSetType.OneButton, Locale.Localize( "UI.Socket.Error." + error.ToString() ) );
+			UI_OnShowPopup( Popup.PopupSetType.OneButton, Locale.Locale.Localize( "UI.Socket.Error." + error.ToString() ) );
 		}
 	}
 
@@ -625,7 +625,7 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 		}
 		else{
 			popupType = PopupType.Error;
-			UI_OnShowPopup( Popup.PopupSetType.OneButton, Locale.Localize( "UI.Socket.Error." + error.ToString() ) );
+			UI_OnShowPopup( Popup.PopupSetType.OneButton, Locale.Locale.Localize( "UI.Socket.Error." + error.ToString() ) );
 		}
 	}
 
@@ -638,7 +638,7 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 			builder.Append ("[2CA88F]");
 			builder.Append (selectItemInfo.slotData.reidentifyCount);
 			builder.Append ("[-]");
-			var text = string.Format(Locale.Localize("UI.Inven.RequestSellGemcraftingInfo"), builder.ToString());
+			var text = string.Format(Locale.Locale.Localize("UI.Inven.RequestSellGemcraftingInfo"), builder.ToString());
 			UI_OnShowPopup( Popup.PopupSetType.TwoButton, text );
 		}
 		else if ((int)selectItemInfo.slotData.enhanceLevel > 3) {
@@ -648,7 +648,7 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 			builder.Append ("+");
 			builder.Append ((int)selectItemInfo.slotData.enhanceLevel);
 			builder.Append ("[-]");
-			string text = string.Format(Locale.Localize("UI.Inven.RequestSellGradeInfo"), builder.ToString());
+			string text = string.Format(Locale.Locale.Localize("UI.Inven.RequestSellGradeInfo"), builder.ToString());
 			UI_OnShowPopup( Popup.PopupSetType.TwoButton, text );
 		}
 		else {
@@ -667,7 +667,7 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 			builder.Append ("[2CA88F]");
 			builder.Append (selectItemInfo.slotData.reidentifyCount);
 			builder.Append ("[-]");
-			var text = string.Format(Locale.Localize("UI.Inven.RequestSellGemcraftingInfo"), builder.ToString());
+			var text = string.Format(Locale.Locale.Localize("UI.Inven.RequestSellGemcraftingInfo"), builder.ToString());
 			UI_OnShowPopup( Popup.PopupSetType.TwoButton, text );
 		}
 		else if ((int)selectItemInfo.slotData.enhanceLevel > 3) {
@@ -677,7 +677,7 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 			builder.Append ("+");
 			builder.Append ((int)selectItemInfo.slotData.enhanceLevel);
 			builder.Append ("[-]");
-			string text = string.Format(Locale.Localize("UI.Inven.RequestSellGradeInfo"), builder.ToString());
+			string text = string.Format(Locale.Locale.Localize("UI.Inven.RequestSellGradeInfo"), builder.ToString());
 			UI_OnShowPopup( Popup.PopupSetType.TwoButton, text );
 		}
 		else 
@@ -701,7 +701,7 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 			gameObject.GetComponent<UISoundController>().Play();	
 		} else {
 			popupType = PopupType.Error;
-			UI_OnShowPopup( Popup.PopupSetType.OneButton, Locale.Localize( "UI.Socket.Error." + error.ToString()) );
+			UI_OnShowPopup( Popup.PopupSetType.OneButton, Locale.Locale.Localize( "UI.Socket.Error." + error.ToString()) );
 			SingletonMonoBehaviour<PlayerInfoController>.Instance.UpdateAll();
 		}
 	}
@@ -729,7 +729,7 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 		}
 		else{
 			popupType = PopupType.Error;
-			UI_OnShowPopup( Popup.PopupSetType.OneButton, Locale.Localize( "UI.Socket.Error." + error.ToString() ) );
+			UI_OnShowPopup( Popup.PopupSetType.OneButton, Locale.Locale.Localize( "UI.Socket.Error." + error.ToString() ) );
 		}
 	}
 
@@ -746,8 +746,8 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 		}
 
 		string text_key = "UI.Socket.Unequipment.Confirmation";
-		string text = string.Format(Locale.Localize(text_key).ToString(), 
-		                            "+" + selectItemInfo.slotData.enhanceLevel + Locale.Localize((string) selectItemInfo.slotData.itemData.Name),
+		string text = string.Format(Locale.Locale.Localize(text_key).ToString(), 
+		                            "+" + selectItemInfo.slotData.enhanceLevel + Locale.Locale.Localize((string) selectItemInfo.slotData.itemData.Name),
 		                            SingletonMonoBehaviour<StaticData.StaticDataManager>.Instance.gemSocketUnequipPriceInfo.priceInfos[costIndex].price[(int)selectItemInfo.slotData.enhanceLevel]);
 
 		popupType = PopupType.RequestUnequipGemSocket;
@@ -770,7 +770,7 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 		}
 		else{
 			popupType = PopupType.Error;
-			UI_OnShowPopup( Popup.PopupSetType.OneButton, Locale.Localize( "UI.Socket.Error." + error.ToString() ) );
+			UI_OnShowPopup( Popup.PopupSetType.OneButton, Locale.Locale.Localize( "UI.Socket.Error." + error.ToString() ) );
 		}
 	}
 
@@ -863,23 +863,23 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 
 				// 오팔 스크린이 선택된 경우
 				if (_slotData.gemSocketType == KritikaMobile.Network.Model.SocketType.Opal) {
-					text = Locale.Localize ("UI.Socket.Equipment.Confirmation.Opal").ToString();
+					text = Locale.Locale.Localize ("UI.Socket.Equipment.Confirmation.Opal").ToString();
 				}
 				// 일반적인 젬소켓이 선택된 경우  
 				else {
 					if (selectItemInfo.slotData.reidentifyCount == 0)
 					{
 						if ((int)StaticData.ItemData.CategoryTypeToSocketCarvingPart(selectItemInfo.slotData.itemData.EquipInfo.Category) == (int)_slotData.gemSocketType)
-							text = string.Format(Locale.Localize ("UI.Socket.Equipment.Confirmation.Same").ToString(), "+20%", Locale.Localize((string) _slotData.itemData.Name ));
+							text = string.Format(Locale.Locale.Localize ("UI.Socket.Equipment.Confirmation.Same").ToString(), "+20%", Locale.Locale.Localize((string) _slotData.itemData.Name ));
 						else
-							text = string.Format(Locale.Localize ("UI.Socket.Equipment.Confirmation.Different").ToString(), "-40%", Locale.Localize((string) _slotData.itemData.Name ));
+							text = string.Format(Locale.Locale.Localize ("UI.Socket.Equipment.Confirmation.Different").ToString(), "-40%", Locale.Locale.Localize((string) _slotData.itemData.Name ));
 					}
 					else
 					{
 						if ((int)StaticData.ItemData.CategoryTypeToSocketCarvingPart(selectItemInfo.slotData.itemData.EquipInfo.Category) == (int)_slotData.gemSocketType)
-							text = string.Format(Locale.Localize ("UI.Socket.Equipment.Confirmation.Same.NoEffect").ToString(), "+20%", Locale.Localize((string) _slotData.itemData.Name ));
+							text = string.Format(Locale.Locale.Localize ("UI.Socket.Equipment.Confirmation.Same.NoEffect").ToString(), "+20%", Locale.Locale.Localize((string) _slotData.itemData.Name ));
 						else
-							text = string.Format(Locale.Localize ("UI.Socket.Equipment.Confirmation.Different.NoEffect").ToString(), "-40%", Locale.Localize((string) _slotData.itemData.Name ));
+							text = string.Format(Locale.Locale.Localize ("UI.Socket.Equipment.Confirmation.Different.NoEffect").ToString(), "-40%", Locale.Locale.Localize((string) _slotData.itemData.Name ));
 					}
 				}
 				
@@ -912,7 +912,7 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 					// against isMaxEnhanced.
 					if (selectItemInfo.slotData.absorbInfo[0].value >= StaticData.Constants.SOCKET_SKILL_OPAL_ENHANCEMENT_LIMIT) {
 						popupType = PopupType.Error;
-						UI_OnShowPopup( Popup.PopupSetType.OneButton, Locale.Localize("UI.Enhance.Error.MaxLevel") );
+						UI_OnShowPopup( Popup.PopupSetType.OneButton, Locale.Locale.Localize("UI.Enhance.Error.MaxLevel") );
 						break;
 					}
 
@@ -921,7 +921,7 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 				else {
 	                if (selectItemInfo.slotData.isMaxEnhanced()) {
 	                    popupType = PopupType.Error;
-	                    UI_OnShowPopup(Popup.PopupSetType.OneButton, Locale.Localize("UI.Enhance.Error.MaxLevel"));
+	                    UI_OnShowPopup(Popup.PopupSetType.OneButton, Locale.Locale.Localize("UI.Enhance.Error.MaxLevel"));
 	                } else {
 	                    popupSocketEnhance.OnSetData(selectItemInfo.slotData, false);
 	                }
@@ -937,7 +937,7 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 						selectItemInfo.slotData.itemData.EquipInfo.Category == StaticData.ItemData.Equip.CategoryType.SOCKET_PERIDOT) {
 						// 아메데반만 장착 불가.
 						popupType = PopupType.Error;
-						UI_OnShowPopup(Popup.PopupSetType.OneButton, Locale.Localize("UI.Socket.Equipment.NotAvailable.Carving"));
+						UI_OnShowPopup(Popup.PopupSetType.OneButton, Locale.Locale.Localize("UI.Socket.Equipment.NotAvailable.Carving"));
 					}
 					else {
 						UI_RequestCarvedItemEquip(selectItemInfo.slotData.UniqueId);
@@ -969,17 +969,17 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
             case ButtonType.Button_Gemcrafting:
                 if ((int)selectItemInfo.slotData.enhanceLevel < Constants.GEMCRAFTING_AVAILABLE_ENHANCEMENT_LEVEL) {
 					popupType = PopupType.Error;
-					UI_OnShowPopup(Popup.PopupSetType.OneButton, Locale.Localize("UI.Gemcrafting.Error.BelowLevel"));
+					UI_OnShowPopup(Popup.PopupSetType.OneButton, Locale.Locale.Localize("UI.Gemcrafting.Error.BelowLevel"));
 				} else if (selectItemInfo.slotData.reidentifyCount >= SingletonMonoBehaviour<StaticData.StaticDataManager>.Instance.gemcrafting.stepDataList.Count) {
 					popupType = PopupType.Error;
-					UI_OnShowPopup(Popup.PopupSetType.OneButton, Locale.Localize("UI.Gemcrafting.Error.OverLevel"));
+					UI_OnShowPopup(Popup.PopupSetType.OneButton, Locale.Locale.Localize("UI.Gemcrafting.Error.OverLevel"));
 				} else {
                     popupSocketGemcrafting.OnSetData(selectItemInfo.slotData, false);
 				}
                 break;
             case ButtonType.Button_Gemcrafting_Disable:
                 popupType = PopupType.Error;
-                UI_OnShowPopup(Popup.PopupSetType.OneButton, Locale.Localize("UI.Gemcrafting.Error.BelowLevel"));
+                UI_OnShowPopup(Popup.PopupSetType.OneButton, Locale.Locale.Localize("UI.Gemcrafting.Error.BelowLevel"));
                 break;
         }
 	}
@@ -1050,13 +1050,13 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 			if (currentTab != TabMenuType.ENHANCE && SingletonMonoBehaviour<InventoryManager>.Instance.GetItemData(StaticData.ItemData.InventoryTabType.SOCKET_TAB, uniqueId).itemData.EquipInfo.Category != StaticData.ItemData.Equip.CategoryType.SOCKET_OPAL)
 			{
 				popupType = PopupType.Error;
-				UI_OnShowPopup(Popup.PopupSetType.OneButton, Locale.Localize("UI.Socket.Enhance.Error.NotEnoughEnhMaterial"));
+				UI_OnShowPopup(Popup.PopupSetType.OneButton, Locale.Locale.Localize("UI.Socket.Enhance.Error.NotEnoughEnhMaterial"));
 				return;
 			}
 
 			if (SingletonMonoBehaviour<InventoryManager>.Instance.GetCharacterTicketCount("SOCKET_ENHANCEMENT_STONE") <= 0) {
 				popupType = PopupType.Error;
-				UI_OnShowPopup(Popup.PopupSetType.OneButton, Locale.Localize("UI.Socket.Enhance.Error.NotEnoughEnhMaterial"));
+				UI_OnShowPopup(Popup.PopupSetType.OneButton, Locale.Locale.Localize("UI.Socket.Enhance.Error.NotEnoughEnhMaterial"));
 				return;
 			}
 		}
@@ -1075,7 +1075,7 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 	public void UI_RequestEnhanceCash( long uniqueId, long materialId, int count) {
 		if(materialId == -1) {
 			popupType = PopupType.Error;
-			UI_OnShowPopup(Popup.PopupSetType.OneButton, Locale.Localize("UI.Socket.Enhance.Error.NotEnoughEnhMaterial"));
+			UI_OnShowPopup(Popup.PopupSetType.OneButton, Locale.Locale.Localize("UI.Socket.Enhance.Error.NotEnoughEnhMaterial"));
 			return;
 		}
 		
@@ -1311,7 +1311,7 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 	public void UI_RequestGemcrafting(long uniqueId, long materialId) {
 		if(materialId == -1) {
 			popupType = PopupType.Error;
-			UI_OnShowPopup(Popup.PopupSetType.OneButton, Locale.Localize("UI.Socket.Enhance.Error.NotEnoughEnhMaterial"));
+			UI_OnShowPopup(Popup.PopupSetType.OneButton, Locale.Locale.Localize("UI.Socket.Enhance.Error.NotEnoughEnhMaterial"));
 			return;
 		}
 		SingletonMonoBehaviour<InventoryManager>.Instance.Gemcrafting(uniqueId, materialId);
@@ -1468,7 +1468,7 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 			if (SingletonMonoBehaviour<PlayerManager>.Instance.gold < SingletonMonoBehaviour<StaticData.StaticDataManager>.Instance.gemSocketUnequipPriceInfo.priceInfos[costIndex].price[(int)selectItemInfo.slotData.enhanceLevel])
 			{
 				Popup.ShowPopup( Popup.PopupSetType.TwoButton, "Root Panel",490,300, "UI.SelectStage.NotEnoughRequestGold", 20
-				                , string.Empty, Locale.Localize("UI.Common.Yes"), Locale.Localize("UI.Common.No"), 
+				                , string.Empty, Locale.Locale.Localize("UI.Common.Yes"), Locale.Locale.Localize("UI.Common.No"), 
 				                delegate(){ PopupFunctionallyList.ShowPopupFunctionallyList("Root Panel", UIShopManager.ShopListType.Gold,100); }, null);
 			}
 			else

@@ -9,6 +9,8 @@ using LitJson;
 using Stage.Quest;
 using Lobby.Inventory;
 using System.Text;
+using AwakenMission = StaticData.AwakenMission;
+using UIStruct = Stage.Quest.UIStruct;
 
 public class UIStageManager : SingletonMonoBehaviour<UIStageManager> 
 {
@@ -1143,7 +1145,7 @@ public class UIStageManager : SingletonMonoBehaviour<UIStageManager>
 		mpSlot.ResetCooldown();
 	}
 	
-	public void UI_OnGetMainQuestInfo(UIStruct.QuestInfo data)
+	public void UI_OnGetMainQuestInfo(Stage.Quest.UIStruct.QuestInfo data)
 	{
 	}
 
@@ -1166,7 +1168,7 @@ public class UIStageManager : SingletonMonoBehaviour<UIStageManager>
 			characterBuff.SetActive(_isOnOff);
 			
 			if(characterBuff.activeSelf) {
-				Skill skill = PlayerManager.Instance.currentCharacterInfo.skillContainer.GetBaseSkillStaticData(_id);
+				StaticData.Skill skill = PlayerManager.Instance.currentCharacterInfo.skillContainer.GetBaseSkillStaticData(_id);
 				characterBuff.GetComponent<UISprite>().spriteName = "STAGEBUFF_S_" + (skill != null ? skill.id.ToUpper() : string.Empty);
 				if(_id.Contains(StaticData.Constants.SUPER_AWAKEN)) {
 					// Super-awaken buffs use the "_SUPERBUFF" variant of the same sprite.

@@ -3,6 +3,7 @@ using UnityEngine;
 using Locale;
 using KritikaMobile.Network.Model;
 using StaticData;
+using GuideMissionCondition = StaticData.GuideMissionCondition;
 using Lobby.Inventory;
 
 public class WorldRaidClearController : MonoBehaviour

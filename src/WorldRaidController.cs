@@ -2,6 +2,7 @@ using KritikaMobile.Network;
 using KritikaMobile.Network.Model;
 using LitJson;
 using StaticData;
+using AwakenMission = StaticData.AwakenMission;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -143,7 +143,7 @@ namespace SkillModule
         public static SkillContainer.SkillInfo BuildSkillInfo(
             int characterLevel,
             ClassData.Status characterStatus,
-            Skill skillData, 
+            StaticData.Skill skillData, 
             CharInfo.Skill skill, // 서버에서 온 데이터
             float bonusApr
         )
@@ -283,7 +283,7 @@ namespace SkillModule
         public static SkillContainer.SkillInfo BuildSkillInfo(
             int characterLevel,
             ClassData.Status characterStatus,
-            Skill skillData,
+            StaticData.Skill skillData,
             List<CharInfo.Skill> list,
             float bonusApr)
         {

@@ -39,7 +39,8 @@ namespace StaticData
             {
                 NORMAL,             //敵に向かって任意の距離移動する（通常はこれ）
                 MOVE_RANDOM,        //移動中心の半径Distanceの(X、Z)軸に沿った長方形内でランダムに止まった位置まで移動する
-                KEEP_DISTANCE       //指定した円の中心から一定距離内に入ったら止まる移動方法で移動する
+                KEEP_DISTANCE,      //指定した円の中心から一定距離内に入ったら止まる移動方法で移動する
+                NO_ACTION           //何もしない (トリガーだけ消費する)
             }
         }
 

@@ -45,5 +45,32 @@ namespace StaticData
         /// </summary>
         [XmlElementAttribute("ShowFilmScreen")]
         public bool showFilmScreen = true;
+
+        /// <summary>
+        /// 앞 카메라 연출이 시작된 뒤 이 연출을 시작하기까지 기다리는 초.
+        /// </summary>
+        [XmlElementAttribute("AnimationStartTime")]
+        public float AnimationStartTime;
+
+        /// <summary>
+        /// 스테이지 연출이면 stageId 스테이지에서, waveNpcIndex 번째 웨이브 NPC 가 나올 때 튼다.
+        /// </summary>
+        [XmlElementAttribute("IsStage")]
+        public bool isStage;
+
+        [XmlElementAttribute("StageId")]
+        public string stageId = string.Empty;
+
+        [XmlElementAttribute("WaveNpcIndex")]
+        public int waveNpcIndex;
+
+        /// <summary>
+        /// CameraController.AnimationStart 에 넘기는 카메라 클립 경로 (cameraAnimationPath).
+        /// </summary>
+        [XmlIgnore]
+        public string CameraAnimation
+        {
+            get { return cameraAnimationPath; }
+        }
     }
 }

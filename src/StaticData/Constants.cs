@@ -86,11 +86,16 @@ namespace StaticData
 		public static readonly string DASH_SKILL_ID = "Dash";
 		public static readonly string DASH_SKILL_AWAKEN_ID = "Dash_Awaken";
 
+		// 스킬 레벨 0 = 미습득, 추가 레벨 0 = 스킬 강화 보정 없음
+		public static readonly int SKILL_LEVEL_0 = 0;
+		public static readonly int INITIAL_ADDITIONAL_LEVEL_0 = 0;
+
 		public static readonly string AWAKEN = "Awaken";
 		public static readonly string SUPER_AWAKEN = "SuperAwaken";
 		
 		// item name
 		public static readonly string ITEM_NONE_STRING = "NONE";
+		public static readonly string ITEM_GOLD_STRING = "GOLD";
 		public static readonly string ITEM_GOLD_PACK_STRING =  "GOLD_PACK";
 		public static readonly string ITEM_GOLD_PACK_1K_STRING =  "GOLD_PACK_1K";
 		public static readonly string ITEM_GOLD_PACK_1M_STRING =  "GOLD_PACK_1M";

@@ -3,8 +3,6 @@ using System.Xml;
 using System.Xml.Serialization;
 using System;
 
-using Stage.ECS.Component;
-using Stage.ECS.Time;
 using Stage.State;
 
 namespace StaticData

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Xml.Serialization;
 using System;
 
-using Stage.ECS.Component;
-using Stage.ECS.Time;
 using Stage.State;
 
 namespace StaticData

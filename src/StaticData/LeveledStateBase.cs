@@ -4,8 +4,6 @@ using System.Xml.Serialization;
 using System;
 using System.Collections.Generic;
 
-using Stage.ECS.Component;
-using Stage.ECS.Time;
 using Stage.State;
 
 namespace StaticData

@@ -3,8 +3,6 @@ using System.Xml;
 using System.Xml.Serialization;
 using System;
 
-using Stage.ECS.Component;
-using Stage.ECS.Time;
 using Stage.State;
 
 namespace StaticData
@@ -15,7 +13,7 @@ namespace StaticData
 	[Serializable]
 	public class SetMaterialColor : StateBase
 	{
-		[XmlElement("Color")] public ColorData MaterialColor;
+		[XmlElement("Color")] public ColorData MaterialColor = new ColorData();
 
 		public SetMaterialColor() : base ()
 		{

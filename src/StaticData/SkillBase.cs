@@ -37,7 +37,9 @@ namespace StaticData
 			MOD_BUFF = 5,
 			MOD_SKILL = 6,
 			INSTANT = 7,
-			MOD_SKILL_APR = 8
+			MOD_SKILL_APR = 8,
+			COMMON = 9,
+			NONE = -1
 		}
 
 		[XmlAttribute("Id")]
@@ -45,6 +47,13 @@ namespace StaticData
 
 		[XmlElement("SkillType")]
 		public SkillType			skillType;
+
+		// 직업 스킬 테이블의 값들을 SkillBase 로 훑는 곳에서 쓰는 Skill 의 필드들 (Skill 이 아니면 null/false)
+		[XmlIgnore] public string[] prerequisites { get { return AsSkill() == null ? null : AsSkill().prerequisites; } }
+		[XmlIgnore] public string[] actionIdList { get { return AsSkill() == null ? null : AsSkill().actionIdList; } }
+		[XmlIgnore] public SkillInfoPerLevel[] skillInfoPerLevelList { get { return AsSkill() == null ? null : AsSkill().skillInfoPerLevelList; } }
+		[XmlIgnore] public bool isAwakeningSkill { get { return AsSkill() != null && AsSkill().isAwakeningSkill; } }
+		[XmlIgnore] public bool isDeadlySkill { get { return AsSkill() != null && AsSkill().isDeadlySkill; } }
 
 		/// <summary>
 		/// These casts return null when the instance is another subclass, so callers must check.

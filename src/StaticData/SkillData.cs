@@ -16,6 +16,12 @@ namespace StaticData
 		[XmlIgnore]
 		private Dictionary<string, SkillBase>	_skillDic;
 
+		// 아이템 스킬 테이블의 이름
+		public static class TargetSkillPosition
+		{
+			public const string Item = StaticdataConstants.SKILL_CLASSTYPE_ITEM;
+		}
+
 		[XmlElement(ElementName="Skill", Type=typeof(Skill))]
 		[XmlElement(ElementName="SkillOpal", Type=typeof(SkillOpal))]
 		[XmlElement(ElementName="SkillMeteor", Type=typeof(SkillMeteor))]
@@ -157,6 +163,7 @@ namespace StaticData
 			}
 			
 			// Meteor, Skill 가리지 않고 넣는다.
+			if (skillList == null) skillList = new SkillBase[0];
 			_skillDic = new Dictionary<string, SkillBase>();
 			// Add throws on a duplicate id. All subclasses are listed, so the indexer below can
 			// resolve prerequisites.

@@ -7,7 +7,7 @@ using System.Runtime.Serialization;
 namespace StaticData
 {
 	[Serializable]
-	[XmlType("SkillInfoPerLevel")]
+	[XmlType("SkillSimpleInfoPerLevel")]
 	public class SkillSimpleInfoPerLevel
 	{
 		[XmlElement("Level")]

@@ -277,6 +277,7 @@ namespace StaticData
 		public static readonly string SCENE_GUILDWARENTRANCE;
 		public static readonly string SCENE_WORLDRAID;
 		public static readonly string SCENE_EXPEDITION;
+		public static readonly string SCENE_WORLDMAP;
 		/// <summary>
 		/// These currency keys are read at run time. KCoin, which is a const, sits among them.
 		/// </summary>
@@ -491,6 +492,7 @@ namespace StaticData
 			StaticdataConstants.SCENE_GUILDWARENTRANCE = "GuildWarEntrance";
 			StaticdataConstants.SCENE_WORLDRAID = "SelectWorldRaid";
 			StaticdataConstants.SCENE_EXPEDITION = "Expedition";
+			StaticdataConstants.SCENE_WORLDMAP = "WorldMap";
 			StaticdataConstants.GOLD = "GOLD";
 			StaticdataConstants.CASH = "CASH";
 			StaticdataConstants.MAO_COIN = "MaoCoin";

@@ -250,7 +250,7 @@ namespace StaticData
                 new DBStaticDataLoadModule(typeof(StageStaticData), StaticdataConstants.STAGE_LIST, StaticDataLoadModule.LoadScheme.DB, stageInfo.Init));
             this.loadList.Add(
                 new DBStaticDataLoadModule(typeof(ClassData), StaticdataConstants.CLASS_LIST, StaticDataLoadModule.LoadScheme.DB, ClassInfo.Init));
-            this.loadList.Add(new DBStaticDataLoadModule(typeof(ExStaticData.Action), StaticdataConstants.ACTION_LIST, StaticDataLoadModule.LoadScheme.DB, this.Action.Init));
+            this.loadList.Add(new DBStaticDataLoadModule(typeof(StaticData.Action), StaticdataConstants.ACTION_LIST, StaticDataLoadModule.LoadScheme.DB, this.Action.Init));
             this.loadList.Add(
                 new DBStaticDataLoadModule(typeof(ActionGroup), StaticdataConstants.ACTION_GROUP_LIST, StaticDataLoadModule.LoadScheme.DB, actionGroup.Init));
             this.loadList.Add(
@@ -260,7 +260,7 @@ namespace StaticData
             this.loadList.Add(
                 new DBStaticDataLoadModule(typeof(SkillData), StaticdataConstants.SKILL_LIST, StaticDataLoadModule.LoadScheme.DB,
                     skill.Init));
-            this.loadList.Add(new DBStaticDataLoadModule(typeof(ProjectileControllers.Projectile), StaticdataConstants.PROJECTILE_LIST, StaticDataLoadModule.LoadScheme.DB, projectile.Init));
+            this.loadList.Add(new DBStaticDataLoadModule(typeof(Projectile), StaticdataConstants.PROJECTILE_LIST, StaticDataLoadModule.LoadScheme.DB, projectile.Init));
             this.loadList.Add(
                 new DBStaticDataLoadModule(typeof(BuffData), StaticdataConstants.BUFF_LIST, StaticDataLoadModule.LoadScheme.DB, buff.Init));
             this.loadList.Add(
@@ -859,6 +859,9 @@ namespace StaticData
             {
                 yield return StartCoroutine(this.InitDataInternal(sdl, true));
                 current++;
+                // 로딩 화면에 읽은 비율을 알린다 (InitDataWithLoadingBar로 시작했을 때).
+                if (this.onProgress != null)
+                    this.onProgress((float)current / loadList.Count, Locale.Localize("UI.Loading.Text"));
             }
 
             stopwatch.Stop();
@@ -897,13 +900,13 @@ namespace StaticData
         }
 
         /// <summary>
-        /// A typed form of the loader above, used by the conversion pass. The cast throws if the
-        /// stored object has a different type.
+        /// A typed form of the loader above, used by the conversion pass. It reads the XML source
+        /// (resourcePath + ".xml") that the conversion turns into the binary file.
         /// </summary>
         T initSimpleStaticData<T>(string resourcePath)
         {
-            TextAsset ta = SingletonMonoBehaviour<AssetBundleManagerInternal>.Instance.LoadStaticData<TextAsset>(resourcePath + "_b.bytes");
-            return (T)SerializerUtil.bytesToObject(ta.bytes);
+            TextAsset ta = SingletonMonoBehaviour<AssetBundleManagerInternal>.Instance.LoadStaticData<TextAsset>(resourcePath + ".xml");
+            return SerializerUtil.XmlToObject<T>(ta.text);
         }
 
         /// <summary>
@@ -1382,8 +1385,28 @@ namespace StaticData
             this.Convert(this.petSetData, StaticdataConstants.PET_SET_DATA);
         }
 
+        // 에디터의 Resources 폴더(Application.dataPath/Resources)에 런타임이 읽는 바이너리 파일을 쓴다.
         void Convert(object target, string path)
         {
+            string filename = GetBinaryFilename(Application.dataPath + "/Resources/" + StaticdataConstants.BINARY_STATICDATA_PATH + path);
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(filename));
+
+            ActionStaticDatabase actions = target as ActionStaticDatabase;
+            if (actions == null)
+            {
+                SerializerUtil.WriteBinaryFile(target, filename);
+                return;
+            }
+
+            // 액션 리스트는 하나씩 따로 쓰고 색인(Id → 파일)을 남긴다. ActionStaticDatabase는 빈 목록을 읽고 색인으로 필요할 때 로드한다.
+            Dictionary<string, string> index = new Dictionary<string, string>();
+            foreach (StaticData.Action action in actions.Values)
+            {
+                this.Convert(action, path + "/" + action.Id);
+                index.Add(action.Id, GetBinaryFilename(path + "/" + action.Id));
+            }
+            SerializerUtil.WriteBinaryFile(new StaticData.Action[0], filename);
+            SerializerUtil.WriteBinaryFile(index, filename.Substring(0, filename.LastIndexOf("_b.bytes")) + "_index.bytes");
         }
 
         /// <summary>

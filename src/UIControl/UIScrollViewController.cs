@@ -275,6 +275,14 @@ namespace UIControl
 		}
 
 		/// <summary>
+		/// 정렬, 필터 없이 받은 순서대로 보여준다.
+		/// </summary>
+		public void SetData(List<T> list)
+		{
+			SetData(list, null, null);
+		}
+
+		/// <summary>
 		/// 받아온 list와 정렬, 필터용 함수로 데이터를 보여주기 시작한다.
 		/// </summary>
 		/// <param name="list">데이터 원본 리스트</param>

@@ -66,6 +66,14 @@ public class UIScrollViewExternal : MonoBehaviour
 			scrollView.ResetPosition();
 	}
 
+	// 목록을 delta만큼 스크롤한다 (UIScrollView.Scroll과 같은 방식).
+	public void Scroll(float delta)
+	{
+		UIScrollView scrollView = GetComponent<UIScrollView>() ?? GetComponentInParent<UIScrollView>();
+		if (scrollView != null)
+			scrollView.Scroll(delta);
+	}
+
 	// 항목은 itemSize 간격으로 한 줄로 놓인다.
 	void Place(UIListItem item)
 	{

@@ -4,7 +4,7 @@ using System;
 namespace SecureTypeForUnity
 {
     [Serializable]
-    public struct SecureInt : SecureTypeBase, IEquatable<SecureInt>
+    public struct SecureInt : SecureTypeBase, IEquatable<SecureInt>, IComparable<SecureInt>
     {
         private readonly int value;
 
@@ -17,6 +17,7 @@ namespace SecureTypeForUnity
         public static implicit operator int(SecureInt secure) { return secure.value; }
         public static implicit operator uint(SecureInt secure) { return (uint)secure.value; }
 
+        public int CompareTo(SecureInt other) { return value.CompareTo(other.value); }
         public bool Equals(SecureInt other) { return value == other.value; }
         public override bool Equals(object obj) { return obj is SecureInt other && Equals(other); }
         public override int GetHashCode() { return value.GetHashCode(); }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using StaticData;
 using Lobby.Shop.UIStruct;
 using KritikaMobile.Network.Model;
+using Product = Lobby.Shop.UIStruct.Product;
 
 
 namespace Lobby.Shop

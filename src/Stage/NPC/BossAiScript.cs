@@ -239,7 +239,7 @@ namespace Stage.NPC
             {
                 angryEnable = false;
             }
-            else if ((int)SingletonMonoBehaviour<StageManager>.Instance.CurrentDifficulty >= SingletonMonoBehaviour<StaticDataManager>.Instance.stageInfo[stageId].EasiestRageModeDifficulty)
+            else if ((int)SingletonMonoBehaviour<StageManager>.Instance.CurrentDifficulty >= (int)SingletonMonoBehaviour<StaticDataManager>.Instance.stageInfo[stageId].EasiestRageModeDifficulty)
             {
                 // Other stage types enable angry mode only from the stage's easiest rage
                 // difficulty upward; the listed special types always disable it.

@@ -121,13 +121,13 @@ namespace Stage.NPC
 		/// <param name="direction"></param>
 		protected void Move(Vector3 direction)
 		{
-			direction.SetY(0);
+			direction = direction.SetY(0);
 			actionController.StartAction( "Run" , direction );
 		}
 		
 		protected void FastMove(Vector3 direction)
 		{
-			direction.SetY(0);
+			direction = direction.SetY(0);
 			actionController.StartAction( "FastRun" , direction );
 		}
 		

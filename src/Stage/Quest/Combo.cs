@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using StaticData;
 using StaticData.Quest.Condition;
 using Condition = StaticData.Quest.Condition;
+using LogUtil = FenberixLogger;
 
 namespace Stage.Quest
 {

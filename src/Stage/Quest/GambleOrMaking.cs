@@ -3,6 +3,7 @@ using StaticData;
 using static StaticData.GambleBox;
 using StaticData.Quest.Condition;
 using Condition = StaticData.Quest.Condition;
+using LogUtil = FenberixLogger;
 
 namespace Stage.Quest
 {

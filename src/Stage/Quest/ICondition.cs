@@ -128,6 +128,15 @@ namespace Stage.Quest
         }
 
         /// <summary>
+        /// Parameters of a handler that gets only the event itself (a won arena match); conditions
+        /// with other parameters declare their own ParameterIndex.
+        /// </summary>
+        protected enum ParameterIndex
+        {
+            Result = 0
+        }
+
+        /// <summary>
         /// Number of members in an enum, used as the expected argument count of a handler.
         /// </summary>
         protected int GetDesiredParameterSize<T>()

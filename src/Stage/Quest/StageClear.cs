@@ -4,6 +4,7 @@ using StaticData;
 
 using StaticData.Quest;
 using StaticData.Quest.Condition;
+using LogUtil = FenberixLogger;
 
 namespace Stage.Quest
 {

@@ -63,6 +63,10 @@ namespace StaticData.DataStream
             s.Write(o.cameraAnimationPath);
             s.Write(o.fovInfoList);
             s.Write(o.showFilmScreen);
+            s.Write(o.AnimationStartTime);
+            s.Write(o.isStage);
+            s.Write(o.stageId);
+            s.Write(o.waveNpcIndex);
         }
 
         public static void Read(this StaticDataStream s, ref CameraAnimationInfo o)
@@ -77,6 +81,10 @@ namespace StaticData.DataStream
             s.Read(ref o.cameraAnimationPath);
             s.Read(ref o.fovInfoList);
             s.Read(ref o.showFilmScreen);
+            s.Read(ref o.AnimationStartTime);
+            s.Read(ref o.isStage);
+            s.Read(ref o.stageId);
+            s.Read(ref o.waveNpcIndex);
         }
 
         /// <summary>

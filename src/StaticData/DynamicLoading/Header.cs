@@ -13,7 +13,7 @@ namespace StaticData.DynamicLoading {
 		int _itemCount;
 
 		readonly int lengthSize = 4; // sizeof(System.Int32);
-		readonly int countSize = 4; // sizeof(System.Int32);
+		readonly int countSize = 2; // sizeof(System.UInt16);
 		readonly int offsetSize = 4; // sizeof(System.Int32);
 
 		Dictionary<string, int> _offsetTable = new Dictionary<string, int>();

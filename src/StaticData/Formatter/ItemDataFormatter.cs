@@ -145,7 +145,7 @@ namespace StaticData.Formatter
                 },
                 (StaticDataStream s, ItemData o)=>
                 {
-                    ItemDataStream.Read(s, out o.ItemSkillList);
+                    ItemDataStream.Read(s, ref o.ItemSkillList);
                 });
             
             _objectFormatter.Add("EvolutionGambleBoxId", 
@@ -200,7 +200,7 @@ namespace StaticData.Formatter
                 },
                 (StaticDataStream s, ItemData o)=>
                 {
-                    ItemDataStream.Read(s, out o.EquipInfo);
+                    ItemDataStream.Read(s, ref o.EquipInfo);
                 });
             
             _objectFormatter.Add("UsableInfo", 
@@ -210,7 +210,7 @@ namespace StaticData.Formatter
                 },
                 (StaticDataStream s, ItemData o)=>
                 {
-                    ItemDataStream.Read(s, out o.UsableInfo);
+                    ItemDataStream.Read(s, ref o.UsableInfo);
                 });
             
             _objectFormatter.Add("ItemExpireInfo", 
@@ -220,7 +220,7 @@ namespace StaticData.Formatter
                 },
                 (StaticDataStream s, ItemData o)=>
                 {
-                    ItemDataStream.Read(s, out o.ItemExpireInfo);
+                    ItemDataStream.Read(s, ref o.ItemExpireInfo);
                 });
             
             _objectFormatter.Add("Prime", 

@@ -70,7 +70,7 @@ namespace StaticData.Formatter
                 },
                 (StaticDataStream s, NpcData o)=>
                 {
-                    VectorDataStream.Read(s, out o.Scale);
+                    VectorDataStream.Read(s, ref o.Scale);
                 });
             
             _objectFormatter.Add("CollisionShape", 
@@ -82,7 +82,7 @@ namespace StaticData.Formatter
                 },
                 (StaticDataStream s, NpcData o)=>
                 {
-                    ProjectileStream.Read(s, out o.CollisionShape);
+                    ProjectileStream.Read(s, ref o.CollisionShape);
                 });
             
             _objectFormatter.Add("ActionListId", 
@@ -166,7 +166,7 @@ namespace StaticData.Formatter
                 },
                 (StaticDataStream s, NpcData o)=>
                 {
-                    NpcDataStream.Read(s, out o.ActionConditions);
+                    NpcDataStream.Read(s, ref o.ActionConditions);
                 });
             
             _objectFormatter.Add("ActionConditionGroupList", 
@@ -176,7 +176,7 @@ namespace StaticData.Formatter
                 },
                 (StaticDataStream s, NpcData o)=>
                 {
-                    NpcDataStream.Read(s, out o.ActionConditionGroupList);
+                    NpcDataStream.Read(s, ref o.ActionConditionGroupList);
                 });
             
             _objectFormatter.Add("EventConditions", 
@@ -186,7 +186,7 @@ namespace StaticData.Formatter
                 },
                 (StaticDataStream s, NpcData o)=>
                 {
-                    NpcDataStream.Read(s, out o.EventConditions);
+                    NpcDataStream.Read(s, ref o.EventConditions);
                 });
             
             _objectFormatter.Add("AdditionalStatus", 
@@ -196,7 +196,7 @@ namespace StaticData.Formatter
                 },
                 (StaticDataStream s, NpcData o)=>
                 {
-                    NpcDataStream.Read(s, out o.AdditionalStatus);
+                    NpcDataStream.Read(s, ref o.AdditionalStatus);
                 });
         }
     }

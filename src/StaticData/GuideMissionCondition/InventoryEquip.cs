@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using KritikaMobile.Network.Model;
 using Lobby.Inventory;
 

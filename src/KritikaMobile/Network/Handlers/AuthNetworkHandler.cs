@@ -26,5 +26,10 @@ namespace KritikaMobile.Network.Handlers
 		public Hashtable GetAccountInfo(MessageData data) {
 			return data.ToHashTable (); 
 		}
+
+		[NetworkHandlerMapping("CheckLoginForbidden", "account/{0}/checkLoginForbidden")]
+		public Hashtable CheckLoginForbidden(MessageData data) {
+			return data.ToHashTable();
+		}
 	}
 }

@@ -118,6 +118,16 @@ namespace KritikaMobile.Network.Handlers
         {
             return data.ToHashTable();
         }
+        [NetworkHandlerMapping("Inventory/MoveToAccount", "account/{0}/character/{1}/inventory/moveToAccount")]
+        public System.Collections.Hashtable MoveToAccount(MessageData data)
+        {
+            return data.ToHashTable();
+        }
+        [NetworkHandlerMapping("Inventory/MoveToCharacter", "account/{0}/character/{1}/inventory/moveToCharacter")]
+        public System.Collections.Hashtable MoveToCharacter(MessageData data)
+        {
+            return data.ToHashTable();
+        }
         [NetworkHandlerMapping("Inventory/SocketCarving", "account/{0}/character/{1}/inventory/socketCarving")]
         public System.Collections.Hashtable SocketCarving(MessageData data)
         {

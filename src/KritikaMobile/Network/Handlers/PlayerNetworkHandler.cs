@@ -33,6 +33,12 @@ namespace KritikaMobile.Network.Handlers
             return data.ToHashTable();
         }
 
+        [NetworkHandlerMapping("UpdateOrder", "account/{0}/updateOrder")]
+        public System.Collections.Hashtable UpdateOrder(MessageData data)
+        {
+            return data.ToHashTable();
+        }
+
         /// <summary>
         /// Creation and the duplicate-name check run before a character exists, so their paths stop
         /// at the account.

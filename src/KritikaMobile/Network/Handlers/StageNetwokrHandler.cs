@@ -18,5 +18,29 @@ namespace KritikaMobile.Network.Handlers
 		{
 			return data.ToHashTable();
 		}
+
+		[NetworkHandlerMapping("Stage/Elite/Finish", "account/{0}/character/{1}/elite/finish")]
+		public Hashtable EliteFinish(MessageData data)
+		{
+			return data.ToHashTable();
+		}
+
+		[NetworkHandlerMapping("StartSupport", "account/{0}/character/{1}/support/start")]
+		public Hashtable StartSupport(MessageData data)
+		{
+			return data.ToHashTable();
+		}
+
+		[NetworkHandlerMapping("Stage/Elite/Slot/Open", "account/{0}/character/{1}/elite/slot/open")]
+		public Hashtable EliteSlotOpen(MessageData data)
+		{
+			return data.ToHashTable();
+		}
+
+		[NetworkHandlerMapping("Stage/Elite/Slot/SealedOff", "account/{0}/character/{1}/elite/slot/sealedoff")]
+		public Hashtable EliteSlotSealedOff(MessageData data)
+		{
+			return data.ToHashTable();
+		}
 	}
 }

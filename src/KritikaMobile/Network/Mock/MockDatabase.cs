@@ -18,6 +18,17 @@ namespace KritikaMobile.Network.Mock
 
 		public GuildWarPlayerModel guildWarOpponentModel;
 
+		// 모드(아레나, 몬스터 웨이브, 타워, 월드 레이드, 원정)와 길드의 기록 (MockModeRecords)
+		public MockModeRecords modeRecords = new MockModeRecords();
+
+		// 계정 차단 여부 (CheckLoginForbidden의 답)
+		public bool loginForbidden;
+
+		// 접속 시간 이벤트: 마지막으로 물은 서버 날짜(yyyyMMdd), 그날 받은 보상 수와 받은 보상 번호들
+		public string timeEventDate;
+		public int timeReward;
+		public string timeRewardListIdx;
+
 		public override void Init()
 		{
 			DontDestroyOnLoad(gameObject);

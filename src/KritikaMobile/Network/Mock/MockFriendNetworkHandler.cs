@@ -1,14 +1,36 @@
 using KritikaMobile.Network.Model;
 using LitJson;
 using System.Collections;
+using System.Collections.Generic;
 namespace KritikaMobile.Network.Mock
 {
 	/// <summary>
-	/// Handles friend routes offline and returns false for any other URL.
+	/// Handles friend routes offline and returns false for any other URL. The offline world's
+	/// players are the mock account's characters: any other character can be suggested, asked and
+	/// befriended. Friendships, open applications and stamina gifts live here for the session.
 	/// </summary>
 	public class MockFriendNetworkHandler
 	{
 		public delegate bool MatchUrl(string url, string path);
+
+		private class Apply
+		{
+			public string id;
+			public string fromCharacterId;
+			public string toCharacterId;
+			public long time;
+		}
+
+		// 캐릭터 id -> 친구 캐릭터 id
+		private static Dictionary<string, List<string>> friends = new Dictionary<string, List<string>>();
+		private static List<Apply> applies = new List<Apply>();
+		// "보낸 캐릭터>받은 캐릭터" -> 스태미나를 보낸 시간 (ms)
+		private static Dictionary<string, long> staminaSendTimes = new Dictionary<string, long>();
+		private static int lastApplyId;
+
+		// 하루에 한 번 스태미나를 보낼 수 있다 (ms)
+		private const long STAMINA_SEND_INTERVAL = 24L * 60 * 60 * 1000;
+
 		public bool Handle(string url, Hashtable param, NetworkManager.OnResponse onResponse, MatchUrl matchUrl)
 		{
 			if (matchUrl(url, "account/{0}/character/{1}/friend/list"))
@@ -49,9 +71,21 @@ namespace KritikaMobile.Network.Mock
 				return true;
 			}
 
-			// Returns true without calling onResponse, so no response is sent for suggest.
 			if (matchUrl(url, "account/{0}/character/{1}/friend/suggest"))
 			{
+				Suggest(url, param, onResponse);
+				return true;
+			}
+
+			if (matchUrl(url, "account/{0}/character/{1}/friend/delete/request"))
+			{
+				DeleteRequest(url, param, onResponse);
+				return true;
+			}
+
+			if (matchUrl(url, "account/{0}/character/{1}/friend/delete/requests/all"))
+			{
+				DeleteRequestsAll(url, param, onResponse);
 				return true;
 			}
 
@@ -59,39 +93,345 @@ namespace KritikaMobile.Network.Mock
 		}
 
 		/// <summary>
-		/// Responds with an empty friend list.
+		/// Answers the character of that name (not oneself) as a friend-to-be, or no friend.
 		/// </summary>
 		void Find(string url, Hashtable param, NetworkManager.OnResponse onResponse)
 		{
-			FriendListModel model = new FriendListModel();
-			model.friendList = new System.Collections.Generic.List<FriendModel>();
+			CharacterModel me = FindCharacter(url);
+			string name = param["CharacterName"] as string;
+			CharacterModel target = MockDatabase.Instance.accountModel.characters.Find(obj => obj.name == name);
 
+			FriendResponseModel model = new FriendResponseModel();
+			if (me != null && target != null && target.id != me.id)
+			{
+				model.status = FriendResponseModel.Status.StatusSuccess;
+				model.characterId = target.id;
+				model.friend = ToFriend(me, target);
+			}
+			else
+			{
+				model.status = FriendResponseModel.Status.StatusFail;
+			}
 			onResponse(JsonMapper.ToJson(model));
 		}
 
 		void Delete(string url, Hashtable param, NetworkManager.OnResponse onResponse)
 		{
-			onResponse(JsonMapper.ToJson(null));
+			CharacterModel me = FindCharacter(url);
+			string friendId = param["FriendId"] as string;
+
+			FriendResponseModel model = new FriendResponseModel();
+			model.friendId = friendId;
+			model.status = FriendResponseModel.Status.StatusFail;
+			if (me != null && GetFriends(me.id).Remove(friendId))
+			{
+				GetFriends(friendId).Remove(me.id);
+				model.status = FriendResponseModel.Status.StatusSuccess;
+			}
+			onResponse(JsonMapper.ToJson(model));
 		}
 
 		void Accept(string url, Hashtable param, NetworkManager.OnResponse onResponse)
 		{
-			onResponse(JsonMapper.ToJson(null));
+			CharacterModel me = FindCharacter(url);
+			string applyId = param["FriendApplyId"] as string;
+
+			FriendResponseModel model = new FriendResponseModel();
+			model.friendApplyId = applyId;
+			model.status = FriendResponseModel.Status.StatusFail;
+			Apply apply = applies.Find(obj => obj.id == applyId && me != null && obj.toCharacterId == me.id);
+			if (apply != null && MakeFriends(me, apply))
+			{
+				CharacterModel friend = MockDatabase.Instance.accountModel.characters.Find(obj => obj.id == apply.fromCharacterId);
+				model.status = FriendResponseModel.Status.StatusSuccess;
+				model.friend = ToFriend(me, friend);
+			}
+			onResponse(JsonMapper.ToJson(model));
 		}
 
+		/// <summary>
+		/// Accepts every open application while the friend list has room; the rest fail and stay.
+		/// </summary>
 		void AcceptAll(string url, Hashtable param, NetworkManager.OnResponse onResponse)
 		{
-			onResponse(JsonMapper.ToJson(string.Empty));
+			CharacterModel me = FindCharacter(url);
+			FriendResponseListModel model = new FriendResponseListModel();
+			model.successFriendApplyList = new List<string>();
+			model.failFriendApplyList = new List<string>();
+			if (me != null)
+			{
+				foreach (Apply apply in applies.FindAll(obj => obj.toCharacterId == me.id))
+				{
+					if (MakeFriends(me, apply))
+					{
+						model.successFriendApplyList.Add(apply.id);
+					}
+					else
+					{
+						model.failFriendApplyList.Add(apply.id);
+					}
+				}
+				model.friendList = ToFriendList(me);
+			}
+			model.complete = model.failFriendApplyList.Count == 0;
+			onResponse(JsonMapper.ToJson(model));
 		}
 
+		/// <summary>
+		/// Applies to another character: not oneself, not a friend, not asked twice, and only while
+		/// both friend lists have room.
+		/// </summary>
 		void Request(string url, Hashtable param, NetworkManager.OnResponse onResponse)
 		{
-			onResponse(JsonMapper.ToJson(null));
+			CharacterModel me = FindCharacter(url);
+			string targetId = param["FriendCharacterId"] as string;
+			CharacterModel target = MockDatabase.Instance.accountModel.characters.Find(obj => obj.id == targetId);
+
+			FriendResponseModel model = new FriendResponseModel();
+			model.characterId = targetId;
+			model.status = FriendResponseModel.Status.StatusFail;
+			if (me != null && target != null && target.id != me.id
+				&& !GetFriends(me.id).Contains(target.id)
+				&& !applies.Exists(obj => obj.fromCharacterId == me.id && obj.toCharacterId == target.id)
+				&& GetFriends(me.id).Count < GetFriendMax(me) && GetFriends(target.id).Count < GetFriendMax(target))
+			{
+				Apply apply = new Apply();
+				apply.id = (++lastApplyId).ToString();
+				apply.fromCharacterId = me.id;
+				apply.toCharacterId = target.id;
+				apply.time = Now();
+				applies.Add(apply);
+
+				model.status = FriendResponseModel.Status.StatusSuccess;
+				model.friendApplyId = apply.id;
+			}
+			onResponse(JsonMapper.ToJson(model));
 		}
 
 		void GetList(string url, Hashtable param, NetworkManager.OnResponse onResponse)
 		{
-			onResponse(JsonMapper.ToJson(null));
+			CharacterModel me = FindCharacter(url);
+			FriendListModel model = new FriendListModel();
+			model.friendList = new List<FriendModel>();
+			model.friendApplyList = new List<FriendApplyModel>();
+			if (me != null)
+			{
+				model.friendList = ToFriendList(me);
+				foreach (Apply apply in applies.FindAll(obj => obj.toCharacterId == me.id))
+				{
+					CharacterModel from = MockDatabase.Instance.accountModel.characters.Find(obj => obj.id == apply.fromCharacterId);
+					if (from == null)
+					{
+						continue;
+					}
+					FriendApplyModel applyModel = new FriendApplyModel();
+					applyModel.id = apply.id;
+					applyModel.characterName = from.name;
+					applyModel.characterLevel = from.level;
+					applyModel.classType = from.classType;
+					applyModel.power = from.power;
+					applyModel.lastAccessTime = apply.time;
+					model.friendApplyList.Add(applyModel);
+				}
+			}
+			onResponse(JsonMapper.ToJson(model));
+		}
+
+		/// <summary>
+		/// The other characters that are neither friends nor already asked.
+		/// </summary>
+		void Suggest(string url, Hashtable param, NetworkManager.OnResponse onResponse)
+		{
+			CharacterModel me = FindCharacter(url);
+			FriendListModel model = new FriendListModel();
+			model.friendList = new List<FriendModel>();
+			if (me != null)
+			{
+				foreach (CharacterModel other in MockDatabase.Instance.accountModel.characters)
+				{
+					if (other.id == me.id || GetFriends(me.id).Contains(other.id)
+						|| applies.Exists(obj => obj.fromCharacterId == me.id && obj.toCharacterId == other.id))
+					{
+						continue;
+					}
+					model.friendList.Add(ToFriend(me, other));
+				}
+			}
+			onResponse(JsonMapper.ToJson(model));
+		}
+
+		// 받은 친구 신청 하나 거절
+		void DeleteRequest(string url, Hashtable param, NetworkManager.OnResponse onResponse)
+		{
+			CharacterModel me = FindCharacter(url);
+			string applyId = param["FriendApplyId"] as string;
+			FriendResponseModel model = new FriendResponseModel();
+			model.friendApplyId = applyId;
+			model.status = (me != null && applies.RemoveAll(obj => obj.id == applyId && obj.toCharacterId == me.id) > 0)
+				? FriendResponseModel.Status.StatusSuccess : FriendResponseModel.Status.StatusFail;
+			onResponse(JsonMapper.ToJson(model));
+		}
+
+		void DeleteRequestsAll(string url, Hashtable param, NetworkManager.OnResponse onResponse)
+		{
+			CharacterModel me = FindCharacter(url);
+			FriendResponseListModel model = new FriendResponseListModel();
+			model.successFriendApplyList = new List<string>();
+			if (me != null)
+			{
+				foreach (Apply apply in applies.FindAll(obj => obj.toCharacterId == me.id))
+				{
+					model.successFriendApplyList.Add(apply.id);
+				}
+				applies.RemoveAll(obj => obj.toCharacterId == me.id);
+			}
+			model.complete = true;
+			onResponse(JsonMapper.ToJson(model));
+		}
+
+		/// <summary>
+		/// Records a stamina gift (mail/send): the receiver can get the next one a day later.
+		/// </summary>
+		public static void RecordStaminaSend(string fromCharacterId, string toCharacterId)
+		{
+			staminaSendTimes[fromCharacterId + ">" + toCharacterId] = Now();
+		}
+
+		public static bool IsFriend(string characterId, string friendId)
+		{
+			return GetFriends(characterId).Contains(friendId);
+		}
+
+		public static bool CanSendStamina(string fromCharacterId, string toCharacterId)
+		{
+			long sendTime;
+			return !staminaSendTimes.TryGetValue(fromCharacterId + ">" + toCharacterId, out sendTime) || sendTime + STAMINA_SEND_INTERVAL <= Now();
+		}
+
+		private bool MakeFriends(CharacterModel me, Apply apply)
+		{
+			CharacterModel from = MockDatabase.Instance.accountModel.characters.Find(obj => obj.id == apply.fromCharacterId);
+			if (from == null || GetFriends(me.id).Count >= GetFriendMax(me) || GetFriends(from.id).Count >= GetFriendMax(from))
+			{
+				return false;
+			}
+			applies.Remove(apply);
+			if (!GetFriends(me.id).Contains(from.id)) GetFriends(me.id).Add(from.id);
+			if (!GetFriends(from.id).Contains(me.id)) GetFriends(from.id).Add(me.id);
+			return true;
+		}
+
+		private List<FriendModel> ToFriendList(CharacterModel me)
+		{
+			List<FriendModel> list = new List<FriendModel>();
+			foreach (string friendId in GetFriends(me.id))
+			{
+				CharacterModel friend = MockDatabase.Instance.accountModel.characters.Find(obj => obj.id == friendId);
+				FriendModel model = ToFriend(me, friend);
+				if (friend == null)
+				{
+					// 지워진 캐릭터
+					model.id = friendId;
+					model.deleted = true;
+				}
+				list.Add(model);
+			}
+			return list;
+		}
+
+		private FriendModel ToFriend(CharacterModel me, CharacterModel character)
+		{
+			FriendModel friend = new FriendModel();
+			if (character == null)
+			{
+				return friend;
+			}
+			friend.id = character.id;
+			friend.name = character.name;
+			friend.level = character.level;
+			friend.accountLevel = MockDatabase.Instance.accountModel.level;
+			friend.classType = character.classType;
+			friend.order = character.order;
+			friend.power = character.power;
+			friend.lastAccessTime = Now();
+			friend.skillList = character.skillList;
+			friend.skillSlotList = character.skillSlots;
+			friend.meteorSet = character.meteorSet;
+			friend.equipments = new List<Common.Equipment>();
+			if (character.inventory != null)
+			{
+				foreach (InventoryModel item in character.inventory)
+				{
+					if (item.equipPart < 0)
+					{
+						continue;
+					}
+					Common.Equipment equipment = new Common.Equipment();
+					equipment.itemId = item.itemId;
+					equipment.level = item.level;
+					equipment.count = item.count;
+					equipment.equipPart = item.equipPart;
+					equipment.enhanceLevel = item.enhanceLevel;
+					equipment.itemSkillId = item.itemSkillId;
+					friend.equipments.Add(equipment);
+					if (item.equipPart == (int)StaticData.ItemData.Equip.PartType.WEAPON && StaticData.StaticDataManager.Instance.itemInfo.ContainKey(item.itemId))
+					{
+						friend.weaponMesh = StaticData.StaticDataManager.Instance.itemInfo[item.itemId].EquipInfo.MeshPath;
+					}
+				}
+			}
+			long sendTime;
+			if (me != null && staminaSendTimes.TryGetValue(me.id + ">" + character.id, out sendTime))
+			{
+				friend.staminaAvlTime = sendTime + STAMINA_SEND_INTERVAL;
+			}
+			return friend;
+		}
+
+		private static List<string> GetFriends(string characterId)
+		{
+			List<string> list;
+			if (!friends.TryGetValue(characterId, out list))
+			{
+				list = new List<string>();
+				friends.Add(characterId, list);
+			}
+			return list;
+		}
+
+		/// <summary>
+		/// Friends allowed at the character's level (the last FriendData row it has reached).
+		/// </summary>
+		private static int GetFriendMax(CharacterModel character)
+		{
+			int max = 0;
+			int bestLevel = int.MinValue;
+			StaticData.FriendData data = StaticData.StaticDataManager.Instance.friendMaxInfo;
+			if (data == null)
+			{
+				return max;
+			}
+			foreach (StaticData.FriendMaxData row in data.FriendMaxDataList)
+			{
+				if (row.Level <= character.level && row.Level >= bestLevel)
+				{
+					bestLevel = row.Level;
+					max = row.Max;
+				}
+			}
+			return max;
+		}
+
+		private static CharacterModel FindCharacter(string url)
+		{
+			string[] elements = url.Split('/');
+			string characterId = elements.Length > 3 ? elements[3] : null;
+			return MockDatabase.Instance.accountModel.characters.Find(obj => obj.id == characterId);
+		}
+
+		private static long Now()
+		{
+			return System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 		}
 	}
 }

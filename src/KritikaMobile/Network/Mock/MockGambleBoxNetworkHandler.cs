@@ -53,8 +53,433 @@ namespace KritikaMobile.Network.Mock
 				return true;
 			}
 
+			if (matchUrl(url, "account/{0}/character/{1}/gamble/info"))
+			{
+				CharacterModel character = FindCharacter(url);
+				StaticData.GambleBox.GambleBoxType type = (StaticData.GambleBox.GambleBoxType)System.ObjectExtension.ToIntSafe(hashTbl["GambleType"]);
+				onResponse(JsonMapper.ToJson(ToModel(character, GetLevel(character, type))));
+				return true;
+			}
+
+			if (matchUrl(url, "account/{0}/character/{1}/gamble/open"))
+			{
+				Open(FindCharacter(url), hashTbl, onResponse, onError);
+				return true;
+			}
+
+			if (matchUrl(url, "account/{0}/character/{1}/gamble/exp"))
+			{
+				RaiseLevel(FindCharacter(url), hashTbl, false, onResponse, onError);
+				return true;
+			}
+
+			if (matchUrl(url, "account/{0}/character/{1}/gamble/level"))
+			{
+				RaiseLevel(FindCharacter(url), hashTbl, true, onResponse, onError);
+				return true;
+			}
+
 			return false;
 		}
 
+		// 캐릭터 id + 상자 종류 -> 상자 레벨
+		private class BoxLevel
+		{
+			public int level = 1;
+			public int exp;
+		}
+
+		private static Dictionary<string, BoxLevel> boxLevels = new Dictionary<string, BoxLevel>();
+
+		// 계정 id + 상자 Id -> 마지막 무료 열기 시간
+		private static Dictionary<string, System.DateTime> lastFreeOpens = new Dictionary<string, System.DateTime>();
+
+		private static CharacterModel FindCharacter(string url)
+		{
+			string characterId = MockNetworkConnector.GetPathVariable("account/{0}/character/{1}/gamble/info", url, 1);
+			CharacterModel character = MockDatabase.Instance.accountModel.characters.Find(obj => obj.id == characterId);
+			if (character != null) character.cash = MockDatabase.Instance.accountModel.cash;
+			return character;
+		}
+
+		private static BoxLevel GetLevel(CharacterModel character, StaticData.GambleBox.GambleBoxType type)
+		{
+			// 뽑기 상자(GAMBLE)와 랜덤 상자는 같은 레벨을 쓴다.
+			if (type == StaticData.GambleBox.GambleBoxType.GAMBLE) type = StaticData.GambleBox.GambleBoxType.RANDOM_BOX;
+			string key = (character == null ? string.Empty : character.id) + ":" + type;
+			BoxLevel level;
+			if (!boxLevels.TryGetValue(key, out level))
+			{
+				level = new BoxLevel();
+				boxLevels.Add(key, level);
+			}
+			return level;
+		}
+
+		private static GambleBoxModel ToModel(CharacterModel character, BoxLevel level)
+		{
+			GambleBoxModel model = new GambleBoxModel();
+			model.gold = character == null ? 0 : character.gold;
+			model.gambleBoxLevel = level.level;
+			model.gambleBoxExp = level.exp;
+			return model;
+		}
+
+		private static void Refuse(NetworkManager.OnError onError, int code, string message)
+		{
+			GeneralErrorModel error = new GeneralErrorModel();
+			error.ErrorCode = code;
+			error.Message = message;
+			if (onError != null) onError(error);
+		}
+
+		/// <summary>
+		/// One step of exp (the level's Gold for its Exp), or with levelUp the rest of the level's
+		/// exp and the level-up fee, as GambleBoxController shows them.
+		/// </summary>
+		private static void RaiseLevel(CharacterModel character, Hashtable hashTbl, bool levelUp, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
+		{
+			StaticData.GambleBox.GambleBoxType type = (StaticData.GambleBox.GambleBoxType)System.ObjectExtension.ToIntSafe(hashTbl["GambleType"]);
+			if (character == null)
+			{
+				Refuse(onError, -1, "no character");
+				return;
+			}
+			if (type == StaticData.GambleBox.GambleBoxType.GAMBLE) type = StaticData.GambleBox.GambleBoxType.RANDOM_BOX;
+			BoxLevel level = GetLevel(character, type);
+			StaticData.GambleLevelTable table = StaticData.StaticDataManager.Instance.gambleLevelData == null || StaticData.StaticDataManager.Instance.gambleLevelData.GambleLevelTables == null
+				? null : StaticData.StaticDataManager.Instance.gambleLevelData.GambleLevelTables.Find(obj => obj.Id == type.ToString());
+			if (table == null || table.GambleLevelList == null || level.level >= table.GambleLevelList.Count)
+			{
+				Refuse(onError, -1, "gamble box level is at its top");
+				return;
+			}
+			StaticData.GambleLevel data = table.GambleLevelList[level.level - 1];
+
+			int cost;
+			if (levelUp)
+			{
+				int restExp = System.Math.Max(0, data.RequireExp - level.exp);
+				cost = (data.Exp > 0 ? restExp / data.Exp * data.Gold : 0) + data.LevelUpGold;
+			}
+			else
+			{
+				if (level.exp >= data.RequireExp)
+				{
+					Refuse(onError, -1, "gamble box exp is full");
+					return;
+				}
+				cost = data.Gold;
+			}
+			if (character.gold < cost)
+			{
+				Refuse(onError, (int)GeneralErrorCodeEnumModel.GoldNotEnough, "not enough gold");
+				return;
+			}
+
+			character.gold -= cost;
+			if (levelUp)
+			{
+				level.level++;
+				level.exp = 0;
+			}
+			else
+			{
+				level.exp = System.Math.Min(data.RequireExp, level.exp + data.Exp);
+			}
+			onResponse(JsonMapper.ToJson(ToModel(character, level)));
+		}
+
+		/// <summary>
+		/// Opens Count boxes: a free open (Silver once a day, Golden every three days), the keys
+		/// held, or cash; plus the box's gold. Each box gives one roll of the drop rule for the
+		/// box level; the items go into the inventory.
+		/// </summary>
+		private static void Open(CharacterModel character, Hashtable hashTbl, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
+		{
+			AccountModel account = MockDatabase.Instance.accountModel;
+			string boxId = hashTbl["BoxId"] as string;
+			int count = System.Math.Max(1, System.ObjectExtension.ToIntSafe(hashTbl["Count"]));
+			bool isCash = hashTbl["IsCash"] is bool && (bool)hashTbl["IsCash"];
+			bool isFree = hashTbl["IsFree"] is bool && (bool)hashTbl["IsFree"];
+			int requiredCount = System.ObjectExtension.ToIntSafe(hashTbl["RequiredCount"]);
+			List<StaticData.GambleBox> boxes = StaticData.StaticDataManager.Instance.gambleBoxData.GambleBoxList;
+			StaticData.GambleBox box = boxes == null ? null : boxes.Find(obj => obj.Id == boxId);
+			if (character == null || box == null)
+			{
+				Refuse(onError, -1, "no such box: " + boxId);
+				return;
+			}
+
+			ResultOfGambleBoxModel resultModel = new ResultOfGambleBoxModel();
+			resultModel.updatedInventory = new List<InventoryModel>();
+			resultModel.getItemList = new List<ResultOfGambleBoxModel.Item>();
+
+			int cashCost = 0;
+			int keyCost = 0;
+			if (isFree)
+			{
+				double days = boxId == "GoldenBox" ? 3 : (boxId == "SilverBox" ? 1 : -1);
+				System.DateTime last;
+				string freeKey = account.id + ":" + boxId;
+				if (days < 0 || (lastFreeOpens.TryGetValue(freeKey, out last) && last.AddDays(days) > System.DateTime.UtcNow))
+				{
+					Refuse(onError, -1, "no free open now: " + boxId);
+					return;
+				}
+				lastFreeOpens[freeKey] = System.DateTime.UtcNow;
+				count = 1;
+			}
+			else
+			{
+				int needKeys = requiredCount > 0 ? requiredCount : box.RequiredItemCount * count;
+				int heldKeys = CountItem(character, box.RequiredItemId);
+				if (box.GambleType == StaticData.GambleBox.GambleBoxType.MAKING)
+				{
+					// 제작: 가진 재료를 먼저 쓰고 모자란 재료는 캐시로 산다.
+					keyCost = System.Math.Min(heldKeys, needKeys);
+					int shortage = needKeys - keyCost;
+					if (shortage > 0)
+					{
+						if (!isCash || box.RequiredCash < 0)
+						{
+							Refuse(onError, ServerString.ResponseCode.LackOfStackSpace, "not enough materials");
+							return;
+						}
+						cashCost = box.RequiredItemCount <= 0 ? box.RequiredCash : (box.RequiredCash * shortage + box.RequiredItemCount - 1) / box.RequiredItemCount;
+					}
+				}
+				else if (isCash)
+				{
+					if (box.RequiredCash < 0)
+					{
+						Refuse(onError, -1, "box can't be bought with cash: " + boxId);
+						return;
+					}
+					cashCost = box.RequiredCash * count;
+				}
+				else
+				{
+					if (heldKeys < needKeys)
+					{
+						Refuse(onError, ServerString.ResponseCode.LackOfStackSpace, "not enough keys");
+						return;
+					}
+					keyCost = needKeys;
+				}
+			}
+			int goldCost = System.Math.Max(0, box.RequiredGold) * count;
+			if (account.cash < cashCost)
+			{
+				Refuse(onError, (int)GeneralErrorCodeEnumModel.CashNotEnough, "not enough cash");
+				return;
+			}
+			if (character.gold < goldCost)
+			{
+				Refuse(onError, (int)GeneralErrorCodeEnumModel.GoldNotEnough, "not enough gold");
+				return;
+			}
+
+			account.cash -= cashCost;
+			character.gold -= goldCost;
+			if (keyCost > 0)
+			{
+				TakeItem(character, box.RequiredItemId, keyCost, resultModel.updatedInventory);
+			}
+
+			BoxLevel level = GetLevel(character, box.GambleType);
+			for (int i = 0; i < count; ++i)
+			{
+				RollBox(character, box, BoxLevelIndex(boxId, level.level), resultModel);
+			}
+
+			// 뽑기(GAMBLE: 뽑기·랜덤 상자)/제작 일일 퀘스트를 센다.
+			bool isGamble = box.GambleType == StaticData.GambleBox.GambleBoxType.GAMBLE || box.GambleType == StaticData.GambleBox.GambleBoxType.RANDOM_BOX;
+			MockQuestNetworkHandler.AddDailyProgress(character.id, condition => condition is StaticData.Quest.Condition.GambleOrMaking
+				&& (((StaticData.Quest.Condition.GambleOrMaking)condition).Type == StaticData.GambleBox.GambleBoxType.GAMBLE ? isGamble : ((StaticData.Quest.Condition.GambleOrMaking)condition).Type == box.GambleType), count);
+
+			character.cash = account.cash;
+			resultModel.gold = character.gold;
+			resultModel.cash = account.cash;
+			onResponse(JsonMapper.ToJson(resultModel));
+		}
+
+		/// <summary>
+		/// Which drop rule of a box the box level uses (1-based), as the gamble screen shows it:
+		/// Bronze follows the level up to 10, Silver levels 10-20 and Golden levels above 20.
+		/// </summary>
+		private static int BoxLevelIndex(string boxId, int level)
+		{
+			switch (boxId)
+			{
+			case "BronzeBox":
+				return System.Math.Min(level, 10);
+			case "SilverBox":
+				return level < 10 ? 1 : (level > 20 ? 10 : (level - 1) % 10 + 1);
+			case "GoldenBox":
+				return level > 20 ? (level - 1) % 10 + 1 : 1;
+			}
+			return 1;
+		}
+
+		private static void RollBox(CharacterModel character, StaticData.GambleBox box, int levelIndex, ResultOfGambleBoxModel resultModel)
+		{
+			if (box.ItemDropRuleIdList == null || box.ItemDropRuleIdList.Count == 0)
+			{
+				return;
+			}
+			string ruleId = box.ItemDropRuleIdList[System.Math.Min(levelIndex, box.ItemDropRuleIdList.Count) - 1];
+			if (!StaticData.StaticDataManager.Instance.itemDropRuleInfo.ContainKey(ruleId))
+			{
+				return;
+			}
+			StaticData.ItemDropRule.RandomDropInfoStruct drop = StaticData.StaticDataManager.Instance.itemDropRuleInfo[ruleId].RandomDropInfo;
+			if (drop == null)
+			{
+				return;
+			}
+
+			int goldWeight = drop.Gold == null ? 0 : drop.Gold.Probability;
+			int equipWeight = drop.Equipable == null ? 0 : drop.Equipable.Probability;
+			int total = System.Math.Max(0, drop.DropNothingProbability) + goldWeight + equipWeight;
+			if (drop.DropItemList != null)
+			{
+				foreach (StaticData.ItemDropRule.RandomDropInfoStruct.DropItemInfo info in drop.DropItemList) total += info.Probability;
+			}
+			if (total <= 0)
+			{
+				return;
+			}
+
+			int roll = UnityEngine.Random.Range(0, total);
+			if ((roll -= System.Math.Max(0, drop.DropNothingProbability)) < 0)
+			{
+				return;
+			}
+			if ((roll -= goldWeight) < 0)
+			{
+				character.gold += UnityEngine.Random.Range(drop.Gold.Min, drop.Gold.Max + 1);
+				return;
+			}
+			if ((roll -= equipWeight) < 0)
+			{
+				StaticData.ItemData equip = RollEquipment(character, drop.Equipable);
+				if (equip != null)
+				{
+					GiveItem(character, equip.Id, 1, 0, resultModel);
+				}
+				return;
+			}
+			foreach (StaticData.ItemDropRule.RandomDropInfoStruct.DropItemInfo info in drop.DropItemList)
+			{
+				if ((roll -= info.Probability) < 0)
+				{
+					GiveItem(character, info.Id, info.Count, info.EnhanceLevel, resultModel);
+					return;
+				}
+			}
+		}
+
+		private static int RollIndex(List<int> weights)
+		{
+			int total = 0;
+			foreach (int weight in weights) total += System.Math.Max(0, weight);
+			if (total <= 0) return -1;
+			int roll = UnityEngine.Random.Range(0, total);
+			for (int i = 0; i < weights.Count; ++i)
+			{
+				if ((roll -= System.Math.Max(0, weights[i])) < 0) return i;
+			}
+			return -1;
+		}
+
+		/// <summary>
+		/// An equipment of a rolled part and grade at the character's level (rounded down to 5), of
+		/// the categories the class can wear.
+		/// </summary>
+		private static StaticData.ItemData RollEquipment(CharacterModel character, StaticData.ItemDropRule.RandomDropInfoStruct.EquipableInfo info)
+		{
+			if (info.EquipPartProbabilities == null || info.GradeProbability == null)
+			{
+				return null;
+			}
+			int part = RollIndex(info.EquipPartProbabilities);
+			int grade = RollIndex(info.GradeProbability);
+			if (part < 0 || grade < 0)
+			{
+				return null;
+			}
+			StaticData.ItemData.Equip.EquipmentGroup group = StaticData.ItemData.Equip.EquipmentGroup.NORMAL;
+			if (info.EquipGroupProbability != null)
+			{
+				int groupIndex = RollIndex(info.EquipGroupProbability);
+				if (groupIndex >= 0) group = (StaticData.ItemData.Equip.EquipmentGroup)(groupIndex + 1);
+			}
+			List<StaticData.ItemData.Equip.CategoryType> categories = new List<StaticData.ItemData.Equip.CategoryType>();
+			if (info.IsClassDependent && StaticData.StaticDataManager.Instance.ClassInfo.ContainKey(character.classType.ToString()))
+			{
+				categories = StaticData.StaticDataManager.Instance.ClassInfo[character.classType.ToString()].ItemCategoryAbleToEquip;
+			}
+			int level = System.Math.Max(1, character.level - character.level % 5);
+			return StaticData.StaticDataManager.Instance.itemDropEquipList.RetrieveRandom(level, (StaticData.ItemData.Equip.PartType)part, (StaticData.ItemData.ItemGrade)grade, group, categories);
+		}
+
+		private static int CountItem(CharacterModel character, string itemId)
+		{
+			int count = 0;
+			if (string.IsNullOrEmpty(itemId)) return count;
+			foreach (InventoryModel item in character.inventory) if (item.itemId == itemId && item.equipPart < 0) count += item.count;
+			return count;
+		}
+
+		private static void TakeItem(CharacterModel character, string itemId, int count, List<InventoryModel> updated)
+		{
+			foreach (InventoryModel item in character.inventory.FindAll(obj => obj.itemId == itemId && obj.equipPart < 0))
+			{
+				int taken = System.Math.Min(count, item.count);
+				item.count -= taken;
+				count -= taken;
+				if (item.count <= 0) character.inventory.Remove(item);
+				updated.Add(item);
+				if (count <= 0) return;
+			}
+		}
+
+		private static void GiveItem(CharacterModel character, string itemId, int count, int enhanceLevel, ResultOfGambleBoxModel resultModel)
+		{
+			ResultOfGambleBoxModel.Item got = new ResultOfGambleBoxModel.Item();
+			got.itemId = itemId;
+			got.count = count;
+			got.enhanceLevel = enhanceLevel;
+			resultModel.getItemList.Add(got);
+
+			if (itemId == StaticData.StaticdataConstants.GOLD) { character.gold += count; return; }
+			if (itemId == StaticData.StaticdataConstants.CASH) { MockDatabase.Instance.accountModel.cash += count; return; }
+
+			bool stackable = StaticData.StaticDataManager.Instance.itemInfo.ContainKey(itemId) && StaticData.StaticDataManager.Instance.itemInfo[itemId].MaxStackCount > 1;
+			InventoryModel held = stackable ? character.inventory.Find(obj => obj.itemId == itemId && obj.equipPart < 0) : null;
+			if (held != null)
+			{
+				held.count += count;
+				held.gainCount = count;
+				resultModel.updatedInventory.Add(held);
+				return;
+			}
+			InventoryModel added = new InventoryModel();
+			added.id = NextInventoryId();
+			added.itemId = itemId;
+			added.count = count;
+			added.gainCount = count;
+			added.enhanceLevel = enhanceLevel;
+			added.equipPart = -1;
+			character.inventory.Add(added);
+			resultModel.updatedInventory.Add(added);
+		}
+
+		// 계정 전체에서 가장 큰 고유 id 다음 값 (펫, 메테오, 계정 인벤토리까지)
+		private static long NextInventoryId()
+		{
+			return MockItemNetworkHandler.NextUniqueId();
+		}
 	}
 }

@@ -1,143 +1,410 @@
 using KritikaMobile.Network.Model;
 using LitJson;
+using StaticData;
+using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace KritikaMobile.Network.Mock
 {
 	/// <summary>
-	/// Works on the live character inventory and on the mock account inventory; a request that is
-	/// rejected returns true but sends no response.
+	/// Answers the inventory routes of the character screen offline: equip, unequip, sell, sell list,
+	/// add slot, set (potion) slots and the moves between the character and the account storage.
+	/// Server state is the mock account: the character of the URL (MockDatabase.accountModel.characters),
+	/// the account cash and the account storage (MockDatabase.accountInvenModel). A refused request
+	/// gets the error code the client's screens know (UIInventoryManager.ErrorType values).
 	/// </summary>
 	public class MockInventoryNetworkHandler
 	{
 		public delegate bool MatchUrl(string url, string path);
 
+		public const int Unknown = 10000;
+		public const int ClassWasNotMatch = 2;
+		public const int NotExist = 20071;
+		public const int EquippedItemCantSell = 20073;
+		public const int EquippedItemCantMove = 20074;
+		public const int NotEnoughStackCount = 20075;
+		public const int NotEquipment = 20076;
+		public const int NotEnoughLevel = 20077;
+		public const int WrongPart = 20078;
+		public const int NotEnoughSocketCount = 20601;
+
 		public static bool Do(string url, Hashtable hashTbl, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError, MatchUrl matchUrl)
 		{
+			if (!url.Contains("/inventory/"))
+			{
+				return false;
+			}
+			bool handled = matchUrl(url, "account/{0}/character/{1}/inventory/equip")
+				|| matchUrl(url, "account/{0}/character/{1}/inventory/unequip")
+				|| matchUrl(url, "account/{0}/character/{1}/inventory/sell")
+				|| matchUrl(url, "account/{0}/character/{1}/inventory/sellList")
+				|| matchUrl(url, "account/{0}/character/{1}/inventory/addslot")
+				|| matchUrl(url, "account/{0}/character/{1}/inventory/setSlots")
+				|| matchUrl(url, "account/{0}/character/{1}/inventory/moveToAccount")
+				|| matchUrl(url, "account/{0}/character/{1}/inventory/moveToCharacter");
+			if (!handled)
+			{
+				return false;
+			}
+			CharacterModel character = MockItemNetworkHandler.FindCharacter(url);
+			if (character == null)
+			{
+				MockItemNetworkHandler.Refuse(onError, Unknown, "no character");
+				return true;
+			}
+			if (character.inventory == null)
+			{
+				character.inventory = new List<InventoryModel>();
+			}
+
 			if (matchUrl(url, "account/{0}/character/{1}/inventory/equip"))
 			{
-				// ItemId and EquipPart must be boxed ints; any other type makes the unboxing cast
-				// throw.
-				int id = (int)hashTbl["ItemId"];
-				int equipPart = (int)hashTbl["EquipPart"];
-
-				InventoryModel selectedInvModel = PlayerManager.Instance.currentCharacterInfo.inventory.Find(obj => obj.id == id);
-				// Looks up whatever is already in the target part so it can be swapped out.
-				InventoryModel equippedInvModel = PlayerManager.Instance.currentCharacterInfo.inventory.Find(obj => obj.equipPart == equipPart);
-				// An unknown item id still counts as handled, but no response is sent.
-				if (selectedInvModel == null) return true;
-
-				if (equippedInvModel != null)
-				{
-					selectedInvModel.equipPart = equipPart;
-					// -1 marks an item as not equipped.
-					equippedInvModel.equipPart = -1;
-					List<InventoryModel> updatedInven = new List<InventoryModel>();
-					updatedInven.Add(selectedInvModel);
-					updatedInven.Add(equippedInvModel);
-					onResponse(JsonMapper.ToJson(updatedInven));
-				}
-				else
-				{
-					selectedInvModel.equipPart = equipPart;
-					List<InventoryModel> updatedInven = new List<InventoryModel>();
-					updatedInven.Add(selectedInvModel);
-					onResponse(JsonMapper.ToJson(updatedInven));
-				}
-				return true;
+				Equip(character, MockItemNetworkHandler.ToId(hashTbl["ItemId"]), Convert.ToInt32(hashTbl["EquipPart"]), onResponse, onError);
 			}
-
-			if (matchUrl(url, "account/{0}/character/{1}/inventory/unequip"))
+			else if (matchUrl(url, "account/{0}/character/{1}/inventory/unequip"))
 			{
-				int id = (int)hashTbl["ItemId"];
-				int equipPart = (int)hashTbl["EquipPart"];
-
-				InventoryModel matchedInvModel = PlayerManager.Instance.currentCharacterInfo.inventory.Find(obj => obj.equipPart == equipPart);
-				if (matchedInvModel == null) return true;
-				// Only unequips when the item in that part has the requested id.
-				if (matchedInvModel.id != id) return true;
-				matchedInvModel.equipPart = -1;
-				onResponse(JsonMapper.ToJson(matchedInvModel));
-				return true;
+				Unequip(character, MockItemNetworkHandler.ToId(hashTbl["ItemId"]), Convert.ToInt32(hashTbl["EquipPart"]), onResponse, onError);
 			}
-
-			if (matchUrl(url, "account/{0}/character/{1}/inventory/moveToAccount"))
+			else if (matchUrl(url, "account/{0}/character/{1}/inventory/sell"))
 			{
-				int id = (int)hashTbl["ItemId"];
-				int itemCount = (int)hashTbl["ItemCount"];
-				InventoryModel matchedInvModel = PlayerManager.Instance.currentCharacterInfo.inventory.Find(obj => obj.id == id);
-				if (matchedInvModel == null) return true;
-				// Moves that ask for more than the stack holds are dropped without a response.
-				if (matchedInvModel.count < itemCount) return true;
-				matchedInvModel.count -= itemCount;
-
-				InventoryModel acountInvModel = new InventoryModel();
-				acountInvModel.id = matchedInvModel.id;
-				acountInvModel.itemId = matchedInvModel.itemId;
-				acountInvModel.equipPart = -1;
-				acountInvModel.count = itemCount;
-
-				InventoryMoveModel models = new InventoryMoveModel();
-				models.inventoryMoveFlag = "CHARACTER_TO_ACCOUNT";
-				// The character-side entry keeps its reduced count and may be 0 when serialized.
-				models.inventoryList.Add(matchedInvModel);
-				models.accountInventoryList.Add(acountInvModel);
-
-				onResponse(JsonMapper.ToJson(models));
-
-				// Empty stacks are removed only after the response is sent.
-				if (matchedInvModel.count == 0)
-				{
-					PlayerManager.Instance.currentCharacterInfo.inventory.Remove(matchedInvModel);
-				}
-
-				// Each move adds a new account entry with the same id and does not merge into an
-				// existing one.
-				MockDatabase.Instance.accountInvenModel.Add(acountInvModel);
-				return true;
+				Sell(character, MockItemNetworkHandler.ToId(hashTbl["ItemId"]), Convert.ToInt32(hashTbl["Count"]), onResponse, onError);
 			}
-
-			if (matchUrl(url, "account/{0}/character/{1}/inventory/moveToCharacter"))
+			else if (matchUrl(url, "account/{0}/character/{1}/inventory/sellList"))
 			{
-				int id = (int)hashTbl["ItemId"];
-				int itemCount = (int)hashTbl["ItemCount"];
-				InventoryModel accountInvModel = MockDatabase.Instance.accountInvenModel.Find(obj => obj.id == id);
-				if (accountInvModel == null) return true;
-				if (accountInvModel.count < itemCount) return true;
-				accountInvModel.count -= itemCount;
-
-				InventoryModel charInvModel = new InventoryModel();
-				charInvModel.id = accountInvModel.id;
-				charInvModel.itemId = accountInvModel.itemId;
-				charInvModel.equipPart = -1;
-				charInvModel.count = itemCount;
-
-				InventoryMoveModel models = new InventoryMoveModel();
-				models.inventoryMoveFlag = "ACCOUNT_TO_CHARACTER";
-				models.inventoryList.Add(charInvModel);
-				models.accountInventoryList.Add(accountInvModel);
-
-				onResponse(JsonMapper.ToJson(models));
-
-				if (accountInvModel.count == 0)
-				{
-					MockDatabase.Instance.accountInvenModel.Remove(accountInvModel);
-				}
-
-				// As with moves to the account, a new character entry is added and not merged, so
-				// the same id can appear more than once.
-				PlayerManager.Instance.currentCharacterInfo.inventory.Add(charInvModel);
-				return true;
+				SellList(character, MockItemNetworkHandler.ToIdList(hashTbl["ItemIdList"]), onResponse, onError);
 			}
-
-			// Sell is acknowledged with no response and no change to the inventory.
-			if (matchUrl(url, "account/{0}/character/{1}/inventory/sell"))
+			else if (matchUrl(url, "account/{0}/character/{1}/inventory/addslot"))
 			{
-				return true;
+				AddSlot(character, onResponse, onError);
 			}
-			return false;
+			else if (matchUrl(url, "account/{0}/character/{1}/inventory/setSlots"))
+			{
+				SetSlots(character, hashTbl["Slots"] as IEnumerable, onResponse, onError);
+			}
+			else if (matchUrl(url, "account/{0}/character/{1}/inventory/moveToAccount"))
+			{
+				Move(character, MockItemNetworkHandler.ToId(hashTbl["ItemId"]), Convert.ToInt32(hashTbl["ItemCount"]), true, onResponse, onError);
+			}
+			else
+			{
+				Move(character, MockItemNetworkHandler.ToId(hashTbl["ItemId"]), Convert.ToInt32(hashTbl["ItemCount"]), false, onResponse, onError);
+			}
+			return true;
 		}
 
+		private static InventoryModel Find(CharacterModel character, long id)
+		{
+			return character.inventory.Find(obj => obj.id == id);
+		}
+
+		// 장비에 박힌 보석 (어느 장비의 gemSocketItemId 가 이 id)
+		private static bool IsSocketed(CharacterModel character, long id)
+		{
+			return character.inventory.Exists(obj => obj.gemSocketItemId == id && obj.id != id);
+		}
+
+		/// <summary>
+		/// Wears the item in its part: it must be an equipment of that part, within the character's
+		/// level and of a category the class can wear; what was in the part comes off. Gems go to the
+		/// character's socket slots while free ones (socketCount) are left.
+		/// </summary>
+		private static void Equip(CharacterModel character, long id, int equipPart, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
+		{
+			InventoryModel item = Find(character, id);
+			if (item == null)
+			{
+				MockItemNetworkHandler.Refuse(onError, NotExist, "no item " + id);
+				return;
+			}
+			ItemData data = MockItemNetworkHandler.Data(item);
+			if (data == null || data.EquipInfo == null || data.EquipInfo.Part == ItemData.Equip.PartType.NONE)
+			{
+				MockItemNetworkHandler.Refuse(onError, NotEquipment, "not equipment " + item.itemId);
+				return;
+			}
+			ItemData.Equip.PartType part = data.EquipInfo.Part;
+			if ((int)part != equipPart)
+			{
+				MockItemNetworkHandler.Refuse(onError, WrongPart, "wrong part " + equipPart);
+				return;
+			}
+			if (character.level < data.EquipInfo.LimitLevel)
+			{
+				MockItemNetworkHandler.Refuse(onError, NotEnoughLevel, "level " + data.EquipInfo.LimitLevel);
+				return;
+			}
+
+			List<InventoryModel> updated = new List<InventoryModel>();
+			if (part == ItemData.Equip.PartType.SOCKET)
+			{
+				int equippedSockets = character.inventory.FindAll(obj => obj.equipPart == (int)ItemData.Equip.PartType.SOCKET && obj.id != id).Count;
+				if (equippedSockets >= character.socketCount)
+				{
+					MockItemNetworkHandler.Refuse(onError, NotEnoughSocketCount, "no free socket");
+					return;
+				}
+			}
+			else
+			{
+				string className = character.classType.ToString();
+				ClassData classData = StaticDataManager.Instance.ClassInfo.ContainKey(className) ? StaticDataManager.Instance.ClassInfo[className] : null;
+				if (classData == null || classData.ItemCategoryAbleToEquip == null || !classData.ItemCategoryAbleToEquip.Contains(data.EquipInfo.Category))
+				{
+					MockItemNetworkHandler.Refuse(onError, ClassWasNotMatch, "class " + className);
+					return;
+				}
+				foreach (InventoryModel other in character.inventory)
+				{
+					if (other != item && other.equipPart == equipPart)
+					{
+						other.equipPart = -1;
+						updated.Add(other);
+					}
+				}
+			}
+			item.equipPart = equipPart;
+			updated.Insert(0, item);
+			onResponse(JsonMapper.ToJson(updated));
+		}
+
+		private static void Unequip(CharacterModel character, long id, int equipPart, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
+		{
+			InventoryModel item = Find(character, id);
+			if (item == null || item.equipPart == -1)
+			{
+				MockItemNetworkHandler.Refuse(onError, NotExist, "not equipped " + id);
+				return;
+			}
+			if (item.equipPart != equipPart)
+			{
+				MockItemNetworkHandler.Refuse(onError, WrongPart, "wrong part " + equipPart);
+				return;
+			}
+			item.equipPart = -1;
+			onResponse(JsonMapper.ToJson(item));
+		}
+
+		/// <summary>
+		/// What selling count of the item gives: the K-coins of its KCoinPriceTable row when it has
+		/// one (then no gold), else the gold of SlotData.GetSellPrice. Null when it may not be sold
+		/// (worn, locked, set in an equipment, fewer than count), with the refusal sent.
+		/// </summary>
+		private static int[] SaleOf(CharacterModel character, InventoryModel item, int count, NetworkManager.OnError onError)
+		{
+			ItemData data = MockItemNetworkHandler.Data(item);
+			if (data == null)
+			{
+				MockItemNetworkHandler.Refuse(onError, NotExist, "no item");
+				return null;
+			}
+			if (item.equipPart != -1 || item.isLock || IsSocketed(character, item.id))
+			{
+				MockItemNetworkHandler.Refuse(onError, EquippedItemCantSell, "in use " + item.id);
+				return null;
+			}
+			if (count <= 0 || count > item.count)
+			{
+				MockItemNetworkHandler.Refuse(onError, NotEnoughStackCount, "count " + count);
+				return null;
+			}
+			int kCoin = InventoryManager.GetKCoinPrice(data) * count;
+			int gold = kCoin > 0 ? 0 : new Lobby.Inventory.SlotData(item).GetSellPrice(count);
+			return new int[] { gold, kCoin };
+		}
+
+		private static void Sell(CharacterModel character, long id, int count, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
+		{
+			InventoryModel item = Find(character, id);
+			if (item == null)
+			{
+				MockItemNetworkHandler.Refuse(onError, NotExist, "no item " + id);
+				return;
+			}
+			int[] sale = SaleOf(character, item, count, onError);
+			if (sale == null)
+			{
+				return;
+			}
+			SellItemModel result = new SellItemModel();
+			item.count -= count;
+			if (item.count <= 0)
+			{
+				character.inventory.Remove(item);
+			}
+			else
+			{
+				result.updatedItem = item;
+			}
+			result.sellItem = item;
+			Pay(character, sale[0], sale[1]);
+			result.gold = sale[0];
+			result.kCoin = sale[1];
+			onResponse(JsonMapper.ToJson(result));
+		}
+
+		private static void SellList(CharacterModel character, List<long> ids, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
+		{
+			List<InventoryModel> items = new List<InventoryModel>();
+			int gold = 0;
+			int kCoin = 0;
+			foreach (long id in ids)
+			{
+				InventoryModel item = Find(character, id);
+				if (item == null || items.Contains(item))
+				{
+					MockItemNetworkHandler.Refuse(onError, NotExist, "no item " + id);
+					return;
+				}
+				int[] sale = SaleOf(character, item, item.count, onError);
+				if (sale == null)
+				{
+					return;
+				}
+				gold += sale[0];
+				kCoin += sale[1];
+				items.Add(item);
+			}
+			SellItemListModel result = new SellItemListModel();
+			foreach (InventoryModel item in items)
+			{
+				character.inventory.Remove(item);
+				result.sellItemIdList.Add(item.id);
+			}
+			Pay(character, gold, kCoin);
+			result.gold = gold;
+			result.kCoin = kCoin;
+			onResponse(JsonMapper.ToJson(result));
+		}
+
+		private static void Pay(CharacterModel character, int gold, int kCoin)
+		{
+			character.gold += gold;
+			if (kCoin > 0)
+			{
+				MockItemNetworkHandler.AddItem(character, MockMeteorNetworkHandler.KCOIN, kCoin);
+			}
+		}
+
+		/// <summary>
+		/// One more step of equipment slots: the next InvenData step above the character's slot count,
+		/// paid with account cash.
+		/// </summary>
+		private static void AddSlot(CharacterModel character, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
+		{
+			InvenSlotData step = InventoryManager.GetInvenSlotStep(character.inventorySlotSize, 0);
+			if (step == null)
+			{
+				MockItemNetworkHandler.Refuse(onError, MockItemNetworkHandler.ErrorLimit, "slot limit");
+				return;
+			}
+			if (!MockItemNetworkHandler.Pay(character, 0, step.Cash, onError))
+			{
+				return;
+			}
+			character.inventorySlotSize = step.SlotSize;
+			AddInvenSlotModel result = new AddInvenSlotModel();
+			result.cash = MockDatabase.Instance.accountModel.cash;
+			result.inventorySlotSize = character.inventorySlotSize;
+			onResponse(JsonMapper.ToJson(result));
+		}
+
+		/// <summary>
+		/// The potion slots: each non-empty entry must be a usable item the character holds.
+		/// </summary>
+		private static void SetSlots(CharacterModel character, IEnumerable slots, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
+		{
+			List<string> result = new List<string>();
+			if (slots != null)
+			{
+				foreach (object slot in slots)
+				{
+					string itemId = slot == null ? string.Empty : slot.ToString();
+					if (itemId.Length > 0)
+					{
+						ItemData data = StaticDataManager.Instance.itemInfo.ContainKey(itemId) ? StaticDataManager.Instance.itemInfo[itemId] : null;
+						if (data == null || data.UsableInfo == null || !character.inventory.Exists(obj => obj.itemId == itemId && obj.count > 0))
+						{
+							MockItemNetworkHandler.Refuse(onError, NotExist, "no potion " + itemId);
+							return;
+						}
+					}
+					result.Add(itemId);
+				}
+			}
+			character.itemSlots = result;
+			SetSlotModel model = new SetSlotModel();
+			model.slots = new List<string>(result);
+			onResponse(JsonMapper.ToJson(model));
+		}
+
+		/// <summary>
+		/// Moves count of an unequipped stack between the character and the account storage; the
+		/// target side gets the count added to a stack of the same item or a new entry.
+		/// </summary>
+		private static void Move(CharacterModel character, long id, int count, bool toAccount, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
+		{
+			if (MockDatabase.Instance.accountInvenModel == null)
+			{
+				MockDatabase.Instance.accountInvenModel = new List<InventoryModel>();
+			}
+			List<InventoryModel> from = toAccount ? character.inventory : MockDatabase.Instance.accountInvenModel;
+			List<InventoryModel> to = toAccount ? MockDatabase.Instance.accountInvenModel : character.inventory;
+			InventoryModel item = from.Find(obj => obj.id == id);
+			if (item == null)
+			{
+				MockItemNetworkHandler.Refuse(onError, NotExist, "no item " + id);
+				return;
+			}
+			if (item.equipPart != -1 || item.isLock)
+			{
+				MockItemNetworkHandler.Refuse(onError, EquippedItemCantMove, "in use " + id);
+				return;
+			}
+			if (count <= 0 || item.count < count)
+			{
+				MockItemNetworkHandler.Refuse(onError, NotEnoughStackCount, "count " + count);
+				return;
+			}
+
+			InventoryModel moved;
+			if (count == item.count)
+			{
+				from.Remove(item);
+				item.count = 0;
+				moved = JsonMapper.ToObject<InventoryModel>(JsonMapper.ToJson(item));
+				moved.count = count;
+			}
+			else
+			{
+				item.count -= count;
+				moved = JsonMapper.ToObject<InventoryModel>(JsonMapper.ToJson(item));
+				moved.id = MockItemNetworkHandler.NextUniqueId();
+				moved.count = count;
+			}
+			InventoryModel stack = to.Find(obj => obj.itemId == moved.itemId && obj.equipPart == -1 && MaxStack(moved) > 1);
+			if (stack != null)
+			{
+				stack.count += count;
+				moved = stack;
+			}
+			else
+			{
+				moved.equipPart = -1;
+				to.Add(moved);
+			}
+
+			InventoryMoveModel result = new InventoryMoveModel();
+			result.inventoryMoveFlag = toAccount ? "CHARACTER_TO_ACCOUNT" : "ACCOUNT_TO_CHARACTER";
+			result.inventoryList.Add(toAccount ? item : moved);
+			result.accountInventoryList.Add(toAccount ? moved : item);
+			onResponse(JsonMapper.ToJson(result));
+		}
+
+		private static int MaxStack(InventoryModel model)
+		{
+			ItemData data = MockItemNetworkHandler.Data(model);
+			return data == null ? 1 : data.MaxStackCount;
+		}
 	}
 }

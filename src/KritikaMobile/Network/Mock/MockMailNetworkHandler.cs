@@ -45,7 +45,12 @@ namespace KritikaMobile.Network.Mock
 			}
 			else if (MockNetworkConnector.MatchUrl(url, "account/{0}/character/{1}/mail/send/all"))
 			{
-				// Claimed with no reply, so onResponse is never called for this route.
+				SendAll(url, param, onResponse);
+				return true;
+			}
+			else if (MockNetworkConnector.MatchUrl(url, "account/{0}/character/{1}/mail/read/all"))
+			{
+				ReadAll(url, param, onResponse);
 				return true;
 			}
 
@@ -93,13 +98,22 @@ namespace KritikaMobile.Network.Mock
 
 			string mailId = param["MailId"] as string;
 			Mail mail = characterModel.mailList.Find(obj => { return obj.mailId == mailId; });
+			Model.MailResponseModel model = new Model.MailResponseModel();
+			model.updatedInventory = new System.Collections.Generic.List<Model.InventoryModel>();
+			model.gainItemList = new System.Collections.Generic.List<Model.InventoryModel>();
+			// The attachments are given once, when an unread mail is first read.
+			if (mail != null && !mail.read)
+			{
+				GiveAttachments(characterModel, mail, model);
+			}
 			// An unknown mail id is tolerated and the id is echoed back anyway.
 			if (mail != null)
 			{
 				mail.read = true;
+				model.mailType = mail.mailType;
 			}
-			Model.MailResponseModel model = new Model.MailResponseModel();
 			model.mailId = mailId;
+			model.monsterWaveCount = characterModel.monsterWaveCount;
 			onResponse(LitJson.JsonMapper.ToJson(model));
 		}
 
@@ -108,7 +122,188 @@ namespace KritikaMobile.Network.Mock
 			Model.MailResponseModel model = new Model.MailResponseModel();
 			// Sending stores nothing; the reply carries only a random id.
 			model.mailId = "testmail_" + UnityEngine.Random.Range(0, int.MaxValue);
+			// A stamina gift goes into the friend's mailbox, once a day per friend.
+			string characterId = MockNetworkConnector.GetPathVariable("account/{0}/character/{1}/mail/send", url, 1);
+			var characterModel = SingletonMonoBehaviour<MockDatabase>.Instance.accountModel.characters.Find(obj => { return obj.id == characterId; });
+			string friendId = param["FriendId"] as string;
+			model.mailType = Mail.Type.STAMINA;
+			Mail mail = SendStamina(characterModel, friendId);
+			// A gift that can't go now (not a friend, or sent within the day) names no friend.
+			if (mail != null)
+			{
+				model.mailId = mail.mailId;
+				model.friendId = friendId;
+			}
 			onResponse(LitJson.JsonMapper.ToJson(model));
+		}
+
+		// 친구 한 명에게 보내는 스태미나
+		private const int FRIEND_STAMINA_GIFT = 1;
+
+		/// <summary>
+		/// Puts a stamina mail from the sender into the friend's mailbox, or null when the friend
+		/// can't get one now (not a friend, or gifted within the day).
+		/// </summary>
+		private Mail SendStamina(Model.CharacterModel sender, string friendId)
+		{
+			var friend = SingletonMonoBehaviour<MockDatabase>.Instance.accountModel.characters.Find(obj => { return obj.id == friendId; });
+			if (sender == null || friend == null || !MockFriendNetworkHandler.IsFriend(sender.id, friendId) || !MockFriendNetworkHandler.CanSendStamina(sender.id, friendId))
+			{
+				return null;
+			}
+			Mail mail = new Mail();
+			mail.mailId = "mail_" + friend.id + "_" + System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + "_" + friend.mailList.Count;
+			mail.mailType = Mail.Type.STAMINA;
+			mail.fromCharacterId = sender.id;
+			mail.fromCharacterName = sender.name;
+			mail.message = "UI.Mail.Message.Stamina";
+			mail.sendTime = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+			mail.value1 = FRIEND_STAMINA_GIFT;
+			friend.mailList.Add(mail);
+			MockFriendNetworkHandler.RecordStaminaSend(sender.id, friendId);
+			MockQuestNetworkHandler.AddDailyProgress(sender.id, condition => condition is StaticData.Quest.Condition.SendStaminaToFriends, 1);
+			return mail;
+		}
+
+		/// <summary>
+		/// A stamina gift to every friend who can get one now; the reply names them.
+		/// </summary>
+		private void SendAll(string url, System.Collections.Hashtable param, NetworkManager.OnResponse onResponse)
+		{
+			string characterId = MockNetworkConnector.GetPathVariable("account/{0}/character/{1}/mail/send/all", url, 1);
+			var characterModel = SingletonMonoBehaviour<MockDatabase>.Instance.accountModel.characters.Find(obj => { return obj.id == characterId; });
+			Model.MailAllResponseModel model = new Model.MailAllResponseModel();
+			model.friendIdList = new System.Collections.Generic.List<string>();
+			model.mailIdList = new System.Collections.Generic.List<string>();
+			if (characterModel != null)
+			{
+				foreach (var friend in SingletonMonoBehaviour<MockDatabase>.Instance.accountModel.characters)
+				{
+					Mail mail = SendStamina(characterModel, friend.id);
+					if (mail != null)
+					{
+						model.friendIdList.Add(friend.id);
+						model.mailIdList.Add(mail.mailId);
+					}
+				}
+				model.stamina = characterModel.stamina;
+			}
+			onResponse(LitJson.JsonMapper.ToJson(model));
+		}
+
+		/// <summary>
+		/// Reads the unread stamina mails, oldest first, while the stamina stays within its maximum.
+		/// </summary>
+		private void ReadAll(string url, System.Collections.Hashtable param, NetworkManager.OnResponse onResponse)
+		{
+			string characterId = MockNetworkConnector.GetPathVariable("account/{0}/character/{1}/mail/read/all", url, 1);
+			var characterModel = SingletonMonoBehaviour<MockDatabase>.Instance.accountModel.characters.Find(obj => { return obj.id == characterId; });
+			Model.MailAllResponseModel model = new Model.MailAllResponseModel();
+			model.mailIdList = new System.Collections.Generic.List<string>();
+			if (characterModel != null)
+			{
+				var mails = characterModel.mailList.FindAll(obj => { return obj.mailType == Mail.Type.STAMINA && !obj.read; });
+				mails.Sort((a, b) => a.sendTime.CompareTo(b.sendTime));
+				foreach (Mail mail in mails)
+				{
+					if (characterModel.stamina + mail.value1 > characterModel.staminaMax)
+					{
+						break;
+					}
+					characterModel.stamina += mail.value1;
+					mail.read = true;
+					model.mailIdList.Add(mail.mailId);
+				}
+				model.stamina = characterModel.stamina;
+			}
+			onResponse(LitJson.JsonMapper.ToJson(model));
+		}
+
+		/// <summary>
+		/// Gives a mail's attachments to the character: stamina (STAMINA), Bronze keys (STRIKER),
+		/// or gold (value1), cash (value2) and the attached items. Keys and other stackable items
+		/// join the stack held; monster wave tickets raise the ticket count.
+		/// </summary>
+		private void GiveAttachments(Model.CharacterModel character, Mail mail, Model.MailResponseModel model)
+		{
+			var account = SingletonMonoBehaviour<MockDatabase>.Instance.accountModel;
+			switch (mail.mailType)
+			{
+			case Mail.Type.STAMINA:
+				character.stamina += mail.value1;
+				return;
+			case Mail.Type.STRIKER:
+				GiveItem(character, "Bronze_GambleBox_Key", mail.value1, 0, model);
+				return;
+			}
+			character.gold += mail.value1;
+			account.cash += mail.value2;
+			character.cash = account.cash;
+			if (mail.mailItemList == null)
+			{
+				return;
+			}
+			foreach (Mail.MailItem item in mail.mailItemList)
+			{
+				GiveItem(character, item.itemId, item.count, item.enhanceLevel, model);
+			}
+		}
+
+		private void GiveItem(Model.CharacterModel character, string itemId, int count, int enhanceLevel, Model.MailResponseModel model)
+		{
+			if (count <= 0)
+			{
+				return;
+			}
+			var account = SingletonMonoBehaviour<MockDatabase>.Instance.accountModel;
+			if (itemId == StaticData.StaticdataConstants.GOLD)
+			{
+				character.gold += count;
+				return;
+			}
+			if (itemId == StaticData.StaticdataConstants.CASH)
+			{
+				account.cash += count;
+				character.cash = account.cash;
+				return;
+			}
+			if (itemId == StaticData.Constants.ITEM_MONSTERWAVE_TICKET_STRING)
+			{
+				character.monsterWaveCount += count;
+				return;
+			}
+
+			Model.InventoryModel gain = new Model.InventoryModel();
+			gain.itemId = itemId;
+			gain.count = count;
+			gain.enhanceLevel = enhanceLevel;
+			gain.equipPart = -1;
+			model.gainItemList.Add(gain);
+
+			bool stackable = StaticData.StaticDataManager.Instance.itemInfo.ContainKey(itemId) && StaticData.StaticDataManager.Instance.itemInfo[itemId].MaxStackCount > 1;
+			Model.InventoryModel held = stackable ? character.inventory.Find(obj => { return obj.itemId == itemId && obj.equipPart < 0; }) : null;
+			if (held != null)
+			{
+				held.count += count;
+				model.updatedInventory.Add(held);
+				gain.id = held.id;
+				return;
+			}
+			Model.InventoryModel added = new Model.InventoryModel();
+			added.id = NextInventoryId();
+			added.itemId = itemId;
+			added.count = count;
+			added.enhanceLevel = enhanceLevel;
+			added.equipPart = -1;
+			character.inventory.Add(added);
+			model.updatedInventory.Add(added);
+			gain.id = added.id;
+		}
+
+		// 계정 전체에서 가장 큰 고유 id 다음 값 (펫, 메테오, 계정 인벤토리까지)
+		private static long NextInventoryId()
+		{
+			return MockItemNetworkHandler.NextUniqueId();
 		}
 
 		private void GetList(string url, System.Collections.Hashtable param, NetworkManager.OnResponse onResponse)

@@ -15,6 +15,7 @@ namespace KritikaMobile.Network.Mock
         private MockFriendNetworkHandler friendHandler = new MockFriendNetworkHandler();
         private MockArenaHandler arenaHandler = new MockArenaHandler();
         private MockAssetBundleNetworkHandler assetBundleHandler = new MockAssetBundleNetworkHandler();
+        private MockMailNetworkHandler mailHandler = new MockMailNetworkHandler();
 
         /// <summary>
         /// Order matters: the first handler that claims the URL wins. The loop answers
@@ -26,7 +27,30 @@ namespace KritikaMobile.Network.Mock
 			{
 				HandleAuthLogin(param, onResponse, onError);
 			}
+			else if (MockHallNetworkHandler.Do(url, param, onResponse, onError, MatchUrl))
+			{
+
+			}
+			else if (MockAccountNetworkHandler.Do(url, param, onResponse, onError, MatchUrl))
+			{
+
+			}
 			else if (MockQuestNetworkHandler.Do(url, param, onResponse, MatchUrl))
+			{
+
+			}
+			else if (MockStageNetworkHandler.Do(url, param, onResponse, onError, MatchUrl))
+			{
+
+			}
+			// 모드 (아레나, 랭킹, 몬스터 웨이브, 타워, 월드 레이드, 원정, 시즌 보상) 와 길드: 아래의 ranking/get,
+			// monsterwave/start, monsterwave/finish 보다 먼저 받는다.
+			else if (MockArenaHandler.Do(url, param, onResponse, onError, MatchUrl) || MockRankingHandler.Do(url, param, onResponse, onError, MatchUrl)
+				|| MockCommonNetworkHandler.Do(url, param, onResponse, onError, MatchUrl) || MockMonsterWaveHandler.Do(url, param, onResponse, onError, MatchUrl)
+				|| MockTowerHandler.Do(url, param, onResponse, onError, MatchUrl) || MockWorldRaidHandler.Do(url, param, onResponse, onError, MatchUrl)
+				|| MockExpeditionHandler.Do(url, param, onResponse, onError, MatchUrl) || MockSeasonRewardHandler.Do(url, param, onResponse, onError, MatchUrl)
+				|| MockGuildHandler.Do(url, param, onResponse, onError, MatchUrl) || MockGuildTowerHandler.Do(url, param, onResponse, onError, MatchUrl)
+				|| MockGuildWarHandler.Do(url, param, onResponse, onError, MatchUrl))
 			{
 
 			}
@@ -34,7 +58,16 @@ namespace KritikaMobile.Network.Mock
 			{
 
 			}
+			else if (MockItemNetworkHandler.Do(url, param, onResponse, onError, MatchUrl) || MockPetNetworkHandler.Do(url, param, onResponse, onError, MatchUrl)
+				|| MockMeteorNetworkHandler.Do(url, param, onResponse, onError, MatchUrl) || MockSkillNetworkHandler.Do(url, param, onResponse, onError, MatchUrl))
+			{
+
+			}
 			else if (MockShopNetworkHandler.Do(url, param, onResponse, onError, MatchUrl))
+			{
+
+			}
+			else if (MockGambleBoxNetworkHandler.Do(url, param, onResponse, onError, MatchUrl) || mailHandler.Handle(url, param, onResponse))
 			{
 
 			}
@@ -48,7 +81,7 @@ namespace KritikaMobile.Network.Mock
             }
             else if (MatchUrl(url, "account/{0}/createCharacter"))
             {
-                HandleCreateCharacter(url, param, onResponse);
+                HandleCreateCharacter(url, param, onResponse, onError);
             }
             else if (MatchUrl(url, "account/{0}/character/{1}/update"))
             {
@@ -370,18 +403,27 @@ namespace KritikaMobile.Network.Mock
             onResponse(LitJson.JsonMapper.ToJson(rewardModel));
         }
 
-        private void HandleCreateCharacter(string url, System.Collections.Hashtable param, NetworkManager.OnResponse onResponse)
+        private void HandleCreateCharacter(string url, System.Collections.Hashtable param, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
         {
             CharacterModel character = new CharacterModel();
-            // The new character is an existing stored character of the same class, so that entry
-            // is changed and added to the list a second time; it is null if no character of that
-            // class exists.
-            character = MockDatabase.Instance.accountModel.characters.Find(obj => { return (int)obj.classType == (int)param["ClassType"];});
+            List<CharacterModel> characters = MockDatabase.Instance.accountModel.characters;
+            int classType = Convert.ToInt32(param["ClassType"]);
 
-            // The id is the client's character count plus one, e.g. 2 characters give "3".
-            character.id = (AccountManager.Instance.characterInfoList.Count + 1).ToString();
+            // 이름 규칙, 같은 이름, 같은 직업, 빈 슬롯을 서버처럼 검사한다 (UICharacterManager.ErrorType의 코드).
+            int errorCode = CreateCharacterError(param["CharacterName"] as string, classType, characters);
+            if (errorCode != 0)
+            {
+                GeneralErrorModel error = new GeneralErrorModel();
+                error.ErrorCode = errorCode;
+                error.Message = "createCharacter refused";
+                onError(error);
+                return;
+            }
+
+            // The id is one more than the largest numeric id of the account's characters.
+            character.id = (characters.Select(obj => { int n; return int.TryParse(obj.id, out n) ? n : 0; }).DefaultIfEmpty(0).Max() + 1).ToString();
             character.name = param["CharacterName"] as string;
-            character.classType = (StaticData.ClassData.ClassType)(int)param["ClassType"];
+            character.classType = (StaticData.ClassData.ClassType)classType;
             character.level = 1;
             character.exp = 0;
             character.totalExp = 0;
@@ -390,6 +432,31 @@ namespace KritikaMobile.Network.Mock
             character.inventorySlotSize = 20;
             MockDatabase.Instance.accountModel.characters.Add(character);
             onResponse(LitJson.JsonMapper.ToJson(character));
+        }
+
+        private static int CreateCharacterError(string name, int classType, List<CharacterModel> characters)
+        {
+            switch (MockHallNetworkHandler.CheckNameForm(name))
+            {
+                case MockHallNetworkHandler.NameErrorInvalidLength: return (int)UICharacterManager.ErrorType.NameInvalidLength;
+                case MockHallNetworkHandler.NameErrorSpecialCharacter: return (int)UICharacterManager.ErrorType.NameSpecialCharacter;
+                case MockHallNetworkHandler.NameErrorInvalidCharset: return (int)UICharacterManager.ErrorType.NameInvalidCharset;
+                case MockHallNetworkHandler.NameErrorIncompleteKo: return (int)UICharacterManager.ErrorType.NameIncompleteKo;
+                case MockHallNetworkHandler.NameErrorInvalidWord: return (int)UICharacterManager.ErrorType.NameInvalidWord;
+            }
+            if (MockHallNetworkHandler.IsNameTaken(name))
+            {
+                return (int)UICharacterManager.ErrorType.NameDuplication;
+            }
+            if (characters.Exists(obj => (int)obj.classType == classType))
+            {
+                return (int)UICharacterManager.ErrorType.ClassTypeAlreadyExist;
+            }
+            if (characters.Count >= MockDatabase.Instance.accountModel.characterSlotSize)
+            {
+                return (int)ERROR_CODE.ALREADY_USED_SLOT;
+            }
+            return 0;
         }
 
         private void HandleUpdateCharacter(string url, System.Collections.Hashtable param, NetworkManager.OnResponse onResponse)
@@ -477,6 +544,10 @@ namespace KritikaMobile.Network.Mock
             MockDatabase.Instance.userId = param["id"] as string;
             MockDatabase.Instance.userPw = param["password"] as string;
             
+            if (MockDatabase.Instance.loginModel == null)
+            {
+                MockDatabase.Instance.loginModel = new LoginModel();
+            }
             MockDatabase.Instance.loginModel.id = MockAuthServer.GetUserKey(MockDatabase.Instance.userId, MockDatabase.Instance.userPw);
             onResponse(LitJson.JsonMapper.ToJson(MockDatabase.Instance.loginModel));
         }

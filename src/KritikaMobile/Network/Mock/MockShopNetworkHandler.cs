@@ -178,8 +178,311 @@ namespace KritikaMobile.Network.Mock
             {
 
             }
+            else if (matchUrl(url, "account/{0}/character/{1}/shop/blackmarket/info"))
+            {
+                var character = FindCharacter(url);
+                if (character == null) return false;
+                // 로비가 받아 둔 정보를 블랙마켓 창이 그대로 쓰므로 물건도 함께 준다.
+                BlackMarketState state = GetBlackMarket(character, true);
+                onResponse(LitJson.JsonMapper.ToJson(ToListModel(state)));
+                return true;
+            }
+            else if (matchUrl(url, "account/{0}/character/{1}/shop/blackmarket/list"))
+            {
+                var character = FindCharacter(url);
+                if (character == null) return false;
+                bool forceRefresh = hashTbl["ForceRefresh"] is bool && (bool)hashTbl["ForceRefresh"];
+                var account = MockDatabase.Instance.accountModel;
+                if (forceRefresh)
+                {
+                    // 캐시를 내고 곧바로 물건을 바꾼다.
+                    int price = StaticDataManager.Instance.constants.BlackMarketRefreshCash;
+                    if (account.cash < price)
+                    {
+                        Refuse(onError, (int)GeneralErrorCodeEnumModel.CashNotEnough, "not enough cash");
+                        return true;
+                    }
+                    account.cash -= price;
+                    blackMarkets.Remove(character.id);
+                }
+                onResponse(LitJson.JsonMapper.ToJson(ToListModel(GetBlackMarket(character, true))));
+                return true;
+            }
+            else if (matchUrl(url, "account/{0}/character/{1}/shop/blackmarket/buy"))
+            {
+                var character = FindCharacter(url);
+                if (character == null) return false;
+                BuyBlackMarketItem(character, System.Convert.ToInt64(hashTbl["ItemId"]), onResponse, onError);
+                return true;
+            }
+            else if (matchUrl(url, "account/{0}/character/{1}/shop/blackmarket/openslot"))
+            {
+                var character = FindCharacter(url);
+                if (character == null) return false;
+                BlackMarketState state = GetBlackMarket(character, true);
+                var account = MockDatabase.Instance.accountModel;
+                List<int> prices = StaticDataManager.Instance.constants.BlackMarketSlotPriceList;
+                int index = state.slotSize - BLACK_MARKET_FREE_SLOTS;
+                if (prices == null || index < 0 || index >= prices.Count)
+                {
+                    Refuse(onError, -1, "every black market slot is open");
+                    return true;
+                }
+                if (account.cash < prices[index])
+                {
+                    Refuse(onError, (int)GeneralErrorCodeEnumModel.CashNotEnough, "not enough cash");
+                    return true;
+                }
+                account.cash -= prices[index];
+                state.slotSize++;
+                var model = new BlackMarketOpenSlotModel();
+                model.cash = account.cash;
+                model.slotSize = state.slotSize;
+                onResponse(LitJson.JsonMapper.ToJson(model));
+                return true;
+            }
+
+            else if (matchUrl(url, "account/{0}/character/{1}/shop/exchange/list"))
+            {
+                var character = FindCharacter(url);
+                if (character == null) return false;
+                var model = new ItemExchangeModelListModel();
+                model.itemExchangeModelList = GetExchanges(character);
+                onResponse(LitJson.JsonMapper.ToJson(model));
+                return true;
+            }
+            else if (matchUrl(url, "account/{0}/character/{1}/shop/exchange/get"))
+            {
+                var character = FindCharacter(url);
+                if (character == null) return false;
+                Exchange(character, System.Convert.ToInt64(hashTbl["ItemExchangeId"]), onResponse, onError);
+                return true;
+            }
 
             return false;
+        }
+
+        /// <summary>
+        /// The trade shop's offers for the character: every Rare-or-better equipment it may wear at
+        /// its level, for K-coins by grade (Rare 40, Legendary 50, ...). Ids are the offers' places in
+        /// item id order.
+        /// </summary>
+        private static List<ItemExchangeModeModel> GetExchanges(CharacterModel character)
+        {
+            List<ItemData> items = new List<ItemData>();
+            foreach (ItemData item in StaticDataManager.Instance.itemInfo.Values)
+            {
+                if (item.EquipInfo == null || item.EquipInfo.Part < ItemData.Equip.PartType.WEAPON || item.EquipInfo.Part > ItemData.Equip.PartType.FINGER) continue;
+                if (item.Grade < ItemData.ItemGrade.Rare || item.EquipInfo.LimitLevel > character.level) continue;
+                items.Add(item);
+            }
+            items.Sort((a, b) => string.CompareOrdinal(a.Id, b.Id));
+
+            List<ItemExchangeModeModel> list = new List<ItemExchangeModeModel>();
+            for (int i = 0; i < items.Count; ++i)
+            {
+                var exchange = new ItemExchangeModeModel();
+                exchange.itemExchangeId = i + 1;
+                exchange.itemId = items[i].Id;
+                exchange.amount = 1;
+                exchange.enable = true;
+                exchange.startDate = string.Empty;
+                exchange.endDate = string.Empty;
+                exchange.tabIndex = 0;
+                var material = new ItemExchangeMeterialModel();
+                material.itemId = MockMeteorNetworkHandler.KCOIN;
+                material.amount = ((int)items[i].Grade + 1) * 10;
+                exchange.materialList = new List<ItemExchangeMeterialModel> { material };
+                list.Add(exchange);
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// Trades the offer's materials (K-coins held as the KCOIN item) for its item.
+        /// </summary>
+        private static void Exchange(CharacterModel character, long exchangeId, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
+        {
+            ItemExchangeModeModel exchange = GetExchanges(character).Find(obj => obj.itemExchangeId == exchangeId);
+            if (exchange == null)
+            {
+                Refuse(onError, ServerString.ResponseCode.ItemExchangeDataNotFind, "no such exchange " + exchangeId);
+                return;
+            }
+            foreach (ItemExchangeMeterialModel material in exchange.materialList)
+            {
+                if (MockItemNetworkHandler.CountOf(character.inventory, material.itemId) < material.amount)
+                {
+                    Refuse(onError, ServerString.ResponseCode.ItemExchangeMaterialNotFind, "not enough " + material.itemId);
+                    return;
+                }
+            }
+
+            var result = new ItemExchangeResultModel();
+            result.buyItemList = new List<InventoryModel>();
+            foreach (ItemExchangeMeterialModel material in exchange.materialList)
+            {
+                MockItemNetworkHandler.SpendItem(character, material.itemId, material.amount);
+                result.buyItemList.Add(character.inventory.Find(obj => obj.itemId == material.itemId));
+            }
+            InventoryModel added = MockItemNetworkHandler.NewItem(exchange.itemId, exchange.amount);
+            added.gainCount = exchange.amount;
+            character.inventory.Add(added);
+            result.buyItemList.Add(added);
+
+            var account = MockDatabase.Instance.accountModel;
+            result.resultItem = new ItemModel();
+            result.resultItem.itemId = exchange.itemId;
+            result.resultItem.count = exchange.amount;
+            result.gold = character.gold;
+            result.cash = account.cash;
+            result.stamina = character.stamina;
+            result.monsterWaveCount = character.monsterWaveCount;
+            onResponse(LitJson.JsonMapper.ToJson(result));
+        }
+
+        // 블랙마켓: 처음 열려 있는 칸 수, 물건이 바뀌는 주기
+        private const int BLACK_MARKET_FREE_SLOTS = 3;
+        private static readonly TimeSpan BLACK_MARKET_REFRESH = TimeSpan.FromDays(1);
+
+        private class BlackMarketState
+        {
+            public List<BlackMarketModel> items = new List<BlackMarketModel>();
+            public int slotSize = BLACK_MARKET_FREE_SLOTS;
+            public DateTime refreshAt;
+        }
+
+        // 캐릭터 id -> 블랙마켓
+        private static Dictionary<string, BlackMarketState> blackMarkets = new Dictionary<string, BlackMarketState>();
+        private static long lastBlackMarketId;
+
+        private static CharacterModel FindCharacter(string url)
+        {
+            string[] elements = url.Split('/');
+            string characterId = elements.Length > 3 ? elements[3] : null;
+            return MockDatabase.Instance.accountModel.characters.Find(obj => obj.id == characterId);
+        }
+
+        private static void Refuse(NetworkManager.OnError onError, int code, string message)
+        {
+            var error = new GeneralErrorModel();
+            error.ErrorCode = code;
+            error.Message = message;
+            if (onError != null) onError(error);
+        }
+
+        /// <summary>
+        /// The character's black market; with stock, an expired or new one gets fresh stock (one
+        /// item a slot, opened or not), without it the old one is kept as it is.
+        /// </summary>
+        private static BlackMarketState GetBlackMarket(CharacterModel character, bool stock)
+        {
+            BlackMarketState state;
+            if (!blackMarkets.TryGetValue(character.id, out state))
+            {
+                state = new BlackMarketState();
+                state.refreshAt = DateTime.MinValue;
+                blackMarkets.Add(character.id, state);
+            }
+            if (stock && state.refreshAt <= DateTime.UtcNow)
+            {
+                state.items = new List<BlackMarketModel>();
+                List<ItemData> candidates = new List<ItemData>();
+                foreach (ItemData item in StaticDataManager.Instance.itemInfo.Values)
+                {
+                    if (item.Grade != ItemData.ItemGrade.Empty && item.Id != StaticdataConstants.GOLD && item.Id != StaticdataConstants.CASH)
+                    {
+                        candidates.Add(item);
+                    }
+                }
+                int slots = BLACK_MARKET_FREE_SLOTS + StaticDataManager.Instance.constants.BlackMarketSlotPriceList.Count;
+                for (int i = 0; i < slots && candidates.Count > 0; ++i)
+                {
+                    ItemData item = candidates[UnityEngine.Random.Range(0, candidates.Count)];
+                    var model = new BlackMarketModel();
+                    model.blackMarketId = ++lastBlackMarketId;
+                    model.itemId = item.Id;
+                    model.amount = System.Math.Max(1, System.Math.Min(item.MaxStackCount, 10));
+                    model.order = i;
+                    // 등급이 높을수록 비싸다: 캐시 또는 골드
+                    model.paymentType = UnityEngine.Random.Range(0, 2);
+                    int grade = (int)item.Grade + 1;
+                    model.paymentCnt = model.paymentType == 1 ? grade * 10 : grade * System.Math.Max(1, item.ItemLevel) * 1000;
+                    state.items.Add(model);
+                }
+                state.refreshAt = DateTime.UtcNow + BLACK_MARKET_REFRESH;
+            }
+            return state;
+        }
+
+        // 물건이 바뀔 때가 지났거나 아직 없으면 remainTime 은 -1 (새 물건)
+        private static BlackMarketListModel ToListModel(BlackMarketState state)
+        {
+            var model = new BlackMarketListModel();
+            model.itemList = state.items;
+            model.cash = MockDatabase.Instance.accountModel.cash;
+            model.slotSize = state.slotSize;
+            model.remainTime = state.refreshAt > DateTime.UtcNow ? (long)(state.refreshAt - DateTime.UtcNow).TotalMilliseconds : -1;
+            return model;
+        }
+
+        /// <summary>
+        /// Buys one item of an open slot, once, for its gold or cash; the item joins the
+        /// inventory.
+        /// </summary>
+        private static void BuyBlackMarketItem(CharacterModel character, long blackMarketId, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
+        {
+            BlackMarketState state = GetBlackMarket(character, false);
+            var account = MockDatabase.Instance.accountModel;
+            BlackMarketModel item = state.items.Find(obj => obj.blackMarketId == blackMarketId);
+            if (item == null || item.purchase || item.order >= state.slotSize)
+            {
+                Refuse(onError, ServerString.ResponseCode.ItemExchangeDataNotFind, "no such black market item");
+                return;
+            }
+            if (item.paymentType == 1 ? account.cash < item.paymentCnt : character.gold < item.paymentCnt)
+            {
+                Refuse(onError, (int)(item.paymentType == 1 ? GeneralErrorCodeEnumModel.CashNotEnough : GeneralErrorCodeEnumModel.GoldNotEnough), "not enough to pay");
+                return;
+            }
+            if (item.paymentType == 1) account.cash -= item.paymentCnt;
+            else character.gold -= item.paymentCnt;
+            item.purchase = true;
+
+            var result = new BlackMarketBuyModel();
+            result.buyItemList = new List<InventoryModel>();
+            bool stackable = StaticDataManager.Instance.itemInfo.ContainKey(item.itemId) && StaticDataManager.Instance.itemInfo[item.itemId].MaxStackCount > 1;
+            InventoryModel held = stackable ? character.inventory.Find(obj => obj.itemId == item.itemId && obj.equipPart < 0) : null;
+            if (held != null)
+            {
+                held.count += item.amount;
+                held.gainCount = item.amount;
+                result.buyItemList.Add(held);
+            }
+            else
+            {
+                var added = new InventoryModel();
+                added.id = NextInventoryId();
+                added.itemId = item.itemId;
+                added.count = item.amount;
+                added.gainCount = item.amount;
+                added.enhanceLevel = item.enhanceLv;
+                added.equipPart = -1;
+                character.inventory.Add(added);
+                result.buyItemList.Add(added);
+            }
+            character.cash = account.cash;
+            result.gold = character.gold;
+            result.cash = account.cash;
+            result.stamina = character.stamina;
+            result.monsterWaveCount = character.monsterWaveCount;
+            onResponse(LitJson.JsonMapper.ToJson(result));
+        }
+
+        // 계정 전체에서 가장 큰 고유 id 다음 값 (펫, 메테오, 계정 인벤토리까지)
+        private static long NextInventoryId()
+        {
+            return MockItemNetworkHandler.NextUniqueId();
         }
     }
 }

@@ -10,6 +10,16 @@ namespace KritikaMobile.Network.Model
     public class GuildWarInfoModel
     {
         /// <summary>
+        /// warStatus 값: 0 대전 중, 1 대전이 끝나고 정산 중, 2 시즌 종료.
+        /// </summary>
+        public enum WarStatusType
+        {
+            PROCESSED = 0,
+            FINISHED = 1,
+            ENDED = 2,
+        }
+
+        /// <summary>
         /// Default date keeps the yyyymmdd format parseable before any battle has taken place.
         /// </summary>
         public string prevBattleDate = "19700101";   //이전 대전일(yyyymmdd형식)

@@ -15,7 +15,7 @@ namespace KritikaMobile.Network.Model
         [XmlElement(ElementName = "StatusName")]
         public string statusName;
         [XmlElement(ElementName = "Value")]
-        public double value;
+        public float value;
 
         /// <summary>
         /// Field-by-field copy; any new field must be added here as well.

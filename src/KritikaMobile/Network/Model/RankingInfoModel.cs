@@ -76,5 +76,12 @@ namespace KritikaMobile.Network.Model
         /// Number of rankers in the league.
         /// </summary>
         public int cntRankLeague;           //리그 랭커 수
+        public int rank;                    //전체 순위
+        public long point;                  //점수
+        public int pointReward;             //보상 기준 점수
+        public long totalPoint;             //누적 점수 (월드레이드)
+        public int count;                   //플레이 횟수 (월드레이드)
+        public int floor;                   //도달한 층 (타워)
+        public int duration;                //클리어 시간 (타워)
     }
 }

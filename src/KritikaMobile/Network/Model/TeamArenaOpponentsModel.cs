@@ -22,6 +22,10 @@ namespace KritikaMobile.Network.Model
             /// </summary>
             public List<string> skillSlots = new List<string>();
             public List<TeamArenaOpponent> teamMembers = new List<TeamArenaOpponent>();
+
+            // 직업 번호로 각성 단계를 안다: 100~199 각성, 200 이상 초각성.
+            public bool isAwakened { get { return (int)classType >= 100 && (int)classType < 200; } }
+            public bool isSuperAwakened { get { return (int)classType >= 200; } }
         }
         public TeamArenaOpponent opponentInfo;
         public bool charged;

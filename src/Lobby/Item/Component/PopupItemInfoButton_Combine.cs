@@ -15,7 +15,7 @@ namespace Lobby.Item.Component
 
             // Equipped items and Immortal grade or higher never show the combine button.
             if(itemSlot.IsEquipped == true
-                || itemSlot.itemData.Grade >= StaticData.ItemData.ItemGrade.Immortal)
+                || itemSlot.itemData.Grade >= StaticData.ItemData.ItemGrade.ExSuperior)
                 return false;
 
             // Only unslotted items and the listed armour and accessory parts can be combined.
@@ -32,7 +32,7 @@ namespace Lobby.Item.Component
 
             // Enchant-group items need a grade above Superior.
             if(itemSlot.itemData.EquipInfo.Group == StaticData.ItemData.Equip.EquipmentGroup.ENCHANT) {
-                if(itemSlot.itemData.Grade == StaticData.ItemData.ItemGrade.Normal
+                if(itemSlot.itemData.Grade == StaticData.ItemData.ItemGrade.Low
                     || itemSlot.itemData.Grade == StaticData.ItemData.ItemGrade.Superior)
                     return false;
             }
@@ -74,7 +74,7 @@ namespace Lobby.Item.Component
             } else {
                 // Below max level, Divine or higher non-enchant gear is refused here.
                 if(SingletonMonoBehaviour<PlayerManager>.Instance.level < StaticData.Constants.MAX_CHARACTER_LEVEL
-                    && itemSlot.itemData.Grade >= StaticData.ItemData.ItemGrade.Divine && itemSlot.itemData.EquipInfo.Group != StaticData.ItemData.Equip.EquipmentGroup.ENCHANT) {
+                    && itemSlot.itemData.Grade >= StaticData.ItemData.ItemGrade.Superior && itemSlot.itemData.EquipInfo.Group != StaticData.ItemData.Equip.EquipmentGroup.ENCHANT) {
                     //신 등급 이상은 조합 불가(레벨이 만렙 이하일 때만)
                     Popup.ShowPopup(Popup.PopupSetType.OneButton, "Root Panel", 600, 300, Locale.Locale.Localize("UI.Skill.Awakening.Error.LowLevel"), 200, "Combine");
 

@@ -123,11 +123,11 @@ namespace Lobby.Ranking.UIStruct
 
                 for (int i = 0; i < equipmentList.Count; i++)
                 {
-                    if (!string.IsNullOrEmpty(equipmentList[i].gemSocketItemId))
+                    if (equipmentList[i].gemSocketItemId != 0)
                     {
                         // The socket target is matched by item id plus enhance level, so two
                         // identical items at the same level resolve to the first one.
-                        SlotData target = slotDataList.Find((obj) => obj.itemData.Id == equipmentList[i].gemSocketItemId && obj.enhanceLevel == equipmentList[i].gemSocketEnhanceLevel);
+                        SlotData target = slotDataList.Find((obj) => obj.UniqueId == equipmentList[i].gemSocketItemId);
                         if (target != null)
                         {
                             slotDataList[i].gemSocketItemId = target.UniqueId;

@@ -28,6 +28,9 @@ namespace Stage.Quest.UIStruct
 
         public List<SlotData> RewardItemInfo = new List<SlotData>();
 
+        // 진행 중인 완료 조건들의 표시용 데이터 (QuestInfo.GetUIConditionData)
+        public List<IObject> ObjectList;
+
         /// <summary>
         /// Builds the progress text from the first complete condition only and reports its kind
         /// through conditionType. Condition kinds or clear types not listed leave conditionType
@@ -59,11 +62,11 @@ namespace Stage.Quest.UIStruct
                         currentCount = condition.Count;
                     }
 
-                    if (condition is GambleOrMaking)
+                    if (condition is StaticData.Quest.Condition.GambleOrMaking)
                     {
-                        GambleOrMaking quest = condition as GambleOrMaking;
+                        StaticData.Quest.Condition.GambleOrMaking quest = condition as StaticData.Quest.Condition.GambleOrMaking;
 
-                        if (quest.Type == GambleOrMaking.MenuType.OpenCardGamble)
+                        if (quest.Type == StaticData.GambleBox.GambleBoxType.GAMBLE)
                         {
                             // Every format string here is passed the target first and the capped
                             // progress second, so localized texts must use their placeholders in
@@ -77,11 +80,11 @@ namespace Stage.Quest.UIStruct
                             conditionType = ConditionType.Making;
                         }
                     }
-                    else if (condition is StageClear)
+                    else if (condition is StaticData.Quest.Condition.StageClear)
                     {
-                        StageClear quest = condition as StageClear;
+                        StaticData.Quest.Condition.StageClear quest = condition as StaticData.Quest.Condition.StageClear;
 
-                        if (quest.ClearType == StageClear.Type.General)
+                        if (quest.ClearType == StaticData.Quest.Condition.StageClear.Type.StageClear)
                         {
                             // 일일 일괄 퀘스트 일 때
                             if (QuestData.CommonCondition.CompletableStageId == string.Empty)
@@ -106,28 +109,28 @@ namespace Stage.Quest.UIStruct
 
                             conditionType = ConditionType.StageClear;
                         }
-                        else if (quest.ClearType == StageClear.Type.MonsterWave)
+                        else if (quest.ClearType == StaticData.Quest.Condition.StageClear.Type.MonsterWave)
                         {
                             // The locale key is spelled "MosterWave"; it has to match the key in
                             // the locale data exactly.
                             objectString += string.Format(Locale.Localize("UI.Quest.MosterWave").ToString(), quest.Count, currentCount);
                             conditionType = ConditionType.MonsterWave;
                         }
-                        else if (quest.ClearType == StageClear.Type.DailyStage)
+                        else if (quest.ClearType == StaticData.Quest.Condition.StageClear.Type.DailyStage)
                         {
                             objectString += string.Format(Locale.Localize("UI.Quest.DailyStageClear").ToString(), quest.Count, currentCount);
                             conditionType = ConditionType.DailyStage;
                         }
                     }
-                    else if (condition is WinOfArena)
+                    else if (condition is StaticData.Quest.Condition.WinOfArena)
                     {
-                        WinOfArena quest = condition as WinOfArena;
+                        StaticData.Quest.Condition.WinOfArena quest = condition as StaticData.Quest.Condition.WinOfArena;
                         objectString += string.Format(Locale.Localize("UI.Quest.Arena").ToString(), quest.Count, currentCount);
                         conditionType = ConditionType.WinOfArena;
                     }
-                    else if (condition is Enchant)
+                    else if (condition is StaticData.Quest.Condition.Enchant)
                     {
-                        Enchant quest = condition as Enchant;
+                        StaticData.Quest.Condition.Enchant quest = condition as StaticData.Quest.Condition.Enchant;
                         objectString += string.Format(Locale.Localize("UI.Quest.Enchant").ToString(), quest.Count, currentCount);
                         conditionType = ConditionType.Enchant;
                     }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace StaticData.AwakenMission.Condition
 {
     /// <summary>
@@ -130,7 +131,7 @@ namespace StaticData.AwakenMission.Condition
                 {
                     // This relies on the order of the ItemGrade values: grades declared after A
                     // also pass.
-                    if (slotData.itemData.Grade >= ItemData.ItemGrade.A
+                    if (slotData.itemData.Grade >= ItemData.ItemGrade.ExSuperior
                      && slotData.exLevel >= MinimumExLevel)
                     {
                         count++;

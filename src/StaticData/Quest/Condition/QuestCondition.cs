@@ -177,7 +177,7 @@ namespace StaticData.Quest.Condition
         /// Stage and lowest difficulty at which the quest can be completed.
         /// </summary>
         public string CompletableStageId;
-        public StaticData.StageData.StageDifficultyType CompletableMinimumDifficulty;
+        public StageData.StageDifficultyType CompletableMinimumDifficulty;
         /// <summary>
         /// Ratio used when completing a quest; its scale is set by the code reading it.
         /// </summary>

@@ -1,0 +1,443 @@
+using KritikaMobile.Network.Model;
+using LitJson;
+using StaticData;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace KritikaMobile.Network.Mock
+{
+	/// <summary>
+	/// Answers quest routes offline from the mock character: the daily quest list for the
+	/// character's level, accept, give up and complete. Quest states live here, per character, for
+	/// the session. A request that is rejected returns true but sends no response.
+	/// </summary>
+	public class MockQuestNetworkHandler
+	{
+		public delegate bool MatchUrl(string url, string path);
+
+		// 캐릭터 id -> 퀘스트 id -> 상태
+		private static Dictionary<string, Dictionary<string, QuestStateModel>> questStates = new Dictionary<string, Dictionary<string, QuestStateModel>>();
+
+		public static bool Do(string url, Hashtable hashTbl, NetworkManager.OnResponse onResponse, MatchUrl matchUrl)
+		{
+			if (matchUrl(url, "account/{0}/character/{1}/quest/get/sub"))
+			{
+				CharacterModel character = FindCharacter("account/{0}/character/{1}/quest/get/sub", url);
+				if (character == null) return true;
+
+				// 캐릭터 레벨에 맞는 일일 퀘스트 (수락 범위 안의 퀘스트)
+				List<QuestStateModel> list = new List<QuestStateModel>();
+				foreach (QuestData quest in StaticDataManager.Instance.questInfo.Values)
+				{
+					if (quest.CommonCondition == null) continue;
+					if (character.level < quest.CommonCondition.AcceptMinLevel || character.level > quest.CommonCondition.AcceptMaxLevel) continue;
+					list.Add(GetState(character.id, quest.Id, QuestCategory.SUB));
+				}
+				onResponse(JsonMapper.ToJson(list));
+				return true;
+			}
+
+			if (matchUrl(url, "account/{0}/character/{1}/quest/accept"))
+			{
+				CharacterModel character = FindCharacter("account/{0}/character/{1}/quest/accept", url);
+				string questId = hashTbl["QuestId"] as string;
+				if (character == null || string.IsNullOrEmpty(questId)) return true;
+
+				QuestCategory category = hashTbl["QuestType"] == null ? QuestCategory.MAIN : (QuestCategory)System.Convert.ToInt32(hashTbl["QuestType"]);
+				QuestStateModel state = GetState(character.id, questId, category);
+				if (state.questStatus == (int)QuestState.COMPLETED) return true;
+				state.questStatus = (int)QuestState.ACCEPTED;
+				onResponse(JsonMapper.ToJson(state));
+				return true;
+			}
+
+			if (matchUrl(url, "account/{0}/character/{1}/quest/cancel"))
+			{
+				CharacterModel character = FindCharacter("account/{0}/character/{1}/quest/cancel", url);
+				string questId = hashTbl["QuestId"] as string;
+				if (character == null || string.IsNullOrEmpty(questId)) return true;
+
+				QuestStateModel state = GetState(character.id, questId, QuestCategory.MAIN);
+				if (state.questStatus == (int)QuestState.COMPLETED) return true;
+				state.questStatus = (int)QuestState.ACCEPTABLE;
+				state.count = 0;
+				onResponse(JsonMapper.ToJson(state));
+				return true;
+			}
+
+			if (matchUrl(url, "account/{0}/character/{1}/quest/complete"))
+			{
+				CharacterModel character = FindCharacter("account/{0}/character/{1}/quest/complete", url);
+				string questId = hashTbl["QuestId"] as string;
+				if (character == null || string.IsNullOrEmpty(questId)) return true;
+
+				QuestStateModel state = GetState(character.id, questId, QuestCategory.SUB);
+				// 보상은 한 번만 준다.
+				if (state.questStatus == (int)QuestState.COMPLETED) return true;
+				if (!GiveQuestReward(character, questId, hashTbl, out QuestCompleteModel result)) return true;
+
+				state.questStatus = (int)QuestState.COMPLETED;
+				onResponse(JsonMapper.ToJson(result));
+				return true;
+			}
+
+			if (matchUrl(url, "account/{0}/character/{1}/quest/get/awaken"))
+			{
+				CharacterModel character = FindCharacter("account/{0}/character/{1}/quest/get/awaken", url);
+				if (character == null) return true;
+				onResponse(JsonMapper.ToJson(GetAwakenMissionList(character, false)));
+				return true;
+			}
+
+			if (matchUrl(url, "account/{0}/character/{1}/quest/get/superawaken"))
+			{
+				CharacterModel character = FindCharacter("account/{0}/character/{1}/quest/get/superawaken", url);
+				if (character == null) return true;
+				AwakenMissionListModel list = GetAwakenMissionList(character, true);
+				SuperAwakenMissionListModel model = new SuperAwakenMissionListModel();
+				model.missionList = list.missionList;
+				model.status = list.status;
+				model.missionCount = list.missionCount;
+				model.nextMissionStart = list.nextMissionStart;
+				onResponse(JsonMapper.ToJson(model));
+				return true;
+			}
+
+			if (matchUrl(url, "account/{0}/character/{1}/quest/complete/all/awaken"))
+			{
+				CharacterModel character = FindCharacter("account/{0}/character/{1}/quest/complete/all/awaken", url);
+				if (character == null) return true;
+				QuestCompleteModel result = CompleteAllAwaken(character, false);
+				if (result != null) onResponse(JsonMapper.ToJson(result));
+				return true;
+			}
+
+			if (matchUrl(url, "account/{0}/character/{1}/quest/complete/all/superawaken"))
+			{
+				CharacterModel character = FindCharacter("account/{0}/character/{1}/quest/complete/all/superawaken", url);
+				if (character == null) return true;
+				QuestCompleteModel result = CompleteAllAwaken(character, true);
+				if (result != null) onResponse(JsonMapper.ToJson(result));
+				return true;
+			}
+
+			// 튜토리얼 시작: 마친 튜토리얼로 적고 처음 한 번만 보상을 준다.
+			if (matchUrl(url, "account/{0}/character/{1}/startTutorial"))
+			{
+				CharacterModel character = FindCharacter("account/{0}/character/{1}/startTutorial", url);
+				if (character == null) return true;
+				onResponse(JsonMapper.ToJson(StartTutorial(character, hashTbl["TutorialId"] as string)));
+				return true;
+			}
+
+			return false;
+		}
+
+		/// <summary>
+		/// The (super) awakening missions that apply to the character's class now: the awakening
+		/// missions before the class is awakened, then its point missions. Status: NONE below the
+		/// awakening level or without missions, LEVEL_MAX once every one is completed.
+		/// </summary>
+		private static AwakenMissionListModel GetAwakenMissionList(CharacterModel character, bool super)
+		{
+			int classRank = (int)character.classType / 100;    // 0 기본, 1 각성, 2 초월 각성
+			AwakenMissionData.MissionType type;
+			if (!super)
+			{
+				type = classRank == 0 ? AwakenMissionData.MissionType.Awakening : AwakenMissionData.MissionType.AwakeningPoint;
+			}
+			else
+			{
+				type = classRank < 2 ? AwakenMissionData.MissionType.SuperAwakening : AwakenMissionData.MissionType.SuperAwakeningPoint;
+			}
+
+			AwakenMissionListModel model = new AwakenMissionListModel();
+			model.missionList = new List<QuestStateModel>();
+			model.nextMissionStart = -1;
+			if (character.level >= Constants.AWAKENING_UI_SHOW_MIN_LEVEL && (!super || classRank >= 1))
+			{
+				foreach (AwakenMissionData mission in GetMissions(super))
+				{
+					if (mission.Type != type) continue;
+					QuestStateModel state = GetState(character.id, mission.Id, QuestCategory.SUB);
+					model.missionList.Add(state);
+					if (state.questStatus == (int)QuestState.COMPLETED) model.missionCount++;
+				}
+			}
+			if (model.missionList.Count == 0)
+			{
+				model.status = AwakenMissionListStatus.NONE.ToString();
+			}
+			else if (model.missionCount == model.missionList.Count)
+			{
+				model.status = AwakenMissionListStatus.LEVEL_MAX.ToString();
+			}
+			else
+			{
+				model.status = AwakenMissionListStatus.PROGRESS.ToString();
+			}
+			return model;
+		}
+
+		private static IEnumerable<AwakenMissionData> GetMissions(bool super)
+		{
+			return super ? StaticDataManager.Instance.superAwakenMissionData.Values : StaticDataManager.Instance.awakenMissionData.Values;
+		}
+
+		/// <summary>
+		/// Awakens the class (+100, or +200 for super awakening) once every awakening mission of
+		/// the list is completed; null (no answer) otherwise.
+		/// </summary>
+		private static QuestCompleteModel CompleteAllAwaken(CharacterModel character, bool super)
+		{
+			int classRank = (int)character.classType / 100;
+			if (classRank != (super ? 1 : 0))
+			{
+				return null;
+			}
+			AwakenMissionListModel list = GetAwakenMissionList(character, super);
+			if (list.status != AwakenMissionListStatus.LEVEL_MAX.ToString())
+			{
+				return null;
+			}
+			ClassData.ClassType awakened = (ClassData.ClassType)((int)character.classType % 100 + (super ? 200 : 100));
+			if (!System.Enum.IsDefined(typeof(ClassData.ClassType), awakened))
+			{
+				return null;
+			}
+			character.classType = awakened;
+
+			AccountModel account = MockDatabase.Instance.accountModel;
+			QuestCompleteModel result = new QuestCompleteModel();
+			result.addedItemList = new List<InventoryModel>();
+			result.updatedCharacterInfo = character;
+			result.accountModel = account;
+			result.missionCount = list.missionCount;
+			result.nextMissionStart = -1;
+			return result;
+		}
+
+		/// <summary>
+		/// Marks the tutorial done on the account (its position + 1 in the tutorial table, as the
+		/// client counts it) and gives its items the first time.
+		/// </summary>
+		private static ResultOfBuyModel StartTutorial(CharacterModel character, string tutorialId)
+		{
+			AccountModel account = MockDatabase.Instance.accountModel;
+			ResultOfBuyModel result = new ResultOfBuyModel();
+			result.buyItemList = new List<InventoryModel>();
+
+			int index = StaticDataManager.Instance.tutorialInfo == null ? -1 : StaticDataManager.Instance.tutorialInfo.tutorialDataList.FindIndex(obj => obj.id == tutorialId);
+			if (index >= 0)
+			{
+				if (account.tutorialList == null) account.tutorialList = new List<int>();
+				if (!account.tutorialList.Contains(index + 1))
+				{
+					account.tutorialList.Add(index + 1);
+					TutorialData data = StaticDataManager.Instance.tutorialInfo.tutorialDataList[index];
+					if (data.itemList != null)
+					{
+						foreach (SimpleItemModel item in data.itemList)
+						{
+							if (item.Id == StaticdataConstants.GOLD) { character.gold += item.Count; continue; }
+							if (item.Id == StaticdataConstants.CASH) { account.cash += item.Count; continue; }
+							InventoryModel added = new InventoryModel();
+							added.id = NextInventoryId();
+							added.itemId = item.Id;
+							added.count = item.Count;
+							added.gainCount = item.Count;
+							added.enhanceLevel = item.EnhanceLevel;
+							added.equipPart = -1;
+							character.inventory.Add(added);
+							result.buyItemList.Add(added);
+						}
+					}
+				}
+			}
+
+			character.cash = account.cash;
+			result.gold = character.gold;
+			result.cash = account.cash;
+			result.stamina = character.stamina;
+			result.monsterWaveCount = character.monsterWaveCount;
+			return result;
+		}
+
+		/// <summary>
+		/// Counts a play event that the server sees (a stamina gift, an opened gamble box …) toward
+		/// the character's daily quests whose first complete condition it fits.
+		/// </summary>
+		public static void AddDailyProgress(string characterId, System.Predicate<StaticData.Quest.Condition.Base> fits, int amount)
+		{
+			CharacterModel character = MockDatabase.Instance.accountModel.characters.Find(obj => obj.id == characterId);
+			if (character == null) return;
+			foreach (QuestData quest in StaticDataManager.Instance.questInfo.Values)
+			{
+				if (quest.CommonCondition == null || quest.CompleteCondition == null || quest.CompleteCondition.Length == 0) continue;
+				if (character.level < quest.CommonCondition.AcceptMinLevel || character.level > quest.CommonCondition.AcceptMaxLevel) continue;
+				if (!fits(quest.CompleteCondition[0])) continue;
+				QuestStateModel state = GetState(character.id, quest.Id, QuestCategory.SUB);
+				if (state.questStatus == (int)QuestState.COMPLETED) continue;
+				state.count = System.Math.Min(state.count + amount, quest.CompleteCondition[0].Count);
+			}
+		}
+
+		private static CharacterModel FindCharacter(string pattern, string url)
+		{
+			string characterId = MockNetworkConnector.GetPathVariable(pattern, url, 1);
+			CharacterModel character = MockDatabase.Instance.accountModel.characters.Find(obj => obj.id == characterId);
+			// 캐릭터 정보의 캐시는 어카운트 캐시를 그대로 보여준다.
+			if (character != null) character.cash = MockDatabase.Instance.accountModel.cash;
+			return character;
+		}
+
+		/// <summary>
+		/// The stored state of the quest, made on first use: a new quest is in progress with no
+		/// count.
+		/// </summary>
+		private static QuestStateModel GetState(string characterId, string questId, QuestCategory category)
+		{
+			Dictionary<string, QuestStateModel> states;
+			if (!questStates.TryGetValue(characterId, out states))
+			{
+				states = new Dictionary<string, QuestStateModel>();
+				questStates.Add(characterId, states);
+			}
+
+			QuestStateModel state;
+			if (!states.TryGetValue(questId, out state))
+			{
+				state = new QuestStateModel();
+				state.questId = questId;
+				state.questType = category;
+				state.questStatus = (int)QuestState.ACCEPTED;
+				state.count = 0;
+				states.Add(questId, state);
+			}
+			return state;
+		}
+
+		/// <summary>
+		/// Pays the reward of a daily quest, an (super) awakening mission or a guide mission into the
+		/// mock character and account. False when no such quest exists or its cash completion can't
+		/// be paid.
+		/// </summary>
+		private static bool GiveQuestReward(CharacterModel character, string questId, Hashtable hashTbl, out QuestCompleteModel result)
+		{
+			result = null;
+			StaticDataManager data = StaticDataManager.Instance;
+			AccountModel account = MockDatabase.Instance.accountModel;
+			int exp = 0, gold = 0, cash = 0;
+			List<KeyValuePair<string, int>> items = new List<KeyValuePair<string, int>>();
+
+			if (data.questInfo.ContainKey(questId))
+			{
+				Reward reward = data.questInfo[questId].CompleteReward;
+				if (reward != null)
+				{
+					exp = reward.Exp; gold = reward.Gold; cash = reward.Cash;
+					foreach (Reward.Item item in reward.Items) items.Add(new KeyValuePair<string, int>(item.ItemId, item.Count));
+				}
+			}
+			else if (data.awakenMissionData.ContainKey(questId) || data.superAwakenMissionData.ContainKey(questId))
+			{
+				AwakenMissionData mission = data.awakenMissionData.ContainKey(questId) ? data.awakenMissionData[questId] : data.superAwakenMissionData[questId];
+				// 캐시로 즉시 완료하면 캐시를 먼저 받는다.
+				if (hashTbl["CompleteByCash"] is bool && (bool)hashTbl["CompleteByCash"])
+				{
+					if (mission.ImmediatelyCompleteCash < 0 || account.cash < mission.ImmediatelyCompleteCash) return false;
+					account.cash -= mission.ImmediatelyCompleteCash;
+				}
+				if (mission.RewardItemList != null)
+				{
+					foreach (AwakenMissionData.RewardItem item in mission.RewardItemList) items.Add(new KeyValuePair<string, int>(item.ItemId, item.Count));
+				}
+			}
+			else
+			{
+				GuideMission guide = data.guideMissionData == null ? null : data.guideMissionData.GuideMissionList.Find(obj => obj.Id == questId);
+				if (guide == null) return false;
+				if (guide.CompleteReward != null)
+				{
+					exp = guide.CompleteReward.Exp; gold = guide.CompleteReward.Gold; cash = guide.CompleteReward.Cash;
+					foreach (Reward.Item item in guide.CompleteReward.Items) items.Add(new KeyValuePair<string, int>(item.ItemId, item.Count));
+				}
+			}
+
+			result = new QuestCompleteModel();
+			result.addedItemList = new List<InventoryModel>();
+			foreach (KeyValuePair<string, int> item in items)
+			{
+				// 골드와 캐시는 아이템이 아니라 수량으로 준다.
+				if (item.Key == StaticdataConstants.GOLD) { gold += item.Value; continue; }
+				if (item.Key == StaticdataConstants.CASH) { cash += item.Value; continue; }
+
+				InventoryModel added = new InventoryModel();
+				added.id = NextInventoryId();
+				added.itemId = item.Key;
+				added.count = item.Value;
+				added.gainCount = item.Value;
+				added.equipPart = -1;
+				character.inventory.Add(added);
+				result.addedItemList.Add(added);
+			}
+
+			character.gold += gold;
+			account.cash += cash;
+			AddExp(character, account, exp);
+			character.cash = account.cash;
+
+			result.updatedCharacterInfo = character;
+			result.accountModel = account;
+			return true;
+		}
+
+		/// <summary>
+		/// Adds exp with level-ups by the exp tables (entry k-1 is what level k needs); at the top
+		/// character level the rest goes to the account.
+		/// </summary>
+		private static void AddExp(CharacterModel character, AccountModel account, int exp)
+		{
+			character.totalExp += exp;
+			if (character.level < Constants.MAXIMUM_LEVEL)
+			{
+				character.exp += exp;
+				List<int> table = StaticDataManager.Instance.expTable.ExpTableList;
+				while (character.level < Constants.MAXIMUM_LEVEL && character.level - 1 < table.Count && character.exp >= table[character.level - 1])
+				{
+					character.exp -= table[character.level - 1];
+					character.level++;
+				}
+				if (character.level < Constants.MAXIMUM_LEVEL) return;
+				exp = character.exp;
+				character.exp = 0;
+			}
+
+			account.exp += exp;
+			List<int> accountTable = StaticDataManager.Instance.accountExpTable.ExpTableList;
+			while (account.level >= 1 && account.level - 1 < accountTable.Count && account.exp >= accountTable[account.level - 1])
+			{
+				account.exp -= accountTable[account.level - 1];
+				account.level++;
+			}
+		}
+
+		/// <summary>
+		/// One more than the largest inventory id of the whole mock account.
+		/// </summary>
+		private static long NextInventoryId()
+		{
+			long max = 0;
+			foreach (CharacterModel character in MockDatabase.Instance.accountModel.characters)
+			{
+				if (character.inventory == null) continue;
+				foreach (InventoryModel item in character.inventory) if (item.id > max) max = item.id;
+			}
+			if (MockDatabase.Instance.accountInvenModel != null)
+			{
+				foreach (InventoryModel item in MockDatabase.Instance.accountInvenModel) if (item.id > max) max = item.id;
+			}
+			return max + 1;
+		}
+	}
+}

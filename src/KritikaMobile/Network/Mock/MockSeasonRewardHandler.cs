@@ -1,0 +1,153 @@
+using KritikaMobile.Network.Model;
+using LitJson;
+using StaticData;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace KritikaMobile.Network.Mock
+{
+	/// <summary>
+	/// Answers the season rewards offline: Reward/Info (each mode's season and whether last season's
+	/// ranking reward is still to take: status 0) and Reward/Get/{Arena, TeamArena, MonsterWave,
+	/// WorldRaid, GuildWar}, which pays the ranking reward band of last season's place (cash, gold,
+	/// a drop rule roll, GSP, lapis) once per season.
+	/// </summary>
+	public class MockSeasonRewardHandler
+	{
+		public delegate bool MatchUrl(string url, string path);
+
+		public const int ERROR_NO_REWARD = 20038;
+
+		private static readonly string[] Modes = { "MonsterWave", "WorldRaid", "Arena", "TeamArena", "GuildWar" };
+
+		public static bool Do(string url, Hashtable param, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError, MatchUrl matchUrl)
+		{
+			if (matchUrl(url, "account/{0}/character/{1}/reward/info"))
+			{
+				CharacterModel me = MockModeRecords.FindCharacter("account/{0}/character/{1}/reward/info", url);
+				RewardInfoModel model = new RewardInfoModel();
+				model.stageRewardInfo = new Dictionary<string, StageInfo>();
+				foreach (string mode in Modes)
+				{
+					StageInfo info = new StageInfo();
+					info.season = MockModeRecords.CurrentSeason;
+					info.status = (me != null && HasReward(me, mode)) ? (int)RewardStatusData.Status.None : (int)RewardStatusData.Status.Received;
+					model.stageRewardInfo.Add(mode, info);
+				}
+				onResponse(JsonMapper.ToJson(model));
+				return true;
+			}
+
+			string[][] routes = {
+				new string[] { "reward/get/arena", "Arena" }, new string[] { "reward/get/teamarena", "TeamArena" },
+				new string[] { "reward/get/mw", "MonsterWave" }, new string[] { "reward/get/worldraid", "WorldRaid" },
+				new string[] { "reward/get/guildwar", "GuildWar" } };
+			foreach (string[] route in routes)
+			{
+				string pattern = "account/{0}/character/{1}/" + route[0];
+				if (!matchUrl(url, pattern))
+				{
+					continue;
+				}
+				CharacterModel me = MockModeRecords.FindCharacter(pattern, url);
+				if (me == null || !HasReward(me, route[1]))
+				{
+					onError(MockModeRecords.Error(ERROR_NO_REWARD, "no season reward to take"));
+					return true;
+				}
+				onResponse(JsonMapper.ToJson(Give(me, route[1])));
+				return true;
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Last season's place: the character's among the account's characters, or for the guild war
+		/// its guild's among the guilds.
+		/// </summary>
+		private static bool LastRank(CharacterModel me, string mode, out int rank, out int count)
+		{
+			MockModeRecords records = MockDatabase.Instance.modeRecords;
+			if (mode == "GuildWar")
+			{
+				rank = 0;
+				count = records.guilds.Count;
+				if (me.guildMember == null || me.guildMember.status != GuildMember.StatusType.ACCEPT) return false;
+				long guildId = me.guildMember.guildId;
+				GuildWarInfoModel mine;
+				if (!records.guildWars.TryGetValue(guildId, out mine) || mine.seasonNo != MockModeRecords.CurrentSeason - 1 || mine.ranking <= 0) return false;
+				rank = mine.ranking;
+				count = Math.Max(1, mine.totalRankingCount);
+				return true;
+			}
+			RankingModel last = records.Ranking(me, mode, true);
+			rank = last.rank;
+			count = last.cntRank;
+			return last.point > 0;
+		}
+
+		private static bool HasReward(CharacterModel me, string mode)
+		{
+			int rank, count;
+			MockModeRecords.SeasonPoint point = MockDatabase.Instance.modeRecords.Point(me.id, mode);
+			return point.rewardSeason != MockModeRecords.CurrentSeason - 1 && LastRank(me, mode, out rank, out count);
+		}
+
+		private static RankingRewardItem Band(string mode, int rank, int count)
+		{
+			StaticDataManager data = StaticDataManager.Instance;
+			RankingRewardStaticData table = null;
+			string id = null;
+			switch (mode)
+			{
+				case "Arena": table = data.ArenaRankingRewardInfo; id = RankingRewardStaticData.RankingType.ArenaAll.ToString(); break;
+				case "TeamArena": table = data.TeamArenaRankingRewardInfo; id = RankingRewardStaticData.RankingType.TeamArenaAll.ToString(); break;
+				case "MonsterWave": table = data.MonsterWaveRankingRewardInfo; id = RankingRewardStaticData.RankingType.MonsterWaveAll.ToString(); break;
+				case "WorldRaid": table = data.WorldRaidRankRewardInfo; id = RankingRewardStaticData.RankingType.WorldRaidRank.ToString(); break;
+				case "GuildWar": table = data.GuildWarRankingRewardInfo; id = RankingRewardStaticData.RankingType.GuildWarSeason.ToString(); break;
+			}
+			if (table == null || !table.Contains(id)) return null;
+			List<RankingRewardItem> bands = table[id].RewardItemList;
+			float rate = count > 0 ? (float)rank / count * 100f : 0f;
+			int index = SeasonRewardInfoList.FindBand(bands, rank, rate);
+			return index < 0 ? null : bands[index];
+		}
+
+		private static StageResultModel Give(CharacterModel me, string mode)
+		{
+			int rank, count;
+			LastRank(me, mode, out rank, out count);
+			MockDatabase.Instance.modeRecords.Point(me.id, mode).rewardSeason = MockModeRecords.CurrentSeason - 1;
+
+			StageResultModel model = new StageResultModel();
+			model.rewardItemIdList = new List<ItemModel>();
+			AccountModel account = MockDatabase.Instance.accountModel;
+			RankingRewardItem band = Band(mode, rank, count);
+			if (band != null)
+			{
+				foreach (RankingReward reward in band.RankingRewardList)
+				{
+					switch (reward.Type)
+					{
+						case RankingReward.RewardType.CASH: account.cash += reward.Count; break;
+						case RankingReward.RewardType.GOLD: me.gold += reward.Count; break;
+						case RankingReward.RewardType.GSP:
+							MockModeRecords.AddItem(me, Constants.ITEM_GSP, reward.Count);
+							if (me.guildMember != null) me.guildMember.guildStorePoint += reward.Count;
+							break;
+						case RankingReward.RewardType.LAPIS: MockModeRecords.AddItem(me, "LAPIS", reward.Count); break;
+						case RankingReward.RewardType.DROP_RULE:
+							int gold;
+							model.rewardItemIdList.AddRange(MockModeRecords.RollDrop(me, reward.DropRuleId, out gold));
+							break;
+					}
+				}
+			}
+			me.cash = account.cash;
+			model.updatedCharacterInfo = me;
+			model.accountModel = account;
+			return model;
+		}
+	}
+}

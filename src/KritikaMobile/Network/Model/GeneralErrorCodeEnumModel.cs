@@ -1,0 +1,17 @@
+namespace KritikaMobile.Network.Model
+{
+	/// <summary>
+	/// Server error codes of the shop and item routes (GeneralErrorModel.ErrorCode). The inventory
+	/// code is the server's LackOfInventorySpace (ServerString.ResponseCode).
+	/// </summary>
+	public enum GeneralErrorCodeEnumModel
+	{
+		GoldNotEnough = 20010,
+		CashNotEnough = 20011,
+		InventoryFull = 20022,
+		BuyLimitCount = 20040,
+		BuyLimitTime = 20041,
+		BuyPeriodOver = 20042,
+		CanNotTransportToAnother = 20043,
+	}
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+
+namespace StaticData
+{
+    /// <summary>
+    /// 스테이지 안에서의 부활 비용. n 번째 부활(0부터)은 FeeList[n], 목록을 넘으면 마지막 값.
+    /// </summary>
+    [Serializable]
+    public class ResurrectInfo
+    {
+        [XmlArray("FeeList")]
+        [XmlArrayItem("Fee")]
+        public List<int> FeeList = new List<int>();
+
+        public int GetFee(int resurrectCount)
+        {
+            if (FeeList == null || FeeList.Count == 0)
+            {
+                return 0;
+            }
+
+            int index = resurrectCount < 0 ? 0 : resurrectCount;
+            if (index >= FeeList.Count)
+            {
+                index = FeeList.Count - 1;
+            }
+
+            return FeeList[index];
+        }
+    }
+}
