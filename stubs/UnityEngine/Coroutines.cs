@@ -33,7 +33,7 @@ namespace UnityEngine
         internal object waitingFor;
         internal float resumeAt;
         internal int yieldFrame;
-        internal bool done;
+        internal bool done, failed;
     }
 
     public static partial class EngineHost
@@ -96,7 +96,7 @@ namespace UnityEngine
                 IEnumerator top = c.stack.Peek();
                 bool more;
                 try { more = top.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); Finish(c); return; }
+                catch (Exception e) { Debug.LogException(e); c.failed = true; Finish(c); return; }
                 if (c.done) return;
                 if (c.owner.destroyed || !c.owner.gameObject.live) { Finish(c); return; }
                 if (!more) { c.stack.Pop(); continue; }
@@ -116,7 +116,7 @@ namespace UnityEngine
             if (y is WaitForFixedUpdate) return phase == Phase.Fixed;
             if (phase != Phase.Normal || Time.frameCount <= c.yieldFrame) return false;
             if (y is WaitForSeconds) return Time.time >= c.resumeAt;
-            if (y is Coroutine other) return other.done;
+            if (y is Coroutine other) return other.done && !other.failed; // 예외로 끝난 코루틴을 기다리는 쪽은 다시 돌지 않는다.
             if (y is AsyncOperation op) return op.isDone;
             if (y is WWW www) return www.isDone;
             return true;
