@@ -229,6 +229,9 @@ public class PlayerManager : SingletonMonoBehaviour<PlayerManager>
 
 		ClearCharacterProgress();
 		UpdateAll(model);
+		// 로비의 장착 검사 (Validator.Equip) 가 직업 데이터를 읽는다: 스테이지는 StartStage 에서 오브젝트와 함께 다시 잡는다.
+		Player = new StagePlayer();
+		Player.ClassData = currentCharacterInfo.classData;
 		// 방금 고른 캐릭터이므로 레벨업 연출은 없다.
 		levelUpOnUpdate = false;
 		prevExp = model.exp;

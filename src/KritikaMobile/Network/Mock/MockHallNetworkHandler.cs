@@ -65,7 +65,7 @@ namespace KritikaMobile.Network.Mock
 				DeleteCharacterModel model = new DeleteCharacterModel();
 				model.errorCode = CheckDelete(character);
 				model.success = model.errorCode == DeleteAllowed;
-				onResponse(JsonMapper.ToJson(model));
+				onResponse(ToJson(model));
 				return true;
 			}
 
@@ -78,7 +78,7 @@ namespace KritikaMobile.Network.Mock
 				{
 					Delete(MockDatabase.Instance.accountModel, character, model);
 				}
-				onResponse(JsonMapper.ToJson(model));
+				onResponse(ToJson(model));
 				return true;
 			}
 
@@ -393,6 +393,24 @@ namespace KritikaMobile.Network.Mock
 			RewardTimeEventModel model = new RewardTimeEventModel();
 			model.timeReward = database.timeReward;
 			onResponse(JsonMapper.ToJson(model));
+		}
+
+		/// <summary>
+		/// JsonMapper would also write DeleteCharacterModel's constants, which it then fails to read
+		/// back; the reply holds the instance fields only.
+		/// </summary>
+		private static string ToJson(DeleteCharacterModel model)
+		{
+			JsonData reply = new JsonData();
+			reply["wasMain"] = model.wasMain;
+			reply["newMainId"] = model.newMainId;
+			reply["success"] = model.success;
+			reply["errorCode"] = model.errorCode;
+			if (model.meteorList != null)
+			{
+				reply["meteorList"] = JsonMapper.ToObject(JsonMapper.ToJson(model.meteorList));
+			}
+			return reply.ToJson();
 		}
 
 		private static void Refuse(NetworkManager.OnError onError, int code, string message)
