@@ -1,0 +1,156 @@
+using System.Collections.Generic;
+using System.Linq;
+using KritikaMobile.Network.Model;
+using Lobby.Inventory;
+using StaticData;
+using Xunit;
+using PartType = StaticData.ItemData.Equip.PartType;
+using PetEquipType = Lobby.Inventory.PetInventoryController.PetEquipType;
+using Tab = StaticData.ItemData.InventoryTabType;
+
+namespace GameClient.Tests
+{
+    // 로그인과 캐릭터 선택 뒤 InventoryManager 가 계정과 캐릭터의 아이템을 탭별로 들고 있는지.
+    public class InventoryStateTests : OfflineGameTest
+    {
+        static Tab TabOf(InventoryModel model)
+        {
+            return StaticDataManager.Instance.itemInfo[model.itemId].InventoryTab;
+        }
+
+        // 서버의 아이템 하나가 그 아이템의 탭에 같은 개수와 장착 상태로 있다.
+        static void AssertHeld(InventoryModel model)
+        {
+            SlotData slot = InventoryManager.Instance.GetItemData(TabOf(model), model.id);
+            Assert.True(slot != null, model.itemId + " (" + model.id + ") is not in " + TabOf(model));
+            Assert.Equal(model.itemId, slot.itemData.Id);
+            Assert.Equal(model.count, slot.StackCount);
+        }
+
+        [Fact]
+        public void LoginAndSelectionPutTheAccountsAndTheCharactersItemsInTheirInventories()
+        {
+            LogInAndSelect("1");
+
+            InventoryManager inven = InventoryManager.Instance;
+            CharacterModel character = ServerCharacter("1");
+            AccountModel account = Server.accountModel;
+            foreach (InventoryModel model in character.inventory) AssertHeld(model);
+            foreach (InventoryModel model in account.petList) AssertHeld(model);
+            foreach (InventoryModel model in account.meteorList) AssertHeld(model);
+            foreach (InventoryModel model in account.petTicketList) AssertHeld(model);
+            foreach (Tab tab in new[] { Tab.EQUIPMENT_TAB, Tab.SOCKET_TAB, Tab.AVATAR_TAB, Tab.STAGE_BUFF_TAB, Tab.CHARACTER_TICKET_TAB })
+                Assert.Equal(character.inventory.FindAll(m => TabOf(m) == tab).Count, inven.GetAll(tab).Count);
+            Assert.Equal(account.petList.Count, inven.GetAll(Tab.PET_TAB).Count);
+            Assert.Equal(account.meteorList.Count, inven.GetAll(Tab.METEOR_TAB).Count);
+
+            // 칸 수: 장비와 보석은 캐릭터가, 펫은 계정이 받은 만큼
+            Assert.Equal(40, inven.GetInventory(Tab.EQUIPMENT_TAB).Size);
+            Assert.Equal(20, inven.GetInventory(Tab.SOCKET_TAB).Size);
+            Assert.Equal(40, inven.GetInventory(Tab.PET_TAB).Size);
+            Assert.Equal(40 - inven.GetAll(Tab.EQUIPMENT_TAB).Count, inven.GetRemainSlotCount(Tab.EQUIPMENT_TAB));
+
+            // 장착: 부위의 장비와 아바타, 일반 펫과 아레나 펫, 지금 세트의 메테오
+            Assert.Equal(1011, inven.GetInventory(Tab.EQUIPMENT_TAB).GetEquipment(PartType.WEAPON).UniqueId);
+            Assert.Equal(3, inven.GetInventory(Tab.EQUIPMENT_TAB).GetEquipment(PartType.HEAD).UniqueId);
+            Assert.Equal(5, inven.GetInventory(Tab.AVATAR_TAB).GetEquipment(PartType.AVATAR_BODY).UniqueId);
+            Assert.Equal(1040, inven.EquippedPet.UniqueId);
+            Assert.Equal(1041, inven.GetSpecialTypePet(PetEquipType.ARENA).UniqueId);
+            Assert.Equal(new long[] { 1042, 1043 }, inven.GetMeteorEquipments().ConvertAll(m => m.UniqueId).OrderBy(id => id));
+
+            // 개수로 세는 것: 캐릭터의 열쇠/재료, 계정의 티켓, 스테이지 버프
+            Assert.Equal(50, inven.GetCharacterTicketCount("LAPIS"));
+            Assert.Equal(30, inven.GetAccountTicketCount("MaoCoin"));
+            Assert.Equal(10, inven.GetAccountTicketCount("ReidentifyValuation_Ticket"));
+            Assert.Equal(3, inven.GetBuffCount("StageBuff_Test"));
+            // 물약 슬롯에 든 물약
+            Assert.True(inven.IsPotion(1) && inven.IsPotion(2));
+        }
+
+        [Fact]
+        public void SelectingAnotherCharacterReplacesTheCharactersItemsAndKeepsTheAccounts()
+        {
+            LogInAndSelect("1");
+
+            SelectCharacter("2");
+
+            InventoryManager inven = InventoryManager.Instance;
+            List<InventoryModel> own = ServerCharacter("2").inventory;
+            Assert.Equal(own.FindAll(m => TabOf(m) == Tab.EQUIPMENT_TAB).Count, inven.GetAll(Tab.EQUIPMENT_TAB).Count);
+            Assert.Null(inven.GetItemData(Tab.EQUIPMENT_TAB, 1011));
+            Assert.Empty(inven.GetAll(Tab.AVATAR_TAB));
+            Assert.Equal(0, inven.GetCharacterTicketCount("LAPIS"));
+            Assert.Equal(0, inven.GetBuffCount("StageBuff_Test"));
+            // 계정의 것은 그대로, 장착은 캐릭터마다: 1 번 캐릭터의 펫과 메테오는 2 번에게 장착돼 있지 않다
+            Assert.Equal(Server.accountModel.petList.Count, inven.GetAll(Tab.PET_TAB).Count);
+            Assert.Equal(30, inven.GetAccountTicketCount("MaoCoin"));
+            Assert.Null(inven.EquippedPet);
+            Assert.Empty(inven.GetMeteorEquipments());
+        }
+
+        [Fact]
+        public void SellingPaysForAnUnusedItemAndTheServerRefusesAWornOrLockedOne()
+        {
+            ServerCharacter("1").inventory.Find(m => m.id == 1002).isLock = true;
+            LogInAndSelect("1");
+            InventoryManager inven = InventoryManager.Instance;
+            int gold = PlayerManager.Instance.gold;
+            int price = inven.GetItemData(Tab.EQUIPMENT_TAB, 1001).GetSellPrice(1) + inven.GetItemData(Tab.EQUIPMENT_TAB, 1).GetSellPrice(3);
+            Assert.True(price > 0);
+
+            inven.Sell(1001, 1);   // Work_WEAPON_Low
+            inven.Sell(1, 3);      // HPPotion 10 개 중 3 개
+            Frames();
+
+            Assert.Null(inven.GetItemData(Tab.EQUIPMENT_TAB, 1001));
+            Assert.Null(ServerCharacter("1").inventory.Find(m => m.id == 1001));
+            Assert.Equal(7, inven.GetItemData(Tab.EQUIPMENT_TAB, 1).StackCount);
+            Assert.Equal(7, ServerCharacter("1").inventory.Find(m => m.id == 1).count);
+            Assert.Equal(gold + price, PlayerManager.Instance.gold);
+            Assert.Equal(gold + price, ServerCharacter("1").gold);
+
+            inven.Sell(1011, 1);   // 장착한 무기
+            inven.Sell(1002, 1);   // 잠근 투구
+            inven.Sell(1, 8);      // 가진 것보다 많이
+            Frames();
+
+            Assert.True(inven.GetItemData(Tab.EQUIPMENT_TAB, 1011).IsEquipped);
+            Assert.True(inven.GetItemData(Tab.EQUIPMENT_TAB, 1002).isLock);
+            Assert.Equal(7, inven.GetItemData(Tab.EQUIPMENT_TAB, 1).StackCount);
+            Assert.NotNull(ServerCharacter("1").inventory.Find(m => m.id == 1011));
+            Assert.NotNull(ServerCharacter("1").inventory.Find(m => m.id == 1002));
+            Assert.Equal(gold + price, ServerCharacter("1").gold);
+        }
+
+        [Fact]
+        public void OpeningSlotsCostsCashAndIsRefusedWithoutIt()
+        {
+            LogInAndSelect("1");
+            InventoryManager inven = InventoryManager.Instance;
+            int cost = inven.GetInvenSlotAddCost(Tab.EQUIPMENT_TAB, 0);
+            int nextSize = inven.GetInvenSlotStep(Tab.EQUIPMENT_TAB, 0).SlotSize;
+            Assert.True(cost > 0 && nextSize > 40);
+
+            inven.AddInvenSlotCount();
+            Frames();
+
+            Assert.Equal(nextSize, inven.GetInventory(Tab.EQUIPMENT_TAB).Size);
+            Assert.Equal(nextSize, ServerCharacter("1").inventorySlotSize);
+            Assert.Equal(1000 - cost, AccountManager.Instance.Cash);
+            Assert.Equal(1000 - cost, Server.accountModel.cash);
+
+            // 캐시가 없으면 칸도, 값이 있는 두 번째 보석 칸도 열리지 않는다 (첫 보석 칸은 공짜)
+            Server.accountModel.cash = 0;
+            inven.AddInvenSlotCount();
+            inven.RequestOpenSocket();
+            Frames();
+            inven.RequestOpenSocket();
+            Frames();
+
+            Assert.Equal(nextSize, inven.GetInventory(Tab.EQUIPMENT_TAB).Size);
+            Assert.Equal(nextSize, ServerCharacter("1").inventorySlotSize);
+            Assert.Equal(1, inven.GetSocketCount());
+            Assert.Equal(1, ServerCharacter("1").socketCount);
+        }
+    }
+}

@@ -1,0 +1,269 @@
+using System;
+using System.Collections.Generic;
+using KritikaMobile.Network.Model;
+using Lobby.Inventory;
+using Lobby.Item.Component;
+using StaticData;
+using UnityEngine;
+using Xunit;
+using PartType = StaticData.ItemData.Equip.PartType;
+using PetEquipType = Lobby.Inventory.PetInventoryController.PetEquipType;
+using Tab = StaticData.ItemData.InventoryTabType;
+
+namespace GameClient.Tests
+{
+    // 아이템 정보 팝업의 버튼 (PopupItemInfoButton_*): 팝업이 아이템을 받으면 보일 버튼을 정하고, 누르면 InventoryManager 와 서버로 간다.
+    public class ItemInfoButtonTests : OfflineGameTest
+    {
+        PopupItemInfo popup;
+
+        public ItemInfoButtonTests()
+        {
+            // 팝업 프리팹 (UI/Popup): 거절 안내는 이것으로 뜬다.
+            EngineHost.PrefabSource = (path, type) =>
+                path == "UI/Popup" && (type == typeof(GameObject) || type == typeof(UnityEngine.Object)) ? PopupPrefab() : null;
+        }
+
+        static T Child<T>(GameObject parent, string name) where T : Component
+        {
+            GameObject go = new GameObject(name);
+            go.transform.parent = parent.transform;
+            return go.AddComponent<T>();
+        }
+
+        // 팝업 프리팹의 모양: 메시지와 제목, 버튼 하나/둘 묶음과 그 글자, 배경
+        static GameObject PopupPrefab()
+        {
+            GameObject prefab = EngineHost.CreatePrefab("Popup");
+            Popup popup = prefab.AddComponent<Popup>();
+            popup.labelMessage = Child<UILabel>(prefab, "LabelMessage");
+            popup.labelTitle = Child<UILabel>(prefab, "LabelTitle");
+            popup.background = Child<UISprite>(prefab, "Background");
+            popup.oneButton = new GameObject("OneButton");
+            popup.oneButton.transform.parent = prefab.transform;
+            popup.labelConfirmButton = Child<UILabel>(popup.oneButton, "Label");
+            popup.twoButton = new GameObject("TwoButton");
+            popup.twoButton.transform.parent = prefab.transform;
+            popup.buttonYes = Child<UIButton>(popup.twoButton, "Button_Yes");
+            popup.buttonNo = Child<UIButton>(popup.twoButton, "Button_No");
+            popup.labelYesButton = Child<UILabel>(popup.buttonYes.gameObject, "Label");
+            popup.labelNoButton = Child<UILabel>(popup.buttonNo.gameObject, "Label");
+            popup.bgYesButton = Child<UISprite>(popup.buttonYes.gameObject, "Background");
+            popup.bgNoButton = Child<UISprite>(popup.buttonNo.gameObject, "Background");
+            popup.twoButtonReversed = new GameObject("TwoButtonReversed");
+            popup.twoButtonReversed.transform.parent = prefab.transform;
+            popup.oneButton.SetActive(false);
+            popup.twoButton.SetActive(false);
+            popup.twoButtonReversed.SetActive(false);
+            return prefab;
+        }
+
+        public override void Dispose()
+        {
+            EngineHost.PrefabSource = null;
+            base.Dispose();
+        }
+
+        // 씬의 아이템 정보 팝업: 화면 뿌리 (Root Panel) 아래의 PopupItemInfo, 버튼 프리팹마다 그 모듈 (잠금 표시가 있는 것은 그 자식).
+        void OpenPopup(params Type[] buttons)
+        {
+            GameObject rootPanel = new GameObject("Root Panel");
+            GameObject go = new GameObject("PopupItemInfo");
+            go.SetActive(false);
+            go.transform.parent = rootPanel.transform;
+            popup = go.AddComponent<PopupItemInfo>();
+            popup.buttonPanel = new GameObject("ButtonPanel");
+            popup.buttonPanel.transform.parent = go.transform;
+            popup.buttonList = new List<GameObject>();
+            popup.modules = new List<GameObject>();
+            foreach (Type button in buttons)
+            {
+                GameObject prefab = EngineHost.CreatePrefab(button.Name);
+                PopupItemInfo.IPopupItemInfoModule module = (PopupItemInfo.IPopupItemInfoModule)prefab.AddComponent(button);
+                module.size = new Vector2(200, 60);
+                GameObject objectLock = new GameObject("Lock");
+                objectLock.transform.parent = prefab.transform;
+                objectLock.SetActive(false);
+                if (module is PopupItemInfoButton_Enhance enhance) enhance.objectLock = objectLock;
+                if (module is PopupItemInfoButton_Combine combine) combine.objectLock = objectLock;
+                popup.buttonList.Add(prefab);
+            }
+            go.SetActive(true);
+        }
+
+        T Button<T>() where T : Component
+        {
+            return popup.buttonPanel.GetComponentInChildren<T>(true);
+        }
+
+        static SlotData Slot(Tab tab, long uniqueId)
+        {
+            return InventoryManager.Instance.GetItemData(tab, uniqueId);
+        }
+
+        // NGUI 는 누른 버튼의 오브젝트에 OnClick 을 보낸다. 서버의 답은 다음 프레임에 온다.
+        void Click(Component button)
+        {
+            button.gameObject.SendMessage("OnClick");
+            Frames();
+        }
+
+        static string PopupMessage()
+        {
+            Popup shown = UnityEngine.Object.FindObjectOfType<Popup>();
+            return shown == null ? null : shown.message;
+        }
+
+        [Fact]
+        public void EquipButtonEquipsTheItemThroughTheServerAndThenHides()
+        {
+            LogInAndSelect("1");
+            OpenPopup(typeof(PopupItemInfoButton_Equip), typeof(PopupItemInfoButton_Enhance), typeof(PopupItemInfoButton_Combine));
+            popup.SetItem(Slot(Tab.EQUIPMENT_TAB, 1008));   // Work_UPPER_Middle
+            Assert.True(Button<PopupItemInfoButton_Equip>().gameObject.activeSelf);
+
+            Click(Button<PopupItemInfoButton_Equip>());
+
+            SlotData slot = Slot(Tab.EQUIPMENT_TAB, 1008);
+            Assert.True(slot.IsEquipped);
+            Assert.Same(slot, InventoryManager.Instance.GetInventory(Tab.EQUIPMENT_TAB).GetEquipment(PartType.UPPER));
+            Assert.Equal((int)PartType.UPPER, ServerCharacter("1").inventory.Find(m => m.id == 1008).equipPart);
+            popup.SetItem(slot);
+            Assert.False(Button<PopupItemInfoButton_Equip>().gameObject.activeSelf);
+            Assert.False(Button<PopupItemInfoButton_Combine>().gameObject.activeSelf);
+        }
+
+        static void GiveServerItem(string characterId, long id, string itemId, int count = 1)
+        {
+            Server.accountModel.characters.Find(c => c.id == characterId).inventory.Add(new InventoryModel { id = id, itemId = itemId, count = count, equipPart = -1 });
+        }
+
+        [Fact]
+        public void EquipButtonSendsPetsToThePetSlotAndPotionsToThePotionSlots()
+        {
+            ServerCharacter("1").itemSlots = new List<string>();
+            LogInAndSelect("1");
+            OpenPopup(typeof(PopupItemInfoButton_Equip));
+
+            popup.SetItem(Slot(Tab.PET_TAB, 1029));   // Work_Pet_Middle_1
+            Click(Button<PopupItemInfoButton_Equip>());
+            popup.SetItem(Slot(Tab.EQUIPMENT_TAB, 1));   // HPPotion
+            Click(Button<PopupItemInfoButton_Equip>());
+
+            Assert.Equal(1029, InventoryManager.Instance.EquippedPet.UniqueId);
+            Assert.Equal("1", Server.accountModel.petList.Find(m => m.id == 1029).equipCharacterId);
+            Assert.Null(Server.accountModel.petList.Find(m => m.id == 1040).equipCharacterId);
+            Assert.True(InventoryManager.Instance.IsPotion(1));
+            Assert.False(InventoryManager.Instance.IsPotion(2));
+            Assert.Equal("HPPotion", ServerCharacter("1").itemSlots[0]);
+        }
+
+        [Fact]
+        public void EquipButtonIsRefusedBeforeTheServerForATooHighLevelOrAnotherClasssItem()
+        {
+            LogInAndSelect("1");
+            OpenPopup(typeof(PopupItemInfoButton_Equip));
+            popup.SetItem(Slot(Tab.EQUIPMENT_TAB, 1046));   // TestHeavyArmorUpper40: 40 레벨부터, 캐릭터는 30 레벨
+            Click(Button<PopupItemInfoButton_Equip>());
+
+            Assert.False(Slot(Tab.EQUIPMENT_TAB, 1046).IsEquipped);
+            Assert.Equal(-1, ServerCharacter("1").inventory.Find(m => m.id == 1046).equipPart);
+
+            SelectCharacter("2");   // Ripper 는 단검류만: 검류 상의 Work_UPPER_Low
+            popup.SetItem(Slot(Tab.EQUIPMENT_TAB, 1045));
+            Click(Button<PopupItemInfoButton_Equip>());
+
+            Assert.False(Slot(Tab.EQUIPMENT_TAB, 1045).IsEquipped);
+            Assert.Equal(-1, ServerCharacter("2").inventory.Find(m => m.id == 1045).equipPart);
+        }
+
+        [Fact]
+        public void PetEquipButtonMakesThePetTheGuildWarPetOnTheServer()
+        {
+            LogInAndSelect("1");
+            OpenPopup(typeof(PopupItemInfoButton_PetEquip));
+            popup.SetItem(Slot(Tab.PET_TAB, 1029));
+            Assert.True(Button<PopupItemInfoButton_PetEquip>().gameObject.activeSelf);
+
+            Click(Button<PopupItemInfoButton_PetEquip>());
+
+            Assert.Equal(1029, InventoryManager.Instance.GetSpecialTypePet(PetEquipType.GUILDWAR).UniqueId);
+            Assert.Equal(1040, InventoryManager.Instance.EquippedPet.UniqueId);
+            InventoryModel served = Server.accountModel.petList.Find(m => m.id == 1029);
+            Assert.Equal((int)PetEquipType.GUILDWAR, served.petEquipType);
+            Assert.Equal("1", served.equipCharacterId);
+            popup.SetItem(Slot(Tab.PET_TAB, 1029));
+            Assert.False(Button<PopupItemInfoButton_PetEquip>().gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void EnhanceButtonOpensTheEnhanceSceneWithTheItemOrShowsTheLevelLock()
+        {
+            GiveServerItem("9", 2001, "Work_WEAPON_Low");   // 9: 2 레벨 캐릭터
+            LogInAndSelect("1");
+            OpenPopup(typeof(PopupItemInfoButton_Enhance));
+            popup.SetItem(Slot(Tab.EQUIPMENT_TAB, 1));   // 물약은 강화하지 않는다
+            Assert.False(Button<PopupItemInfoButton_Enhance>().gameObject.activeSelf);
+            SlotData weapon = Slot(Tab.EQUIPMENT_TAB, 1012);
+            popup.SetItem(weapon);
+
+            Click(Button<PopupItemInfoButton_Enhance>());
+
+            Assert.Equal(StaticdataConstants.SCENE_ENHANCE, Application.loadedLevelName);
+            Assert.Same(weapon, InventoryManager.Instance.invenSelectedItem);
+            Assert.Equal("Enhance", PlayerManager.Instance.temporarySceneInitValues["EnhanceTab"]);
+
+            SelectCharacter("9");
+            OpenPopup(typeof(PopupItemInfoButton_Enhance));
+            popup.SetItem(Slot(Tab.EQUIPMENT_TAB, 2001));
+            PopupItemInfoButton_Enhance locked = Button<PopupItemInfoButton_Enhance>();
+            Assert.True(locked.objectLock.activeSelf);
+            Click(locked);
+
+            Assert.Equal(StaticdataConstants.SCENE_ENHANCE, Application.loadedLevelName);
+            Assert.Same(weapon, InventoryManager.Instance.invenSelectedItem);
+            Assert.Equal("UI.Tutorial.CloseButton.Enhance", PopupMessage());
+        }
+
+        [Fact]
+        public void CombineButtonTakesOnlyUnequippedLowerGradesToTheCombineScene()
+        {
+            LogInAndSelect("1");
+            OpenPopup(typeof(PopupItemInfoButton_Combine));
+            foreach (long hidden in new long[] { 1011, 1106, 1101 })   // 장착한 것, 익스 슈페리어, 무기
+            {
+                popup.SetItem(Slot(Tab.EQUIPMENT_TAB, hidden));
+                Assert.False(Button<PopupItemInfoButton_Combine>().gameObject.activeSelf, hidden.ToString());
+            }
+
+            popup.SetItem(Slot(Tab.EQUIPMENT_TAB, 1103));   // Work_EAR_Superior: 최고 레벨 전에는 신 등급 이상을 조합하지 않는다
+            Click(Button<PopupItemInfoButton_Combine>());
+            Assert.Equal("UI.Skill.Awakening.Error.LowLevel", PopupMessage());
+            Assert.Null(InventoryManager.Instance.invenSelectedItem);
+
+            SlotData head = Slot(Tab.EQUIPMENT_TAB, 1002);   // Work_HEAD_Low
+            popup.SetItem(head);
+            Click(Button<PopupItemInfoButton_Combine>());
+
+            Assert.Equal(StaticdataConstants.SCENE_COMBINE, Application.loadedLevelName);
+            Assert.Same(head, InventoryManager.Instance.invenSelectedItem);
+            Assert.Equal("true", PlayerManager.Instance.temporarySceneInitValues["Combine"]);
+        }
+
+        [Fact]
+        public void PetEnhanceButtonRefusesAPetAtItsGradesEnhanceLimit()
+        {
+            int limit = StaticDataManager.Instance.petEnhancementData["Low"].enhancementLimit;
+            Server.accountModel.petList.Find(m => m.id == 1026).enhanceLevel = limit;   // Work_Pet_Low_1
+            LogInAndSelect("1");
+            OpenPopup(typeof(PopupItemInfoButton_PetEnhance));
+            popup.SetItem(Slot(Tab.PET_TAB, 1026));
+
+            Click(Button<PopupItemInfoButton_PetEnhance>());
+
+            Assert.Equal("UI.Pet.Management.Enhance.MaxLevel", PopupMessage());
+            Assert.False(UIPetManager.IsInit);
+            Assert.Equal(limit, Server.accountModel.petList.Find(m => m.id == 1026).enhanceLevel);
+        }
+    }
+}

@@ -1,0 +1,176 @@
+using System.Collections.Generic;
+using KritikaMobile.Network.Model;
+using Lobby.Inventory;
+using StaticData;
+using Xunit;
+using Status = StaticData.ClassData.Status;
+using Tab = StaticData.ItemData.InventoryTabType;
+
+namespace GameClient.Tests
+{
+    // 캐릭터의 스테이터스 (StatusModule 과 그 하위 모듈) 가 레벨, 장비, 보석, 펫, 버프로 정해지고, 장착하면 규칙대로 바뀌는지.
+    public class StatusTests : OfflineGameTest
+    {
+        static PlayerManager Player => PlayerManager.Instance;
+        static StaticDataManager Data => StaticDataManager.Instance;
+
+        static int PowerOf(Status status)
+        {
+            CharInfo info = Player.currentCharacterInfo;
+            return GameUtilManager.Instance.statusModule.GetPower(status, info.skillContainer.skillList, info.classType, InventoryManager.Instance.skillModifier);
+        }
+
+        // 장비의 스테이터스: 아이템의 스테이터스에 강화 단계의 배율 (1 + 표의 값) 을 곱한다.
+        static Status Enhanced(string itemId, int enhanceLevel)
+        {
+            Status status = Data.itemInfo[itemId].EquipInfo.Status;
+            Status rate = Data.equipmentEnhanceTable.EnhanceValuePerLevel[enhanceLevel] + 1f;
+            status.AttackPower *= rate.AttackPower;
+            status.Armor *= rate.Armor;
+            status.HealthPoint *= rate.HealthPoint;
+            status.CriticalChance *= rate.CriticalChance;
+            return status;
+        }
+
+        void Equip(long uniqueId, Tab tab)
+        {
+            InventoryManager.Instance.Equip(uniqueId, tab);
+            Frames();
+        }
+
+        [Fact]
+        public void EquippingArmourAddsItsStatusAndRaisesThePower()
+        {
+            LogInAndSelect("1");
+            Status before = Player.PlayerStatus;
+            int powerBefore = (int)Player.currentCharacterInfo.power;
+
+            Equip(1008, Tab.EQUIPMENT_TAB);   // Work_UPPER_Middle, 강화 0
+
+            Status after = Player.PlayerStatus;
+            Status item = Enhanced("Work_UPPER_Middle", 0);
+            Assert.Equal(before.Armor + item.Armor, after.Armor, 3);
+            Assert.Equal(before.HealthPoint + item.HealthPoint, after.HealthPoint, 3);
+            Assert.Equal(before.AttackPower, after.AttackPower, 3);
+            Assert.Equal(PowerOf(after), (int)Player.currentCharacterInfo.power);
+            Assert.True(Player.currentCharacterInfo.power > powerBefore);
+            Assert.Equal((int)ItemData.Equip.PartType.UPPER, ServerCharacter("1").inventory.Find(m => m.id == 1008).equipPart);
+        }
+
+        // 계정의 것 (아바타 수집 수, 가진 펫 세트) 은 어느 캐릭터에게나 더해진다.
+        static Status AccountBonus()
+        {
+            Status bonus = new Status();
+            bonus += Data.avatarCollectionData["AVATAR_WEAPON"].CollectionStatusList[0].Status;
+            bonus += Data.avatarCollectionData["AVATAR_BODY"].CollectionStatusList[0].Status;
+            bonus += Data.avatarCollectionData["AVATAR_ACCESSORY"].CollectionStatusList[0].Status;
+            bonus += Data.petSetData.PetSetDataList.Find(set => set.Id == "WorkPetSet_Low").SetStatus;
+            return bonus;
+        }
+
+        [Fact]
+        public void WithNothingEquippedTheStatusIsTheLevelsTableRowPlusTheAccountsCollections()
+        {
+            LogInAndSelect("2");   // Ripper, 20 레벨, 장착한 것 없음
+
+            Status status = Player.PlayerStatus;
+            StatusTable.Status row = Data.statusTableInfo.StatusList[20 - 1];
+            Status bonus = AccountBonus();
+            Assert.Equal(row.AttackPower * 0.05f + bonus.AttackPower, status.AttackPower, 3);
+            Assert.Equal(row.Armor * 0.05f + bonus.Armor, status.Armor, 3);
+            Assert.Equal(row.HealthPoint * 0.2f + bonus.HealthPoint, status.HealthPoint, 3);
+            Assert.Equal(row.Mana * 0.2f, status.Mana, 3);
+            Assert.Equal(row.CriticalChance * 0.1f + bonus.CriticalChance, status.CriticalChance, 3);
+            // 펫 세트는 다 가진 세트만: 높은 등급 세트의 펫 하나가 없다.
+            Assert.Null(InventoryManager.Instance.GetAllPetList().Find(pet => pet.itemData.Id == "Work_Pet_High_2"));
+        }
+
+        [Fact]
+        public void ReplacingAWeaponSwapsItsEnhancedStatus()
+        {
+            LogInAndSelect("1");
+            Equip(1012, Tab.EQUIPMENT_TAB);   // Work_WEAPON_Rare +6
+            Status at6 = Player.PlayerStatus;
+
+            Equip(1013, Tab.EQUIPMENT_TAB);   // 같은 무기 +2
+
+            Status at2 = Player.PlayerStatus;
+            Assert.Equal(Enhanced("Work_WEAPON_Rare", 6).AttackPower - Enhanced("Work_WEAPON_Rare", 2).AttackPower, at6.AttackPower - at2.AttackPower, 3);
+            Assert.False(InventoryManager.Instance.GetItemData(Tab.EQUIPMENT_TAB, 1012).IsEquipped);
+            Assert.Equal(-1, ServerCharacter("1").inventory.Find(m => m.id == 1012).equipPart);
+        }
+
+        [Fact]
+        public void AnEquippedPetAddsItsIdentifiedStatusAndItsPrimeShare()
+        {
+            LogInAndSelect("1");
+            Status withRarePet = Player.PlayerStatus;   // Work_Pet_Rare_1: 공격력 40, 체력 120, 프라임 3
+
+            InventoryManager.Instance.Equip(1029, Tab.PET_TAB);   // Work_Pet_Middle_1: 공격력 20, 체력 60, 프라임 1
+            Frames();
+
+            Status withMiddlePet = Player.PlayerStatus;
+            Assert.Equal(1029, InventoryManager.Instance.EquippedPet.UniqueId);
+            Assert.Equal((40f + 40f * 0.03f) - (20f + 20f * 0.01f), withRarePet.AttackPower - withMiddlePet.AttackPower, 3);
+            Assert.Equal((120f + 120f * 0.03f) - (60f + 60f * 0.01f), withRarePet.HealthPoint - withMiddlePet.HealthPoint, 3);
+            InventoryModel served = Server.accountModel.petList.Find(m => m.id == 1029);
+            Assert.Equal("1", served.equipCharacterId);
+        }
+
+        [Fact]
+        public void AGemAddsItsStatusOnlyOnceASocketSlotIsOpened()
+        {
+            LogInAndSelect("1");
+            Status before = Player.PlayerStatus;
+
+            Equip(1015, Tab.SOCKET_TAB);   // Work_Socket_RUBY_Low: 열린 보석 칸이 없다
+            Assert.False(InventoryManager.Instance.GetSocket(1015).IsEquipped);
+            Assert.Equal(before.AttackPower, Player.PlayerStatus.AttackPower, 3);
+
+            int cash = Server.accountModel.cash;
+            InventoryManager.Instance.RequestOpenSocket();
+            Frames();
+            Equip(1015, Tab.SOCKET_TAB);
+
+            Status rate = Data.socketEnhanceTable.EnhanceValuePerLevel[0] + 1f;
+            Assert.True(InventoryManager.Instance.GetSocket(1015).IsEquipped);
+            Assert.Equal(before.AttackPower + 5f * rate.AttackPower, Player.PlayerStatus.AttackPower, 3);
+            Assert.Equal(1, InventoryManager.Instance.GetSocketCount());
+            Assert.True(Server.accountModel.cash <= cash);
+        }
+
+        [Fact]
+        public void AChosenStageBuffRaisesThePowerByItsBonuses()
+        {
+            LogInAndSelect("1");
+            Status status = Player.PlayerStatus;
+            BuffItem buff = Player.currentCharacterInfo.buffItemList.Find(b => b.BuffItemId == "StageBuff_Test");
+            Assert.Equal(3, buff.Count);
+
+            int buffed = Player.GetBuffedPower(new List<string> { "StageBuff_Test" });
+
+            // StageBuff_AttackUp 1 레벨: 공격력 +50 과 +10%, 방어 +20
+            status.AttackPower += 50f + status.AttackPower * 0.1f;
+            status.Armor += 20f;
+            Assert.Equal(PowerOf(status), buffed);
+            Assert.True(buffed > Player.GetPower());
+        }
+
+        [Fact]
+        public void ANormalMeteorInTheCurrentSetAddsItsLevelsMainStatusAndItsIdentifiedLines()
+        {
+            LogInAndSelect("1");
+            Status before = Player.PlayerStatus;
+
+            InventoryManager.Instance.EquipMeteor(1032, 3);   // Work_Meteor_Normal_Low 0 레벨, 감정 공격력 12
+            Frames();
+
+            Assert.Contains(InventoryManager.Instance.GetMeteorEquipments(), meteor => meteor.UniqueId == 1032);
+            float main = Data.meteorStatusData["Normal_Low"].MeteorLevelDataList[0].Status.AttackPower;
+            Assert.Equal(before.AttackPower + main + 12f, Player.PlayerStatus.AttackPower, 3);
+            InventoryModel served = Server.accountModel.meteorList.Find(m => m.id == 1032);
+            Assert.Equal("1", served.equipCharacterId);
+            Assert.Equal(3, served.equipSlot % 10);
+        }
+    }
+}
