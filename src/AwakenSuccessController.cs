@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// 각성 성공 연출 팝업 (UI/13.Panel_AwakenSuccess). 각성한 캐릭터의 아이콘과 각성 직업 이름을
-/// 보여 주고, 닫으면 사라진다.
+/// 보여 준다.
 /// </summary>
 public class AwakenSuccessController : MonoBehaviour
 {
@@ -15,13 +15,8 @@ public class AwakenSuccessController : MonoBehaviour
 	public UISprite characterIcon;
 	public UILabel characterClassLabel;
 
-	[HideInInspector]
-	public AwakenType awakenType;
-
 	public void Init(AwakenType type)
 	{
-		awakenType = type;
-
 		System.Text.StringBuilder buffer = SingletonMonoBehaviour<UIStringBuilder>.Instance.buffer;
 		buffer.Length = 0;
 		buffer.Append(type == AwakenType.SuperAwaken ? "UI.Class.Super.Awaken." : "UI.Class.Awaken.");
@@ -35,10 +30,5 @@ public class AwakenSuccessController : MonoBehaviour
 		{
 			characterClassLabel.text = Locale.Locale.Localize(buffer.ToString());
 		}
-	}
-
-	public void OnClickClose()
-	{
-		Destroy(gameObject);
 	}
 }

@@ -27,11 +27,6 @@ public class BuffObject
 		get { return duration > 0f && elapsedTime >= duration; }
 	}
 
-	public float RemainTime
-	{
-		get { return duration > 0f ? duration - elapsedTime : float.MaxValue; }
-	}
-
 	/// <summary>
 	/// The state-group key of the buff, e.g. "Stun_buff" (StateController keeps
 	/// "ResurrectBuff_buff" through a resurrection).

@@ -20,11 +20,6 @@ public class CameraController : MonoBehaviour
 	private float defaultFov;
 	private CameraAnimationInfo currentInfo;
 
-	public bool IsPathOn
-	{
-		get { return isPathOn; }
-	}
-
 	void Awake()
 	{
 		if (mainCamera == null)

@@ -10,11 +10,6 @@ public class LowHpWarningController : MonoBehaviour
 
 	private bool isWarning;
 
-	public bool IsWarning
-	{
-		get { return isWarning; }
-	}
-
 	void Awake()
 	{
 		if (warningObject == null)

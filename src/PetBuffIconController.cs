@@ -13,8 +13,6 @@ public class PetBuffIconController : MonoBehaviour
 	public GameObject activeEffect;
 	public UILabel labelBuffLevel;
 
-	private Lobby.Inventory.SlotData petSlotData;
-
 	// 켜져 있는 펫 버프 (Id → 레벨)
 	private Dictionary<string, int> activeBuffs = new Dictionary<string, int>();
 	// 켜져 있는 펫 스킬 Id
@@ -27,7 +25,6 @@ public class PetBuffIconController : MonoBehaviour
 
 	public void SetSlotData(Lobby.Inventory.SlotData slotData)
 	{
-		petSlotData = slotData;
 		bool hasPet = slotData != null && slotData.itemData != null;
 		if (iconPet != null)
 		{

@@ -399,6 +399,7 @@ public class PlayerManager : SingletonMonoBehaviour<PlayerManager>
 			currentExp -= table[Mathf.Max(0, currentLevel - 1)];
 			currentLevel++;
 			levelUpOnUpdate = true;
+			updatePlayerStatus = true;
 		}
 		currentCharacterInfo.level = currentLevel;
 		currentCharacterInfo.exp = currentExp;
@@ -903,6 +904,10 @@ public class PlayerManager : SingletonMonoBehaviour<PlayerManager>
 	/// </summary>
 	public void StartStage()
 	{
+		// 결과 화면은 끝난 뒤의 경험치에서 이 값을 빼서 얻은 양을 센다.
+		prevExp = exp;
+		SingletonMonoBehaviour<AccountManager>.Instance.prevExp = (int)SingletonMonoBehaviour<AccountManager>.Instance.exp;
+
 		GameObject playerObject = GameObject.FindGameObjectWithTag("Player");
 		if (playerObject == null)
 		{

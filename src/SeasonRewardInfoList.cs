@@ -148,7 +148,10 @@ public class SeasonRewardInfoList : PopupWindow
 		return string.Format(Locale.Locale.Localize("UI.Rank.RewardRankPlacing"), band.Min.ToString(), band.Max.ToString());
 	}
 
-	private static List<RankingRewardItem> GetBands(RankingController.RankType rankType)
+	/// <summary>
+	/// 순위 종류의 시즌 보상 구간 (보상표가 없으면 빈 목록).
+	/// </summary>
+	public static List<RankingRewardItem> GetBands(RankingController.RankType rankType)
 	{
 		StaticDataManager data = SingletonMonoBehaviour<StaticDataManager>.Instance;
 		RankingRewardStaticData table = null;

@@ -22,9 +22,6 @@ public class SkillButtonController : MonoBehaviour
 	public CharInfo TargetCharInfo;
 	public CharacterInfoModel TargetCharacterInfoModel;
 
-	// 슬롯을 채울 때 받은 캐릭터 스테이터스
-	public ClassData.Status status;
-
 	private bool isSelected;
 
 	public bool IsSelected
@@ -60,7 +57,6 @@ public class SkillButtonController : MonoBehaviour
 	public void OnSetData(string skillId, ClassData.Status status)
 	{
 		this.skillname = skillId;
-		this.status = status;
 
 		StaticData.Skill skill = FindSkillData(skillId);
 		if (skillIcon != null)

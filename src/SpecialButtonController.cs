@@ -26,11 +26,6 @@ public class SpecialButtonController : MonoBehaviour
 		}
 	}
 
-	public float RemainCooldown
-	{
-		get { return remainCooldown; }
-	}
-
 	void Start()
 	{
 		if (skillController == null && SingletonMonoBehaviour<PlayerManager>.IsInit && SingletonMonoBehaviour<PlayerManager>.Instance.Player != null

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using SecureTypeForUnity;
 
@@ -55,13 +54,6 @@ public partial class StageData
 
     public string NormalBGM { get; set; }
     public string BossBGM { get; set; }
-
-    [System.Serializable]
-    public class SpawnData
-    {
-        public int SectorID;
-        public List<WaveData> WaveDataList;
-    }
 
     [System.Serializable]
     public class WaveData

@@ -3,9 +3,4 @@
 /// </summary>
 public interface StatusCalculator
 {
-	float GetDamageReductionRate(int attackerLevel, float defenderArmor);
-
-	float GetCriticalChanceRate(int defenderLevel, float attackerCriticalChance);
-
-	int GetPower(int level, float attackPower, float armor, float criticalChance, float attackDamage, float receivingDamageReduction, float hp, float mp);
 }

@@ -2,9 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using KritikaMobile.Network;
-using KritikaMobile.Network.Model;
-using LitJson;
 using StaticData;
 using UnityEngine;
 
@@ -128,25 +125,6 @@ public class SweepTicketController : MonoBehaviour
 		buffer.Append(maxTicket);
 		buffer.Append(")");
 		return buffer.ToString();
-	}
-
-	public void OnClickActivate()
-	{
-		if (currentState != State.Ready)
-		{
-			return;
-		}
-		SingletonMonoBehaviour<NetworkManager>.Instance.RequestAuto("StartSupport", MessageData.Data(new object[] {
-			"SupportType", "MW_SWEEP"
-			}), OnActivated);
-	}
-
-	private void OnActivated(string response)
-	{
-		StartSupportResultModel result = JsonMapper.ToObject<StartSupportResultModel>(response);
-		SingletonMonoBehaviour<AccountManager>.Instance.mwSweepStart = DateTime.ParseExact(result.mwSweepStart, "yyyyMMddHHmmss", null);
-		SingletonMonoBehaviour<InventoryManager>.Instance.InitInventoryAccountTicket(result.accountTickets);
-		Init();
 	}
 
 	private IEnumerator ActivatedTimer()

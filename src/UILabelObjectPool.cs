@@ -8,14 +8,12 @@ using UnityEngine;
 public class UILabelObjectPool
 {
 	Stack<UILabel> pool = new Stack<UILabel>();
-	GameObject prefab;
 	GameObject poolRoot;
 
 	public void Init(string name, GameObject prefab, int initialSize, GameObject parentGo)
 	{
 		this.poolRoot = parentGo;
 		this.poolRoot.name = name;
-		this.prefab = prefab;
 
 		for (int i = 0; i < initialSize; ++i)
 		{

@@ -15,15 +15,6 @@ using Lobby.Inventory;
 /// </summary>
 public class UISelectStageModeManager : SingletonMonoBehaviour<UISelectStageModeManager>, IBackKeyResponse
 {
-	public enum ButtonType
-	{
-		Button_GoLobby,
-		Button_WorldMap,
-		Button_DayDungeon,
-		Button_PrevEpisode,
-		Button_NextEpisode,
-	}
-
 	public enum PopupType
 	{
 		None,
@@ -95,15 +86,7 @@ public class UISelectStageModeManager : SingletonMonoBehaviour<UISelectStageMode
 	/// </summary>
 	public static EpisodeStaticData CurrentEpisodeData(string stageId)
 	{
-		EpisodeStaticData first = null;
-		foreach (EpisodeStaticData episode in SingletonMonoBehaviour<StaticDataManager>.Instance.episodeInfo.Values)
-		{
-			if (first == null)
-				first = episode;
-			if (!string.IsNullOrEmpty(stageId) && episode.stageList.Contains(stageId))
-				return episode;
-		}
-		return first;
+		return StaticFunctions.GetEpisodeData(stageId);
 	}
 
 	public override void Init()
@@ -680,35 +663,6 @@ public class UISelectStageModeManager : SingletonMonoBehaviour<UISelectStageMode
 		FastStartFSM = false;
 	}
 	#endregion
-
-	public void OnClickButtonEvent(GameObject _go)
-	{
-		if (!gameObject.GetComponent<UISoundController>())
-			gameObject.AddComponent<UISoundController>();
-		gameObject.GetComponent<UISoundController>().prefabName = "Sound/Prefab/UI/Button_Click";
-		gameObject.GetComponent<UISoundController>().Play();
-
-		switch ((ButtonType)System.Enum.Parse(typeof(ButtonType), _go.name))
-		{
-		case ButtonType.Button_GoLobby:
-			selectStageController.OnGoLobby();
-			break;
-		case ButtonType.Button_WorldMap:
-			SceneLoader.Load(StaticdataConstants.SCENE_WORLDMAP);
-			break;
-		case ButtonType.Button_DayDungeon:
-			isOnCotrolStageBuff = true;
-			PopupDayDungeonSelect.Show();
-			PopupDayDungeonSelect.Init();
-			break;
-		case ButtonType.Button_PrevEpisode:
-			OnMoveStageList(-1);
-			break;
-		case ButtonType.Button_NextEpisode:
-			OnMoveStageList(1);
-			break;
-		}
-	}
 
 	#region BACK_KEY
 	void OnEnable()

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using StaticData;
 using KritikaMobile.Network;
@@ -20,7 +19,6 @@ public class UISelectTowerTrialManager : SingletonMonoBehaviour<UISelectTowerTri
 
 	// 지금까지 도달한 가장 높은 층 (0 이면 아직 도전하지 않았다)
 	[HideInInspector] public int challengeFloor;
-	[HideInInspector] public OrdealTowerFloorData selectedTowerData;
 
 	private SelectMonsterWaveController selectMonsterWaveController;
 
@@ -63,7 +61,6 @@ public class UISelectTowerTrialManager : SingletonMonoBehaviour<UISelectTowerTri
 
 	public void OnSetSelectedTowerTial(OrdealTowerFloorData info)
 	{
-		selectedTowerData = info;
 		if (info == null)
 			return;
 
@@ -73,23 +70,6 @@ public class UISelectTowerTrialManager : SingletonMonoBehaviour<UISelectTowerTri
 			labelPowerRequired.text = info.PowerRequired.ToString();
 		if (labelPower != null)
 			labelPower.text = SingletonMonoBehaviour<PlayerManager>.Instance.GetPower().ToString();
-	}
-
-	/// <summary>
-	/// Starts the selected floor if the player's level allows it; the tower takes no stage buffs.
-	/// </summary>
-	public void OnTowerTrialStart()
-	{
-		if (selectedTowerData == null)
-			return;
-
-		if (selectedTowerData.MinimumLicenseLevel > SingletonMonoBehaviour<PlayerManager>.Instance.level)
-		{
-			UI_OnShowPopup(Popup.PopupSetType.OneButton, string.Format(Locale.Locale.Localize("UI.SelectStage.MinimumLevelToGetLicense"), selectedTowerData.MinimumLicenseLevel));
-			return;
-		}
-
-		selectMonsterWaveController.OnTowerTrial(selectedTowerData, new List<string>(), StageData.StageType.TOWER_TRIAL);
 	}
 
 	/// <summary>
@@ -104,10 +84,5 @@ public class UISelectTowerTrialManager : SingletonMonoBehaviour<UISelectTowerTri
 	public void UI_OnShowPopup(Popup.PopupSetType _buttonType, string _type)
 	{
 		Popup.ShowPopup(_buttonType, "Root Panel", 450, 300, _type, 15);
-	}
-
-	public void OnGoLobby()
-	{
-		selectMonsterWaveController.OnGoLobby();
 	}
 }

@@ -152,17 +152,7 @@ namespace StaticData
 				return a + All(value);
 			}
 
-			public static Status operator -(Status a, float value)
-			{
-				return a - All(value);
-			}
-
 			public static Status operator *(Status a, float value)
-			{
-				return a * All(value);
-			}
-
-			public static Status operator *(float value, Status a)
 			{
 				return a * All(value);
 			}

@@ -23,10 +23,6 @@ namespace StaticData
         [XmlArrayItem("ClearReward")]
         public List<EpisodeClearRewardData> clearRewardList = new List<EpisodeClearRewardData>();
 
-        public override void Postprocess()
-        {
-        }
-
         [Serializable]
         public class EpisodeClearRewardData
         {

@@ -28,9 +28,5 @@ namespace StaticData
 
         [XmlArray("GuildTowerFloorList")]
         public List<GuildTowerFloorData> FloorList = new List<GuildTowerFloorData>();
-
-        public override void Postprocess()
-        {
-        }
     }
 }

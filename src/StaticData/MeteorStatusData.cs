@@ -17,9 +17,5 @@ namespace StaticData
         [XmlArray("MeteorLevelDataList")]
         [XmlArrayItem("MeteorLevelData")]
         public List<MeteorLevelData> MeteorLevelDataList = new List<MeteorLevelData>();
-
-        public override void Postprocess()
-        {
-        }
     }
 }

@@ -100,9 +100,5 @@ namespace StaticData
         public Projectile()
         {
         }
-
-        public override void Postprocess()
-        {
-        }
     }
 }

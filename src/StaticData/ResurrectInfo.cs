@@ -16,18 +16,17 @@ namespace StaticData
 
         public int GetFee(int resurrectCount)
         {
-            if (FeeList == null || FeeList.Count == 0)
+            return GetFee(FeeList, resurrectCount);
+        }
+
+        public static int GetFee(List<int> feeList, int n)
+        {
+            if (feeList == null || feeList.Count == 0)
             {
                 return 0;
             }
-
-            int index = resurrectCount < 0 ? 0 : resurrectCount;
-            if (index >= FeeList.Count)
-            {
-                index = FeeList.Count - 1;
-            }
-
-            return FeeList[index];
+            int index = n < 0 ? 0 : n;
+            return feeList[index >= feeList.Count ? feeList.Count - 1 : index];
         }
     }
 }

@@ -23,12 +23,7 @@ namespace StaticData
 
         public int GetFee(int extraCount)
         {
-            if (FeeList == null || FeeList.Count == 0)
-            {
-                return 0;
-            }
-            int index = extraCount < 0 ? 0 : extraCount;
-            return FeeList[index >= FeeList.Count ? FeeList.Count - 1 : index];
+            return ResurrectInfo.GetFee(FeeList, extraCount);
         }
     }
 }

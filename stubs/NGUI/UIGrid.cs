@@ -56,14 +56,19 @@ public class UIGrid : UIWidgetContainer
 	// The children that take part in the layout, in layout order.
 	public List<Transform> GetChildList()
 	{
+		return ChildList(transform, hideInactive, Comparer((int)sorting, onCustomSort));
+	}
+
+	// The children of t (only the active ones when hideInactive), sorted by cmp.
+	internal static List<Transform> ChildList(Transform t, bool hideInactive, System.Comparison<Transform> cmp)
+	{
 		List<Transform> list = new List<Transform>();
-		Transform t = transform;
 		for (int i = 0; i < t.childCount; ++i)
 		{
 			Transform c = t.GetChild(i);
 			if (!hideInactive || c.gameObject.activeSelf) list.Add(c);
 		}
-		SortStable(list, Comparer((int)sorting, onCustomSort));
+		SortStable(list, cmp);
 		return list;
 	}
 
@@ -148,15 +153,7 @@ public class UITable : UIWidgetContainer
 
 	public List<Transform> GetChildList()
 	{
-		List<Transform> list = new List<Transform>();
-		Transform t = transform;
-		for (int i = 0; i < t.childCount; ++i)
-		{
-			Transform c = t.GetChild(i);
-			if (!hideInactive || c.gameObject.activeSelf) list.Add(c);
-		}
-		UIGrid.SortStable(list, UIGrid.Comparer((int)sorting, onCustomSort));
-		return list;
+		return UIGrid.ChildList(transform, hideInactive, UIGrid.Comparer((int)sorting, onCustomSort));
 	}
 
 	// Rows and columns take the size of their largest child (its widgets' bounds) plus padding on each side; columns 0 means one row.

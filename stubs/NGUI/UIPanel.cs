@@ -66,23 +66,13 @@ public class UIPanel : UIRect
 	public float height { get { return GetViewSize().y; } }
 
 	// Bottom-left, top-left, top-right, bottom-right of the visible area in the panel's local space.
-	public Vector3[] localCorners
+	public override Vector3[] localCorners
 	{
 		get
 		{
 			Vector4 r = finalClipRegion;
 			float x0 = r.x - r.z * 0.5f, y0 = r.y - r.w * 0.5f, x1 = x0 + r.z, y1 = y0 + r.w;
 			return new Vector3[] { new Vector3(x0, y0), new Vector3(x0, y1), new Vector3(x1, y1), new Vector3(x1, y0) };
-		}
-	}
-
-	public override Vector3[] worldCorners
-	{
-		get
-		{
-			Vector3[] c = localCorners;
-			for (int i = 0; i < 4; ++i) c[i] = cachedTransform.TransformPoint(c[i]);
-			return c;
 		}
 	}
 

@@ -18,7 +18,18 @@ public abstract class UIRect : MonoBehaviour
 		}
 	}
 
-	public abstract Vector3[] worldCorners { get; }
+	// Bottom-left, top-left, top-right, bottom-right, in local space.
+	public abstract Vector3[] localCorners { get; }
+
+	public Vector3[] worldCorners
+	{
+		get
+		{
+			Vector3[] c = localCorners;
+			for (int i = 0; i < 4; ++i) c[i] = cachedTransform.TransformPoint(c[i]);
+			return c;
+		}
+	}
 }
 
 public class UIWidgetContainer : MonoBehaviour { }
@@ -96,7 +107,7 @@ public class UIWidget : UIRect
 	protected virtual void OnResize() { }
 
 	// Bottom-left, top-left, top-right, bottom-right in the widget's local space.
-	public Vector3[] localCorners
+	public override Vector3[] localCorners
 	{
 		get
 		{
@@ -104,16 +115,6 @@ public class UIWidget : UIRect
 			float x0 = -po.x * mWidth, y0 = -po.y * mHeight;
 			float x1 = x0 + mWidth, y1 = y0 + mHeight;
 			return new Vector3[] { new Vector3(x0, y0), new Vector3(x0, y1), new Vector3(x1, y1), new Vector3(x1, y0) };
-		}
-	}
-
-	public override Vector3[] worldCorners
-	{
-		get
-		{
-			Vector3[] c = localCorners;
-			for (int i = 0; i < 4; ++i) c[i] = cachedTransform.TransformPoint(c[i]);
-			return c;
 		}
 	}
 

@@ -90,12 +90,6 @@ namespace GameClient.Tests
                 urls.Add(url);
                 return server.Request(url, param, onResponse, onError);
             }
-
-            public IEnumerator Request(string url, NetworkManager.OnResponse onResponse)
-            {
-                urls.Add(url);
-                return server.Request(url, onResponse);
-            }
         }
 
         [Fact]

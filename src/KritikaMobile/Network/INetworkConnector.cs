@@ -9,8 +9,5 @@ namespace KritikaMobile.Network
     {
         // url(호스트 뒤의 경로)로 param을 보내고 결과를 onResponse, 실패를 onError로 알려준다.
         IEnumerator Request(string url, Hashtable param, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError);
-
-        // 파라미터 없이 url을 받아 온다.
-        IEnumerator Request(string url, NetworkManager.OnResponse onResponse);
     }
 }

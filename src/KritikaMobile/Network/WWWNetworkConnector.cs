@@ -86,23 +86,6 @@ namespace KritikaMobile.Network
             }
         }
 
-        public IEnumerator Request(string url, NetworkManager.OnResponse onResponse)
-        {
-            using (WWW www = new WWW(hostname + url))
-            {
-                yield return www;
-                if (www.error != null)
-                {
-                    Debug.LogError("Network error: " + hostname + url + " : " + www.error);
-                    onResponse(null);
-                }
-                else
-                {
-                    onResponse(www.text);
-                }
-            }
-        }
-
         // 응답이 ErrorCode를 가진 JSON 객체이면 에러 모델로 읽는다.
         private static GeneralErrorModel ParseError(string text)
         {

@@ -261,11 +261,6 @@ namespace Lobby.Inventory
 			list.AddRange(equipments.Values);
 		}
 
-		public bool IsNewItem(long uniqueId)
-		{
-			return newItemList.Contains(uniqueId);
-		}
-
 		public void AddNewItem(long uniqueId)
 		{
 			if (!newItemList.Contains(uniqueId))

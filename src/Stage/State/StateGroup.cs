@@ -9,7 +9,6 @@ namespace Stage.State
 	/// </summary>
 	public class StateGroup
 	{
-		public string actionId;
 		public float CurrentTime;
 		public List<IState> stateList = new List<IState>();
 
@@ -18,7 +17,6 @@ namespace Stage.State
 
 		public void Init(string actionId, GameObject owner, IEnumerable<StaticData.StateBase> stateDataList)
 		{
-			this.actionId = actionId;
 			CurrentTime = 0f;
 			stateList.Clear();
 			activeList.Clear();

@@ -16,12 +16,6 @@ namespace StaticData.DataStream
 			value = s.ReadFloat();
 		}
 
-		public static void Read(this StaticDataStream s, out bool value)
-		{
-			value = false;
-			s.Read(ref value);
-		}
-
 		public static void Read(this StaticDataStream s, out string value)
 		{
 			value = s.ReadString(true);

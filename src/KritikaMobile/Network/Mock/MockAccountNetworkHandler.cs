@@ -53,10 +53,7 @@ namespace KritikaMobile.Network.Mock
 				CharacterModel character = database.accountModel.characters == null ? null : database.accountModel.characters.Find(o => o.id == characterId);
 				if (character == null)
 				{
-					GeneralErrorModel error = new GeneralErrorModel();
-					error.ErrorCode = ErrorNoCharacter;
-					error.Message = "no character " + characterId;
-					onError(error);
+					onError(MockModeRecords.Error(ErrorNoCharacter, "no character " + characterId));
 					return true;
 				}
 				RefreshInfoModel model = new RefreshInfoModel();

@@ -57,20 +57,7 @@ namespace KritikaMobile.Network.Mock
 			info.accountLevel = account.level;
 			info.classType = character.classType;
 			info.order = character.order;
-			info.equipments = new List<Common.Equipment>();
-			foreach (InventoryModel item in character.inventory)
-			{
-				if (item.equipPart < 0) continue;
-				Common.Equipment equipment = new Common.Equipment();
-				equipment.itemId = item.itemId;
-				equipment.level = item.level;
-				equipment.count = item.count;
-				equipment.equipPart = item.equipPart;
-				equipment.enhanceLevel = item.enhanceLevel;
-				equipment.itemSkillId = item.itemSkillId;
-				equipment.gemSocketItemId = item.gemSocketItemId;
-				info.equipments.Add(equipment);
-			}
+			info.equipments = Equipments(character);
 			info.skillList = character.skillList;
 			info.accountSkillList = account.skillList;
 			info.skillSlotList = character.skillSlots;
@@ -87,6 +74,32 @@ namespace KritikaMobile.Network.Mock
 			{
 				info.petInventoryModelList = account.petList.FindAll(obj => obj.equipCharacterId == character.id && (petEquipType < 0 || obj.petEquipType == petEquipType));
 			}
+		}
+
+		/// <summary>
+		/// The items the character wears (equipPart 0 or more), as others see them.
+		/// </summary>
+		public static List<Common.Equipment> Equipments(CharacterModel character)
+		{
+			List<Common.Equipment> list = new List<Common.Equipment>();
+			if (character.inventory == null)
+			{
+				return list;
+			}
+			foreach (InventoryModel item in character.inventory)
+			{
+				if (item.equipPart < 0) continue;
+				Common.Equipment equipment = new Common.Equipment();
+				equipment.itemId = item.itemId;
+				equipment.level = item.level;
+				equipment.count = item.count;
+				equipment.equipPart = item.equipPart;
+				equipment.enhanceLevel = item.enhanceLevel;
+				equipment.itemSkillId = item.itemSkillId;
+				equipment.gemSocketItemId = item.gemSocketItemId;
+				list.Add(equipment);
+			}
+			return list;
 		}
 	}
 }

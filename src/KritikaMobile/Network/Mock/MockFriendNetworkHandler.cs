@@ -97,7 +97,7 @@ namespace KritikaMobile.Network.Mock
 		/// </summary>
 		void Find(string url, Hashtable param, NetworkManager.OnResponse onResponse)
 		{
-			CharacterModel me = FindCharacter(url);
+			CharacterModel me = MockItemNetworkHandler.FindCharacter(url);
 			string name = param["CharacterName"] as string;
 			CharacterModel target = MockDatabase.Instance.accountModel.characters.Find(obj => obj.name == name);
 
@@ -117,7 +117,7 @@ namespace KritikaMobile.Network.Mock
 
 		void Delete(string url, Hashtable param, NetworkManager.OnResponse onResponse)
 		{
-			CharacterModel me = FindCharacter(url);
+			CharacterModel me = MockItemNetworkHandler.FindCharacter(url);
 			string friendId = param["FriendId"] as string;
 
 			FriendResponseModel model = new FriendResponseModel();
@@ -133,7 +133,7 @@ namespace KritikaMobile.Network.Mock
 
 		void Accept(string url, Hashtable param, NetworkManager.OnResponse onResponse)
 		{
-			CharacterModel me = FindCharacter(url);
+			CharacterModel me = MockItemNetworkHandler.FindCharacter(url);
 			string applyId = param["FriendApplyId"] as string;
 
 			FriendResponseModel model = new FriendResponseModel();
@@ -154,7 +154,7 @@ namespace KritikaMobile.Network.Mock
 		/// </summary>
 		void AcceptAll(string url, Hashtable param, NetworkManager.OnResponse onResponse)
 		{
-			CharacterModel me = FindCharacter(url);
+			CharacterModel me = MockItemNetworkHandler.FindCharacter(url);
 			FriendResponseListModel model = new FriendResponseListModel();
 			model.successFriendApplyList = new List<string>();
 			model.failFriendApplyList = new List<string>();
@@ -183,7 +183,7 @@ namespace KritikaMobile.Network.Mock
 		/// </summary>
 		void Request(string url, Hashtable param, NetworkManager.OnResponse onResponse)
 		{
-			CharacterModel me = FindCharacter(url);
+			CharacterModel me = MockItemNetworkHandler.FindCharacter(url);
 			string targetId = param["FriendCharacterId"] as string;
 			CharacterModel target = MockDatabase.Instance.accountModel.characters.Find(obj => obj.id == targetId);
 
@@ -199,7 +199,7 @@ namespace KritikaMobile.Network.Mock
 				apply.id = (++lastApplyId).ToString();
 				apply.fromCharacterId = me.id;
 				apply.toCharacterId = target.id;
-				apply.time = Now();
+				apply.time = MockModeRecords.NowUnixTime;
 				applies.Add(apply);
 
 				model.status = FriendResponseModel.Status.StatusSuccess;
@@ -210,7 +210,7 @@ namespace KritikaMobile.Network.Mock
 
 		void GetList(string url, Hashtable param, NetworkManager.OnResponse onResponse)
 		{
-			CharacterModel me = FindCharacter(url);
+			CharacterModel me = MockItemNetworkHandler.FindCharacter(url);
 			FriendListModel model = new FriendListModel();
 			model.friendList = new List<FriendModel>();
 			model.friendApplyList = new List<FriendApplyModel>();
@@ -242,7 +242,7 @@ namespace KritikaMobile.Network.Mock
 		/// </summary>
 		void Suggest(string url, Hashtable param, NetworkManager.OnResponse onResponse)
 		{
-			CharacterModel me = FindCharacter(url);
+			CharacterModel me = MockItemNetworkHandler.FindCharacter(url);
 			FriendListModel model = new FriendListModel();
 			model.friendList = new List<FriendModel>();
 			if (me != null)
@@ -263,7 +263,7 @@ namespace KritikaMobile.Network.Mock
 		// 받은 친구 신청 하나 거절
 		void DeleteRequest(string url, Hashtable param, NetworkManager.OnResponse onResponse)
 		{
-			CharacterModel me = FindCharacter(url);
+			CharacterModel me = MockItemNetworkHandler.FindCharacter(url);
 			string applyId = param["FriendApplyId"] as string;
 			FriendResponseModel model = new FriendResponseModel();
 			model.friendApplyId = applyId;
@@ -274,7 +274,7 @@ namespace KritikaMobile.Network.Mock
 
 		void DeleteRequestsAll(string url, Hashtable param, NetworkManager.OnResponse onResponse)
 		{
-			CharacterModel me = FindCharacter(url);
+			CharacterModel me = MockItemNetworkHandler.FindCharacter(url);
 			FriendResponseListModel model = new FriendResponseListModel();
 			model.successFriendApplyList = new List<string>();
 			if (me != null)
@@ -294,7 +294,7 @@ namespace KritikaMobile.Network.Mock
 		/// </summary>
 		public static void RecordStaminaSend(string fromCharacterId, string toCharacterId)
 		{
-			staminaSendTimes[fromCharacterId + ">" + toCharacterId] = Now();
+			staminaSendTimes[fromCharacterId + ">" + toCharacterId] = MockModeRecords.NowUnixTime;
 		}
 
 		public static bool IsFriend(string characterId, string friendId)
@@ -305,7 +305,7 @@ namespace KritikaMobile.Network.Mock
 		public static bool CanSendStamina(string fromCharacterId, string toCharacterId)
 		{
 			long sendTime;
-			return !staminaSendTimes.TryGetValue(fromCharacterId + ">" + toCharacterId, out sendTime) || sendTime + STAMINA_SEND_INTERVAL <= Now();
+			return !staminaSendTimes.TryGetValue(fromCharacterId + ">" + toCharacterId, out sendTime) || sendTime + STAMINA_SEND_INTERVAL <= MockModeRecords.NowUnixTime;
 		}
 
 		private bool MakeFriends(CharacterModel me, Apply apply)
@@ -353,31 +353,16 @@ namespace KritikaMobile.Network.Mock
 			friend.classType = character.classType;
 			friend.order = character.order;
 			friend.power = character.power;
-			friend.lastAccessTime = Now();
+			friend.lastAccessTime = MockModeRecords.NowUnixTime;
 			friend.skillList = character.skillList;
 			friend.skillSlotList = character.skillSlots;
 			friend.meteorSet = character.meteorSet;
-			friend.equipments = new List<Common.Equipment>();
-			if (character.inventory != null)
+			friend.equipments = MockCommonNetworkHandler.Equipments(character);
+			foreach (Common.Equipment equipment in friend.equipments)
 			{
-				foreach (InventoryModel item in character.inventory)
+				if (equipment.equipPart == (int)StaticData.ItemData.Equip.PartType.WEAPON && StaticData.StaticDataManager.Instance.itemInfo.ContainKey(equipment.itemId))
 				{
-					if (item.equipPart < 0)
-					{
-						continue;
-					}
-					Common.Equipment equipment = new Common.Equipment();
-					equipment.itemId = item.itemId;
-					equipment.level = item.level;
-					equipment.count = item.count;
-					equipment.equipPart = item.equipPart;
-					equipment.enhanceLevel = item.enhanceLevel;
-					equipment.itemSkillId = item.itemSkillId;
-					friend.equipments.Add(equipment);
-					if (item.equipPart == (int)StaticData.ItemData.Equip.PartType.WEAPON && StaticData.StaticDataManager.Instance.itemInfo.ContainKey(item.itemId))
-					{
-						friend.weaponMesh = StaticData.StaticDataManager.Instance.itemInfo[item.itemId].EquipInfo.MeshPath;
-					}
+					friend.weaponMesh = StaticData.StaticDataManager.Instance.itemInfo[equipment.itemId].EquipInfo.MeshPath;
 				}
 			}
 			long sendTime;
@@ -420,18 +405,6 @@ namespace KritikaMobile.Network.Mock
 				}
 			}
 			return max;
-		}
-
-		private static CharacterModel FindCharacter(string url)
-		{
-			string[] elements = url.Split('/');
-			string characterId = elements.Length > 3 ? elements[3] : null;
-			return MockDatabase.Instance.accountModel.characters.Find(obj => obj.id == characterId);
-		}
-
-		private static long Now()
-		{
-			return System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 		}
 	}
 }

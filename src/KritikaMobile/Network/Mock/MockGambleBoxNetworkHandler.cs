@@ -125,14 +125,6 @@ namespace KritikaMobile.Network.Mock
 			return model;
 		}
 
-		private static void Refuse(NetworkManager.OnError onError, int code, string message)
-		{
-			GeneralErrorModel error = new GeneralErrorModel();
-			error.ErrorCode = code;
-			error.Message = message;
-			if (onError != null) onError(error);
-		}
-
 		/// <summary>
 		/// One step of exp (the level's Gold for its Exp), or with levelUp the rest of the level's
 		/// exp and the level-up fee, as GambleBoxController shows them.
@@ -142,7 +134,7 @@ namespace KritikaMobile.Network.Mock
 			StaticData.GambleBox.GambleBoxType type = (StaticData.GambleBox.GambleBoxType)System.ObjectExtension.ToIntSafe(hashTbl["GambleType"]);
 			if (character == null)
 			{
-				Refuse(onError, -1, "no character");
+				MockItemNetworkHandler.Refuse(onError, -1, "no character");
 				return;
 			}
 			if (type == StaticData.GambleBox.GambleBoxType.GAMBLE) type = StaticData.GambleBox.GambleBoxType.RANDOM_BOX;
@@ -151,7 +143,7 @@ namespace KritikaMobile.Network.Mock
 				? null : StaticData.StaticDataManager.Instance.gambleLevelData.GambleLevelTables.Find(obj => obj.Id == type.ToString());
 			if (table == null || table.GambleLevelList == null || level.level >= table.GambleLevelList.Count)
 			{
-				Refuse(onError, -1, "gamble box level is at its top");
+				MockItemNetworkHandler.Refuse(onError, -1, "gamble box level is at its top");
 				return;
 			}
 			StaticData.GambleLevel data = table.GambleLevelList[level.level - 1];
@@ -166,14 +158,14 @@ namespace KritikaMobile.Network.Mock
 			{
 				if (level.exp >= data.RequireExp)
 				{
-					Refuse(onError, -1, "gamble box exp is full");
+					MockItemNetworkHandler.Refuse(onError, -1, "gamble box exp is full");
 					return;
 				}
 				cost = data.Gold;
 			}
 			if (character.gold < cost)
 			{
-				Refuse(onError, (int)GeneralErrorCodeEnumModel.GoldNotEnough, "not enough gold");
+				MockItemNetworkHandler.Refuse(onError, (int)GeneralErrorCodeEnumModel.GoldNotEnough, "not enough gold");
 				return;
 			}
 
@@ -207,7 +199,7 @@ namespace KritikaMobile.Network.Mock
 			StaticData.GambleBox box = boxes == null ? null : boxes.Find(obj => obj.Id == boxId);
 			if (character == null || box == null)
 			{
-				Refuse(onError, -1, "no such box: " + boxId);
+				MockItemNetworkHandler.Refuse(onError, -1, "no such box: " + boxId);
 				return;
 			}
 
@@ -224,7 +216,7 @@ namespace KritikaMobile.Network.Mock
 				string freeKey = account.id + ":" + boxId;
 				if (days < 0 || (lastFreeOpens.TryGetValue(freeKey, out last) && last.AddDays(days) > System.DateTime.UtcNow))
 				{
-					Refuse(onError, -1, "no free open now: " + boxId);
+					MockItemNetworkHandler.Refuse(onError, -1, "no free open now: " + boxId);
 					return;
 				}
 				lastFreeOpens[freeKey] = System.DateTime.UtcNow;
@@ -243,7 +235,7 @@ namespace KritikaMobile.Network.Mock
 					{
 						if (!isCash || box.RequiredCash < 0)
 						{
-							Refuse(onError, ServerString.ResponseCode.LackOfStackSpace, "not enough materials");
+							MockItemNetworkHandler.Refuse(onError, ServerString.ResponseCode.LackOfStackSpace, "not enough materials");
 							return;
 						}
 						cashCost = box.RequiredItemCount <= 0 ? box.RequiredCash : (box.RequiredCash * shortage + box.RequiredItemCount - 1) / box.RequiredItemCount;
@@ -253,7 +245,7 @@ namespace KritikaMobile.Network.Mock
 				{
 					if (box.RequiredCash < 0)
 					{
-						Refuse(onError, -1, "box can't be bought with cash: " + boxId);
+						MockItemNetworkHandler.Refuse(onError, -1, "box can't be bought with cash: " + boxId);
 						return;
 					}
 					cashCost = box.RequiredCash * count;
@@ -262,7 +254,7 @@ namespace KritikaMobile.Network.Mock
 				{
 					if (heldKeys < needKeys)
 					{
-						Refuse(onError, ServerString.ResponseCode.LackOfStackSpace, "not enough keys");
+						MockItemNetworkHandler.Refuse(onError, ServerString.ResponseCode.LackOfStackSpace, "not enough keys");
 						return;
 					}
 					keyCost = needKeys;
@@ -271,12 +263,12 @@ namespace KritikaMobile.Network.Mock
 			int goldCost = System.Math.Max(0, box.RequiredGold) * count;
 			if (account.cash < cashCost)
 			{
-				Refuse(onError, (int)GeneralErrorCodeEnumModel.CashNotEnough, "not enough cash");
+				MockItemNetworkHandler.Refuse(onError, (int)GeneralErrorCodeEnumModel.CashNotEnough, "not enough cash");
 				return;
 			}
 			if (character.gold < goldCost)
 			{
-				Refuse(onError, (int)GeneralErrorCodeEnumModel.GoldNotEnough, "not enough gold");
+				MockItemNetworkHandler.Refuse(onError, (int)GeneralErrorCodeEnumModel.GoldNotEnough, "not enough gold");
 				return;
 			}
 
@@ -456,30 +448,7 @@ namespace KritikaMobile.Network.Mock
 			if (itemId == StaticData.StaticdataConstants.GOLD) { character.gold += count; return; }
 			if (itemId == StaticData.StaticdataConstants.CASH) { MockDatabase.Instance.accountModel.cash += count; return; }
 
-			bool stackable = StaticData.StaticDataManager.Instance.itemInfo.ContainKey(itemId) && StaticData.StaticDataManager.Instance.itemInfo[itemId].MaxStackCount > 1;
-			InventoryModel held = stackable ? character.inventory.Find(obj => obj.itemId == itemId && obj.equipPart < 0) : null;
-			if (held != null)
-			{
-				held.count += count;
-				held.gainCount = count;
-				resultModel.updatedInventory.Add(held);
-				return;
-			}
-			InventoryModel added = new InventoryModel();
-			added.id = NextInventoryId();
-			added.itemId = itemId;
-			added.count = count;
-			added.gainCount = count;
-			added.enhanceLevel = enhanceLevel;
-			added.equipPart = -1;
-			character.inventory.Add(added);
-			resultModel.updatedInventory.Add(added);
-		}
-
-		// 계정 전체에서 가장 큰 고유 id 다음 값 (펫, 메테오, 계정 인벤토리까지)
-		private static long NextInventoryId()
-		{
-			return MockItemNetworkHandler.NextUniqueId();
+			resultModel.updatedInventory.Add(MockItemNetworkHandler.Gain(character, itemId, count, enhanceLevel));
 		}
 	}
 }

@@ -466,12 +466,8 @@ namespace KritikaMobile.Network.Mock
 			orders[product.Id] = DateTime.UtcNow.ToString("yyyyMMddHHmmss");
 
 			me.guildMember.guildStorePoint = MockModeRecords.ItemCount(me, Constants.ITEM_GSP);
-			me.cash = account.cash;
 			model.gsp = me.guildMember.guildStorePoint;
-			model.cash = account.cash;
-			model.gold = me.gold;
-			model.stamina = me.stamina;
-			model.monsterWaveCount = me.monsterWaveCount;
+			MockItemNetworkHandler.FillAccountValues(model, me);
 			model.arenaCount = MockModeRecords.ItemCount(me, Constants.ITEM_ARENA_TICKET_STRING);
 			model.teamArenaCount = MockModeRecords.ItemCount(me, Constants.ITEM_TEAM_ARENA_TICKET_STRING);
 			model.avatarWeaponCount = account.avatarWeaponCount;

@@ -61,7 +61,7 @@ namespace KritikaMobile.Network.Mock
 
 			if (matchUrl(url, "account/{0}/character/{1}/checkDelete"))
 			{
-				CharacterModel character = FindCharacter(MockNetworkConnector.GetPathVariable("account/{0}/character/{1}/checkDelete", url, 1));
+				CharacterModel character = MockModeRecords.FindCharacter(MockNetworkConnector.GetPathVariable("account/{0}/character/{1}/checkDelete", url, 1));
 				DeleteCharacterModel model = new DeleteCharacterModel();
 				model.errorCode = CheckDelete(character);
 				model.success = model.errorCode == DeleteAllowed;
@@ -71,7 +71,7 @@ namespace KritikaMobile.Network.Mock
 
 			if (matchUrl(url, "account/{0}/character/{1}/delete"))
 			{
-				CharacterModel character = FindCharacter(MockNetworkConnector.GetPathVariable("account/{0}/character/{1}/delete", url, 1));
+				CharacterModel character = MockModeRecords.FindCharacter(MockNetworkConnector.GetPathVariable("account/{0}/character/{1}/delete", url, 1));
 				DeleteCharacterModel model = new DeleteCharacterModel();
 				model.errorCode = CheckDelete(character);
 				if (model.errorCode == DeleteAllowed)
@@ -96,7 +96,7 @@ namespace KritikaMobile.Network.Mock
 
 			if (matchUrl(url, "account/{0}/character/{1}/reward/get/timeevent"))
 			{
-				CharacterModel character = FindCharacter(MockNetworkConnector.GetPathVariable("account/{0}/character/{1}/reward/get/timeevent", url, 1));
+				CharacterModel character = MockModeRecords.FindCharacter(MockNetworkConnector.GetPathVariable("account/{0}/character/{1}/reward/get/timeevent", url, 1));
 				GetTimeEventReward(character, Convert.ToInt32(param["time"]), onResponse, onError);
 				return true;
 			}
@@ -161,11 +161,6 @@ namespace KritikaMobile.Network.Mock
 		public static bool IsNameTaken(string name)
 		{
 			return MockDatabase.Instance.accountModel.characters.Exists(obj => string.Equals(obj.name, name, StringComparison.OrdinalIgnoreCase));
-		}
-
-		private static CharacterModel FindCharacter(string characterId)
-		{
-			return MockDatabase.Instance.accountModel.characters.Find(obj => obj.id == characterId);
 		}
 
 		/// <summary>
@@ -235,21 +230,21 @@ namespace KritikaMobile.Network.Mock
 		/// </summary>
 		private static void UpdateOrder(AccountModel account, string characterId, int order, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
 		{
-			CharacterModel character = FindCharacter(characterId);
+			CharacterModel character = MockModeRecords.FindCharacter(characterId);
 			if (character == null)
 			{
-				Refuse(onError, (int)ERROR_CODE.NO_CHARACTER, "no character " + characterId);
+				MockItemNetworkHandler.Refuse(onError, (int)ERROR_CODE.NO_CHARACTER, "no character " + characterId);
 				return;
 			}
 			if (order < (int)CharacterOrder.None || order > (int)CharacterOrder.Sub3)
 			{
-				Refuse(onError, (int)ERROR_CODE.ALREADY_USED_SLOT, "no slot " + order);
+				MockItemNetworkHandler.Refuse(onError, (int)ERROR_CODE.ALREADY_USED_SLOT, "no slot " + order);
 				return;
 			}
 			int unlockLevel = SingletonMonoBehaviour<GameUtilManager>.Instance.mainCharacterUnlockLevel;
 			if (!account.unlockOrder && !account.characters.Exists(obj => obj.level >= unlockLevel))
 			{
-				Refuse(onError, (int)ERROR_CODE.LEVEL_IS_TOO_LOW, "slots open at level " + unlockLevel);
+				MockItemNetworkHandler.Refuse(onError, (int)ERROR_CODE.LEVEL_IS_TOO_LOW, "slots open at level " + unlockLevel);
 				return;
 			}
 
@@ -258,12 +253,12 @@ namespace KritikaMobile.Network.Mock
 
 			if (order != (int)CharacterOrder.None && account.characters.Exists(obj => obj != character && obj != holder && obj.order != (int)CharacterOrder.None && IsSameClass(obj.classType, character.classType)))
 			{
-				Refuse(onError, (int)ERROR_CODE.ALREADY_USED_CLASS, "class already in a slot");
+				MockItemNetworkHandler.Refuse(onError, (int)ERROR_CODE.ALREADY_USED_CLASS, "class already in a slot");
 				return;
 			}
 			if (holder != null && oldOrder != (int)CharacterOrder.None && account.characters.Exists(obj => obj != character && obj != holder && obj.order != (int)CharacterOrder.None && IsSameClass(obj.classType, holder.classType)))
 			{
-				Refuse(onError, (int)ERROR_CODE.ALREADY_USED_CLASS, "class already in a slot");
+				MockItemNetworkHandler.Refuse(onError, (int)ERROR_CODE.ALREADY_USED_CLASS, "class already in a slot");
 				return;
 			}
 
@@ -271,7 +266,7 @@ namespace KritikaMobile.Network.Mock
 			DateTime now = DateTime.UtcNow;
 			if (mainChanges && account.lastMainCharacterChanged > 0 && DateTimeOffset.FromUnixTimeMilliseconds(account.lastMainCharacterChanged).UtcDateTime.Date == now.Date)
 			{
-				Refuse(onError, (int)ERROR_CODE.MAIN_ALREADY_CHANGED, "main character changed today");
+				MockItemNetworkHandler.Refuse(onError, (int)ERROR_CODE.MAIN_ALREADY_CHANGED, "main character changed today");
 				return;
 			}
 
@@ -318,7 +313,7 @@ namespace KritikaMobile.Network.Mock
 			ClassOpenMissionData.Mission mission = StaticDataManager.Instance.classOpenMission.Get(classType);
 			if (mission == null)
 			{
-				Refuse(onError, NoErrorCode, "class " + classType + " cannot be opened");
+				MockItemNetworkHandler.Refuse(onError, NoErrorCode, "class " + classType + " cannot be opened");
 				return;
 			}
 			if (account.openClassTypeList == null)
@@ -329,7 +324,7 @@ namespace KritikaMobile.Network.Mock
 			{
 				if (account.cash < mission.OpenCash)
 				{
-					Refuse(onError, (int)GeneralErrorCodeEnumModel.CashNotEnough, "not enough cash");
+					MockItemNetworkHandler.Refuse(onError, (int)GeneralErrorCodeEnumModel.CashNotEnough, "not enough cash");
 					return;
 				}
 				account.cash -= mission.OpenCash;
@@ -355,12 +350,12 @@ namespace KritikaMobile.Network.Mock
 			int index = rewardDataList == null ? -1 : rewardDataList.FindIndex(obj => obj.rewardTime == time);
 			if (character == null || index < 0)
 			{
-				Refuse(onError, NoErrorCode, "no play-time reward for " + time);
+				MockItemNetworkHandler.Refuse(onError, NoErrorCode, "no play-time reward for " + time);
 				return;
 			}
 			if ((database.timeReward & (1 << index)) != 0)
 			{
-				Refuse(onError, NoErrorCode, "play-time reward " + time + " already taken");
+				MockItemNetworkHandler.Refuse(onError, NoErrorCode, "play-time reward " + time + " already taken");
 				return;
 			}
 			database.timeReward |= 1 << index;
@@ -411,14 +406,6 @@ namespace KritikaMobile.Network.Mock
 				reply["meteorList"] = JsonMapper.ToObject(JsonMapper.ToJson(model.meteorList));
 			}
 			return reply.ToJson();
-		}
-
-		private static void Refuse(NetworkManager.OnError onError, int code, string message)
-		{
-			GeneralErrorModel error = new GeneralErrorModel();
-			error.ErrorCode = code;
-			error.Message = message;
-			onError(error);
 		}
 	}
 }

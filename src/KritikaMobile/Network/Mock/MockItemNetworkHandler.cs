@@ -123,12 +123,9 @@ namespace KritikaMobile.Network.Mock
 
 		public static void Refuse(NetworkManager.OnError onError, int code, string message)
 		{
-			GeneralErrorModel error = new GeneralErrorModel();
-			error.ErrorCode = code;
-			error.Message = message;
 			if (onError != null)
 			{
-				onError(error);
+				onError(MockModeRecords.Error(code, message));
 			}
 		}
 
@@ -255,6 +252,39 @@ namespace KritikaMobile.Network.Mock
 		}
 
 		/// <summary>
+		/// Puts count of the item into the character's inventory as a new item, counted as gained.
+		/// </summary>
+		public static InventoryModel GainNew(CharacterModel character, string itemId, int count, int enhanceLevel)
+		{
+			InventoryModel added = new InventoryModel();
+			added.id = NextUniqueId();
+			added.itemId = itemId;
+			added.count = count;
+			added.gainCount = count;
+			added.enhanceLevel = enhanceLevel;
+			added.equipPart = -1;
+			character.inventory.Add(added);
+			return added;
+		}
+
+		/// <summary>
+		/// Gives count of the item as a shop or a box does: onto the unequipped stack of a stackable
+		/// item the character holds, else as a new item. Returns the stack, count in its gainCount.
+		/// </summary>
+		public static InventoryModel Gain(CharacterModel character, string itemId, int count, int enhanceLevel)
+		{
+			bool stackable = StaticDataManager.Instance.itemInfo.ContainKey(itemId) && StaticDataManager.Instance.itemInfo[itemId].MaxStackCount > 1;
+			InventoryModel held = stackable ? character.inventory.Find(obj => obj.itemId == itemId && obj.equipPart < 0) : null;
+			if (held == null)
+			{
+				return GainNew(character, itemId, count, enhanceLevel);
+			}
+			held.count += count;
+			held.gainCount = count;
+			return held;
+		}
+
+		/// <summary>
 		/// The price of the item's level row in the given category: the client's own
 		/// SlotData.GetPrice, so the shown price is the charged one.
 		/// </summary>
@@ -284,6 +314,19 @@ namespace KritikaMobile.Network.Mock
 			account.cash -= cash;
 			character.cash = account.cash;
 			return true;
+		}
+
+		/// <summary>
+		/// The account values of a purchase reply, as they are after it.
+		/// </summary>
+		public static void FillAccountValues(ResultOfBuyModel result, CharacterModel character)
+		{
+			AccountModel account = MockDatabase.Instance.accountModel;
+			character.cash = account.cash;
+			result.gold = character.gold;
+			result.cash = account.cash;
+			result.stamina = character.stamina;
+			result.monsterWaveCount = character.monsterWaveCount;
 		}
 
 		public static GambleBox FindBox(string boxId)

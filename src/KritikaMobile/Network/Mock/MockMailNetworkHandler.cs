@@ -280,30 +280,9 @@ namespace KritikaMobile.Network.Mock
 			gain.equipPart = -1;
 			model.gainItemList.Add(gain);
 
-			bool stackable = StaticData.StaticDataManager.Instance.itemInfo.ContainKey(itemId) && StaticData.StaticDataManager.Instance.itemInfo[itemId].MaxStackCount > 1;
-			Model.InventoryModel held = stackable ? character.inventory.Find(obj => { return obj.itemId == itemId && obj.equipPart < 0; }) : null;
-			if (held != null)
-			{
-				held.count += count;
-				model.updatedInventory.Add(held);
-				gain.id = held.id;
-				return;
-			}
-			Model.InventoryModel added = new Model.InventoryModel();
-			added.id = NextInventoryId();
-			added.itemId = itemId;
-			added.count = count;
-			added.enhanceLevel = enhanceLevel;
-			added.equipPart = -1;
-			character.inventory.Add(added);
-			model.updatedInventory.Add(added);
-			gain.id = added.id;
-		}
-
-		// 계정 전체에서 가장 큰 고유 id 다음 값 (펫, 메테오, 계정 인벤토리까지)
-		private static long NextInventoryId()
-		{
-			return MockItemNetworkHandler.NextUniqueId();
+			Model.InventoryModel stack = MockItemNetworkHandler.Gain(character, itemId, count, enhanceLevel);
+			model.updatedInventory.Add(stack);
+			gain.id = stack.id;
 		}
 
 		private void GetList(string url, System.Collections.Hashtable param, NetworkManager.OnResponse onResponse)

@@ -122,7 +122,8 @@ namespace KritikaMobile.Network.Mock
 		}
 
 		/// <summary>
-		/// The materials (unequipped, unlocked, not the target) give their level's MaterialExp;
+		/// The materials (unequipped, unlocked, not the target, of no higher grade: MeteorSlotController's
+		/// material filter) give their level's MaterialExp;
 		/// the target climbs while the exp covers NextLevelExp, up to the last level (exp 0 there).
 		/// </summary>
 		private static void LevelUp(CharacterModel character, long baseId, List<long> ingredientIds, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
@@ -134,7 +135,8 @@ namespace KritikaMobile.Network.Mock
 			foreach (long id in ingredientIds)
 			{
 				InventoryModel material = Find(id);
-				if (material == null || material == target || IsEquipped(material) || material.isLock || materials.Contains(material) || MockItemNetworkHandler.Data(material) == null)
+				if (material == null || material == target || IsEquipped(material) || material.isLock || materials.Contains(material) || MockItemNetworkHandler.Data(material) == null
+					|| (targetData != null && MockItemNetworkHandler.Data(material).Grade > targetData.Grade))
 				{
 					MockItemNetworkHandler.Refuse(onError, MockItemNetworkHandler.ErrorDefault, "material " + id);
 					return;
@@ -177,7 +179,8 @@ namespace KritikaMobile.Network.Mock
 		private static void Equip(CharacterModel character, long id, int slot, int set, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
 		{
 			InventoryModel meteor = Find(id);
-			if (character == null || meteor == null || set < 1 || set > 3 || slot < 0 || slot > 9 || (IsEquipped(meteor) && meteor.equipCharacterId != character.id))
+			if (character == null || meteor == null || set < 1 || set > 3 || slot < 0 || slot > 9 || (IsEquipped(meteor) && meteor.equipCharacterId != character.id)
+				|| !SlotOpen(character, MockItemNetworkHandler.Data(meteor), slot))
 			{
 				MockItemNetworkHandler.Refuse(onError, MockItemNetworkHandler.ErrorDefault, "meteor equip");
 				return;
@@ -198,6 +201,39 @@ namespace KritikaMobile.Network.Mock
 			changed.Add(meteor);
 
 			onResponse(JsonMapper.ToJson(Reply(character, changed, new List<long>())));
+		}
+
+		/// <summary>
+		/// As UIMeteorManager.RequestEquipMeteor chooses the slot: a special meteor goes in slot 1, a
+		/// normal one in slot 2 on while that slot is open (MeteorSlotOpenList[slot - 2]: the
+		/// character's or the account's level), an evolution meteor nowhere.
+		/// </summary>
+		private static bool SlotOpen(CharacterModel character, ItemData data, int slot)
+		{
+			if (slot == 0)
+			{
+				return true;
+			}
+			if (data == null || data.EquipInfo == null)
+			{
+				return false;
+			}
+			if (data.EquipInfo.Category == ItemData.Equip.CategoryType.METEOR_SPECIAL)
+			{
+				return slot == 1;
+			}
+			if (data.EquipInfo.Category != ItemData.Equip.CategoryType.METEOR_NORMAL || slot < 2)
+			{
+				return false;
+			}
+			List<MeteorOpenCondition> open = StaticDataManager.Instance.meteorSlotInfo == null ? null : StaticDataManager.Instance.meteorSlotInfo.MeteorSlotOpenList;
+			if (open == null || slot - 2 >= open.Count)
+			{
+				return true;
+			}
+			MeteorOpenCondition condition = open[slot - 2];
+			int level = condition.Type == MeteorOpenCondition.LevelType.MASTER_LEVEL ? MockDatabase.Instance.accountModel.level : character.level;
+			return level >= condition.Level;
 		}
 
 		private static int SlotIn(InventoryModel meteor, int set)
@@ -229,9 +265,11 @@ namespace KritikaMobile.Network.Mock
 		}
 
 		/// <summary>
-		/// Combine (two meteors of one grade and category) opens the "MeteorCombine_&lt;grade&gt;"
-		/// box, evolution the target's EvolutionGambleBoxId; both meteors go, the box's gold is
-		/// paid and its drop is the new meteor.
+		/// Combine (two meteors of one grade) opens the "MeteorCombine_&lt;grade&gt;" box, evolution
+		/// the target's EvolutionGambleBoxId with the box's RequiredItemId as the material; both
+		/// meteors go, the box's gold is paid and its drop is the new meteor. As MeteorCombineController
+		/// lists them: unequipped, unlocked, at their last level (an evolution material at any level),
+		/// the target below Legendary.
 		/// </summary>
 		private static void Combine(CharacterModel character, long baseId, long ingredientId, bool evolution, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
 		{
@@ -239,17 +277,18 @@ namespace KritikaMobile.Network.Mock
 			InventoryModel material = Find(ingredientId);
 			ItemData targetData = MockItemNetworkHandler.Data(target);
 			ItemData materialData = MockItemNetworkHandler.Data(material);
-			if (character == null || targetData == null || materialData == null || target == material || IsEquipped(target) || IsEquipped(material) || material.isLock
-				|| (!evolution && (targetData.Grade != materialData.Grade || targetData.EquipInfo.Category != materialData.EquipInfo.Category)))
+			if (character == null || targetData == null || materialData == null || target == material || IsEquipped(target) || IsEquipped(material) || target.isLock || material.isLock
+				|| !MaxLevel(target, targetData) || targetData.Grade >= ItemData.ItemGrade.Legendary
+				|| (!evolution && (targetData.Grade != materialData.Grade || !MaxLevel(material, materialData))))
 			{
 				MockItemNetworkHandler.Refuse(onError, MockItemNetworkHandler.ErrorDefault, "meteor combine");
 				return;
 			}
 			GambleBox box = MockItemNetworkHandler.FindBox(evolution ? targetData.EvolutionGambleBoxId : "MeteorCombine_" + targetData.Grade);
 			List<ItemDropRule.RandomDropInfoStruct.DropItemInfo> drops = MockItemNetworkHandler.RollBox(box);
-			if (box == null || drops.Count == 0)
+			if (box == null || drops.Count == 0 || (evolution && material.itemId != box.RequiredItemId))
 			{
-				MockItemNetworkHandler.Refuse(onError, MockItemNetworkHandler.ErrorDefault, "no meteor box");
+				MockItemNetworkHandler.Refuse(onError, MockItemNetworkHandler.ErrorDefault, "no meteor box or material");
 				return;
 			}
 			if (!MockItemNetworkHandler.Pay(character, box.RequiredGold, box.RequiredCash, onError))
@@ -277,6 +316,13 @@ namespace KritikaMobile.Network.Mock
 			onResponse(JsonMapper.ToJson(Reply(character, made, new List<long> { baseId, ingredientId })));
 		}
 
+		// SlotData.isMaxEnhanced: 메테오는 레벨 표의 마지막 레벨
+		private static bool MaxLevel(InventoryModel meteor, ItemData data)
+		{
+			MeteorStatusData status = StatusData(data);
+			return status == null || meteor.level >= status.MeteorLevelDataList.Count - 1;
+		}
+
 		// PopupMeteorInfo 가 보여 주는 판매가: ConstantsData.MeteorSellPriceList[등급]
 		private static int SellPrice(ItemData data)
 		{
@@ -286,7 +332,7 @@ namespace KritikaMobile.Network.Mock
 
 		/// <summary>
 		/// Type 0 sells for the meteors' ConstantsData.MeteorSellPriceList price in gold, type 1 for K-coins
-		/// (InventoryManager.getKCoinCount of each), added to the character's KCOIN item.
+		/// (InventoryManager.GetKCoinPrice of each), added to the character's KCOIN item.
 		/// </summary>
 		private static void Sell(CharacterModel character, List<long> ids, int type, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
 		{
@@ -308,9 +354,7 @@ namespace KritikaMobile.Network.Mock
 			{
 				if (type == 1)
 				{
-					int count;
-					int.TryParse(SingletonMonoBehaviour<InventoryManager>.Instance.getKCoinCount(meteor.id), out count);
-					kCoin += count;
+					kCoin += InventoryManager.GetKCoinPrice(MockItemNetworkHandler.Data(meteor));
 				}
 				else
 				{

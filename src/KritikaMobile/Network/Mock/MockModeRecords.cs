@@ -275,17 +275,8 @@ namespace KritikaMobile.Network.Mock
 			InventoryModel item = character.inventory.Find(obj => obj.itemId == itemId);
 			if (item == null)
 			{
-				long id = 0;
-				foreach (CharacterModel c in MockDatabase.Instance.accountModel.characters)
-				{
-					foreach (InventoryModel i in c.inventory) id = Math.Max(id, i.id);
-				}
-				if (MockDatabase.Instance.accountInvenModel != null)
-				{
-					foreach (InventoryModel i in MockDatabase.Instance.accountInvenModel) id = Math.Max(id, i.id);
-				}
 				item = new InventoryModel();
-				item.id = id + 1;
+				item.id = MockItemNetworkHandler.NextUniqueId();
 				item.itemId = itemId;
 				item.equipPart = -1;
 				character.inventory.Add(item);

@@ -160,16 +160,8 @@ namespace KritikaMobile.Network.Mock
 			{
 				for (int i = 0; i < clearedCount; ++i)
 				{
-					int dropGold;
 					me.gold += group.ClearGold;
-					foreach (ItemModel item in MockModeRecords.RollDrop(me, group.BaseRewardDropRuleId, out dropGold))
-					{
-						MonsterWaveRewardModel.RewardModel reward = new MonsterWaveRewardModel.RewardModel();
-						reward.itemId = item.itemId;
-						reward.count = item.count;
-						reward.enhanceLevel = item.enhanceLevel;
-						model.rewardList.Add(reward);
-					}
+					AddDrop(model, me, group.BaseRewardDropRuleId);
 				}
 			}
 			model.updatedCharacterInfo = me;
@@ -177,6 +169,22 @@ namespace KritikaMobile.Network.Mock
 			model.currentPoint = (int)season.point;
 			model.clearedCount = clearedCount;
 			return model;
+		}
+
+		/// <summary>
+		/// One roll of the drop rule for the character; what it gave goes into the reward list.
+		/// </summary>
+		public static void AddDrop(MonsterWaveRewardModel model, CharacterModel me, string dropRuleId)
+		{
+			int dropGold;
+			foreach (ItemModel item in MockModeRecords.RollDrop(me, dropRuleId, out dropGold))
+			{
+				MonsterWaveRewardModel.RewardModel reward = new MonsterWaveRewardModel.RewardModel();
+				reward.itemId = item.itemId;
+				reward.count = item.count;
+				reward.enhanceLevel = item.enhanceLevel;
+				model.rewardList.Add(reward);
+			}
 		}
 
 		/// <summary>

@@ -413,10 +413,7 @@ namespace KritikaMobile.Network.Mock
             int errorCode = CreateCharacterError(param["CharacterName"] as string, classType, characters);
             if (errorCode != 0)
             {
-                GeneralErrorModel error = new GeneralErrorModel();
-                error.ErrorCode = errorCode;
-                error.Message = "createCharacter refused";
-                onError(error);
+                onError(MockModeRecords.Error(errorCode, "createCharacter refused"));
                 return;
             }
 

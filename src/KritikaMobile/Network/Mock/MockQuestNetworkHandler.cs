@@ -22,7 +22,7 @@ namespace KritikaMobile.Network.Mock
 		{
 			if (matchUrl(url, "account/{0}/character/{1}/quest/get/sub"))
 			{
-				CharacterModel character = FindCharacter("account/{0}/character/{1}/quest/get/sub", url);
+				CharacterModel character = MockModeRecords.FindCharacter("account/{0}/character/{1}/quest/get/sub", url);
 				if (character == null) return true;
 
 				// 캐릭터 레벨에 맞는 일일 퀘스트 (수락 범위 안의 퀘스트)
@@ -39,7 +39,7 @@ namespace KritikaMobile.Network.Mock
 
 			if (matchUrl(url, "account/{0}/character/{1}/quest/accept"))
 			{
-				CharacterModel character = FindCharacter("account/{0}/character/{1}/quest/accept", url);
+				CharacterModel character = MockModeRecords.FindCharacter("account/{0}/character/{1}/quest/accept", url);
 				string questId = hashTbl["QuestId"] as string;
 				if (character == null || string.IsNullOrEmpty(questId)) return true;
 
@@ -53,7 +53,7 @@ namespace KritikaMobile.Network.Mock
 
 			if (matchUrl(url, "account/{0}/character/{1}/quest/cancel"))
 			{
-				CharacterModel character = FindCharacter("account/{0}/character/{1}/quest/cancel", url);
+				CharacterModel character = MockModeRecords.FindCharacter("account/{0}/character/{1}/quest/cancel", url);
 				string questId = hashTbl["QuestId"] as string;
 				if (character == null || string.IsNullOrEmpty(questId)) return true;
 
@@ -67,7 +67,7 @@ namespace KritikaMobile.Network.Mock
 
 			if (matchUrl(url, "account/{0}/character/{1}/quest/complete"))
 			{
-				CharacterModel character = FindCharacter("account/{0}/character/{1}/quest/complete", url);
+				CharacterModel character = MockModeRecords.FindCharacter("account/{0}/character/{1}/quest/complete", url);
 				string questId = hashTbl["QuestId"] as string;
 				if (character == null || string.IsNullOrEmpty(questId)) return true;
 
@@ -83,7 +83,7 @@ namespace KritikaMobile.Network.Mock
 
 			if (matchUrl(url, "account/{0}/character/{1}/quest/get/awaken"))
 			{
-				CharacterModel character = FindCharacter("account/{0}/character/{1}/quest/get/awaken", url);
+				CharacterModel character = MockModeRecords.FindCharacter("account/{0}/character/{1}/quest/get/awaken", url);
 				if (character == null) return true;
 				onResponse(JsonMapper.ToJson(GetAwakenMissionList(character, false)));
 				return true;
@@ -91,7 +91,7 @@ namespace KritikaMobile.Network.Mock
 
 			if (matchUrl(url, "account/{0}/character/{1}/quest/get/superawaken"))
 			{
-				CharacterModel character = FindCharacter("account/{0}/character/{1}/quest/get/superawaken", url);
+				CharacterModel character = MockModeRecords.FindCharacter("account/{0}/character/{1}/quest/get/superawaken", url);
 				if (character == null) return true;
 				AwakenMissionListModel list = GetAwakenMissionList(character, true);
 				SuperAwakenMissionListModel model = new SuperAwakenMissionListModel();
@@ -105,7 +105,7 @@ namespace KritikaMobile.Network.Mock
 
 			if (matchUrl(url, "account/{0}/character/{1}/quest/complete/all/awaken"))
 			{
-				CharacterModel character = FindCharacter("account/{0}/character/{1}/quest/complete/all/awaken", url);
+				CharacterModel character = MockModeRecords.FindCharacter("account/{0}/character/{1}/quest/complete/all/awaken", url);
 				if (character == null) return true;
 				QuestCompleteModel result = CompleteAllAwaken(character, false);
 				if (result != null) onResponse(JsonMapper.ToJson(result));
@@ -114,7 +114,7 @@ namespace KritikaMobile.Network.Mock
 
 			if (matchUrl(url, "account/{0}/character/{1}/quest/complete/all/superawaken"))
 			{
-				CharacterModel character = FindCharacter("account/{0}/character/{1}/quest/complete/all/superawaken", url);
+				CharacterModel character = MockModeRecords.FindCharacter("account/{0}/character/{1}/quest/complete/all/superawaken", url);
 				if (character == null) return true;
 				QuestCompleteModel result = CompleteAllAwaken(character, true);
 				if (result != null) onResponse(JsonMapper.ToJson(result));
@@ -124,7 +124,7 @@ namespace KritikaMobile.Network.Mock
 			// 튜토리얼 시작: 마친 튜토리얼로 적고 처음 한 번만 보상을 준다.
 			if (matchUrl(url, "account/{0}/character/{1}/startTutorial"))
 			{
-				CharacterModel character = FindCharacter("account/{0}/character/{1}/startTutorial", url);
+				CharacterModel character = MockModeRecords.FindCharacter("account/{0}/character/{1}/startTutorial", url);
 				if (character == null) return true;
 				onResponse(JsonMapper.ToJson(StartTutorial(character, hashTbl["TutorialId"] as string)));
 				return true;
@@ -241,25 +241,13 @@ namespace KritikaMobile.Network.Mock
 						{
 							if (item.Id == StaticdataConstants.GOLD) { character.gold += item.Count; continue; }
 							if (item.Id == StaticdataConstants.CASH) { account.cash += item.Count; continue; }
-							InventoryModel added = new InventoryModel();
-							added.id = NextInventoryId();
-							added.itemId = item.Id;
-							added.count = item.Count;
-							added.gainCount = item.Count;
-							added.enhanceLevel = item.EnhanceLevel;
-							added.equipPart = -1;
-							character.inventory.Add(added);
-							result.buyItemList.Add(added);
+							result.buyItemList.Add(MockItemNetworkHandler.GainNew(character, item.Id, item.Count, item.EnhanceLevel));
 						}
 					}
 				}
 			}
 
-			character.cash = account.cash;
-			result.gold = character.gold;
-			result.cash = account.cash;
-			result.stamina = character.stamina;
-			result.monsterWaveCount = character.monsterWaveCount;
+			MockItemNetworkHandler.FillAccountValues(result, character);
 			return result;
 		}
 
@@ -280,15 +268,6 @@ namespace KritikaMobile.Network.Mock
 				if (state.questStatus == (int)QuestState.COMPLETED) continue;
 				state.count = System.Math.Min(state.count + amount, quest.CompleteCondition[0].Count);
 			}
-		}
-
-		private static CharacterModel FindCharacter(string pattern, string url)
-		{
-			string characterId = MockNetworkConnector.GetPathVariable(pattern, url, 1);
-			CharacterModel character = MockDatabase.Instance.accountModel.characters.Find(obj => obj.id == characterId);
-			// 캐릭터 정보의 캐시는 어카운트 캐시를 그대로 보여준다.
-			if (character != null) character.cash = MockDatabase.Instance.accountModel.cash;
-			return character;
 		}
 
 		/// <summary>
@@ -371,15 +350,7 @@ namespace KritikaMobile.Network.Mock
 				// 골드와 캐시는 아이템이 아니라 수량으로 준다.
 				if (item.Key == StaticdataConstants.GOLD) { gold += item.Value; continue; }
 				if (item.Key == StaticdataConstants.CASH) { cash += item.Value; continue; }
-
-				InventoryModel added = new InventoryModel();
-				added.id = NextInventoryId();
-				added.itemId = item.Key;
-				added.count = item.Value;
-				added.gainCount = item.Value;
-				added.equipPart = -1;
-				character.inventory.Add(added);
-				result.addedItemList.Add(added);
+				result.addedItemList.Add(MockItemNetworkHandler.GainNew(character, item.Key, item.Value, 0));
 			}
 
 			character.gold += gold;
@@ -420,24 +391,6 @@ namespace KritikaMobile.Network.Mock
 				account.exp -= accountTable[account.level - 1];
 				account.level++;
 			}
-		}
-
-		/// <summary>
-		/// One more than the largest inventory id of the whole mock account.
-		/// </summary>
-		private static long NextInventoryId()
-		{
-			long max = 0;
-			foreach (CharacterModel character in MockDatabase.Instance.accountModel.characters)
-			{
-				if (character.inventory == null) continue;
-				foreach (InventoryModel item in character.inventory) if (item.id > max) max = item.id;
-			}
-			if (MockDatabase.Instance.accountInvenModel != null)
-			{
-				foreach (InventoryModel item in MockDatabase.Instance.accountInvenModel) if (item.id > max) max = item.id;
-			}
-			return max + 1;
 		}
 	}
 }

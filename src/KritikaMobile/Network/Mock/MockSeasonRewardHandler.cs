@@ -96,19 +96,8 @@ namespace KritikaMobile.Network.Mock
 
 		private static RankingRewardItem Band(string mode, int rank, int count)
 		{
-			StaticDataManager data = StaticDataManager.Instance;
-			RankingRewardStaticData table = null;
-			string id = null;
-			switch (mode)
-			{
-				case "Arena": table = data.ArenaRankingRewardInfo; id = RankingRewardStaticData.RankingType.ArenaAll.ToString(); break;
-				case "TeamArena": table = data.TeamArenaRankingRewardInfo; id = RankingRewardStaticData.RankingType.TeamArenaAll.ToString(); break;
-				case "MonsterWave": table = data.MonsterWaveRankingRewardInfo; id = RankingRewardStaticData.RankingType.MonsterWaveAll.ToString(); break;
-				case "WorldRaid": table = data.WorldRaidRankRewardInfo; id = RankingRewardStaticData.RankingType.WorldRaidRank.ToString(); break;
-				case "GuildWar": table = data.GuildWarRankingRewardInfo; id = RankingRewardStaticData.RankingType.GuildWarSeason.ToString(); break;
-			}
-			if (table == null || !table.Contains(id)) return null;
-			List<RankingRewardItem> bands = table[id].RewardItemList;
+			// 모드 이름은 RankingController.RankType 의 이름과 같다.
+			List<RankingRewardItem> bands = SeasonRewardInfoList.GetBands((RankingController.RankType)Enum.Parse(typeof(RankingController.RankType), mode));
 			float rate = count > 0 ? (float)rank / count * 100f : 0f;
 			int index = SeasonRewardInfoList.FindBand(bands, rank, rate);
 			return index < 0 ? null : bands[index];

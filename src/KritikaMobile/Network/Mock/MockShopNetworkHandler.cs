@@ -180,7 +180,7 @@ namespace KritikaMobile.Network.Mock
             }
             else if (matchUrl(url, "account/{0}/character/{1}/shop/blackmarket/info"))
             {
-                var character = FindCharacter(url);
+                var character = MockItemNetworkHandler.FindCharacter(url);
                 if (character == null) return false;
                 // 로비가 받아 둔 정보를 블랙마켓 창이 그대로 쓰므로 물건도 함께 준다.
                 BlackMarketState state = GetBlackMarket(character, true);
@@ -189,7 +189,7 @@ namespace KritikaMobile.Network.Mock
             }
             else if (matchUrl(url, "account/{0}/character/{1}/shop/blackmarket/list"))
             {
-                var character = FindCharacter(url);
+                var character = MockItemNetworkHandler.FindCharacter(url);
                 if (character == null) return false;
                 bool forceRefresh = hashTbl["ForceRefresh"] is bool && (bool)hashTbl["ForceRefresh"];
                 var account = MockDatabase.Instance.accountModel;
@@ -199,7 +199,7 @@ namespace KritikaMobile.Network.Mock
                     int price = StaticDataManager.Instance.constants.BlackMarketRefreshCash;
                     if (account.cash < price)
                     {
-                        Refuse(onError, (int)GeneralErrorCodeEnumModel.CashNotEnough, "not enough cash");
+                        MockItemNetworkHandler.Refuse(onError, (int)GeneralErrorCodeEnumModel.CashNotEnough, "not enough cash");
                         return true;
                     }
                     account.cash -= price;
@@ -210,14 +210,14 @@ namespace KritikaMobile.Network.Mock
             }
             else if (matchUrl(url, "account/{0}/character/{1}/shop/blackmarket/buy"))
             {
-                var character = FindCharacter(url);
+                var character = MockItemNetworkHandler.FindCharacter(url);
                 if (character == null) return false;
                 BuyBlackMarketItem(character, System.Convert.ToInt64(hashTbl["ItemId"]), onResponse, onError);
                 return true;
             }
             else if (matchUrl(url, "account/{0}/character/{1}/shop/blackmarket/openslot"))
             {
-                var character = FindCharacter(url);
+                var character = MockItemNetworkHandler.FindCharacter(url);
                 if (character == null) return false;
                 BlackMarketState state = GetBlackMarket(character, true);
                 var account = MockDatabase.Instance.accountModel;
@@ -225,12 +225,12 @@ namespace KritikaMobile.Network.Mock
                 int index = state.slotSize - BLACK_MARKET_FREE_SLOTS;
                 if (prices == null || index < 0 || index >= prices.Count)
                 {
-                    Refuse(onError, -1, "every black market slot is open");
+                    MockItemNetworkHandler.Refuse(onError, -1, "every black market slot is open");
                     return true;
                 }
                 if (account.cash < prices[index])
                 {
-                    Refuse(onError, (int)GeneralErrorCodeEnumModel.CashNotEnough, "not enough cash");
+                    MockItemNetworkHandler.Refuse(onError, (int)GeneralErrorCodeEnumModel.CashNotEnough, "not enough cash");
                     return true;
                 }
                 account.cash -= prices[index];
@@ -244,7 +244,7 @@ namespace KritikaMobile.Network.Mock
 
             else if (matchUrl(url, "account/{0}/character/{1}/shop/exchange/list"))
             {
-                var character = FindCharacter(url);
+                var character = MockItemNetworkHandler.FindCharacter(url);
                 if (character == null) return false;
                 var model = new ItemExchangeModelListModel();
                 model.itemExchangeModelList = GetExchanges(character);
@@ -253,7 +253,7 @@ namespace KritikaMobile.Network.Mock
             }
             else if (matchUrl(url, "account/{0}/character/{1}/shop/exchange/get"))
             {
-                var character = FindCharacter(url);
+                var character = MockItemNetworkHandler.FindCharacter(url);
                 if (character == null) return false;
                 Exchange(character, System.Convert.ToInt64(hashTbl["ItemExchangeId"]), onResponse, onError);
                 return true;
@@ -306,14 +306,14 @@ namespace KritikaMobile.Network.Mock
             ItemExchangeModeModel exchange = GetExchanges(character).Find(obj => obj.itemExchangeId == exchangeId);
             if (exchange == null)
             {
-                Refuse(onError, ServerString.ResponseCode.ItemExchangeDataNotFind, "no such exchange " + exchangeId);
+                MockItemNetworkHandler.Refuse(onError, ServerString.ResponseCode.ItemExchangeDataNotFind, "no such exchange " + exchangeId);
                 return;
             }
             foreach (ItemExchangeMeterialModel material in exchange.materialList)
             {
                 if (MockItemNetworkHandler.CountOf(character.inventory, material.itemId) < material.amount)
                 {
-                    Refuse(onError, ServerString.ResponseCode.ItemExchangeMaterialNotFind, "not enough " + material.itemId);
+                    MockItemNetworkHandler.Refuse(onError, ServerString.ResponseCode.ItemExchangeMaterialNotFind, "not enough " + material.itemId);
                     return;
                 }
             }
@@ -330,14 +330,10 @@ namespace KritikaMobile.Network.Mock
             character.inventory.Add(added);
             result.buyItemList.Add(added);
 
-            var account = MockDatabase.Instance.accountModel;
             result.resultItem = new ItemModel();
             result.resultItem.itemId = exchange.itemId;
             result.resultItem.count = exchange.amount;
-            result.gold = character.gold;
-            result.cash = account.cash;
-            result.stamina = character.stamina;
-            result.monsterWaveCount = character.monsterWaveCount;
+            MockItemNetworkHandler.FillAccountValues(result, character);
             onResponse(LitJson.JsonMapper.ToJson(result));
         }
 
@@ -355,21 +351,6 @@ namespace KritikaMobile.Network.Mock
         // 캐릭터 id -> 블랙마켓
         private static Dictionary<string, BlackMarketState> blackMarkets = new Dictionary<string, BlackMarketState>();
         private static long lastBlackMarketId;
-
-        private static CharacterModel FindCharacter(string url)
-        {
-            string[] elements = url.Split('/');
-            string characterId = elements.Length > 3 ? elements[3] : null;
-            return MockDatabase.Instance.accountModel.characters.Find(obj => obj.id == characterId);
-        }
-
-        private static void Refuse(NetworkManager.OnError onError, int code, string message)
-        {
-            var error = new GeneralErrorModel();
-            error.ErrorCode = code;
-            error.Message = message;
-            if (onError != null) onError(error);
-        }
 
         /// <summary>
         /// The character's black market; with stock, an expired or new one gets fresh stock (one
@@ -437,12 +418,12 @@ namespace KritikaMobile.Network.Mock
             BlackMarketModel item = state.items.Find(obj => obj.blackMarketId == blackMarketId);
             if (item == null || item.purchase || item.order >= state.slotSize)
             {
-                Refuse(onError, ServerString.ResponseCode.ItemExchangeDataNotFind, "no such black market item");
+                MockItemNetworkHandler.Refuse(onError, ServerString.ResponseCode.ItemExchangeDataNotFind, "no such black market item");
                 return;
             }
             if (item.paymentType == 1 ? account.cash < item.paymentCnt : character.gold < item.paymentCnt)
             {
-                Refuse(onError, (int)(item.paymentType == 1 ? GeneralErrorCodeEnumModel.CashNotEnough : GeneralErrorCodeEnumModel.GoldNotEnough), "not enough to pay");
+                MockItemNetworkHandler.Refuse(onError, (int)(item.paymentType == 1 ? GeneralErrorCodeEnumModel.CashNotEnough : GeneralErrorCodeEnumModel.GoldNotEnough), "not enough to pay");
                 return;
             }
             if (item.paymentType == 1) account.cash -= item.paymentCnt;
@@ -451,38 +432,9 @@ namespace KritikaMobile.Network.Mock
 
             var result = new BlackMarketBuyModel();
             result.buyItemList = new List<InventoryModel>();
-            bool stackable = StaticDataManager.Instance.itemInfo.ContainKey(item.itemId) && StaticDataManager.Instance.itemInfo[item.itemId].MaxStackCount > 1;
-            InventoryModel held = stackable ? character.inventory.Find(obj => obj.itemId == item.itemId && obj.equipPart < 0) : null;
-            if (held != null)
-            {
-                held.count += item.amount;
-                held.gainCount = item.amount;
-                result.buyItemList.Add(held);
-            }
-            else
-            {
-                var added = new InventoryModel();
-                added.id = NextInventoryId();
-                added.itemId = item.itemId;
-                added.count = item.amount;
-                added.gainCount = item.amount;
-                added.enhanceLevel = item.enhanceLv;
-                added.equipPart = -1;
-                character.inventory.Add(added);
-                result.buyItemList.Add(added);
-            }
-            character.cash = account.cash;
-            result.gold = character.gold;
-            result.cash = account.cash;
-            result.stamina = character.stamina;
-            result.monsterWaveCount = character.monsterWaveCount;
+            result.buyItemList.Add(MockItemNetworkHandler.Gain(character, item.itemId, item.amount, item.enhanceLv));
+            MockItemNetworkHandler.FillAccountValues(result, character);
             onResponse(LitJson.JsonMapper.ToJson(result));
-        }
-
-        // 계정 전체에서 가장 큰 고유 id 다음 값 (펫, 메테오, 계정 인벤토리까지)
-        private static long NextInventoryId()
-        {
-            return MockItemNetworkHandler.NextUniqueId();
         }
     }
 }

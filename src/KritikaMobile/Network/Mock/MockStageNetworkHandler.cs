@@ -1,15 +1,19 @@
 using KritikaMobile.Network.Model;
 using LitJson;
+using StaticData;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace KritikaMobile.Network.Mock
 {
 	/// <summary>
-	/// Answers the stage routes that the connector itself does not: revive (paid from the account
-	/// cash at the stage's revive fee), the elite stage finish (exp, gold and the elite license, and
-	/// a reward box put into the first free elite slot) and the elite slots (finish the box timer
-	/// for cash, collect a box whose timer has run out). Elite slots live here, per character.
+	/// Answers the stage routes: the start (stamina, and the chosen stage buffs: a held one is used
+	/// up, another is bought), the finish of a normal stage and of an elite stage (see Finish; an
+	/// elite clear also puts a reward box into the first free elite slot), revive (paid from the
+	/// account cash at the stage's revive fee) and the elite slots (finish the box timer for cash,
+	/// collect a box whose timer has run out). The connector's own start and update answers come
+	/// after this one and are not reached. Elite slots and the start's KeyFactor live here, per
+	/// character.
 	/// </summary>
 	public class MockStageNetworkHandler
 	{
@@ -30,8 +34,50 @@ namespace KritikaMobile.Network.Mock
 
 		private static Dictionary<string, List<EliteSlot>> eliteSlots = new Dictionary<string, List<EliteSlot>>();
 
+		// 캐릭터 id -> 지금 스테이지의 배수 (Stage/Start 의 KeyFactor, 끝날 때 보상에 곱한다)
+		private static Dictionary<string, int> keyFactors = new Dictionary<string, int>();
+
 		public static bool Do(string url, Hashtable hashTbl, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError, MatchUrl matchUrl)
 		{
+			if (matchUrl(url, "account/{0}/character/{1}/start"))
+			{
+				CharacterModel character = FindCharacter("account/{0}/character/{1}/start", url);
+				if (character == null) return true;
+
+				List<string> buffs = BuffIds(hashTbl["BuffItemList"]);
+				int gold = 0, cash = 0;
+				foreach (string buffId in buffs)
+				{
+					if (MockModeRecords.ItemCount(character, buffId) > 0) continue;
+					BuffShopData shop = StaticDataManager.Instance.buffShop[buffId];
+					if (shop.PaymentType == BuffShopData.PriceType.CASH) cash += shop.Price;
+					else gold += shop.Price;
+				}
+				if (!MockItemNetworkHandler.Pay(character, gold, cash, onError)) return true;
+				foreach (string buffId in buffs)
+					MockModeRecords.UseItem(character, buffId, 1);
+
+				int keyFactor = System.Math.Max(1, System.ObjectExtension.ToIntSafe(hashTbl["KeyFactor"]));
+				keyFactors[character.id] = keyFactor;
+				character.stamina -= StaticDataManager.Instance.stageInfo[hashTbl["StageId"] as string].Fatigue * keyFactor;
+
+				StageStartModel model = new StageStartModel();
+				model.updatedCharacterInfo = character;
+				model.stageBuffList = MockArenaHandler.ToStageBuffs(buffs);
+				onResponse(JsonMapper.ToJson(model));
+				return true;
+			}
+
+			if (matchUrl(url, "account/{0}/character/{1}/update"))
+			{
+				CharacterModel character = FindCharacter("account/{0}/character/{1}/update", url);
+				if (character == null) return true;
+
+				StageResultModel result = Finish(character, hashTbl);
+				onResponse(JsonMapper.ToJson(result));
+				return true;
+			}
+
 			if (matchUrl(url, "account/{0}/character/{1}/revive"))
 			{
 				CharacterModel character = FindCharacter("account/{0}/character/{1}/revive", url);
@@ -57,22 +103,11 @@ namespace KritikaMobile.Network.Mock
 				CharacterModel character = FindCharacter("account/{0}/character/{1}/elite/finish", url);
 				if (character == null) return true;
 
-				StageResultModel result = new StageResultModel();
+				StageResultModel result = Finish(character, hashTbl);
 				result.rewardItemIdList = new List<ItemModel>();
-				bool clear = hashTbl["Clear"] is bool && (bool)hashTbl["Clear"];
-				character.gold += System.ObjectExtension.ToIntSafe(hashTbl["Gold"]);
-				if (clear)
+				if (hashTbl["Clear"] is bool && (bool)hashTbl["Clear"])
 				{
-					character.totalExp += System.ObjectExtension.ToIntSafe(hashTbl["Exp"]);
 					string stageId = hashTbl["StageId"] as string;
-					if (!string.IsNullOrEmpty(stageId) && character.stageLicense.Find(o => o.stageId == stageId) == null)
-					{
-						StageLicenseModel license = new StageLicenseModel();
-						license.stageId = stageId;
-						license.diffcult = StageData.StageDifficultyType.EASY;
-						license.clearEasy = true;
-						character.stageLicense.Add(license);
-					}
 
 					// The reward box goes into the first free slot; with every slot taken there is none.
 					EliteSlot slot = GetSlots(character.id).Find(o => string.IsNullOrEmpty(o.itemId));
@@ -82,7 +117,6 @@ namespace KritikaMobile.Network.Mock
 						slot.openTime = NowMillis() + ELITE_BOX_TIME;
 					}
 				}
-				result.updatedCharacterInfo = character;
 				onResponse(JsonMapper.ToJson(result));
 				return true;
 			}
@@ -142,6 +176,158 @@ namespace KritikaMobile.Network.Mock
 			}
 
 			return false;
+		}
+
+		/// <summary>
+		/// A stage's end as the clear screen (ClearController) counts it, times the start's KeyFactor:
+		/// the exp of the kills and the gold picked up, and on a clear the stage's clear exp and gold
+		/// times the difficulty's reward ratio. A clear marks the difficulty cleared (and open); its
+		/// first clear also gives the difficulty's clear reward (ClearRewardInfo: exp, gold, cash,
+		/// items and licences, a licence opening its stage up to its difficulty) and offers the
+		/// stage's drop rewards to pick from. The exp raises the level (AddExp).
+		/// </summary>
+		private static StageResultModel Finish(CharacterModel character, Hashtable hashTbl)
+		{
+			AccountModel account = MockDatabase.Instance.accountModel;
+			StageResultModel result = new StageResultModel();
+			result.rewardItemIdList = new List<ItemModel>();
+			int keyFactor;
+			if (!keyFactors.TryGetValue(character.id, out keyFactor)) keyFactor = 1;
+			keyFactors.Remove(character.id);
+
+			float exp = System.ObjectExtension.ToIntSafe(hashTbl["Exp"]) * keyFactor;
+			float gold = System.ObjectExtension.ToIntSafe(hashTbl["Gold"]) * keyFactor;
+			string stageId = hashTbl["StageId"] as string;
+			bool clear = hashTbl["Clear"] is bool && (bool)hashTbl["Clear"];
+			if (clear && stageId != null && StaticDataManager.Instance.stageInfo.ContainKey(stageId))
+			{
+				StageStaticData stage = StaticDataManager.Instance.stageInfo[stageId];
+				StageData.StageDifficultyType difficulty = (StageData.StageDifficultyType)System.ObjectExtension.ToIntSafe(hashTbl["StageDifficulty"]);
+				DifficultyReward ratios = StaticDataManager.Instance.difficultyRewardInfo;
+				float ratio = ratios != null && ratios.Contains(difficulty.ToString()) ? ratios[difficulty.ToString()].RewardRatio : 1f;
+				exp += stage.ClearExp * ratio * keyFactor;
+				gold += (int)(stage.ClearGold * ratio * keyFactor);
+
+				StageLicenseModel license = License(character, stageId, difficulty);
+				if (!SetClear(license, difficulty))
+				{
+					StageStaticData.DifficultyClearInfo clearInfo = stage.DifficultyClearInfoList == null ? null : stage.DifficultyClearInfoList.Find(o => o.difficulty == difficulty);
+					ClearRewardInfo reward = clearInfo == null || string.IsNullOrEmpty(clearInfo.clearRewardInfoId) || !StaticDataManager.Instance.clearRewardInfo.ContainKey(clearInfo.clearRewardInfoId)
+						? null : StaticDataManager.Instance.clearRewardInfo[clearInfo.clearRewardInfoId];
+					if (reward != null)
+					{
+						exp += reward.Exp;
+						gold += reward.Gold;
+						account.cash += reward.Cash;
+						if (reward.Items != null)
+							foreach (ClearRewardInfo.Item item in reward.Items)
+								MockModeRecords.AddItem(character, item.ItemId, item.Count);
+						if (reward.Licenses != null)
+							foreach (ClearRewardInfo.License open in reward.Licenses)
+								License(character, open.StageId, open.Difficulty);
+					}
+				}
+
+				DropRewardInfo drops = StaticDataManager.Instance.dropRewardInfo.Get(stageId, difficulty);
+				if (drops != null && drops.DropInfos != null)
+				{
+					foreach (DropRewardInfo.DropItemInfo drop in drops.DropInfos)
+					{
+						ItemModel item = new ItemModel();
+						item.itemId = drop.Id;
+						item.count = drop.Count;
+						result.rewardItemIdList.Add(item);
+					}
+				}
+			}
+
+			character.gold += (int)gold;
+			AddExp(character, account, UnityEngine.Mathf.FloorToInt(exp));
+			character.cash = account.cash;
+			result.accountModel = account;
+			result.updatedCharacterInfo = character;
+			return result;
+		}
+
+		/// <summary>
+		/// Adds exp with level-ups by the exp table (entry k-1 is what level k needs to go up, a
+		/// negative one the top): several at once, up to MAXIMUM_LEVEL; at the top the character's
+		/// exp goes to the account, which goes up by the account exp table.
+		/// </summary>
+		public static void AddExp(CharacterModel character, AccountModel account, int exp)
+		{
+			character.totalExp += exp;
+			if (character.level < Constants.MAXIMUM_LEVEL)
+			{
+				character.exp += exp;
+				List<int> table = StaticDataManager.Instance.expTable.ExpTableList;
+				while (character.level < Constants.MAXIMUM_LEVEL && character.level - 1 < table.Count && table[character.level - 1] > 0 && character.exp >= table[character.level - 1])
+				{
+					character.exp -= table[character.level - 1];
+					character.level++;
+				}
+				if (character.level < Constants.MAXIMUM_LEVEL) return;
+				exp = character.exp;
+				character.exp = 0;
+			}
+
+			account.exp += exp;
+			List<int> accountTable = StaticDataManager.Instance.accountExpTable.ExpTableList;
+			while (account.level >= 1 && account.level - 1 < accountTable.Count && accountTable[account.level - 1] > 0 && account.exp >= accountTable[account.level - 1])
+			{
+				account.exp -= accountTable[account.level - 1];
+				account.level++;
+			}
+		}
+
+		/// <summary>
+		/// The character's licence of the stage, opened up to at least difficulty (made if it has none).
+		/// </summary>
+		private static StageLicenseModel License(CharacterModel character, string stageId, StageData.StageDifficultyType difficulty)
+		{
+			StageLicenseModel license = character.stageLicense.Find(o => o.stageId == stageId);
+			if (license == null)
+			{
+				license = new StageLicenseModel();
+				license.stageId = stageId;
+				license.diffcult = StageData.StageDifficultyType.NULL;
+				character.stageLicense.Add(license);
+			}
+			if (license.diffcult < difficulty)
+				license.diffcult = difficulty;
+			return license;
+		}
+
+		/// <summary>
+		/// Marks the difficulty cleared; true if it had been cleared before.
+		/// </summary>
+		private static bool SetClear(StageLicenseModel license, StageData.StageDifficultyType difficulty)
+		{
+			bool before = new StageLicense(license).IsClear(difficulty);
+			switch (difficulty)
+			{
+				case StageData.StageDifficultyType.EASY: license.clearEasy = true; break;
+				case StageData.StageDifficultyType.NORMAL: license.clearNormal = true; break;
+				case StageData.StageDifficultyType.HARD: license.clearHard = true; break;
+				case StageData.StageDifficultyType.HELL: license.clearHell = true; break;
+			}
+			return before;
+		}
+
+		/// <summary>
+		/// The buff shop ids of a request's BuffItemList.
+		/// </summary>
+		private static List<string> BuffIds(object buffItemList)
+		{
+			List<string> ids = new List<string>();
+			IEnumerable list = buffItemList as IEnumerable;
+			if (list == null || buffItemList is string) return ids;
+			foreach (object id in list)
+			{
+				if (id != null && StaticDataManager.Instance.buffShop.ContainKey(id.ToString()))
+					ids.Add(id.ToString());
+			}
+			return ids;
 		}
 
 		private static StageSlotResponseModel SlotResponse(CharacterModel character, InventoryModel item, int count)

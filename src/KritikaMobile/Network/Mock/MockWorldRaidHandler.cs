@@ -272,15 +272,7 @@ namespace KritikaMobile.Network.Mock
 					if (damage >= step.Damage) gold = Math.Max(gold, step.Gold);
 				}
 				me.gold += gold;
-				int dropGold;
-				foreach (ItemModel item in MockModeRecords.RollDrop(me, stage.FinishRewardDropRule, out dropGold))
-				{
-					MonsterWaveRewardModel.RewardModel reward = new MonsterWaveRewardModel.RewardModel();
-					reward.itemId = item.itemId;
-					reward.count = item.count;
-					reward.enhanceLevel = item.enhanceLevel;
-					model.rewardList.Add(reward);
-				}
+				MockMonsterWaveHandler.AddDrop(model, me, stage.FinishRewardDropRule);
 			}
 			model.updatedCharacterInfo = me;
 			model.accountModel = MockDatabase.Instance.accountModel;

@@ -1,0 +1,93 @@
+using System.Collections.Generic;
+using KritikaMobile.Network.Mock;
+using KritikaMobile.Network.Model;
+using LitJson;
+using Lobby.Inventory;
+using StaticData;
+using Xunit;
+using Tab = StaticData.ItemData.InventoryTabType;
+
+namespace GameClient.Tests
+{
+    // 메테오 화면의 일 (강화, 조합, 진화, 재감정, 판매, 장착) 이 InventoryManager 를 거쳐 서버에서 규칙대로 계산되고 돌아오는지.
+    public class MeteorTests : OfflineGameTest
+    {
+        static InventoryManager Inven => InventoryManager.Instance;
+
+        static SlotData Meteor(long id) => Inven.GetItemData(Tab.METEOR_TAB, id);
+
+        static InventoryModel Served(long id) => Server.accountModel.meteorList.Find(m => m.id == id);
+
+        [Fact]
+        public void EnhancingWithEveryMatchingMaterialSpendsThemAndReachesThePreviewedLevel()
+        {
+            LogInAndSelect("1");
+            SlotData target = Meteor(1033), material = Meteor(1032);   // Work_Meteor_Normal_Low 0 레벨 둘
+            int level = 0, exp = 0;
+            Inven.GetExpectedMeteorEnhanceResult(target, material, true, ref level, ref exp);   // PopupMeteorEnhancePreview
+
+            Inven.EnhanceMeteor(target, material, true);
+            Frames();
+
+            // 재료는 같은 종류, 같은 레벨의 장착 안 한 1032 와 1034: 두 재료의 경험치로 1 레벨이 되고 나머지가 남는다
+            List<MeteorLevelData> rows = StaticDataManager.Instance.meteorStatusData["Normal_Low"].MeteorLevelDataList;
+            int left = 2 * rows[0].MaterialExp - rows[0].NextLevelExp;
+            Assert.Equal((1, left), (level, exp));
+            Assert.Equal((1, left), (Meteor(1033).level, Meteor(1033).exp));
+            Assert.Equal((1, left), (Served(1033).level, Served(1033).exp));
+            Assert.Null(Meteor(1032));
+            Assert.Null(Meteor(1034));
+            Assert.Null(Served(1032));
+            Assert.Null(Served(1034));
+            Assert.NotNull(Served(1043));   // 같은 종류라도 장착한 것은 재료가 아니다
+        }
+
+        [Fact]
+        public void TheServerRefusesWhatTheMeteorScreensRuleOutAndChangesNothing()
+        {
+            Served(1037).isLock = true;
+            foreach (long id in new long[] { 1033, 1034, 1035 }) Served(id).level = 10;   // 마지막 레벨
+            ServerCharacter("1").gold = 999;   // MeteorCombine_Low 는 1000
+            Server.accountModel.cash = 5;      // 재감정은 10
+            Server.accountInvenModel.Find(m => m.itemId == Constants.ITEM_REIDENTIFY_REVALUATION_TICKET).count = 0;
+            LogInAndSelect("1");
+            string before = JsonMapper.ToJson(Server.accountModel.meteorList);
+
+            Inven.SellMeteor(1037);                                     // 잠근 메테오
+            Frames();
+            Inven.EnhanceMeteor(Meteor(1032), Meteor(1037), false);     // 대상보다 높은 등급의 재료
+            Frames();
+            Inven.CombineMeteor(Meteor(1033), Meteor(1032));            // 재료가 마지막 레벨이 아니다
+            Frames();
+            Inven.CombineMeteor(Meteor(1033), Meteor(1034));            // 골드가 모자란다
+            Frames();
+            Inven.EvolutionMeteor(Meteor(1035), Meteor(1036));          // 재료가 진화 상자의 RequiredItemId (1301 의 것) 가 아니다
+            Frames();
+            Inven.IdentifyMeteorWithTicket(1042);                       // 재감정권이 없다
+            Frames();
+            Inven.IdentifyMeteorWithCash(1042);                         // 캐시가 모자란다
+            Frames();
+            Inven.EquipMeteor(1032, 6);                                 // 6 번 칸은 마스터 10 레벨에 열린다
+            Frames();
+            Inven.EquipMeteor(1301, 3);                                 // 진화 메테오는 장착하지 않는다
+            Frames();
+
+            List<string> refused = log.FindAll(line => line.StartsWith("[Error] Request Meteor/"));
+            // "[Error] Request <이름> failed: <코드> <내용>"
+            int no = MockItemNetworkHandler.ErrorDefault;
+            Assert.Equal(new[] { "Meteor/Sell " + no, "Meteor/LevelUp " + no, "Meteor/Combine " + no, "Meteor/Combine " + MockItemNetworkHandler.ErrorNotEnoughGold,
+                "Meteor/Evolution " + no, "Meteor/Identify " + MockItemNetworkHandler.ErrorNotEnoughItem, "Meteor/Identify " + MockItemNetworkHandler.ErrorNotEnoughCash,
+                "Meteor/Equip " + no, "Meteor/Equip " + no },
+                refused.ConvertAll(line => line.Split(' ')[2] + " " + line.Split(' ')[4]));
+            Assert.Equal(before, JsonMapper.ToJson(Server.accountModel.meteorList));
+            Assert.Equal(999, ServerCharacter("1").gold);
+            Assert.Equal(999, PlayerManager.Instance.gold);
+            Assert.Equal(5, Server.accountModel.cash);
+            Assert.Equal(Server.accountModel.meteorList.Count, Inven.GetAll(Tab.METEOR_TAB).Count);
+            Assert.True(Meteor(1037).isLock);
+            Assert.Equal(0, Meteor(1032).level);
+            Assert.False(Meteor(1032).IsEquipped);
+            Assert.False(Meteor(1301).IsEquipped);
+        }
+    }
+}

@@ -1,0 +1,160 @@
+using System.Collections.Generic;
+using KritikaMobile.Network;
+using KritikaMobile.Network.Model;
+using LitJson;
+using StaticData;
+using UnityEngine;
+using Xunit;
+using Difficulty = StageData.StageDifficultyType;
+
+namespace GameClient.Tests
+{
+    // 스테이지를 시작하고 끝낸 캐릭터의 진행 (경험치와 레벨업, 스테이지 라이센스, 쓴 스테이지 버프) 이 서버에서 규칙대로 계산되고
+    // PlayerManager 가 그것을 받는지.
+    public class PlayerProgressTests : OfflineGameTest
+    {
+        static PlayerManager Player => PlayerManager.Instance;
+
+        static List<int> ExpTable => StaticDataManager.Instance.expTable.ExpTableList;
+
+        static int PowerOf(ClassData.Status status)
+        {
+            CharInfo info = Player.currentCharacterInfo;
+            return GameUtilManager.Instance.statusModule.GetPower(status, info.skillContainer.skillList, info.classType, InventoryManager.Instance.skillModifier);
+        }
+
+        // 스테이지 선택 화면 (UISelectStageModeManager → SelectStageController.OnStage: Stage/Start) 과 스테이지 로딩
+        // (LoadingStagePipelineController → PlayerManager.StartStage).
+        void StartStage(Difficulty difficulty, params string[] buffs)
+        {
+            new GameObject("SelectStage").AddComponent<SelectStageController>().OnStage(difficulty, "RG01_St01", new List<string>(buffs), StageData.StageType.NORMAL, null);
+            Frames();
+            Player.StartStage();
+        }
+
+        // 결과 화면 (UIStageManager.GoSelectReward) 이 보내는 Player/Character/Update (처치 경험치와 주운 골드) 와, 그 답을 받은
+        // OnUpdateCharacter 가 계정, PlayerManager, 인벤토리에 하는 것.
+        StageResultModel Finish(Difficulty difficulty, bool clear, int exp, int gold = 0)
+        {
+            StageResultModel result = null;
+            NetworkManager.Instance.RequestAuto("Player/Character/Update", MessageData.Data(
+                "Clear", clear, "Exp", exp, "Gold", gold, "StageId", "RG01_St01", "StageDifficulty", (int)difficulty), response =>
+                {
+                    result = JsonMapper.ToObject<StageResultModel>(response);
+                    CharacterModel character = result.updatedCharacterInfo;
+                    AccountManager.Instance.UpdateAccountLevel(result.accountModel);
+                    Player.UpdateAll(character);
+                    InventoryManager.Instance.UpdateInventory(character.inventorySlotSize, character.socketCount, character.inventorySocketSlotSize, character.inventory, character.itemSlots);
+                    InventoryManager.Instance.UpdateInventory(ItemData.InventoryTabType.STAGE_BUFF_TAB, character.inventory);
+                    Player.InitStageBuff();
+                });
+            Frames();
+            return result;
+        }
+
+        [Fact]
+        public void ClearingAStageWithAHeldBuffLevelsUpByTheExpTableAndUsesUpOneBuff()
+        {
+            LogInAndSelect("1");   // Gradi 30 레벨, 경험치 0, StageBuff_Test 3 개
+            int powerBefore = (int)Player.currentCharacterInfo.power;
+
+            StartStage(Difficulty.EASY, "StageBuff_Test");
+            Assert.Equal("StageBuff_AttackUp", Assert.Single(Player.UseStageBuffList).id);
+            // 처치 경험치 89990 + 클리어 경험치 10 = 30 레벨의 90000: 31 레벨, 경험치 0
+            StageResultModel result = Finish(Difficulty.EASY, true, 89990, 100);
+
+            Assert.Equal((31, 0, 90000), (ServerCharacter("1").level, ServerCharacter("1").exp, ServerCharacter("1").totalExp));
+            Assert.Equal((31, 0), (Player.level, Player.exp));
+            Assert.True(Player.CheckPlayerLevelUp());
+            ClassData.Status status = Player.PlayerStatus;   // 레벨업 뒤에 스테이터스와 전투력을 다시 센다
+            Assert.Equal(PowerOf(status), (int)Player.currentCharacterInfo.power);
+            Assert.True(Player.currentCharacterInfo.power > powerBefore);
+            // 골드: 주운 것 100 + 클리어 100 + 첫 클리어 보상 500; 스태미나: Fatigue 1
+            Assert.Equal(110000 + 700, ServerCharacter("1").gold);
+            Assert.Equal(49, ServerCharacter("1").stamina);
+            Assert.Equal("HPPotion", Assert.Single(result.rewardItemIdList).itemId);
+            // 가진 버프를 썼다: 서버에서 하나 줄고, 끝난 뒤 버프 목록도 그 수를 센다
+            Assert.Equal(2, ServerCharacter("1").inventory.Find(m => m.itemId == "StageBuff_Test").count);
+            Assert.Equal(2, Player.currentCharacterInfo.buffItemList.Find(b => b.BuffItemId == "StageBuff_Test").Count);
+        }
+
+        [Fact]
+        public void ExpCrossesSeveralLevelsAtOnceStopsAtTheTopLevelAndMovesTheRestToTheAccount()
+        {
+            ServerCharacter("3").level = Constants.MAXIMUM_LEVEL - 1;   // Scythe 69 레벨
+            LogInAndSelect("9");   // Burst 2 레벨, 경험치 0, 버프 없음
+
+            // 서버: 실패한 판도 처치 경험치는 받는다. 2 → 3 → 4 → 5 레벨, 7 이 남는다
+            StartStage(Difficulty.EASY, "StageBuff_Test");
+            Finish(Difficulty.EASY, false, ExpTable[1] + ExpTable[2] + ExpTable[3] + 7);
+            Assert.Equal((5, 7), (ServerCharacter("9").level, ServerCharacter("9").exp));
+            Assert.Equal((5, 7), (Player.level, Player.exp));
+            // 가지지 않은 버프는 시작할 때 상점 값 (골드 1000) 으로 산다
+            Assert.Equal(30000 - 1000, ServerCharacter("9").gold);
+
+            // 다음 스테이지의 결과 화면은 시작할 때의 경험치에서 얻은 양을 센다
+            StartStage(Difficulty.EASY);
+            Assert.Equal(7, Player.prevExp);
+
+            // 스테이지 안 (스페셜 스테이지의 처치, EnemyController → AddExp): 여러 레벨을 한 번에, 전투력도 다시 센다
+            Player.levelUpOnUpdate = false;   // 로비가 앞의 레벨업을 보였다
+            int power = Player.GetPower();
+            Player.AddExp(ExpTable[4] + ExpTable[5] - 7 + 3);
+            Assert.Equal((7, 3), (Player.level, Player.exp));
+            Assert.True(Player.CheckPlayerLevelUp());
+            ClassData.Status status = Player.PlayerStatus;
+            Assert.Equal(PowerOf(status), (int)Player.currentCharacterInfo.power);
+            Assert.True(Player.currentCharacterInfo.power > power);
+
+            // 마지막 레벨 (MAXIMUM_LEVEL) 에서 멈추고, 서버는 남은 경험치를 계정에 (계정 경험치 표로 레벨업) 준다
+            SelectCharacter("3");
+            StartStage(Difficulty.EASY);
+            Player.AddExp(ExpTable[68] + 50000);
+            Assert.Equal(Constants.MAXIMUM_LEVEL, Player.level);
+            Finish(Difficulty.EASY, false, ExpTable[68] + 25000);
+            Assert.Equal((Constants.MAXIMUM_LEVEL, 0), (ServerCharacter("3").level, ServerCharacter("3").exp));
+            Assert.Equal((2, 15000), (Server.accountModel.level, Server.accountModel.exp));   // 계정 1 → 2 레벨에 10000
+            Assert.Equal((Constants.MAXIMUM_LEVEL, 2), (Player.level, (int)AccountManager.Instance.level));
+        }
+
+        [Fact]
+        public void AClearOpensTheLicencesOfItsFirstClearRewardOnceAndAFailureOpensNothing()
+        {
+            LogInAndSelect("2");   // Ripper, 라이센스 없음
+            StageManager stages = StageManager.Instance;
+            Assert.Equal(Difficulty.NULL, Player.GetStageLicense("RG01_St02").diffcult);
+
+            StartStage(Difficulty.EASY);
+            Finish(Difficulty.EASY, false, 0);
+            Assert.Empty(ServerCharacter("2").stageLicense);
+            Assert.Empty(Player.StageLicenseDic);
+
+            // 쉬움의 첫 클리어 보상 (RG01_St01_EASY): 이 스테이지의 보통과 다음 스테이지의 쉬움이 열린다
+            StartStage(Difficulty.EASY);
+            Finish(Difficulty.EASY, true, 0);
+            Assert.True(Player.GetStageLicense("RG01_St01").clearEasy);
+            Assert.True(stages.HasStageLicense("RG01_St01", Difficulty.NORMAL));
+            Assert.False(stages.HasStageLicense("RG01_St01", Difficulty.HARD));
+            Assert.True(stages.HasStageLicense("RG01_St02", Difficulty.EASY));
+            Assert.False(Player.GetStageLicense("RG01_St02").clearEasy);
+            Assert.Equal(100000 + 100 + 500, ServerCharacter("2").gold);
+
+            StartStage(Difficulty.NORMAL);
+            Finish(Difficulty.NORMAL, true, 0);
+            Assert.True(stages.HasStageLicense("RG01_St01", Difficulty.HARD));
+            Assert.False(Player.isStageAllCleared("RG01_St01"));
+
+            // 다시 깬 쉬움은 보상을 다시 주지 않고, 열린 난이도를 내리지 않는다
+            int gold = ServerCharacter("2").gold;
+            StartStage(Difficulty.EASY);
+            Finish(Difficulty.EASY, true, 0);
+            Assert.Equal(gold + 100, ServerCharacter("2").gold);
+            Assert.Equal(Difficulty.HARD, Player.GetStageLicense("RG01_St01").diffcult);
+
+            StartStage(Difficulty.HARD);
+            Finish(Difficulty.HARD, true, 0);
+            Assert.True(Player.isStageAllCleared("RG01_St01"));
+            Assert.Equal(2, ServerCharacter("2").stageLicense.Count);
+        }
+    }
+}
