@@ -210,22 +210,11 @@ public class CharInfo
 	}
 
 	/// <summary>
-	/// 초월 각성 포인트: 인벤토리에 가진 SUPER_AWAKENING_POINT 아이템 수.
+	/// 초월 각성 포인트: 캐릭터 티켓 인벤토리에 지금 가진 SUPER_AWAKENING_POINT 수 (미션 보상은 인벤토리만 갱신한다).
 	/// </summary>
 	public int superAwakenMissionPoint
 	{
-		get
-		{
-			int count = 0;
-			foreach (InventoryModel item in inventory)
-			{
-				if (item.itemId == Constants.ITEM_SUPER_AWAKENING_POINT)
-				{
-					count += item.count;
-				}
-			}
-			return count;
-		}
+		get { return SingletonMonoBehaviour<InventoryManager>.Instance.GetCharacterTicketCount(Constants.ITEM_SUPER_AWAKENING_POINT); }
 	}
 
 	public List<InventoryModel> inventory = new List<InventoryModel>();

@@ -105,18 +105,11 @@ public class GameUtilManager : SingletonMonoBehaviour<GameUtilManager>
 	}
 
 	/// <summary>
-	/// stageId가 들어 있는 에피소드. 없으면 null.
+	/// stageId가 들어 있는 에피소드. 없으면 첫 에피소드.
 	/// </summary>
 	public EpisodeStaticData FromStageToEpisode(string stageId)
 	{
-		foreach (EpisodeStaticData episode in SingletonMonoBehaviour<StaticDataManager>.Instance.episodeInfo.Values)
-		{
-			if (episode.stageList != null && episode.stageList.Contains(stageId))
-			{
-				return episode;
-			}
-		}
-		return null;
+		return StaticFunctions.GetEpisodeData(stageId);
 	}
 
 	/// <summary>

@@ -535,6 +535,9 @@ public partial class InventoryManager
 		if (SingletonMonoBehaviour<UIInventoryManager>.IsInit)
 		{
 			SingletonMonoBehaviour<UIInventoryManager>.Instance.UI_ResultItemSell(InventoryErrorOf(code));
+			// 판 뒤의 목록 (빈 페이지면 화면이 앞 페이지를 다시 청한다)
+			if (code == 0)
+				SingletonMonoBehaviour<UIInventoryManager>.Instance.UI_RequestItemList();
 		}
 	}
 

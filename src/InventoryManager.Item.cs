@@ -815,7 +815,11 @@ public partial class InventoryManager
 			(GeneralErrorModel error) =>
 			{
 				if (!SingletonMonoBehaviour<UISocketManager>.IsInit) return false;
-				SingletonMonoBehaviour<UISocketManager>.Instance.UI_ResultOpenSocket(SocketErrorOf(ErrorCodeOf(error)));
+				// 캐시가 모자라면 보석 화면이 상점으로 안내한다
+				if (SocketErrorOf(ErrorCodeOf(error)) == UISocketManager.ErrorType.NotEnoughCash)
+					SingletonMonoBehaviour<UISocketManager>.Instance.UI_SocketOpenError(UISocketManager.ErrorType.NotEnoughCash);
+				else
+					SingletonMonoBehaviour<UISocketManager>.Instance.UI_ResultOpenSocket(SocketErrorOf(ErrorCodeOf(error)));
 				return true;
 			});
 	}
@@ -865,6 +869,8 @@ public partial class InventoryManager
 			(GeneralErrorModel error) =>
 			{
 				if (!SingletonMonoBehaviour<UISocketManager>.IsInit) return false;
+				// 요청 때 먼저 열린 결과 창을 닫는다
+				SingletonMonoBehaviour<UISocketManager>.Instance.UI_EnhanceError(SocketErrorOf(ErrorCodeOf(error)));
 				SingletonMonoBehaviour<UISocketManager>.Instance.UI_OnShowPopup(Popup.PopupSetType.OneButton, Locale.Locale.Localize("UI.Socket.Error." + SocketErrorOf(ErrorCodeOf(error))));
 				return true;
 			});

@@ -91,7 +91,7 @@ public partial class InventoryManager
 	/// <summary>
 	/// 펫 요청을 보내고 결과를 적용한다: 바뀐 펫은 고치고, 없어진 펫은 지우고, 재화/재료 합계는 그대로 둔다.
 	/// </summary>
-	private void RequestPet(string route, MessageData data, Action<PetResponseModel> onResult)
+	private void RequestPet(string route, MessageData data, Action<PetResponseModel> onResult, NetworkManager.OnError onError = null)
 	{
 		NetworkManager.Instance.RequestAuto(route, data,
 			(string response) =>
@@ -126,7 +126,18 @@ public partial class InventoryManager
 				NotifyInventoriesUpdated(result.PetList);
 				onResult(result);
 			},
-			OnPetError);
+			onError ?? OnPetError);
+	}
+
+	// 조합 실패: 펫 화면이 오류 코드로 안내를 고른다
+	private bool OnPetCombineError(GeneralErrorModel error)
+	{
+		if (!SingletonMonoBehaviour<UIPetManager>.IsInit)
+		{
+			return false;
+		}
+		SingletonMonoBehaviour<UIPetManager>.Instance.OnCombineError(ErrorCodeOf(error), error == null ? string.Empty : error.Message);
+		return true;
 	}
 
 	private SlotData PetOf(PetResponseModel result, long uniqueId)
@@ -198,7 +209,7 @@ public partial class InventoryManager
 					SingletonMonoBehaviour<UIPetManager>.Instance.UI_ResultPetCombineFail(oldPet,
 						gain == null ? null : gain.itemId, gain == null ? 0 : Math.Max(gain.gainCount, 1));
 				}
-			});
+			}, OnPetCombineError);
 	}
 
 	// 그 펫과 같은 등급의 조합할 수 있는 펫 모두
@@ -217,7 +228,7 @@ public partial class InventoryManager
 					result.SpentGold, result.AcquiredGold,
 					gain == null ? null : gain.itemId, gain == null ? 0 : gain.gainCount,
 					result.RemovedPetList == null ? 0 : result.RemovedPetList.Count);
-			});
+			}, OnPetCombineError);
 	}
 
 	// 펫 소환 화면의 소환 종류 -> 소환 상자

@@ -676,11 +676,11 @@ public partial class InventoryManager : SingletonMonoBehaviour<InventoryManager>
 		return characterTicketInventory.IsIngredientFull();
 	}
 
-	// 인벤토리 화면: 아바타 탭의 새 아이템을 화면에 넘긴다
+	// 인벤토리 화면: 장비 탭의 새 아이템을 화면에 넘긴다
 	public void GetNewItemList()
 	{
 		EnsureInventories();
-		avatarInventory.GetNewItemList();
+		equipmentInventory.GetNewItemList();
 	}
 
 	#endregion
@@ -732,7 +732,7 @@ public partial class InventoryManager : SingletonMonoBehaviour<InventoryManager>
 	}
 
 	/// <summary>
-	/// 장착된 장비에 박힌 보석 전부 (장비의 gemSocketItemId 가 가리키는 보석).
+	/// 장착된 보석 전부: 장착된 장비에 박힌 보석 (장비의 gemSocketItemId 가 가리키는 보석) 과 캐릭터의 보석 칸에 장착된 보석.
 	/// </summary>
 	public void GetSocketGems(ref List<SlotData> list)
 	{
@@ -748,6 +748,13 @@ public partial class InventoryManager : SingletonMonoBehaviour<InventoryManager>
 				list.Add(gem);
 			}
 		}
+		foreach (SlotData gem in GetEquippedSocketList())
+		{
+			if (!list.Contains(gem))
+			{
+				list.Add(gem);
+			}
+		}
 	}
 
 	// 장착된 장비에 박힌 오팔
@@ -755,7 +762,7 @@ public partial class InventoryManager : SingletonMonoBehaviour<InventoryManager>
 	{
 		List<SlotData> gems = new List<SlotData>();
 		GetSocketGems(ref gems);
-		return gems.FindAll(gem => gem.itemData.EquipInfo != null && gem.itemData.EquipInfo.Category == ItemData.Equip.CategoryType.SOCKET_OPAL);
+		return gems.FindAll(gem => gem.Part != PartType.SOCKET && gem.itemData.EquipInfo != null && gem.itemData.EquipInfo.Category == ItemData.Equip.CategoryType.SOCKET_OPAL);
 	}
 
 	// 캐릭터의 보석 칸에 장착된 보석들

@@ -399,6 +399,7 @@ public class PlayerManager : SingletonMonoBehaviour<PlayerManager>
 			currentExp -= table[Mathf.Max(0, currentLevel - 1)];
 			currentLevel++;
 			levelUpOnUpdate = true;
+			SingletonMonoBehaviour<PlayerPrefsManager>.Instance.SetString(PlayerPrefsManager.InGameLevelup, "true");
 			updatePlayerStatus = true;
 		}
 		currentCharacterInfo.level = currentLevel;
@@ -1408,7 +1409,7 @@ public class PlayerManager : SingletonMonoBehaviour<PlayerManager>
 		List<FriendApplyModel> seen = SingletonMonoBehaviour<PlayerPrefsManager>.Instance.Get<List<FriendApplyModel>>(PlayerPrefsManager.NewReceivedFriendList);
 		foreach (FriendApplyModel apply in currentCharacterInfo.friendContainer.friendApplyList)
 		{
-			if (seen == null || !seen.Exists(obj => obj.id == apply.id))
+			if (!apply.deleted && (seen == null || !seen.Exists(obj => obj.id == apply.id)))
 			{
 				return true;
 			}

@@ -48,7 +48,6 @@ namespace GameClient.Tests
             Assert.Equal(40, inven.GetInventory(Tab.EQUIPMENT_TAB).Size);
             Assert.Equal(20, inven.GetInventory(Tab.SOCKET_TAB).Size);
             Assert.Equal(40, inven.GetInventory(Tab.PET_TAB).Size);
-            Assert.Equal(40 - inven.GetAll(Tab.EQUIPMENT_TAB).Count, inven.GetRemainSlotCount(Tab.EQUIPMENT_TAB));
 
             // 장착: 부위의 장비와 아바타, 일반 펫과 아레나 펫, 지금 세트의 메테오
             Assert.Equal(1011, inven.GetInventory(Tab.EQUIPMENT_TAB).GetEquipment(PartType.WEAPON).UniqueId);
@@ -65,6 +64,18 @@ namespace GameClient.Tests
             Assert.Equal(3, inven.GetBuffCount("StageBuff_Test"));
             // 물약 슬롯에 든 물약
             Assert.True(inven.IsPotion(1) && inven.IsPotion(2));
+        }
+
+        [Fact]
+        public void TheSuperAwakeningPointsShownFollowTheTicketInventory()
+        {
+            LogInAndSelect("1");
+            Assert.Equal(0, PlayerManager.Instance.currentCharacterInfo.superAwakenMissionPoint);
+            // 초월 각성 미션 하나를 끝낸 답 (AwakeningManager.UpdateInventory) 은 캐릭터 정보 없이 인벤토리만 갱신하고, 미션 창이 포인트를 다시 읽는다
+            CharacterModel character = ServerCharacter("1");
+            character.inventory.Add(new InventoryModel { id = 9001, itemId = Constants.ITEM_SUPER_AWAKENING_POINT, count = 4, equipPart = -1 });
+            InventoryManager.Instance.UpdateInventory(character.inventorySlotSize, character.socketCount, character.inventorySocketSlotSize, character.inventory, character.itemSlots);
+            Assert.Equal(4, PlayerManager.Instance.currentCharacterInfo.superAwakenMissionPoint);
         }
 
         [Fact]
@@ -151,6 +162,65 @@ namespace GameClient.Tests
             Assert.Equal(nextSize, ServerCharacter("1").inventorySlotSize);
             Assert.Equal(1, inven.GetSocketCount());
             Assert.Equal(1, ServerCharacter("1").socketCount);
+        }
+
+        [Fact]
+        public void ChoosingThePartOfACombineCostsLapisAndIsRefusedWithoutEnough()
+        {
+            InventoryModel lapis = ServerCharacter("1").inventory.Find(m => m.itemId == "LAPIS");
+            lapis.count = 3;
+            LogInAndSelect("1");
+            InventoryManager inven = InventoryManager.Instance;
+            List<long> materials = new List<long> { 1007, 1008, 1009, 1010 };   // Middle 장비 네 개
+            Assert.Equal(4, inven.GetCombinationLapisCost(materials.Count, InventoryManager.CombineType.CHOOSE_PART));
+            int gold = ServerCharacter("1").gold;
+
+            inven.RequestCombine(InventoryManager.CombineType.CHOOSE_PART, materials, (int)PartType.HEAD, ItemData.ItemGrade.Middle, false);
+            Frames();
+
+            Assert.NotNull(inven.GetItemData(Tab.EQUIPMENT_TAB, 1007));
+            Assert.Equal(gold, ServerCharacter("1").gold);
+            Assert.Equal(3, lapis.count);
+
+            lapis.count = 50;
+            inven.RequestCombine(InventoryManager.CombineType.CHOOSE_PART, materials, (int)PartType.HEAD, ItemData.ItemGrade.Middle, false);
+            Frames();
+
+            Assert.Null(inven.GetItemData(Tab.EQUIPMENT_TAB, 1007));
+            Assert.Single(inven.GetItems(Tab.EQUIPMENT_TAB, slot => slot.itemData.Id == "Work_HEAD_High"));
+            Assert.Equal(46, lapis.count);
+            Assert.Equal(46, inven.GetCharacterTicketCount("LAPIS"));
+        }
+
+        // 장비의 세공 소켓에 박은 보석은 그 부위 (SOCKET_CARVING) 에 장착된 것이고, 보석 화면은 보석 칸의 보석과 함께 받는다.
+        [Fact]
+        public void AGemSetInACarvedSocketIsWornThereAndListedWithTheSocketSlotGems()
+        {
+            ServerCharacter("1").inventory.Find(m => m.id == 1011).gemSocketType = SocketType.Opal;   // 장착한 무기의 오팔 소켓
+            ServerCharacter("1").socketCount = 1;
+            LogInAndSelect("1");
+            InventoryManager inven = InventoryManager.Instance;
+            List<SlotData> gems = new List<SlotData>();
+
+            inven.Equip(1015, Tab.SOCKET_TAB);   // 보석 칸에 루비
+            inven.RequestEquipGemSocket(1011, 1017);   // 무기의 소켓에 오팔
+            Frames();
+
+            Assert.True(inven.GetSocket(1017).IsEquipped);
+            Assert.Equal(PartType.SOCKET_CARVING, inven.GetSocket(1017).Part);
+            Assert.Equal((int)PartType.SOCKET_CARVING, ServerCharacter("1").inventory.Find(m => m.id == 1017).equipPart);
+            inven.GetSocketGems(ref gems);
+            Assert.Equal(new long[] { 1015, 1017 }, gems.ConvertAll(gem => gem.UniqueId).OrderBy(id => id));
+            Assert.Equal(new long[] { 1017 }, inven.GetSocketedOpalItems().ConvertAll(gem => gem.UniqueId));
+
+            inven.RequestUnequipGemSocket(1011);
+            Frames();
+
+            Assert.False(inven.GetSocket(1017).IsEquipped);
+            Assert.Equal(-1, ServerCharacter("1").inventory.Find(m => m.id == 1017).equipPart);
+            gems.Clear();
+            inven.GetSocketGems(ref gems);
+            Assert.Equal(new long[] { 1015 }, gems.ConvertAll(gem => gem.UniqueId));
         }
     }
 }

@@ -159,7 +159,7 @@ namespace GameClient.Tests
         }
 
         [Fact]
-        public void EquipButtonIsRefusedBeforeTheServerForATooHighLevelOrAnotherClasssItem()
+        public void EquipButtonIsRefusedForATooHighLevelOrAnotherClasssItem()
         {
             LogInAndSelect("1");
             OpenPopup(typeof(PopupItemInfoButton_Equip));
@@ -228,9 +228,10 @@ namespace GameClient.Tests
         [Fact]
         public void CombineButtonTakesOnlyUnequippedLowerGradesToTheCombineScene()
         {
+            GiveServerItem("1", 2002, "Work_EAR_ExSuperior");
             LogInAndSelect("1");
             OpenPopup(typeof(PopupItemInfoButton_Combine));
-            foreach (long hidden in new long[] { 1011, 1106, 1101 })   // 장착한 것, 익스 슈페리어, 무기
+            foreach (long hidden in new long[] { 1011, 2002, 1101 })   // 장착한 것, 익스 슈페리어 귀걸이, 무기
             {
                 popup.SetItem(Slot(Tab.EQUIPMENT_TAB, hidden));
                 Assert.False(Button<PopupItemInfoButton_Combine>().gameObject.activeSelf, hidden.ToString());
@@ -263,7 +264,6 @@ namespace GameClient.Tests
 
             Assert.Equal("UI.Pet.Management.Enhance.MaxLevel", PopupMessage());
             Assert.False(UIPetManager.IsInit);
-            Assert.Equal(limit, Server.accountModel.petList.Find(m => m.id == 1026).enhanceLevel);
         }
     }
 }

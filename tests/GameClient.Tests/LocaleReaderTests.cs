@@ -1,7 +1,5 @@
-using System.Collections.Generic;
 using System.IO;
 using Locale;
-using UnityEngine;
 using Xunit;
 
 namespace GameClient.Tests
@@ -12,16 +10,16 @@ namespace GameClient.Tests
         public void LocaleFileLoadedThroughResourcesGivesItsKeys()
         {
             File.WriteAllText(Path.Combine(resources, "Locale_en.txt"),
-                "// 주석\r\ntr \"START_LOGIN\" = \"Log in\"\r\nnot a line\r\ntr \"FORMULA\" = \"a = b\"\ntr \"LAST\" = \"시작\"");
+                "// 주석\r\ntr \"START_LOGIN\" = \"Log in\"\r\nx \"SKIPPED\" = \"not a tr line\"\r\ntr \"FORMULA\" = \"a = b\"\ntr \"LAST\" = \"시작\"");
 
-            // LocaleManager.Load: Resources.Load(localPathPrefix + language, typeof(TextAsset)) → new Reader(asset)
-            var asset = Resources.Load("Locale_en", typeof(TextAsset)) as TextAsset;
-            Dictionary<string, string> dict = new Reader(asset).ReadDictionary();
+            // LocaleManager.Init → Load: Resources.Load(localPathPrefix + 기기 언어, typeof(TextAsset)) → new Reader(asset)
+            LocaleManager locale = LocaleManager.Instance;
 
-            Assert.Equal(3, dict.Count);
-            Assert.Equal("Log in", dict["START_LOGIN"]);
-            Assert.Equal("a = b", dict["FORMULA"]);
-            Assert.Equal("시작", dict["LAST"]);
+            Assert.Equal("Log in", locale.Get("START_LOGIN"));
+            Assert.Equal("a = b", locale.Get("FORMULA"));
+            Assert.Equal("시작", locale.Get("LAST"));
+            // tr 줄이 아닌 것은 읽지 않는다: 없는 키는 키 그대로
+            Assert.Equal("SKIPPED", locale.Get("SKIPPED"));
         }
     }
 }

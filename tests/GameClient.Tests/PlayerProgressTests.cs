@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using KritikaMobile.Network;
 using KritikaMobile.Network.Model;
 using LitJson;
@@ -79,7 +80,7 @@ namespace GameClient.Tests
         }
 
         [Fact]
-        public void ExpCrossesSeveralLevelsAtOnceStopsAtTheTopLevelAndMovesTheRestToTheAccount()
+        public void ExpCrossesSeveralLevelsAtOnceStopsAtTheTopLevelAndMovesTheRestToTheAccountUpToItsTopLevel()
         {
             ServerCharacter("3").level = Constants.MAXIMUM_LEVEL - 1;   // Scythe 69 레벨
             LogInAndSelect("9");   // Burst 2 레벨, 경험치 0, 버프 없음
@@ -99,9 +100,12 @@ namespace GameClient.Tests
             // 스테이지 안 (스페셜 스테이지의 처치, EnemyController → AddExp): 여러 레벨을 한 번에, 전투력도 다시 센다
             Player.levelUpOnUpdate = false;   // 로비가 앞의 레벨업을 보였다
             int power = Player.GetPower();
+            // 서버가 올린 레벨은 게임 안의 레벨업이 아니다: 로비가 레벨업 패키지를 여는 표시 (InGameLevelup) 는 스테이지 안에서만 켜진다
+            Assert.NotEqual("true", PlayerPrefsManager.Instance.GetString(PlayerPrefsManager.InGameLevelup));
             Player.AddExp(ExpTable[4] + ExpTable[5] - 7 + 3);
             Assert.Equal((7, 3), (Player.level, Player.exp));
             Assert.True(Player.CheckPlayerLevelUp());
+            Assert.Equal("true", PlayerPrefsManager.Instance.GetString(PlayerPrefsManager.InGameLevelup));
             ClassData.Status status = Player.PlayerStatus;
             Assert.Equal(PowerOf(status), (int)Player.currentCharacterInfo.power);
             Assert.True(Player.currentCharacterInfo.power > power);
@@ -115,6 +119,41 @@ namespace GameClient.Tests
             Assert.Equal((Constants.MAXIMUM_LEVEL, 0), (ServerCharacter("3").level, ServerCharacter("3").exp));
             Assert.Equal((2, 15000), (Server.accountModel.level, Server.accountModel.exp));   // 계정 1 → 2 레벨에 10000
             Assert.Equal((Constants.MAXIMUM_LEVEL, 2), (Player.level, (int)AccountManager.Instance.level));
+
+            // 계정의 마지막 레벨 (계정 경험치 표의 -1) 에서는 일일 퀘스트 (로비의 QuestManager.Complete) 의 보상 경험치가 쌓이기만 한다
+            int top = StaticDataManager.Instance.accountExpTable.ExpTableList.Count;
+            Server.accountModel.level = top;
+            KritikaMobile.Network.Mock.MockQuestNetworkHandler.AddDailyProgress("3", c => c is StaticData.Quest.Condition.SendStaminaToFriends, 1);
+            QuestManager.Instance.RequestDailyQuestList();
+            Frames();
+            QuestManager.Instance.Complete("Daily_SendStamina", QuestCategory.SUB);
+            Frames();
+            Assert.Equal((top, 15000 + 100), (Server.accountModel.level, Server.accountModel.exp));
+            Assert.Equal(top, (int)AccountManager.Instance.level);
+        }
+
+        [Fact]
+        public void TheFriendMarkCountsOnlyRequestsTheFriendWindowShowsAndHasNotShownYet()
+        {
+            LogInAndSelect("1");
+            // Friend/List 의 답 (FriendContainer.OnFriendList): 신청 둘, 하나는 캐릭터를 지운 사람의 것
+            FriendContainer friends = Player.currentCharacterInfo.friendContainer;
+            friends.friendApplyList = new List<FriendApplyModel> { new FriendApplyModel { id = "a1" }, new FriendApplyModel { id = "a2", deleted = true } };
+            Assert.True(Player.HaveNewFriendRequest());
+            // 친구 창 (PopupFriendWindow.Init) 은 지운 캐릭터의 신청을 빼고 보여 주고, 보인 목록을 남긴다
+            PlayerPrefsManager.Instance.Set("NewReceivedFriendList1", friends.friendApplyList.FindAll(a => !a.deleted));
+            Assert.False(Player.HaveNewFriendRequest());
+            friends.friendApplyList.Add(new FriendApplyModel { id = "a3" });
+            Assert.True(Player.HaveNewFriendRequest());
+        }
+
+        [Fact]
+        public void TheStageListOpensOnTheEpisodeOfTheLastStageAndOnTheFirstAfterAStageOfNoEpisode()
+        {
+            // 결과 화면이 SelectedStageId 에 남긴 스테이지의 에피소드를 스테이지 목록 (StageListController) 이 연다
+            Assert.Equal("RG01", StageListController.CurrentEpisode("RG01_St02").Id);
+            // 요일 던전처럼 에피소드에 없는 스테이지 다음에는 첫 에피소드 (목록이 곧 .Name 을 읽는다)
+            Assert.Equal(StaticDataManager.Instance.episodeInfo.Values.First().Id, StageListController.CurrentEpisode("Daily_St01").Id);
         }
 
         [Fact]

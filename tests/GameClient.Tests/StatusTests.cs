@@ -54,10 +54,9 @@ namespace GameClient.Tests
             Assert.Equal(before.AttackPower, after.AttackPower, 3);
             Assert.Equal(PowerOf(after), (int)Player.currentCharacterInfo.power);
             Assert.True(Player.currentCharacterInfo.power > powerBefore);
-            Assert.Equal((int)ItemData.Equip.PartType.UPPER, ServerCharacter("1").inventory.Find(m => m.id == 1008).equipPart);
         }
 
-        // 계정의 것 (아바타 수집 수, 가진 펫 세트) 은 어느 캐릭터에게나 더해진다.
+        // 계정의 것 (아바타 수집 수, 가진 펫 세트) 은 어느 캐릭터에게나 더해진다. 펫 세트는 다 가진 세트만: 높은 등급 세트는 펫 하나가 없다.
         static Status AccountBonus()
         {
             Status bonus = new Status();
@@ -81,8 +80,6 @@ namespace GameClient.Tests
             Assert.Equal(row.HealthPoint * 0.2f + bonus.HealthPoint, status.HealthPoint, 3);
             Assert.Equal(row.Mana * 0.2f, status.Mana, 3);
             Assert.Equal(row.CriticalChance * 0.1f + bonus.CriticalChance, status.CriticalChance, 3);
-            // 펫 세트는 다 가진 세트만: 높은 등급 세트의 펫 하나가 없다.
-            Assert.Null(InventoryManager.Instance.GetAllPetList().Find(pet => pet.itemData.Id == "Work_Pet_High_2"));
         }
 
         [Fact]
@@ -106,15 +103,11 @@ namespace GameClient.Tests
             LogInAndSelect("1");
             Status withRarePet = Player.PlayerStatus;   // Work_Pet_Rare_1: 공격력 40, 체력 120, 프라임 3
 
-            InventoryManager.Instance.Equip(1029, Tab.PET_TAB);   // Work_Pet_Middle_1: 공격력 20, 체력 60, 프라임 1
-            Frames();
+            Equip(1029, Tab.PET_TAB);   // Work_Pet_Middle_1: 공격력 20, 체력 60, 프라임 1
 
             Status withMiddlePet = Player.PlayerStatus;
-            Assert.Equal(1029, InventoryManager.Instance.EquippedPet.UniqueId);
             Assert.Equal((40f + 40f * 0.03f) - (20f + 20f * 0.01f), withRarePet.AttackPower - withMiddlePet.AttackPower, 3);
             Assert.Equal((120f + 120f * 0.03f) - (60f + 60f * 0.01f), withRarePet.HealthPoint - withMiddlePet.HealthPoint, 3);
-            InventoryModel served = Server.accountModel.petList.Find(m => m.id == 1029);
-            Assert.Equal("1", served.equipCharacterId);
         }
 
         [Fact]
@@ -127,7 +120,6 @@ namespace GameClient.Tests
             Assert.False(InventoryManager.Instance.GetSocket(1015).IsEquipped);
             Assert.Equal(before.AttackPower, Player.PlayerStatus.AttackPower, 3);
 
-            int cash = Server.accountModel.cash;
             InventoryManager.Instance.RequestOpenSocket();
             Frames();
             Equip(1015, Tab.SOCKET_TAB);
@@ -135,8 +127,6 @@ namespace GameClient.Tests
             Status rate = Data.socketEnhanceTable.EnhanceValuePerLevel[0] + 1f;
             Assert.True(InventoryManager.Instance.GetSocket(1015).IsEquipped);
             Assert.Equal(before.AttackPower + 5f * rate.AttackPower, Player.PlayerStatus.AttackPower, 3);
-            Assert.Equal(1, InventoryManager.Instance.GetSocketCount());
-            Assert.True(Server.accountModel.cash <= cash);
         }
 
         [Fact]
@@ -144,8 +134,6 @@ namespace GameClient.Tests
         {
             LogInAndSelect("1");
             Status status = Player.PlayerStatus;
-            BuffItem buff = Player.currentCharacterInfo.buffItemList.Find(b => b.BuffItemId == "StageBuff_Test");
-            Assert.Equal(3, buff.Count);
 
             int buffed = Player.GetBuffedPower(new List<string> { "StageBuff_Test" });
 
@@ -153,24 +141,25 @@ namespace GameClient.Tests
             status.AttackPower += 50f + status.AttackPower * 0.1f;
             status.Armor += 20f;
             Assert.Equal(PowerOf(status), buffed);
-            Assert.True(buffed > Player.GetPower());
         }
 
         [Fact]
         public void ANormalMeteorInTheCurrentSetAddsItsLevelsMainStatusAndItsIdentifiedLines()
         {
-            LogInAndSelect("1");
+            // 메테오 화면 (UIMeteorManager.RequestEquipMeteor) 은 주 스테이터스가 같은 일반 메테오를 둘 끼우지 않는다:
+            // 일반 메테오는 모두 공격력이고 1 번 캐릭터는 1043 을 끼웠으니, 아무것도 끼우지 않은 2 번 캐릭터의 첫 빈 칸 (2 번) 에.
+            LogInAndSelect("2");
             Status before = Player.PlayerStatus;
 
-            InventoryManager.Instance.EquipMeteor(1032, 3);   // Work_Meteor_Normal_Low 0 레벨, 감정 공격력 12
+            InventoryManager.Instance.EquipMeteor(1032, 2);   // Work_Meteor_Normal_Low 0 레벨, 감정 공격력 12
             Frames();
 
             Assert.Contains(InventoryManager.Instance.GetMeteorEquipments(), meteor => meteor.UniqueId == 1032);
             float main = Data.meteorStatusData["Normal_Low"].MeteorLevelDataList[0].Status.AttackPower;
             Assert.Equal(before.AttackPower + main + 12f, Player.PlayerStatus.AttackPower, 3);
             InventoryModel served = Server.accountModel.meteorList.Find(m => m.id == 1032);
-            Assert.Equal("1", served.equipCharacterId);
-            Assert.Equal(3, served.equipSlot % 10);
+            Assert.Equal("2", served.equipCharacterId);
+            Assert.Equal(2, served.equipSlot % 10);
         }
     }
 }

@@ -18,5 +18,12 @@ namespace Lobby.Inventory
 		public InventoryController(ItemData.InventoryTabType invenType) : base(invenType)
 		{
 		}
+
+		// 인벤토리 화면에 새 아이템들을 넘기고 비운다 (새 표시는 한 번만)
+		public void GetNewItemList()
+		{
+			SingletonMonoBehaviour<UIInventoryManager>.Instance.UI_ResultNewItemList(newItemList);
+			newItemList.Clear();
+		}
 	}
 }

@@ -627,7 +627,8 @@ namespace KritikaMobile.Network.Mock
 		/// Combines the listed unequipped items of one grade. Every SlotCount materials (all of them
 		/// when not sent) make one item: UPGRADE and CHOOSE_PART one grade up, CHANGE_PART and
 		/// LEVEL_UPGRADE the same grade; CHOOSE_PART gives the asked PartType, the others a random
-		/// equipment part. The gold is InventoryManager.GetCombinationGoldCost for the group.
+		/// equipment part. The gold is InventoryManager.GetCombinationGoldCost for the group, the lapis
+		/// its GetCombinationLapisCost.
 		/// </summary>
 		private static void Combine(CharacterModel character, Hashtable param, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
 		{
@@ -666,12 +667,23 @@ namespace KritikaMobile.Network.Mock
 			}
 
 			int gold = SingletonMonoBehaviour<InventoryManager>.Instance.GetCombinationGoldCost(grade, slotCount, type) * groups;
+			int lapis = SingletonMonoBehaviour<InventoryManager>.Instance.GetCombinationLapisCost(slotCount, type) * groups;
+			if (CountOf(character.inventory, StaticdataConstants.LAPIS) < lapis)
+			{
+				Refuse(onError, ErrorNotEnoughItem, "lapis");
+				return;
+			}
 			if (!Pay(character, gold, 0, onError))
 			{
 				return;
 			}
 
 			ItemCombineModel result = new ItemCombineModel();
+			// 쓴 라피스는 새 개수로 (UICombineManager 는 결과 목록의 라피스를 빼고 보여 준다)
+			if (lapis > 0 && SpendItem(character, StaticdataConstants.LAPIS, lapis))
+			{
+				result.updateItemList.Add(character.inventory.Find(obj => obj.itemId == StaticdataConstants.LAPIS));
+			}
 			for (int i = 0; i < groups * slotCount; i++)
 			{
 				character.inventory.Remove(materials[i]);
@@ -986,10 +998,13 @@ namespace KritikaMobile.Network.Mock
 				return;
 			}
 			int cash = condition == null ? 0 : condition.Cash;
-			if (!Pay(character, 0, cash, onError))
+			// 보석 화면의 오류 코드 (UISocketManager.ErrorType)
+			if (MockDatabase.Instance.accountModel.cash < cash)
 			{
+				Refuse(onError, (int)UISocketManager.ErrorType.NotEnoughCash, "cash");
 				return;
 			}
+			Pay(character, 0, cash, onError);
 			++character.socketCount;
 			OpenSocketModel reply = new OpenSocketModel();
 			reply.cash = cash;
@@ -1088,13 +1103,14 @@ namespace KritikaMobile.Network.Mock
 
 				if (CountOf(character.inventory, StaticdataConstants.LAPIS) < lapis || (essenceId != null && CountOf(character.inventory, essenceId) < essence))
 				{
-					if (i == 0) Refuse(onError, ErrorNotEnoughItem, "lapis or essence");
+					if (i == 0) Refuse(onError, (int)UISocketManager.ErrorType.NotEnoughEnhMaterial, "lapis or essence");
 					if (i == 0) return;
 					break;
 				}
 				if (character.gold < gold || MockDatabase.Instance.accountModel.cash < cash)
 				{
-					if (i == 0 && !Pay(character, gold, cash, onError)) return;
+					if (i == 0) Refuse(onError, (int)(character.gold < gold ? UISocketManager.ErrorType.NotEnoughGold : UISocketManager.ErrorType.NotEnoughCash), "gold or cash");
+					if (i == 0) return;
 					break;
 				}
 				Pay(character, gold, cash, onError);
@@ -1149,9 +1165,12 @@ namespace KritikaMobile.Network.Mock
 			InventoryModel old = item.gemSocketItemId == 0 ? null : character.inventory.Find(obj => obj.id == item.gemSocketItemId);
 			if (old != null)
 			{
+				old.equipPart = -1;
 				reply.socketItemList.Add(old);
 			}
+			// 장비에 박힌 보석은 세공 소켓 부위에 장착된 것이다
 			item.gemSocketItemId = gemId;
+			gem.equipPart = (int)ItemData.Equip.PartType.SOCKET_CARVING;
 			reply.socketItemList.Add(gem);
 			reply.resultItem = item;
 			onResponse(JsonMapper.ToJson(reply));
@@ -1179,6 +1198,7 @@ namespace KritikaMobile.Network.Mock
 				return;
 			}
 			item.gemSocketItemId = 0;
+			gem.equipPart = -1;
 			UnequipGemSocketResultModel reply = new UnequipGemSocketResultModel();
 			reply.socketItemList = new List<InventoryModel> { gem };
 			reply.socketItem = gem;

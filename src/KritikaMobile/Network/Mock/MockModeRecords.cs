@@ -57,12 +57,8 @@ namespace KritikaMobile.Network.Mock
 			public Dictionary<string, MwLicenseModel> monsterWaveLicenses = new Dictionary<string, MwLicenseModel>();
 
 			// tower
-			public string towerStageId;
 			public int towerFloor;
 			public int towerDuration;
-
-			// world raid
-			public string worldRaidStageId;
 
 			// expedition in progress
 			public List<string> expeditionMembers = new List<string>();

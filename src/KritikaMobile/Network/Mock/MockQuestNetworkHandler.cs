@@ -355,42 +355,12 @@ namespace KritikaMobile.Network.Mock
 
 			character.gold += gold;
 			account.cash += cash;
-			AddExp(character, account, exp);
+			MockStageNetworkHandler.AddExp(character, account, exp);
 			character.cash = account.cash;
 
 			result.updatedCharacterInfo = character;
 			result.accountModel = account;
 			return true;
-		}
-
-		/// <summary>
-		/// Adds exp with level-ups by the exp tables (entry k-1 is what level k needs); at the top
-		/// character level the rest goes to the account.
-		/// </summary>
-		private static void AddExp(CharacterModel character, AccountModel account, int exp)
-		{
-			character.totalExp += exp;
-			if (character.level < Constants.MAXIMUM_LEVEL)
-			{
-				character.exp += exp;
-				List<int> table = StaticDataManager.Instance.expTable.ExpTableList;
-				while (character.level < Constants.MAXIMUM_LEVEL && character.level - 1 < table.Count && character.exp >= table[character.level - 1])
-				{
-					character.exp -= table[character.level - 1];
-					character.level++;
-				}
-				if (character.level < Constants.MAXIMUM_LEVEL) return;
-				exp = character.exp;
-				character.exp = 0;
-			}
-
-			account.exp += exp;
-			List<int> accountTable = StaticDataManager.Instance.accountExpTable.ExpTableList;
-			while (account.level >= 1 && account.level - 1 < accountTable.Count && account.exp >= accountTable[account.level - 1])
-			{
-				account.exp -= accountTable[account.level - 1];
-				account.level++;
-			}
 		}
 	}
 }

@@ -69,9 +69,6 @@ namespace KritikaMobile.Network.Mock
 				return;
 			}
 
-			MockModeRecords.CharacterRecord record = MockDatabase.Instance.modeRecords.Get(me.id);
-			record.towerStageId = floor.Id;
-
 			TowerStartModel model = new TowerStartModel();
 			model.updateCharacterInfo = me;
 			lock (random)

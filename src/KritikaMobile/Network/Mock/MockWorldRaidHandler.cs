@@ -206,7 +206,6 @@ namespace KritikaMobile.Network.Mock
 				return;
 			}
 			me.monsterWaveCount -= stage.Admission;
-			Records.Get(me.id).worldRaidStageId = stage.Id;
 
 			WorldBossInfo info = new WorldBossInfo();
 			info.name = boss.name;
