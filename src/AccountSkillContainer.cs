@@ -12,6 +12,7 @@ public class AccountSkillContainer
 {
 	private List<CharInfo.Skill> _skillList = new List<CharInfo.Skill>();
 	private List<string> newSkillIdList = new List<string>();
+	private List<CharInfo.Skill> newSkillBaseList;
 	private bool _isNewSkill;
 
 	private const string NEW_SKILL_KEY = "NewAccountSkillIdList";
@@ -165,10 +166,19 @@ public class AccountSkillContainer
 	#region 새 스킬 표시
 
 	/// <summary>
-	/// 계정 레벨로 새로 배울 수 있게 된 레벨이 있는 스킬을 모은다. 이미 본 목록(PlayerPrefs)에 없는 것이 있으면 새 스킬 표시.
+	/// 새 스킬 표시의 기준 (배운 스킬 목록). 세는 것은 표시를 읽을 때 그때의 계정 레벨로 한다 (계정 레벨업은 레벨을 올리기 전에 부른다).
 	/// </summary>
 	public void SetNewSkill(List<CharInfo.Skill> updateSkillList)
 	{
+		newSkillBaseList = updateSkillList;
+	}
+
+	/// <summary>
+	/// 계정 레벨로 새로 배울 수 있게 된 레벨이 있는 스킬을 모은다. 이미 본 목록(PlayerPrefs)에 없는 것이 있으면 새 스킬 표시.
+	/// </summary>
+	private void CountNewSkill()
+	{
+		List<CharInfo.Skill> updateSkillList = newSkillBaseList;
 		newSkillIdList.Clear();
 		MasterSkillData data = SingletonMonoBehaviour<StaticDataManager>.Instance.masterSkill;
 		if (data == null || data.skillList == null)
@@ -202,12 +212,14 @@ public class AccountSkillContainer
 	/// </summary>
 	public void SetNewSkill(bool isNewSkill)
 	{
+		CountNewSkill();
 		_isNewSkill = isNewSkill;
 		SingletonMonoBehaviour<PlayerPrefsManager>.Instance.Set<List<string>>(NEW_SKILL_KEY, new List<string>(newSkillIdList));
 	}
 
 	public bool IsExistNewSkill()
 	{
+		CountNewSkill();
 		return _isNewSkill;
 	}
 

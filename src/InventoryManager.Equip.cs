@@ -546,7 +546,7 @@ public partial class InventoryManager
 	#region 칸 늘리기
 
 	/// <summary>
-	/// 칸을 늘리는 n 번째 (0부터) 구매의 캐시: InvenData 에서 지금 칸 수보다 큰 단계들 중 n 번째 (넘으면 마지막 단계).
+	/// 칸을 늘리는 n 번째 (0부터) 구매의 캐시: InvenData 에서 지금 칸 수보다 큰 단계들 중 n 번째 (넘으면 0: 화면이 한도로 본다).
 	/// </summary>
 	public int GetInvenSlotAddCost(ItemData.InventoryTabType invenType, int index)
 	{
@@ -561,7 +561,7 @@ public partial class InventoryManager
 	}
 
 	/// <summary>
-	/// 칸 수가 currentSize 일 때 index 번째 (0부터) 칸 늘리기 단계: InvenData 의 더 큰 단계들 중 (넘으면 마지막). 서버도 이 값을 쓴다.
+	/// 칸 수가 currentSize 일 때 index 번째 (0부터) 칸 늘리기 단계: InvenData 의 더 큰 단계들 중 (넘으면 null). 서버도 이 값을 쓴다.
 	/// </summary>
 	public static InvenSlotData GetInvenSlotStep(int currentSize, int index)
 	{
@@ -572,11 +572,7 @@ public partial class InventoryManager
 		}
 		List<InvenSlotData> steps = table.InvenSlotDataList.FindAll(step => step.SlotSize > currentSize);
 		steps.Sort((a, b) => a.SlotSize.CompareTo(b.SlotSize));
-		if (steps.Count == 0)
-		{
-			return null;
-		}
-		return steps[Math.Max(0, Math.Min(index, steps.Count - 1))];
+		return index < 0 || index >= steps.Count ? null : steps[index];
 	}
 
 	// 장비 인벤토리 칸 늘리기 (캐시)

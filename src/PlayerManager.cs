@@ -1180,7 +1180,8 @@ public class PlayerManager : SingletonMonoBehaviour<PlayerManager>
 	}
 
 	/// <summary>
-	/// 진행 중인 각성 미션 가운데 조건이 conditionType 인 것의 진행을 value 만큼 올린다 (보유 상태로 세는 조건은 다시 센다).
+	/// 진행 중인 각성 미션 가운데 조건이 conditionType 인 것의 진행을 올린다. value 는 부르는 곳마다 다르다: 횟수나 양,
+	/// AchievePower 는 전투력, TowerTrialClear 는 깬 층, MonsterKill 은 스테이지 종류 (MonsterKill.StageTypeEnum).
 	/// 목표에 닿으면 완료 가능으로 하고 새 표시를 켠다.
 	/// </summary>
 	public void UpdateAwakeningMissionList(AwakenMission.Condition.ConditionType conditionType, long value)
@@ -1201,6 +1202,7 @@ public class PlayerManager : SingletonMonoBehaviour<PlayerManager>
 
 	private void AdvanceAwakenQuest(AwakenQuest quest, long value)
 	{
+		AwakenMission.Condition.AchieveStatus status = quest.condition as AwakenMission.Condition.AchieveStatus;
 		if (quest.condition is AwakenMission.Condition.AwakenSkillLevelup)
 		{
 			quest.currentCount = ((AwakenMission.Condition.AwakenSkillLevelup)quest.condition).CountTotal();
@@ -1217,12 +1219,58 @@ public class PlayerManager : SingletonMonoBehaviour<PlayerManager>
 		{
 			quest.currentCount = value;
 		}
+		else if (status != null)
+		{
+			// 지금의 스테이터스 값 (AwakeningMissionInfo 처럼). 목표는 Value
+			quest.currentCount = (float)typeof(ClassData.Status).GetField(status.StatusName.ToString()).GetValue(PlayerStatus);
+		}
+		else if (quest.condition is AwakenMission.Condition.MonsterKill)
+		{
+			// 이 스테이지에서 잡은 (전투 기록의 죽은 NPC) 그 등급의 몬스터 수
+			AwakenMission.Condition.MonsterKill kill = (AwakenMission.Condition.MonsterKill)quest.condition;
+			if (kill.StageType == AwakenMission.Condition.MonsterKill.StageTypeEnum.None || (long)kill.StageType == value)
+			{
+				SingletonMonoBehaviour<BattleManager>.Instance.Print((instId, log) =>
+				{
+					if (kill.NpcType == NpcData.NPCRankType.NULL || log.npcRank == kill.NpcType)
+					{
+						quest.currentCount += 1;
+					}
+				}, false);
+			}
+		}
+		else if (quest.condition is AwakenMission.Condition.TowerTrialClear)
+		{
+			if (value >= ((AwakenMission.Condition.TowerTrialClear)quest.condition).MinimumTowerFloor)
+			{
+				quest.currentCount += 1;
+			}
+		}
+		else if (quest.condition is AwakenMission.Condition.StageClear)
+		{
+			AwakenMission.Condition.StageClear clear = (AwakenMission.Condition.StageClear)quest.condition;
+			StageManager stage = SingletonMonoBehaviour<StageManager>.Instance;
+			if ((string.IsNullOrEmpty(clear.StageId) || clear.StageId == stage.CurrentStageID) && (clear.Difficulty == StageData.StageDifficultyType.NULL || clear.Difficulty == stage.CurrentDifficulty))
+			{
+				quest.currentCount += value;
+			}
+		}
+		else if (quest.condition is AwakenMission.Condition.EliteStageClear || quest.condition is AwakenMission.Condition.EliteStageClearCount)
+		{
+			// 결과 화면은 모든 스테이지에서 부른다: 엘리트 스테이지만 (StageId 가 있으면 그 스테이지만) 센다
+			AwakenMission.Condition.EliteStageClear elite = quest.condition as AwakenMission.Condition.EliteStageClear;
+			StageManager stage = SingletonMonoBehaviour<StageManager>.Instance;
+			if (stage.IsSelectEliteStage && (elite == null || string.IsNullOrEmpty(elite.StageId) || elite.StageId == stage.CurrentStageID))
+			{
+				quest.currentCount += value;
+			}
+		}
 		else
 		{
 			quest.currentCount += value;
 		}
 
-		if (quest.currentCount >= quest.condition.Count)
+		if (quest.currentCount >= (status != null ? status.Value : quest.condition.Count))
 		{
 			quest.questState = QuestState.COMPLETABLE;
 			if (quest.missionType == AwakenMissionData.MissionType.SuperAwakening || quest.missionType == AwakenMissionData.MissionType.SuperAwakeningPoint)

@@ -3,6 +3,7 @@ using System.Linq;
 using KritikaMobile.Network.Model;
 using Lobby.Inventory;
 using StaticData;
+using UnityEngine;
 using Xunit;
 using PartType = StaticData.ItemData.Equip.PartType;
 using PetEquipType = Lobby.Inventory.PetInventoryController.PetEquipType;
@@ -78,10 +79,77 @@ namespace GameClient.Tests
             Assert.Equal(4, PlayerManager.Instance.currentCharacterInfo.superAwakenMissionPoint);
         }
 
+        public override void Dispose()
+        {
+            EngineHost.SceneLoading = null;
+            base.Dispose();
+        }
+
+        static List<SlotData> Listed(UIInventoryManager screen)
+        {
+            return screen.itemList.itemList.Select(go => go.GetComponent<ItemSlot>().itemSlotInfo).Where(slot => slot != null).ToList();
+        }
+
+        // 로비의 인벤토리 버튼으로 연 화면 (UIInventoryManager): 장비 탭의 아이템을 보이고, 새 아이템 표시를 가져가고, 판매 버튼의 처리로 판다.
+        [Fact]
+        public void TheInventoryScreenOpenedFromTheLobbyListsTakesTheNewMarksAndSells()
+        {
+            LogInAndSelect("1");
+            InventoryManager inven = InventoryManager.Instance;
+            // 조합으로 만든 아이템은 새 아이템이다
+            inven.RequestCombine(InventoryManager.CombineType.CHOOSE_PART, new List<long> { 1007, 1008, 1009, 1010 }, (int)PartType.HEAD, ItemData.ItemGrade.Middle, false);
+            Frames();
+            Assert.True(inven.HaveNewItem(Tab.EQUIPMENT_TAB));
+            Scenes.BuildScenes(null);
+            SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
+            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
+            Frames();
+            Assert.True(GameObject.Find("Button_Inventory").GetComponent<LobbyButtonStatusController>().iconNew.activeSelf);
+
+            UILobbyManager.Instance.OnClickButtonEvent(GameObject.Find("Button_Inventory"));
+            RunUntil(() => UIInventoryManager.IsInit, 10, "the inventory screen");
+            Frames();
+
+            UIInventoryManager screen = UIInventoryManager.Instance;
+            List<long> equipmentTab = ServerCharacter("1").inventory.FindAll(m => TabOf(m) == Tab.EQUIPMENT_TAB).ConvertAll(m => m.id);
+            List<SlotData> listed = Listed(screen);
+            Assert.Equal(inven.GetAll(Tab.EQUIPMENT_TAB).Take(16).Select(slot => slot.UniqueId), listed.Select(slot => slot.UniqueId));
+            Assert.All(listed, slot => Assert.Contains(slot.UniqueId, equipmentTab));
+            Assert.EndsWith(" : " + equipmentTab.Count + " / 40", screen.labelItemCnt.text);
+            // 새 표시는 화면의 칸으로 옮겨 갔다
+            Assert.False(inven.HaveNewItem(Tab.EQUIPMENT_TAB));
+            long made = inven.GetItems(Tab.EQUIPMENT_TAB, slot => slot.itemData.Id == "Work_HEAD_High")[0].UniqueId;
+            Assert.Equal(new[] { made }, screen.itemList.itemList.Select(go => go.GetComponent<ItemSlot>()).Where(slot => slot.iconNew.activeSelf).Select(slot => slot.itemSlotInfo.UniqueId));
+
+            SlotData sold = listed.Find(slot => slot.UniqueId == 1006);   // Work_FOOT_Low
+            int gold = PlayerManager.Instance.gold;
+            screen.UI_RequestItemSell(sold);
+            Frames();
+
+            Assert.DoesNotContain(Listed(screen), slot => slot.UniqueId == 1006);
+            Assert.Equal(16, Listed(screen).Count);
+            Assert.Null(inven.GetItemData(Tab.EQUIPMENT_TAB, 1006));
+            Assert.Null(ServerCharacter("1").inventory.Find(m => m.id == 1006));
+            Assert.Equal(gold + sold.SellPrice, PlayerManager.Instance.gold);
+            Assert.Equal(gold + sold.SellPrice, ServerCharacter("1").gold);
+
+            // 로비로 돌아오면 인벤토리 버튼의 새 표시가 없다
+            GameObject.Find("Button_GoLobby").SendMessage("OnClick");
+            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby again");
+            Frames();
+            Assert.False(GameObject.Find("Button_Inventory").GetComponent<LobbyButtonStatusController>().iconNew.activeSelf);
+        }
+
         [Fact]
         public void SelectingAnotherCharacterReplacesTheCharactersItemsAndKeepsTheAccounts()
         {
             LogInAndSelect("1");
+            // 계정의 재감정권으로 1 번 캐릭터의 무기를 재감정하고, 다시 로그인해 (계정을 다시 읽어) 2 번을 고른다: 쓴 재감정권은 돌아오지 않는다
+            InventoryManager.Instance.IdentifyItemWithTicket(1011);
+            Frames();
+            int tickets = InventoryManager.Instance.GetAccountTicketCount("ReidentifyValuation_Ticket");
+            Assert.InRange(tickets, 0, 9);
+            LogIn();
 
             SelectCharacter("2");
 
@@ -95,6 +163,7 @@ namespace GameClient.Tests
             // 계정의 것은 그대로, 장착은 캐릭터마다: 1 번 캐릭터의 펫과 메테오는 2 번에게 장착돼 있지 않다
             Assert.Equal(Server.accountModel.petList.Count, inven.GetAll(Tab.PET_TAB).Count);
             Assert.Equal(30, inven.GetAccountTicketCount("MaoCoin"));
+            Assert.Equal(tickets, inven.GetAccountTicketCount("ReidentifyValuation_Ticket"));
             Assert.Null(inven.EquippedPet);
             Assert.Empty(inven.GetMeteorEquipments());
         }
@@ -162,6 +231,24 @@ namespace GameClient.Tests
             Assert.Equal(nextSize, ServerCharacter("1").inventorySlotSize);
             Assert.Equal(1, inven.GetSocketCount());
             Assert.Equal(1, ServerCharacter("1").socketCount);
+
+            // 표의 끝: 남은 단계보다 뒤의 자물쇠 값은 0 (화면은 "0" 을 한도로 본다), 마지막 칸을 연 뒤에는 서버도 거절한다
+            List<InvenSlotData> steps = StaticDataManager.Instance.invenData.InvenSlotDataList.FindAll(step => step.SlotSize > nextSize);
+            Assert.True(inven.GetInvenSlotAddCost(Tab.EQUIPMENT_TAB, steps.Count - 1) > 0);
+            Assert.Equal(0, inven.GetInvenSlotAddCost(Tab.EQUIPMENT_TAB, steps.Count));
+            int last = steps.Max(step => step.SlotSize);
+            ServerCharacter("1").inventorySlotSize = steps.Where(step => step.SlotSize < last).Max(step => step.SlotSize);
+            Server.accountModel.cash = 1000;
+            SelectCharacter("1");
+            inven.AddInvenSlotCount();
+            Frames();
+            Assert.Equal(last, inven.GetInventory(Tab.EQUIPMENT_TAB).Size);
+            Assert.Equal(0, inven.GetInvenSlotAddCost(Tab.EQUIPMENT_TAB, 0));
+            int cash = Server.accountModel.cash;
+            inven.AddInvenSlotCount();
+            Frames();
+            Assert.Equal(last, ServerCharacter("1").inventorySlotSize);
+            Assert.Equal(cash, Server.accountModel.cash);
         }
 
         [Fact]

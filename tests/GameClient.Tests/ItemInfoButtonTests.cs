@@ -17,53 +17,6 @@ namespace GameClient.Tests
     {
         PopupItemInfo popup;
 
-        public ItemInfoButtonTests()
-        {
-            // 팝업 프리팹 (UI/Popup): 거절 안내는 이것으로 뜬다.
-            EngineHost.PrefabSource = (path, type) =>
-                path == "UI/Popup" && (type == typeof(GameObject) || type == typeof(UnityEngine.Object)) ? PopupPrefab() : null;
-        }
-
-        static T Child<T>(GameObject parent, string name) where T : Component
-        {
-            GameObject go = new GameObject(name);
-            go.transform.parent = parent.transform;
-            return go.AddComponent<T>();
-        }
-
-        // 팝업 프리팹의 모양: 메시지와 제목, 버튼 하나/둘 묶음과 그 글자, 배경
-        static GameObject PopupPrefab()
-        {
-            GameObject prefab = EngineHost.CreatePrefab("Popup");
-            Popup popup = prefab.AddComponent<Popup>();
-            popup.labelMessage = Child<UILabel>(prefab, "LabelMessage");
-            popup.labelTitle = Child<UILabel>(prefab, "LabelTitle");
-            popup.background = Child<UISprite>(prefab, "Background");
-            popup.oneButton = new GameObject("OneButton");
-            popup.oneButton.transform.parent = prefab.transform;
-            popup.labelConfirmButton = Child<UILabel>(popup.oneButton, "Label");
-            popup.twoButton = new GameObject("TwoButton");
-            popup.twoButton.transform.parent = prefab.transform;
-            popup.buttonYes = Child<UIButton>(popup.twoButton, "Button_Yes");
-            popup.buttonNo = Child<UIButton>(popup.twoButton, "Button_No");
-            popup.labelYesButton = Child<UILabel>(popup.buttonYes.gameObject, "Label");
-            popup.labelNoButton = Child<UILabel>(popup.buttonNo.gameObject, "Label");
-            popup.bgYesButton = Child<UISprite>(popup.buttonYes.gameObject, "Background");
-            popup.bgNoButton = Child<UISprite>(popup.buttonNo.gameObject, "Background");
-            popup.twoButtonReversed = new GameObject("TwoButtonReversed");
-            popup.twoButtonReversed.transform.parent = prefab.transform;
-            popup.oneButton.SetActive(false);
-            popup.twoButton.SetActive(false);
-            popup.twoButtonReversed.SetActive(false);
-            return prefab;
-        }
-
-        public override void Dispose()
-        {
-            EngineHost.PrefabSource = null;
-            base.Dispose();
-        }
-
         // 씬의 아이템 정보 팝업: 화면 뿌리 (Root Panel) 아래의 PopupItemInfo, 버튼 프리팹마다 그 모듈 (잠금 표시가 있는 것은 그 자식).
         void OpenPopup(params Type[] buttons)
         {

@@ -49,7 +49,7 @@ namespace GameClient.Tests
             foreach (long id in new long[] { 1033, 1034, 1035 }) Served(id).level = 10;   // 마지막 레벨
             ServerCharacter("1").gold = 999;   // MeteorCombine_Low 는 1000
             Server.accountModel.cash = 5;      // 재감정은 10
-            Server.accountInvenModel.Find(m => m.itemId == Constants.ITEM_REIDENTIFY_REVALUATION_TICKET).count = 0;
+            Server.accountModel.petTicketList.Find(m => m.itemId == Constants.ITEM_REIDENTIFY_REVALUATION_TICKET).count = 0;
             LogInAndSelect("1");
             string before = JsonMapper.ToJson(Server.accountModel.meteorList);
 

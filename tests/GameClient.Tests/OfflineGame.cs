@@ -44,6 +44,7 @@ namespace GameClient.Tests
         {
             EngineHost.Reset();
             EngineHost.ResourcesFolder = ConvertedResources.Folder;
+            EngineHost.PrefabSource = Scenes.Placeholder;
             previousLog = EngineHost.Log;
             EngineHost.Log = line => log.Add(line);
 

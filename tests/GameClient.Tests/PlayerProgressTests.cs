@@ -7,6 +7,8 @@ using StaticData;
 using UnityEngine;
 using Xunit;
 using Difficulty = StageData.StageDifficultyType;
+using Mission = StaticData.AwakenMission.Condition.ConditionType;
+using Rank = StaticData.NpcData.NPCRankType;
 
 namespace GameClient.Tests
 {
@@ -115,10 +117,15 @@ namespace GameClient.Tests
             StartStage(Difficulty.EASY);
             Player.AddExp(ExpTable[68] + 50000);
             Assert.Equal(Constants.MAXIMUM_LEVEL, Player.level);
+            Assert.False(AccountManager.Instance.HaveNewSkill());
             Finish(Difficulty.EASY, false, ExpTable[68] + 25000);
             Assert.Equal((Constants.MAXIMUM_LEVEL, 0), (ServerCharacter("3").level, ServerCharacter("3").exp));
             Assert.Equal((2, 15000), (Server.accountModel.level, Server.accountModel.exp));   // 계정 1 → 2 레벨에 10000
             Assert.Equal((Constants.MAXIMUM_LEVEL, 2), (Player.level, (int)AccountManager.Instance.level));
+            // 계정 2 레벨에 열리는 마스터 스킬 (MT_HP_UP): 레벨을 올린 응답 뒤에 새 스킬 표시, 스킬 화면을 열면 (UILobbyManager) 꺼진다
+            Assert.True(AccountManager.Instance.HaveNewSkill());
+            AccountManager.Instance.skillContainer.SetNewSkill(false);
+            Assert.False(AccountManager.Instance.HaveNewSkill());
 
             // 계정의 마지막 레벨 (계정 경험치 표의 -1) 에서는 일일 퀘스트 (로비의 QuestManager.Complete) 의 보상 경험치가 쌓이기만 한다
             int top = StaticDataManager.Instance.accountExpTable.ExpTableList.Count;
@@ -194,6 +201,65 @@ namespace GameClient.Tests
             Finish(Difficulty.HARD, true, 0);
             Assert.True(Player.isStageAllCleared("RG01_St01"));
             Assert.Equal(2, ServerCharacter("2").stageLicense.Count);
+        }
+
+        // 결과 화면들이 각성 미션에 알리는 값 (UIStageManager.OnUpdateCharacter: 열쇠 배수, 스테이지 종류 0; UITowerTrialManager:
+        // 깬 층, 스테이지 종류 5; PlayerInfoController: 전투력이 바뀜) 으로 미션마다 그 조건이 가리키는 것만 센다.
+        [Fact]
+        public void AwakeningMissionsCountOnlyTheClearsKillsAndFloorsTheirConditionsName()
+        {
+            ServerCharacter("1").level = Constants.AWAKENING_UI_SHOW_MIN_LEVEL;
+            LogInAndSelect("1");
+            AwakeningManager.Instance.RequestAwakeningMissionList(true);   // 로비가 새 표시를 위해 받는 목록
+            Frames();
+            (float, QuestState) Progress(string id)
+            {
+                AwakenQuest quest = Player.awakeningMissionList.Find(q => q.questId == id);
+                return (quest.currentCount, quest.questState);
+            }
+            void Clear(bool elite, int keyFactor, params Rank[] kills)
+            {
+                new GameObject("SelectStage").AddComponent<SelectStageController>().OnStage(Difficulty.EASY, "RG01_St01", new List<string>(), StageData.StageType.NORMAL, null, keyFactor, elite);
+                Frames();
+                for (int i = 0; i < kills.Length; i++) BattleManager.Instance.DieNpc(i + 1, "npc", kills[i], 1);   // EnemyController 가 죽을 때
+                Player.UpdateAwakeningMissionList(Mission.StageClear, ScoreManager.Instance.keyFactor);
+                Player.UpdateAwakeningMissionList(Mission.MonsterKill, 0);
+                Player.UpdateAwakeningMissionList(Mission.EliteStageClear, 1);
+                Player.UpdateAwakeningMissionList(Mission.EliteStageClearCount, 1);
+            }
+
+            // 쉬움 RG01_St01 을 열쇠 2 배로: 스테이지와 난이도가 맞는 미션만 배수만큼, 일반 스테이지의 보스 처치만, 엘리트 미션은 세지 않는다
+            Clear(false, 2, Rank.NORMAL, Rank.BOSS, Rank.NORMAL);
+            Assert.Equal((2f, QuestState.COMPLETABLE), Progress("Awaken_StageClear_St01_Easy"));
+            Assert.Equal((0f, QuestState.ACCEPTED), Progress("Awaken_StageClear_St01_Normal"));
+            Assert.Equal((0f, QuestState.ACCEPTED), Progress("Awaken_StageClear_St02"));
+            Assert.Equal((1f, QuestState.ACCEPTED), Progress("Awaken_MonsterKill_Boss"));
+            Assert.Equal((0f, QuestState.ACCEPTED), Progress("Awaken_MonsterKill_Tower"));
+            Assert.Equal((0f, QuestState.ACCEPTED), Progress("Awaken_EliteStageClear"));
+            Assert.Equal((0f, QuestState.ACCEPTED), Progress("Awaken_EliteStageClearCount"));
+
+            // 엘리트 스테이지: 다른 스테이지를 가리키는 엘리트 미션은 빼고 센다; 처치는 이 스테이지의 기록만
+            Clear(true, 1, Rank.BOSS);
+            Assert.Equal((1f, QuestState.COMPLETABLE), Progress("Awaken_EliteStageClear"));
+            Assert.Equal((0f, QuestState.ACCEPTED), Progress("Awaken_EliteStageClear_St02"));
+            Assert.Equal((1f, QuestState.ACCEPTED), Progress("Awaken_EliteStageClearCount"));
+            Assert.Equal((2f, QuestState.COMPLETABLE), Progress("Awaken_MonsterKill_Boss"));
+
+            // 탑의 시련의 층 클리어: 10 층부터 한 번씩, 처치는 등급을 가리지 않는 탑의 시련 미션에
+            Application.LoadLevel("TowerTrial");
+            Frames();
+            foreach (int floor in new[] { 9, 10, 12 })
+            {
+                BattleManager.Instance.DieNpc(floor, "npc", Rank.CHAMPION, 1);
+                Player.UpdateAwakeningMissionList(Mission.TowerTrialClear, floor);
+            }
+            Player.UpdateAwakeningMissionList(Mission.MonsterKill, 5);
+            Assert.Equal((2f, QuestState.COMPLETABLE), Progress("Awaken_TowerTrialClear"));
+            Assert.Equal((3f, QuestState.COMPLETABLE), Progress("Awaken_MonsterKill_Tower"));
+
+            // 스테이터스 미션은 지금의 스테이터스 값을 Value 에 견준다 (바뀐 횟수가 아니다)
+            Player.UpdateAwakeningMissionList(Mission.AchieveStatus, 1);
+            Assert.Equal((Player.PlayerStatus.HealthPoint, QuestState.ACCEPTED), Progress("Awaken_AchieveStatus_HealthPoint"));
         }
     }
 }

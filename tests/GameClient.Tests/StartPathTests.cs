@@ -38,7 +38,6 @@ namespace GameClient.Tests
         {
             EngineHost.Reset();
             EngineHost.SceneLoading = null;
-            EngineHost.PrefabSource = null;
             EngineHost.Log = previousLog;
             Assert.DoesNotContain(log, line => line.StartsWith("[Exception]"));
         }
@@ -109,18 +108,33 @@ namespace GameClient.Tests
             Assert.Equal(new[] { "account/" + AccountManager.Instance.id + "/character/2/common/refreshinfo" }, recorder.urls);
         }
 
+        // NGUI는 누른 버튼에 OnClick을 보낸다. 서버의 답은 다음 프레임에 온다.
+        static void Click(GameObject button)
+        {
+            button.SendMessage("OnClick");
+            for (int i = 0; i < 3; i++) EngineHost.Frame();
+        }
+
         [Fact]
         public void RefusedCharacterNameReachesTheCallersOnError()
         {
-            // 이미 있는 캐릭터의 이름으로 만들기: 오프라인 서버가 거절한다.
-            string created = null;
-            GeneralErrorModel refused = null;
-            NetworkManager.Instance.Request("Player/Character/Create", MessageData.Data("CharacterName", "Gradi", "ClassType", (int)ClassData.ClassType.Lolita),
-                response => created = response, error => { refused = error; return true; }, AccountManager.Instance.id);
-            Run(() => refused != null || created != null, 10, "the answer");
+            // 홀의 빈 자리를 눌러 만들기 화면을 열고, 이름을 적어 확인한 뒤 확인 팝업을 닫는다.
+            UICharacterManager hall = UICharacterManager.Instance;
+            Click(hall.GetComponentsInChildren<CharacterSelectListContents>().First(row => string.IsNullOrEmpty(row.characterId)).gameObject);
+            hall.create.InputText.value = "Neo";
+            Click(GameObject.Find("Button_NameCheck"));
+            Assert.True(hall.create.isCheckedName);
+            Click(GameObject.Find("Button_Confirm"));
 
-            Assert.Null(created);
-            Assert.Equal((int)UICharacterManager.ErrorType.NameDuplication, refused.ErrorCode);
+            // 확인과 만들기 사이에 그 이름이 다른 기기에서 쓰였다: 오프라인 서버가 만들기를 거절하고, 홀이 그 오류를 팝업으로 보인다.
+            MockDatabase.Instance.accountModel.characters.Add(new CharacterModel { id = "12", name = "Neo" });
+            Click(GameObject.Find("Button_Create"));
+
+            Popup shown = UnityEngine.Object.FindObjectOfType<Popup>();
+            Assert.Equal("[322314]" + Locale.Locale.Localize("UI.Hall.CharacterCreate.ErroType.NameDuplication") + "[-]", shown.labelMessage.text);
+            Assert.Equal("Root Panel", shown.transform.parent.name);
+            Assert.True(hall.create.gameObject.activeSelf);
+            Assert.DoesNotContain(AccountManager.Instance.characterInfoList, c => c.name == "Neo");
         }
     }
 }

@@ -200,7 +200,7 @@ namespace Lobby.Inventory
 		}
 
 		/// <summary>
-		/// 서버가 장착을 알려 왔다: 그 칸을 그 부위에 두고, 같은 부위에 있던 것은 빠진 것으로 둔다.
+		/// 서버가 장착을 알려 왔다: 그 칸을 그 부위에 둔다. 같은 부위에 있던 것은 서버가 해제된 줄로 따로 보내 올 때 (UnequipItem) 빠진다.
 		/// </summary>
 		protected virtual bool EquipItem(InventoryModel invenModel)
 		{

@@ -512,19 +512,9 @@ namespace Lobby.Inventory
 					ItemIdentify.Grade grade = ItemIdentify.Grade.D;
 					ItemIdentify.IndentifyValue range = identify == null || identify.valueList == null ? null
 						: identify.valueList.Find(v => v.StatusTypes.ToString() == line.statusName);
-					if (range != null)
+					if (range != null && itemData != null)
 					{
-						float max = itemData != null && itemData.Grade == ItemData.ItemGrade.ExSuperior ? range.MaxExSuperior : range.Max;
-						float percent = max > range.Min ? (line.value - range.Min) / (max - range.Min) * 100f : 100f;
-						int step = 0;
-						if (identify.identifyRange != null)
-						{
-							foreach (float threshold in identify.identifyRange.Percentage)
-							{
-								if (percent >= threshold) step++;
-							}
-						}
-						grade = (ItemIdentify.Grade)Math.Min(step, (int)ItemIdentify.Grade.S);
+						grade = StaticFunctions.GetItemIdentifiedGrade(line, itemData);
 					}
 					result.Add(line.statusName, grade);
 				}

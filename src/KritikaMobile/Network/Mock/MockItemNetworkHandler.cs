@@ -410,8 +410,8 @@ namespace KritikaMobile.Network.Mock
 			result.resultItem = item;
 			result.gold = character.gold;
 			result.cash = MockDatabase.Instance.accountModel.cash;
-			result.ticketCount = CountOf(MockDatabase.Instance.accountInvenModel, Constants.ITEM_REIDENTIFY_REVALUATION_TICKET);
-			result.maoCoin = CountOf(MockDatabase.Instance.accountInvenModel, StaticdataConstants.MAO_COIN);
+			result.ticketCount = CountOf(MockDatabase.Instance.accountModel.petTicketList, Constants.ITEM_REIDENTIFY_REVALUATION_TICKET);
+			result.maoCoin = CountOf(MockDatabase.Instance.accountModel.petTicketList, StaticdataConstants.MAO_COIN);
 			return result;
 		}
 
@@ -503,7 +503,7 @@ namespace KritikaMobile.Network.Mock
 				return;
 			}
 
-			List<InventoryModel> accountItems = MockDatabase.Instance.accountInvenModel;
+			List<InventoryModel> accountItems = MockDatabase.Instance.accountModel.petTicketList;
 			if (paymentType == StaticdataConstants.KEY_ITEM)
 			{
 				int tickets = Price(data, ItemData.PriceCategoryType.ReidentifyValuation_Ticket);
@@ -718,7 +718,7 @@ namespace KritikaMobile.Network.Mock
 			}
 			int round = MaxReCombineCount - remain + 1;
 			ConstantsData.MaoCoinSection row = StaticDataManager.Instance.constants == null ? null : StaticDataManager.Instance.constants.maoCoin.maoCoinSectionList.Find(o => o.Type == ConstantsData.MaoCoinType.ItemReCombine && o.Grade == data.Grade && o.Round == round);
-			if (row == null || !Spend(MockDatabase.Instance.accountInvenModel, StaticdataConstants.MAO_COIN, row.Count))
+			if (row == null || !Spend(MockDatabase.Instance.accountModel.petTicketList, StaticdataConstants.MAO_COIN, row.Count))
 			{
 				Refuse(onError, ErrorNotEnoughItem, "mao coin");
 				return;
@@ -736,7 +736,7 @@ namespace KritikaMobile.Network.Mock
 				result.updateItemList.Add(made);
 			}
 			result.remainReCombineCount = made == null ? remain : remain - 1;
-			result.maoCoin = CountOf(MockDatabase.Instance.accountInvenModel, StaticdataConstants.MAO_COIN);
+			result.maoCoin = CountOf(MockDatabase.Instance.accountModel.petTicketList, StaticdataConstants.MAO_COIN);
 			onResponse(JsonMapper.ToJson(result));
 		}
 

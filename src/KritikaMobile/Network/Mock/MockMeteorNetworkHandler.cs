@@ -108,8 +108,8 @@ namespace KritikaMobile.Network.Mock
 			result.Gold = character == null ? 0 : character.gold;
 			result.Cash = MockDatabase.Instance.accountModel.cash;
 			result.kCoin = -1;
-			result.TicketCount = MockItemNetworkHandler.CountOf(MockDatabase.Instance.accountInvenModel, Constants.ITEM_REIDENTIFY_REVALUATION_TICKET);
-			result.MaoCoinCount = MockItemNetworkHandler.CountOf(MockDatabase.Instance.accountInvenModel, StaticdataConstants.MAO_COIN);
+			result.TicketCount = MockItemNetworkHandler.CountOf(MockDatabase.Instance.accountModel.petTicketList, Constants.ITEM_REIDENTIFY_REVALUATION_TICKET);
+			result.MaoCoinCount = MockItemNetworkHandler.CountOf(MockDatabase.Instance.accountModel.petTicketList, StaticdataConstants.MAO_COIN);
 			return result;
 		}
 
@@ -393,7 +393,7 @@ namespace KritikaMobile.Network.Mock
 				return;
 			}
 
-			List<InventoryModel> accountItems = MockDatabase.Instance.accountInvenModel;
+			List<InventoryModel> accountItems = MockDatabase.Instance.accountModel.petTicketList;
 			if (paymentType == StaticdataConstants.MAO_COIN)
 			{
 				ConstantsData.MaoCoinSection row = StaticDataManager.Instance.constants == null ? null : StaticDataManager.Instance.constants.maoCoin.maoCoinSectionList.Find(o => o.Type == ConstantsData.MaoCoinType.MeteorIdentify);

@@ -229,9 +229,9 @@ namespace KritikaMobile.Network.Mock
 		public static InventoryModel FindItem(CharacterModel character, string itemId)
 		{
 			InventoryModel item = character == null ? null : character.inventory.Find(obj => obj.itemId == itemId);
-			if (item == null && MockDatabase.Instance.accountInvenModel != null)
+			if (item == null && MockDatabase.Instance.accountModel.petTicketList != null)
 			{
-				item = MockDatabase.Instance.accountInvenModel.Find(obj => obj.itemId == itemId);
+				item = MockDatabase.Instance.accountModel.petTicketList.Find(obj => obj.itemId == itemId);
 			}
 			return item;
 		}
@@ -255,9 +255,9 @@ namespace KritikaMobile.Network.Mock
 			item.count -= count;
 			if (item.count == 0)
 			{
-				if (!character.inventory.Remove(item) && MockDatabase.Instance.accountInvenModel != null)
+				if (!character.inventory.Remove(item) && MockDatabase.Instance.accountModel.petTicketList != null)
 				{
-					MockDatabase.Instance.accountInvenModel.Remove(item);
+					MockDatabase.Instance.accountModel.petTicketList.Remove(item);
 				}
 			}
 			return true;

@@ -297,7 +297,7 @@ namespace KritikaMobile.Network.Mock
 			StartSupportResultModel model = new StartSupportResultModel();
 			model.mwSweepStart = account.mwSweepStart;
 			model.maoSupportStart = account.maoSupportStart;
-			model.accountTickets = MockDatabase.Instance.accountInvenModel ?? new List<InventoryModel>();
+			model.accountTickets = account.petTicketList ?? new List<InventoryModel>();
 			onResponse(JsonMapper.ToJson(model));
 		}
 	}

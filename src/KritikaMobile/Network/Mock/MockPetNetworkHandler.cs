@@ -509,7 +509,7 @@ namespace KritikaMobile.Network.Mock
 			if (paymentType == StaticdataConstants.MAO_COIN)
 			{
 				ConstantsData.MaoCoinSection row = StaticDataManager.Instance.constants == null ? null : StaticDataManager.Instance.constants.maoCoin.maoCoinSectionList.Find(o => o.Type == ConstantsData.MaoCoinType.PetReborn && o.Grade == data.Grade);
-				if (row == null || !MockItemNetworkHandler.Spend(MockDatabase.Instance.accountInvenModel, StaticdataConstants.MAO_COIN, row.Count))
+				if (row == null || !MockItemNetworkHandler.Spend(MockDatabase.Instance.accountModel.petTicketList, StaticdataConstants.MAO_COIN, row.Count))
 				{
 					MockItemNetworkHandler.Refuse(onError, MockItemNetworkHandler.ErrorNotEnoughItem, "mao coin");
 					return;
@@ -547,7 +547,7 @@ namespace KritikaMobile.Network.Mock
 			}
 			pet.identifyInfo = lines;
 
-			result.MaoCoin = MockItemNetworkHandler.CountOf(MockDatabase.Instance.accountInvenModel, StaticdataConstants.MAO_COIN);
+			result.MaoCoin = MockItemNetworkHandler.CountOf(MockDatabase.Instance.accountModel.petTicketList, StaticdataConstants.MAO_COIN);
 			result.RequiredItems.Add(Total(StaticdataConstants.GOLD, character.gold));
 			result.BasePetId = pet.id;
 			result.Success = true;
