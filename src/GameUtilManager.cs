@@ -67,7 +67,7 @@ public class GameUtilManager : SingletonMonoBehaviour<GameUtilManager>
 			model.id = slot.UniqueId;
 			model.itemId = slot.itemData.Id;
 			model.level = slot.level;
-			model.count = slot.StackCount;
+			model.count = slot.exLevel > 0 ? slot.exLevel + 1 : slot.StackCount;   // 엑스 슈페리어는 개수에 엑스 레벨을 싣는다 (SlotData.Set)
 			model.equipPart = (int)slot.Part;
 			model.enhanceLevel = slot.enhanceLevel;
 			model.itemSkillId = slot.itemSkillId;

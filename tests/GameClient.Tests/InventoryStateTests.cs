@@ -39,7 +39,7 @@ namespace GameClient.Tests
             foreach (InventoryModel model in character.inventory) AssertHeld(model);
             foreach (InventoryModel model in account.petList) AssertHeld(model);
             foreach (InventoryModel model in account.meteorList) AssertHeld(model);
-            foreach (InventoryModel model in account.petTicketList) AssertHeld(model);
+            foreach (InventoryModel model in account.petTicketList.FindAll(m => TabOf(m) == Tab.ACCOUNT_TICKET_TAB)) AssertHeld(model);
             foreach (Tab tab in new[] { Tab.EQUIPMENT_TAB, Tab.SOCKET_TAB, Tab.AVATAR_TAB, Tab.STAGE_BUFF_TAB, Tab.CHARACTER_TICKET_TAB })
                 Assert.Equal(character.inventory.FindAll(m => TabOf(m) == tab).Count, inven.GetAll(tab).Count);
             Assert.Equal(account.petList.Count, inven.GetAll(Tab.PET_TAB).Count);
@@ -168,22 +168,59 @@ namespace GameClient.Tests
             Assert.Empty(inven.GetMeteorEquipments());
         }
 
+        // 계정 창고: 로그인하면 계정의 창고 아이템이 계정 탭에 오고, 1 번 캐릭터가 넣은 것을 (다시 로그인한 뒤) 2 번 캐릭터가 꺼낸다. 장착한 것은 넣지 못한다.
+        [Fact]
+        public void TheAccountStorageComesWithTheLoginAndCarriesAnItemToAnotherCharacter()
+        {
+            LogInAndSelect("1");
+            InventoryManager inven = InventoryManager.Instance;
+            Assert.Equal(new long[] { 27, 28 }, inven.GetAll(Tab.ACCOUNT_TAB).ConvertAll(slot => slot.UniqueId).OrderBy(id => id));
+
+            inven.MoveToAccount(1012, 1);   // Work_WEAPON_Rare
+            inven.MoveToAccount(1011, 1);   // 장착한 무기
+            Frames();
+
+            Assert.Null(inven.GetItemData(Tab.EQUIPMENT_TAB, 1012));
+            Assert.Null(ServerCharacter("1").inventory.Find(m => m.id == 1012));
+            Assert.True(inven.GetItemData(Tab.EQUIPMENT_TAB, 1011).IsEquipped);
+            Assert.Null(inven.GetItemData(Tab.ACCOUNT_TAB, 1011));
+            Assert.Equal(new long[] { 27, 28, 1012 }, Server.accountInvenModel.FindAll(m => TabOf(m) != Tab.ACCOUNT_TICKET_TAB).ConvertAll(m => m.id).OrderBy(id => id));
+
+            LogIn();
+            SelectCharacter("2");
+            Assert.Equal(new long[] { 27, 28, 1012 }, inven.GetAll(Tab.ACCOUNT_TAB).ConvertAll(slot => slot.UniqueId).OrderBy(id => id));
+            inven.MoveToCharacter(1012, 1);
+            Frames();
+
+            Assert.Equal("Work_WEAPON_Rare", inven.GetItemData(Tab.EQUIPMENT_TAB, 1012).itemData.Id);
+            Assert.Null(inven.GetItemData(Tab.ACCOUNT_TAB, 1012));
+            Assert.NotNull(ServerCharacter("2").inventory.Find(m => m.id == 1012));
+            Assert.DoesNotContain(Server.accountInvenModel, m => m.id == 1012);
+        }
+
         [Fact]
         public void SellingPaysForAnUnusedItemAndTheServerRefusesAWornOrLockedOne()
         {
             ServerCharacter("1").inventory.Find(m => m.id == 1002).isLock = true;
+            ServerCharacter("1").inventory.Find(m => m.id == 1106).count = 3;   // Work_WEAPON_ExSuperior: 개수 3 은 초월 2 단계 한 개
             LogInAndSelect("1");
             InventoryManager inven = InventoryManager.Instance;
             int gold = PlayerManager.Instance.gold;
-            int price = inven.GetItemData(Tab.EQUIPMENT_TAB, 1001).GetSellPrice(1) + inven.GetItemData(Tab.EQUIPMENT_TAB, 1).GetSellPrice(3);
-            Assert.True(price > 0);
+            SlotData ex = inven.GetItemData(Tab.EQUIPMENT_TAB, 1106);
+            Assert.Equal(2, ex.exLevel);
+            Assert.Equal(1, ex.StackCount);
+            Assert.True(ex.SellPrice > 0);
+            int price = inven.GetItemData(Tab.EQUIPMENT_TAB, 1001).GetSellPrice(1) + inven.GetItemData(Tab.EQUIPMENT_TAB, 1).GetSellPrice(3) + ex.SellPrice;
 
             inven.Sell(1001, 1);   // Work_WEAPON_Low
             inven.Sell(1, 3);      // HPPotion 10 개 중 3 개
+            inven.Sell(1106, ex.StackCount);   // 판매 창처럼 칸의 개수로
             Frames();
 
             Assert.Null(inven.GetItemData(Tab.EQUIPMENT_TAB, 1001));
             Assert.Null(ServerCharacter("1").inventory.Find(m => m.id == 1001));
+            Assert.Null(inven.GetItemData(Tab.EQUIPMENT_TAB, 1106));
+            Assert.Null(ServerCharacter("1").inventory.Find(m => m.id == 1106));
             Assert.Equal(7, inven.GetItemData(Tab.EQUIPMENT_TAB, 1).StackCount);
             Assert.Equal(7, ServerCharacter("1").inventory.Find(m => m.id == 1).count);
             Assert.Equal(gold + price, PlayerManager.Instance.gold);

@@ -1,9 +1,11 @@
 using System.Collections.Generic;
+using System.Linq;
 using KritikaMobile.Network.Mock;
 using KritikaMobile.Network.Model;
 using LitJson;
 using Lobby.Inventory;
 using StaticData;
+using UnityEngine;
 using Xunit;
 using Tab = StaticData.ItemData.InventoryTabType;
 
@@ -40,6 +42,51 @@ namespace GameClient.Tests
             Assert.Null(Served(1032));
             Assert.Null(Served(1034));
             Assert.NotNull(Served(1043));   // 같은 종류라도 장착한 것은 재료가 아니다
+        }
+
+        // 메테오 화면에 보인 칸 (UI/ItemSlot)
+        static List<ItemSlot> Shown(Component list) => new List<ItemSlot>(list.GetComponentsInChildren<ItemSlot>()).FindAll(slot => slot.itemSlotInfo != null);
+
+        // 로비의 메테오 버튼이 여는 화면 (씬 Meteor, UIMeteorManager): 조합 탭에서 마지막 레벨의 같은 등급 둘을 눌러 조합하면, 결과 창이 새 메테오를 보이고 골드를 낸다.
+        [Fact]
+        public void CombiningOnTheMeteorScreenShowsTheNewMeteorAndPaysTheGold()
+        {
+            foreach (long id in new long[] { 1033, 1034 }) Served(id).level = 10;   // 마지막 레벨
+            LogInAndSelect("1");
+            int gold = PlayerManager.Instance.gold;
+            List<long> before = Server.accountModel.meteorList.ConvertAll(m => m.id);
+            Scenes.BuildScenes(null);
+            SceneLoader.Load(StaticdataConstants.SCENE_METEOR);
+            RunUntil(() => UIMeteorManager.IsInit, 10, "the meteor screen");
+            Frames();
+            UIMeteorManager screen = UIMeteorManager.Instance;
+            MeteorItemListController list = screen.meteorListManager.listController;
+            PopupMeteorCombineSelectmaterial select = screen.meteorCombine.popupSelectMaterial;
+
+            screen.tabs[1].SendMessage("OnClick");   // 조합 탭: 장착 안 한 마지막 레벨의 메테오만
+            Assert.Equal(new long[] { 1033, 1034 }, Shown(list).Select(slot => slot.itemSlotInfo.UniqueId).OrderBy(id => id));
+            foreach (long id in new long[] { 1033, 1034 })   // 대상, 재료
+                Shown(list).Find(slot => slot.itemSlotInfo.UniqueId == id).SendMessage("OnClick");
+            List<string> expected = Shown(select.resultListController).ConvertAll(slot => slot.itemSlotInfo.itemData.Id);
+            Assert.Equal(StaticDataManager.Instance.gambleBoxData.GambleBoxList.Find(box => box.Id == "MeteorCombine_Low").RequiredGold, select.fee);
+            screen.meteorCombine.RequestCombine();
+            Frames();
+            for (int second = 0; second < 4; second++) EngineHost.Frame(1f);   // 3 초의 연출 뒤에 결과
+
+            InventoryModel made = Server.accountModel.meteorList.Find(m => !before.Contains(m.id));
+            Assert.Equal(before.Count - 1, Server.accountModel.meteorList.Count);
+            Assert.Contains(made.itemId, expected);
+            Assert.Equal(made.itemId, Meteor(made.id).itemData.Id);
+            Assert.Null(Meteor(1033));
+            Assert.Null(Meteor(1034));
+            Assert.Null(Served(1033));
+            Assert.Null(Served(1034));
+            Assert.True(screen.popupCombineResult.gameObject.activeSelf);
+            Assert.Equal(made.id, screen.popupCombineResult.itemSlot.itemSlotInfo.UniqueId);
+            Assert.Contains(Meteor(made.id).itemData.Name, screen.popupCombineResult.detailInfo.LabelName.text);
+            Assert.True(screen.IsNewMeteor(made.id));
+            Assert.Empty(Shown(list));   // 새 메테오는 0 레벨이라 조합 목록에 없다
+            Assert.Equal((gold - select.fee, gold - select.fee), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
         }
 
         [Fact]

@@ -118,7 +118,6 @@ namespace Lobby.Inventory
 		{
 			itemData = FindItemData(model.itemId);
 			UniqueId = model.id;
-			StackCount = model.count;
 			level = model.level;
 			exp = model.exp;
 			itemSkillId = model.itemSkillId == null ? new List<string>() : new List<string>(model.itemSkillId);
@@ -138,8 +137,9 @@ namespace Lobby.Inventory
 			gemSocketItemId = model.gemSocketItemId;
 			isLock = model.isLock;
 			part = (PartType)model.equipPart;
-			// 익스 슈페리어 장비는 개수에 초월 단계 + 1 이 실려 온다
+			// 익스 슈페리어 장비는 개수에 초월 단계 + 1 이 실려 온다 (그 장비는 한 개)
 			exLevel = (itemData != null && itemData.Grade == ItemData.ItemGrade.ExSuperior && model.count > 1) ? model.count - 1 : 0;
+			StackCount = exLevel > 0 ? 1 : model.count;
 			// 인벤토리의 메테오는 값이 정해진 실물이다 (슬롯은 MeteorSlotCalculated)
 			MeteorSlot = 0;
 			// 장착된 메테오는 어느 세트의 칸에 있는 것이다

@@ -203,7 +203,7 @@ namespace KritikaMobile.Network.Mock
 				MockItemNetworkHandler.Refuse(onError, EquippedItemCantSell, "in use " + item.id);
 				return null;
 			}
-			if (count <= 0 || count > item.count)
+			if (count <= 0 || count > Held(item))
 			{
 				MockItemNetworkHandler.Refuse(onError, NotEnoughStackCount, "count " + count);
 				return null;
@@ -227,7 +227,7 @@ namespace KritikaMobile.Network.Mock
 				return;
 			}
 			SellItemModel result = new SellItemModel();
-			item.count -= count;
+			item.count = Held(item) - count;
 			if (item.count <= 0)
 			{
 				character.inventory.Remove(item);
@@ -256,7 +256,7 @@ namespace KritikaMobile.Network.Mock
 					MockItemNetworkHandler.Refuse(onError, NotExist, "no item " + id);
 					return;
 				}
-				int[] sale = SaleOf(character, item, item.count, onError);
+				int[] sale = SaleOf(character, item, Held(item), onError);
 				if (sale == null)
 				{
 					return;
@@ -361,19 +361,18 @@ namespace KritikaMobile.Network.Mock
 				MockItemNetworkHandler.Refuse(onError, EquippedItemCantMove, "in use " + id);
 				return;
 			}
-			if (count <= 0 || item.count < count)
+			if (count <= 0 || Held(item) < count)
 			{
 				MockItemNetworkHandler.Refuse(onError, NotEnoughStackCount, "count " + count);
 				return;
 			}
 
 			InventoryModel moved;
-			if (count == item.count)
+			if (count == Held(item))
 			{
 				from.Remove(item);
-				item.count = 0;
 				moved = JsonMapper.ToObject<InventoryModel>(JsonMapper.ToJson(item));
-				moved.count = count;
+				item.count = 0;
 			}
 			else
 			{
@@ -399,6 +398,15 @@ namespace KritikaMobile.Network.Mock
 			result.inventoryList.Add(toAccount ? item : moved);
 			result.accountInventoryList.Add(toAccount ? moved : item);
 			onResponse(JsonMapper.ToJson(result));
+		}
+
+		/// <summary>
+		/// How many the item's count stands for: one for ExSuperior gear, whose count carries its ex level + 1.
+		/// </summary>
+		private static int Held(InventoryModel model)
+		{
+			ItemData data = MockItemNetworkHandler.Data(model);
+			return data != null && data.Grade == ItemData.ItemGrade.ExSuperior ? 1 : model.count;
 		}
 
 		private static int MaxStack(InventoryModel model)
