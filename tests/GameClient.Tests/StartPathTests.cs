@@ -18,7 +18,6 @@ namespace GameClient.Tests
     // 호스트와 같은 씬(host/Scenes.cs)으로 부트 씬부터 엔진의 프레임 루프를 돌려 홀까지 간다.
     public class StartPathTests : IDisposable
     {
-        static string converted;
         readonly List<string> log = new List<string>();
         readonly List<string> scenes = new List<string>();
         readonly Action<string> previousLog = EngineHost.Log;
@@ -27,7 +26,7 @@ namespace GameClient.Tests
         {
             EngineHost.Reset();
             RalratiaSdk.Reset();
-            EngineHost.ResourcesFolder = Converted();
+            EngineHost.ResourcesFolder = ConvertedResources.Folder;
             EngineHost.Log = log.Add;
             Scenes.Boot(scenes.Add);
             Run(Scenes.HallReached, 3000, "the hall");
@@ -40,24 +39,6 @@ namespace GameClient.Tests
             EngineHost.SceneLoading = null;
             EngineHost.Log = previousLog;
             Assert.DoesNotContain(log, line => line.StartsWith("[Exception]"));
-        }
-
-        // 에디터처럼: 출하된 Resources를 임시 Resources 폴더에 복사해 변환한다 (실행마다 한 번).
-        static string Converted()
-        {
-            if (converted != null) return converted;
-            string shipped = Path.Combine(AppContext.BaseDirectory, "Resources");
-            string folder = Path.Combine(Path.GetTempPath(), "gameclient-start-" + Guid.NewGuid().ToString("N"), "Resources");
-            foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
-            {
-                string target = Path.Combine(folder, Path.GetRelativePath(shipped, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target);
-            }
-            EngineHost.ResourcesFolder = folder;
-            Scenes.ConvertStaticData();
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => Directory.Delete(Path.GetDirectoryName(folder), true);
-            return converted = folder;
         }
 
         void Run(Func<bool> done, int limit, string what)
