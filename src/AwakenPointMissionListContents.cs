@@ -59,7 +59,7 @@ public class AwakenPointMissionListContents : AwakenQuestContentBase
             check.gameObject.SetActive(false);
 		}
 
-		// Normal and awakening-point missions wait on one cooldown, and any other mission type
+		// Awakening and awakening-point missions wait on one cooldown, and any other mission type
 		// waits on the super-awakening cooldown.
 		if(info.missionType == StaticData.AwakenMissionData.MissionType.Awakening
 		   || info.missionType == StaticData.AwakenMissionData.MissionType.AwakeningPoint)

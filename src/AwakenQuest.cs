@@ -260,7 +260,7 @@ public class AwakenQuest
 	}
 
 	/// <summary>
-	/// A part of NONE chooses from grade (Common or not) and enhancement (above 0 or not). SOCKET
+	/// A part of NONE chooses from grade (Low or not) and enhancement (above 0 or not). SOCKET
 	/// with enhancement above 0 gives text 5. Every other case returns empty.
 	/// </summary>
 	private string getEquipmentString(StaticData.ItemData.Equip.PartType part, StaticData.ItemData.ItemGrade grade, int enhancementLevel, long currentCount, long maxCount)

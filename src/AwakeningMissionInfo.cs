@@ -53,7 +53,7 @@ public class AwakeningMissionInfo
     }
 
     /// <summary>
-    /// Scales the target by missions done. Normal and AwakeningPoint grow linearly by 4% each below
+    /// Scales the target by missions done. Awakening and AwakeningPoint grow linearly by 4% each below
     /// 15 missions; other types by 2% each below 30. Example: base 100 at 10 missions gives 100 +
     /// ceil(100*10*0.04) = 140.
     /// </summary>

@@ -387,7 +387,7 @@ public class DetailRankingController : MonoBehaviour
 
         foreach (Common.Equipment equipment in equipments)
         {
-            // The first weapon or normal part found supplies the character effect; later matches
+            // The first weapon or avatar weapon found supplies the character effect; later matches
             // are ignored.
             if (equipment.equipPart == (int)StaticData.ItemData.Equip.PartType.WEAPON || equipment.equipPart == (int)StaticData.ItemData.Equip.PartType.AVATAR_WEAPON)
             {

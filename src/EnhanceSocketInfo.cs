@@ -69,7 +69,7 @@ public class EnhanceSocketInfo : MonoBehaviour
         }
         else
         {
-            // Equip1 items show what they absorbed from the first absorb entry; absorbInfo must
+            // Equipment-tab items show what they absorbed from the first absorb entry; absorbInfo must
             // hold at least one entry here.
             if (itemSlotInfo.itemData.InventoryTab == StaticData.ItemData.InventoryTabType.EQUIPMENT_TAB)
             {

@@ -71,8 +71,8 @@ public class FunctionallyListContents : MonoBehaviour
 		iconType.spriteName = imageName;
 		iconType.MakePixelPerfect();
 
-		// Clear the shared builder before each key. Energy gives "UI.Common.Energy" and
-		// "UI.Shop.EnergyInfo".
+		// Clear the shared builder before each key. STAMINA gives "UI.Common.STAMINA" and
+		// "UI.Shop.STAMINAInfo".
 		builder.Length = 0;
 		builder.Append("UI.Common.");
 		builder.Append(type);
@@ -93,7 +93,7 @@ public class FunctionallyListContents : MonoBehaviour
 		if(type == UIShopManager.ShopListType.Gold || type == UIShopManager.ShopListType.Cash) return;
 		
 		// The name before the first underscore picks the UIShopManager fields, e.g. ARENA_TICKET
-		// reads currentARENA and maxARENA, Energy reads currentEnergy. Both must be public
+		// reads currentARENA and maxARENA, STAMINA reads currentSTAMINA. Both must be public
 		// instance fields.
 		string[] name = type.ToString().Split('_');
 

@@ -128,8 +128,8 @@ public class GambleBoxOpenMotion : MonoBehaviour, IBackKeyResponse
 		base.transform.localPosition = Vector3.up * -38f;
 		icon.alpha = 1f;
 		tweenController.isActivated = false;
-		// Completion goes to the gamble-box manager if it exists, otherwise to the manufacture
-		// manager; with neither, nothing is notified.
+		// Completion goes to Manager if set, else to the gamble-box manager, else to the
+		// manufacture manager; with none, nothing is notified.
 		if (manager != null)
 		{
 			manager.UI_OpenMotionEnd_RequestOpen();

@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// Upgrade panel shared by the gamble box screen and the manufacture screen; which one is active
-/// decides titles, level limits and which manager gets requests.
+/// decides titles, level limits and, unless Manager is set, which manager gets requests.
 /// </summary>
 public class GambleBoxUpGrade : MonoBehaviour
 {

@@ -293,8 +293,8 @@ public class GambleRandomBoxAniController : PopupWindow, IBackKeyResponse
 					OnEffectHide();
 				}
 
-                // Only the first manager that is initialised gets the request, in this fixed
-                // priority.
+                // Only Manager if set, else the first manager that is initialised, gets the
+                // request, in this fixed priority.
                 if ( manager != null )
                 {
                     manager.UI_OpenMotionEnd_RequestOpen();

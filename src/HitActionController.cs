@@ -115,7 +115,7 @@ public class HitActionController {
 
   /// <summary>
   /// Armour is cleared here only when the defender does not ignore crashes; after that any
-  /// remaining SUPER_ARMOR or stronger shield still stops the reaction.
+  /// remaining SUPERARMOR or stronger shield still stops the reaction.
   /// </summary>
   void HitMove(GameObject attacker, GameObject defender, ObjectBase defObject, GameObject self, string actionId) {
     if (actionId == DontMoveActionId) {

@@ -826,7 +826,7 @@ public class PopupCombineSelectGrade : PopupWindow
 					if(exSuperiorMenuType == UICombineManager.ExSuperiorMenuType.COMBINE_EXSUPERIOR)
 					{
 						// Choosing the target resets the slot layout. Four material slots are used
-						// for body, ear, finger and neck parts, and six for the rest. OnSetSlotBox
+						// for weapon, ear, finger and neck parts, and six for the rest. OnSetSlotBox
 						// rebuilds slotBoxItemList and clears every slot, so the target is placed
 						// again on the new list just after this.
 						SingletonMonoBehaviour<UICombineManager>.Instance.GetExSuperiorMaterials(_item.itemData.EquipInfo.Part);

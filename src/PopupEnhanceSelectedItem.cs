@@ -155,7 +155,7 @@ public class PopupEnhanceSelectedItem : PopupWindow
 
                     if (isWarningActive)
                     {
-                        // Grades below EX and grades from EX up get different warning texts.
+                        // Grades below Superior and from Superior up get different warning texts.
                         if (value.itemData.Grade < ItemData.ItemGrade.Superior)
                         {
                             setWarningLabel(Locale.Locale.Localize("UI.Enhance.RevaluationTicketWarning"));
@@ -375,7 +375,7 @@ public class PopupEnhanceSelectedItem : PopupWindow
 
             materialList.gameObject.SetActive(false);
             maoRevaluationMaterialList.gameObject.SetActive(false);
-            // EX grade and above in the Revaluation tab use the separate MaoCoin material list and
+            // Superior grade and above in the Revaluation tab use the separate MaoCoin material list and
             // button; every other case uses the regular material list. Exactly one of the two
             // lists ends up active.
             if (SingletonMonoBehaviour<UIEnhanceManager>.Instance.PopupEnhanceSelectedItem.SelectedItemData != null &&

@@ -511,7 +511,7 @@ public class PopupFunctionallyList : MonoBehaviour, IBackKeyResponse
 			
 			foreach(KritikaMobile.Network.Model.InAppDescriptionData desc in sortedList)
 			{
-				// Only KARAT and MONTHLY_CARAT pids become rows. Index counts only these, so it
+				// Only CARAT and MONTHLY_CARAT pids become rows. Index counts only these, so it
 				// can differ from the position in sortedList.
 				if(SingletonMonoBehaviour<StaticDataManager>.Instance.inAppPurchaseInfo.GetTypeOfPid(desc.pid) == StaticData.InAppPurchaseProduct.ProductType.CARAT ||
 					SingletonMonoBehaviour<StaticDataManager>.Instance.inAppPurchaseInfo.GetTypeOfPid(desc.pid) == StaticData.InAppPurchaseProduct.ProductType.MONTHLY_CARAT)

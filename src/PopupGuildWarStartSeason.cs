@@ -85,7 +85,7 @@ public class PopupGuildWarStartSeason : PopupWindow {
 
             foreach (RankingRewardItem data in rankingRewardList)
             {
-                // RANK tiers include both ends; RATE tiers exclude Max, so the last tier also
+                // COUNT tiers include both ends; RATE tiers exclude Max, so the last tier also
                 // accepts exactly 100%. Example: rank 5 of 200 gives 2.5%. The first matching tier
                 // wins.
                 if ((data.Type == RankingRewardItem.RankingOrder.COUNT && data.Min <= rankings.myRanking.ranking && rankings.myRanking.ranking <= data.Max) ||

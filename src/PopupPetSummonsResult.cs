@@ -10,7 +10,7 @@ using UnityEngine;
 
 /// <summary>
 /// Result popup for pet summoning. It shakes the egg, reveals one pet or a row of up to ten, pauses
-/// on pets above Smart grade, and offers a "summon more" button.
+/// on pets above High grade, and offers a "summon more" button.
 /// </summary>
 public class PopupPetSummonsResult : PopupWindow, IBackKeyResponse
 {
@@ -59,7 +59,7 @@ public class PopupPetSummonsResult : PopupWindow, IBackKeyResponse
     /// </summary>
     private Dictionary<string, string[]> dicPos;
     /// <summary>
-    /// This is true while a single pet above Smart grade is shown in the middle of a multi-summon.
+    /// This is true while a single pet above High grade is shown in the middle of a multi-summon.
     /// The next click resumes the row through ContinueShowItems.
     /// </summary>
     private bool isShowRareGradeOverPet = false;

@@ -54,7 +54,7 @@ public class PopupWorldRaidBossKillResult : PopupWindow
 
                 int ranking = _last.rankLeague;
 
-                // Takes the first row that matches: Ranking rows match the absolute rank
+                // Takes the first row that matches: COUNT rows match the absolute rank
                 // inclusively, and other rows match the percentile in a half-open range. A row
                 // whose Max is 100 matches any percentile, so it acts as a catch-all and has to
                 // come last.

@@ -3,8 +3,8 @@ using StaticData;
 using UnityEngine;
 
 /// <summary>
-/// Daily quest entry; its state starts from the server and is raised to COMPLETABLE when the
-/// counter already meets the goal.
+/// Daily quest entry, or a main-line quest held by its state alone; a server state is raised to
+/// COMPLETABLE when the counter already meets the goal.
 /// </summary>
 public class QuestInfo
 {

@@ -71,7 +71,7 @@ public class TooltipMeteor : TooltipWindow
 			LabelMainStateValue.text = string.Empty;
 		}
 		// The lock button shows only when the item is in the player's own meteor tab and the
-		// meteor list is in HIDDEN mode. A preview of an item that is not owned gets no lock
+		// meteor list is in Manage mode. A preview of an item that is not owned gets no lock
 		// control.
 		bool flag = false;
 		if (SceneManager.GetActiveScene().name == StaticdataConstants.SCENE_METEOR)

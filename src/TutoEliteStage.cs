@@ -5,7 +5,7 @@ public class TutoEliteStage : MonoBehaviour, ITutorial
 	private TutorialPrefabController tutorial;
 	
 	/// <summary>
-	/// The first UI button whose mode entry is CHALLENGE becomes the only valid touch target; if
+	/// The first UI button whose mode entry is MONSTERWAVE becomes the only valid touch target; if
 	/// none is found, no target is set.
 	/// </summary>
 	void searchCloneObject()

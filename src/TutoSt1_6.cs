@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Tutorial for stage 1-6; steps point at the challenge mode, then the boss stage labelled "06",
+/// Tutorial for stage 1-6; steps point at the monster wave mode, then the boss stage labelled "06",
 /// then wait for the stage scene to load.
 /// </summary>
 public class TutoSt1_6 : MonoBehaviour, ITutorial
@@ -11,14 +11,14 @@ public class TutoSt1_6 : MonoBehaviour, ITutorial
     private TutorialPrefabController tutorial;
 
     /// <summary>
-    /// Only buttons tagged "UI_Button" are searched, so the challenge entry must already be
+    /// Only buttons tagged "UI_Button" are searched, so the monster wave entry must already be
     /// instantiated and tagged; if none matches, no touch target is set.
     /// </summary>
     void searchCloneObject(){
         GameObject[] objTags = GameObject.FindGameObjectsWithTag("UI_Button");
         foreach (GameObject go in objTags){
             if(go.GetComponent<ModeListContents>() != null){
-                    // The first challenge-mode entry wins; the break stops later duplicates from
+                    // The first monster wave entry wins; the break stops later duplicates from
                     // overriding it.
                     if(go.GetComponent<ModeListContents>().type == ModeListController.StageModeType.MONSTERWAVE){   
                         SingletonMonoBehaviour<TutorialManager>.Instance.SetCorrectTouchTarget(go);

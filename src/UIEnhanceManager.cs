@@ -1339,7 +1339,7 @@ public class UIEnhanceManager : SingletonMonoBehaviour<UIEnhanceManager>, IBackK
 		switch(selectedType)
 		{
 			case TabMenuType.Enhance:
-				// A maxed item of UNIQUE grade or higher gets the two-button congratulation popup.
+				// A maxed item of Rare grade or higher gets the two-button congratulation popup.
 				// Its title button is handled in SendPopupTitleOk, which opens the mailbox in the
 				// lobby. Lower grades only get the max-level error.
 				if(selectedItemData.isMaxEnhanced() && selectedItemData.itemData.Grade >= ItemData.ItemGrade.Rare)

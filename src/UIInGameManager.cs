@@ -238,7 +238,7 @@ public class UIInGameManager : SingletonMonoBehaviour<UIInGameManager>, IBackKey
 	{
 		if (isStage)
 		{
-			// The per-mode countdown goes to the mode's own manager, not UIStageManager; ADVENTURE
+			// The per-mode countdown goes to the mode's own manager, not UIStageManager; NORMAL
 			// appears in isStage but has no branch here, so its countdown is dropped.
 			if (SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.MONSTER_WAVE)
 			{
@@ -311,7 +311,7 @@ public class UIInGameManager : SingletonMonoBehaviour<UIInGameManager>, IBackKey
 
 	public void OnSetStageBuffStage()
 	{
-		// Only ADVENTURE and MONSTER_WAVE show the stage buff; other stage types skip it.
+		// Only NORMAL and MONSTER_WAVE show the stage buff; other stage types skip it.
 		if (isStage && (SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.NORMAL || SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.MONSTER_WAVE))
 		{
 			SingletonMonoBehaviour<UIStageManager>.Instance.OnSetStageBuffStage();

@@ -919,7 +919,7 @@ namespace StaticData
         }
 
         /// <summary>
-        /// Builds the load list through Init, then re-reads every source table for conversion.
+        /// Builds the load list through Init, then re-reads every source table and writes its binary file.
         /// </summary>
         public void ConvertXmlToBinary()
         {

@@ -81,6 +81,28 @@ namespace GameClient.Tests
             Assert.Equal(2, Player.currentCharacterInfo.buffItemList.Find(b => b.BuffItemId == "StageBuff_Test").Count);
         }
 
+        // 스테이지 화면 (UIStageManager.SetSkillSlot) 의 스킬 버튼: 0 번은 직업의 기본 공격, 1~4 번은 캐릭터의 슬롯 0~3, 5 번 (초각성 슬롯) 은 초각성한 캐릭터에게만
+        [Fact]
+        public void TheStageSkillButtonsShowTheClassAttackAndTheCharactersSlots()
+        {
+            LogInAndSelect("2");   // Ripper, 초각성 아님, 빈 슬롯 넷
+            // 화면의 나머지 (Awake → Init 이 찾는 LoadingStage 의 오브젝트들) 는 없다: 꺼 둔 오브젝트의 스크립트는 깨지 않는다
+            GameObject root = new GameObject("UI Root");
+            root.SetActive(false);
+            UIStageManager screen = root.AddComponent<UIStageManager>();
+            for (int i = 0; i < 6; i++)
+            {
+                SkillButtonController button = new GameObject("SkillSlot_" + i).AddComponent<SkillButtonController>();
+                button.index = i;
+                screen.skillSlotList.Add(button);
+            }
+
+            screen.SetSkillSlot();
+
+            Assert.Equal(new[] { "Ripper_NormalAttack", "", "", "", "", null }, screen.skillSlotList.Select(b => b.skillname));
+            Assert.False(screen.skillSlotList[5].gameObject.activeSelf);
+        }
+
         [Fact]
         public void ExpCrossesSeveralLevelsAtOnceStopsAtTheTopLevelAndMovesTheRestToTheAccountUpToItsTopLevel()
         {

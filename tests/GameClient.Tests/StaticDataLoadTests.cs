@@ -60,6 +60,8 @@ namespace GameClient.Tests
             Assert.Equal(ItemData.ItemGrade.Rare, data.itemInfo["Test_Warrior_Avatar_Weapon"].Grade);
             Assert.Equal(105f, data.ClassInfo["Ripper"].BaseStatus.AttackPower);
             Assert.Equal(NpcData.NPCRankType.BOSS, data.npcInfo["RG01_St01_Boss1"].Rank);
+            // 스테이지의 이펙트 미리 읽기 (StageBase.EffectPreload) 는 직업 표의 액티브 스킬마다 그 액션들을 읽는다
+            Assert.Equal(new[] { "Skill01" }, data.skill["Ripper"]["Ripper_Skill01"].actionIdList);
         }
 
         [Fact]

@@ -82,6 +82,38 @@ namespace GameClient.Tests
             Assert.Equal(row.CriticalChance * 0.1f + bonus.CriticalChance, status.CriticalChance, 3);
         }
 
+        // 배운 패시브 스킬과 마스터 스킬은 그 레벨의 증가 스테이터스를 더하고, 배운 액티브 스킬의 공격력 계수와
+        // 장착한 메테오의 스킬 보정 (SkillModifier) 은 전투력의 평균 스킬 계수에 들어간다.
+        [Fact]
+        public void LearnedSkillsAddTheirLevelsStatusAndAMeteorSkillRaisesTheLearnedSkillsRateInThePower()
+        {
+            ServerCharacter("2").skillList = new List<CharInfo.Skill> { new CharInfo.Skill("Ripper_Skill01", 2), new CharInfo.Skill("Ripper_Passive01", 2) };
+            Server.accountModel.level = 3;
+            Server.accountModel.skillList = new List<CharInfo.Skill> { new CharInfo.Skill("MT_HP_UP", 2) };
+            Server.accountModel.meteorList.Find(m => m.id == 1032).itemSkillId = new List<string> { "Meteor_Ripper_Skill01_APR" };
+            LogInAndSelect("2");   // Ripper, 20 레벨, 장착한 것 없음
+
+            Status status = Player.PlayerStatus;
+            StatusTable.Status row = Data.statusTableInfo.StatusList[20 - 1];
+            Status bonus = AccountBonus();
+            // Ripper_Passive01 2 레벨: 공격력 +20, 체력 +100. MT_HP_UP 2 레벨: 체력 +10 × 2
+            Assert.Equal(row.AttackPower * 0.05f + bonus.AttackPower + 20f, status.AttackPower, 3);
+            Assert.Equal(row.HealthPoint * 0.2f + bonus.HealthPoint + 100f + 20f, status.HealthPoint, 3);
+            // Ripper 의 액티브 스킬은 Ripper_Skill01 하나: 2 레벨의 계수 1.7
+            StatusModule.PowerFactor factor = new StatusModule.PowerFactor { totalPhysicalAttackRate = 1.7f, totalPhysicalSkillCount = 1 };
+            Assert.Equal(GameUtilManager.Instance.statusModule.GetPower(status, factor), Player.GetPower());
+
+            InventoryManager.Instance.EquipMeteor(1032, 2);   // 스킬 Meteor_Ripper_Skill01_APR 0 레벨: Ripper_Skill01 계수 +0.5
+            Frames();
+
+            Assert.Equal(0.5f, InventoryManager.Instance.skillModifier.GetModifier("Ripper_Skill01"), 3);
+            status = Player.PlayerStatus;
+            factor.totalPhysicalAttackRate = 1.7f + 0.5f;
+            Assert.Equal(GameUtilManager.Instance.statusModule.GetPower(status, factor), Player.GetPower());
+            factor.totalPhysicalAttackRate = 1.7f;
+            Assert.True(Player.GetPower() > GameUtilManager.Instance.statusModule.GetPower(status, factor));
+        }
+
         [Fact]
         public void ReplacingAWeaponSwapsItsEnhancedStatus()
         {

@@ -6,7 +6,8 @@ using System.Collections.Generic;
 namespace KritikaMobile.Network.Mock
 {
 	/// <summary>
-	/// Answers gamble box routes offline using the current player state.
+	/// Answers gamble box routes offline: get, expup and levelup from the current player state,
+	/// info, open, exp and level from the mock account's character.
 	/// </summary>
 	public class MockGambleBoxNetworkHandler
 	{

@@ -120,7 +120,7 @@ namespace KritikaMobile.Network.Mock
 		private void Send(string url, System.Collections.Hashtable param, NetworkManager.OnResponse onResponse)
 		{
 			Model.MailResponseModel model = new Model.MailResponseModel();
-			// Sending stores nothing; the reply carries only a random id.
+			// A gift that can't go keeps this random id.
 			model.mailId = "testmail_" + UnityEngine.Random.Range(0, int.MaxValue);
 			// A stamina gift goes into the friend's mailbox, once a day per friend.
 			string characterId = MockNetworkConnector.GetPathVariable("account/{0}/character/{1}/mail/send", url, 1);

@@ -44,13 +44,12 @@ namespace KritikaMobile.Network.Mock
         public delegate bool MatchUrl(string url, string path);
 
         /// <summary>
-        /// Returns true only when a sample response was sent through onResponse; false tells the
-        /// caller the request was not answered here. onError is never invoked.
+        /// Returns true when the request was answered here, through onResponse or onError; false
+        /// tells the caller the request was not answered here.
         /// </summary>
         public static bool Do(string url, Hashtable hashTbl, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError, MatchUrl matchUrl)
         {
-            // Only the listing route produces data; buygold and buycash match but fall through and
-            // return false.
+            // buygold and buycash match but fall through and return false.
             if (matchUrl(url, "account/{0}/character/{1}/shop/getList"))
             {
                 var listModel = new CashProductListModel();

@@ -13,7 +13,7 @@ namespace Lobby.Item.Component
         {
             itemSlot = _itemSlot;
 
-            // Equipped items and Immortal grade or higher never show the combine button.
+            // Equipped items and ExSuperior grade or higher never show the combine button.
             if(itemSlot.IsEquipped == true
                 || itemSlot.itemData.Grade >= StaticData.ItemData.ItemGrade.ExSuperior)
                 return false;
@@ -30,7 +30,7 @@ namespace Lobby.Item.Component
                                 && itemSlot.itemData.EquipInfo.Part != StaticData.ItemData.Equip.PartType.FINGER)
                 return false;
 
-            // Enchant-group items need a grade above Superior.
+            // Enchant-group items of Low or Superior grade are refused.
             if(itemSlot.itemData.EquipInfo.Group == StaticData.ItemData.Equip.EquipmentGroup.ENCHANT) {
                 if(itemSlot.itemData.Grade == StaticData.ItemData.ItemGrade.Low
                     || itemSlot.itemData.Grade == StaticData.ItemData.ItemGrade.Superior)
@@ -72,7 +72,7 @@ namespace Lobby.Item.Component
 
                 Popup.ShowPopup(Popup.PopupSetType.OneButton, "Root Panel", 600, 300, message, 200, "Combine");
             } else {
-                // Below max level, Divine or higher non-enchant gear is refused here.
+                // Below max level, Superior or higher non-enchant gear is refused here.
                 if(SingletonMonoBehaviour<PlayerManager>.Instance.level < StaticData.Constants.MAX_CHARACTER_LEVEL
                     && itemSlot.itemData.Grade >= StaticData.ItemData.ItemGrade.Superior && itemSlot.itemData.EquipInfo.Group != StaticData.ItemData.Equip.EquipmentGroup.ENCHANT) {
                     //신 등급 이상은 조합 불가(레벨이 만렙 이하일 때만)

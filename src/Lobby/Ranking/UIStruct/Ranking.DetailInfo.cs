@@ -125,8 +125,8 @@ namespace Lobby.Ranking.UIStruct
                 {
                     if (equipmentList[i].gemSocketItemId != 0)
                     {
-                        // The socket target is matched by item id plus enhance level, so two
-                        // identical items at the same level resolve to the first one.
+                        // The socket target is the slot whose UniqueId, its 1-based place in this
+                        // list, equals gemSocketItemId.
                         SlotData target = slotDataList.Find((obj) => obj.UniqueId == equipmentList[i].gemSocketItemId);
                         if (target != null)
                         {

@@ -129,7 +129,7 @@ namespace StaticData.AwakenMission.Condition
             {    
                 foreach (var slotData in levelList)
                 {
-                    // This relies on the order of the ItemGrade values: grades declared after A
+                    // This relies on the order of the ItemGrade values: grades declared after ExSuperior
                     // also pass.
                     if (slotData.itemData.Grade >= ItemData.ItemGrade.ExSuperior
                      && slotData.exLevel >= MinimumExLevel)
