@@ -67,7 +67,7 @@ public class GameUtilManager : SingletonMonoBehaviour<GameUtilManager>
 			model.id = slot.UniqueId;
 			model.itemId = slot.itemData.Id;
 			model.level = slot.level;
-			model.count = slot.exLevel > 0 ? slot.exLevel + 1 : slot.StackCount;   // 엑스 슈페리어는 개수에 엑스 레벨을 싣는다 (SlotData.Set)
+			model.count = slot.exLevel > 0 ? slot.exLevel + 1 : slot.StackCount;   // 익스 슈페리어는 개수에 초월 단계 + 1 을 싣는다 (SlotData.Set)
 			model.equipPart = (int)slot.Part;
 			model.enhanceLevel = slot.enhanceLevel;
 			model.itemSkillId = slot.itemSkillId;
@@ -92,6 +92,7 @@ public class GameUtilManager : SingletonMonoBehaviour<GameUtilManager>
 		foreach (InventoryModel model in inventory)
 		{
 			Equipment equipment = new Equipment();
+			equipment.id = model.id;
 			equipment.itemId = model.itemId;
 			equipment.level = model.level;
 			equipment.count = model.count;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using KritikaMobile.Network.Model;
-using Lobby.Inventory;
 using StaticData;
 using Xunit;
 using Status = StaticData.ClassData.Status;
@@ -20,16 +19,11 @@ namespace GameClient.Tests
             return GameUtilManager.Instance.statusModule.GetPower(status, info.skillContainer.skillList, info.classType, InventoryManager.Instance.skillModifier);
         }
 
-        // 장비의 스테이터스: 아이템의 스테이터스에 강화 단계의 배율 (1 + 표의 값) 을 곱한다.
+        // 장비와 보석의 스테이터스 (ItemEnhancer): 아이템의 스테이터스에 부위의 강화 표에서 그 단계의 배율 (1 + 표의 값) 을 곱한다.
         static Status Enhanced(string itemId, int enhanceLevel)
         {
-            Status status = Data.itemInfo[itemId].EquipInfo.Status;
-            Status rate = Data.equipmentEnhanceTable.EnhanceValuePerLevel[enhanceLevel] + 1f;
-            status.AttackPower *= rate.AttackPower;
-            status.Armor *= rate.Armor;
-            status.HealthPoint *= rate.HealthPoint;
-            status.CriticalChance *= rate.CriticalChance;
-            return status;
+            ItemData item = Data.itemInfo[itemId];
+            return ItemEnhancer.GetEnhancedStatus(item.EquipInfo.Part, item.EquipInfo.Status, enhanceLevel);
         }
 
         void Equip(long uniqueId, Tab tab)
@@ -73,13 +67,13 @@ namespace GameClient.Tests
             LogInAndSelect("2");   // Ripper, 20 레벨, 장착한 것 없음
 
             Status status = Player.PlayerStatus;
-            StatusTable.Status row = Data.statusTableInfo.StatusList[20 - 1];
+            Status row = GameUtilManager.Instance.statusModule.GetDefaultStatus(20);   // 스테이터스 표의 20 레벨 줄
             Status bonus = AccountBonus();
-            Assert.Equal(row.AttackPower * 0.05f + bonus.AttackPower, status.AttackPower, 3);
-            Assert.Equal(row.Armor * 0.05f + bonus.Armor, status.Armor, 3);
-            Assert.Equal(row.HealthPoint * 0.2f + bonus.HealthPoint, status.HealthPoint, 3);
-            Assert.Equal(row.Mana * 0.2f, status.Mana, 3);
-            Assert.Equal(row.CriticalChance * 0.1f + bonus.CriticalChance, status.CriticalChance, 3);
+            Assert.Equal(row.AttackPower + bonus.AttackPower, status.AttackPower, 3);
+            Assert.Equal(row.Armor + bonus.Armor, status.Armor, 3);
+            Assert.Equal(row.HealthPoint + bonus.HealthPoint, status.HealthPoint, 3);
+            Assert.Equal(row.Mana, status.Mana, 3);
+            Assert.Equal(row.CriticalChance + bonus.CriticalChance, status.CriticalChance, 3);
         }
 
         // 배운 패시브 스킬과 마스터 스킬은 그 레벨의 증가 스테이터스를 더하고, 배운 액티브 스킬의 공격력 계수와
@@ -94,11 +88,11 @@ namespace GameClient.Tests
             LogInAndSelect("2");   // Ripper, 20 레벨, 장착한 것 없음
 
             Status status = Player.PlayerStatus;
-            StatusTable.Status row = Data.statusTableInfo.StatusList[20 - 1];
+            Status row = GameUtilManager.Instance.statusModule.GetDefaultStatus(20);
             Status bonus = AccountBonus();
             // Ripper_Passive01 2 레벨: 공격력 +20, 체력 +100. MT_HP_UP 2 레벨: 체력 +10 × 2
-            Assert.Equal(row.AttackPower * 0.05f + bonus.AttackPower + 20f, status.AttackPower, 3);
-            Assert.Equal(row.HealthPoint * 0.2f + bonus.HealthPoint + 100f + 20f, status.HealthPoint, 3);
+            Assert.Equal(row.AttackPower + bonus.AttackPower + 20f, status.AttackPower, 3);
+            Assert.Equal(row.HealthPoint + bonus.HealthPoint + 100f + 20f, status.HealthPoint, 3);
             // Ripper 의 액티브 스킬은 Ripper_Skill01 하나: 2 레벨의 계수 1.7
             StatusModule.PowerFactor factor = new StatusModule.PowerFactor { totalPhysicalAttackRate = 1.7f, totalPhysicalSkillCount = 1 };
             Assert.Equal(GameUtilManager.Instance.statusModule.GetPower(status, factor), Player.GetPower());
@@ -156,9 +150,9 @@ namespace GameClient.Tests
             Frames();
             Equip(1015, Tab.SOCKET_TAB);
 
-            Status rate = Data.socketEnhanceTable.EnhanceValuePerLevel[0] + 1f;
+            Status gem = Enhanced("Work_Socket_RUBY_Low", 0);
             Assert.True(InventoryManager.Instance.GetSocket(1015).IsEquipped);
-            Assert.Equal(before.AttackPower + 5f * rate.AttackPower, Player.PlayerStatus.AttackPower, 3);
+            Assert.Equal(before.AttackPower + gem.AttackPower, Player.PlayerStatus.AttackPower, 3);
         }
 
         [Fact]

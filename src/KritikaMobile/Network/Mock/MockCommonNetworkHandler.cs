@@ -77,7 +77,7 @@ namespace KritikaMobile.Network.Mock
 		}
 
 		/// <summary>
-		/// The items the character wears (equipPart 0 or more), as others see them.
+		/// The items the character wears (equipPart 0 or more), as others see them; id and gemSocketItemId are places (from 1) in this list.
 		/// </summary>
 		public static List<Common.Equipment> Equipments(CharacterModel character)
 		{
@@ -86,17 +86,19 @@ namespace KritikaMobile.Network.Mock
 			{
 				return list;
 			}
-			foreach (InventoryModel item in character.inventory)
+			List<InventoryModel> worn = character.inventory.FindAll(obj => obj.equipPart >= 0);
+			foreach (InventoryModel item in worn)
 			{
-				if (item.equipPart < 0) continue;
 				Common.Equipment equipment = new Common.Equipment();
+				// 받는 쪽 (DetailInfo.ConvertToSlotData, SkillModifier) 은 박힌 보석을 목록 안의 자리로 찾는다
+				equipment.id = list.Count + 1;
 				equipment.itemId = item.itemId;
 				equipment.level = item.level;
 				equipment.count = item.count;
 				equipment.equipPart = item.equipPart;
 				equipment.enhanceLevel = item.enhanceLevel;
 				equipment.itemSkillId = item.itemSkillId;
-				equipment.gemSocketItemId = item.gemSocketItemId;
+				equipment.gemSocketItemId = worn.FindIndex(obj => obj.id == item.gemSocketItemId) + 1;
 				list.Add(equipment);
 			}
 			return list;

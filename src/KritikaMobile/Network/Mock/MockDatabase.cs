@@ -36,7 +36,7 @@ namespace KritikaMobile.Network.Mock
 			// Static data is loaded as part of this init.
 			SingletonMonoBehaviour<StaticDataManager>.Instance.InitDataEditor();
 
-			// 계정 창고는 계정의 아이템 목록 (petTicketList) 안에 있어야 계정을 싣는 답마다 클라이언트에 간다
+			// The account storage lives in the account's item list (petTicketList), so every reply that carries the account takes it to the client.
 			if (accountModel != null)
 			{
 				if (accountModel.petTicketList == null) accountModel.petTicketList = new List<InventoryModel>();

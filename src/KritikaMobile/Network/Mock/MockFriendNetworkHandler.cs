@@ -7,13 +7,13 @@ namespace KritikaMobile.Network.Mock
 	/// <summary>
 	/// Handles friend routes offline and returns false for any other URL. The offline world's
 	/// players are the mock account's characters: any other character can be suggested, asked and
-	/// befriended. Friendships, open applications and stamina gifts live here for the session.
+	/// befriended. Friendships, open applications and stamina gifts are kept in MockDatabase.modeRecords.
 	/// </summary>
 	public class MockFriendNetworkHandler
 	{
 		public delegate bool MatchUrl(string url, string path);
 
-		private class Apply
+		public class Apply
 		{
 			public string id;
 			public string fromCharacterId;
@@ -22,11 +22,10 @@ namespace KritikaMobile.Network.Mock
 		}
 
 		// 캐릭터 id -> 친구 캐릭터 id
-		private static Dictionary<string, List<string>> friends = new Dictionary<string, List<string>>();
-		private static List<Apply> applies = new List<Apply>();
+		private static Dictionary<string, List<string>> friends { get { return MockDatabase.Instance.modeRecords.friends; } }
+		private static List<Apply> applies { get { return MockDatabase.Instance.modeRecords.applies; } }
 		// "보낸 캐릭터>받은 캐릭터" -> 스태미나를 보낸 시간 (ms)
-		private static Dictionary<string, long> staminaSendTimes = new Dictionary<string, long>();
-		private static int lastApplyId;
+		private static Dictionary<string, long> staminaSendTimes { get { return MockDatabase.Instance.modeRecords.staminaSendTimes; } }
 
 		// 하루에 한 번 스태미나를 보낼 수 있다 (ms)
 		private const long STAMINA_SEND_INTERVAL = 24L * 60 * 60 * 1000;
@@ -196,7 +195,7 @@ namespace KritikaMobile.Network.Mock
 				&& GetFriends(me.id).Count < GetFriendMax(me) && GetFriends(target.id).Count < GetFriendMax(target))
 			{
 				Apply apply = new Apply();
-				apply.id = (++lastApplyId).ToString();
+				apply.id = (++MockDatabase.Instance.modeRecords.lastApplyId).ToString();
 				apply.fromCharacterId = me.id;
 				apply.toCharacterId = target.id;
 				apply.time = MockModeRecords.NowUnixTime;

@@ -84,16 +84,16 @@ namespace KritikaMobile.Network.Mock
 		}
 
 		// 캐릭터 id + 상자 종류 -> 상자 레벨
-		private class BoxLevel
+		public class BoxLevel
 		{
 			public int level = 1;
 			public int exp;
 		}
 
-		private static Dictionary<string, BoxLevel> boxLevels = new Dictionary<string, BoxLevel>();
+		private static Dictionary<string, BoxLevel> boxLevels { get { return MockDatabase.Instance.modeRecords.boxLevels; } }
 
 		// 계정 id + 상자 Id -> 마지막 무료 열기 시간
-		private static Dictionary<string, System.DateTime> lastFreeOpens = new Dictionary<string, System.DateTime>();
+		private static Dictionary<string, System.DateTime> lastFreeOpens { get { return MockDatabase.Instance.modeRecords.lastFreeOpens; } }
 
 		private static CharacterModel FindCharacter(string url)
 		{

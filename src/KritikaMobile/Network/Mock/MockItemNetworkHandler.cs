@@ -33,7 +33,7 @@ namespace KritikaMobile.Network.Mock
 		public const int MaxReCombineCount = 3;
 
 		// 조합으로 나온 장비별 남은 재조합 횟수
-		private static Dictionary<long, int> remainReCombine = new Dictionary<long, int>();
+		private static Dictionary<long, int> remainReCombine { get { return MockDatabase.Instance.modeRecords.remainReCombine; } }
 
 		private static System.Random random = new System.Random();
 

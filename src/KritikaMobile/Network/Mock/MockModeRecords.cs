@@ -6,9 +6,10 @@ namespace KritikaMobile.Network.Mock
 {
 	/// <summary>
 	/// What the offline server remembers about the play modes (arena, team arena, monster wave, tower,
-	/// world raid, expedition) and the guilds, for the session: kept in MockDatabase.modeRecords next
-	/// to the account. Seasons are calendar weeks (Monday 00:00 UTC to the next Monday); a new season
-	/// starts every mode's points from zero and keeps the last season's for the season rewards.
+	/// world raid, expedition), the guilds and the other handlers' records, for the session: kept in
+	/// MockDatabase.modeRecords next to the account. Seasons are calendar weeks (Monday 00:00 UTC to
+	/// the next Monday); a new season starts every mode's points from zero and keeps the last season's
+	/// for the season rewards.
 	/// </summary>
 	public class MockModeRecords
 	{
@@ -86,6 +87,20 @@ namespace KritikaMobile.Network.Mock
 		public Dictionary<long, List<GuildWarDefenderModel>> guildWarEnemies = new Dictionary<long, List<GuildWarDefenderModel>>();
 		public Dictionary<long, string> guildWarDays = new Dictionary<long, string>();
 		public Dictionary<int, GuildWarRankingListModel> guildWarRankings = new Dictionary<int, GuildWarRankingListModel>();
+
+		// 다른 처리기의 기록: 처리기마다 같은 이름으로 읽는다
+		public Dictionary<string, Dictionary<string, QuestStateModel>> questStates = new Dictionary<string, Dictionary<string, QuestStateModel>>();
+		public Dictionary<string, List<string>> friends = new Dictionary<string, List<string>>();
+		public List<MockFriendNetworkHandler.Apply> applies = new List<MockFriendNetworkHandler.Apply>();
+		public Dictionary<string, long> staminaSendTimes = new Dictionary<string, long>();
+		public int lastApplyId;
+		public Dictionary<string, MockGambleBoxNetworkHandler.BoxLevel> boxLevels = new Dictionary<string, MockGambleBoxNetworkHandler.BoxLevel>();
+		public Dictionary<string, DateTime> lastFreeOpens = new Dictionary<string, DateTime>();
+		public Dictionary<long, int> remainReCombine = new Dictionary<long, int>();
+		public Dictionary<string, MockShopNetworkHandler.BlackMarketState> blackMarkets = new Dictionary<string, MockShopNetworkHandler.BlackMarketState>();
+		public long lastBlackMarketId;
+		public Dictionary<string, List<MockStageNetworkHandler.EliteSlot>> eliteSlots = new Dictionary<string, List<MockStageNetworkHandler.EliteSlot>>();
+		public Dictionary<string, int> keyFactors = new Dictionary<string, int>();
 
 		public CharacterRecord Get(string characterId)
 		{

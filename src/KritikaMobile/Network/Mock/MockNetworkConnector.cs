@@ -427,7 +427,7 @@ namespace KritikaMobile.Network.Mock
             character.gold = 0;
             character.stamina = 10;
             character.inventorySlotSize = 20;
-            // 스킬 슬롯 네 칸 (전투 화면의 버튼 1-4) 과 세 슬롯 세트는 비어 있다
+            // Four empty skill slots (the battle screen's buttons 1-4) and three empty slot sets.
             character.skillSlots = Enumerable.Repeat("", 4).ToList();
             character.skillSlotLists = Enumerable.Range(0, 3).Select(set => Enumerable.Repeat("", 4).ToList()).ToList();
             MockDatabase.Instance.accountModel.characters.Add(character);

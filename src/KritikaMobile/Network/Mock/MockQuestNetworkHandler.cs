@@ -8,15 +8,15 @@ namespace KritikaMobile.Network.Mock
 {
 	/// <summary>
 	/// Answers quest routes offline from the mock character: the daily quest list for the
-	/// character's level, accept, give up and complete. Quest states live here, per character, for
-	/// the session. A request that is rejected returns true but sends no response.
+	/// character's level, accept, give up and complete. Quest states are kept per character in
+	/// MockDatabase.modeRecords. A request that is rejected returns true but sends no response.
 	/// </summary>
 	public class MockQuestNetworkHandler
 	{
 		public delegate bool MatchUrl(string url, string path);
 
 		// 캐릭터 id -> 퀘스트 id -> 상태
-		private static Dictionary<string, Dictionary<string, QuestStateModel>> questStates = new Dictionary<string, Dictionary<string, QuestStateModel>>();
+		private static Dictionary<string, Dictionary<string, QuestStateModel>> questStates { get { return MockDatabase.Instance.modeRecords.questStates; } }
 
 		public static bool Do(string url, Hashtable hashTbl, NetworkManager.OnResponse onResponse, MatchUrl matchUrl)
 		{

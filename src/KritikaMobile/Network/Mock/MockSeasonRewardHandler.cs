@@ -96,7 +96,7 @@ namespace KritikaMobile.Network.Mock
 
 		private static RankingRewardItem Band(string mode, int rank, int count)
 		{
-			// 모드 이름은 RankingController.RankType 의 이름과 같다.
+			// The mode names are RankingController.RankType's names.
 			List<RankingRewardItem> bands = SeasonRewardInfoList.GetBands((RankingController.RankType)Enum.Parse(typeof(RankingController.RankType), mode));
 			float rate = count > 0 ? (float)rank / count * 100f : 0f;
 			int index = SeasonRewardInfoList.FindBand(bands, rank, rate);

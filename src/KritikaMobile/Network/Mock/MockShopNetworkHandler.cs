@@ -340,7 +340,7 @@ namespace KritikaMobile.Network.Mock
         private const int BLACK_MARKET_FREE_SLOTS = 3;
         private static readonly TimeSpan BLACK_MARKET_REFRESH = TimeSpan.FromDays(1);
 
-        private class BlackMarketState
+        public class BlackMarketState
         {
             public List<BlackMarketModel> items = new List<BlackMarketModel>();
             public int slotSize = BLACK_MARKET_FREE_SLOTS;
@@ -348,8 +348,7 @@ namespace KritikaMobile.Network.Mock
         }
 
         // 캐릭터 id -> 블랙마켓
-        private static Dictionary<string, BlackMarketState> blackMarkets = new Dictionary<string, BlackMarketState>();
-        private static long lastBlackMarketId;
+        private static Dictionary<string, BlackMarketState> blackMarkets { get { return MockDatabase.Instance.modeRecords.blackMarkets; } }
 
         /// <summary>
         /// The character's black market; with stock, an expired or new one gets fresh stock (one
@@ -380,7 +379,7 @@ namespace KritikaMobile.Network.Mock
                 {
                     ItemData item = candidates[UnityEngine.Random.Range(0, candidates.Count)];
                     var model = new BlackMarketModel();
-                    model.blackMarketId = ++lastBlackMarketId;
+                    model.blackMarketId = ++MockDatabase.Instance.modeRecords.lastBlackMarketId;
                     model.itemId = item.Id;
                     model.amount = System.Math.Max(1, System.Math.Min(item.MaxStackCount, 10));
                     model.order = i;

@@ -26,16 +26,16 @@ namespace KritikaMobile.Network.Mock
 		public const long ELITE_BOX_TIME = 3L * 60 * 60 * 1000;
 
 		// 캐릭터 id -> 엘리트 슬롯 (상자 아이템 id 와 열리는 시각)
-		private class EliteSlot
+		public class EliteSlot
 		{
 			public string itemId;
 			public long openTime;
 		}
 
-		private static Dictionary<string, List<EliteSlot>> eliteSlots = new Dictionary<string, List<EliteSlot>>();
+		private static Dictionary<string, List<EliteSlot>> eliteSlots { get { return MockDatabase.Instance.modeRecords.eliteSlots; } }
 
 		// 캐릭터 id -> 지금 스테이지의 배수 (Stage/Start 의 KeyFactor, 끝날 때 보상에 곱한다)
-		private static Dictionary<string, int> keyFactors = new Dictionary<string, int>();
+		private static Dictionary<string, int> keyFactors { get { return MockDatabase.Instance.modeRecords.keyFactors; } }
 
 		public static bool Do(string url, Hashtable hashTbl, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError, MatchUrl matchUrl)
 		{
