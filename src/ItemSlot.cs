@@ -380,8 +380,7 @@ public class ItemSlot : UIListController<SlotData>.IListItem
 			return;
 
 		iconCooldown.gameObject.SetActive(_time > 0);
-		// Divides by the coolTime field, which this class never assigns, so the fill ratio depends
-		// on whatever value it holds.
+		// The part of the cool time (set by Cooldown) still left.
 		iconCooldown.fillAmount = _time / coolTime;
 
 		if (labelCooldown == null)
@@ -860,17 +859,16 @@ public class ItemSlot : UIListController<SlotData>.IListItem
 		// first fill is drawn.
 		yield return new WaitForSeconds(0f);
 		float count = _coolTime;
+		coolTime = _coolTime;
 		// Counts down in whole seconds from the item's cool time, e.g. 5 shows 5,4,3,2,1,0 over
-		// about six seconds; a fractional start such as 2.5 never lands on exactly zero, so the
-		// flag is cleared only by ResetCooldown.
+		// about six seconds; a fractional start such as 2.5 is cleared once it passes zero.
 		while (count >= 0.0f)
 		{
 			SetCooldown(count);
 			yield return new WaitForSeconds(1f);
 			count = count - 1f;
 
-			// Exact float comparison; it holds only when the cool time is a whole number.
-			if (count == 0.0f)
+			if (count <= 0.0f)
 			{
 				isCooldown = false;
 				StopCoroutine("Cooldown");

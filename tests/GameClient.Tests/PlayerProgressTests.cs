@@ -35,13 +35,14 @@ namespace GameClient.Tests
             Player.StartStage();
         }
 
-        // 결과 화면 (UIStageManager.GoSelectReward) 이 보내는 Player/Character/Update (처치 경험치와 주운 골드) 와, 그 답을 받은
-        // OnUpdateCharacter 가 계정, PlayerManager, 인벤토리에 하는 것.
-        StageResultModel Finish(Difficulty difficulty, bool clear, int exp, int gold = 0)
+        // 결과 화면 (UIStageManager.GoSelectReward) 이 보내는 Player/Character/Update (처치 경험치, 주운 골드, 쓴 아이템) 와, 그 답을
+        // 받은 OnUpdateCharacter 가 계정, PlayerManager, 인벤토리에 하는 것. usedItems 는 전투 없이 채울 수 없는 ItemManager 의 목록 대신.
+        StageResultModel Finish(Difficulty difficulty, bool clear, int exp, int gold = 0, List<ConsumedItemToServer> usedItems = null)
         {
             StageResultModel result = null;
             NetworkManager.Instance.RequestAuto("Player/Character/Update", MessageData.Data(
-                "Clear", clear, "Exp", exp, "Gold", gold, "StageId", "RG01_St01", "StageDifficulty", (int)difficulty), response =>
+                "Clear", clear, "Exp", exp, "Gold", gold, "StageId", "RG01_St01", "StageDifficulty", (int)difficulty,
+                "UsedItemList", usedItems ?? ItemManager.Instance.GetComsumedItemsToServer()), response =>
                 {
                     result = JsonMapper.ToObject<StageResultModel>(response);
                     CharacterModel character = result.updatedCharacterInfo;
@@ -79,6 +80,21 @@ namespace GameClient.Tests
             // 가진 버프를 썼다: 서버에서 하나 줄고, 끝난 뒤 버프 목록도 그 수를 센다
             Assert.Equal(2, ServerCharacter("1").inventory.Find(m => m.itemId == "StageBuff_Test").count);
             Assert.Equal(2, Player.currentCharacterInfo.buffItemList.Find(b => b.BuffItemId == "StageBuff_Test").Count);
+        }
+
+        // 스테이지에서 쓴 물약: 결과 화면이 보내는 UsedItemList (고유 id 와 쓴 개수) 만큼 서버의 그 칸이 줄고, 답을 받은 클라이언트도
+        // 그 수를 가진다. 스테이지 안의 사용 (UIStageManager.OnUseItem → InventoryManager.Use → ItemManager.UseItem) 은 플레이어에게
+        // 효과를 걸어서 (StateController, PlayerController, 스테이지 HUD 의 HP 게이지) 전투 씬 없이는 돌지 않는다.
+        [Fact]
+        public void PotionsUsedInAStageComeOffTheServersStackAtTheFinish()
+        {
+            LogInAndSelect("1");   // HPPotion 10 개 (고유 id 1)
+            StartStage(Difficulty.EASY);
+
+            Finish(Difficulty.EASY, false, 0, usedItems: new List<ConsumedItemToServer> { new ConsumedItemToServer(1, 3) });
+
+            Assert.Equal(7, ServerCharacter("1").inventory.Find(m => m.id == 1).count);
+            Assert.Equal(7, InventoryManager.Instance.GetItemData(ItemData.InventoryTabType.EQUIPMENT_TAB, 1).StackCount);
         }
 
         // 스테이지 화면 (UIStageManager.SetSkillSlot) 의 스킬 버튼: 0 번은 직업의 기본 공격, 1~4 번은 캐릭터의 슬롯 0~3, 5 번 (초각성 슬롯) 은 초각성한 캐릭터에게만

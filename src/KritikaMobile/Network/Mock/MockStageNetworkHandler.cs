@@ -184,7 +184,8 @@ namespace KritikaMobile.Network.Mock
 		/// times the difficulty's reward ratio. A clear marks the difficulty cleared (and open); its
 		/// first clear also gives the difficulty's clear reward (ClearRewardInfo: exp, gold, cash,
 		/// items and licences, a licence opening its stage up to its difficulty) and offers the
-		/// stage's drop rewards to pick from. The exp raises the level (AddExp).
+		/// stage's drop rewards to pick from. The exp raises the level (AddExp). The items used in the
+		/// stage (UsedItemList) come off their stacks.
 		/// </summary>
 		private static StageResultModel Finish(CharacterModel character, Hashtable hashTbl)
 		{
@@ -238,6 +239,19 @@ namespace KritikaMobile.Network.Mock
 						item.count = drop.Count;
 						result.rewardItemIdList.Add(item);
 					}
+				}
+			}
+
+			// 스테이지에서 쓴 아이템 (UsedItemList: 고유 id 와 쓴 개수) 을 그 칸에서 뺀다. 다 쓴 칸은 지운다.
+			IEnumerable<ConsumedItemToServer> usedItems = hashTbl["UsedItemList"] as IEnumerable<ConsumedItemToServer>;
+			if (usedItems != null)
+			{
+				foreach (ConsumedItemToServer used in usedItems)
+				{
+					InventoryModel item = character.inventory.Find(o => o.id == used.UniqueId);
+					if (item == null) continue;
+					item.count = System.Math.Max(0, item.count - used.Count);
+					if (item.count == 0) character.inventory.Remove(item);
 				}
 			}
 
