@@ -203,6 +203,7 @@ namespace KritikaMobile.Network.Mock
 			long point = param["Point"] == null ? 0 : Convert.ToInt64(param["Point"]);
 			int gold = param["Gold"] == null ? 0 : Convert.ToInt32(param["Gold"]);
 			int kill = param["KillCount"] == null ? 0 : Convert.ToInt32(param["KillCount"]);
+			MockStageNetworkHandler.TakeUsedItems(me, param);
 
 			MwLicenseModel license;
 			if (stageId == null)

@@ -179,6 +179,25 @@ namespace KritikaMobile.Network.Mock
 		}
 
 		/// <summary>
+		/// 스테이지에서 쓴 아이템 (UsedItemList: 고유 id 와 쓴 개수) 을 그 칸에서 뺀다. 다 쓴 칸은 지운다.
+		/// </summary>
+		public static void TakeUsedItems(CharacterModel character, Hashtable hashTbl)
+		{
+			IEnumerable<ConsumedItemToServer> usedItems = hashTbl["UsedItemList"] as IEnumerable<ConsumedItemToServer>;
+			if (usedItems == null)
+			{
+				return;
+			}
+			foreach (ConsumedItemToServer used in usedItems)
+			{
+				InventoryModel item = character.inventory.Find(o => o.id == used.UniqueId);
+				if (item == null) continue;
+				item.count = System.Math.Max(0, item.count - used.Count);
+				if (item.count == 0) character.inventory.Remove(item);
+			}
+		}
+
+		/// <summary>
 		/// A stage's end as the clear screen (ClearController) counts it, times the start's KeyFactor:
 		/// the exp of the kills and the gold picked up, and on a clear the stage's clear exp and gold
 		/// times the difficulty's reward ratio. A clear marks the difficulty cleared (and open); its
@@ -242,18 +261,7 @@ namespace KritikaMobile.Network.Mock
 				}
 			}
 
-			// 스테이지에서 쓴 아이템 (UsedItemList: 고유 id 와 쓴 개수) 을 그 칸에서 뺀다. 다 쓴 칸은 지운다.
-			IEnumerable<ConsumedItemToServer> usedItems = hashTbl["UsedItemList"] as IEnumerable<ConsumedItemToServer>;
-			if (usedItems != null)
-			{
-				foreach (ConsumedItemToServer used in usedItems)
-				{
-					InventoryModel item = character.inventory.Find(o => o.id == used.UniqueId);
-					if (item == null) continue;
-					item.count = System.Math.Max(0, item.count - used.Count);
-					if (item.count == 0) character.inventory.Remove(item);
-				}
-			}
+			TakeUsedItems(character, hashTbl);
 
 			character.gold += (int)gold;
 			AddExp(character, account, UnityEngine.Mathf.FloorToInt(exp));
