@@ -31,7 +31,7 @@ namespace KritikaMobile.Network
         // 서비스 지역 (로고, 게스트 버튼, 통계 프로필)
         public string region = "kr";
 
-        // OFFLINE에서 쓰는 게임 서버 주소 (MOCK은 쓰지 않는다)
+        // OFFLINE일 때 서버 정보에 넣는 게임 서버 주소 (요청은 MockNetworkConnector가 받으므로 쓰지 않는다)
         public string gameServerUrl = string.Empty;
 
         // 그 밖의 서버: ClientVersionInfo를 받아 오는 주소

@@ -62,13 +62,9 @@ namespace Ralratia
         static readonly List<string> shownPages = new List<string>();
         static readonly List<RalratiaProduct> products = new List<RalratiaProduct>();
 
-        public static bool IsInitialized { get { return initialized; } }
         public static RalratiaAccount Account { get { return account; } }
         // 지난번에 로그인한 방식 (로그아웃하면 NONE): 있으면 자동 로그인한다.
         public static LoginType SavedLoginType { get { return savedLoginType; } }
-        public static IDictionary<int, LocalPush> LocalPushes { get { return localPushes; } }
-        public static IList<string> ShownPages { get { return shownPages; } }
-        public static IList<RalratiaProduct> Products { get { return products; } }
 
         public static void Initialize(Action<bool> onInitialized)
         {
@@ -91,16 +87,10 @@ namespace Ralratia
             if (onLogout != null) onLogout(true);
         }
 
-        // 상점이 파는 상품 목록 (테스트가 AddProduct로 넣은 것)
+        // 상점이 파는 상품 목록: 오프라인 스토어에는 상품이 없다
         public static void GetProducts(Action<bool, List<RalratiaProduct>> onProducts)
         {
             if (onProducts != null) onProducts(initialized, new List<RalratiaProduct>(products));
-        }
-
-        public static void AddProduct(RalratiaProduct product)
-        {
-            products.RemoveAll(p => p.pid == product.pid);
-            products.Add(product);
         }
 
         // 결제는 하지 않는다: 테스트가 SetPurchasesPaid(true)로 바꾸지 않는 한 미결제로 답한다.

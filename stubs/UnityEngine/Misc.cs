@@ -1,6 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine): Screen, immediate-mode GUI, Gizmos, Handheld, LayerMask, the Android JNI bridge, RuntimePlatform.
-// The host has no display, video device or Android runtime: drawing goes nowhere, a movie returns at once,
-// and every JNI answer is "nothing there" (null object, false, 0, null string).
+// Stand-in for the Unity engine (UnityEngine): Screen, immediate-mode GUI, Gizmos, Handheld, LayerMask, RuntimePlatform.
+// The host has no display or video device: drawing goes nowhere and a movie returns at once (the Android JNI bridge is in AndroidJava.cs).
 using System;
 
 namespace UnityEngine

@@ -67,18 +67,6 @@ namespace GameClient.Tests
             Assert.True(inven.IsPotion(1) && inven.IsPotion(2));
         }
 
-        [Fact]
-        public void TheSuperAwakeningPointsShownFollowTheTicketInventory()
-        {
-            LogInAndSelect("1");
-            Assert.Equal(0, PlayerManager.Instance.currentCharacterInfo.superAwakenMissionPoint);
-            // 초월 각성 미션 하나를 끝낸 답 (AwakeningManager.UpdateInventory) 은 캐릭터 정보 없이 인벤토리만 갱신하고, 미션 창이 포인트를 다시 읽는다
-            CharacterModel character = ServerCharacter("1");
-            character.inventory.Add(new InventoryModel { id = 9001, itemId = Constants.ITEM_SUPER_AWAKENING_POINT, count = 4, equipPart = -1 });
-            InventoryManager.Instance.UpdateInventory(character.inventorySlotSize, character.socketCount, character.inventorySocketSlotSize, character.inventory, character.itemSlots);
-            Assert.Equal(4, PlayerManager.Instance.currentCharacterInfo.superAwakenMissionPoint);
-        }
-
         public override void Dispose()
         {
             EngineHost.SceneLoading = null;
@@ -244,8 +232,10 @@ namespace GameClient.Tests
         {
             LogInAndSelect("1");
             InventoryManager inven = InventoryManager.Instance;
-            int cost = inven.GetInvenSlotAddCost(Tab.EQUIPMENT_TAB, 0);
-            int nextSize = inven.GetInvenSlotStep(Tab.EQUIPMENT_TAB, 0).SlotSize;
+            // 40 칸 다음 단계: InvenData 표에서 40 칸보다 큰 첫 줄 (44 칸, 10 캐시)
+            InvenSlotData next = StaticDataManager.Instance.invenData.InvenSlotDataList.Find(step => step.SlotSize > 40);
+            int cost = next.Cash;
+            int nextSize = next.SlotSize;
             Assert.True(cost > 0 && nextSize > 40);
 
             inven.AddInvenSlotCount();

@@ -61,8 +61,10 @@ namespace GameClient.Tests
             return bonus;
         }
 
+        // 장착한 것이 없으면 스테이터스 표의 레벨 줄에 계정의 것을 더한 값이다. 배운 패시브 스킬과 마스터 스킬은 그 레벨의 증가 스테이터스를 더하고,
+        // 배운 액티브 스킬의 공격력 계수와 장착한 메테오의 스킬 보정 (SkillModifier) 은 전투력의 평균 스킬 계수에 들어간다.
         [Fact]
-        public void WithNothingEquippedTheStatusIsTheLevelsTableRowPlusTheAccountsCollections()
+        public void TheStatusIsTheLevelsRowPlusTheAccountsCollectionsAndLearnedSkillsAndAMeteorSkillRaisesTheSkillsRateInThePower()
         {
             LogInAndSelect("2");   // Ripper, 20 레벨, 장착한 것 없음
 
@@ -74,22 +76,16 @@ namespace GameClient.Tests
             Assert.Equal(row.HealthPoint + bonus.HealthPoint, status.HealthPoint, 3);
             Assert.Equal(row.Mana, status.Mana, 3);
             Assert.Equal(row.CriticalChance + bonus.CriticalChance, status.CriticalChance, 3);
-        }
 
-        // 배운 패시브 스킬과 마스터 스킬은 그 레벨의 증가 스테이터스를 더하고, 배운 액티브 스킬의 공격력 계수와
-        // 장착한 메테오의 스킬 보정 (SkillModifier) 은 전투력의 평균 스킬 계수에 들어간다.
-        [Fact]
-        public void LearnedSkillsAddTheirLevelsStatusAndAMeteorSkillRaisesTheLearnedSkillsRateInThePower()
-        {
+            // 스킬을 배운 계정으로 다시 로그인해 (계정을 다시 읽어) 2 번을 고른다
             ServerCharacter("2").skillList = new List<CharInfo.Skill> { new CharInfo.Skill("Ripper_Skill01", 2), new CharInfo.Skill("Ripper_Passive01", 2) };
             Server.accountModel.level = 3;
             Server.accountModel.skillList = new List<CharInfo.Skill> { new CharInfo.Skill("MT_HP_UP", 2) };
             Server.accountModel.meteorList.Find(m => m.id == 1032).itemSkillId = new List<string> { "Meteor_Ripper_Skill01_APR" };
-            LogInAndSelect("2");   // Ripper, 20 레벨, 장착한 것 없음
+            LogIn();
+            SelectCharacter("2");
 
-            Status status = Player.PlayerStatus;
-            Status row = GameUtilManager.Instance.statusModule.GetDefaultStatus(20);
-            Status bonus = AccountBonus();
+            status = Player.PlayerStatus;
             // Ripper_Passive01 2 레벨: 공격력 +20, 체력 +100. MT_HP_UP 2 레벨: 체력 +10 × 2
             Assert.Equal(row.AttackPower + bonus.AttackPower + 20f, status.AttackPower, 3);
             Assert.Equal(row.HealthPoint + bonus.HealthPoint + 100f + 20f, status.HealthPoint, 3);
