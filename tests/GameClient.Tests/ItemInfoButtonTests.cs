@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using KritikaMobile.Network;
 using KritikaMobile.Network.Model;
 using Lobby.Inventory;
 using Lobby.Item.Component;
@@ -202,6 +203,105 @@ namespace GameClient.Tests
             Assert.Equal(StaticdataConstants.SCENE_COMBINE, Application.loadedLevelName);
             Assert.Same(head, InventoryManager.Instance.invenSelectedItem);
             Assert.Equal("true", PlayerManager.Instance.temporarySceneInitValues["Combine"]);
+        }
+
+        // 팀 아레나 화면 (씬 ArenaTeamOpponent): 팀원 카드의 펫 가방이 여는 고르기 창에서 펫을 누르면 툴팁이 뜨고, 그 장착 버튼이 팀원의 펫을 바꾼다.
+        [Fact]
+        public void PetEquipTeamArenaButtonGivesTheMateAnotherPetButNotOneOfAKindAnotherMateHas()
+        {
+            GiveServerItem("1", 2003, Constants.ITEM_TEAM_ARENA_TICKET_STRING);
+            LogInAndSelect("1");
+            // 지난 팀 아레나: 상대를 뽑고 Scythe, Ripper (Work_Pet_Middle_1), Gradi (Work_Pet_Low_1) 로 시작했다. 서버가 팀과 펫을 기억한다.
+            NetworkManager.Instance.RequestAuto("TeamArena/getopponents", MessageData.Data("Charged", false, "Refresh", false, "CharacterId1", "3", "CharacterId2", "2", "CharacterId3", "1"), response => { });
+            Frames();
+            NetworkManager.Instance.RequestAuto("TeamArena/Start", MessageData.Data("CharacterId1", "3", "CharacterId2", "2", "CharacterId3", "1", "PetId1", 0L, "PetId2", 1029L, "PetId3", 1026L), response => { });
+            Frames();
+            Scenes.BuildScenes(null);
+            SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);   // 로비가 모드별 시즌 보상 상태를 받는다
+            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
+            Frames();
+            SceneLoader.Load(StaticdataConstants.ARENA_TEAMOPPONENT);
+            RunUntil(() => UITeamArenaStart.IsInit, 10, "the team arena screen");
+            Frames();
+            UITeamArenaStart screen = UITeamArenaStart.Instance;
+            TeamArenaSelectItem ripper = screen.teamSelectController.GetTeamArenaPlayer("2");
+            Assert.Equal(new[] { "3", "2", "1" }, screen.selectedList.ConvertAll(c => c.id));
+            Assert.Equal(1029, ripper.petSlot.itemSlotInfo.UniqueId);
+
+            PopupItemInfoButton_PetEquipTeamArena PickPet(long uniqueId)
+            {
+                ripper.OnClickPetEquip();
+                new List<ItemSlot>(screen.petEquipPop.grid.GetComponentsInChildren<ItemSlot>()).Find(slot => slot.itemSlotInfo.UniqueId == uniqueId).SendMessage("OnClick");
+                return screen.petTooltipPopup.rightItem.buttonPanel.GetComponentInChildren<PopupItemInfoButton_PetEquipTeamArena>(true);
+            }
+            Assert.False(PickPet(1029).gameObject.activeSelf);   // 팀원의 펫
+
+            Click(PickPet(1028));   // Gradi 의 것과 같은 Work_Pet_Low_1
+            Assert.Equal("UI.ArenaMode.TeamArena.Popup.SamePet", PopupMessage());
+            Assert.Equal("2", Slot(Tab.PET_TAB, 1029).teamArenaCharacterId);
+            Assert.Null(Slot(Tab.PET_TAB, 1028).teamArenaCharacterId);
+            Assert.False(screen.petTooltipPopup.gameObject.activeSelf);
+            Assert.False(screen.petEquipPop.gameObject.activeSelf);
+
+            Click(PickPet(1027));   // Work_Pet_Low_2
+            Assert.Equal("2", Slot(Tab.PET_TAB, 1027).teamArenaCharacterId);
+            Assert.Null(Slot(Tab.PET_TAB, 1029).teamArenaCharacterId);
+            Assert.Equal("1", Slot(Tab.PET_TAB, 1026).teamArenaCharacterId);
+            Assert.Equal(1027, ripper.petSlot.itemSlotInfo.UniqueId);
+            Assert.False(screen.petTooltipPopup.gameObject.activeSelf);
+            Assert.False(screen.petEquipPop.gameObject.activeSelf);
+        }
+
+        // 펫 화면 목록에 보인 그 펫의 칸 (UI/ItemSlot)
+        static ItemSlot ShownPet(UIPetManager screen, long id)
+        {
+            return Array.Find(screen.petList.GetComponentsInChildren<ItemSlot>(), slot => slot.itemSlotInfo != null && slot.itemSlotInfo.UniqueId == id);
+        }
+
+        // 로비의 펫 버튼이 여는 화면 (씬 Pet, UIPetManager): 펫이 있으면 관리 탭으로 연다. 목록에서 펫을 누르면 아이템 정보 팝업이 뜨고,
+        // 부활 버튼은 그 펫을 골라 캐시 부활을 묻고, 교육 버튼은 그 펫을 골라 목록을 교육에 쓸 장비로 바꾼다. 둘 다 팝업을 닫는다.
+        [Fact]
+        public void PetReviveAndTrainingButtonsTakeTheSelectedPetIntoTheManagementPagesModes()
+        {
+            LogInAndSelect("1");
+            Scenes.BuildScenes(null);
+            SceneLoader.Load(StaticdataConstants.SCENE_PET, null, true, false, null);   // UILobbyManager 의 Button_Pet
+            RunUntil(() => UIPetManager.IsInit, 10, "the pet screen");
+            Frames();
+            UIPetManager screen = UIPetManager.Instance;
+            PetManagementController page = (PetManagementController)screen.pageList[(int)UIPetManager.TabMenuType.Management];
+            Assert.Equal(UIPetManager.TabMenuType.Management, screen.selectedType);
+            Assert.True(page.gameObject.activeSelf);
+            popup = screen.popupItemInfoManager.rightItem;
+
+            ShownPet(screen, 1026).SendMessage("OnClick");   // Work_Pet_Low_1
+            Assert.True(screen.popupItemInfoManager.gameObject.activeSelf);
+            Click(Button<PopupItemInfoButton_PetRevive>());
+
+            SlotData pet = Slot(Tab.PET_TAB, 1026);
+            Assert.Same(pet, screen.selectedPet);
+            Assert.Same(pet, screen.popupPetEnhanceResult.SelectedItemData);
+            Assert.Equal(UIPetManager.PopupType.Revive, screen.popupType);
+            int cash = StaticDataManager.Instance.constants.petRebornCashList.cashList[(int)ItemData.ItemGrade.Low];
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Pet.PopupNotice.Message.Revive"), (string)pet.itemData.Name, cash), PopupMessage());
+            Assert.False(screen.popupItemInfoManager.gameObject.activeSelf);
+
+            ShownPet(screen, 1029).SendMessage("OnClick");   // Work_Pet_Middle_1
+            Click(Button<PopupItemInfoButton_PetTraining>());
+
+            Assert.Same(Slot(Tab.PET_TAB, 1029), screen.selectedPet);
+            Assert.Equal(PetManagementController.TrainingType.EquipmentItem, page.GetCurrentTrainingType());
+            // 목록은 InventoryManager 가 준 교육 재료 (장착 안 한 장비, 물약은 아니다) 를 경험치가 큰 것부터 보인다
+            List<long> materials = screen.trainingEquipmentList.ConvertAll(slot => slot.UniqueId);
+            Assert.Contains(1008, materials);   // Work_UPPER_Middle
+            Assert.Contains(1002, materials);   // Work_HEAD_Low
+            Assert.DoesNotContain(1011, materials);   // 장착한 것
+            Assert.DoesNotContain(1, materials);   // HPPotion
+            Assert.Equal(materials[0], screen.petList.GetComponentsInChildren<ItemSlot>()[0].itemSlotInfo.UniqueId);
+            Assert.False(screen.popupItemInfoManager.gameObject.activeSelf);
+
+            GameObject.Find("Button_GoLobby").SendMessage("OnClick");   // 로비로 돌아간다
+            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
         }
 
         [Fact]

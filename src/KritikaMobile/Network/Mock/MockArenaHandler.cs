@@ -537,6 +537,13 @@ namespace KritikaMobile.Network.Mock
 				CharacterModel ally = MockModeRecords.FindCharacter(id);
 				if (ally != null) model.allyMembers.Add(ToTeamOpponent(ally));
 			}
+			// The team and its pets (PetId1..3) are kept for the team ranking, which sets up the team screen.
+			record.team = team;
+			record.teamPets = new List<long>();
+			for (int i = 1; i <= team.Count; ++i)
+			{
+				record.teamPets.Add(param["PetId" + i] == null ? 0 : Convert.ToInt64(param["PetId" + i]));
+			}
 			model.winPoint = WinPoint(me, TeamPower(record.teamOpponent));
 			model.losePoint = model.winPoint / 2;
 			model.opponentWinPoint = model.losePoint;

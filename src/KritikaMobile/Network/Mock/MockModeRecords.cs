@@ -50,6 +50,8 @@ namespace KritikaMobile.Network.Mock
 			public int teamLose;
 			public int teamRound;
 			public TeamArenaOpponentsModel.TeamArenaOpponent teamOpponent;
+			public List<string> team = new List<string>();      // the team of the last started fight (character ids, in order)
+			public List<long> teamPets = new List<long>();      // the pet each of them took (0: none)
 			public List<TeamArenaWarLogListModel.TeamAreanWarLogInfo> warLogList = new List<TeamArenaWarLogListModel.TeamAreanWarLogInfo>();
 
 			// monster wave: the stage being played and its ticket factor

@@ -170,6 +170,23 @@ namespace KritikaMobile.Network.Mock
 			model["level"] = me.level;
 			model["classType"] = (int)me.classType;
 			model["power"] = me.power;
+			// The team of the last started fight and the pets it took (the team screen selects them);
+			// before any fight, empty members, for which the screen takes the first characters.
+			List<RankTeamModel.RankTeamArenaPetInfo> pets = new List<RankTeamModel.RankTeamArenaPetInfo>();
+			for (int i = 0; i < 3; ++i)
+			{
+				CharacterModel mate = i < record.team.Count ? MockModeRecords.FindCharacter(record.team[i]) : null;
+				model["character" + (i + 1)] = mate == null ? new RankingDefaultModel() : Member(mate);
+				long petId = mate != null && i < record.teamPets.Count ? record.teamPets[i] : 0;
+				if (petId != 0 && MockDatabase.Instance.accountModel.petList != null && MockDatabase.Instance.accountModel.petList.Exists(obj => obj.id == petId))
+				{
+					RankTeamModel.RankTeamArenaPetInfo pet = new RankTeamModel.RankTeamArenaPetInfo();
+					pet.petId = petId;
+					pet.characterId = mate.id;
+					pets.Add(pet);
+				}
+			}
+			model["petList"] = pets;
 			return model;
 		}
 	}
