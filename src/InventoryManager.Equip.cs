@@ -757,7 +757,6 @@ public partial class InventoryManager
 				SetSlotModel result = JsonMapper.ToObject<SetSlotModel>(response);
 				itemSlots = result.slots == null ? new List<string>() : new List<string>(result.slots);
 				GetPotionSlotInfo();
-				OnPotionResult(isRemove, UIInventoryManager.ErrorType.Success);
 			},
 			(GeneralErrorModel error) =>
 			{

@@ -13,50 +13,23 @@ using Tab = StaticData.ItemData.InventoryTabType;
 
 namespace GameClient.Tests
 {
-    // 아이템 정보 팝업의 버튼 (PopupItemInfoButton_*): 팝업이 아이템을 받으면 보일 버튼을 정하고, 누르면 InventoryManager 와 서버로 간다.
+    // 화면의 아이템 정보 팝업: 목록의 아이템을 누르면 뜨고 (왼쪽은 장착한 것, 오른쪽은 누른 것), 그 버튼 (PopupItemInfoButton_*) 이
+    // 아이템을 보고 보일지를 정하고, 누르면 InventoryManager 와 서버로 간다.
     public class ItemInfoButtonTests : OfflineGameTest
     {
-        PopupItemInfo popup;
-
-        // 씬의 아이템 정보 팝업: 화면 뿌리 (Root Panel) 아래의 PopupItemInfo, 버튼 프리팹마다 그 모듈 (잠금 표시가 있는 것은 그 자식).
-        void OpenPopup(params Type[] buttons)
-        {
-            GameObject rootPanel = new GameObject("Root Panel");
-            GameObject go = new GameObject("PopupItemInfo");
-            go.SetActive(false);
-            go.transform.parent = rootPanel.transform;
-            popup = go.AddComponent<PopupItemInfo>();
-            popup.buttonPanel = new GameObject("ButtonPanel");
-            popup.buttonPanel.transform.parent = go.transform;
-            popup.buttonList = new List<GameObject>();
-            popup.modules = new List<GameObject>();
-            foreach (Type button in buttons)
-            {
-                GameObject prefab = EngineHost.CreatePrefab(button.Name);
-                PopupItemInfo.IPopupItemInfoModule module = (PopupItemInfo.IPopupItemInfoModule)prefab.AddComponent(button);
-                module.size = new Vector2(200, 60);
-                GameObject objectLock = new GameObject("Lock");
-                objectLock.transform.parent = prefab.transform;
-                objectLock.SetActive(false);
-                if (module is PopupItemInfoButton_Enhance enhance) enhance.objectLock = objectLock;
-                if (module is PopupItemInfoButton_Combine combine) combine.objectLock = objectLock;
-                popup.buttonList.Add(prefab);
-            }
-            go.SetActive(true);
-        }
-
-        T Button<T>() where T : Component
-        {
-            return popup.buttonPanel.GetComponentInChildren<T>(true);
-        }
-
         static SlotData Slot(Tab tab, long uniqueId)
         {
             return InventoryManager.Instance.GetItemData(tab, uniqueId);
         }
 
+        // 팝업 한쪽의 그 버튼 (꺼진 것도)
+        static T Button<T>(PopupItemInfo side) where T : Component
+        {
+            return side.buttonPanel.GetComponentInChildren<T>(true);
+        }
+
         // NGUI 는 누른 버튼의 오브젝트에 OnClick 을 보낸다. 서버의 답은 다음 프레임에 온다.
-        void Click(Component button)
+        static void Click(Component button)
         {
             button.gameObject.SendMessage("OnClick");
             Frames();
@@ -68,23 +41,54 @@ namespace GameClient.Tests
             return shown == null ? null : shown.message;
         }
 
-        [Fact]
-        public void EquipButtonEquipsTheItemThroughTheServerAndThenHides()
+        // 로비에서 그 버튼 (Button_Inventory, Button_Pet, Button_Meteor) 으로 화면을 연다.
+        void OpenFromLobby(string button, Func<bool> opened)
         {
-            LogInAndSelect("1");
-            OpenPopup(typeof(PopupItemInfoButton_Equip), typeof(PopupItemInfoButton_Enhance), typeof(PopupItemInfoButton_Combine));
-            popup.SetItem(Slot(Tab.EQUIPMENT_TAB, 1008));   // Work_UPPER_Middle
-            Assert.True(Button<PopupItemInfoButton_Equip>().gameObject.activeSelf);
+            Scenes.BuildScenes(null);
+            SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
+            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
+            Frames();
+            UILobbyManager.Instance.OnClickButtonEvent(GameObject.Find(button));
+            RunUntil(opened, 10, button);
+            Frames();
+        }
 
-            Click(Button<PopupItemInfoButton_Equip>());
+        UIInventoryManager OpenInventory()
+        {
+            OpenFromLobby("Button_Inventory", () => UIInventoryManager.IsInit);
+            return UIInventoryManager.Instance;
+        }
 
-            SlotData slot = Slot(Tab.EQUIPMENT_TAB, 1008);
-            Assert.True(slot.IsEquipped);
-            Assert.Same(slot, InventoryManager.Instance.GetInventory(Tab.EQUIPMENT_TAB).GetEquipment(PartType.UPPER));
-            Assert.Equal((int)PartType.UPPER, ServerCharacter("1").inventory.Find(m => m.id == 1008).equipPart);
-            popup.SetItem(slot);
-            Assert.False(Button<PopupItemInfoButton_Equip>().gameObject.activeSelf);
-            Assert.False(Button<PopupItemInfoButton_Combine>().gameObject.activeSelf);
+        // 화면에 보인 그 아이템의 칸 (UI/ItemSlot)
+        static ItemSlot Shown(Component list, long id)
+        {
+            return Array.Find(list.GetComponentsInChildren<ItemSlot>(), slot => slot.itemSlotInfo != null && slot.itemSlotInfo.UniqueId == id);
+        }
+
+        // 인벤토리 목록에서 그 아이템을 찾아 (첫 페이지부터 넘겨 가며) 누르고, 뜬 팝업을 돌려준다.
+        static PopupItemInfoManager Tap(UIInventoryManager screen, long id)
+        {
+            InvenPageListController list = screen.itemList;
+            while (list.currentPage > 1) { list.ChangePageLeft(); Frames(1); }
+            ItemSlot slot = Shown(list, id);
+            for (int page = list.currentPage; slot == null; page = list.currentPage)
+            {
+                list.ChangePageRight();
+                Frames(1);
+                Assert.True(list.currentPage > page, id + " is not listed");
+                slot = Shown(list, id);
+            }
+            slot.SendMessage("OnClick");
+            Assert.True(screen.popupItems.gameObject.activeSelf);
+            return screen.popupItems;
+        }
+
+        // 팝업 한쪽이 툴팁으로 보이는 아이템의 이름 (그쪽이 꺼졌으면 null)
+        static string ShownName(PopupItemInfo side)
+        {
+            if (!side.gameObject.activeSelf) return null;
+            TooltipEquipment equipment = side.GetComponentInChildren<TooltipEquipment>();
+            return equipment != null ? equipment.labelName.text : side.GetComponentInChildren<TooltipCommon>().labelName.text;
         }
 
         static void GiveServerItem(string characterId, long id, string itemId, int count = 1)
@@ -92,62 +96,105 @@ namespace GameClient.Tests
             Server.accountModel.characters.Find(c => c.id == characterId).inventory.Add(new InventoryModel { id = id, itemId = itemId, count = count, equipPart = -1 });
         }
 
+        // 로비의 인벤토리 버튼이 여는 화면에서 장착 안 한 무기를 누르면, 팝업이 그것과 장착한 무기를 나란히 보이고, 장착 버튼이 그것을 장착한다.
         [Fact]
-        public void EquipButtonSendsPetsToThePetSlotAndPotionsToThePotionSlots()
+        public void TheInventorysPopupShowsATappedWeaponBesideTheWornOneAndItsEquipButtonEquipsIt()
+        {
+            LogInAndSelect("1");
+            UIInventoryManager screen = OpenInventory();
+            string power = screen.labelPower.text;
+
+            PopupItemInfoManager popup = Tap(screen, 1012);   // Work_WEAPON_Rare, 장착한 것은 1011 Work_WEAPON_High
+
+            Assert.Contains((string)Slot(Tab.EQUIPMENT_TAB, 1011).itemData.Name, ShownName(popup.leftItem));
+            Assert.Contains((string)Slot(Tab.EQUIPMENT_TAB, 1012).itemData.Name, ShownName(popup.rightItem));
+            Assert.False(Button<PopupItemInfoButton_Equip>(popup.leftItem).gameObject.activeSelf);
+            Assert.True(Button<PopupItemInfoButton_Unequip>(popup.leftItem).gameObject.activeSelf);
+            Assert.False(Button<PopupItemInfoButton_Unequip>(popup.rightItem).gameObject.activeSelf);
+            Assert.True(Button<PopupItemInfoButton_Sell>(popup.rightItem).gameObject.activeSelf);
+            Assert.Equal(Slot(Tab.EQUIPMENT_TAB, 1012).SellPrice.ToString(), Button<PopupItemInfoButton_Sell>(popup.rightItem).labelPrice.text);
+
+            Click(Button<PopupItemInfoButton_Equip>(popup.rightItem));
+
+            SlotData weapon = Slot(Tab.EQUIPMENT_TAB, 1012);
+            Assert.True(weapon.IsEquipped);
+            Assert.False(Slot(Tab.EQUIPMENT_TAB, 1011).IsEquipped);
+            Assert.Same(weapon, InventoryManager.Instance.GetInventory(Tab.EQUIPMENT_TAB).GetEquipment(PartType.WEAPON));
+            Assert.Equal((int)PartType.WEAPON, ServerCharacter("1").inventory.Find(m => m.id == 1012).equipPart);
+            Assert.Equal(-1, ServerCharacter("1").inventory.Find(m => m.id == 1011).equipPart);
+            Assert.False(popup.gameObject.activeSelf);
+            PlayerManager player = PlayerManager.Instance;
+            Assert.Equal(Locale.Locale.GetFormattedNumber(Mathf.FloorToInt(player.CalculateCurrentCharacterPower(player.PlayerStatus))), screen.labelPower.text);
+            Assert.NotEqual(power, screen.labelPower.text);
+            popup = Tap(screen, 1012);
+            Assert.False(Button<PopupItemInfoButton_Equip>(popup.rightItem).gameObject.activeSelf);
+            Assert.False(Button<PopupItemInfoButton_Sell>(popup.rightItem).gameObject.activeSelf);
+        }
+
+        // 물약은 인벤토리의 장착 버튼으로 물약 칸에, 펫은 펫 화면의 장착 버튼으로 펫 칸에 간다.
+        [Fact]
+        public void EquipButtonSendsPotionsToThePotionSlotsAndPetsToThePetSlot()
         {
             ServerCharacter("1").itemSlots = new List<string>();
             LogInAndSelect("1");
-            OpenPopup(typeof(PopupItemInfoButton_Equip));
+            UIInventoryManager inventory = OpenInventory();
+            Click(Button<PopupItemInfoButton_Equip>(Tap(inventory, 1).rightItem));   // HPPotion
 
-            popup.SetItem(Slot(Tab.PET_TAB, 1029));   // Work_Pet_Middle_1
-            Click(Button<PopupItemInfoButton_Equip>());
-            popup.SetItem(Slot(Tab.EQUIPMENT_TAB, 1));   // HPPotion
-            Click(Button<PopupItemInfoButton_Equip>());
-
-            Assert.Equal(1029, InventoryManager.Instance.EquippedPet.UniqueId);
-            Assert.Equal("1", Server.accountModel.petList.Find(m => m.id == 1029).equipCharacterId);
-            Assert.Null(Server.accountModel.petList.Find(m => m.id == 1040).equipCharacterId);
             Assert.True(InventoryManager.Instance.IsPotion(1));
             Assert.False(InventoryManager.Instance.IsPotion(2));
             Assert.Equal("HPPotion", ServerCharacter("1").itemSlots[0]);
+            Assert.Equal(1, inventory.equips[10].itemSlotInfo.UniqueId);
+
+            OpenFromLobby("Button_Pet", () => UIPetManager.IsInit);
+            UIPetManager pets = UIPetManager.Instance;
+            Shown(pets.petList, 1029).SendMessage("OnClick");   // Work_Pet_Middle_1
+            Click(Button<PopupItemInfoButton_Equip>(pets.popupItemInfoManager.rightItem));
+
+            Assert.Equal(1029, InventoryManager.Instance.EquippedPet.UniqueId);
+            Assert.Same(Slot(Tab.PET_TAB, 1029), pets.equipmentPet);
+            Assert.Equal("1", Server.accountModel.petList.Find(m => m.id == 1029).equipCharacterId);
+            Assert.Null(Server.accountModel.petList.Find(m => m.id == 1040).equipCharacterId);
         }
 
         [Fact]
         public void EquipButtonIsRefusedForATooHighLevelOrAnotherClasssItem()
         {
             LogInAndSelect("1");
-            OpenPopup(typeof(PopupItemInfoButton_Equip));
-            popup.SetItem(Slot(Tab.EQUIPMENT_TAB, 1046));   // TestHeavyArmorUpper40: 40 레벨부터, 캐릭터는 30 레벨
-            Click(Button<PopupItemInfoButton_Equip>());
+            Click(Button<PopupItemInfoButton_Equip>(Tap(OpenInventory(), 1046).rightItem));   // TestHeavyArmorUpper40: 40 레벨부터, 캐릭터는 30 레벨
 
+            Assert.Equal("UI.Inven.NotEnoughLevel", PopupMessage());
             Assert.False(Slot(Tab.EQUIPMENT_TAB, 1046).IsEquipped);
             Assert.Equal(-1, ServerCharacter("1").inventory.Find(m => m.id == 1046).equipPart);
 
             SelectCharacter("2");   // Ripper 는 단검류만: 검류 상의 Work_UPPER_Low
-            popup.SetItem(Slot(Tab.EQUIPMENT_TAB, 1045));
-            Click(Button<PopupItemInfoButton_Equip>());
+            Click(Button<PopupItemInfoButton_Equip>(Tap(OpenInventory(), 1045).rightItem));
 
+            Assert.Equal("UI.Inven.ClassWasNotMatch", PopupMessage());
             Assert.False(Slot(Tab.EQUIPMENT_TAB, 1045).IsEquipped);
             Assert.Equal(-1, ServerCharacter("2").inventory.Find(m => m.id == 1045).equipPart);
         }
 
+        // 펫 화면의 길드전 장착 버튼: 펫을 길드전 펫으로 하고, 그 뒤엔 장착 대신 해제 버튼을 보인다.
         [Fact]
         public void PetEquipButtonMakesThePetTheGuildWarPetOnTheServer()
         {
             LogInAndSelect("1");
-            OpenPopup(typeof(PopupItemInfoButton_PetEquip));
-            popup.SetItem(Slot(Tab.PET_TAB, 1029));
-            Assert.True(Button<PopupItemInfoButton_PetEquip>().gameObject.activeSelf);
+            OpenFromLobby("Button_Pet", () => UIPetManager.IsInit);
+            UIPetManager screen = UIPetManager.Instance;
+            PopupItemInfo popup = screen.popupItemInfoManager.rightItem;
+            Shown(screen.petList, 1029).SendMessage("OnClick");
+            Assert.True(Button<PopupItemInfoButton_PetEquip>(popup).gameObject.activeSelf);
+            Assert.False(Button<PopupItemInfoButton_PetUnequip>(popup).gameObject.activeSelf);
 
-            Click(Button<PopupItemInfoButton_PetEquip>());
+            Click(Button<PopupItemInfoButton_PetEquip>(popup));
 
             Assert.Equal(1029, InventoryManager.Instance.GetSpecialTypePet(PetEquipType.GUILDWAR).UniqueId);
             Assert.Equal(1040, InventoryManager.Instance.EquippedPet.UniqueId);
             InventoryModel served = Server.accountModel.petList.Find(m => m.id == 1029);
             Assert.Equal((int)PetEquipType.GUILDWAR, served.petEquipType);
             Assert.Equal("1", served.equipCharacterId);
-            popup.SetItem(Slot(Tab.PET_TAB, 1029));
-            Assert.False(Button<PopupItemInfoButton_PetEquip>().gameObject.activeSelf);
+            Assert.False(Button<PopupItemInfoButton_PetEquip>(popup).gameObject.activeSelf);
+            Assert.True(Button<PopupItemInfoButton_PetUnequip>(popup).gameObject.activeSelf);
         }
 
         [Fact]
@@ -155,26 +202,22 @@ namespace GameClient.Tests
         {
             GiveServerItem("9", 2001, "Work_WEAPON_Low");   // 9: 2 레벨 캐릭터
             LogInAndSelect("1");
-            OpenPopup(typeof(PopupItemInfoButton_Enhance));
-            popup.SetItem(Slot(Tab.EQUIPMENT_TAB, 1));   // 물약은 강화하지 않는다
-            Assert.False(Button<PopupItemInfoButton_Enhance>().gameObject.activeSelf);
+            UIInventoryManager screen = OpenInventory();
+            Assert.False(Button<PopupItemInfoButton_Enhance>(Tap(screen, 1).rightItem).gameObject.activeSelf);   // 물약은 강화하지 않는다
             SlotData weapon = Slot(Tab.EQUIPMENT_TAB, 1012);
-            popup.SetItem(weapon);
 
-            Click(Button<PopupItemInfoButton_Enhance>());
+            Click(Button<PopupItemInfoButton_Enhance>(Tap(screen, 1012).rightItem));
 
             Assert.Equal(StaticdataConstants.SCENE_ENHANCE, Application.loadedLevelName);
             Assert.Same(weapon, InventoryManager.Instance.invenSelectedItem);
             Assert.Equal("Enhance", PlayerManager.Instance.temporarySceneInitValues["EnhanceTab"]);
 
             SelectCharacter("9");
-            OpenPopup(typeof(PopupItemInfoButton_Enhance));
-            popup.SetItem(Slot(Tab.EQUIPMENT_TAB, 2001));
-            PopupItemInfoButton_Enhance locked = Button<PopupItemInfoButton_Enhance>();
+            PopupItemInfoButton_Enhance locked = Button<PopupItemInfoButton_Enhance>(Tap(OpenInventory(), 2001).rightItem);
             Assert.True(locked.objectLock.activeSelf);
             Click(locked);
 
-            Assert.Equal(StaticdataConstants.SCENE_ENHANCE, Application.loadedLevelName);
+            Assert.Equal(StaticdataConstants.SCENE_INVENTORY, Application.loadedLevelName);
             Assert.Same(weapon, InventoryManager.Instance.invenSelectedItem);
             Assert.Equal("UI.Tutorial.CloseButton.Enhance", PopupMessage());
         }
@@ -184,25 +227,40 @@ namespace GameClient.Tests
         {
             GiveServerItem("1", 2002, "Work_EAR_ExSuperior");
             LogInAndSelect("1");
-            OpenPopup(typeof(PopupItemInfoButton_Combine));
-            foreach (long hidden in new long[] { 1011, 2002, 1101 })   // 장착한 것, 익스 슈페리어 귀걸이, 무기
-            {
-                popup.SetItem(Slot(Tab.EQUIPMENT_TAB, hidden));
-                Assert.False(Button<PopupItemInfoButton_Combine>().gameObject.activeSelf, hidden.ToString());
-            }
+            UIInventoryManager screen = OpenInventory();
+            foreach (long hidden in new long[] { 3, 2002, 1101 })   // 장착한 투구, 익스 슈페리어 귀걸이, 무기
+                Assert.False(Button<PopupItemInfoButton_Combine>(Tap(screen, hidden).rightItem).gameObject.activeSelf, hidden.ToString());
 
-            popup.SetItem(Slot(Tab.EQUIPMENT_TAB, 1103));   // Work_EAR_Superior: 최고 레벨 전에는 신 등급 이상을 조합하지 않는다
-            Click(Button<PopupItemInfoButton_Combine>());
+            Click(Button<PopupItemInfoButton_Combine>(Tap(screen, 1103).rightItem));   // Work_EAR_Superior: 최고 레벨 전에는 신 등급 이상을 조합하지 않는다
             Assert.Equal("UI.Skill.Awakening.Error.LowLevel", PopupMessage());
             Assert.Null(InventoryManager.Instance.invenSelectedItem);
 
             SlotData head = Slot(Tab.EQUIPMENT_TAB, 1002);   // Work_HEAD_Low
-            popup.SetItem(head);
-            Click(Button<PopupItemInfoButton_Combine>());
+            Click(Button<PopupItemInfoButton_Combine>(Tap(screen, 1002).rightItem));
 
             Assert.Equal(StaticdataConstants.SCENE_COMBINE, Application.loadedLevelName);
             Assert.Same(head, InventoryManager.Instance.invenSelectedItem);
             Assert.Equal("true", PlayerManager.Instance.temporarySceneInitValues["Combine"]);
+        }
+
+        // 로비의 메테오 버튼이 여는 화면 (관리 탭): 목록의 메테오를 누르면 메테오 정보 창이 그 메테오와 판매가를 보인다.
+        [Fact]
+        public void TappingAMeteorOnTheMeteorScreenShowsItsInfoWindow()
+        {
+            LogInAndSelect("1");
+            OpenFromLobby("Button_Meteor", () => UIMeteorManager.IsInit);
+            UIMeteorManager screen = UIMeteorManager.Instance;
+            SlotData meteor = Slot(Tab.METEOR_TAB, 1033);   // Work_Meteor_Normal_Low, 장착 안 한 것
+
+            Shown(screen.meteorListManager.listController, 1033).SendMessage("OnClick");
+
+            PopupMeteorInfo info = screen.meteorSlot.popupMeteorInfo;
+            Assert.True(info.gameObject.activeSelf);
+            Assert.Same(meteor, info.slotData);
+            Assert.Contains((string)meteor.itemData.Name, info.detailInfo.LabelName.text);
+            Assert.Equal(StaticDataManager.Instance.constants.MeteorSellPriceList[(int)meteor.itemData.Grade].ToString(), info.sellLabel.text);
+            Assert.True(info.buttonArr[0].activeSelf);    // 장착
+            Assert.False(info.buttonArr[1].activeSelf);   // 해제
         }
 
         // 팀 아레나 화면 (씬 ArenaTeamOpponent): 팀원 카드의 펫 가방이 여는 고르기 창에서 펫을 누르면 툴팁이 뜨고, 그 장착 버튼이 팀원의 펫을 바꾼다.
@@ -231,8 +289,8 @@ namespace GameClient.Tests
             PopupItemInfoButton_PetEquipTeamArena PickPet(long uniqueId)
             {
                 ripper.OnClickPetEquip();
-                new List<ItemSlot>(screen.petEquipPop.grid.GetComponentsInChildren<ItemSlot>()).Find(slot => slot.itemSlotInfo.UniqueId == uniqueId).SendMessage("OnClick");
-                return screen.petTooltipPopup.rightItem.buttonPanel.GetComponentInChildren<PopupItemInfoButton_PetEquipTeamArena>(true);
+                Shown(screen.petEquipPop.grid, uniqueId).SendMessage("OnClick");
+                return Button<PopupItemInfoButton_PetEquipTeamArena>(screen.petTooltipPopup.rightItem);
             }
             Assert.False(PickPet(1029).gameObject.activeSelf);   // 팀원의 펫
 
@@ -252,31 +310,22 @@ namespace GameClient.Tests
             Assert.False(screen.petEquipPop.gameObject.activeSelf);
         }
 
-        // 펫 화면 목록에 보인 그 펫의 칸 (UI/ItemSlot)
-        static ItemSlot ShownPet(UIPetManager screen, long id)
-        {
-            return Array.Find(screen.petList.GetComponentsInChildren<ItemSlot>(), slot => slot.itemSlotInfo != null && slot.itemSlotInfo.UniqueId == id);
-        }
-
         // 로비의 펫 버튼이 여는 화면 (씬 Pet, UIPetManager): 펫이 있으면 관리 탭으로 연다. 목록에서 펫을 누르면 아이템 정보 팝업이 뜨고,
         // 부활 버튼은 그 펫을 골라 캐시 부활을 묻고, 교육 버튼은 그 펫을 골라 목록을 교육에 쓸 장비로 바꾼다. 둘 다 팝업을 닫는다.
         [Fact]
         public void PetReviveAndTrainingButtonsTakeTheSelectedPetIntoTheManagementPagesModes()
         {
             LogInAndSelect("1");
-            Scenes.BuildScenes(null);
-            SceneLoader.Load(StaticdataConstants.SCENE_PET, null, true, false, null);   // UILobbyManager 의 Button_Pet
-            RunUntil(() => UIPetManager.IsInit, 10, "the pet screen");
-            Frames();
+            OpenFromLobby("Button_Pet", () => UIPetManager.IsInit);
             UIPetManager screen = UIPetManager.Instance;
             PetManagementController page = (PetManagementController)screen.pageList[(int)UIPetManager.TabMenuType.Management];
             Assert.Equal(UIPetManager.TabMenuType.Management, screen.selectedType);
             Assert.True(page.gameObject.activeSelf);
-            popup = screen.popupItemInfoManager.rightItem;
+            PopupItemInfo popup = screen.popupItemInfoManager.rightItem;
 
-            ShownPet(screen, 1026).SendMessage("OnClick");   // Work_Pet_Low_1
+            Shown(screen.petList, 1026).SendMessage("OnClick");   // Work_Pet_Low_1
             Assert.True(screen.popupItemInfoManager.gameObject.activeSelf);
-            Click(Button<PopupItemInfoButton_PetRevive>());
+            Click(Button<PopupItemInfoButton_PetRevive>(popup));
 
             SlotData pet = Slot(Tab.PET_TAB, 1026);
             Assert.Same(pet, screen.selectedPet);
@@ -286,8 +335,8 @@ namespace GameClient.Tests
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.Pet.PopupNotice.Message.Revive"), (string)pet.itemData.Name, cash), PopupMessage());
             Assert.False(screen.popupItemInfoManager.gameObject.activeSelf);
 
-            ShownPet(screen, 1029).SendMessage("OnClick");   // Work_Pet_Middle_1
-            Click(Button<PopupItemInfoButton_PetTraining>());
+            Shown(screen.petList, 1029).SendMessage("OnClick");   // Work_Pet_Middle_1
+            Click(Button<PopupItemInfoButton_PetTraining>(popup));
 
             Assert.Same(Slot(Tab.PET_TAB, 1029), screen.selectedPet);
             Assert.Equal(PetManagementController.TrainingType.EquipmentItem, page.GetCurrentTrainingType());
@@ -310,13 +359,14 @@ namespace GameClient.Tests
             int limit = StaticDataManager.Instance.petEnhancementData["Low"].enhancementLimit;
             Server.accountModel.petList.Find(m => m.id == 1026).enhanceLevel = limit;   // Work_Pet_Low_1
             LogInAndSelect("1");
-            OpenPopup(typeof(PopupItemInfoButton_PetEnhance));
-            popup.SetItem(Slot(Tab.PET_TAB, 1026));
+            OpenFromLobby("Button_Pet", () => UIPetManager.IsInit);
+            UIPetManager screen = UIPetManager.Instance;
+            Shown(screen.petList, 1026).SendMessage("OnClick");
 
-            Click(Button<PopupItemInfoButton_PetEnhance>());
+            Click(Button<PopupItemInfoButton_PetEnhance>(screen.popupItemInfoManager.rightItem));
 
             Assert.Equal("UI.Pet.Management.Enhance.MaxLevel", PopupMessage());
-            Assert.False(UIPetManager.IsInit);
+            Assert.True(screen.popupItemInfoManager.gameObject.activeSelf);   // 강화로 가면 팝업을 닫는다
         }
     }
 }
