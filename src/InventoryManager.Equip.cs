@@ -848,10 +848,6 @@ public partial class InventoryManager
 		List<InventoryModel> changed = new List<InventoryModel>(result.inventoryList);
 		changed.AddRange(result.accountInventoryList);
 		NotifyInventoriesUpdated(changed);
-		if (SingletonMonoBehaviour<UIInventoryManager>.IsInit)
-		{
-			SingletonMonoBehaviour<UIInventoryManager>.Instance.UI_ResultItemToInven(UIInventoryManager.ErrorType.Success);
-		}
 	}
 
 	#endregion
