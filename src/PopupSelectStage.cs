@@ -771,8 +771,8 @@ public class PopupSelectStage : PopupWindow
 
     /// <summary>
     /// Setup order matters. The license has to be loaded before the difficulty buttons and locks
-    /// are built, and the locks are set after the first selection, so the start button state from
-    /// that first selection can still reflect the previous stage.
+    /// are built, and the locks are set before the first selection, whose start button state
+    /// follows them.
     /// </summary>
     public void Init(int _index, string _id, string _name)
     {
@@ -784,8 +784,8 @@ public class PopupSelectStage : PopupWindow
         this.stageInfo = SingletonMonoBehaviour<StaticDataManager>.Instance.stageInfo[_id];
         this.labelStageDesc.text = (string) this.stageInfo.stageDesc;
         this.stageLicense = SingletonMonoBehaviour<PlayerManager>.Instance.GetStageLicense(_id);
-        this.OnSetDifficultyButton();
         this.OnSetDifficultyLock();
+        this.OnSetDifficultyButton();
         this.OnSetStaminaCnt(SingletonMonoBehaviour<UISelectStageModeManager>.Instance.selectedUseStaminaIndex);
         this.UseStaminaController.OnSetStaminaCnt(this.stageInfo.Fatigue);
         if (SingletonMonoBehaviour<PlayerManager>.Instance.IsQuestStage)

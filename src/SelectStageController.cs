@@ -56,6 +56,8 @@ public class SelectStageController : MonoBehaviour
 		// The character (stamina), the buffs bought for this run and the stage's drops are applied
 		// before the scene loads, so the stage sees them.
 		SingletonMonoBehaviour<PlayerManager>.Instance.UpdateCharacterInfo(model.updatedCharacterInfo);
+		// Cash buffs and a day dungeon's extra entry are paid from the account cash.
+		SingletonMonoBehaviour<AccountManager>.Instance.Cash = model.updatedCharacterInfo.cash;
 		SingletonMonoBehaviour<PlayerManager>.Instance.UpdateUseBuffList(model.stageBuffList);
 		SingletonMonoBehaviour<PlayerManager>.Instance.updateDropList(model);
 

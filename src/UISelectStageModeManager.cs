@@ -227,6 +227,18 @@ public class UISelectStageModeManager : SingletonMonoBehaviour<UISelectStageMode
 		PopupSelectStage.Init(index, _stageId, stageName);
 	}
 
+	/// <summary>
+	/// The day dungeon button: the popup opens on today's dungeon, with the character's buffs.
+	/// </summary>
+	public void OnShowDayDungeonPopup()
+	{
+		isOnCotrolStageBuff = true;
+		SingletonMonoBehaviour<StageManager>.Instance.IsSelectEliteStage = false;
+		PopupDayDungeonSelect.Show();
+		UI_SetStageBuffList(SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.buffItemList);
+		PopupDayDungeonSelect.Init();
+	}
+
 	public void OnShowEliteStagePopup(int index, StageEliteStaticData eliteStageData)
 	{
 		stageId = eliteStageData.Id;

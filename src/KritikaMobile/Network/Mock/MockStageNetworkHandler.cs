@@ -7,13 +7,15 @@ using System.Collections.Generic;
 namespace KritikaMobile.Network.Mock
 {
 	/// <summary>
-	/// Answers the stage routes: the start (stamina, and the chosen stage buffs: a held one is used
-	/// up, another is bought), the finish of a normal stage and of an elite stage (see Finish; an
-	/// elite clear also puts a reward box into the first free elite slot), revive (paid from the
-	/// account cash at the stage's revive fee) and the elite slots (finish the box timer for cash,
-	/// collect a box whose timer has run out). The connector's own start and update answers come
-	/// after this one and are not reached. Elite slots and the start's KeyFactor live here, per
-	/// character.
+	/// Answers the stage routes: the start (stamina times the KeyFactor, refused when short; the
+	/// chosen stage buffs: a held one is used up, another is bought; a day dungeon past the day's
+	/// free entries pays its fee; whether the Mao support runs), the Mao support ticket purchase,
+	/// the finish of a normal stage and of an elite stage (see Finish; an elite clear also puts a
+	/// reward box into the first free elite slot and names it as the clear reward), revive (paid
+	/// from the account cash at the stage's revive fee) and the elite slots (finish the box timer
+	/// for cash, collect a box whose timer has run out). The connector's own start and update
+	/// answers come after this one and are not reached. Elite slots and the start's KeyFactor live
+	/// here, per character.
 	/// </summary>
 	public class MockStageNetworkHandler
 	{
@@ -21,6 +23,11 @@ namespace KritikaMobile.Network.Mock
 
 		public const int ERROR_NOT_ENOUGH_CASH = 20021;
 		public const int ERROR_SLOT_NOT_READY = 20040;
+		public const int ERROR_NOT_ENOUGH_STAMINA = MockItemNetworkHandler.ErrorNotEnoughItem;
+		// 요일 던전의 하루 무료 입장 수 (클라이언트 AccountManager.totalStageCount)
+		public const int TODAY_STAGE_FREE_COUNT = 3;
+		// Shop/Stage/Buff/Purchase 의 type: 마오 지원 티켓
+		public const int PURCHASE_MAO_SUPPORT_TICKET = 1;
 		public const int ELITE_SLOT_COUNT = 3;
 		// 엘리트 보상 상자가 열릴 때까지의 시간 (ms)
 		public const long ELITE_BOX_TIME = 3L * 60 * 60 * 1000;
@@ -44,6 +51,21 @@ namespace KritikaMobile.Network.Mock
 				CharacterModel character = FindCharacter("account/{0}/character/{1}/start", url);
 				if (character == null) return true;
 
+				AccountModel account = MockDatabase.Instance.accountModel;
+				string stageId = hashTbl["StageId"] as string;
+				if (stageId == null || !StaticDataManager.Instance.stageInfo.ContainKey(stageId))
+				{
+					onError(MockModeRecords.Error(MockItemNetworkHandler.ErrorDefault, "unknown stage " + stageId));
+					return true;
+				}
+				int keyFactor = System.Math.Max(1, System.ObjectExtension.ToIntSafe(hashTbl["KeyFactor"]));
+				int fatigue = StaticDataManager.Instance.stageInfo[stageId].Fatigue * keyFactor;
+				if (character.stamina < fatigue)
+				{
+					onError(MockModeRecords.Error(ERROR_NOT_ENOUGH_STAMINA, "not enough stamina"));
+					return true;
+				}
+
 				List<string> buffs = BuffIds(hashTbl["BuffItemList"]);
 				int gold = 0, cash = 0;
 				foreach (string buffId in buffs)
@@ -53,18 +75,39 @@ namespace KritikaMobile.Network.Mock
 					if (shop.PaymentType == BuffShopData.PriceType.CASH) cash += shop.Price;
 					else gold += shop.Price;
 				}
+				// 요일 던전: 하루 무료 횟수를 넘긴 입장은 요금 (캐시) 을 낸다
+				bool daily = StaticDataManager.Instance.todayStageInfo.TodayStageList.Contains(stageId);
+				if (daily)
+					cash += TodayStageFee(account);
 				if (!MockItemNetworkHandler.Pay(character, gold, cash, onError)) return true;
 				foreach (string buffId in buffs)
 					MockModeRecords.UseItem(character, buffId, 1);
 
-				int keyFactor = System.Math.Max(1, System.ObjectExtension.ToIntSafe(hashTbl["KeyFactor"]));
 				keyFactors[character.id] = keyFactor;
-				character.stamina -= StaticDataManager.Instance.stageInfo[hashTbl["StageId"] as string].Fatigue * keyFactor;
+				character.stamina -= fatigue;
 
 				StageStartModel model = new StageStartModel();
+				if (daily)
+				{
+					account.todayStageCount++;
+					account.lastTodayStage = System.DateTime.UtcNow.ToString("yyyyMMddHHmmss");
+					account.enableTodayStage = account.todayStageCount < TODAY_STAGE_FREE_COUNT;
+					model.enableTodayStage = account.enableTodayStage;
+				}
 				model.updatedCharacterInfo = character;
 				model.stageBuffList = MockArenaHandler.ToStageBuffs(buffs);
+				model.friendId = hashTbl["FriendId"] as string;
+				model.usingMaoSupport = !daily && IsMaoSupportRunning(account);
 				onResponse(JsonMapper.ToJson(model));
+				return true;
+			}
+
+			if (matchUrl(url, "account/{0}/character/{1}/shop/stage/buff/purchase"))
+			{
+				CharacterModel character = FindCharacter("account/{0}/character/{1}/shop/stage/buff/purchase", url);
+				if (character == null) return true;
+
+				PurchaseSupportTicket(character, hashTbl, onResponse, onError);
 				return true;
 			}
 
@@ -110,11 +153,16 @@ namespace KritikaMobile.Network.Mock
 					string stageId = hashTbl["StageId"] as string;
 
 					// The reward box goes into the first free slot; with every slot taken there is none.
+					// The clear screen (EliteStageClearController) shows the box as the clear reward.
 					EliteSlot slot = GetSlots(character.id).Find(o => string.IsNullOrEmpty(o.itemId));
 					if (slot != null)
 					{
 						slot.itemId = EliteBoxItemId(stageId);
-						slot.openTime = NowMillis() + ELITE_BOX_TIME;
+						slot.openTime = NowMillis() + EliteBoxTime(slot.itemId);
+						ItemModel box = new ItemModel();
+						box.itemId = slot.itemId;
+						box.count = 1;
+						result.rewardItemIdList.Add(box);
 					}
 				}
 				onResponse(JsonMapper.ToJson(result));
@@ -176,6 +224,86 @@ namespace KritikaMobile.Network.Mock
 			}
 
 			return false;
+		}
+
+		/// <summary>
+		/// 요일 던전 입장 요금: 서버 시각으로 오늘 들어간 수가 무료 횟수 안이면 0, 넘으면 넘긴 횟수의 요금
+		/// (TodayStageInfo.GetFee). 날이 바뀌었으면 오늘 수를 0 부터 센다.
+		/// </summary>
+		private static int TodayStageFee(AccountModel account)
+		{
+			System.DateTime today = System.DateTime.UtcNow.AddMilliseconds(account.timezoneRawOffset).Date;
+			System.DateTime last = System.DateTime.ParseExact(account.lastTodayStage, "yyyyMMddHHmmss", null).AddMilliseconds(account.timezoneRawOffset);
+			if (last.Date < today)
+				account.todayStageCount = 0;
+			if (account.todayStageCount < TODAY_STAGE_FREE_COUNT)
+				return 0;
+			return StaticDataManager.Instance.todayStageInfo.GetFee(account.todayStageCount - TODAY_STAGE_FREE_COUNT);
+		}
+
+		/// <summary>
+		/// 마오 지원이 시작한 뒤 MAOSUPPORT_DURATION_IN_MIN 분이 지나지 않았다.
+		/// </summary>
+		private static bool IsMaoSupportRunning(AccountModel account)
+		{
+			System.DateTime start = System.DateTime.ParseExact(account.maoSupportStart, "yyyyMMddHHmmss", null);
+			return start.AddMinutes(Constants.MAOSUPPORT_DURATION_IN_MIN) > System.DateTime.UtcNow;
+		}
+
+		/// <summary>
+		/// Shop/Stage/Buff/Purchase (PopupBuyMaoSupport): count Mao support tickets for the gold price of
+		/// each (Constants.MaoSupportGoldPrice), into the account's tickets, up to the ticket's stack plus
+		/// the VIP level's AddMaoSupportMax. The answer is the ticket stack and the gold left.
+		/// </summary>
+		private static void PurchaseSupportTicket(CharacterModel character, Hashtable hashTbl, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
+		{
+			AccountModel account = MockDatabase.Instance.accountModel;
+			int count = System.ObjectExtension.ToIntSafe(hashTbl["count"]);
+			string ticketId = Constants.ITEM_MAO_SUPPORT_TICKET;
+			if (System.ObjectExtension.ToIntSafe(hashTbl["type"]) != PURCHASE_MAO_SUPPORT_TICKET || count < 1 || !StaticDataManager.Instance.itemInfo.ContainKey(ticketId))
+			{
+				MockItemNetworkHandler.Refuse(onError, MockItemNetworkHandler.ErrorDefault, "unknown purchase");
+				return;
+			}
+			int max = StaticDataManager.Instance.itemInfo[ticketId].MaxStackCount;
+			List<VipData> vips = StaticDataManager.Instance.vipStaticData.VipDataList;
+			if (vips != null && account.vipLevel >= 0 && account.vipLevel < vips.Count)
+				max += vips[account.vipLevel].AddMaoSupportMax;
+			if (account.petTicketList == null)
+				account.petTicketList = new List<InventoryModel>();
+			InventoryModel ticket = account.petTicketList.Find(o => o.itemId == ticketId);
+			if ((ticket == null ? 0 : ticket.count) + count > max)
+			{
+				MockItemNetworkHandler.Refuse(onError, MockItemNetworkHandler.ErrorLimit, "over the ticket limit");
+				return;
+			}
+			if (!MockItemNetworkHandler.Pay(character, StaticDataManager.Instance.constants.MaoSupportGoldPrice * count, 0, onError))
+				return;
+			if (ticket == null)
+			{
+				ticket = MockItemNetworkHandler.NewItem(ticketId, 0);
+				account.petTicketList.Add(ticket);
+			}
+			ticket.count += count;
+
+			StageBuffPurchaseModel model = new StageBuffPurchaseModel();
+			model.resultItem = ticket;
+			model.gold = character.gold;
+			onResponse(JsonMapper.ToJson(model));
+		}
+
+		/// <summary>
+		/// 엘리트 보상 상자가 열릴 때까지의 시간 (ms): 상자 표 (EliteStageBox) 의 RewardTime (분), 없으면 ELITE_BOX_TIME.
+		/// </summary>
+		private static long EliteBoxTime(string itemId)
+		{
+			EliteStageBoxStaticData boxes = StaticDataManager.Instance.eliteStageBox;
+			if (boxes == null || boxes.list == null)
+				return ELITE_BOX_TIME;
+			foreach (EliteStageBoxData box in boxes.list)
+				if (box.ItemId == itemId)
+					return box.RewardTime * 60L * 1000L;
+			return ELITE_BOX_TIME;
 		}
 
 		/// <summary>

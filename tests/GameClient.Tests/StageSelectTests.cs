@@ -1,0 +1,386 @@
+using System.Collections.Generic;
+using System.Linq;
+using KritikaMobile.Network.Model;
+using StaticData;
+using UnityEngine;
+using Xunit;
+using Difficulty = StageData.StageDifficultyType;
+
+namespace GameClient.Tests
+{
+    // 로비의 모험 버튼으로 연 스테이지 선택 화면 (SelectStageMode, UISelectStageModeManager): 에피소드와 스테이지와 난이도를 고르고,
+    // 버프와 도우미를 골라 시작하면 오프라인 서버의 Stage/Start 가 스태미나를 받고 게임이 그 스테이지의 씬을 읽는다.
+    public class StageSelectTests : OfflineGameTest
+    {
+        readonly List<string> scenes = new List<string>();
+
+        static UISelectStageModeManager Screen => UISelectStageModeManager.Instance;
+
+        static PopupSelectStage StagePopup => Screen.PopupSelectStage;
+
+        // 캐릭터가 가진 스테이지 라이센스 (서버의 계정): difficulty 까지 열렸고 clearEasy 면 쉬움을 깼다.
+        void License(string characterId, string stageId, Difficulty difficulty, bool clearEasy = false)
+        {
+            ServerCharacter(characterId).stageLicense.Add(new StageLicenseModel { stageId = stageId, diffcult = difficulty, clearEasy = clearEasy });
+        }
+
+        // 로비의 모험 버튼 (ModeListContents.OnClick → UILobbyManager.UI_EnterModeType) 으로 스테이지 선택 화면에 간다.
+        void OpenStageSelect(string characterId)
+        {
+            LogInAndSelect(characterId);
+            Scenes.BuildScenes(scenes.Add);
+            SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
+            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
+            Frames();
+            UILobbyManager.Instance.UI_EnterModeType(ModeListController.StageModeType.STAGEMODE);
+            RunUntil(() => UISelectStageModeManager.IsInit, 10, "the stage select screen");
+            Frames();
+        }
+
+        static void Click(Component button) => button.SendMessage("OnClick");
+
+        // 보이는 버튼만 누를 수 있다
+        static void Press(Component popup, string button)
+        {
+            Transform pressed = popup.transform.Find(button);
+            Assert.True(pressed.gameObject.activeInHierarchy, button + " is not shown");
+            Click(pressed);
+        }
+
+        // 지도의 스테이지 아이콘 (stageIconPrefab 으로 만든 것)
+        static List<StageListIconContents> Icons => Screen.stageListRoot.GetComponentsInChildren<StageListIconContents>().ToList();
+
+        // 화면의 "Root Panel" 에 뜬 메시지 상자의 글을 읽고 닫는다 (확인, 두 버튼이면 아니오).
+        static string TakePopup()
+        {
+            Popup popup = Screen.GetComponentsInChildren<Popup>().Last();
+            string text = popup.labelMessage.text;
+            Click(popup.oneButton.activeSelf ? popup.oneButton.transform.Find("Button_Confirm") : popup.buttonNo.transform);
+            Frames(1);
+            return text;
+        }
+
+        static string Shown(string key) => "[322314]" + Locale.Locale.Localize(key) + "[-]";
+
+        static StageBuffListContents Buff(string shopId) => StagePopup.StageBuffListController.buffList.Select(slot => slot.GetComponent<StageBuffListContents>()).First(slot => slot.uniqueId == shopId);
+
+        [Fact]
+        public void AStageChosenOnTheMapStartsWithItsBuffHelperAndStaminaFactorAndLoadsItsScene()
+        {
+            License("1", "RG01_St01", Difficulty.NORMAL, clearEasy: true);
+            Server.accountModel.nmBooster = true;   // 스태미나 배수 2, 3 배
+            Server.modeRecords.friends["1"] = new List<string> { "2" };
+            Server.modeRecords.friends["2"] = new List<string> { "1" };
+            OpenStageSelect("1");
+
+            // 지도: 마지막 스테이지가 없으니 첫 에피소드, 라이센스가 없는 두 번째 스테이지는 잠겨 있다
+            Assert.Equal("UI.Episode.RG01.Name", Screen.labelEpisodeName.text);
+            Assert.Equal(new[] { "01", "02" }, Icons.Select(icon => icon.labelIndex.text));
+            Assert.Equal(new[] { false, true }, Icons.Select(icon => icon.iconStageLock.activeSelf));
+
+            Click(Icons[0]);
+            Frames();
+            Assert.True(StagePopup.gameObject.activeSelf);
+            // 쉬움을 깼으니 보통이 골라져 있고, 어려움은 잠겨 있다
+            Assert.True(StagePopup.buttonNormal.value);
+            Assert.True(StagePopup.iconLockHard.activeSelf);
+            Assert.True(StagePopup.StartButton.activeSelf);
+            Click(Screen.UseStaminaController.useStaminaList[2]);   // 3 배
+            Assert.Equal("3", StagePopup.labelStaminaCnt.text);
+            Click(Buff("StageBuff_Guard").checkBuff);               // 가지지 않은 캐시 버프: 시작할 때 산다
+            Press(StagePopup, "Button_GameStart");
+            Frames();
+
+            // 도우미 고르기: 친구 Ripper 를 고르고 시작한다
+            PopupSelectStriker striker = Screen.PopupSelectStriker;
+            Assert.True(striker.gameObject.activeSelf);
+            StrickerListContents ripper = striker.GetComponentsInChildren<StrickerListContents>().Single();
+            Assert.Equal("Ripper", ripper.labelName.text);
+            Click(ripper.buttonSelect);
+            Press(striker, "Button_GameStart");
+            Frames();
+
+            Assert.Equal("RG01_St01", scenes.Last());
+            Assert.Equal("RG01_St01", StageManager.Instance.CurrentStageID);
+            Assert.Equal(Difficulty.NORMAL, StageManager.Instance.CurrentDifficulty);
+            Assert.Equal("2", StageManager.Instance.currentStriker.Id);
+            Assert.Equal(3, ScoreManager.Instance.keyFactor);
+            Assert.Equal("StageBuff_ArmorUp", Assert.Single(PlayerManager.Instance.UseStageBuffList).id);
+            // 스태미나: Fatigue 1 × 3, 캐시: 버프 값 20
+            Assert.Equal((47, 47), (ServerCharacter("1").stamina, PlayerManager.Instance.currentCharacterInfo.stamina));
+            Assert.Equal((980, 980), (Server.accountModel.cash, AccountManager.Instance.Cash));
+        }
+
+        // 스테이지 팝업의 시작 버튼이 거절하는 것: 스태미나 (배수까지), 레벨 (MinimumLevelToGetLicense), 지옥의 레벨, 라이센스. 거절하면 보내지 않는다.
+        [Fact]
+        public void TheStagePopupRefusesShortStaminaLowLevelHellBelowItsLevelAndAMissingLicence()
+        {
+            ServerCharacter("1").stamina = 4;
+            License("1", "RG02_St01", Difficulty.HARD, clearEasy: true);
+            License("1", "RG02_St02", Difficulty.EASY);
+            Server.accountModel.nmBooster = true;
+            OpenStageSelect("1");
+
+            // 에피소드 목록에서 두 번째 에피소드로
+            Click(Screen.GetComponentsInChildren<WorldListIconContents>().First(icon => icon.epId == "RG02"));
+            Frames();
+            Assert.Equal("UI.Episode.RG02.Name", Screen.labelEpisodeName.text);
+            Assert.Equal(new[] { "RG02_St01", "RG02_St02" }, StaticDataManager.Instance.episodeInfo["RG02"].stageList);
+            Assert.Equal(2, Icons.Count);
+
+            Click(Icons[1]);   // RG02_St02: 40 레벨
+            Frames();
+            Press(StagePopup, "Button_GameStart");
+            Assert.Equal(UISelectStageModeManager.PopupType.MinimumLevelToGetLicense, Screen.popupType);
+            Assert.Equal(Shown("UI.SelectStage.MinimumLevelToGetLicense"), TakePopup());
+            Press(StagePopup, "Button_Close");
+
+            Click(Icons[0]);   // RG02_St01: 지옥은 70 레벨, 3 배 스태미나는 9
+            Frames();
+            Click(StagePopup.buttonHell);
+            Assert.True(StagePopup.StartButton.activeSelf);
+            Press(StagePopup, "Button_GameStart");
+            Assert.Equal(UISelectStageModeManager.PopupType.NotHaveStageLicense, Screen.popupType);
+            Assert.Equal(Shown("UI.SelectStage.HELL.RG01_St06.NotNecessaryLv"), TakePopup());
+            Click(Screen.UseStaminaController.useStaminaList[2]);
+            Press(StagePopup, "Button_GameStart");
+            Assert.Equal(UISelectStageModeManager.PopupType.NotEnoughStamina, Screen.popupType);
+            TakePopup();
+            Press(StagePopup, "Button_Close");
+
+            // 라이센스가 없는 스테이지는 시작 버튼이 꺼져 있고, 꺼진 버튼은 앞 스테이지를 깨라고 한다
+            Click(Screen.GetComponentsInChildren<WorldListIconContents>().First(icon => icon.epId == "RG01"));
+            Frames();
+            Click(Icons[1]);   // RG01_St02
+            Frames();
+            Assert.False(StagePopup.StartButton.activeSelf);
+            Assert.True(StagePopup.StartButtonDisabled.activeSelf);
+            Press(StagePopup, "Button_GameStart_Disabled");
+            Assert.Equal(UISelectStageModeManager.PopupType.NotHaveStageLicense, Screen.popupType);
+            TakePopup();
+
+            Assert.Equal(StaticdataConstants.SELECT_STAGE, scenes.Last());
+            Assert.Equal(4, ServerCharacter("1").stamina);
+            Assert.DoesNotContain(log, line => line.Contains("Stage/Start"));
+        }
+
+        // 가진 것이 없는 버프와 마오 지원 티켓은 값을 치를 골드·캐시가 있어야 고를 수 있다.
+        [Fact]
+        public void ABuffOrSupportTicketBeyondTheGoldOrCashHeldIsRefused()
+        {
+            ServerCharacter("2").gold = 500;
+            Server.accountModel.cash = 10;
+            License("2", "RG01_St01", Difficulty.EASY);
+            OpenStageSelect("2");
+            Click(Icons[0]);
+            Frames();
+
+            Click(Buff("StageBuff_Test").checkBuff);    // 골드 1000
+            Assert.Equal(Shown("UI.SelectStage.NotEnoughGold"), TakePopup());
+            Click(Buff("StageBuff_Guard").checkBuff);   // 캐시 20
+            Assert.Equal(Shown("UI.SelectStage.NotEnoughCash"), TakePopup());
+            Assert.False(Buff("StageBuff_Test").checkBuff.value);
+            Assert.False(Buff("StageBuff_Guard").checkBuff.value);
+            Assert.Empty(Screen.GetSelectedBuffList());
+
+            // 마오 지원 티켓 하나 (2000 골드)
+            MaoSupportController mao = StagePopup.maoSupport.GetComponent<MaoSupportController>();
+            Click(mao.stateObject[0].transform.Find("Button_BuyMaoSupport"));
+            PopupBuyMaoSupport buy = mao.GetComponentInChildren<PopupBuyMaoSupport>();
+            Click(buy.GetComponentsInChildren<UIButton>()[0]);
+            Assert.Equal(Shown("UI.SelectStage.NotEnoughRequestGold"), TakePopup());
+
+            Assert.Equal((500, 10), (ServerCharacter("2").gold, Server.accountModel.cash));
+            Assert.DoesNotContain(log, line => line.Contains("Shop/Stage/Buff/Purchase"));
+        }
+
+        // 마오 지원: 팝업에서 티켓을 다 채워 사면 (Shop/Stage/Buff/Purchase) 시작할 수 있고 (StartSupport), 그 뒤의 스테이지는 마오 지원을 받는다.
+        [Fact]
+        public void BuyingTheSupportTicketsFullLetsTheSupportStartAndTheNextStageRunsWithIt()
+        {
+            License("1", "RG01_St01", Difficulty.EASY);
+            OpenStageSelect("1");
+            Click(Icons[0]);
+            Frames();
+            MaoSupportController mao = StagePopup.maoSupport.GetComponent<MaoSupportController>();
+            int full = StaticDataManager.Instance.itemInfo[Constants.ITEM_MAO_SUPPORT_TICKET].MaxStackCount;
+            int price = StaticDataManager.Instance.constants.MaoSupportGoldPrice;
+            Assert.Equal("(0/" + full + ")", mao.labelItemCount.text);
+
+            Click(mao.stateObject[0].transform.Find("Button_BuyMaoSupport"));
+            PopupBuyMaoSupport buy = mao.GetComponentInChildren<PopupBuyMaoSupport>();
+            Click(buy.GetComponentsInChildren<UIButton>()[1]);   // 다 채우기
+            Frames();
+
+            Assert.Equal((110000 - price * full, 110000 - price * full), (ServerCharacter("1").gold, PlayerManager.Instance.gold));
+            Assert.Equal(full, Server.accountModel.petTicketList.Find(m => m.itemId == Constants.ITEM_MAO_SUPPORT_TICKET).count);
+            Assert.Equal(full, InventoryManager.Instance.GetAccountKeyOrTicketCount(Constants.ITEM_MAO_SUPPORT_TICKET));
+            Assert.True(mao.stateObject[1].activeSelf);   // 준비
+
+            Click(mao.buttonActivate);
+            Frames();
+            Assert.True(mao.stateObject[2].activeSelf);   // 켜짐
+            Assert.True(AccountManager.Instance.isUsingMaoSupport);
+            Assert.Equal(0, InventoryManager.Instance.GetAccountKeyOrTicketCount(Constants.ITEM_MAO_SUPPORT_TICKET));
+
+            Press(StagePopup, "Button_GameStart");
+            Frames();
+            Press(Screen.PopupSelectStriker, "Button_GameStart");
+            Frames();
+            Assert.Equal("RG01_St01", scenes.Last());
+            Assert.True(StageManager.Instance.isUsingMaoSupport);
+        }
+
+        // 월드맵 (WorldMap): 에피소드마다 진행 (깬 스테이지 / 스테이지) 을 보이고, 가운데의 열린 에피소드를 누르면 그 첫 스테이지로 스테이지 선택 화면을 연다.
+        [Fact]
+        public void TheWorldMapShowsEachEpisodesProgressAndOpensAnOpenOneOnItsFirstStage()
+        {
+            License("1", "RG02_St01", Difficulty.EASY);
+            LogInAndSelect("1");
+            Scenes.BuildScenes(scenes.Add);
+            SceneLoader.Load(StaticdataConstants.SCENE_WORLDMAP);   // UISelectStageManager 의 Button_WorldMap
+            RunUntil(() => UIWorldMapManager.IsInit, 10, "the world map");
+            Frames(10);
+            List<WorldMapListContents> cards = UIWorldMapManager.Instance.GetComponentsInChildren<WorldMapListContents>().ToList();
+            Assert.Equal(new[] { "RG01", "RG02" }, cards.Select(card => card.stageId));
+            Assert.Equal(new[] { "1 / 2", "0 / 2" }, cards.Select(card => card.Info.transform.Find("Label_Cont").GetComponent<UILabel>().text));
+            Assert.All(cards, card => Assert.Equal(UIWorldMapManager.State.Open, card.state));
+
+            Click(cards[1]);   // 가운데로
+            Frames(10);
+            Assert.Equal("UI.Episode.RG02.Name", UIWorldMapManager.Instance.worldMapListController.selectWorldTitle.text);
+            Click(cards[1]);
+            RunUntil(() => UISelectStageModeManager.IsInit, 10, "the stage select screen");
+            Frames();
+
+            Assert.Equal("UI.Episode.RG02.Name", Screen.labelEpisodeName.text);
+            Assert.Equal("RG02_St01", Screen.stageId);
+        }
+
+        [Fact]
+        public void ALockedEpisodeOnTheWorldMapDoesNotOpen()
+        {
+            LogInAndSelect("1");
+            Scenes.BuildScenes(scenes.Add);
+            SceneLoader.Load(StaticdataConstants.SCENE_WORLDMAP);
+            RunUntil(() => UIWorldMapManager.IsInit, 10, "the world map");
+            Frames(10);
+            WorldMapListContents locked = UIWorldMapManager.Instance.GetComponentsInChildren<WorldMapListContents>().First(card => card.stageId == "RG02");
+            Assert.Equal(UIWorldMapManager.State.Lock, locked.state);
+
+            Click(locked);
+            Frames(10);
+            Click(locked);
+            Frames();
+            Assert.Equal(StaticdataConstants.SCENE_WORLDMAP, scenes.Last());
+        }
+
+        // 엘리트 스테이지: 엘리트 라이센스 (RG10_St09 지옥 클리어) 가 있으면 시작하고, 깨면 (Stage/Elite/Finish) 보상 상자가 빈 칸에 들어가 결과 화면의 보상이 된다.
+        [Fact]
+        public void AnEliteStageStartsWithTheEliteLicenceAndItsClearPutsARewardBoxInASlot()
+        {
+            ServerCharacter("1").stageLicense.Add(new StageLicenseModel { stageId = Constants.ELITESTAGE_LICENSE, diffcult = Difficulty.HELL, clearHell = true });
+            OpenStageSelect("1");
+            EliteStageListIconContents icon = Screen.GetComponentsInChildren<EliteStageListIconContents>().First(i => i.name == "EliteStage_0");
+            Assert.False(icon.iconLock.activeSelf);
+
+            Click(icon);
+            Frames();
+            PopupSelectEliteStage popup = Screen.PopupSelectEliteStage;
+            Assert.True(popup.gameObject.activeSelf);
+            Assert.Equal("UI.Stage.EliteStage_Ep01.Name", popup.labelStageName.text);
+            Press(popup, "Button_GameStart");
+            Frames();
+
+            Assert.Equal("EliteStage_Ep01", scenes.Last());
+            Assert.True(StageManager.Instance.IsSelectEliteStage);
+            Assert.Equal(50 - 5, ServerCharacter("1").stamina);
+
+            // 결과 화면 (UIStageManager.GoSelectReward) 이 보내는 엘리트 끝
+            StageResultModel result = null;
+            KritikaMobile.Network.NetworkManager.Instance.RequestAuto("Stage/Elite/Finish", MessageData.Data(
+                "Clear", true, "Exp", 0, "Gold", 0, "StageId", "EliteStage_Ep01", "StageDifficulty", (int)Difficulty.EASY,
+                "UsedItemList", new List<ConsumedItemToServer>()), response => result = LitJson.JsonMapper.ToObject<StageResultModel>(response));
+            Frames();
+            string box = Server.modeRecords.eliteSlots["1"][0].itemId;
+            Assert.Equal("EliteBox01_BronzeBox", box);
+            Assert.Equal(box, Assert.Single(result.rewardItemIdList).itemId);
+            Assert.True(StaticDataManager.Instance.itemInfo.ContainKey(box));
+            Assert.Equal(110000 + 5000, result.updatedCharacterInfo.gold);   // 클리어 골드 (난이도 보상 비율 없음 = 1)
+        }
+
+        [Fact]
+        public void AnEliteStageWithoutTheEliteLicenceDoesNotStart()
+        {
+            OpenStageSelect("1");
+            EliteStageListIconContents icon = Screen.GetComponentsInChildren<EliteStageListIconContents>().First(i => i.name == "EliteStage_0");
+            Assert.True(icon.iconLock.activeSelf);
+
+            Click(icon);
+            Frames();
+            PopupSelectEliteStage popup = Screen.PopupSelectEliteStage;
+            Assert.False(popup.StartButton.activeSelf);
+            Press(popup, "Button_GameStart_Disabled");
+            Assert.Equal(UISelectStageModeManager.PopupType.NotHaveStageLicense, Screen.popupType);
+            TakePopup();
+            Assert.Equal(StaticdataConstants.SELECT_STAGE, scenes.Last());
+            Assert.Equal(50, ServerCharacter("1").stamina);
+        }
+
+        // 오늘의 요일 던전 (TodayStageInfo 에서 Weekdays 가 오늘인 스테이지)
+        static string TodayStage => StaticDataManager.Instance.todayStageInfo.TodayStageList.First(id =>
+            TimeUtil.parseWeekdays(StaticDataManager.Instance.stageInfo[id].Weekdays).Contains(System.DateTime.UtcNow.DayOfWeek));
+
+        // 요일 던전 버튼: 오늘의 던전을 고른 팝업이 열리고, 무료 입장이 남았으면 시작한다 (스태미나 Fatigue, 오늘 들어간 수).
+        [Fact]
+        public void TheDayDungeonButtonOpensTodaysDungeonAndAFreeEntryStartsIt()
+        {
+            OpenStageSelect("1");
+            Click(Screen.transform.Find("Button_DayDungeon"));
+            Frames();
+            PopupDayDungeonSelect popup = Screen.PopupDayDungeonSelect;
+            Assert.True(popup.gameObject.activeSelf);
+            Assert.Equal(TodayStage, Screen.stageId);
+            Assert.Equal("3/3", popup.labelStageCount.text);
+            Click(popup.difficultyButtonList[1]);   // 보통
+            Press(popup, "Button_GameStart");
+            Frames();
+
+            Assert.Equal(TodayStage, scenes.Last());
+            Assert.Equal(Difficulty.NORMAL, StageManager.Instance.CurrentDifficulty);
+            Assert.Equal(50 - StaticDataManager.Instance.stageInfo[TodayStage].Fatigue, ServerCharacter("1").stamina);
+            Assert.Equal(1, Server.accountModel.todayStageCount);
+            Assert.True(Server.accountModel.enableTodayStage);
+            Assert.Equal(1000, Server.accountModel.cash);
+        }
+
+        // 오늘의 무료 입장을 다 쓴 요일 던전: 팝업이 추가 입장 요금을 묻고, 예를 누르면 서버가 캐시로 받는다. 캐시가 모자라면 서버가 거절한다.
+        [Fact]
+        public void AnExtraDayDungeonEntryPaysItsFeeAndIsRefusedWithoutTheCash()
+        {
+            Server.accountModel.todayStageCount = 3;
+            Server.accountModel.lastTodayStage = System.DateTime.UtcNow.ToString("yyyyMMddHHmmss");
+            Server.accountModel.cash = 10;
+            OpenStageSelect("1");
+            Click(Screen.transform.Find("Button_DayDungeon"));
+            Frames();
+            PopupDayDungeonSelect popup = Screen.PopupDayDungeonSelect;
+            int fee = StaticDataManager.Instance.todayStageInfo.FeeList[0];
+
+            Press(popup, "Button_GameStart");
+            Assert.Equal(UISelectStageModeManager.PopupType.RequestEnterDayDungeon, Screen.popupType);
+            Click(Screen.GetComponentInChildren<SalePopup>().buttonYes);
+            Frames();
+            Assert.Contains(log, line => line.StartsWith("[Error] Request Stage/Start failed: " + KritikaMobile.Network.Mock.MockItemNetworkHandler.ErrorNotEnoughCash));
+            Assert.Equal((50, 10, 3), (ServerCharacter("1").stamina, Server.accountModel.cash, Server.accountModel.todayStageCount));
+
+            Server.accountModel.cash = 1000;   // 캐시를 산 뒤
+            Press(popup, "Button_GameStart");
+            Click(Screen.GetComponentInChildren<SalePopup>().buttonYes);
+            Frames();
+            Assert.Equal(TodayStage, scenes.Last());
+            Assert.Equal((1000 - fee, 1000 - fee), (Server.accountModel.cash, AccountManager.Instance.Cash));
+            Assert.Equal(4, Server.accountModel.todayStageCount);
+        }
+    }
+}
