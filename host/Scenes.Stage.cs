@@ -138,17 +138,20 @@ public static partial class Scenes
 		BuffList(popup.StageBuffListController);
 	}
 
-	// 도우미 (스트라이커) 고르기 팝업 (처음엔 꺼져 있다): 친구 목록 (줄마다 Button_Select), 자동 시작 설정, 시작, 자동 시작, 닫기
+	// 도우미 (스트라이커) 고르기 팝업 (처음엔 꺼져 있다): 친구 목록 (줄마다 Button_Select), 자동 시작 설정 (멈출 조건 토글과 시작 버튼), 시작, 자동 시작, 닫기
 	static void SelectStrikerPopup(PopupSelectStriker popup)
 	{
 		popup.gameObject.SetActive(false);
-		Give(popup, "strickerListContoller:UIScrollViewExternal", "autoStartController", "levelLimit", "labelStrickerClose");
+		Give(popup, "strickerListContoller:UIScrollViewExternal", "levelLimit", "labelStrickerClose");
+		// 자동 시작 설정은 도우미 창을 닫고 뜨는 화면의 팝업이다
+		popup.autoStartController = Child<AutoStartSettingController>(popup.transform.parent.gameObject, "AutoStartSetting");
 		GameObject row = Give1(popup.strickerListContoller, "@StrickerButton:StrickerListContents");
 		StrickerListContents contents = row.GetComponent<StrickerListContents>();
 		contents.buttonSelect = Button(row, "Button_Select", contents, "OnClickButtonEvent");
 		GiveAll(contents);
 		popup.autoStartController.gameObject.SetActive(false);
 		GiveAll(popup.autoStartController);
+		Child<UIButton>(popup.autoStartController.gameObject, "Button_Start").onClick.Add(new EventDelegate(popup.autoStartController, "AutoStartStage"));
 		popup.StageStartButton = Button(popup.gameObject, "Button_GameStart", popup, "OnClickEvent");
 		Button(popup.gameObject, "Button_AutoStart", popup, "OnClickEvent");
 		Button(popup.gameObject, "Button_Close", popup, "OnClickEvent");

@@ -164,6 +164,34 @@ namespace GameClient.Tests
             Assert.DoesNotContain(log, line => line.Contains("Stage/Start"));
         }
 
+        // 자동 시작 (도우미 창의 자동 시작 → 설정의 시작): 스테이지에서 돌아오면 같은 스테이지를 다시 시작하고 (화면의 스태미나 확인 없이),
+        // 스태미나가 모자라면 서버가 거절해 자동 시작이 멈춘다.
+        [Fact]
+        public void AutoStartRestartsTheStageOnReturnAndStopsWhenTheServerRefusesItForStamina()
+        {
+            License("1", "RG01_St01", Difficulty.EASY);
+            ServerCharacter("1").stamina = 1;
+            OpenStageSelect("1");
+            Click(Icons[0]);
+            Frames();
+            Press(StagePopup, "Button_GameStart");
+            Frames();
+            Press(Screen.PopupSelectStriker, "Button_AutoStart");
+            Press(Screen.PopupSelectStriker.autoStartController, "Button_Start");
+            Frames();
+            Assert.Equal("RG01_St01", scenes.Last());
+            Assert.Equal(0, ServerCharacter("1").stamina);
+
+            // 보상 화면 (SelectRewardController) 이 스테이지 선택으로 돌아온다
+            SceneLoader.Load(StaticdataConstants.SELECT_STAGE, "RG01_St01");
+            RunUntil(() => UISelectStageModeManager.IsInit, 10, "the stage select screen");
+            Frames(5);
+            Assert.Contains(log, line => line.StartsWith("[Error] Request Stage/Start failed: " + KritikaMobile.Network.Mock.MockStageNetworkHandler.ERROR_NOT_ENOUGH_STAMINA));
+            Assert.False(InventoryOverflowManager.Instance.AutoStart);
+            Assert.Equal(StaticdataConstants.SELECT_STAGE, scenes.Last());
+            Assert.Equal(0, ServerCharacter("1").stamina);
+        }
+
         // 가진 것이 없는 버프와 마오 지원 티켓은 값을 치를 골드·캐시가 있어야 고를 수 있다.
         [Fact]
         public void ABuffOrSupportTicketBeyondTheGoldOrCashHeldIsRefused()
@@ -275,13 +303,16 @@ namespace GameClient.Tests
             Assert.Equal(StaticdataConstants.SCENE_WORLDMAP, scenes.Last());
         }
 
+        // 엘리트 지도의 첫 에피소드 아이콘
+        static EliteStageListIconContents FirstEliteIcon => Screen.GetComponentsInChildren<EliteStageListIconContents>().First(icon => icon.name == "EliteStage_0");
+
         // 엘리트 스테이지: 엘리트 라이센스 (RG10_St09 지옥 클리어) 가 있으면 시작하고, 깨면 (Stage/Elite/Finish) 보상 상자가 빈 칸에 들어가 결과 화면의 보상이 된다.
         [Fact]
         public void AnEliteStageStartsWithTheEliteLicenceAndItsClearPutsARewardBoxInASlot()
         {
             ServerCharacter("1").stageLicense.Add(new StageLicenseModel { stageId = Constants.ELITESTAGE_LICENSE, diffcult = Difficulty.HELL, clearHell = true });
             OpenStageSelect("1");
-            EliteStageListIconContents icon = Screen.GetComponentsInChildren<EliteStageListIconContents>().First(i => i.name == "EliteStage_0");
+            EliteStageListIconContents icon = FirstEliteIcon;
             Assert.False(icon.iconLock.activeSelf);
 
             Click(icon);
@@ -313,7 +344,7 @@ namespace GameClient.Tests
         public void AnEliteStageWithoutTheEliteLicenceDoesNotStart()
         {
             OpenStageSelect("1");
-            EliteStageListIconContents icon = Screen.GetComponentsInChildren<EliteStageListIconContents>().First(i => i.name == "EliteStage_0");
+            EliteStageListIconContents icon = FirstEliteIcon;
             Assert.True(icon.iconLock.activeSelf);
 
             Click(icon);
