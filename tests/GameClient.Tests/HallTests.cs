@@ -1,0 +1,191 @@
+using System;
+using System.Linq;
+using KritikaMobile.Network.Model;
+using StaticData;
+using UnityEngine;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    // 홀 (캐릭터 화면, UICharacterManager): 로그인한 뒤 시작 화면처럼 홀을 읽고, 플레이어가 누르는 것을 누른다.
+    public class HallTests : OfflineGameTest
+    {
+        UICharacterManager hall;
+
+        void OpenHall()
+        {
+            LogIn();
+            Scenes.BuildScenes(null);
+            SceneLoader.Load(StaticdataConstants.SCENE_HALL);
+            RunUntil(() => UICharacterManager.IsInit, 10, "the hall");
+            for (int i = 0; i < 5; i++) EngineHost.Frame(0.1f);   // 첫 캐릭터는 0.1 초 뒤에 골라진다
+            hall = UICharacterManager.Instance;
+        }
+
+        // NGUI 는 누른 오브젝트에 OnClick 을 보낸다. 서버의 답은 다음 프레임에 온다.
+        static void Click(GameObject button)
+        {
+            button.SendMessage("OnClick");
+            Frames();
+        }
+
+        CharacterSelectListContents Row(string name)
+        {
+            return hall.GetComponentsInChildren<CharacterSelectListContents>().FirstOrDefault(row => row.characterName == name);
+        }
+
+        static Popup Shown => UnityEngine.Object.FindObjectOfType<Popup>();
+
+        // 메시지 상자를 확인 (또는 예) 으로 닫는다.
+        static void Answer(bool yes = true)
+        {
+            Popup popup = Shown;
+            Click(popup.oneButton.activeSelf ? popup.labelConfirmButton.transform.parent.gameObject : (yes ? popup.buttonYes : popup.buttonNo).gameObject);
+        }
+
+        static string Localize(string key) => Locale.Locale.Localize(key);
+
+        [Fact]
+        public void CreatingACharacterPutsItInTheHallListAndOnTheServer()
+        {
+            Server.accountModel.characters.RemoveAll(c => c.classType == ClassData.ClassType.IceMagician);
+            OpenHall();
+
+            // 빈 자리를 눌러 만들기 화면을 열고, 직업을 고르고, 이름을 확인한 뒤 만든다.
+            Click(hall.GetComponentsInChildren<CharacterSelectListContents>().First(row => string.IsNullOrEmpty(row.characterId)).gameObject);
+            Click(GameObject.Find("Button_IceMagician"));
+            Assert.Equal((string)StaticDataManager.Instance.ClassInfo[ClassData.ClassType.IceMagician.ToString()].ClassTypeLabel, hall.create.Label_Class.text);
+            hall.create.InputText.value = "Neo";
+            Click(GameObject.Find("Button_NameCheck"));
+            Assert.Equal(string.Format(Localize("UI.Hall.CharacterCreate.ErroType.Success"), "Neo"), Shown.message);
+            Answer();
+            GameObject.Find("Button_Create").SendMessage("OnClick");
+            RunUntil(() => Row("Neo") != null, 3, "the new character in the hall list");
+
+            CharacterModel made = Server.accountModel.characters.Single(c => c.name == "Neo");
+            Assert.Equal((ClassData.ClassType.IceMagician, 1), (made.classType, made.level));
+            Assert.Equal(made.id, Row("Neo").characterId);
+            Assert.Contains(AccountManager.Instance.characterInfoList, c => c.id == made.id && c.classType == ClassData.ClassType.IceMagician);
+            // 새 캐릭터로 첫 스테이지 (만들기 튜토리얼) 에 들어간다.
+            Frames();
+            Assert.Equal("RG01_St01", Application.loadedLevelName);
+            Assert.Equal("Neo", PlayerManager.Instance.currentCharacterInfo.name);
+        }
+
+        [Fact]
+        public void TheCreateScreenRefusesAnEmptyForbiddenTakenOrUncheckedName()
+        {
+            Server.accountModel.characters.RemoveAll(c => c.classType == ClassData.ClassType.Lolita);
+            int count = Server.accountModel.characters.Count;
+            OpenHall();
+            Click(hall.GetComponentsInChildren<CharacterSelectListContents>().First(row => string.IsNullOrEmpty(row.characterId)).gameObject);
+
+            foreach ((string name, string message) in new[] {
+                ("", Localize("UI.Hall.CharacterCreate.ErroType.EmptyName")),
+                ("TheAdmin", Localize("UI.Hall.CharacterCreate.ErroType.OutOfForm")),            // 금칙어 표 (ForbiddenWords)
+                ("gradi", string.Format(Localize("UI.Hall.CharacterCreate.ErroType.Preexist"), "gradi")) })
+            {
+                hall.create.InputText.value = name;
+                Click(GameObject.Find("Button_NameCheck"));
+                Assert.Equal(message, Shown.message);
+                Assert.False(hall.create.isCheckedName);
+                Answer();
+            }
+            // 확인하지 않은 이름으로 만들기
+            hall.create.InputText.value = "Neo";
+            Click(GameObject.Find("Button_Create"));
+            Assert.Equal(Localize("UI.Hall.CharacterCreate.ErroType.IsNotCheckedName"), Shown.message);
+            Answer();
+
+            Assert.Equal(count, Server.accountModel.characters.Count);
+            Assert.True(hall.create.gameObject.activeSelf);
+        }
+
+        // 목록에서 캐릭터를 고르고 그 줄의 삭제 버튼을 누른다.
+        void PressDelete(string name)
+        {
+            Click(Row(name).gameObject);
+            Row(name).SendMessage("OnButtonClickDelete");
+            Frames();
+        }
+
+        // 이름을 적는 창에 적고 확인을 누른다.
+        void TypeName(string name)
+        {
+            Assert.True(hall.TypeCharacterNamePop.gameObject.activeSelf);
+            hall.TypeCharacterNamePop.InputField.value = name;
+            Click(hall.TypeCharacterNamePop.transform.Find("Button_Yes").gameObject);
+        }
+
+        [Fact]
+        public void DeletingACharacterAsksForItsNameAndTakesItOffTheListAndTheServer()
+        {
+            OpenHall();
+            PressDelete("Lolita");
+            Assert.Equal(string.Format(Localize("UI.Hall.CharacterSelect.deleteCharacter"), "[FF6E00]'Lolita'[-]"), Shown.message);
+            Answer();
+            TypeName("Lolita");
+
+            Assert.Equal(string.Format(Localize("UI.Hall.CharacterSelect.deleteCharacterComplete"), "'Lolita'"), Shown.message);
+            Assert.Null(Row("Lolita"));
+            Assert.DoesNotContain(AccountManager.Instance.characterInfoList, c => c.name == "Lolita");
+            Assert.DoesNotContain(Server.accountModel.characters, c => c.name == "Lolita");
+        }
+
+        [Fact]
+        public void DeletingIsRefusedForAGuildMemberAndForAWronglyTypedName()
+        {
+            OpenHall();
+
+            // 길드에 든 캐릭터 (홀을 연 뒤 길드에 들었다) 는 서버의 삭제 확인이 거절한다.
+            ServerCharacter("11").guildMember = new GuildMember { guildId = 7, guildName = "Knights" };
+            PressDelete("Lolita");
+            Assert.Equal(Localize("UI.Hall.CharacterCreate.ErroType.GuildExist"), Shown.message);
+            Answer();
+            Assert.False(hall.TypeCharacterNamePop.gameObject.activeSelf);
+
+            // 이름을 틀리게 적으면 지우지 않고, 확인하면 이름을 다시 묻는다.
+            PressDelete("Ice");
+            Answer();
+            TypeName("Iced");
+            Assert.Equal(Localize("UI.Hall.CharacterSelect.typeNameFail"), Shown.message);
+            Answer();
+            Assert.True(hall.TypeCharacterNamePop.gameObject.activeSelf);
+
+            Assert.NotNull(Row("Ice"));
+            Assert.NotNull(Row("Lolita"));
+            Assert.Equal(11, Server.accountModel.characters.Count);
+        }
+
+        CharacterSupportContents Support(int order) => hall.characterSupportContents.Find(s => s.index == order);
+
+        [Fact]
+        public void PuttingACharacterInASupportSlotUpdatesTheOrderOnTheServer()
+        {
+            OpenHall();
+            Click(Support(2).gameObject);
+            Click(Row("Ripper").gameObject);
+
+            CharInfo ripper = AccountManager.Instance.GetCharInfo("Ripper");
+            Assert.Equal(2, ServerCharacter("2").order);
+            Assert.Equal(2, ripper.order);
+            Assert.Equal(ripper.classData.iconSpriteName, Support(2).Icon.spriteName);
+            Assert.True(Row("Ripper").supportMark.activeSelf);
+            Assert.Null(UIToggle.GetActiveToggle(2));
+        }
+
+        [Fact]
+        public void ChangingTheMainCharacterTwiceInADayIsRefused()
+        {
+            Server.accountModel.lastMainCharacterChanged = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            OpenHall();
+            Click(Support(1).gameObject);
+            Click(Row("Ripper").gameObject);
+            Answer();   // 메인 캐릭터를 바꿀지 묻는다
+
+            Assert.Equal(Localize("UI.Hall.UpdateOrder.Error.MainAlreadyChanged"), Shown.message);
+            Assert.Equal((1, 0), (ServerCharacter("1").order, ServerCharacter("2").order));
+            Assert.Equal(1, AccountManager.Instance.GetCharInfo("Gradi").order);
+        }
+    }
+}
