@@ -28,4 +28,44 @@ public static partial class Scenes
 		GiveAll(prefab.AddComponent<CharacterCreateSelectButton>());
 		return prefab;
 	}
+
+	// 로비의 나머지: 버튼 (누르면 OnClickButtonEvent), 플레이어 정보, 모드 목록 (스테이지 모드에 스태미나), 설정 창, 접속 시간 보상 창, 이벤트 출석 창
+	static void LobbyParts(GameObject root, UILobbyManager lobby)
+	{
+		foreach (LobbyButtonStatusController button in root.GetComponentsInChildren<LobbyButtonStatusController>(true))
+		{
+			button.gameObject.AddComponent<BoxCollider>();
+			UIButtonMessage message = button.gameObject.AddComponent<UIButtonMessage>();
+			message.target = lobby.gameObject;
+			message.functionName = "OnClickButtonEvent";
+		}
+
+		// 플레이어 정보: 이름, 레벨, 경험치, 전투력, 마스터 레벨, 골드와 캐시 (PlayerInfoController 에 등록한다)
+		PlayerInfoController info = Child<PlayerInfoController>(root, "PlayerInfo");
+		Give(info, "labelPlayerId", "labelLevel", "labelExp", "labelExp2", "labelPower", "iconLocal", "gaugeExp:IncreaseprogressBar", "gaugeMaxExp:IncreaseprogressBar",
+			"gameObjAwakeningEffect", "gameObjSuperAwakeningEffect", "characterMasterLevel");
+		foreach (GameObject gauge in new[] { info.gaugeExp, info.gaugeMaxExp })
+			GiveAll(gauge.GetComponent<IncreaseprogressBar>());
+		Give(info.characterMasterLevel, "gradeIconSprite*3", "gradeBGSpriteList*2", "gradeIconSpriteSecond*3", "objectWing", "Label_Level", "Label_Title", "bgGameObject");
+		Give(Child<PlayerInfoGold>(info.gameObject, "Gold"), "labelGold");
+		Give(Child<PlayerInfoCash>(info.gameObject, "Cash"), "labelCash");
+
+		// 모드 목록: 스테이지 모드, 도전 모드, 아레나 (ModeButton 프리팹, 누르면 그 모드로). 스테이지 모드 칸은 스태미나와 충전 시간을 보인다.
+		GameObject modeList = Child<UIGrid>(root, "ModeList").gameObject;
+		lobby.ModeListController = modeList.AddComponent<ModeListController>();
+		GameObject modeButton = EngineHost.CreatePrefab("ModeButton");
+		modeButton.AddComponent<BoxCollider>();
+		ModeListContents mode = modeButton.AddComponent<ModeListContents>();
+		GiveAll(mode);
+		StaminaController stamina = mode.stageModeType.AddComponent<StaminaController>();
+		Give(stamina, "labelStamina", "labelTimeLeft", "staminaGauge:IncreaseprogressBar");
+		GiveAll(stamina.staminaGauge);
+		Child<UILabel>(mode.monsterWaveType, "Label_Ticket");
+		Child<UILabel>(mode.arenaType, "Label_Ticket");
+		Child<UILabel>(mode.arenaType, "Label_Ticket2");
+		GiveAll(mode.supportBuff);
+		GiveAll(mode.worldRaidDisplay);
+		mode.worldRaidDisplay.gameObject.SetActive(false);
+		lobby.ModeListController.ModeButton = modeButton;
+	}
 }

@@ -37,6 +37,25 @@ namespace KritikaMobile.Network.Mock
 				return true;
 			}
 
+			if (matchUrl(url, "account/{0}/character/{1}/quest/get/guide"))
+			{
+				CharacterModel character = MockModeRecords.FindCharacter("account/{0}/character/{1}/quest/get/guide", url);
+				if (character == null) return true;
+
+				// 가이드 미션마다 (정적 데이터 순서) 캐릭터의 진행 상태
+				List<QuestStateModel> list = new List<QuestStateModel>();
+				GuideMissionData guide = StaticDataManager.Instance.guideMissionData;
+				if (guide != null && guide.GuideMissionList != null)
+				{
+					foreach (GuideMission mission in guide.GuideMissionList)
+					{
+						list.Add(GetState(character.id, mission.Id, QuestCategory.SUB));
+					}
+				}
+				onResponse(JsonMapper.ToJson(list));
+				return true;
+			}
+
 			if (matchUrl(url, "account/{0}/character/{1}/quest/accept"))
 			{
 				CharacterModel character = MockModeRecords.FindCharacter("account/{0}/character/{1}/quest/accept", url);

@@ -1,0 +1,109 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using KritikaMobile.Network;
+using StaticData;
+using UnityEngine;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    // 로비 (UILobbyManager): 홀에서 캐릭터를 골라 들어가고, 로비의 버튼을 누른다.
+    public class LobbyTests : OfflineGameTest
+    {
+        // 게임이 보낸 주소와 오프라인 서버의 답 (게임의 INetworkConnector 경계)
+        class RecordingConnector : INetworkConnector
+        {
+            public readonly List<(string url, string answer)> requests = new List<(string, string)>();
+            public INetworkConnector server;
+
+            public IEnumerator Request(string url, Hashtable param, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
+            {
+                return server.Request(url, param, response => { requests.Add((url, response)); onResponse(response); },
+                    error => { requests.Add((url, "error " + error.ErrorCode)); return onError != null && onError(error); });
+            }
+        }
+
+        RecordingConnector Record()
+        {
+            FieldInfo field = typeof(NetworkManager).GetField("networkConnector", BindingFlags.Instance | BindingFlags.NonPublic);
+            var recorder = new RecordingConnector { server = (INetworkConnector)field.GetValue(NetworkManager.Instance) };
+            field.SetValue(NetworkManager.Instance, recorder);
+            return recorder;
+        }
+
+        static void Click(GameObject button)
+        {
+            button.SendMessage("OnClick");
+            Frames();
+        }
+
+        // 홀에서 캐릭터를 눌러 고르고 선택 버튼으로 로비에 들어간다.
+        void EnterLobby(string name)
+        {
+            LogIn();
+            Scenes.BuildScenes(null);
+            SceneLoader.Load(StaticdataConstants.SCENE_HALL);
+            RunUntil(() => UICharacterManager.IsInit, 10, "the hall");
+            EngineHost.Frame(0.2f);
+            Click(UICharacterManager.Instance.GetComponentsInChildren<CharacterSelectListContents>().First(row => row.characterName == name).gameObject);
+            Click(GameObject.Find("Button_Select"));
+            RunUntil(() => Application.loadedLevelName == StaticdataConstants.SCENE_LOBBY && UILobbyManager.IsInit, 10, "the lobby");
+            for (int i = 0; i < 20; i++) EngineHost.Frame(0.1f);
+        }
+
+        [Fact]
+        public void SelectingACharacterEntersTheLobbyWithItsRequestsAnsweredAndShowsItsInfo()
+        {
+            RecordingConnector recorder = Record();
+            EnterLobby("Ripper");
+
+            string character = "account/" + AccountManager.Instance.id + "/character/2/";
+            List<string> urls = recorder.requests.Select(r => r.url).ToList();
+            Assert.Contains(character + "select", urls);
+            foreach (string route in new[] { "event/time/info", "update", "checkLoginForbidden" })
+                Assert.Contains("account/" + AccountManager.Instance.id + "/" + route, urls);
+            foreach (string route in new[] { "friend/delete/requests/all", "friend/list", "mail/list", "shop/blackmarket/info", "shop/exchange/list", "quest/get/sub", "quest/get/guide", "reward/info" })
+                Assert.Contains(character + route, urls);
+            Assert.DoesNotContain(recorder.requests, r => string.IsNullOrEmpty(r.answer) || r.answer.StartsWith("error"));
+
+            // 플레이어 정보와 스테이지 모드 칸: 서버가 준 레벨, 골드, 캐시, 스태미나
+            var server = ServerCharacter("2");
+            Assert.Equal("Ripper", PlayerInfoController.Instance.labelPlayerId.text);
+            Assert.Equal(server.level.ToString(), PlayerInfoController.Instance.labelLevel.text);
+            Assert.Equal(Locale.Locale.GetFormattedNumber(server.gold), Object.FindObjectOfType<PlayerInfoGold>().labelGold.text);
+            Assert.Equal(Locale.Locale.GetFormattedNumber(Server.accountModel.cash), Object.FindObjectOfType<PlayerInfoCash>().labelCash.text);
+            Assert.Equal(server.stamina + "/" + server.staminaMax, Object.FindObjectOfType<StaminaController>().labelStamina.text);
+        }
+
+        // 다른 화면을 여는 로비의 버튼과 모드 목록의 칸: 누르면 SceneLoader 가 그 씬을 읽는다 (호스트가 만들지 않는 씬은 빈 씬이다).
+        [Fact]
+        public void EachSceneButtonOfTheLobbyLoadsItsScene()
+        {
+            LogInAndSelect("2");
+            var loaded = new List<string>();
+            Scenes.BuildScenes(loaded.Add);
+            var expected = new List<(string button, string scene)> {
+                ("Button_Inventory", StaticdataConstants.SCENE_INVENTORY), ("Button_Skill", StaticdataConstants.SCENE_SKILL), ("Button_Rank", StaticdataConstants.SCENE_RANK),
+                ("Button_Shop", StaticdataConstants.SCENE_SHOP), ("Button_Manufacture", StaticdataConstants.SCENE_MANUFACTURE), ("Button_Enhance", StaticdataConstants.SCENE_ENHANCE),
+                ("Button_Gamble", StaticdataConstants.SCENE_GAMBLE), ("Button_Socket", StaticdataConstants.SCENE_SOCKET), ("Button_Combine", StaticdataConstants.SCENE_COMBINE),
+                ("Button_Pet", StaticdataConstants.SCENE_PET), ("Button_Meteor", StaticdataConstants.SCENE_METEOR), ("Button_Guild", StaticdataConstants.SCENE_GUILD),
+                ("Button_Character", StaticdataConstants.SCENE_HALL),
+                ("STAGEMODE", StaticdataConstants.SELECT_STAGE), ("MONSTERWAVE", StaticdataConstants.CHANLLENGE_MODE), ("ARENA", StaticdataConstants.ARENA_MODE) };
+            foreach ((string button, string scene) in expected)
+            {
+                SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
+                RunUntil(() => Application.loadedLevelName == StaticdataConstants.SCENE_LOBBY && UILobbyManager.IsInit, 10, "the lobby");
+                Frames();
+                loaded.Clear();
+                GameObject pressed = button.StartsWith("Button_") ? GameObject.Find(button)
+                    : Object.FindObjectsOfType<ModeListContents>().First(mode => mode.type.ToString() == button).gameObject;
+                pressed.SendMessage("OnClick");
+                EngineHost.Frame();
+                Assert.Equal(new[] { scene }, loaded);
+                Assert.Equal(scene, Application.loadedLevelName);
+            }
+        }
+    }
+}
