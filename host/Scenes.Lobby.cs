@@ -67,5 +67,55 @@ public static partial class Scenes
 		GiveAll(mode.worldRaidDisplay);
 		mode.worldRaidDisplay.gameObject.SetActive(false);
 		lobby.ModeListController.ModeButton = modeButton;
+
+		SettingWindow(lobby);
+	}
+
+	// 설정 창 (처음엔 꺼져 있다): 탭 셋 (정보, 설정, 만든 사람) 과 설정 페이지의 항목들. 항목마다 한 묶음의 체크 상자이고, 누르면 (토글이 바뀐 뒤) OnClickEvent 가 그 상자와 함께 불린다.
+	static void SettingWindow(UILobbyManager lobby)
+	{
+		Give(lobby, "PopupEnvironmentSetting");
+		PopupEnvironmentSettingWindow window = lobby.PopupEnvironmentSetting;
+		window.gameObject.SetActive(false);
+		Give(window, "tabs*3:TabButtonController", "Setting", "Info", "InfoCN", "Maker", "firstLogInReward", "LoginButton", "LogOutButton", "ContactUsButton", "ProvisionButton",
+			"CommunityButton", "AllNotice", "ServerPushGameObj", "LocalPushGameObj", "BottomPushDescription", "cscodeLabel", "versionLabel");
+		foreach (UIToggle tab in window.tabs)
+		{
+			tab.group = 30;
+			GiveAll(tab.GetComponent<TabButtonController>());
+		}
+		window.tabs[0].startsActive = true;
+		PopupEnvironmentSettingWindowCheckBox.CheckBoxValue[] onOff = { PopupEnvironmentSettingWindowCheckBox.CheckBoxValue.On, PopupEnvironmentSettingWindowCheckBox.CheckBoxValue.Off };
+		var settings = new (string field, PopupEnvironmentSettingWindowCheckBox.Environment environment, PopupEnvironmentSettingWindowCheckBox.CheckBoxValue[] values)[] {
+			("Graphic", PopupEnvironmentSettingWindowCheckBox.Environment.Graphic, new[] { PopupEnvironmentSettingWindowCheckBox.CheckBoxValue.High,
+				PopupEnvironmentSettingWindowCheckBox.CheckBoxValue.Middle, PopupEnvironmentSettingWindowCheckBox.CheckBoxValue.Low }),
+			("BgSound", PopupEnvironmentSettingWindowCheckBox.Environment.BgSound, onOff),
+			("EffectSound", PopupEnvironmentSettingWindowCheckBox.Environment.EffectSound, onOff),
+			("MissionNavigation", PopupEnvironmentSettingWindowCheckBox.Environment.MissionNavigation, onOff),
+			("ForceTouch", PopupEnvironmentSettingWindowCheckBox.Environment.ForceTouch, onOff),
+			("AllPush", PopupEnvironmentSettingWindowCheckBox.Environment.AllPushNotice, onOff),
+			("ServerPush", PopupEnvironmentSettingWindowCheckBox.Environment.ServerPushNotice, onOff),
+			("LocalPush", PopupEnvironmentSettingWindowCheckBox.Environment.LocalPushNotice, onOff) };
+		int group = 31;
+		foreach (var setting in settings)
+		{
+			var boxes = new List<PopupEnvironmentSettingWindowCheckBox>();
+			foreach (PopupEnvironmentSettingWindowCheckBox.CheckBoxValue value in setting.values)
+			{
+				GameObject go = Child<Transform>(window.Setting, setting.field + "_" + value).gameObject;
+				go.AddComponent<BoxCollider>();
+				go.AddComponent<UIToggle>().group = group;
+				UIButtonMessage message = go.AddComponent<UIButtonMessage>();
+				message.target = window.gameObject;
+				message.functionName = "OnClickEvent";
+				PopupEnvironmentSettingWindowCheckBox box = go.AddComponent<PopupEnvironmentSettingWindowCheckBox>();
+				box.environment = setting.environment;
+				box.value = value;
+				Child<UILabel>(go, "Label");
+				boxes.Add(box);
+			}
+			typeof(PopupEnvironmentSettingWindow).GetField(setting.field).SetValue(window, boxes);
+			group++;
+		}
 	}
 }
