@@ -13,8 +13,24 @@ public static partial class Scenes
 		switch (path)
 		{
 			case "UI/CharacterCreateSelectButton": return CharacterCreateSelectButtonPrefab();
+			case "UI/UISystemMessage": return SystemMessagePrefab();
 		}
 		return null;
+	}
+
+	// 시스템 메시지 (UI/UISystemMessage): 돌아가며 쓰는 칸 넷 (처음엔 꺼져 있다), 칸마다 글 하나
+	static GameObject SystemMessagePrefab()
+	{
+		GameObject prefab = EngineHost.CreatePrefab("UISystemMessage");
+		UISystemMessage message = prefab.AddComponent<UISystemMessage>();
+		for (int i = 0; i < 4; i++)
+		{
+			GameObject slot = Child<Transform>(prefab, "Message" + i).gameObject;
+			Child<UILabel>(slot, "Label");
+			slot.SetActive(false);
+			message.goList.Add(slot);
+		}
+		return prefab;
 	}
 
 	// 만들기 화면의 직업 버튼: 누르면 (OnClick) 만들기 화면 (Panel_Create, 깨어날 때 찾는다) 의 OnButtonEvent 가 이 버튼과 함께 불린다. 직업 버튼끼리 한 묶음의 토글이다.
@@ -69,6 +85,21 @@ public static partial class Scenes
 		lobby.ModeListController.ModeButton = modeButton;
 
 		SettingWindow(lobby);
+
+		// 접속 시간 보상 창 (처음엔 꺼져 있다): 보상마다 한 줄 (시간, 아이템 칸, 이름, 받기 버튼). 버튼은 상태마다 색 그림 (Blue, Red, Gray) 하나를 켠다.
+		Give(lobby, "PopupConnectingReward");
+		PopupConnectingReward connecting = lobby.PopupConnectingReward;
+		connecting.gameObject.SetActive(false);
+		Give(connecting, "lbNextRewardTime", "rewardInfoList*3");
+		foreach (ConnectingRewardInfo row in connecting.rewardInfoList)
+		{
+			GiveAll(row);
+			row.rewardButton.gameObject.AddComponent<BoxCollider>();
+			row.rewardButton.onClick.Add(new EventDelegate(row, "clickRewardButton"));
+			Child<UILabel>(row.rewardButton.gameObject, "Label");
+			foreach (string color in new[] { "Blue", "Red", "Gray" })
+				Child<UISprite>(row.rewardButton.gameObject, color);
+		}
 	}
 
 	// 설정 창 (처음엔 꺼져 있다): 탭 셋 (정보, 설정, 만든 사람) 과 설정 페이지의 항목들. 항목마다 한 묶음의 체크 상자이고, 누르면 (토글이 바뀐 뒤) OnClickEvent 가 그 상자와 함께 불린다.
