@@ -14,8 +14,41 @@ public static partial class Scenes
 		{
 			case "UI/CharacterCreateSelectButton": return CharacterCreateSelectButtonPrefab();
 			case "UI/UISystemMessage": return SystemMessagePrefab();
+			case "UI/UIEventAttend": return EventAttendPrefab();
+			case "UI/PopupReturnAccountReward": return ReturnAccountRewardPrefab();
 		}
 		return null;
+	}
+
+	// 이번 달 출석 화면 (UI/UIEventAttend): 보상 칸 프리팹 (EventAttendRewardList) 과 칸들이 놓이는 곳, 남은 날 글, 도움말
+	static GameObject EventAttendPrefab()
+	{
+		GameObject prefab = EngineHost.CreatePrefab("UIEventAttend");
+		UIEventAttend attend = prefab.AddComponent<UIEventAttend>();
+		Give(attend, "helpPopup", "@AttendList:EventAttendRewardList", "AttendListParent", "labelAttendCount");
+		attend.helpPopup.SetActive(false);
+		GiveAll(attend.AttendList.GetComponent<EventAttendRewardList>());
+		return prefab;
+	}
+
+	// 출석 창의 하루: 받은 표시와 오늘 표시 (처음엔 꺼져 있다), 보상 칸들
+	static void AttendDay(ReturnAccountRewardContents day)
+	{
+		GiveAll(day);
+		day.received.gameObject.SetActive(false);
+		day.selected.gameObject.SetActive(false);
+	}
+
+	// 복귀 출석 창 (UI/PopupReturnAccountReward): 이레의 보상 줄 (UI/ItemSlot 같은 칸) 과 날마다 받은 표시, 출석 글
+	static GameObject ReturnAccountRewardPrefab()
+	{
+		GameObject prefab = EngineHost.CreatePrefab("PopupReturnAccountReward");
+		PopupReturnAccountReward popup = prefab.AddComponent<PopupReturnAccountReward>();
+		Give(popup, "@rewardPrefab:ItemSlot", "helpPopup", "attendLabel", "weekRewardList*7", "rewardList*7");
+		popup.helpPopup.SetActive(false);
+		foreach (ReturnAccountRewardContents day in popup.rewardList)
+			AttendDay(day);
+		return prefab;
 	}
 
 	// 시스템 메시지 (UI/UISystemMessage): 돌아가며 쓰는 칸 넷 (처음엔 꺼져 있다), 칸마다 글 하나
@@ -85,6 +118,14 @@ public static partial class Scenes
 		lobby.ModeListController.ModeButton = modeButton;
 
 		SettingWindow(lobby);
+
+		// 이벤트 출석 창 (처음엔 꺼져 있다, 출석 버튼이 연다): 이레의 보상 줄과 날마다 받은 표시. 닫으면 이번 달 출석 화면이 열린다.
+		Give(lobby, "popupUpdateAttendReward");
+		PopupUpdateAttendReward update = (PopupUpdateAttendReward)typeof(UILobbyManager).GetField("popupUpdateAttendReward", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(lobby);
+		update.gameObject.SetActive(false);
+		Give(update, "helpPanel", "weekRewardList*7", "@rewardPrefab:ItemSlot", "rewardList*7");
+		foreach (ReturnAccountRewardContents day in (List<ReturnAccountRewardContents>)typeof(PopupUpdateAttendReward).GetField("rewardList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(update))
+			AttendDay(day);
 
 		// 접속 시간 보상 창 (처음엔 꺼져 있다): 보상마다 한 줄 (시간, 아이템 칸, 이름, 받기 버튼). 버튼은 상태마다 색 그림 (Blue, Red, Gray) 하나를 켠다.
 		Give(lobby, "PopupConnectingReward");

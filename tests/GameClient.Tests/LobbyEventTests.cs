@@ -59,5 +59,55 @@ namespace GameClient.Tests
             Assert.Equal(mails + 1, ServerCharacter("1").mailList.Count);
             Assert.Equal(1, Server.timeReward);
         }
+
+        static T Found<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
+        [Fact]
+        public void TheDaysFirstLoginIsAnAttendanceWhoseRewardsComeOnceByAccountMail()
+        {
+            EnterLobby();
+            AccountManager account = AccountManager.Instance;
+            Assert.Equal((1, true, 1), (account.attendCount, account.isAttend, account.EventAttendCount));
+            // 이번 달 첫날과 이벤트 첫날의 보상 (골드 1000 씩) 이 계정 메일함에: 어느 캐릭터의 목록에도 있다.
+            Assert.Equal(new[] { 1000, 1000 }, Server.accountMailList.Select(mail => mail.value1));
+            Assert.Equal(2, PlayerManager.Instance.currentCharacterInfo.mailContainer.accountMailList.Count);
+
+            // 출석 버튼: 이벤트 출석 창 (첫날에 받은 표시), 닫으면 이번 달 출석 화면 (첫 칸이 오늘)
+            Click(GameObject.Find("Button_Attend"));
+            PopupUpdateAttendReward update = Found<PopupUpdateAttendReward>();
+            Assert.True(update.gameObject.activeSelf);
+            Assert.True(update.GetComponentsInChildren<ReturnAccountRewardContents>()[0].selected.gameObject.activeSelf);
+            update.Hide();
+            Frames();
+            EventAttendRewardList[] days = Found<UIEventAttend>().AttendListParent.GetComponentsInChildren<EventAttendRewardList>();
+            Assert.Equal(StaticDataManager.Instance.loginRewardData[Constants.DEFAULT_REWARD_MONTH].LoginRewardList.Count, days.Length);
+            Assert.True(days.Single(day => day.name == "AttendRewardList_0").iconLine.activeSelf);
+            Assert.False(days.Single(day => day.name == "AttendRewardList_1").iconLine.activeSelf);
+
+            // 같은 날 다시 로그인하면 출석이 아니고 보상도 없다.
+            LogIn();
+            Assert.Equal((1, false, 1), (AccountManager.Instance.attendCount, AccountManager.Instance.isAttend, AccountManager.Instance.EventAttendCount));
+            Assert.Equal(2, Server.accountMailList.Count);
+        }
+
+        [Fact]
+        public void AReturnAfterAWeekAwayStartsTheReturnAttendance()
+        {
+            Server.attendDate = TimeUtil.GetServerTime(Server.accountModel.timezoneRawOffset).AddDays(-10).ToString("yyyyMMdd");
+            EnterLobby();
+            Assert.Equal((1, true), (AccountManager.Instance.returnAttendCount, AccountManager.Instance.isReturnAttend));
+            Assert.Contains(Server.accountMailList, mail => mail.message == "Return attendance day 1" && mail.value1 == 5000);
+
+            // 이번 달 출석 화면을 닫으면 복귀 출석 창: 첫날에 받은 표시
+            Click(GameObject.Find("Button_Attend"));
+            Found<PopupUpdateAttendReward>().Hide();
+            Frames();
+            Found<UIEventAttend>().Hide();
+            Frames();
+            PopupReturnAccountReward popup = Found<PopupReturnAccountReward>();
+            Assert.True(popup.rewardList[0].selected.gameObject.activeSelf);
+            Assert.False(popup.rewardList[1].received.gameObject.activeSelf);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Popup.Return.Reward.Attend"), 1, 6), popup.attendLabel.text);
+        }
     }
 }

@@ -7,8 +7,8 @@ using System.Collections.Generic;
 namespace KritikaMobile.Network.Mock
 {
 	/// <summary>
-	/// Answers the account routes of the start and the lobby offline from MockDatabase: the login
-	/// ban check, the daily connecting-time event, the account update (running game events) and the
+	/// Answers the account routes of the start and the lobby offline from MockDatabase: the day's
+	/// attendance at login, the login ban check, the daily connecting-time event, the account update (running game events) and the
 	/// refresh of the account and the current character.
 	/// </summary>
 	public class MockAccountNetworkHandler
@@ -64,6 +64,106 @@ namespace KritikaMobile.Network.Mock
 			}
 
 			return false;
+		}
+
+		// 이벤트·복귀 출석은 7일이고, 그 다음 날 8이 되어 끝난다. 이만큼 오지 않다가 오면 복귀 출석을 시작한다.
+		private const int AttendWeek = 7;
+		private const int ReturnAbsentDays = 7;
+
+		/// <summary>
+		/// 서버 날짜로 그날 처음 계정을 받으면 (Player/Account/Get) 출석이다: 이번 달 출석 수 (달이 바뀌면 처음부터), 이벤트 출석 수,
+		/// 복귀 출석 수를 올리고 그날의 보상 (LoginRewardList, EventLoginReward, ReturnLoginReward) 을 계정 메일로 보낸다.
+		/// 같은 날 다시 받으면 attend, returnAttend 가 false 이고 보상은 없다.
+		/// </summary>
+		public static void Attend(MockDatabase database)
+		{
+			AccountModel account = database.accountModel;
+			DateTime now = TimeUtil.GetServerTime(account.timezoneRawOffset);
+			string today = now.ToString(DayFormat);
+			account.attend = false;
+			account.returnAttend = false;
+			if (database.attendDate == today)
+			{
+				return;
+			}
+			DateTime last = string.IsNullOrEmpty(database.attendDate) ? DateTime.MinValue : DateTime.ParseExact(database.attendDate, DayFormat, null);
+			database.attendDate = today;
+			StaticData.StaticDataManager data = StaticData.StaticDataManager.Instance;
+
+			// 이번 달 출석
+			string month = data.loginRewardData.ContainKey(now.Month.ToString()) ? now.Month.ToString() : StaticData.Constants.DEFAULT_REWARD_MONTH;
+			List<StaticData.LoginReward> monthly = data.loginRewardData[month].LoginRewardList;
+			if (last.Year != now.Year || last.Month != now.Month)
+			{
+				account.attendCnt = 0;
+			}
+			if (account.attendCnt < monthly.Count)
+			{
+				account.attendCnt++;
+				account.attend = true;
+				SendAttendReward(database, "Attendance day " + account.attendCnt, new List<StaticData.LoginReward> { monthly[account.attendCnt - 1] });
+			}
+
+			// 이벤트 출석: 7일 동안 하루에 하나씩
+			List<StaticData.LoginRewardData> eventDays = data.updateAttendReward == null ? null : data.updateAttendReward.LoginRewardDataList;
+			if (eventDays != null && eventDays.Count == AttendWeek && account.eventAttendCount <= AttendWeek)
+			{
+				account.eventAttendCount++;
+				if (account.eventAttendCount <= AttendWeek)
+				{
+					SendAttendReward(database, "Event attendance day " + account.eventAttendCount, eventDays[account.eventAttendCount - 1].LoginRewardList);
+				}
+			}
+
+			// 복귀 출석: 한동안 오지 않다가 온 날부터 7일
+			List<StaticData.LoginRewardData> returnDays = data.returnLoginReward == null ? null : data.returnLoginReward.LoginRewardDataList;
+			bool returning = last != DateTime.MinValue && (now.Date - last.Date).TotalDays >= ReturnAbsentDays;
+			if (returning)
+			{
+				account.returnAttendCnt = 0;
+			}
+			if (returnDays != null && returnDays.Count == AttendWeek && (returning || (account.returnAttendCnt > 0 && account.returnAttendCnt <= AttendWeek)))
+			{
+				account.returnAttendCnt++;
+				if (account.returnAttendCnt <= AttendWeek)
+				{
+					account.returnAttend = true;
+					SendAttendReward(database, "Return attendance day " + account.returnAttendCnt, returnDays[account.returnAttendCnt - 1].LoginRewardList);
+				}
+			}
+		}
+
+		/// <summary>
+		/// 보상 하나마다 계정 메일 하나: 골드는 value1, 캐시는 value2, 아이템은 첨부로.
+		/// </summary>
+		private static void SendAttendReward(MockDatabase database, string message, List<StaticData.LoginReward> rewards)
+		{
+			long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+			foreach (StaticData.LoginReward reward in rewards)
+			{
+				Mail mail = new Mail();
+				mail.mailId = "account_" + now + "_" + database.accountMailList.Count;
+				mail.mailType = Mail.Type.ACCOUNT;
+				mail.message = message;
+				mail.sendTime = now;
+				if (reward.RewardItem.Id == StaticData.StaticdataConstants.GOLD)
+				{
+					mail.value1 = reward.RewardItem.Count;
+				}
+				else if (reward.RewardItem.Id == StaticData.StaticdataConstants.CASH)
+				{
+					mail.value2 = reward.RewardItem.Count;
+				}
+				else
+				{
+					Mail.MailItem item = new Mail.MailItem();
+					item.itemId = reward.RewardItem.Id;
+					item.count = reward.RewardItem.Count;
+					item.enhanceLevel = reward.RewardItem.EnhanceLevel;
+					mail.mailItemList.Add(item);
+				}
+				database.accountMailList.Add(mail);
+			}
 		}
 
 		/// <summary>

@@ -29,6 +29,10 @@ namespace KritikaMobile.Network.Mock
 		public int timeReward;
 		public string timeRewardListIdx;
 
+		// 출석: 마지막으로 출석한 서버 날짜(yyyyMMdd). 계정 메일함 (어느 캐릭터로도 받는 메일, 출석 보상)
+		public string attendDate;
+		public List<Mail> accountMailList = new List<Mail>();
+
 		public override void Init()
 		{
 			DontDestroyOnLoad(gameObject);

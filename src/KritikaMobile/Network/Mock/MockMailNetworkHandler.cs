@@ -68,6 +68,7 @@ namespace KritikaMobile.Network.Mock
 			// Removes every mail with this id, so duplicates all go; an unknown id leaves the list
 			// unchanged and still replies.
 			characterModel.mailList.RemoveAll(obj => { return obj.mailId == mailId; });
+			SingletonMonoBehaviour<MockDatabase>.Instance.accountMailList.RemoveAll(obj => { return obj.mailId == mailId; });
 			Model.MailResponseModel model = new Model.MailResponseModel();
 			model.mailId = mailId;
 			onResponse(LitJson.JsonMapper.ToJson(model));
@@ -83,6 +84,7 @@ namespace KritikaMobile.Network.Mock
 			// Removes only mails of the given type already marked read; the MailId parameter is
 			// echoed back but plays no part in the removal.
 			characterModel.mailList.RemoveAll(obj => { return obj.mailType == mailType && obj.read; });
+			SingletonMonoBehaviour<MockDatabase>.Instance.accountMailList.RemoveAll(obj => { return obj.mailType == mailType && obj.read; });
 			Model.MailResponseModel model = new Model.MailResponseModel();
 			model.mailId = mailId;
 			model.mailType = mailType;
@@ -97,7 +99,9 @@ namespace KritikaMobile.Network.Mock
 			var characterModel = SingletonMonoBehaviour<MockDatabase>.Instance.accountModel.characters.Find(obj => { return obj.id == characterId; });
 
 			string mailId = param["MailId"] as string;
-			Mail mail = characterModel.mailList.Find(obj => { return obj.mailId == mailId; });
+			// 계정 메일은 읽은 캐릭터가 받는다.
+			Mail mail = characterModel.mailList.Find(obj => { return obj.mailId == mailId; })
+				?? SingletonMonoBehaviour<MockDatabase>.Instance.accountMailList.Find(obj => { return obj.mailId == mailId; });
 			Model.MailResponseModel model = new Model.MailResponseModel();
 			model.updatedInventory = new System.Collections.Generic.List<Model.InventoryModel>();
 			model.gainItemList = new System.Collections.Generic.List<Model.InventoryModel>();
@@ -293,7 +297,9 @@ namespace KritikaMobile.Network.Mock
 			Model.MailListModel model = new Model.MailListModel();
 			// A null list is sent as an empty list so the client receives an array rather than
 			// null.
-			model.mailList = characterModel.mailList ?? new System.Collections.Generic.List<Mail>();
+			model.mailList = new System.Collections.Generic.List<Mail>(characterModel.mailList ?? new System.Collections.Generic.List<Mail>());
+			// 계정 메일함은 어느 캐릭터의 목록에도 있다.
+			model.mailList.AddRange(SingletonMonoBehaviour<MockDatabase>.Instance.accountMailList);
 			onResponse(LitJson.JsonMapper.ToJson(model));
 		}
 	}

@@ -536,6 +536,7 @@ namespace KritikaMobile.Network.Mock
             // Takes the second segment, assuming the URL starts with a leading segment before the
             // account id.
             MockDatabase.Instance.accountModel.id = urlElements[1];
+            MockAccountNetworkHandler.Attend(MockDatabase.Instance);
             onResponse(LitJson.JsonMapper.ToJson(MockDatabase.Instance.accountModel));
         }
 
