@@ -16,8 +16,27 @@ public static partial class Scenes
 			case "UI/UISystemMessage": return SystemMessagePrefab();
 			case "UI/UIEventAttend": return EventAttendPrefab();
 			case "UI/PopupReturnAccountReward": return ReturnAccountRewardPrefab();
+			case "UI/Panel_EventGrowupLevel": return GrowupLevelPrefab();
 		}
 		return null;
+	}
+
+	// 레벨업 성장 패키지 창 (UI/Panel_EventGrowupLevel): 구매 버튼, 왼쪽 (일반) 과 오른쪽 (특별) 보상 줄 프리팹과 그 목록. 줄의 받기 버튼은 OnClickReceiveBtn.
+	static GameObject GrowupLevelPrefab()
+	{
+		GameObject prefab = EngineHost.CreatePrefab("Panel_EventGrowupLevel");
+		PopupEventGrowupLevel popup = prefab.AddComponent<PopupEventGrowupLevel>();
+		Give(popup, "NoticeLabel", "TitleLabel", "listButtons*1", "LabelPrice", "ListLeft", "ListRight", "@PrefabLeft:EventGrowupLeftItem", "@PrefabRight:EventGrowupRightItem", "leftGrid", "rightGrid");
+		GiveAll(popup.listButtons[0]);
+		foreach (MonoBehaviour row in new MonoBehaviour[] { popup.PrefabLeft.GetComponent<EventGrowupLeftItem>(), popup.PrefabRight.GetComponent<EventGrowupRightItem>() })
+		{
+			GiveAll(row);
+			GameObject get = (GameObject)row.GetType().GetField("ButtonGet").GetValue(row);
+			get.AddComponent<BoxCollider>();
+			get.AddComponent<UIButton>().onClick.Add(new EventDelegate(row, "OnClickReceiveBtn"));
+			((GameObject)row.GetType().GetField("BgBlack").GetValue(row)).SetActive(false);
+		}
+		return prefab;
 	}
 
 	// 이번 달 출석 화면 (UI/UIEventAttend): 보상 칸 프리팹 (EventAttendRewardList) 과 칸들이 놓이는 곳, 남은 날 글, 도움말

@@ -162,7 +162,7 @@ public class SceneInitializationManager : SingletonMonoBehaviour<SceneInitializa
 	}
 
 	/// <summary>
-	/// characterId로 플레이할 캐릭터를 정한다. 서버가 돌려준 캐릭터를 현재 캐릭터로 삼은 뒤 onSelected를 부른다.
+	/// characterId로 플레이할 캐릭터를 정한다. 서버가 돌려준 캐릭터를 현재 캐릭터로 삼고 그 성장 패키지 정보를 받은 뒤 onSelected를 부른다.
 	/// </summary>
 	public void SelectCharacter(string characterId, System.Action onSelected)
 	{
@@ -188,10 +188,24 @@ public class SceneInitializationManager : SingletonMonoBehaviour<SceneInitializa
 
 		SingletonMonoBehaviour<PlayerManager>.Instance.SelectCharacter(characterModel);
 
-		if (onSelected != null)
+		// 성장 패키지 (레벨업, 공격력 1·2) 의 구매와 받은 보상: 로비의 패키지 팝업이 읽는다.
+		CharInfo character = SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo;
+		SingletonMonoBehaviour<NetworkManager>.Instance.RequestAuto("Package/Get/Levelup/Info", MessageData.Data(), (string levelUp) =>
 		{
-			onSelected();
-		}
+			character.levelUpPackageInfoModel = JsonMapper.ToObject<LevelUpPackageInfoModel>(levelUp);
+			SingletonMonoBehaviour<NetworkManager>.Instance.RequestAuto("Package/Get/Powerup/Info", MessageData.Data("type", "powerup1"), (string powerUp1) =>
+			{
+				character.powerUpPackageInfoModel1 = JsonMapper.ToObject<PowerUpPackageInfoModel>(powerUp1);
+				SingletonMonoBehaviour<NetworkManager>.Instance.RequestAuto("Package/Get/Powerup/Info", MessageData.Data("type", "powerup2"), (string powerUp2) =>
+				{
+					character.powerUpPackageInfoModel2 = JsonMapper.ToObject<PowerUpPackageInfoModel>(powerUp2);
+					if (onSelected != null)
+					{
+						onSelected();
+					}
+				});
+			});
+		});
 	}
 
 	private bool OnSelectCharacterError(GeneralErrorModel error)

@@ -109,5 +109,55 @@ namespace GameClient.Tests
             Assert.False(popup.rewardList[1].received.gameObject.activeSelf);
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.Popup.Return.Reward.Attend"), 1, 6), popup.attendLabel.text);
         }
+
+        PopupEventGrowupLevel growup;
+
+        // 레벨업 성장 패키지 창: 로비가 (구매 팝업을 닫은 뒤) 여는 것처럼 연다.
+        void OpenLevelUpPackage()
+        {
+            growup = (PopupEventGrowupLevel)LimitedPackageManager.Instance.InstantiateEventLimitedPopup(LimitedPackageManager.LimitedPackageType.EventGrowupLevel);
+            Frames();
+        }
+
+        EventGrowupLeftItem Normal(int level) => growup.leftGrid.GetComponentsInChildren<EventGrowupLeftItem>(true).Single(row => row.level == level);
+
+        [Fact]
+        public void ALevelUpPackageRewardOfAReachedLevelIsSentByMailAndMarked()
+        {
+            EnterLobby("1");   // 30 레벨
+            OpenLevelUpPackage();
+            Assert.True(Normal(15).ButtonGet.activeSelf);
+            Click(Normal(15).ButtonGet);
+
+            Mail mail = ServerCharacter("1").mailList.Last();
+            Assert.Equal(("Level-up package Lv.15", 30000), (mail.message, mail.value1));
+            Assert.Equal(0x40, PlayerManager.Instance.currentCharacterInfo.levelUpPackageInfoModel.normalRewardInfo);
+            Assert.Equal(0x40, Server.levelUpPackages["1"].normalRewardInfo);
+            Assert.False(Normal(15).ButtonGet.activeSelf);
+            Assert.True(Normal(15).BgBlack.activeSelf);
+            Assert.Equal(Locale.Locale.Localize("UI.EventCustomized.CUSTOMIZED_GROWUP.RewardSend"), UnityEngine.Object.FindObjectOfType<Popup>().message);
+        }
+
+        [Fact]
+        public void LevelUpPackageRewardsAreRefusedTwiceBeforeTheLevelOrUnbought()
+        {
+            EnterLobby("1");
+            OpenLevelUpPackage();
+            Click(Normal(15).ButtonGet);
+            int mails = ServerCharacter("1").mailList.Count;
+
+            Assert.False(Normal(35).ButtonGet.activeSelf);   // 아직 닿지 않은 레벨
+            growup.ClickNormalReceive(15);   // 받은 것을 다시
+            Frames();
+            growup.ClickNormalReceive(35);
+            Frames();
+            // 특별 보상은 패키지를 사야 받는다.
+            growup.rightGrid.GetComponentsInChildren<EventGrowupRightItem>(true).Single(row => row.level == 15).OnClickReceiveBtn();
+            Frames();
+
+            Assert.Equal(Locale.Locale.Localize("UI.EventCustomized.CUSTOMIZED_GROWUP.NeedBuy"), UnityEngine.Object.FindObjectsOfType<Popup>().Last().message);
+            Assert.Equal(mails, ServerCharacter("1").mailList.Count);
+            Assert.Equal((0x40, 0), (Server.levelUpPackages["1"].normalRewardInfo, Server.levelUpPackages["1"].specialRewardInfo));
+        }
     }
 }

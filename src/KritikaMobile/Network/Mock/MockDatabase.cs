@@ -33,6 +33,10 @@ namespace KritikaMobile.Network.Mock
 		public string attendDate;
 		public List<Mail> accountMailList = new List<Mail>();
 
+		// 성장 패키지: 캐릭터 id -> 레벨업 패키지, "캐릭터 id/종류" (powerup1, powerup2) -> 공격력 패키지
+		public Dictionary<string, LevelUpPackageInfoModel> levelUpPackages = new Dictionary<string, LevelUpPackageInfoModel>();
+		public Dictionary<string, PowerUpPackageInfoModel> powerUpPackages = new Dictionary<string, PowerUpPackageInfoModel>();
+
 		public override void Init()
 		{
 			DontDestroyOnLoad(gameObject);

@@ -50,7 +50,7 @@ namespace KritikaMobile.Network.Mock
 				|| MockTowerHandler.Do(url, param, onResponse, onError, MatchUrl) || MockWorldRaidHandler.Do(url, param, onResponse, onError, MatchUrl)
 				|| MockExpeditionHandler.Do(url, param, onResponse, onError, MatchUrl) || MockSeasonRewardHandler.Do(url, param, onResponse, onError, MatchUrl)
 				|| MockGuildHandler.Do(url, param, onResponse, onError, MatchUrl) || MockGuildTowerHandler.Do(url, param, onResponse, onError, MatchUrl)
-				|| MockGuildWarHandler.Do(url, param, onResponse, onError, MatchUrl))
+				|| MockGuildWarHandler.Do(url, param, onResponse, onError, MatchUrl) || MockPackageNetworkHandler.Do(url, param, onResponse, onError, MatchUrl))
 			{
 
 			}
