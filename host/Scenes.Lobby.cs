@@ -17,8 +17,24 @@ public static partial class Scenes
 			case "UI/UIEventAttend": return EventAttendPrefab();
 			case "UI/PopupReturnAccountReward": return ReturnAccountRewardPrefab();
 			case "UI/Panel_EventGrowupLevel": return GrowupLevelPrefab();
+			case "UI/Panel_EventGrowupATKPower": return GrowupPowerPrefab();
 		}
 		return null;
+	}
+
+	// 공격력 성장 패키지 창 (UI/Panel_EventGrowupATKPower): 구매 버튼, 제목과 설명, 보상 줄 프리팹과 그 목록. 줄의 받기 버튼은 OnClickReceiveBtn.
+	static GameObject GrowupPowerPrefab()
+	{
+		GameObject prefab = EngineHost.CreatePrefab("Panel_EventGrowupATKPower");
+		PopupEventGrowupATKPower popup = prefab.AddComponent<PopupEventGrowupATKPower>();
+		Give(popup, "NoticeLabel", "TitleLabel", "listButtons*1", "ScrollList", "@PrefabItem:EventGrowupATKPowerItem", "ScrollGrid", "SubTitleLabel", "BottomLabel");
+		GiveAll(popup.listButtons[0]);
+		EventGrowupATKPowerItem row = popup.PrefabItem.GetComponent<EventGrowupATKPowerItem>();
+		GiveAll(row);
+		row.ButtonGet.AddComponent<BoxCollider>();
+		row.ButtonGet.AddComponent<UIButton>().onClick.Add(new EventDelegate(row, "OnClickReceiveBtn"));
+		row.BgBlack.SetActive(false);
+		return prefab;
 	}
 
 	// 레벨업 성장 패키지 창 (UI/Panel_EventGrowupLevel): 구매 버튼, 왼쪽 (일반) 과 오른쪽 (특별) 보상 줄 프리팹과 그 목록. 줄의 받기 버튼은 OnClickReceiveBtn.

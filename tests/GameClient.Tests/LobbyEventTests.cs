@@ -159,5 +159,30 @@ namespace GameClient.Tests
             Assert.Equal(mails, ServerCharacter("1").mailList.Count);
             Assert.Equal((0x40, 0), (Server.levelUpPackages["1"].normalRewardInfo, Server.levelUpPackages["1"].specialRewardInfo));
         }
+
+        // 공격력 성장 패키지는 70 레벨에 레벨업 패키지의 일반 보상을 모두 받은 뒤에 열리고, 보상은 패키지를 사야 받는다.
+        [Fact]
+        public void PowerUpPackageRewardsAreRefusedUnbought()
+        {
+            ServerCharacter("1").level = 70;
+            Server.levelUpPackages["1"] = new LevelUpPackageInfoModel { normalRewardInfo = 127 };
+            EnterLobby("1");
+            var popup = (PopupEventGrowupATKPower)LimitedPackageManager.Instance.InstantiateEventLimitedPopup(LimitedPackageManager.LimitedPackageType.EventGrowupATKPower);
+            Frames();
+            Assert.Equal(1, popup.popupIndex);
+            EventGrowupATKPowerItem first = popup.ScrollGrid.GetComponentsInChildren<EventGrowupATKPowerItem>(true).Single(row => row.idx == 0);
+            Assert.True(first.ButtonGet.activeSelf);
+            int mails = ServerCharacter("1").mailList.Count;
+
+            Click(first.ButtonGet);
+            Assert.Equal(Locale.Locale.Localize("UI.EventCustomized.CUSTOMIZED_GROWUPPOWER.NeedBuy"), UnityEngine.Object.FindObjectOfType<Popup>().message);
+            string refused = null;
+            KritikaMobile.Network.NetworkManager.Instance.RequestAuto("Package/Get/Powerup/Reward", MessageData.Data("type", "powerup1", "power", 0), response => refused = "answered",
+                error => { refused = error.Message; return true; });
+            Frames();
+            Assert.Equal("power-up package powerup1 not bought", refused);
+            Assert.Equal(mails, ServerCharacter("1").mailList.Count);
+            Assert.Equal(0, Server.powerUpPackages["1/powerup1"].powerUpPackageInfo);
+        }
     }
 }
