@@ -184,5 +184,61 @@ namespace GameClient.Tests
             Assert.Equal(mails, ServerCharacter("1").mailList.Count);
             Assert.Equal(0, Server.powerUpPackages["1/powerup1"].powerUpPackageInfo);
         }
+
+        // 스테이지 선택 화면 (로비의 스테이지 모드 칸이 연다) 의 스태미나 소비 이벤트 (NormalStaminaEventController): 그 씬이 주는 대로 만든다.
+        NormalStaminaEventController StaminaEvent()
+        {
+            GameObject root = new GameObject("NormalStaminaEvent");
+            root.SetActive(false);
+            NormalStaminaEventController controller = root.AddComponent<NormalStaminaEventController>();
+            T Part<T>(string name) where T : Component
+            {
+                GameObject go = new GameObject(name);
+                go.transform.parent = root.transform;
+                return go.GetComponent<T>() ?? go.AddComponent<T>();
+            }
+            controller.staminaEventTooltip = Part<Transform>("Tooltip").gameObject;
+            controller.buttonReward = Part<UIButton>("Button_Reward").gameObject;
+            controller.buttonReward.AddComponent<BoxCollider>();
+            controller.buttonReward.GetComponent<UIButton>().onClick.Add(new EventDelegate(controller, "OnButtonRewardEvent"));
+            controller.slider = Part<UISlider>("Slider");
+            controller.level = Part<UILabel>("Label_Level");
+            controller.comsumption = Part<UILabel>("Label_Consumption");
+            controller.itemSlot = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("UI/ItemSlot"))).GetComponent<ItemSlot>();
+            root.SetActive(true);
+            Frames();
+            return controller;
+        }
+
+        [Fact]
+        public void SpentStaminaEarnsTheStepRewardOnceAndMovesToTheNextStep()
+        {
+            // 보통 스테이지에 스태미나 40 을 썼다 (1 단계는 30).
+            ServerCharacter("1").inventory.Add(new InventoryModel { id = 9001, itemId = StaticdataConstants.NormalStaminaEventTicket, count = 40, level = 1, equipPart = -1 });
+            EnterLobby();
+            int cash = Server.accountModel.cash;
+            UnityEngine.Object.FindObjectsOfType<ModeListContents>().First(mode => mode.type == ModeListController.StageModeType.STAGEMODE).SendMessage("OnClick");
+            Frames();
+            NormalStaminaEventController staminaEvent = StaminaEvent();
+            Assert.Equal("40/30", staminaEvent.comsumption.text);
+            Assert.True(staminaEvent.buttonReward.GetComponent<UIButton>().isEnabled);
+
+            Click(staminaEvent.buttonReward);
+
+            // 1 단계 보상 (KCOIN 10) 을 받고 2 단계 (60) 로: 남은 10 으로는 받을 수 없다.
+            InventoryModel ticket = ServerCharacter("1").inventory.Find(item => item.itemId == StaticdataConstants.NormalStaminaEventTicket);
+            Assert.Equal((2, 10), (ticket.level, ticket.count));
+            Assert.Equal(10, ServerCharacter("1").inventory.Find(item => item.itemId == "KCOIN").count);
+            Assert.Equal(10, InventoryManager.Instance.GetCharacterTicketCount("KCOIN"));
+            Assert.Equal("10/60", staminaEvent.comsumption.text);
+            Assert.False(staminaEvent.buttonReward.GetComponent<UIButton>().isEnabled);
+            Assert.Equal(cash, Server.accountModel.cash);
+
+            // 다시 보낸 요청은 서버가 거절한다.
+            staminaEvent.OnButtonRewardEvent();
+            Frames();
+            Assert.Equal((2, 10), (ticket.level, ticket.count));
+            Assert.Equal(10, ServerCharacter("1").inventory.Find(item => item.itemId == "KCOIN").count);
+        }
     }
 }

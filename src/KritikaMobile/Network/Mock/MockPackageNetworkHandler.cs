@@ -9,7 +9,8 @@ namespace KritikaMobile.Network.Mock
 {
 	/// <summary>
 	/// Answers the growth packages offline: the level-up package (Package/Get/Levelup/Info and
-	/// Reward) and the attack power packages (Package/Get/Powerup/Info and Reward) of a character.
+	/// Reward) and the attack power packages (Package/Get/Powerup/Info and Reward) of a character;
+	/// and the stamina consumption event's reward (Reward/Get/StaminaConsumption).
 	/// The rewards are the CustomPackage table's rows (LevelUpPackageNormal, LevelUpPackageSpecial,
 	/// PowerUpPackage1/2), each marked by its completion condition; a reward taken is sent by mail
 	/// and marked in the package info, so it cannot be taken twice. The special level rewards and the
@@ -31,7 +32,7 @@ namespace KritikaMobile.Network.Mock
 
 		public static bool Do(string url, Hashtable param, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError, MatchUrl matchUrl)
 		{
-			string[] routes = { "package/get/levelup/info", "package/get/levelup/reward", "package/get/powerup/info", "package/get/powerup/reward" };
+			string[] routes = { "package/get/levelup/info", "package/get/levelup/reward", "package/get/powerup/info", "package/get/powerup/reward", "reward/get/staminaconsumption" };
 			foreach (string route in routes)
 			{
 				string pattern = "account/{0}/character/{1}/" + route;
@@ -58,6 +59,9 @@ namespace KritikaMobile.Network.Mock
 						break;
 					case "package/get/powerup/reward":
 						GetPowerUpReward(character, param["type"] as string, Convert.ToInt32(param["power"]), onResponse, onError);
+						break;
+					case "reward/get/staminaconsumption":
+						GetStaminaConsumptionReward(character, param["stageType"] as string, onResponse, onError);
 						break;
 				}
 				return true;
@@ -184,6 +188,75 @@ namespace KritikaMobile.Network.Mock
 			SendRewards(character, "Power-up package " + power, Rewards(id, obj => obj.completeCondition.Count == power));
 			package.powerUpPackageInfo += digit;
 			onResponse(JsonMapper.ToJson(package));
+		}
+
+		// 스태미나 소비 이벤트의 진행: 스테이지 종류마다 캐릭터의 티켓 하나 (level 은 지금 단계, 0 은 1 단계, count 는 그 단계로 쓴 스태미나)
+		private static string StaminaTicket(string stageType)
+		{
+			return stageType == "EliteStage" ? StaticdataConstants.EliteStaminaEventTicket : StaticdataConstants.NormalStaminaEventTicket;
+		}
+
+		/// <summary>
+		/// Counts stamina spent on a stage of stageType ("Normal" or "EliteStage") towards the
+		/// character's stamina consumption event, while the event has rows for that stage type.
+		/// </summary>
+		public static void CountStaminaConsumption(CharacterModel character, string stageType, int stamina)
+		{
+			StaminaConsumptionEventData data = StaticDataManager.Instance.staminaConsumptionEventData;
+			if (stamina <= 0 || data == null || data.staminaConsumptionEventRewardDataList == null || data.staminaConsumptionEventRewardDataList.Count == 0
+				|| data.getRewardDataList(stageType) == null)
+			{
+				return;
+			}
+			MockItemNetworkHandler.Gain(character, StaminaTicket(stageType), stamina, 0);
+		}
+
+		/// <summary>
+		/// The reward of the character's current step once the stamina spent reaches the step's
+		/// StaminaConsumption: the step's rewards (cash to the account, the rest to the character),
+		/// the spent stamina less the step's, and the next step (after the last, the first again).
+		/// </summary>
+		private static void GetStaminaConsumptionReward(CharacterModel character, string stageType, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
+		{
+			StaminaConsumptionEventData data = StaticDataManager.Instance.staminaConsumptionEventData;
+			List<StaminaConsumptionEventData.RewardData> steps = data == null || data.staminaConsumptionEventRewardDataList == null || data.staminaConsumptionEventRewardDataList.Count == 0
+				? null : data.getRewardDataList(stageType);
+			InventoryModel ticket = character.inventory.Find(obj => obj.itemId == StaminaTicket(stageType));
+			int step = ticket == null ? 1 : Math.Max(ticket.level, 1);
+			StaminaConsumptionEventData.RewardData row = steps == null ? null : steps.Find(obj => obj.rewardStep == step);
+			if (row == null)
+			{
+				MockItemNetworkHandler.Refuse(onError, NoErrorCode, "no stamina consumption event for " + stageType);
+				return;
+			}
+			if (ticket == null || ticket.count < row.staminaConsumption)
+			{
+				MockItemNetworkHandler.Refuse(onError, NoErrorCode, "step " + step + " needs " + row.staminaConsumption + " stamina spent");
+				return;
+			}
+
+			StaminaEventRewardModel model = new StaminaEventRewardModel();
+			model.updateItemList = new List<InventoryModel>();
+			ticket.count -= row.staminaConsumption;
+			ticket.level = step >= steps.Count ? 1 : step + 1;
+			model.updateItemList.Add(ticket);
+			foreach (StaminaConsumptionEventData.RewardItem reward in row.rewardItems[0].rewardItem)
+			{
+				if (reward.id == StaticdataConstants.CASH)
+				{
+					MockDatabase.Instance.accountModel.cash += reward.count;
+					character.cash = MockDatabase.Instance.accountModel.cash;
+				}
+				else if (reward.id == Constants.ITEM_STAMINA_FORCED_STRING)
+				{
+					character.stamina += reward.count;
+				}
+				else
+				{
+					model.updateItemList.Add(MockItemNetworkHandler.Gain(character, reward.id, reward.count, reward.enhancLevel));
+				}
+			}
+			onResponse(JsonMapper.ToJson(model));
 		}
 
 		private static List<CustomPackageData.RewardItem> Rewards(string id, Predicate<CustomPackageData.RewardItem> match)

@@ -60,6 +60,7 @@ namespace KritikaMobile.Network.Mock
 				int keyFactor = System.Math.Max(1, System.ObjectExtension.ToIntSafe(hashTbl["KeyFactor"]));
 				keyFactors[character.id] = keyFactor;
 				character.stamina -= StaticDataManager.Instance.stageInfo[hashTbl["StageId"] as string].Fatigue * keyFactor;
+				MockPackageNetworkHandler.CountStaminaConsumption(character, "Normal", StaticDataManager.Instance.stageInfo[hashTbl["StageId"] as string].Fatigue * keyFactor);
 
 				StageStartModel model = new StageStartModel();
 				model.updatedCharacterInfo = character;
