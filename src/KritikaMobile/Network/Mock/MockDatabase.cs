@@ -29,6 +29,14 @@ namespace KritikaMobile.Network.Mock
 		public int timeReward;
 		public string timeRewardListIdx;
 
+		// 출석: 마지막으로 출석한 서버 날짜(yyyyMMdd). 계정 메일함 (어느 캐릭터로도 받는 메일, 출석 보상)
+		public string attendDate;
+		public List<Mail> accountMailList = new List<Mail>();
+
+		// 성장 패키지: 캐릭터 id -> 레벨업 패키지, "캐릭터 id/종류" (powerup1, powerup2) -> 공격력 패키지
+		public Dictionary<string, LevelUpPackageInfoModel> levelUpPackages = new Dictionary<string, LevelUpPackageInfoModel>();
+		public Dictionary<string, PowerUpPackageInfoModel> powerUpPackages = new Dictionary<string, PowerUpPackageInfoModel>();
+
 		public override void Init()
 		{
 			DontDestroyOnLoad(gameObject);

@@ -85,6 +85,7 @@ namespace KritikaMobile.Network.Mock
 
 				keyFactors[character.id] = keyFactor;
 				character.stamina -= fatigue;
+				if (!daily) MockPackageNetworkHandler.CountStaminaConsumption(character, "Normal", fatigue);
 
 				StageStartModel model = new StageStartModel();
 				if (daily)

@@ -1,0 +1,228 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// 홀과 로비가 Resources 에서 읽는 프리팹: 게임 코드가 그 안에서 찾는 컴포넌트와 부품만 가진다.
+/// </summary>
+public static partial class Scenes
+{
+	// 홀과 로비의 프리팹 (경로), 이 파일이 모르는 경로면 null
+	static GameObject LobbyPrefab(string path)
+	{
+		switch (path)
+		{
+			case "UI/CharacterCreateSelectButton": return CharacterCreateSelectButtonPrefab();
+			case "UI/UISystemMessage": return SystemMessagePrefab();
+			case "UI/UIEventAttend": return EventAttendPrefab();
+			case "UI/PopupReturnAccountReward": return ReturnAccountRewardPrefab();
+			case "UI/Panel_EventGrowupLevel": return GrowupLevelPrefab();
+			case "UI/Panel_EventGrowupATKPower": return GrowupPowerPrefab();
+		}
+		return null;
+	}
+
+	// 공격력 성장 패키지 창 (UI/Panel_EventGrowupATKPower): 구매 버튼, 제목과 설명, 보상 줄 프리팹과 그 목록. 줄의 받기 버튼은 OnClickReceiveBtn.
+	static GameObject GrowupPowerPrefab()
+	{
+		GameObject prefab = EngineHost.CreatePrefab("Panel_EventGrowupATKPower");
+		PopupEventGrowupATKPower popup = prefab.AddComponent<PopupEventGrowupATKPower>();
+		Give(popup, "NoticeLabel", "TitleLabel", "listButtons*1", "ScrollList", "@PrefabItem:EventGrowupATKPowerItem", "ScrollGrid", "SubTitleLabel", "BottomLabel");
+		GiveAll(popup.listButtons[0]);
+		EventGrowupATKPowerItem row = popup.PrefabItem.GetComponent<EventGrowupATKPowerItem>();
+		GiveAll(row);
+		row.ButtonGet.AddComponent<BoxCollider>();
+		row.ButtonGet.AddComponent<UIButton>().onClick.Add(new EventDelegate(row, "OnClickReceiveBtn"));
+		row.BgBlack.SetActive(false);
+		return prefab;
+	}
+
+	// 레벨업 성장 패키지 창 (UI/Panel_EventGrowupLevel): 구매 버튼, 왼쪽 (일반) 과 오른쪽 (특별) 보상 줄 프리팹과 그 목록. 줄의 받기 버튼은 OnClickReceiveBtn.
+	static GameObject GrowupLevelPrefab()
+	{
+		GameObject prefab = EngineHost.CreatePrefab("Panel_EventGrowupLevel");
+		PopupEventGrowupLevel popup = prefab.AddComponent<PopupEventGrowupLevel>();
+		Give(popup, "NoticeLabel", "TitleLabel", "listButtons*1", "LabelPrice", "ListLeft", "ListRight", "@PrefabLeft:EventGrowupLeftItem", "@PrefabRight:EventGrowupRightItem", "leftGrid", "rightGrid");
+		GiveAll(popup.listButtons[0]);
+		foreach (MonoBehaviour row in new MonoBehaviour[] { popup.PrefabLeft.GetComponent<EventGrowupLeftItem>(), popup.PrefabRight.GetComponent<EventGrowupRightItem>() })
+		{
+			GiveAll(row);
+			GameObject get = (GameObject)row.GetType().GetField("ButtonGet").GetValue(row);
+			get.AddComponent<BoxCollider>();
+			get.AddComponent<UIButton>().onClick.Add(new EventDelegate(row, "OnClickReceiveBtn"));
+			((GameObject)row.GetType().GetField("BgBlack").GetValue(row)).SetActive(false);
+		}
+		return prefab;
+	}
+
+	// 이번 달 출석 화면 (UI/UIEventAttend): 보상 칸 프리팹 (EventAttendRewardList) 과 칸들이 놓이는 곳, 남은 날 글, 도움말
+	static GameObject EventAttendPrefab()
+	{
+		GameObject prefab = EngineHost.CreatePrefab("UIEventAttend");
+		UIEventAttend attend = prefab.AddComponent<UIEventAttend>();
+		Give(attend, "helpPopup", "@AttendList:EventAttendRewardList", "AttendListParent", "labelAttendCount");
+		attend.helpPopup.SetActive(false);
+		GiveAll(attend.AttendList.GetComponent<EventAttendRewardList>());
+		return prefab;
+	}
+
+	// 출석 창의 하루: 받은 표시와 오늘 표시 (처음엔 꺼져 있다), 보상 칸들
+	static void AttendDay(ReturnAccountRewardContents day)
+	{
+		GiveAll(day);
+		day.received.gameObject.SetActive(false);
+		day.selected.gameObject.SetActive(false);
+	}
+
+	// 복귀 출석 창 (UI/PopupReturnAccountReward): 이레의 보상 줄 (UI/ItemSlot 같은 칸) 과 날마다 받은 표시, 출석 글
+	static GameObject ReturnAccountRewardPrefab()
+	{
+		GameObject prefab = EngineHost.CreatePrefab("PopupReturnAccountReward");
+		PopupReturnAccountReward popup = prefab.AddComponent<PopupReturnAccountReward>();
+		Give(popup, "@rewardPrefab:ItemSlot", "helpPopup", "attendLabel", "weekRewardList*7", "rewardList*7");
+		popup.helpPopup.SetActive(false);
+		foreach (ReturnAccountRewardContents day in popup.rewardList)
+			AttendDay(day);
+		return prefab;
+	}
+
+	// 시스템 메시지 (UI/UISystemMessage): 돌아가며 쓰는 칸 넷 (처음엔 꺼져 있다), 칸마다 글 하나
+	static GameObject SystemMessagePrefab()
+	{
+		GameObject prefab = EngineHost.CreatePrefab("UISystemMessage");
+		UISystemMessage message = prefab.AddComponent<UISystemMessage>();
+		for (int i = 0; i < 4; i++)
+		{
+			GameObject slot = Child<Transform>(prefab, "Message" + i).gameObject;
+			Child<UILabel>(slot, "Label");
+			slot.SetActive(false);
+			message.goList.Add(slot);
+		}
+		return prefab;
+	}
+
+	// 만들기 화면의 직업 버튼: 누르면 (OnClick) 만들기 화면 (Panel_Create, 깨어날 때 찾는다) 의 OnButtonEvent 가 이 버튼과 함께 불린다. 직업 버튼끼리 한 묶음의 토글이다.
+	static GameObject CharacterCreateSelectButtonPrefab()
+	{
+		GameObject prefab = EngineHost.CreatePrefab("CharacterCreateSelectButton");
+		prefab.AddComponent<BoxCollider>();
+		prefab.AddComponent<UIButton>();
+		prefab.AddComponent<UIToggle>().group = 1;
+		prefab.AddComponent<UIButtonMessage>().functionName = "OnButtonEvent";
+		GiveAll(prefab.AddComponent<CharacterCreateSelectButton>());
+		return prefab;
+	}
+
+	// 로비의 나머지: 버튼 (누르면 OnClickButtonEvent), 플레이어 정보, 모드 목록 (스테이지 모드에 스태미나), 설정 창, 접속 시간 보상 창, 이벤트 출석 창
+	static void LobbyParts(GameObject root, UILobbyManager lobby)
+	{
+		foreach (LobbyButtonStatusController button in root.GetComponentsInChildren<LobbyButtonStatusController>(true))
+		{
+			button.gameObject.AddComponent<BoxCollider>();
+			UIButtonMessage message = button.gameObject.AddComponent<UIButtonMessage>();
+			message.target = lobby.gameObject;
+			message.functionName = "OnClickButtonEvent";
+		}
+
+		// 플레이어 정보: 이름, 레벨, 경험치, 전투력, 마스터 레벨, 골드와 캐시 (PlayerInfoController 에 등록한다)
+		PlayerInfoController info = Child<PlayerInfoController>(root, "PlayerInfo");
+		Give(info, "labelPlayerId", "labelLevel", "labelExp", "labelExp2", "labelPower", "iconLocal", "gaugeExp:IncreaseprogressBar", "gaugeMaxExp:IncreaseprogressBar",
+			"gameObjAwakeningEffect", "gameObjSuperAwakeningEffect", "characterMasterLevel");
+		foreach (GameObject gauge in new[] { info.gaugeExp, info.gaugeMaxExp })
+			GiveAll(gauge.GetComponent<IncreaseprogressBar>());
+		Give(info.characterMasterLevel, "gradeIconSprite*3", "gradeBGSpriteList*2", "gradeIconSpriteSecond*3", "objectWing", "Label_Level", "Label_Title", "bgGameObject");
+		Give(Child<PlayerInfoGold>(info.gameObject, "Gold"), "labelGold");
+		Give(Child<PlayerInfoCash>(info.gameObject, "Cash"), "labelCash");
+
+		// 모드 목록: 스테이지 모드, 도전 모드, 아레나 (ModeButton 프리팹, 누르면 그 모드로). 스테이지 모드 칸은 스태미나와 충전 시간을 보인다.
+		GameObject modeList = Child<UIGrid>(root, "ModeList").gameObject;
+		lobby.ModeListController = modeList.AddComponent<ModeListController>();
+		GameObject modeButton = EngineHost.CreatePrefab("ModeButton");
+		modeButton.AddComponent<BoxCollider>();
+		ModeListContents mode = modeButton.AddComponent<ModeListContents>();
+		GiveAll(mode);
+		StaminaController stamina = mode.stageModeType.AddComponent<StaminaController>();
+		Give(stamina, "labelStamina", "labelTimeLeft", "staminaGauge:IncreaseprogressBar");
+		GiveAll(stamina.staminaGauge);
+		Child<UILabel>(mode.monsterWaveType, "Label_Ticket");
+		Child<UILabel>(mode.arenaType, "Label_Ticket");
+		Child<UILabel>(mode.arenaType, "Label_Ticket2");
+		GiveAll(mode.supportBuff);
+		GiveAll(mode.worldRaidDisplay);
+		mode.worldRaidDisplay.gameObject.SetActive(false);
+		lobby.ModeListController.ModeButton = modeButton;
+
+		SettingWindow(lobby);
+
+		// 이벤트 출석 창 (처음엔 꺼져 있다, 출석 버튼이 연다): 이레의 보상 줄과 날마다 받은 표시. 닫으면 이번 달 출석 화면이 열린다.
+		Give(lobby, "popupUpdateAttendReward");
+		PopupUpdateAttendReward update = (PopupUpdateAttendReward)typeof(UILobbyManager).GetField("popupUpdateAttendReward", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(lobby);
+		update.gameObject.SetActive(false);
+		Give(update, "helpPanel", "weekRewardList*7", "@rewardPrefab:ItemSlot", "rewardList*7");
+		foreach (ReturnAccountRewardContents day in (List<ReturnAccountRewardContents>)typeof(PopupUpdateAttendReward).GetField("rewardList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(update))
+			AttendDay(day);
+
+		// 접속 시간 보상 창 (처음엔 꺼져 있다): 보상마다 한 줄 (시간, 아이템 칸, 이름, 받기 버튼). 버튼은 상태마다 색 그림 (Blue, Red, Gray) 하나를 켠다.
+		Give(lobby, "PopupConnectingReward");
+		PopupConnectingReward connecting = lobby.PopupConnectingReward;
+		connecting.gameObject.SetActive(false);
+		Give(connecting, "lbNextRewardTime", "rewardInfoList*3");
+		foreach (ConnectingRewardInfo row in connecting.rewardInfoList)
+		{
+			GiveAll(row);
+			row.rewardButton.gameObject.AddComponent<BoxCollider>();
+			row.rewardButton.onClick.Add(new EventDelegate(row, "clickRewardButton"));
+			Child<UILabel>(row.rewardButton.gameObject, "Label");
+			foreach (string color in new[] { "Blue", "Red", "Gray" })
+				Child<UISprite>(row.rewardButton.gameObject, color);
+		}
+	}
+
+	// 설정 창 (처음엔 꺼져 있다): 탭 셋 (정보, 설정, 만든 사람) 과 설정 페이지의 항목들. 항목마다 한 묶음의 체크 상자이고, 누르면 (토글이 바뀐 뒤) OnClickEvent 가 그 상자와 함께 불린다.
+	static void SettingWindow(UILobbyManager lobby)
+	{
+		Give(lobby, "PopupEnvironmentSetting");
+		PopupEnvironmentSettingWindow window = lobby.PopupEnvironmentSetting;
+		window.gameObject.SetActive(false);
+		Give(window, "tabs*3:TabButtonController", "Setting", "Info", "InfoCN", "Maker", "firstLogInReward", "LoginButton", "LogOutButton", "ContactUsButton", "ProvisionButton",
+			"CommunityButton", "AllNotice", "ServerPushGameObj", "LocalPushGameObj", "BottomPushDescription", "cscodeLabel", "versionLabel");
+		foreach (UIToggle tab in window.tabs)
+		{
+			tab.group = 30;
+			GiveAll(tab.GetComponent<TabButtonController>());
+		}
+		window.tabs[0].startsActive = true;
+		PopupEnvironmentSettingWindowCheckBox.CheckBoxValue[] onOff = { PopupEnvironmentSettingWindowCheckBox.CheckBoxValue.On, PopupEnvironmentSettingWindowCheckBox.CheckBoxValue.Off };
+		var settings = new (string field, PopupEnvironmentSettingWindowCheckBox.Environment environment, PopupEnvironmentSettingWindowCheckBox.CheckBoxValue[] values)[] {
+			("Graphic", PopupEnvironmentSettingWindowCheckBox.Environment.Graphic, new[] { PopupEnvironmentSettingWindowCheckBox.CheckBoxValue.High,
+				PopupEnvironmentSettingWindowCheckBox.CheckBoxValue.Middle, PopupEnvironmentSettingWindowCheckBox.CheckBoxValue.Low }),
+			("BgSound", PopupEnvironmentSettingWindowCheckBox.Environment.BgSound, onOff),
+			("EffectSound", PopupEnvironmentSettingWindowCheckBox.Environment.EffectSound, onOff),
+			("MissionNavigation", PopupEnvironmentSettingWindowCheckBox.Environment.MissionNavigation, onOff),
+			("ForceTouch", PopupEnvironmentSettingWindowCheckBox.Environment.ForceTouch, onOff),
+			("AllPush", PopupEnvironmentSettingWindowCheckBox.Environment.AllPushNotice, onOff),
+			("ServerPush", PopupEnvironmentSettingWindowCheckBox.Environment.ServerPushNotice, onOff),
+			("LocalPush", PopupEnvironmentSettingWindowCheckBox.Environment.LocalPushNotice, onOff) };
+		int group = 31;
+		foreach (var setting in settings)
+		{
+			var boxes = new List<PopupEnvironmentSettingWindowCheckBox>();
+			foreach (PopupEnvironmentSettingWindowCheckBox.CheckBoxValue value in setting.values)
+			{
+				GameObject go = Child<Transform>(window.Setting, setting.field + "_" + value).gameObject;
+				go.AddComponent<BoxCollider>();
+				go.AddComponent<UIToggle>().group = group;
+				UIButtonMessage message = go.AddComponent<UIButtonMessage>();
+				message.target = window.gameObject;
+				message.functionName = "OnClickEvent";
+				PopupEnvironmentSettingWindowCheckBox box = go.AddComponent<PopupEnvironmentSettingWindowCheckBox>();
+				box.environment = setting.environment;
+				box.value = value;
+				Child<UILabel>(go, "Label");
+				boxes.Add(box);
+			}
+			typeof(PopupEnvironmentSettingWindow).GetField(setting.field).SetValue(window, boxes);
+			group++;
+		}
+	}
+}
