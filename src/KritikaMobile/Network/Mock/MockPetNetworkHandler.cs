@@ -347,8 +347,9 @@ namespace KritikaMobile.Network.Mock
 		}
 
 		/// <summary>
-		/// Opens the summon box Count times: its gold and cash, or with UseTicket its ticket
-		/// (RequiredItemId, from the account's pet tickets or the character's items) each time; every drop that is a pet
+		/// Opens the summon box Count times: with UseTicket one "{BoxId}_Ticket" each time, else the
+		/// box's RequiredItemId (summon stones) if it is an item, else its gold and cash (tickets
+		/// from the account's pet tickets or the character's items); every drop that is a pet
 		/// joins the pet list, within petSlotSize.
 		/// </summary>
 		private static void Summon(CharacterModel character, string boxId, int count, bool useTicket, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
@@ -367,15 +368,17 @@ namespace KritikaMobile.Network.Mock
 			}
 
 			PetResponseModel result = Reply(character);
-			if (useTicket && !string.IsNullOrEmpty(box.RequiredItemId))
+			// 소환권 (PetSummonsController 가 세는 "{상자}_Ticket") 은 한 번에 하나, 아니면 상자의 재료 (소환석) 나 골드·캐시
+			string ticket = useTicket ? boxId + "_Ticket" : box.RequiredItemId;
+			if (!string.IsNullOrEmpty(ticket) && ticket != StaticdataConstants.GOLD && ticket != StaticdataConstants.CASH)
 			{
-				List<InventoryModel> tickets = MockItemNetworkHandler.CountOf(account.petTicketList, box.RequiredItemId) > 0 ? account.petTicketList : character.inventory;
-				if (!MockItemNetworkHandler.Spend(tickets, box.RequiredItemId, box.RequiredItemCount * count))
+				List<InventoryModel> tickets = MockItemNetworkHandler.CountOf(account.petTicketList, ticket) > 0 ? account.petTicketList : character.inventory;
+				if (!MockItemNetworkHandler.Spend(tickets, ticket, (useTicket ? 1 : box.RequiredItemCount) * count))
 				{
-					MockItemNetworkHandler.Refuse(onError, MockItemNetworkHandler.ErrorNotEnoughItem, box.RequiredItemId);
+					MockItemNetworkHandler.Refuse(onError, MockItemNetworkHandler.ErrorNotEnoughItem, ticket);
 					return;
 				}
-				result.RequiredItems.Add(Total(box.RequiredItemId, MockItemNetworkHandler.CountOf(tickets, box.RequiredItemId)));
+				result.RequiredItems.Add(Total(ticket, MockItemNetworkHandler.CountOf(tickets, ticket)));
 			}
 			else if (!MockItemNetworkHandler.Pay(character, box.RequiredGold * count, box.RequiredCash * count, onError))
 			{

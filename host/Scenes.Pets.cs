@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// 펫 화면의 관리 밖 페이지 (소환, 조합, 익스 슈페리어, 도감) 와 관리 페이지의 강화·부활 부품, 그리고 유물 제작 화면.
+/// </summary>
+public static partial class Scenes
+{
+	// BuildPet 이 부른다: pages 는 TabMenuType 순서의 페이지, list 는 화면의 펫 목록.
+	static void PetPages(UIPetManager pet, GameObject[] pages, PetListController list)
+	{
+		// 소환: 상자마다 소환 버튼 (이름은 ButtonType, 누르면 페이지의 OnClickButtonEvent), 결과 창 둘 (한 번 더 버튼) 과 잠긴 버튼 툴팁
+		PetSummonsController summons = pages[0].GetComponent<PetSummonsController>();
+		Give(summons, "popupPetSummonsResult", "popupShowRareGradeOverPetAni", "popupSummonTooltipPanel", "deactivatedTooltip", "deactivatedTooltipLabel");
+		string[] boxes = { "PetSummonBox_Low", "PetSummonBox_Middle", "PetSummonBox_Rare", "PetSummonBox_Legendary", "PetSummonBox_Superior",
+			"PetSummonBox_Superior_Attack", "PetSummonBox_Superior_Ability", "PetSummonBox_Superior_Defense" };
+		for (int i = 0; i < boxes.Length; i++)
+		{
+			SummonsButton button = Button(summons.gameObject, ((PetSummonsController.ButtonType)i).ToString(), summons, "OnClickButtonEvent").gameObject.AddComponent<SummonsButton>();
+			button.parent = summons;
+			button.Id = boxes[i];
+			GiveAll(button);
+			summons.buttonList.Add(button.gameObject);
+		}
+		// 소환한 펫 모델이 붙는 자리 (이름으로 찾는다)
+		pet.summonsPetModel = Child<Transform>(summons.gameObject, "SummonsPet").gameObject;
+		summons.popupSummonTooltipPanel.SetActive(false);
+		summons.deactivatedTooltip.SetActive(false);
+		foreach (PopupPetSummonsResult result in new[] { summons.popupPetSummonsResult, summons.popupShowRareGradeOverPetAni })
+		{
+			result.gameObject.SetActive(false);
+			result.oneMoreButton = Button(result.gameObject, PetSummonsController.ButtonType.Button_OneMore.ToString(), summons, "OnClickButtonEvent").gameObject;
+			Child<UILabel>(result.oneMoreButton, "Label");
+			GiveAll(result);
+			result.egg.AddComponent<UISprite>();
+			result.successTxt.AddComponent<UILabel>();
+			AbilityRows(result.EnhanceChangeAbillityInfo);
+			result.specialAbilityLabel = new List<UILabel>();
+			for (int i = 0; i < 3; i++)
+				result.specialAbilityLabel.Add(Child<UILabel>(result.resultInfo, "Label_SpecialAbility" + i));
+			for (int i = 0; i < 10; i++)
+			{
+				GambleGetItemContents item = Child<GambleGetItemContents>(result.ManyNest, "GetItem" + i);
+				item.gameObject.AddComponent<UIWidget>();
+				GiveAll(item);
+				result.getItems.Add(item.gameObject);
+			}
+		}
+
+		// 조합: 펫 목록은 화면의 것, 대상과 재료를 고르는 창 (처음엔 꺼져 있다) 에 조합·모두 조합 버튼
+		PetCombineController combine = pages[2].GetComponent<PetCombineController>();
+		combine.petListController = list;
+		Give(combine, "labelItemCount", "combineView", "normalEnhanceController");
+		combine.selectMaterialController = SelectMaterial(combine.gameObject, "SelectMaterial");
+		combine.selectMaterialController.gameObject.SetActive(false);
+		Button(combine.selectMaterialController.combine, "Button_Combine", combine, "Combine");
+		Button(combine.selectMaterialController.combineAll, "Button_CombineAll", combine, "CombineAll");
+
+		// 도감: 펫 목록은 화면의 것, 고른 펫의 정보, 세트 목록 창 (처음엔 꺼져 있다: 세트마다 PetSetContents 한 줄)
+		PetBookController book = pages[4].GetComponent<PetBookController>();
+		book.petListController = list;
+		Give(book, "petInfoView", "popupPetSet");
+		GiveAll(book.petInfoView);
+		book.popupPetSet.SetActive(false);
+		PetSetListController sets = book.popupPetSet.AddComponent<PetSetListController>();
+		Give(sets, "grid");
+		GiveAll(Give1(sets, "@petSetPrefab:PetSetContents").GetComponent<PetSetContents>());
+		Give1(sets, "help").SetActive(false);
+
+		// 익스 슈페리어: 펫 목록은 화면의 것, 제작 팝업과 결과 창 (처음엔 꺼져 있다)
+		ExSuperiorPetController exSuperior = pages[3].GetComponent<ExSuperiorPetController>();
+		exSuperior.petListController = list;
+		GiveAll(exSuperior);
+		exSuperior.manufactureController.gameObject.SetActive(false);
+		exSuperior.summonsResult.gameObject.SetActive(false);
+		pet.pupupExSuperiorPetManufacture = exSuperior.manufactureController;
+	}
+
+	// 조합과 강화가 같이 쓰는 대상·재료 고르기 창: 조합의 결과 목록, 강화의 네 가지 강화 부품, 버튼 묶음
+	static UIPetCombineSelectMaterialController SelectMaterial(GameObject parent, string name)
+	{
+		UIPetCombineSelectMaterialController select = Child<UIPetCombineSelectMaterialController>(parent, name);
+		GiveAll(select);
+		PetListController results = select.resultListController;
+		results.ObjectPath = "UI/ItemSlot";
+		results.ColumnCount = 4;
+		results.RowCount = 1;
+		results.Width = 110;
+		results.Height = 110;
+		Give(results, "pageLabelBG", "helpPopup", "helpLabel", "labelPage", "buttonForward", "buttonBack");
+		results.helpPopup.SetActive(false);
+		results.locks = new List<GameObject>();
+		foreach (Component enhance in new Component[] { select.normalEnhanceController, select.superior15EnhanceController, select.exSuperior15EnhanceController, select.exSuperior20EnhanceController })
+			GiveAll(enhance);
+		return select;
+	}
+
+	// 능력치 변화 표: 제목과 값 라벨 여섯 줄
+	static void AbilityRows(EnhanceChangeAbillityInfo info)
+	{
+		GiveAll(info);
+		for (int i = 0; i < 6; i++)
+		{
+			info.titles.Add(Child<UILabel>(info.gameObject, "Label_Title" + i));
+			info.nexts.Add(Child<UILabel>(info.gameObject, "Label_Next" + i));
+		}
+	}
+}
