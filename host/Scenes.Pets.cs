@@ -10,6 +10,20 @@ public static partial class Scenes
 	// BuildPet 이 부른다: pages 는 TabMenuType 순서의 페이지, list 는 화면의 펫 목록.
 	static void PetPages(UIPetManager pet, GameObject[] pages, PetListController list)
 	{
+		// 화면 위의 플레이어 정보 (전투력), 강화·부활·조합 결과 창의 나머지 부품 (조합 성공·실패·모두 조합 결과)
+		Give(Child<PlayerInfoController>(pet.gameObject, "PlayerInfo"), "gameObjAwakeningEffect", "gameObjSuperAwakeningEffect");
+		PopupEnhanceResult result = pet.popupPetEnhanceResult;
+		GiveAll(result);
+		result.successTxt.AddComponent<UILabel>();
+		result.bgResultinfo.AddComponent<UISprite>();
+		result.lineResultinfo.AddComponent<UISprite>();
+		AbilityRows(result.EnhanceChangeAbillityInfo);
+		result.specialAbilityLabel = new List<UILabel>();
+		foreach (Component part in new Component[] { result.resultPetCombineSuccess, result.resultPetCombineFail, result.resultPetCombineAll })
+		{
+			part.gameObject.SetActive(false);
+			GiveAll(part);
+		}
 		// 소환: 상자마다 소환 버튼 (이름은 ButtonType, 누르면 페이지의 OnClickButtonEvent), 결과 창 둘 (한 번 더 버튼) 과 잠긴 버튼 툴팁
 		PetSummonsController summons = pages[0].GetComponent<PetSummonsController>();
 		Give(summons, "popupPetSummonsResult", "popupShowRareGradeOverPetAni", "popupSummonTooltipPanel", "deactivatedTooltip", "deactivatedTooltipLabel");
@@ -27,32 +41,33 @@ public static partial class Scenes
 		pet.summonsPetModel = Child<Transform>(summons.gameObject, "SummonsPet").gameObject;
 		summons.popupSummonTooltipPanel.SetActive(false);
 		summons.deactivatedTooltip.SetActive(false);
-		foreach (PopupPetSummonsResult result in new[] { summons.popupPetSummonsResult, summons.popupShowRareGradeOverPetAni })
+		foreach (PopupPetSummonsResult summoned in new[] { summons.popupPetSummonsResult, summons.popupShowRareGradeOverPetAni })
 		{
-			result.gameObject.SetActive(false);
-			result.oneMoreButton = Button(result.gameObject, PetSummonsController.ButtonType.Button_OneMore.ToString(), summons, "OnClickButtonEvent").gameObject;
-			Child<UILabel>(result.oneMoreButton, "Label");
-			GiveAll(result);
-			result.egg.AddComponent<UISprite>();
-			result.successTxt.AddComponent<UILabel>();
-			AbilityRows(result.EnhanceChangeAbillityInfo);
-			result.specialAbilityLabel = new List<UILabel>();
+			summoned.gameObject.SetActive(false);
+			summoned.oneMoreButton = Button(summoned.gameObject, PetSummonsController.ButtonType.Button_OneMore.ToString(), summons, "OnClickButtonEvent").gameObject;
+			Child<UILabel>(summoned.oneMoreButton, "Label");
+			GiveAll(summoned);
+			summoned.egg.AddComponent<UISprite>();
+			summoned.successTxt.AddComponent<UILabel>();
+			AbilityRows(summoned.EnhanceChangeAbillityInfo);
+			summoned.specialAbilityLabel = new List<UILabel>();
 			for (int i = 0; i < 3; i++)
-				result.specialAbilityLabel.Add(Child<UILabel>(result.resultInfo, "Label_SpecialAbility" + i));
+				summoned.specialAbilityLabel.Add(Child<UILabel>(summoned.resultInfo, "Label_SpecialAbility" + i));
 			for (int i = 0; i < 10; i++)
 			{
-				GambleGetItemContents item = Child<GambleGetItemContents>(result.ManyNest, "GetItem" + i);
+				GambleGetItemContents item = Child<GambleGetItemContents>(summoned.ManyNest, "GetItem" + i);
 				item.gameObject.AddComponent<UIWidget>();
 				GiveAll(item);
-				result.getItems.Add(item.gameObject);
+				summoned.getItems.Add(item.gameObject);
 			}
 		}
 
 		// 조합: 펫 목록은 화면의 것, 대상과 재료를 고르는 창 (처음엔 꺼져 있다) 에 조합·모두 조합 버튼
 		PetCombineController combine = pages[2].GetComponent<PetCombineController>();
 		combine.petListController = list;
-		Give(combine, "labelItemCount", "combineView", "normalEnhanceController");
-		combine.selectMaterialController = SelectMaterial(combine.gameObject, "SelectMaterial");
+		Give(combine, "labelItemCount", "combineView");
+		combine.selectMaterialController = SelectMaterial(combine.gameObject, (PetManagementController)pages[1].GetComponent<PetManagementController>());
+		combine.normalEnhanceController = combine.selectMaterialController.normalEnhanceController;
 		combine.selectMaterialController.gameObject.SetActive(false);
 		Button(combine.selectMaterialController.combine, "Button_Combine", combine, "Combine");
 		Button(combine.selectMaterialController.combineAll, "Button_CombineAll", combine, "CombineAll");
@@ -77,10 +92,34 @@ public static partial class Scenes
 		pet.pupupExSuperiorPetManufacture = exSuperior.manufactureController;
 	}
 
-	// 조합과 강화가 같이 쓰는 대상·재료 고르기 창: 조합의 결과 목록, 강화의 네 가지 강화 부품, 버튼 묶음
-	static UIPetCombineSelectMaterialController SelectMaterial(GameObject parent, string name)
+	// BuildPet 이 관리 페이지의 나머지를 채우기 전에 부른다: 버튼 (이름은 ButtonType, 누르면 페이지의 OnClickButtonEvent),
+	// 강화의 대상·재료 고르기 창과 그 골드·캐시 강화 버튼, 골드 교육 창 (교육, 닫기 버튼은 창의 OnClickEvent)
+	static void PetManagementParts(PetManagementController management)
 	{
-		UIPetCombineSelectMaterialController select = Child<UIPetCombineSelectMaterialController>(parent, name);
+		foreach (PetManagementController.ButtonType type in Enum.GetValues(typeof(PetManagementController.ButtonType)))
+		{
+			UIButton button = Button(management.gameObject, type.ToString(), management, "OnClickButtonEvent");
+			if (type == PetManagementController.ButtonType.Button_Revive) management.buttonRevive = button;
+			if (type == PetManagementController.ButtonType.Button_TrainingByEquipment) management.buttonTrainingByEquipment = button;
+			if (type == PetManagementController.ButtonType.Button_TrainingByGold) management.buttonTrainingByGold = button;
+			if (type == PetManagementController.ButtonType.Button_PetEnhance) management.buttonEnhance = button;
+			if (type == PetManagementController.ButtonType.Button_Cancel) management.cancel = button.gameObject;
+		}
+		management.selectMaterialController = SelectMaterial(management.gameObject, management);
+		Button(management.selectMaterialController.enhance, "Button_EnhanceByGold", management, "EnhanceByGold");
+		Button(management.selectMaterialController.enhance, "Button_EnhanceByCash", management, "EnhanceByCash");
+		PopupPetmanagement training = Child<PopupPetmanagement>(management.gameObject, "PopupPetmanagement");
+		management.popupPetmanagement = training;
+		GiveAll(training);
+		training.buttonTraining = Button(training.gameObject, "Button_Training", training, "OnClickEvent");
+		Button(training.gameObject, "Button_Cancel", training, "OnClickEvent");
+	}
+
+	// 조합과 강화가 같이 쓰는 대상·재료 고르기 창: 조합의 결과 목록, 강화의 네 가지 강화 부품 (관리 페이지가 쓰는 것), 버튼 묶음
+	static UIPetCombineSelectMaterialController SelectMaterial(GameObject parent, PetManagementController management)
+	{
+		UIPetCombineSelectMaterialController select = Child<UIPetCombineSelectMaterialController>(parent, "SelectMaterial");
+		select.petManagementController = management;
 		GiveAll(select);
 		PetListController results = select.resultListController;
 		results.ObjectPath = "UI/ItemSlot";
@@ -91,8 +130,13 @@ public static partial class Scenes
 		Give(results, "pageLabelBG", "helpPopup", "helpLabel", "labelPage", "buttonForward", "buttonBack");
 		results.helpPopup.SetActive(false);
 		results.locks = new List<GameObject>();
-		foreach (Component enhance in new Component[] { select.normalEnhanceController, select.superior15EnhanceController, select.exSuperior15EnhanceController, select.exSuperior20EnhanceController })
+		foreach (NormalEnhanceController enhance in new[] { select.normalEnhanceController, select.superior15EnhanceController, select.exSuperior15EnhanceController, select.exSuperior20EnhanceController })
+		{
+			enhance.parent = management;
 			GiveAll(enhance);
+		}
+		AbilityRows(select.enhanceChangeAbillityInfo);
+		AbilityRows(select.enhanceChangeAbillityInfoNext);
 		return select;
 	}
 
@@ -104,6 +148,18 @@ public static partial class Scenes
 		{
 			info.titles.Add(Child<UILabel>(info.gameObject, "Label_Title" + i));
 			info.nexts.Add(Child<UILabel>(info.gameObject, "Label_Next" + i));
+		}
+	}
+
+	// 알림 줄 프리팹 (UI/UISystemMessage): 번갈아 쓰는 줄 넷, 줄마다 글 (처음엔 꺼져 있다)
+	static void SystemMessageParts(UISystemMessage message)
+	{
+		for (int i = 0; i < 4; i++)
+		{
+			GameObject line = Child<UIWidget>(message.gameObject, "Message" + i).gameObject;
+			Child<UILabel>(line, "Label");
+			line.SetActive(false);
+			message.goList.Add(line);
 		}
 	}
 }

@@ -23,6 +23,17 @@ namespace GameClient.Tests
             screen = UIPetManager.Instance;
         }
 
+        // 화면을 나갈 때처럼 로비로 돌아간다: 펫 칸들은 펫 화면이 있는 동안 꺼지면서 인벤토리의 잠금 알림을 놓는다.
+        public override void Dispose()
+        {
+            if (UIPetManager.IsInit)
+            {
+                GameObject.Find("Button_GoLobby").SendMessage("OnClick");
+                Frames();
+            }
+            base.Dispose();
+        }
+
         // 탭을 누른다 (UIToggle 이 켜지면 화면이 그 페이지를 연다)
         T OpenTab<T>(UIPetManager.TabMenuType tab) where T : Component
         {
@@ -86,6 +97,82 @@ namespace GameClient.Tests
             Assert.Contains(summoned.itemId, new[] { "Work_Pet_Low_1", "Work_Pet_Low_2", "Work_Pet_Middle_1", "Work_Pet_Middle_2" });   // PetSummonBox_Low_Drop
             Assert.Equal(summoned.itemId, Pet(summoned.id).itemData.Id);
             Assert.True(page.popupPetSummonsResult.gameObject.activeSelf);
+        }
+
+        PetManagementController Management => (PetManagementController)screen.pageList[(int)UIPetManager.TabMenuType.Management];
+
+        [Fact]
+        public void GoldTrainingPaysTheLevelsGoldAndTheSecondRoundLevelsThePetUp()
+        {
+            LogInAndSelect("1");
+            OpenPetScreen();
+            PetLevelData levelOne = StaticDataManager.Instance.petStatusData["Low"].petLevelDataList[0];
+            int gold = ServerCharacter("1").gold;
+            ShownPet(1026).SendMessage("OnClick");   // Work_Pet_Low_1, 1 레벨
+            Press("Button_TrainingByGold");
+            PopupPetmanagement popup = Management.popupPetmanagement;
+            Assert.True(popup.gameObject.activeSelf);
+
+            popup.buttonTraining.SendMessage("OnClick");
+            Frames();
+            Assert.Equal(levelOne.petExpData.goldExp, ServerPet(1026).exp);
+            Assert.Equal(1, Pet(1026).level);
+            popup.buttonTraining.SendMessage("OnClick");
+            Frames();
+
+            Assert.Equal(2, ServerPet(1026).level);   // 50 + 50 = 100 = NextLevelExp
+            Assert.Equal(2, Pet(1026).level);
+            Assert.Equal(gold - 2 * levelOne.petExpData.requiredGold, ServerCharacter("1").gold);
+            Assert.Equal(gold - 2 * levelOne.petExpData.requiredGold, PlayerManager.Instance.gold);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Common.Level"), 2), popup.labelLevel.text);
+        }
+
+        [Fact]
+        public void GoldEnhanceTakesTheMaterialPetAndItsStepsGoldAndRaisesTheLevelOnSuccess()
+        {
+            LogInAndSelect("1");
+            OpenPetScreen();
+            EnhancementData.EnhancementStep step = StaticDataManager.Instance.petEnhancementData["Low"].enhancementStepList[0];   // 확률 1.00
+            int gold = ServerCharacter("1").gold;
+            Press("Button_PetEnhance");
+            ShownPet(1026).SendMessage("OnClick");   // 대상
+            Frames();
+            ShownPet(1028).SendMessage("OnClick");   // 재료: 같은 Work_Pet_Low_1
+            Frames();
+            Press("Button_EnhanceByGold");
+
+            Assert.Equal(1, ServerPet(1026).enhanceLevel);
+            Assert.Equal(1, Pet(1026).enhanceLevel);
+            Assert.Null(ServerPet(1028));
+            Assert.Null(Pet(1028));
+            Assert.Equal(gold - (int)step.gold, ServerCharacter("1").gold);
+            Assert.Equal(gold - (int)step.gold, PlayerManager.Instance.gold);
+            Assert.True(screen.popupPetEnhanceResult.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void CashRebornDrawsTheStatusLinesAgainForTheGradesPrice()
+        {
+            LogInAndSelect("1");
+            OpenPetScreen();
+            int cash = Server.accountModel.cash;
+            int price = StaticDataManager.Instance.constants.petRebornCashList.cashList[(int)ItemData.ItemGrade.Middle];
+            ShownPet(1029).SendMessage("OnClick");   // Work_Pet_Middle_1: 공격력 20, 체력 60
+            Press("Button_Revive");
+            PressYes();
+
+            List<ItemIdentifyModel> lines = ServerPet(1029).identifyInfo;
+            PetStatusData status = StaticDataManager.Instance.petStatusData["Middle"];
+            Assert.Equal(status.statusCount, lines.Count);
+            foreach (ItemIdentifyModel line in lines)
+            {
+                ItemIdentify.IndentifyValue range = StaticDataManager.Instance.itemIdentifyInfo.valueDict[(ItemIdentify.StatusType)Enum.Parse(typeof(ItemIdentify.StatusType), line.statusName)];
+                Assert.InRange(line.value, range.Min, range.Max);
+            }
+            Assert.Equal(lines.ConvertAll(l => l.statusName), Pet(1029).identifyInfo.ConvertAll(l => l.statusName));
+            Assert.Equal(cash - price, Server.accountModel.cash);
+            Assert.Equal(cash - price, AccountManager.Instance.Cash);
+            Assert.Same(Pet(1029), screen.selectedPet);
         }
     }
 }
