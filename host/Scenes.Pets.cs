@@ -24,6 +24,10 @@ public static partial class Scenes
 			part.gameObject.SetActive(false);
 			GiveAll(part);
 		}
+		// 펫 목록의 줄 잠금마다 여는 버튼 (이름 뒤의 수가 줄 번호, 누르면 목록의 OnClickSlotGroupLock: 값은 잠금의 글)
+		for (int row = 0; row < list.locks.Count; row++)
+			Button(list.locks[row], "ButtonLock_" + row, list, "OnClickSlotGroupLock");
+
 		// 소환: 상자마다 소환 버튼 (이름은 ButtonType, 누르면 페이지의 OnClickButtonEvent), 결과 창 둘 (한 번 더 버튼) 과 잠긴 버튼 툴팁
 		PetSummonsController summons = pages[0].GetComponent<PetSummonsController>();
 		Give(summons, "popupPetSummonsResult", "popupShowRareGradeOverPetAni", "popupSummonTooltipPanel", "deactivatedTooltip", "deactivatedTooltipLabel");
@@ -72,7 +76,7 @@ public static partial class Scenes
 		Button(combine.selectMaterialController.combine, "Button_Combine", combine, "Combine");
 		Button(combine.selectMaterialController.combineAll, "Button_CombineAll", combine, "CombineAll");
 
-		// 도감: 펫 목록은 화면의 것, 고른 펫의 정보, 세트 목록 창 (처음엔 꺼져 있다: 세트마다 PetSetContents 한 줄)
+		// 도감: 펫 목록은 화면의 것, 고른 펫의 정보, 세트 목록 창 (처음엔 꺼져 있다: 세트마다 PetSetContents 한 줄, 펫 칸 넷과 그 그늘)
 		PetBookController book = pages[4].GetComponent<PetBookController>();
 		book.petListController = list;
 		Give(book, "petInfoView", "popupPetSet");
@@ -80,7 +84,9 @@ public static partial class Scenes
 		book.popupPetSet.SetActive(false);
 		PetSetListController sets = book.popupPetSet.AddComponent<PetSetListController>();
 		Give(sets, "grid");
-		GiveAll(Give1(sets, "@petSetPrefab:PetSetContents").GetComponent<PetSetContents>());
+		PetSetContents setRow = Give1(sets, "@petSetPrefab:PetSetContents").GetComponent<PetSetContents>();
+		Give(setRow, "petList*4", "shadowList*4");
+		GiveAll(setRow);
 		Give1(sets, "help").SetActive(false);
 
 		// 익스 슈페리어: 펫 목록은 화면의 것, 제작 팝업과 결과 창 (처음엔 꺼져 있다)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using KritikaMobile.Network.Model;
 using Lobby.Inventory;
 using StaticData;
@@ -57,6 +58,13 @@ namespace GameClient.Tests
         static void PressYes()
         {
             ShownPopup().buttonYes.SendMessage("OnClick");
+            Frames();
+        }
+
+        // 안내 팝업의 확인 버튼
+        static void CloseNotice()
+        {
+            ShownPopup().labelConfirmButton.transform.parent.SendMessage("OnClick");
             Frames();
         }
 
@@ -173,6 +181,152 @@ namespace GameClient.Tests
             Assert.Equal(cash - price, Server.accountModel.cash);
             Assert.Equal(cash - price, AccountManager.Instance.Cash);
             Assert.Same(Pet(1029), screen.selectedPet);
+        }
+
+        int LapisOnServer()
+        {
+            return ServerCharacter("1").inventory.FindAll(m => m.itemId == StaticdataConstants.LAPIS).ConvertAll(m => m.count).Sum();
+        }
+
+        // 조합 상자 (PetCombine_Low_Drop): 중급 펫이면 성공해 둘 다 새 펫이 되고, 라피스면 실패해 재료만 없어진다.
+        [Fact]
+        public void CombiningTwoLowPetsUsesTheMaterialAndGivesAMiddlePetOrTheBoxsLapis()
+        {
+            LogInAndSelect("1");
+            OpenPetScreen();
+            int lapis = LapisOnServer();
+            PetCombineController page = OpenTab<PetCombineController>(UIPetManager.TabMenuType.Combine);
+            ShownPet(1026).SendMessage("OnClick");   // 대상 Work_Pet_Low_1
+            Frames();
+            Assert.True(page.selectMaterialController.gameObject.activeSelf);
+            ShownPet(1028).SendMessage("OnClick");   // 재료 Work_Pet_Low_1
+            Frames();
+            Press("Button_Combine");
+            Frames(5);
+
+            Assert.Null(ServerPet(1028));
+            Assert.Null(Pet(1028));
+            if (ServerPet(1026) == null)
+            {
+                InventoryModel made = Server.accountModel.petList[Server.accountModel.petList.Count - 1];
+                Assert.Equal(ItemData.ItemGrade.Middle, StaticDataManager.Instance.itemInfo[made.itemId].Grade);
+                Assert.Equal(made.itemId, Pet(made.id).itemData.Id);
+                Assert.Null(Pet(1026));
+                Assert.Equal(lapis, LapisOnServer());
+            }
+            else
+            {
+                Assert.Equal(lapis + 2, LapisOnServer());
+                Assert.Equal(lapis + 2, InventoryManager.Instance.GetKeyCount(StaticdataConstants.LAPIS));
+                Assert.NotNull(Pet(1026));
+            }
+            Assert.True(screen.popupPetEnhanceResult.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void CombineAllCombinesTheGradesFreePetsInPairs()
+        {
+            LogInAndSelect("1");
+            OpenPetScreen();
+            OpenTab<PetCombineController>(UIPetManager.TabMenuType.Combine);
+            ShownPet(1026).SendMessage("OnClick");
+            Frames();
+            Press("Button_CombineAll");
+            PressYes();
+            Frames(5);
+
+            // 하급 셋 (1026, 1027, 1028) 중 앞의 둘이 한 쌍: 재료 1027 은 없어지고 1028 은 남는다
+            Assert.Null(ServerPet(1027));
+            Assert.Null(Pet(1027));
+            Assert.NotNull(ServerPet(1028));
+            Assert.Equal(Server.accountModel.petList.ConvertAll(m => m.id).OrderBy(id => id), InventoryManager.Instance.GetAllPetList().ConvertAll(p => p.UniqueId).OrderBy(id => id));
+            Assert.True(screen.popupPetEnhanceResult.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void CombineRefusesSuperiorAndWornPetsAndCombineAllBelowTheVipLevel()
+        {
+            LogInAndSelect("1");
+            OpenPetScreen();
+            PetCombineController page = OpenTab<PetCombineController>(UIPetManager.TabMenuType.Combine);
+            ShownPet(1031).SendMessage("OnClick");   // Work_Pet_Superior_1
+            Assert.Equal("UI.Pet.Combine.Error.Superior", ShownPopup().message);
+            CloseNotice();
+            Assert.False(page.selectMaterialController.gameObject.activeSelf);
+            Assert.Null(ShownPet(1040));   // 장착한 Work_Pet_Rare_1 은 조합 목록에 없다
+
+            ShownPet(1029).SendMessage("OnClick");   // Work_Pet_Middle_1: 모두 조합은 VIP 2 부터
+            Press("Button_CombineAll");
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Pet.CombineAll.Error.VIPRequired"), Locale.Locale.Localize("UI.Pet.Middle"), 2), ShownPopup().message);
+            Assert.NotNull(ServerPet(1029));
+            Assert.NotNull(ServerPet(1030));
+        }
+
+        // 목록의 그 줄 잠금 버튼
+        void PressLock(int row)
+        {
+            screen.petList.locks[row].transform.Find("ButtonLock_" + row).SendMessage("OnClick");
+            Frames();
+        }
+
+        [Fact]
+        public void OpeningTheNextLockedRowPaysItsCashAndWidensThePetBag()
+        {
+            Server.accountModel.petSlotSize = 12;   // 한 쪽 16 칸 중 마지막 줄이 잠겼다
+            LogInAndSelect("1");
+            OpenPetScreen();
+            InvenSlotData step = InventoryManager.GetInvenSlotStep(12, 0);
+            int cash = Server.accountModel.cash;
+            Assert.True(screen.petList.locks[3].activeSelf);
+            Assert.Equal(step.Cash.ToString(), screen.petList.locks[3].GetComponentInChildren<UILabel>().text);
+
+            PressLock(3);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Inven.ReauestOpenSlot"), step.Cash), ShownPopup().message);
+            PressYes();
+
+            Assert.Equal(step.SlotSize, Server.accountModel.petSlotSize);
+            Assert.Equal(step.SlotSize, InventoryManager.Instance.GetInventory(Tab.PET_TAB).Size);
+            Assert.Equal(cash - step.Cash, Server.accountModel.cash);
+            Assert.Equal(cash - step.Cash, AccountManager.Instance.Cash);
+            Assert.False(screen.petList.locks[3].activeSelf);
+        }
+
+        [Fact]
+        public void OnlyTheFirstLockedRowOpensAndNotWithoutTheCash()
+        {
+            Server.accountModel.petSlotSize = 8;   // 두 줄이 잠겼다
+            Server.accountModel.cash = 5;
+            LogInAndSelect("1");
+            OpenPetScreen();
+
+            PressLock(3);
+            Assert.Equal("UI.Inven.CantOpenSlot", ShownPopup().message);
+            CloseNotice();
+            PressLock(2);
+            Assert.Equal(Locale.Locale.Localize("UI.SelectStage.NotEnoughRequestCash"), ShownPopup().message);
+            Assert.Equal(UIPetManager.PopupType.NotEnoughRequestCash, screen.popupType);
+            Assert.Equal(8, Server.accountModel.petSlotSize);
+            Assert.Equal(5, Server.accountModel.cash);
+        }
+
+        [Fact]
+        public void TheBookCountsTheOwnedCopiesOfEveryPetAndItsSetListHasARowPerSet()
+        {
+            LogInAndSelect("1");
+            OpenPetScreen();
+            PetBookController book = OpenTab<PetBookController>(UIPetManager.TabMenuType.PetBook);
+
+            List<ItemData> allPets = StaticDataManager.Instance.itemInfo.Values.Where(item => item != null && item.EquipInfo.Part == ItemData.Equip.PartType.PET).ToList();
+            List<SlotData> shown = screen.petList.GetComponentsInChildren<ItemSlot>().Where(slot => slot.itemSlotInfo != null).Select(slot => slot.itemSlotInfo).ToList();
+            Assert.Equal(Math.Min(16, allPets.Count), shown.Count);
+            foreach (SlotData entry in shown)
+                Assert.Equal(Server.accountModel.petList.Count(m => m.itemId == entry.itemData.Id), (int)entry.StackCount);
+            Assert.Equal(2, (int)shown.Find(entry => entry.itemData.Id == "Work_Pet_Low_1").StackCount);
+
+            book.ShowPetSetPopup();   // 세트 버튼
+            Frames();
+            PetSetContents[] rows = book.popupPetSet.GetComponentsInChildren<PetSetContents>();
+            Assert.Equal(StaticDataManager.Instance.petSetData.PetSetDataList.Count, rows.Length);
         }
     }
 }
