@@ -27,12 +27,18 @@ namespace GameClient.Tests
         // 화면을 나갈 때처럼 로비로 돌아간다: 펫 칸들은 펫 화면이 있는 동안 꺼지면서 인벤토리의 잠금 알림을 놓는다.
         public override void Dispose()
         {
-            if (UIPetManager.IsInit)
+            try
             {
-                GameObject.Find("Button_GoLobby").SendMessage("OnClick");
-                Frames();
+                if (screen != null && UIPetManager.IsInit)
+                {
+                    GameObject.Find("Button_GoLobby").SendMessage("OnClick");
+                    Frames();
+                }
             }
-            base.Dispose();
+            finally
+            {
+                base.Dispose();
+            }
         }
 
         // 탭을 누른다 (UIToggle 이 켜지면 화면이 그 페이지를 연다)
@@ -327,6 +333,79 @@ namespace GameClient.Tests
             Frames();
             PetSetContents[] rows = book.popupPetSet.GetComponentsInChildren<PetSetContents>();
             Assert.Equal(StaticDataManager.Instance.petSetData.PetSetDataList.Count, rows.Length);
+        }
+
+        [Fact]
+        public void SummonTrainingAndRebornAreRefusedWithoutTheGoldOrCashTheyCost()
+        {
+            ServerCharacter("1").gold = 100;   // 소환 5000, 1 레벨 교육 200
+            Server.accountModel.cash = 10;     // 중급 펫 부활 40
+            LogInAndSelect("1");
+            OpenPetScreen();
+            int pets = Server.accountModel.petList.Count;
+
+            ShownPet(1026).SendMessage("OnClick");
+            Press("Button_TrainingByGold");
+            Assert.Equal(UIPetManager.PopupType.NotEnoughRequestGold, screen.popupType);
+            Assert.False(Management.popupPetmanagement.gameObject.activeSelf);
+            Assert.Equal(Locale.Locale.Localize("UI.SelectStage.NotEnoughRequestGold"), ShownPopup().message);
+            ShownPopup().buttonNo.SendMessage("OnClick");
+            Frames();
+
+            ShownPet(1029).SendMessage("OnClick");   // Work_Pet_Middle_1
+            Press("Button_Revive");
+            PressYes();
+            Assert.Equal(UIPetManager.PopupType.NotEnoughRequestCash, screen.popupType);
+            Assert.Equal(Locale.Locale.Localize("UI.SelectStage.NotEnoughRequestCash"), ShownPopup().message);
+            ShownPopup().buttonNo.SendMessage("OnClick");
+            Frames();
+
+            OpenTab<PetSummonsController>(UIPetManager.TabMenuType.Summons);
+            Press("Button_Low");
+            Assert.Equal(UIPetManager.PopupType.NotEnoughRequestGold, screen.popupType);
+            Assert.Equal(Locale.Locale.Localize("UI.SelectStage.NotEnoughRequestGold"), ShownPopup().message);
+
+            Assert.Equal(0, ServerPet(1026).exp);
+            Assert.Equal(2, ServerPet(1029).identifyInfo.Count);
+            Assert.Equal(20f, ServerPet(1029).identifyInfo[0].value);
+            Assert.Equal(pets, Server.accountModel.petList.Count);
+            Assert.Equal(100, ServerCharacter("1").gold);
+            Assert.Equal(10, Server.accountModel.cash);
+        }
+
+        // 펫 툴팁의 잠금 버튼 (TooltipPetLock, 아이템 툴팁 EquipItemTooltip 의 펫 칸): 잠근 펫은 서버와 인벤토리에서 잠기고 툴팁이 잠금 표시로 바뀐다.
+        [Fact]
+        public void TheTooltipsLockButtonLocksThePetOnTheServerAndInTheInventory()
+        {
+            LogInAndSelect("1");
+            GameObject go = new GameObject("TooltipPetLock");
+            go.SetActive(false);
+            TooltipPetLock tooltip = go.AddComponent<TooltipPetLock>();
+            foreach (string field in new[] { "lockIcon", "lockButton", "unlockButton" })
+            {
+                GameObject part = new GameObject(field);
+                part.transform.parent = go.transform;
+                typeof(TooltipPetLock).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(tooltip, part);
+            }
+            foreach (string label in new[] { "labelName", "labelGrade", "labelClass", "labelLevel", "labelSpecialAbility" })
+                typeof(TooltipPet).GetField(label).SetValue(tooltip, new GameObject(label).AddComponent<UILabel>());
+            tooltip.itemImage = ((GameObject)UnityEngine.Object.Instantiate(Scenes.Placeholder("UI/ItemSlot", typeof(GameObject)))).GetComponent<ItemSlot>();
+            for (int i = 0; i < 4; i++)
+            {
+                tooltip.statusList.Add(new GameObject("status" + i).AddComponent<UILabel>());
+                tooltip.statusTitleList.Add(new GameObject("statusTitle" + i).AddComponent<UILabel>());
+            }
+            go.SetActive(true);
+            tooltip.Show(Pet(1027), null);   // Work_Pet_Low_2
+
+            tooltip.ClickLockButton();
+            Frames();
+
+            Assert.True(ServerPet(1027).isLock);
+            Assert.True(Pet(1027).isLock);
+            Assert.True(go.transform.Find("lockIcon").gameObject.activeSelf);
+            Assert.False(go.transform.Find("lockButton").gameObject.activeSelf);
+            UnityEngine.Object.DestroyImmediate(go);   // 툴팁을 닫는다
         }
     }
 }
