@@ -24,6 +24,7 @@ public static partial class Scenes
 			part.gameObject.SetActive(false);
 			GiveAll(part);
 		}
+		Give(result.resultPetCombineSuccess, "statusList*6", "statusValueList*6", "specialAbilityLabel*3");
 		// 펫 목록의 줄 잠금마다 여는 버튼 (이름 뒤의 수가 줄 번호, 누르면 목록의 OnClickSlotGroupLock: 값은 잠금의 글)
 		for (int row = 0; row < list.locks.Count; row++)
 			Button(list.locks[row], "ButtonLock_" + row, list, "OnClickSlotGroupLock");
