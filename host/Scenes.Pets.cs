@@ -60,10 +60,7 @@ public static partial class Scenes
 				summoned.specialAbilityLabel.Add(Child<UILabel>(summoned.resultInfo, "Label_SpecialAbility" + i));
 			for (int i = 0; i < 10; i++)
 			{
-				GambleGetItemContents item = Child<GambleGetItemContents>(summoned.ManyNest, "GetItem" + i);
-				item.gameObject.AddComponent<UIWidget>();
-				GiveAll(item);
-				summoned.getItems.Add(item.gameObject);
+				summoned.getItems.Add(GetItemParts(Child<GambleGetItemContents>(summoned.ManyNest, "GetItem" + i)));
 			}
 		}
 
@@ -168,5 +165,73 @@ public static partial class Scenes
 			line.SetActive(false);
 			message.goList.Add(line);
 		}
+	}
+
+	// 로비의 유물 제작 버튼이 여는 화면 (씬 Manufacture, UIManufactureManager)
+	static void BuildManufacture()
+	{
+		GameObject root = Root("UIManufactureManager");
+		// 화면의 확인 팝업은 "Root Panel" 에 SendPopupOk 를 보낸다: 화면 관리자는 그 오브젝트에 있다.
+		UIManufactureManager manufacture = root.transform.Find("Root Panel").gameObject.AddComponent<UIManufactureManager>();
+		Give(manufacture, "helpPopup", "PopupManufactureBox", "PopupManufactureGetItem", "PopupManufactureBoxOpenMotion", "gambleBoxUpGrade", "labelNpcMsg");
+		manufacture.helpPopup.AddComponent<PopupWindow>();
+		manufacture.helpPopup.SetActive(false);
+		GiveAll(manufacture.gambleBoxUpGrade);
+		// 부위 묶음 (무기, 방어구, 장신구) 마다 재료 수와 등급 칸 넷: 칸을 누르면 화면의 OnClickGrade
+		foreach (ManufactureRequiredItemInfo.Parts parts in Enum.GetValues(typeof(ManufactureRequiredItemInfo.Parts)))
+		{
+			ManufactureRequiredItemInfo info = Child<ManufactureRequiredItemInfo>(root, "RequiredItemInfo_" + parts);
+			info.parts = parts;
+			Give(info, "scrollPanel", "partIcon", "partLabel", "materialLabel", "normalMaterialCountLabel", "heroMaterialCountLabel");
+			foreach (GambleBoxController.QualityType grade in new[] { GambleBoxController.QualityType.Low, GambleBoxController.QualityType.High, GambleBoxController.QualityType.Special, GambleBoxController.QualityType.Hero })
+			{
+				GameObject tile = Button(info.gameObject, "Grade_" + parts + "_" + grade, manufacture, "OnClickGrade").gameObject;
+				tile.AddComponent<ManufactureGrade>().Grade = grade;
+				foreach (string sprite in new[] { "icon_box", "icon_img", "icon_ingredient" })
+					Child<UISprite>(tile, sprite);
+				foreach (string label in new[] { "Label_Grade", "Label_Desc", "Label_ingredientCount" })
+					Child<UILabel>(tile, label);
+			}
+			manufacture.requiredItemInfoList.Add(info);
+		}
+		// 제작 창 (처음엔 꺼져 있다): 부위 묶음의 부위 칸 (한 묶음 2 의 토글, 하나가 늘 골라져 있다), 재료 수, 제작·닫기 버튼
+		ManufactureBoxPopup box = manufacture.PopupManufactureBox;
+		box.gameObject.SetActive(false);
+		Give(box, "IngredientCont", "IngredientIcon");
+		foreach (string part in new[] { "MAIN_WEAPON", "HEAD", "UPPER", "LOWER", "HAND", "FOOT", "NECK", "EAR", "FINGER" })
+		{
+			ManufactureBoxItem item = Child<ManufactureBoxItem>(box.gameObject, "Item_" + part);
+			item.Id = part;
+			UIToggle toggle = item.gameObject.AddComponent<UIToggle>();
+			toggle.group = 2;
+			toggle.onChange.Add(new EventDelegate(item, "OnPlaySound"));
+			GiveAll(item);
+			(part == "MAIN_WEAPON" ? box.WeaponItemList : part == "NECK" || part == "EAR" || part == "FINGER" ? box.AccessoryItemList : box.ArmorItemList).Add(item);
+		}
+		Button(box.gameObject, "Button_Make", box, "OnMakeButtonClick");
+		Button(box.gameObject, "Button_Close", box, "OnHide");
+		// 제작 연출 (처음엔 꺼져 있다, 끝나면 화면에 알린다) 과 얻은 것 창: 한 개 칸과 여러 개 칸 열
+		GambleBoxOpenMotion motion = manufacture.PopupManufactureBoxOpenMotion;
+		motion.gameObject.SetActive(false);
+		GiveAll(motion);
+		GambleManufactureGetPopup got = manufacture.PopupManufactureGetItem;
+		got.gameObject.SetActive(false);
+		GiveAll(got);
+		got.ManufactureIconEffect.AddComponent<UISprite>();
+		GetItemParts(got.item.AddComponent<GambleGetItemContents>());
+		for (int i = 0; i < 10; i++)
+			got.getItems.Add(GetItemParts(Child<GambleGetItemContents>(got.items, "GetItem" + i)));
+		Button(root, "Button_GoLobby", manufacture, "OnClickButtonEvent");
+		Activate(root);
+	}
+
+	// 얻은 것 한 칸: 아이템 칸, 이름, 빛 (그림)
+	static GameObject GetItemParts(GambleGetItemContents item)
+	{
+		if (item.GetComponent<UIWidget>() == null)
+			item.gameObject.AddComponent<UIWidget>();
+		GiveAll(item);
+		item.itemLight.AddComponent<UISprite>();
+		return item.gameObject;
 	}
 }
