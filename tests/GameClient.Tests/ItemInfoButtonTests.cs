@@ -155,6 +155,7 @@ namespace GameClient.Tests
         {
             GiveServerItem("9", 2001, "Work_WEAPON_Low");   // 9: 2 레벨 캐릭터
             LogInAndSelect("1");
+            Scenes.BuildScenes(null);
             OpenPopup(typeof(PopupItemInfoButton_Enhance));
             popup.SetItem(Slot(Tab.EQUIPMENT_TAB, 1));   // 물약은 강화하지 않는다
             Assert.False(Button<PopupItemInfoButton_Enhance>().gameObject.activeSelf);
@@ -165,7 +166,7 @@ namespace GameClient.Tests
 
             Assert.Equal(StaticdataConstants.SCENE_ENHANCE, Application.loadedLevelName);
             Assert.Same(weapon, InventoryManager.Instance.invenSelectedItem);
-            Assert.Equal("Enhance", PlayerManager.Instance.temporarySceneInitValues["EnhanceTab"]);
+            Assert.Same(weapon, UIEnhanceManager.Instance.PopupEnhanceSelectedItem.SelectedItemData);   // 강화 탭이 그 장비를 골라 연다
 
             SelectCharacter("9");
             OpenPopup(typeof(PopupItemInfoButton_Enhance));

@@ -454,7 +454,9 @@ namespace KritikaMobile.Network.Mock
 			// 비용과 확률은 클라이언트가 보여 주는 SlotData.GetEnhanceCost 그대로
 			Lobby.Inventory.SlotData.EnhanceCostInfo cost = Lobby.Inventory.SlotData.GetEnhanceCost(new Lobby.Inventory.SlotData(item), oddsData);
 			bool byCash = paymentType == StaticdataConstants.CASH;
-			if (!Pay(character, byCash ? 0 : cost.EnhanceGold, byCash ? cost.EnhanceCash : 0, onError))
+			// 캐시는 실패 횟수 (enhanceCount) 만큼 깎인 값 (PopupEnhanceSelectedItem 이 보여 주고 확인하는 finalCash)
+			int cash = byCash && item.enhanceCount > 0 ? StaticFunctions.GetDiscountedCash(item.enhanceCount, cost.EnhanceCash) : cost.EnhanceCash;
+			if (!Pay(character, byCash ? 0 : cost.EnhanceGold, byCash ? cash : 0, onError))
 			{
 				return;
 			}
@@ -463,7 +465,8 @@ namespace KritikaMobile.Network.Mock
 			{
 				character.inventory.Remove(material);
 			}
-			bool success = random.NextDouble() < cost.Probability;
+			// 성공은 표의 확률대로, 엔진의 난수 (UnityEngine.Random) 로 뽑는다
+			bool success = UnityEngine.Random.value < cost.Probability;
 			++item.enhanceCount;
 			if (success)
 			{
@@ -1127,7 +1130,7 @@ namespace KritikaMobile.Network.Mock
 				}
 
 				float chance = probability > 1f ? probability / 100f : probability;
-				if (random.NextDouble() < chance)
+				if (UnityEngine.Random.value < chance)
 				{
 					++reply.successCount;
 					if (route == "gemCrafting") ++target.reidentifyCount;
