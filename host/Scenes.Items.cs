@@ -96,7 +96,7 @@ public static partial class Scenes
 		return contents;
 	}
 
-	// 쪽 목록 (PageListController): column 열 row 줄, 칸은 UI/ItemSlot 프리팹
+	// 쪽 목록 (PageListController): column 열 row 줄, 칸은 UI/ItemSlot 프리팹. 앞뒤 버튼은 쪽을 넘긴다.
 	static void PageList(PageListController list, int column, int row)
 	{
 		list.Column = column;
@@ -104,6 +104,8 @@ public static partial class Scenes
 		list.Width = 110;
 		list.Height = 110;
 		Give(list, "buttonLeft", "buttonRight", "labelPage");
+		list.buttonLeft.onClick.Add(new EventDelegate(list, "ChangePageLeft"));
+		list.buttonRight.onClick.Add(new EventDelegate(list, "ChangePageRight"));
 	}
 
 	// 알림 프리팹 (UI/UISystemMessage): 번갈아 쓰는 알림 줄 넷 (줄마다 글, 처음엔 꺼져 있다)

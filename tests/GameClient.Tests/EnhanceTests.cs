@@ -39,10 +39,14 @@ namespace GameClient.Tests
             base.Dispose();
         }
 
-        // 목록에 보인 그 아이템의 칸을 누른다 (NGUI 는 누른 오브젝트에 OnClick 을 보낸다)
+        // 목록에서 그 아이템이 보이는 쪽으로 넘겨 그 칸을 누른다 (NGUI 는 누른 오브젝트에 OnClick 을 보낸다)
         static void Press(Component list, long uniqueId)
         {
-            ItemSlot slot = Array.Find(list.GetComponentsInChildren<ItemSlot>(), s => s.itemSlotInfo != null && s.itemSlotInfo.UniqueId == uniqueId);
+            PageListController pages = list.GetComponent<PageListController>();
+            while (pages.currentPage > 1) pages.buttonLeft.SendMessage("OnClick");
+            ItemSlot slot;
+            while ((slot = Array.Find(list.GetComponentsInChildren<ItemSlot>(), s => s.itemSlotInfo != null && s.itemSlotInfo.UniqueId == uniqueId)) == null && pages.buttonRight.gameObject.activeSelf)
+                pages.buttonRight.SendMessage("OnClick");   // 다음 쪽
             Assert.True(slot != null, "no slot shows " + uniqueId);
             slot.SendMessage("OnClick");
             Frames();
@@ -132,6 +136,105 @@ namespace GameClient.Tests
             Assert.True(screen.PopupEnhanceResult.fail.activeSelf);
             Assert.False(screen.PopupEnhanceResult.success.activeSelf);
             Assert.EndsWith(" +6", screen.PopupEnhanceResult.labelItemNameNext.text);
+        }
+    
+        static void GiveServerItem(long id, string itemId, int enhanceLevel = 0)
+        {
+            ServerCharacterInventory().Add(new InventoryModel { id = id, itemId = itemId, count = 1, equipPart = -1, enhanceLevel = enhanceLevel });
+        }
+
+        static List<InventoryModel> ServerCharacterInventory() => Server.accountModel.characters.Find(c => c.id == "1").inventory;
+
+        // 강화 이월 탭: 옮길 장비를 누르면 받을 수 있는 장비 (같은 부위, 낮은 강화) 가 재료 자리에 뜨고, 그것을 누르고 골드 버튼을 누른 뒤 확인하면
+        // 받는 장비가 그 강화 수치가 되고, 내준 장비는 없어진다. 값은 골드 버튼이 보인 골드와 이월 재료 수다.
+        [Fact]
+        public void EnhanceSuccessionMovesTheLevelToTheChosenItemForTheShownGoldAndMaterials()
+        {
+            Served(1014).enhanceLevel = 6;                  // Work_NECK_Legendary
+            GiveServerItem(2001, "Work_NECK_Legendary");
+            LogInAndSelect("1");
+            OpenEnhance();
+            int gold = PlayerManager.Instance.gold;
+            int materials = InventoryManager.Instance.GetKeyCount(Constants.ITEM_SUCCESSION_MATERIAL);
+
+            screen.tabs[(int)UIEnhanceManager.TabMenuType.EnhanceSuccession].SendMessage("OnClick");
+            Frames();
+            Press(screen.itemList, 1014);
+            Assert.Equal(new long[] { 1105, 2001 }, Shown(screen.PopupEnhanceSelectedItem.materialList).Select(slot => slot.UniqueId).OrderBy(id => id));   // 목걸이들
+            Press(screen.PopupEnhanceSelectedItem.materialList, 2001);
+            PopupEnhanceSelectedItem selected = screen.PopupEnhanceSelectedItem;
+            int price = int.Parse(selected.GoldButton2.labelValue.text), used = int.Parse(selected.GoldButton2.labelProbability.text);
+            Assert.Equal(Item(1014).GetEnhanceSuccessionCost(Item(2001).itemData).Gold, price);
+            Assert.EndsWith(" +6", screen.labelResultEnhanceSuccessionGold.text);   // 이월 뒤의 받는 장비
+            Press("Button_Gold2");
+            Yes();
+            Seconds(4);
+
+            Assert.Equal(6, Served(2001).enhanceLevel);
+            Assert.Equal(6, Item(2001).enhanceLevel);
+            Assert.Null(Served(1014));
+            Assert.Null(Item(1014));
+            Assert.Equal((gold - price, gold - price), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
+            Assert.Equal(materials - used, InventoryManager.Instance.GetKeyCount(Constants.ITEM_SUCCESSION_MATERIAL));
+            Assert.Equal(materials - used, ServerCharacterInventory().Find(m => m.itemId == Constants.ITEM_SUCCESSION_MATERIAL).count);
+            Assert.True(screen.PopupEnhanceResult.success.activeSelf);
+            Assert.EndsWith(" +6", screen.PopupEnhanceResult.labelItemNameNext.text);
+        }
+
+        // 목록에 보인 아이템들
+        static List<SlotData> Shown(Component list) => Array.FindAll(list.GetComponentsInChildren<ItemSlot>(), slot => slot.itemSlotInfo != null && slot.itemSlotInfo.UniqueId > 0).Select(slot => slot.itemSlotInfo).ToList();
+    
+        // 뜬 메시지 상자의 글을 읽고 닫는다 (확인, 또는 둘 중 아니오)
+        static string Answered()
+        {
+            Popup popup = Shown();
+            if (popup == null) return null;
+            string message = popup.message;
+            (popup.twoButton.activeSelf ? popup.buttonNo.gameObject : popup.oneButton.GetComponentInChildren<UIButton>().gameObject).SendMessage("OnClick");
+            Frames();
+            return message;
+        }
+
+        // 화면이 막는 것: 강화 한계에 이른 장비, 재료 없는 골드 강화, 모자란 골드와 캐시, 모자란 이월 재료. 서버로는 아무것도 가지 않는다.
+        [Fact]
+        public void TheEnhanceScreenRefusesMaxedItemsMissingMaterialsAndShortMoney()
+        {
+            Served(1002).enhanceLevel = StaticDataManager.Instance.itemEnhancementLimit["Low"].EnhancementLimit;   // Work_HEAD_Low
+            Served(1014).enhanceLevel = 6;                  // Work_NECK_Legendary
+            GiveServerItem(2001, "Work_NECK_Legendary");
+            ServerCharacterInventory().Find(m => m.itemId == Constants.ITEM_SUCCESSION_MATERIAL).count = 0;
+            ServerCharacter("1").gold = 10;
+            Server.accountModel.cash = 0;
+            LogInAndSelect("1");
+            OpenEnhance();
+            string before = LitJson.JsonMapper.ToJson(ServerCharacterInventory());
+            List<string> refused = new List<string>();
+
+            Press(screen.itemList, 1002);
+            refused.Add(Answered());
+            Assert.False(screen.PopupEnhanceSelectedItem.gameObject.activeSelf);
+            Press(screen.itemList, 1013);
+            Press("Button_Gold2");   // 재료를 고르지 않았다
+            refused.Add(Answered());
+            Press(screen.PopupEnhanceSelectedItem.materialList, 1003);
+            Press("Button_Gold2");
+            refused.Add(Answered());
+            Press("Button_Cash2");
+            refused.Add(Answered());
+            Press("Button_Cancel");
+            screen.tabs[(int)UIEnhanceManager.TabMenuType.EnhanceSuccession].SendMessage("OnClick");
+            Frames();
+            ServerCharacter("1").gold = PlayerManager.Instance.gold = 1000000;
+            Press(screen.itemList, 1014);
+            Press(screen.PopupEnhanceSelectedItem.materialList, 2001);
+            Press("Button_Gold2");
+            refused.Add(Answered());
+
+            Assert.Equal(new[] { "UI.Enhance.Error.MaxLevel", "UI.Enhance.CantEnhanceNoMaterial", "UI.SelectStage.NotEnoughRequestGold", "UI.SelectStage.NotEnoughRequestCash",
+                "UI.Enhance.NotEnoughRequestEnhanceSuccessionMaterial" }, refused);
+            Assert.Equal(before, LitJson.JsonMapper.ToJson(ServerCharacterInventory()));
+            Assert.Equal(0, Server.accountModel.cash);
+            Assert.DoesNotContain(log, line => line.Contains("Request Inventory/"));
         }
     }
 }
