@@ -65,8 +65,15 @@ public static partial class Scenes
 		enhance.PopupEnhanceItemfunc.gameObject.SetActive(false);
 		GiveAll(enhance.PopupEnhanceItemfunc);
 
+		PlayerInfo(root);
 		Button(root, "Button_GoLobby", enhance, "OnClickButtonEvent");
 		Activate(root);
+	}
+
+	// 화면 위의 플레이어 정보 (PlayerInfoController): 각성 효과 둘
+	static void PlayerInfo(GameObject root)
+	{
+		Give(Child<PlayerInfoController>(root, "PlayerInfo"), "gameObjAwakeningEffect", "gameObjSuperAwakeningEffect");
 	}
 
 	// 메시지 상자의 답 (SendPopupOk, SendPopupNo) 은 "Root Panel" 로 간다: 화면 관리자는 그 오브젝트에 있다

@@ -11,78 +11,15 @@ using Tab = StaticData.ItemData.InventoryTabType;
 namespace GameClient.Tests
 {
     // 로비의 강화 버튼이 여는 화면 (씬 Enhance, UIEnhanceManager): 목록에서 장비를 누르고, 재료를 누르고, 골드·캐시 버튼을 누른다.
-    public class EnhanceTests : OfflineGameTest
+    public class EnhanceTests : ItemScreenTest
     {
         UIEnhanceManager screen;
 
-        // 로비에서 강화 버튼을 누른다
         void OpenEnhance()
         {
-            Scenes.BuildScenes(null);
-            SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
-            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
-            Frames();
-            UILobbyManager.Instance.OnClickButtonEvent(GameObject.Find("Button_Enhance"));
-            RunUntil(() => UIEnhanceManager.IsInit, 10, "the enhance screen");
-            Frames();
+            OpenFromLobby("Button_Enhance", () => UIEnhanceManager.IsInit);
             screen = UIEnhanceManager.Instance;
         }
-
-        // 플레이어처럼 로비로 돌아가고 나서 엔진을 내린다 (화면의 것들이 살아 있는 게임 상태에서 꺼진다)
-        public override void Dispose()
-        {
-            if (UIEnhanceManager.IsInit)
-            {
-                GameObject.Find("Button_GoLobby").SendMessage("OnClick");
-                Frames();
-            }
-            base.Dispose();
-        }
-
-        // 목록에서 그 아이템이 보이는 쪽으로 넘겨 그 칸을 누른다 (NGUI 는 누른 오브젝트에 OnClick 을 보낸다)
-        static void Press(Component list, long uniqueId)
-        {
-            PageListController pages = list.GetComponent<PageListController>();
-            while (pages.currentPage > 1) pages.buttonLeft.SendMessage("OnClick");
-            ItemSlot slot;
-            while ((slot = Array.Find(list.GetComponentsInChildren<ItemSlot>(), s => s.itemSlotInfo != null && s.itemSlotInfo.UniqueId == uniqueId)) == null && pages.buttonRight.gameObject.activeSelf)
-                pages.buttonRight.SendMessage("OnClick");   // 다음 쪽
-            Assert.True(slot != null, "no slot shows " + uniqueId);
-            slot.SendMessage("OnClick");
-            Frames();
-        }
-
-        void Press(string button)
-        {
-            GameObject.Find(button).SendMessage("OnClick");
-            Frames();
-        }
-
-        // 떠 있는 메시지 상자
-        static Popup Shown() => UnityEngine.Object.FindObjectOfType<Popup>();
-
-        static void Yes()
-        {
-            Shown().buttonYes.SendMessage("OnClick");
-            Frames();
-        }
-
-        // 연출 (3 초) 뒤에 결과 창이 채워진다
-        static void Seconds(int seconds)
-        {
-            for (int i = 0; i < seconds; i++) EngineHost.Frame(1f);
-        }
-
-        // 엔진의 난수가 처음에 draw 를 만족하는 값을 내도록 씨앗을 정한다
-        static void SeedSoThat(Func<float, bool> draw)
-        {
-            int seed = Enumerable.Range(0, 1000).First(s => { UnityEngine.Random.InitState(s); return draw(UnityEngine.Random.value); });
-            UnityEngine.Random.InitState(seed);
-        }
-
-        static SlotData Item(long id) => InventoryManager.Instance.GetItemData(Tab.EQUIPMENT_TAB, id);
-
-        static InventoryModel Served(long id) => Server.accountModel.characters.Find(c => c.id == "1").inventory.Find(m => m.id == id);
 
         [Fact]
         public void EnhancingWithGoldPaysTheMaterialsPriceSpendsItAndRaisesTheLevel()
@@ -138,13 +75,6 @@ namespace GameClient.Tests
             Assert.EndsWith(" +6", screen.PopupEnhanceResult.labelItemNameNext.text);
         }
     
-        static void GiveServerItem(long id, string itemId, int enhanceLevel = 0)
-        {
-            ServerCharacterInventory().Add(new InventoryModel { id = id, itemId = itemId, count = 1, equipPart = -1, enhanceLevel = enhanceLevel });
-        }
-
-        static List<InventoryModel> ServerCharacterInventory() => Server.accountModel.characters.Find(c => c.id == "1").inventory;
-
         // 강화 이월 탭: 옮길 장비를 누르면 받을 수 있는 장비 (같은 부위, 낮은 강화) 가 재료 자리에 뜨고, 그것을 누르고 골드 버튼을 누른 뒤 확인하면
         // 받는 장비가 그 강화 수치가 되고, 내준 장비는 없어진다. 값은 골드 버튼이 보인 골드와 이월 재료 수다.
         [Fact]
@@ -176,25 +106,11 @@ namespace GameClient.Tests
             Assert.Null(Item(1014));
             Assert.Equal((gold - price, gold - price), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
             Assert.Equal(materials - used, InventoryManager.Instance.GetKeyCount(Constants.ITEM_SUCCESSION_MATERIAL));
-            Assert.Equal(materials - used, ServerCharacterInventory().Find(m => m.itemId == Constants.ITEM_SUCCESSION_MATERIAL).count);
+            Assert.Equal(materials - used, ServerInventory().Find(m => m.itemId == Constants.ITEM_SUCCESSION_MATERIAL).count);
             Assert.True(screen.PopupEnhanceResult.success.activeSelf);
             Assert.EndsWith(" +6", screen.PopupEnhanceResult.labelItemNameNext.text);
         }
-
-        // 목록에 보인 아이템들
-        static List<SlotData> Shown(Component list) => Array.FindAll(list.GetComponentsInChildren<ItemSlot>(), slot => slot.itemSlotInfo != null && slot.itemSlotInfo.UniqueId > 0).Select(slot => slot.itemSlotInfo).ToList();
     
-        // 뜬 메시지 상자의 글을 읽고 닫는다 (확인, 또는 둘 중 아니오)
-        static string Answered()
-        {
-            Popup popup = Shown();
-            if (popup == null) return null;
-            string message = popup.message;
-            (popup.twoButton.activeSelf ? popup.buttonNo.gameObject : popup.oneButton.GetComponentInChildren<UIButton>().gameObject).SendMessage("OnClick");
-            Frames();
-            return message;
-        }
-
         // 화면이 막는 것: 강화 한계에 이른 장비, 재료 없는 골드 강화, 모자란 골드와 캐시, 모자란 이월 재료. 서버로는 아무것도 가지 않는다.
         [Fact]
         public void TheEnhanceScreenRefusesMaxedItemsMissingMaterialsAndShortMoney()
@@ -202,12 +118,12 @@ namespace GameClient.Tests
             Served(1002).enhanceLevel = StaticDataManager.Instance.itemEnhancementLimit["Low"].EnhancementLimit;   // Work_HEAD_Low
             Served(1014).enhanceLevel = 6;                  // Work_NECK_Legendary
             GiveServerItem(2001, "Work_NECK_Legendary");
-            ServerCharacterInventory().Find(m => m.itemId == Constants.ITEM_SUCCESSION_MATERIAL).count = 0;
+            ServerInventory().Find(m => m.itemId == Constants.ITEM_SUCCESSION_MATERIAL).count = 0;
             ServerCharacter("1").gold = 10;
             Server.accountModel.cash = 0;
             LogInAndSelect("1");
             OpenEnhance();
-            string before = LitJson.JsonMapper.ToJson(ServerCharacterInventory());
+            string before = LitJson.JsonMapper.ToJson(ServerInventory());
             List<string> refused = new List<string>();
 
             Press(screen.itemList, 1002);
@@ -232,7 +148,7 @@ namespace GameClient.Tests
 
             Assert.Equal(new[] { "UI.Enhance.Error.MaxLevel", "UI.Enhance.CantEnhanceNoMaterial", "UI.SelectStage.NotEnoughRequestGold", "UI.SelectStage.NotEnoughRequestCash",
                 "UI.Enhance.NotEnoughRequestEnhanceSuccessionMaterial" }, refused);
-            Assert.Equal(before, LitJson.JsonMapper.ToJson(ServerCharacterInventory()));
+            Assert.Equal(before, LitJson.JsonMapper.ToJson(ServerInventory()));
             Assert.Equal(0, Server.accountModel.cash);
             Assert.DoesNotContain(log, line => line.Contains("Request Inventory/"));
         }

@@ -933,9 +933,10 @@ namespace KritikaMobile.Network.Mock
 		#region 보석
 
 		/// <summary>
-		/// Carves (or re-carves) a random gem part into an equipment: SocketCarvingIngredientData
-		/// of its grade gives the lapis and the gold (with a material equipment, which goes) or the
-		/// cash.
+		/// Carves (or re-carves) a gem socket into an equipment (an accessory gets an opal socket,
+		/// which stays; other parts a random one of ruby to onyx other than their own):
+		/// SocketCarvingIngredientData of its grade gives the lapis and the gold (with a material
+		/// equipment, which goes) or the cash.
 		/// </summary>
 		private static void SocketCarving(CharacterModel character, long targetId, long materialId, string paymentType, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
 		{
@@ -945,7 +946,7 @@ namespace KritikaMobile.Network.Mock
 			SocketCarvingIngredientData.IngredientData row = data == null || StaticDataManager.Instance.socketCarvingIngredientData == null ? null
 				: StaticDataManager.Instance.socketCarvingIngredientData.SocketCarvingIngredientList.Find(obj => obj.Grade == data.Grade);
 			bool byCash = paymentType == StaticdataConstants.CASH;
-			if (row == null || !ItemData.IsSocketCarvingAvailable(data.EquipInfo.Part) || (!byCash && (Data(material) == null || material == target || material.equipPart != -1 || material.isLock)))
+			if (row == null || !ItemData.IsSocketCarvingAvailable(data.EquipInfo.Part) || target.gemSocketType == SocketType.Opal || (!byCash && (Data(material) == null || material == target || material.equipPart != -1 || material.isLock)))
 			{
 				Refuse(onError, ErrorDefault, "socket carving " + targetId);
 				return;
@@ -969,12 +970,20 @@ namespace KritikaMobile.Network.Mock
 				character.inventory.Remove(material);
 				reply.removeItemList.Add(material.id);
 			}
-			int part = (int)target.gemSocketType;
-			while (part == (int)target.gemSocketType)
+			// 장신구는 오팔 소켓, 다른 장비는 지금 것이 아닌 루비~오닉스 중 하나 (PopupEnhanceSelectedItem 이 보여 주는 대로)
+			if (new Lobby.Inventory.SlotData(target).IsAccessory)
 			{
-				part = 1 + random.Next((int)ItemData.SocketCarvingPart.OPAL);
+				target.gemSocketType = SocketType.Opal;
 			}
-			target.gemSocketType = (SocketType)part;
+			else
+			{
+				int part = (int)target.gemSocketType;
+				while (part == (int)target.gemSocketType)
+				{
+					part = 1 + random.Next((int)SocketType.Onyx);
+				}
+				target.gemSocketType = (SocketType)part;
+			}
 			reply.resultItem = target;
 			reply.gold = character.gold;
 			reply.cash = MockDatabase.Instance.accountModel.cash;
