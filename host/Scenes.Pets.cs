@@ -155,18 +155,6 @@ public static partial class Scenes
 		}
 	}
 
-	// 알림 줄 프리팹 (UI/UISystemMessage): 번갈아 쓰는 줄 넷, 줄마다 글 (처음엔 꺼져 있다)
-	static void SystemMessageParts(UISystemMessage message)
-	{
-		for (int i = 0; i < 4; i++)
-		{
-			GameObject line = Child<UIWidget>(message.gameObject, "Message" + i).gameObject;
-			Child<UILabel>(line, "Label");
-			line.SetActive(false);
-			message.goList.Add(line);
-		}
-	}
-
 	// 로비의 유물 제작 버튼이 여는 화면 (씬 Manufacture, UIManufactureManager)
 	static void BuildManufacture()
 	{

@@ -1,0 +1,156 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using KritikaMobile.Network.Model;
+using Lobby.Inventory;
+using StaticData;
+using UnityEngine;
+using Xunit;
+using Tab = StaticData.ItemData.InventoryTabType;
+
+namespace GameClient.Tests
+{
+    // 로비의 강화 버튼이 여는 화면 (씬 Enhance, UIEnhanceManager): 목록에서 장비를 누르고, 재료를 누르고, 골드·캐시 버튼을 누른다.
+    public class EnhanceTests : ItemScreenTest
+    {
+        UIEnhanceManager screen;
+
+        void OpenEnhance()
+        {
+            OpenFromLobby("Button_Enhance", () => UIEnhanceManager.IsInit);
+            screen = UIEnhanceManager.Instance;
+        }
+
+        [Fact]
+        public void EnhancingWithGoldPaysTheMaterialsPriceSpendsItAndRaisesTheLevel()
+        {
+            LogInAndSelect("1");
+            OpenEnhance();
+            int gold = PlayerManager.Instance.gold;
+
+            Press(screen.itemList, 1013);   // Work_WEAPON_Rare +2
+            Press(screen.PopupEnhanceSelectedItem.materialList, 1002);   // Work_HEAD_Low
+            PopupEnhanceSelectedItem selected = screen.PopupEnhanceSelectedItem;
+            SlotData.EnhanceCostInfo cost = SlotData.GetEnhanceCost(Item(1013), Item(1002).itemData);
+            Assert.Equal(cost.EnhanceGold.ToString(), selected.GoldButton2.labelValue.text);
+            Assert.Contains(Mathf.FloorToInt(cost.Probability * 100f) + "%", selected.GoldButton2.labelProbability.text);
+            SeedSoThat(draw => draw < cost.Probability);
+            Press("Button_Gold2");
+            Seconds(4);
+
+            Assert.Equal((3, 1), (Served(1013).enhanceLevel, Served(1013).enhanceCount));
+            Assert.Equal(3, Item(1013).enhanceLevel);
+            Assert.Null(Served(1002));
+            Assert.Null(Item(1002));
+            Assert.Equal((gold - cost.EnhanceGold, gold - cost.EnhanceGold), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
+            Assert.True(screen.PopupEnhanceResult.success.activeSelf);
+            Assert.EndsWith(" +3", screen.PopupEnhanceResult.labelItemNameNext.text);
+        }
+    
+        // 캐시 강화는 재료 없이 장비 자기 등급의 확률로, 실패 횟수만큼 깎인 값을 낸다. 표의 확률을 넘는 수가 나오면 실패다.
+        [Fact]
+        public void EnhancingWithCashPaysTheDiscountedCashAndFailsAsTheRateSays()
+        {
+            Served(1012).enhanceCount = 2;   // Work_WEAPON_Rare +6, 두 번 실패했다
+            LogInAndSelect("1");
+            OpenEnhance();
+            int cash = AccountManager.Instance.Cash;
+
+            Press(screen.itemList, 1012);
+            EnhanceDiscoutButtonContents cashButton = (EnhanceDiscoutButtonContents)screen.PopupEnhanceSelectedItem.CashButton2;
+            SlotData.EnhanceCostInfo cost = SlotData.GetEnhanceCost(Item(1012), Item(1012).itemData);
+            int price = StaticFunctions.GetDiscountedCash(2, cost.EnhanceCash);
+            Assert.True(price < cost.EnhanceCash);
+            Assert.Equal(price.ToString(), cashButton.discountedLabel.text);
+            Press("Button_Cash2");
+            SeedSoThat(draw => draw >= cost.Probability);
+            Yes();
+            Seconds(4);
+
+            Assert.Equal((6, 3), (Served(1012).enhanceLevel, Served(1012).enhanceCount));
+            Assert.Equal(6, Item(1012).enhanceLevel);
+            Assert.Equal((cash - price, cash - price), (AccountManager.Instance.Cash, Server.accountModel.cash));
+            Assert.True(screen.PopupEnhanceResult.fail.activeSelf);
+            Assert.False(screen.PopupEnhanceResult.success.activeSelf);
+            Assert.EndsWith(" +6", screen.PopupEnhanceResult.labelItemNameNext.text);
+        }
+    
+        // 강화 이월 탭: 옮길 장비를 누르면 받을 수 있는 장비 (같은 부위, 낮은 강화) 가 재료 자리에 뜨고, 그것을 누르고 골드 버튼을 누른 뒤 확인하면
+        // 받는 장비가 그 강화 수치가 되고, 내준 장비는 없어진다. 값은 골드 버튼이 보인 골드와 이월 재료 수다.
+        [Fact]
+        public void EnhanceSuccessionMovesTheLevelToTheChosenItemForTheShownGoldAndMaterials()
+        {
+            Served(1014).enhanceLevel = 6;                  // Work_NECK_Legendary
+            GiveServerItem(2001, "Work_NECK_Legendary");
+            LogInAndSelect("1");
+            OpenEnhance();
+            int gold = PlayerManager.Instance.gold;
+            int materials = InventoryManager.Instance.GetKeyCount(Constants.ITEM_SUCCESSION_MATERIAL);
+
+            screen.tabs[(int)UIEnhanceManager.TabMenuType.EnhanceSuccession].SendMessage("OnClick");
+            Frames();
+            Press(screen.itemList, 1014);
+            Assert.Equal(new long[] { 1105, 2001 }, Shown(screen.PopupEnhanceSelectedItem.materialList).Select(slot => slot.UniqueId).OrderBy(id => id));   // 목걸이들
+            Press(screen.PopupEnhanceSelectedItem.materialList, 2001);
+            PopupEnhanceSelectedItem selected = screen.PopupEnhanceSelectedItem;
+            int price = int.Parse(selected.GoldButton2.labelValue.text), used = int.Parse(selected.GoldButton2.labelProbability.text);
+            Assert.Equal(Item(1014).GetEnhanceSuccessionCost(Item(2001).itemData).Gold, price);
+            Assert.EndsWith(" +6", screen.labelResultEnhanceSuccessionGold.text);   // 이월 뒤의 받는 장비
+            Press("Button_Gold2");
+            Yes();
+            Seconds(4);
+
+            Assert.Equal(6, Served(2001).enhanceLevel);
+            Assert.Equal(6, Item(2001).enhanceLevel);
+            Assert.Null(Served(1014));
+            Assert.Null(Item(1014));
+            Assert.Equal((gold - price, gold - price), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
+            Assert.Equal(materials - used, InventoryManager.Instance.GetKeyCount(Constants.ITEM_SUCCESSION_MATERIAL));
+            Assert.Equal(materials - used, ServerInventory().Find(m => m.itemId == Constants.ITEM_SUCCESSION_MATERIAL).count);
+            Assert.True(screen.PopupEnhanceResult.success.activeSelf);
+            Assert.EndsWith(" +6", screen.PopupEnhanceResult.labelItemNameNext.text);
+        }
+    
+        // 화면이 막는 것: 강화 한계에 이른 장비, 재료 없는 골드 강화, 모자란 골드와 캐시, 모자란 이월 재료. 서버로는 아무것도 가지 않는다.
+        [Fact]
+        public void TheEnhanceScreenRefusesMaxedItemsMissingMaterialsAndShortMoney()
+        {
+            Served(1002).enhanceLevel = StaticDataManager.Instance.itemEnhancementLimit["Low"].EnhancementLimit;   // Work_HEAD_Low
+            Served(1014).enhanceLevel = 6;                  // Work_NECK_Legendary
+            GiveServerItem(2001, "Work_NECK_Legendary");
+            ServerInventory().Find(m => m.itemId == Constants.ITEM_SUCCESSION_MATERIAL).count = 0;
+            ServerCharacter("1").gold = 10;
+            Server.accountModel.cash = 0;
+            LogInAndSelect("1");
+            OpenEnhance();
+            string before = LitJson.JsonMapper.ToJson(ServerInventory());
+            List<string> refused = new List<string>();
+
+            Press(screen.itemList, 1002);
+            refused.Add(Answered());
+            Assert.False(screen.PopupEnhanceSelectedItem.gameObject.activeSelf);
+            Press(screen.itemList, 1013);
+            Press("Button_Gold2");   // 재료를 고르지 않았다
+            refused.Add(Answered());
+            Press(screen.PopupEnhanceSelectedItem.materialList, 1003);
+            Press("Button_Gold2");
+            refused.Add(Answered());
+            Press("Button_Cash2");
+            refused.Add(Answered());
+            Press("Button_Cancel");
+            screen.tabs[(int)UIEnhanceManager.TabMenuType.EnhanceSuccession].SendMessage("OnClick");
+            Frames();
+            ServerCharacter("1").gold = PlayerManager.Instance.gold = 1000000;
+            Press(screen.itemList, 1014);
+            Press(screen.PopupEnhanceSelectedItem.materialList, 2001);
+            Press("Button_Gold2");
+            refused.Add(Answered());
+
+            Assert.Equal(new[] { "UI.Enhance.Error.MaxLevel", "UI.Enhance.CantEnhanceNoMaterial", "UI.SelectStage.NotEnoughRequestGold", "UI.SelectStage.NotEnoughRequestCash",
+                "UI.Enhance.NotEnoughRequestEnhanceSuccessionMaterial" }, refused);
+            Assert.Equal(before, LitJson.JsonMapper.ToJson(ServerInventory()));
+            Assert.Equal(0, Server.accountModel.cash);
+            Assert.DoesNotContain(log, line => line.Contains("Request Inventory/"));
+        }
+    }
+}
