@@ -46,6 +46,7 @@ public static partial class Scenes
 		selected.maoRevaluationMaterialList.gameObject.SetActive(false);
 		selected.maoRevaluationController = Child<MaoRevaluationController>(selected.maoRevaluationMaterialList.gameObject, "maoRevaluationController");
 		GiveAll(selected);
+		IdentifyRows(selected);
 		// 버튼: 누르면 (OnClick) 창의 OnClickEvent 가 버튼 이름으로 할 일을 고른다
 		selected.GoldButton = EnhanceButton<EnhanceButtonContents>(selected, "Button_Gold");
 		selected.GoldButton2 = EnhanceButton<EnhanceButtonContents>(selected, "Button_Gold2");

@@ -222,4 +222,14 @@ public static partial class Scenes
 		item.itemLight.AddComponent<UISprite>();
 		return item.gameObject;
 	}
+
+	// 강화 화면의 고른 장비 창에서 재감정·재세공 탭에 켜지는 감정 범위 표: 능력치와 범위 글 다섯 줄 (이름으로 찾는다)
+	static void IdentifyRows(PopupEnhanceSelectedItem selected)
+	{
+		for (int i = 0; i < 5; i++)
+		{
+			Child<UILabel>(selected.ChangingAbillityReidentify, "Title_ReidentifyInfo_" + i);
+			Child<UILabel>(selected.ChangingAbillityReidentify, "Label_ReidentifyInfo_" + i);
+		}
+	}
 }

@@ -509,8 +509,8 @@ namespace KritikaMobile.Network.Mock
 			List<InventoryModel> accountItems = MockDatabase.Instance.accountModel.petTicketList;
 			if (paymentType == StaticdataConstants.KEY_ITEM)
 			{
-				int tickets = Price(data, ItemData.PriceCategoryType.ReidentifyValuation_Ticket);
-				if (limit != null && tickets == 0) tickets = limit.ReidentifyValuationTicket;
+				// 강화 창이 보이고 세는 값: 등급의 ItemEnhancementLimit.ReidentifyValuationTicket
+				int tickets = limit != null ? limit.ReidentifyValuationTicket : Price(data, ItemData.PriceCategoryType.ReidentifyValuation_Ticket);
 				if (!Spend(accountItems, Constants.ITEM_REIDENTIFY_REVALUATION_TICKET, tickets))
 				{
 					Refuse(onError, ErrorNotEnoughItem, "ticket");
