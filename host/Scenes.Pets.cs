@@ -3,27 +3,20 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// 펫 화면의 관리 밖 페이지 (소환, 조합, 익스 슈페리어, 도감) 와 관리 페이지의 강화·부활 부품, 그리고 유물 제작 화면.
+/// 펫 화면의 관리 밖 페이지 (소환, 조합, 익스 슈페리어, 도감) 와 관리 페이지의 교육·강화 부품, 유물 제작 화면,
+/// 강화 화면의 재감정·재세공 범위 표.
 /// </summary>
 public static partial class Scenes
 {
 	// BuildPet 이 부른다: pages 는 TabMenuType 순서의 페이지, list 는 화면의 펫 목록.
 	static void PetPages(UIPetManager pet, GameObject[] pages, PetListController list)
 	{
-		// 화면 위의 플레이어 정보 (전투력), 강화·부활·조합 결과 창의 나머지 부품 (조합 성공·실패·모두 조합 결과)
-		Give(Child<PlayerInfoController>(pet.gameObject, "PlayerInfo"), "gameObjAwakeningEffect", "gameObjSuperAwakeningEffect");
+		// 화면 위의 플레이어 정보 (전투력), 강화·부활·조합 결과 창과 그 조합 성공·실패·모두 조합 결과의 부품
+		PlayerInfo(pet.gameObject);
 		PopupEnhanceResult result = pet.popupPetEnhanceResult;
-		GiveAll(result);
-		result.successTxt.AddComponent<UILabel>();
-		result.bgResultinfo.AddComponent<UISprite>();
-		result.lineResultinfo.AddComponent<UISprite>();
-		AbilityRows(result.EnhanceChangeAbillityInfo);
-		result.specialAbilityLabel = new List<UILabel>();
+		EnhanceResult(result);
 		foreach (Component part in new Component[] { result.resultPetCombineSuccess, result.resultPetCombineFail, result.resultPetCombineAll })
-		{
-			part.gameObject.SetActive(false);
 			GiveAll(part);
-		}
 		Give(result.resultPetCombineSuccess, "statusList*6", "statusValueList*6", "specialAbilityLabel*3");
 		// 펫 목록의 줄 잠금마다 여는 버튼 (이름 뒤의 수가 줄 번호, 누르면 목록의 OnClickSlotGroupLock: 값은 잠금의 글)
 		for (int row = 0; row < list.locks.Count; row++)
@@ -54,21 +47,19 @@ public static partial class Scenes
 			GiveAll(summoned);
 			summoned.egg.AddComponent<UISprite>();
 			summoned.successTxt.AddComponent<UILabel>();
-			AbilityRows(summoned.EnhanceChangeAbillityInfo);
+			Give(summoned.EnhanceChangeAbillityInfo, "titles*8", "nexts*8", "labelSocketCarvingResult");
 			summoned.specialAbilityLabel = new List<UILabel>();
 			for (int i = 0; i < 3; i++)
 				summoned.specialAbilityLabel.Add(Child<UILabel>(summoned.resultInfo, "Label_SpecialAbility" + i));
 			for (int i = 0; i < 10; i++)
-			{
 				summoned.getItems.Add(GetItemParts(Child<GambleGetItemContents>(summoned.ManyNest, "GetItem" + i)));
-			}
 		}
 
 		// 조합: 펫 목록은 화면의 것, 대상과 재료를 고르는 창 (처음엔 꺼져 있다) 에 조합·모두 조합 버튼
 		PetCombineController combine = pages[2].GetComponent<PetCombineController>();
 		combine.petListController = list;
 		Give(combine, "labelItemCount", "combineView");
-		combine.selectMaterialController = SelectMaterial(combine.gameObject, (PetManagementController)pages[1].GetComponent<PetManagementController>());
+		combine.selectMaterialController = SelectMaterial(combine.gameObject, pages[1].GetComponent<PetManagementController>());
 		combine.normalEnhanceController = combine.selectMaterialController.normalEnhanceController;
 		combine.selectMaterialController.gameObject.SetActive(false);
 		Button(combine.selectMaterialController.combine, "Button_Combine", combine, "Combine");
@@ -139,28 +130,16 @@ public static partial class Scenes
 			enhance.parent = management;
 			GiveAll(enhance);
 		}
-		AbilityRows(select.enhanceChangeAbillityInfo);
-		AbilityRows(select.enhanceChangeAbillityInfoNext);
+		foreach (EnhanceChangeAbillityInfo info in new[] { select.enhanceChangeAbillityInfo, select.enhanceChangeAbillityInfoNext })
+			Give(info, "titles*8", "nexts*8", "labelSocketCarvingResult");
 		return select;
-	}
-
-	// 능력치 변화 표: 제목과 값 라벨 여섯 줄
-	static void AbilityRows(EnhanceChangeAbillityInfo info)
-	{
-		GiveAll(info);
-		for (int i = 0; i < 6; i++)
-		{
-			info.titles.Add(Child<UILabel>(info.gameObject, "Label_Title" + i));
-			info.nexts.Add(Child<UILabel>(info.gameObject, "Label_Next" + i));
-		}
 	}
 
 	// 로비의 유물 제작 버튼이 여는 화면 (씬 Manufacture, UIManufactureManager)
 	static void BuildManufacture()
 	{
 		GameObject root = Root("UIManufactureManager");
-		// 화면의 확인 팝업은 "Root Panel" 에 SendPopupOk 를 보낸다: 화면 관리자는 그 오브젝트에 있다.
-		UIManufactureManager manufacture = root.transform.Find("Root Panel").gameObject.AddComponent<UIManufactureManager>();
+		UIManufactureManager manufacture = OnRootPanel<UIManufactureManager>(root);
 		Give(manufacture, "helpPopup", "PopupManufactureBox", "PopupManufactureGetItem", "PopupManufactureBoxOpenMotion", "gambleBoxUpGrade", "labelNpcMsg");
 		manufacture.helpPopup.AddComponent<PopupWindow>();
 		manufacture.helpPopup.SetActive(false);
