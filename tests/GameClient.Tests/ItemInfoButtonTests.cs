@@ -210,7 +210,7 @@ namespace GameClient.Tests
 
             Assert.Equal(StaticdataConstants.SCENE_ENHANCE, Application.loadedLevelName);
             Assert.Same(weapon, InventoryManager.Instance.invenSelectedItem);
-            Assert.Equal("Enhance", PlayerManager.Instance.temporarySceneInitValues["EnhanceTab"]);
+            Assert.Same(weapon, UIEnhanceManager.Instance.PopupEnhanceSelectedItem.SelectedItemData);   // 강화 탭이 그 장비를 골라 연다
 
             SelectCharacter("9");
             PopupItemInfoButton_Enhance locked = Button<PopupItemInfoButton_Enhance>(Tap(OpenInventory(), 2001).rightItem);

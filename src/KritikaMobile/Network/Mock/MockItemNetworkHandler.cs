@@ -454,7 +454,9 @@ namespace KritikaMobile.Network.Mock
 			// 비용과 확률은 클라이언트가 보여 주는 SlotData.GetEnhanceCost 그대로
 			Lobby.Inventory.SlotData.EnhanceCostInfo cost = Lobby.Inventory.SlotData.GetEnhanceCost(new Lobby.Inventory.SlotData(item), oddsData);
 			bool byCash = paymentType == StaticdataConstants.CASH;
-			if (!Pay(character, byCash ? 0 : cost.EnhanceGold, byCash ? cost.EnhanceCash : 0, onError))
+			// 캐시는 실패 횟수 (enhanceCount) 만큼 깎인 값 (PopupEnhanceSelectedItem 이 보여 주고 확인하는 finalCash)
+			int cash = byCash && item.enhanceCount > 0 ? StaticFunctions.GetDiscountedCash(item.enhanceCount, cost.EnhanceCash) : cost.EnhanceCash;
+			if (!Pay(character, byCash ? 0 : cost.EnhanceGold, byCash ? cash : 0, onError))
 			{
 				return;
 			}
@@ -463,7 +465,8 @@ namespace KritikaMobile.Network.Mock
 			{
 				character.inventory.Remove(material);
 			}
-			bool success = random.NextDouble() < cost.Probability;
+			// 성공은 표의 확률대로, 엔진의 난수 (UnityEngine.Random) 로 뽑는다
+			bool success = UnityEngine.Random.value < cost.Probability;
 			++item.enhanceCount;
 			if (success)
 			{
@@ -506,8 +509,8 @@ namespace KritikaMobile.Network.Mock
 			List<InventoryModel> accountItems = MockDatabase.Instance.accountModel.petTicketList;
 			if (paymentType == StaticdataConstants.KEY_ITEM)
 			{
-				int tickets = Price(data, ItemData.PriceCategoryType.ReidentifyValuation_Ticket);
-				if (limit != null && tickets == 0) tickets = limit.ReidentifyValuationTicket;
+				// 강화 창이 보이고 세는 값: 등급의 ItemEnhancementLimit.ReidentifyValuationTicket
+				int tickets = limit != null ? limit.ReidentifyValuationTicket : Price(data, ItemData.PriceCategoryType.ReidentifyValuation_Ticket);
 				if (!Spend(accountItems, Constants.ITEM_REIDENTIFY_REVALUATION_TICKET, tickets))
 				{
 					Refuse(onError, ErrorNotEnoughItem, "ticket");
@@ -930,9 +933,10 @@ namespace KritikaMobile.Network.Mock
 		#region 보석
 
 		/// <summary>
-		/// Carves (or re-carves) a random gem part into an equipment: SocketCarvingIngredientData
-		/// of its grade gives the lapis and the gold (with a material equipment, which goes) or the
-		/// cash.
+		/// Carves (or re-carves) a gem socket into an equipment (an accessory gets an opal socket,
+		/// which stays; other parts a random one of ruby to onyx other than their own):
+		/// SocketCarvingIngredientData of its grade gives the lapis and the gold (with a material
+		/// equipment, which goes) or the cash.
 		/// </summary>
 		private static void SocketCarving(CharacterModel character, long targetId, long materialId, string paymentType, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
 		{
@@ -942,7 +946,7 @@ namespace KritikaMobile.Network.Mock
 			SocketCarvingIngredientData.IngredientData row = data == null || StaticDataManager.Instance.socketCarvingIngredientData == null ? null
 				: StaticDataManager.Instance.socketCarvingIngredientData.SocketCarvingIngredientList.Find(obj => obj.Grade == data.Grade);
 			bool byCash = paymentType == StaticdataConstants.CASH;
-			if (row == null || !ItemData.IsSocketCarvingAvailable(data.EquipInfo.Part) || (!byCash && (Data(material) == null || material == target || material.equipPart != -1 || material.isLock)))
+			if (row == null || !ItemData.IsSocketCarvingAvailable(data.EquipInfo.Part) || target.gemSocketType == SocketType.Opal || (!byCash && (Data(material) == null || material == target || material.equipPart != -1 || material.isLock)))
 			{
 				Refuse(onError, ErrorDefault, "socket carving " + targetId);
 				return;
@@ -966,12 +970,20 @@ namespace KritikaMobile.Network.Mock
 				character.inventory.Remove(material);
 				reply.removeItemList.Add(material.id);
 			}
-			int part = (int)target.gemSocketType;
-			while (part == (int)target.gemSocketType)
+			// 장신구는 오팔 소켓, 다른 장비는 지금 것이 아닌 루비~오닉스 중 하나 (PopupEnhanceSelectedItem 이 보여 주는 대로)
+			if (new Lobby.Inventory.SlotData(target).IsAccessory)
 			{
-				part = 1 + random.Next((int)ItemData.SocketCarvingPart.OPAL);
+				target.gemSocketType = SocketType.Opal;
 			}
-			target.gemSocketType = (SocketType)part;
+			else
+			{
+				int part = (int)target.gemSocketType;
+				while (part == (int)target.gemSocketType)
+				{
+					part = 1 + random.Next((int)SocketType.Onyx);
+				}
+				target.gemSocketType = (SocketType)part;
+			}
 			reply.resultItem = target;
 			reply.gold = character.gold;
 			reply.cash = MockDatabase.Instance.accountModel.cash;
@@ -1127,7 +1139,7 @@ namespace KritikaMobile.Network.Mock
 				}
 
 				float chance = probability > 1f ? probability / 100f : probability;
-				if (random.NextDouble() < chance)
+				if (UnityEngine.Random.value < chance)
 				{
 					++reply.successCount;
 					if (route == "gemCrafting") ++target.reidentifyCount;

@@ -1,0 +1,214 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// 펫 화면의 관리 밖 페이지 (소환, 조합, 익스 슈페리어, 도감) 와 관리 페이지의 교육·강화 부품, 유물 제작 화면,
+/// 강화 화면의 재감정·재세공 범위 표.
+/// </summary>
+public static partial class Scenes
+{
+	// BuildPet 이 부른다: pages 는 TabMenuType 순서의 페이지, list 는 화면의 펫 목록.
+	static void PetPages(UIPetManager pet, GameObject[] pages, PetListController list)
+	{
+		// 화면 위의 플레이어 정보 (전투력), 강화·부활·조합 결과 창과 그 조합 성공·실패·모두 조합 결과의 부품
+		PlayerInfo(pet.gameObject);
+		PopupEnhanceResult result = pet.popupPetEnhanceResult;
+		EnhanceResult(result);
+		foreach (Component part in new Component[] { result.resultPetCombineSuccess, result.resultPetCombineFail, result.resultPetCombineAll })
+			GiveAll(part);
+		Give(result.resultPetCombineSuccess, "statusList*6", "statusValueList*6", "specialAbilityLabel*3");
+		// 펫 목록의 줄 잠금마다 여는 버튼 (이름 뒤의 수가 줄 번호, 누르면 목록의 OnClickSlotGroupLock: 값은 잠금의 글)
+		for (int row = 0; row < list.locks.Count; row++)
+			Button(list.locks[row], "ButtonLock_" + row, list, "OnClickSlotGroupLock");
+
+		// 소환: 상자마다 소환 버튼 (이름은 ButtonType, 누르면 페이지의 OnClickButtonEvent), 결과 창 둘 (한 번 더 버튼) 과 잠긴 버튼 툴팁
+		PetSummonsController summons = pages[0].GetComponent<PetSummonsController>();
+		Give(summons, "popupPetSummonsResult", "popupShowRareGradeOverPetAni", "popupSummonTooltipPanel", "deactivatedTooltip", "deactivatedTooltipLabel");
+		string[] boxes = { "PetSummonBox_Low", "PetSummonBox_Middle", "PetSummonBox_Rare", "PetSummonBox_Legendary", "PetSummonBox_Superior",
+			"PetSummonBox_Superior_Attack", "PetSummonBox_Superior_Ability", "PetSummonBox_Superior_Defense" };
+		for (int i = 0; i < boxes.Length; i++)
+		{
+			SummonsButton button = Button(summons.gameObject, ((PetSummonsController.ButtonType)i).ToString(), summons, "OnClickButtonEvent").gameObject.AddComponent<SummonsButton>();
+			button.parent = summons;
+			button.Id = boxes[i];
+			GiveAll(button);
+			summons.buttonList.Add(button.gameObject);
+		}
+		// 소환한 펫 모델이 붙는 자리 (이름으로 찾는다)
+		pet.summonsPetModel = Child<Transform>(summons.gameObject, "SummonsPet").gameObject;
+		summons.popupSummonTooltipPanel.SetActive(false);
+		summons.deactivatedTooltip.SetActive(false);
+		foreach (PopupPetSummonsResult summoned in new[] { summons.popupPetSummonsResult, summons.popupShowRareGradeOverPetAni })
+		{
+			summoned.gameObject.SetActive(false);
+			summoned.oneMoreButton = Button(summoned.gameObject, PetSummonsController.ButtonType.Button_OneMore.ToString(), summons, "OnClickButtonEvent").gameObject;
+			Child<UILabel>(summoned.oneMoreButton, "Label");
+			GiveAll(summoned);
+			summoned.egg.AddComponent<UISprite>();
+			summoned.successTxt.AddComponent<UILabel>();
+			Give(summoned.EnhanceChangeAbillityInfo, "titles*8", "nexts*8", "labelSocketCarvingResult");
+			summoned.specialAbilityLabel = new List<UILabel>();
+			for (int i = 0; i < 3; i++)
+				summoned.specialAbilityLabel.Add(Child<UILabel>(summoned.resultInfo, "Label_SpecialAbility" + i));
+			for (int i = 0; i < 10; i++)
+				summoned.getItems.Add(GetItemParts(Child<GambleGetItemContents>(summoned.ManyNest, "GetItem" + i)));
+		}
+
+		// 조합: 펫 목록은 화면의 것, 대상과 재료를 고르는 창 (처음엔 꺼져 있다) 에 조합·모두 조합 버튼
+		PetCombineController combine = pages[2].GetComponent<PetCombineController>();
+		combine.petListController = list;
+		Give(combine, "labelItemCount", "combineView");
+		combine.selectMaterialController = SelectMaterial(combine.gameObject, pages[1].GetComponent<PetManagementController>());
+		combine.normalEnhanceController = combine.selectMaterialController.normalEnhanceController;
+		combine.selectMaterialController.gameObject.SetActive(false);
+		Button(combine.selectMaterialController.combine, "Button_Combine", combine, "Combine");
+		Button(combine.selectMaterialController.combineAll, "Button_CombineAll", combine, "CombineAll");
+
+		// 도감: 펫 목록은 화면의 것, 고른 펫의 정보, 세트 목록 창 (처음엔 꺼져 있다: 세트마다 PetSetContents 한 줄, 펫 칸 넷과 그 그늘)
+		PetBookController book = pages[4].GetComponent<PetBookController>();
+		book.petListController = list;
+		Give(book, "petInfoView", "popupPetSet");
+		GiveAll(book.petInfoView);
+		book.popupPetSet.SetActive(false);
+		PetSetListController sets = book.popupPetSet.AddComponent<PetSetListController>();
+		Give(sets, "grid");
+		PetSetContents setRow = Give1(sets, "@petSetPrefab:PetSetContents").GetComponent<PetSetContents>();
+		Give(setRow, "petList*4", "shadowList*4");
+		GiveAll(setRow);
+		Give1(sets, "help").SetActive(false);
+
+		// 익스 슈페리어: 펫 목록은 화면의 것, 제작 팝업과 결과 창 (처음엔 꺼져 있다)
+		ExSuperiorPetController exSuperior = pages[3].GetComponent<ExSuperiorPetController>();
+		exSuperior.petListController = list;
+		GiveAll(exSuperior);
+		exSuperior.manufactureController.gameObject.SetActive(false);
+		exSuperior.summonsResult.gameObject.SetActive(false);
+		pet.pupupExSuperiorPetManufacture = exSuperior.manufactureController;
+	}
+
+	// BuildPet 이 관리 페이지의 나머지를 채우기 전에 부른다: 버튼 (이름은 ButtonType, 누르면 페이지의 OnClickButtonEvent),
+	// 강화의 대상·재료 고르기 창과 그 골드·캐시 강화 버튼, 골드 교육 창 (교육, 닫기 버튼은 창의 OnClickEvent)
+	static void PetManagementParts(PetManagementController management)
+	{
+		foreach (PetManagementController.ButtonType type in Enum.GetValues(typeof(PetManagementController.ButtonType)))
+		{
+			UIButton button = Button(management.gameObject, type.ToString(), management, "OnClickButtonEvent");
+			if (type == PetManagementController.ButtonType.Button_Revive) management.buttonRevive = button;
+			if (type == PetManagementController.ButtonType.Button_TrainingByEquipment) management.buttonTrainingByEquipment = button;
+			if (type == PetManagementController.ButtonType.Button_TrainingByGold) management.buttonTrainingByGold = button;
+			if (type == PetManagementController.ButtonType.Button_PetEnhance) management.buttonEnhance = button;
+			if (type == PetManagementController.ButtonType.Button_Cancel) management.cancel = button.gameObject;
+		}
+		management.selectMaterialController = SelectMaterial(management.gameObject, management);
+		Button(management.selectMaterialController.enhance, "Button_EnhanceByGold", management, "EnhanceByGold");
+		Button(management.selectMaterialController.enhance, "Button_EnhanceByCash", management, "EnhanceByCash");
+		PopupPetmanagement training = Child<PopupPetmanagement>(management.gameObject, "PopupPetmanagement");
+		management.popupPetmanagement = training;
+		GiveAll(training);
+		training.buttonTraining = Button(training.gameObject, "Button_Training", training, "OnClickEvent");
+		Button(training.gameObject, "Button_Cancel", training, "OnClickEvent");
+	}
+
+	// 조합과 강화가 같이 쓰는 대상·재료 고르기 창: 조합의 결과 목록, 강화의 네 가지 강화 부품 (관리 페이지가 쓰는 것), 버튼 묶음
+	static UIPetCombineSelectMaterialController SelectMaterial(GameObject parent, PetManagementController management)
+	{
+		UIPetCombineSelectMaterialController select = Child<UIPetCombineSelectMaterialController>(parent, "SelectMaterial");
+		select.petManagementController = management;
+		GiveAll(select);
+		PetListController results = select.resultListController;
+		results.ObjectPath = "UI/ItemSlot";
+		results.ColumnCount = 4;
+		results.RowCount = 1;
+		results.Width = 110;
+		results.Height = 110;
+		Give(results, "pageLabelBG", "helpPopup", "helpLabel", "labelPage", "buttonForward", "buttonBack");
+		results.helpPopup.SetActive(false);
+		results.locks = new List<GameObject>();
+		foreach (NormalEnhanceController enhance in new[] { select.normalEnhanceController, select.superior15EnhanceController, select.exSuperior15EnhanceController, select.exSuperior20EnhanceController })
+		{
+			enhance.parent = management;
+			GiveAll(enhance);
+		}
+		foreach (EnhanceChangeAbillityInfo info in new[] { select.enhanceChangeAbillityInfo, select.enhanceChangeAbillityInfoNext })
+			Give(info, "titles*8", "nexts*8", "labelSocketCarvingResult");
+		return select;
+	}
+
+	// 로비의 유물 제작 버튼이 여는 화면 (씬 Manufacture, UIManufactureManager)
+	static void BuildManufacture()
+	{
+		GameObject root = Root("UIManufactureManager");
+		UIManufactureManager manufacture = OnRootPanel<UIManufactureManager>(root);
+		Give(manufacture, "helpPopup", "PopupManufactureBox", "PopupManufactureGetItem", "PopupManufactureBoxOpenMotion", "gambleBoxUpGrade", "labelNpcMsg");
+		manufacture.helpPopup.AddComponent<PopupWindow>();
+		manufacture.helpPopup.SetActive(false);
+		GiveAll(manufacture.gambleBoxUpGrade);
+		// 부위 묶음 (무기, 방어구, 장신구) 마다 재료 수와 등급 칸 넷: 칸을 누르면 화면의 OnClickGrade
+		foreach (ManufactureRequiredItemInfo.Parts parts in Enum.GetValues(typeof(ManufactureRequiredItemInfo.Parts)))
+		{
+			ManufactureRequiredItemInfo info = Child<ManufactureRequiredItemInfo>(root, "RequiredItemInfo_" + parts);
+			info.parts = parts;
+			Give(info, "scrollPanel", "partIcon", "partLabel", "materialLabel", "normalMaterialCountLabel", "heroMaterialCountLabel");
+			foreach (GambleBoxController.QualityType grade in new[] { GambleBoxController.QualityType.Low, GambleBoxController.QualityType.High, GambleBoxController.QualityType.Special, GambleBoxController.QualityType.Hero })
+			{
+				GameObject tile = Button(info.gameObject, "Grade_" + parts + "_" + grade, manufacture, "OnClickGrade").gameObject;
+				tile.AddComponent<ManufactureGrade>().Grade = grade;
+				foreach (string sprite in new[] { "icon_box", "icon_img", "icon_ingredient" })
+					Child<UISprite>(tile, sprite);
+				foreach (string label in new[] { "Label_Grade", "Label_Desc", "Label_ingredientCount" })
+					Child<UILabel>(tile, label);
+			}
+			manufacture.requiredItemInfoList.Add(info);
+		}
+		// 제작 창 (처음엔 꺼져 있다): 부위 묶음의 부위 칸 (한 묶음 2 의 토글, 하나가 늘 골라져 있다), 재료 수, 제작·닫기 버튼
+		ManufactureBoxPopup box = manufacture.PopupManufactureBox;
+		box.gameObject.SetActive(false);
+		Give(box, "IngredientCont", "IngredientIcon");
+		foreach (string part in new[] { "MAIN_WEAPON", "HEAD", "UPPER", "LOWER", "HAND", "FOOT", "NECK", "EAR", "FINGER" })
+		{
+			ManufactureBoxItem item = Child<ManufactureBoxItem>(box.gameObject, "Item_" + part);
+			item.Id = part;
+			UIToggle toggle = item.gameObject.AddComponent<UIToggle>();
+			toggle.group = 2;
+			toggle.onChange.Add(new EventDelegate(item, "OnPlaySound"));
+			GiveAll(item);
+			(part == "MAIN_WEAPON" ? box.WeaponItemList : part == "NECK" || part == "EAR" || part == "FINGER" ? box.AccessoryItemList : box.ArmorItemList).Add(item);
+		}
+		Button(box.gameObject, "Button_Make", box, "OnMakeButtonClick");
+		Button(box.gameObject, "Button_Close", box, "OnHide");
+		// 제작 연출 (처음엔 꺼져 있다, 끝나면 화면에 알린다) 과 얻은 것 창: 한 개 칸과 여러 개 칸 열
+		GambleBoxOpenMotion motion = manufacture.PopupManufactureBoxOpenMotion;
+		motion.gameObject.SetActive(false);
+		GiveAll(motion);
+		GambleManufactureGetPopup got = manufacture.PopupManufactureGetItem;
+		got.gameObject.SetActive(false);
+		GiveAll(got);
+		got.ManufactureIconEffect.AddComponent<UISprite>();
+		GetItemParts(got.item.AddComponent<GambleGetItemContents>());
+		for (int i = 0; i < 10; i++)
+			got.getItems.Add(GetItemParts(Child<GambleGetItemContents>(got.items, "GetItem" + i)));
+		Button(root, "Button_GoLobby", manufacture, "OnClickButtonEvent");
+		Activate(root);
+	}
+
+	// 얻은 것 한 칸: 아이템 칸, 이름, 빛 (그림)
+	static GameObject GetItemParts(GambleGetItemContents item)
+	{
+		if (item.GetComponent<UIWidget>() == null)
+			item.gameObject.AddComponent<UIWidget>();
+		GiveAll(item);
+		item.itemLight.AddComponent<UISprite>();
+		return item.gameObject;
+	}
+
+	// 강화 화면의 고른 장비 창에서 재감정·재세공 탭에 켜지는 감정 범위 표: 능력치와 범위 글 다섯 줄 (이름으로 찾는다)
+	static void IdentifyRows(PopupEnhanceSelectedItem selected)
+	{
+		for (int i = 0; i < 5; i++)
+		{
+			Child<UILabel>(selected.ChangingAbillityReidentify, "Title_ReidentifyInfo_" + i);
+			Child<UILabel>(selected.ChangingAbillityReidentify, "Label_ReidentifyInfo_" + i);
+		}
+	}
+}

@@ -1,0 +1,411 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using KritikaMobile.Network.Model;
+using Lobby.Inventory;
+using StaticData;
+using UnityEngine;
+using Xunit;
+using Tab = StaticData.ItemData.InventoryTabType;
+
+namespace GameClient.Tests
+{
+    // 로비의 펫 버튼이 여는 펫 화면 (씬 Pet, UIPetManager) 의 탭: 소환, 관리 (교육, 강화, 부활, 칸 열기, 잠금), 조합, 도감과 세트 목록.
+    public class PetTests : OfflineGameTest
+    {
+        UIPetManager screen;
+
+        void OpenPetScreen()
+        {
+            Scenes.BuildScenes(null);
+            SceneLoader.Load(StaticdataConstants.SCENE_PET, null, true, false, null);   // UILobbyManager 의 Button_Pet
+            RunUntil(() => UIPetManager.IsInit, 10, "the pet screen");
+            Frames();
+            screen = UIPetManager.Instance;
+        }
+
+        // 화면을 나갈 때처럼 로비로 돌아간다: 펫 칸들은 펫 화면이 있는 동안 꺼지면서 인벤토리의 잠금 알림을 놓는다.
+        public override void Dispose()
+        {
+            try
+            {
+                if (screen != null && UIPetManager.IsInit)
+                {
+                    GameObject.Find("Button_GoLobby").SendMessage("OnClick");
+                    Frames();
+                }
+            }
+            finally
+            {
+                base.Dispose();
+            }
+        }
+
+        // 탭을 누른다 (UIToggle 이 켜지면 화면이 그 페이지를 연다)
+        T OpenTab<T>(UIPetManager.TabMenuType tab) where T : Component
+        {
+            screen.tabs[(int)tab].SendMessage("OnClick");
+            Frames();
+            return (T)(object)screen.pageList[(int)tab];
+        }
+
+        static void Press(string button)
+        {
+            GameObject.Find(button).SendMessage("OnClick");
+            Frames();
+        }
+
+        static Popup ShownPopup()
+        {
+            return UnityEngine.Object.FindObjectOfType<Popup>();
+        }
+
+        // 확인 팝업의 예 버튼
+        static void PressYes()
+        {
+            ShownPopup().buttonYes.SendMessage("OnClick");
+            Frames();
+        }
+
+        // 안내 팝업의 확인 버튼
+        static void CloseNotice()
+        {
+            ShownPopup().labelConfirmButton.transform.parent.SendMessage("OnClick");
+            Frames();
+        }
+
+        static SlotData Pet(long id)
+        {
+            return InventoryManager.Instance.GetPet(id);
+        }
+
+        static InventoryModel ServerPet(long id)
+        {
+            return Server.accountModel.petList.Find(m => m.id == id);
+        }
+
+        // 펫 목록에 보인 그 펫의 칸
+        ItemSlot ShownPet(long id)
+        {
+            return Array.Find(screen.petList.GetComponentsInChildren<ItemSlot>(), slot => slot.itemSlotInfo != null && slot.itemSlotInfo.UniqueId == id);
+        }
+
+        [Fact]
+        public void SummonWithGoldPaysTheBoxAndTheDrawnPetJoinsTheList()
+        {
+            LogInAndSelect("1");
+            OpenPetScreen();
+            PetSummonsController page = OpenTab<PetSummonsController>(UIPetManager.TabMenuType.Summons);
+            int gold = ServerCharacter("1").gold;
+            int pets = Server.accountModel.petList.Count;
+            int price = StaticDataManager.Instance.gambleBoxData.GambleBoxList.Find(b => b.Id == "PetSummonBox_Low").RequiredGold;
+
+            Press("Button_Low");
+            Assert.Equal(UIPetManager.PopupType.Summon_Gold, screen.popupType);
+            PressYes();
+
+            Assert.Equal(gold - price, ServerCharacter("1").gold);
+            Assert.Equal(gold - price, PlayerManager.Instance.gold);
+            Assert.Equal(pets + 1, Server.accountModel.petList.Count);
+            InventoryModel summoned = Server.accountModel.petList[pets];
+            Assert.Contains(summoned.itemId, new[] { "Work_Pet_Low_1", "Work_Pet_Low_2", "Work_Pet_Middle_1", "Work_Pet_Middle_2" });   // PetSummonBox_Low_Drop
+            Assert.Equal(summoned.itemId, Pet(summoned.id).itemData.Id);
+            Assert.True(page.popupPetSummonsResult.gameObject.activeSelf);
+        }
+
+        PetManagementController Management => (PetManagementController)screen.pageList[(int)UIPetManager.TabMenuType.Management];
+
+        [Fact]
+        public void GoldTrainingPaysTheLevelsGoldAndTheSecondRoundLevelsThePetUp()
+        {
+            LogInAndSelect("1");
+            OpenPetScreen();
+            PetLevelData levelOne = StaticDataManager.Instance.petStatusData["Low"].petLevelDataList[0];
+            int gold = ServerCharacter("1").gold;
+            ShownPet(1026).SendMessage("OnClick");   // Work_Pet_Low_1, 1 레벨
+            Press("Button_TrainingByGold");
+            PopupPetmanagement popup = Management.popupPetmanagement;
+            Assert.True(popup.gameObject.activeSelf);
+
+            popup.buttonTraining.SendMessage("OnClick");
+            Frames();
+            Assert.Equal(levelOne.petExpData.goldExp, ServerPet(1026).exp);
+            Assert.Equal(1, Pet(1026).level);
+            popup.buttonTraining.SendMessage("OnClick");
+            Frames();
+
+            Assert.Equal(2, ServerPet(1026).level);   // 50 + 50 = 100 = NextLevelExp
+            Assert.Equal(2, Pet(1026).level);
+            Assert.Equal(gold - 2 * levelOne.petExpData.requiredGold, ServerCharacter("1").gold);
+            Assert.Equal(gold - 2 * levelOne.petExpData.requiredGold, PlayerManager.Instance.gold);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Common.Level"), 2), popup.labelLevel.text);
+        }
+
+        [Fact]
+        public void GoldEnhanceTakesTheMaterialPetAndItsStepsGoldAndRaisesTheLevelOnSuccess()
+        {
+            LogInAndSelect("1");
+            OpenPetScreen();
+            EnhancementData.EnhancementStep step = StaticDataManager.Instance.petEnhancementData["Low"].enhancementStepList[0];   // 확률 1.00
+            int gold = ServerCharacter("1").gold;
+            Press("Button_PetEnhance");
+            ShownPet(1026).SendMessage("OnClick");   // 대상
+            Frames();
+            ShownPet(1028).SendMessage("OnClick");   // 재료: 같은 Work_Pet_Low_1
+            Frames();
+            Press("Button_EnhanceByGold");
+
+            Assert.Equal(1, ServerPet(1026).enhanceLevel);
+            Assert.Equal(1, Pet(1026).enhanceLevel);
+            Assert.Null(ServerPet(1028));
+            Assert.Null(Pet(1028));
+            Assert.Equal(gold - (int)step.gold, ServerCharacter("1").gold);
+            Assert.Equal(gold - (int)step.gold, PlayerManager.Instance.gold);
+            Assert.True(screen.popupPetEnhanceResult.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void CashRebornDrawsTheStatusLinesAgainForTheGradesPrice()
+        {
+            LogInAndSelect("1");
+            OpenPetScreen();
+            int cash = Server.accountModel.cash;
+            int price = StaticDataManager.Instance.constants.petRebornCashList.cashList[(int)ItemData.ItemGrade.Middle];
+            ShownPet(1029).SendMessage("OnClick");   // Work_Pet_Middle_1: 공격력 20, 체력 60
+            Press("Button_Revive");
+            PressYes();
+
+            List<ItemIdentifyModel> lines = ServerPet(1029).identifyInfo;
+            PetStatusData status = StaticDataManager.Instance.petStatusData["Middle"];
+            Assert.Equal(status.statusCount, lines.Count);
+            foreach (ItemIdentifyModel line in lines)
+            {
+                ItemIdentify.IndentifyValue range = StaticDataManager.Instance.itemIdentifyInfo.valueDict[(ItemIdentify.StatusType)Enum.Parse(typeof(ItemIdentify.StatusType), line.statusName)];
+                Assert.InRange(line.value, range.Min, range.Max);
+            }
+            Assert.Equal(lines.ConvertAll(l => l.statusName), Pet(1029).identifyInfo.ConvertAll(l => l.statusName));
+            Assert.Equal(cash - price, Server.accountModel.cash);
+            Assert.Equal(cash - price, AccountManager.Instance.Cash);
+            Assert.Same(Pet(1029), screen.selectedPet);
+        }
+
+        int LapisOnServer()
+        {
+            return ServerCharacter("1").inventory.FindAll(m => m.itemId == StaticdataConstants.LAPIS).ConvertAll(m => m.count).Sum();
+        }
+
+        // 조합 상자 (PetCombine_Low_Drop): 중급 펫이면 성공해 둘 다 새 펫이 되고, 라피스면 실패해 재료만 없어진다.
+        [Fact]
+        public void CombiningTwoLowPetsUsesTheMaterialAndGivesAMiddlePetOrTheBoxsLapis()
+        {
+            LogInAndSelect("1");
+            OpenPetScreen();
+            int lapis = LapisOnServer();
+            PetCombineController page = OpenTab<PetCombineController>(UIPetManager.TabMenuType.Combine);
+            ShownPet(1026).SendMessage("OnClick");   // 대상 Work_Pet_Low_1
+            Frames();
+            Assert.True(page.selectMaterialController.gameObject.activeSelf);
+            ShownPet(1028).SendMessage("OnClick");   // 재료 Work_Pet_Low_1
+            Frames();
+            Press("Button_Combine");
+            Frames(5);
+
+            Assert.Null(ServerPet(1028));
+            Assert.Null(Pet(1028));
+            if (ServerPet(1026) == null)
+            {
+                InventoryModel made = Server.accountModel.petList[Server.accountModel.petList.Count - 1];
+                Assert.Equal(ItemData.ItemGrade.Middle, StaticDataManager.Instance.itemInfo[made.itemId].Grade);
+                Assert.Equal(made.itemId, Pet(made.id).itemData.Id);
+                Assert.Null(Pet(1026));
+                Assert.Equal(lapis, LapisOnServer());
+            }
+            else
+            {
+                Assert.Equal(lapis + 2, LapisOnServer());
+                Assert.Equal(lapis + 2, InventoryManager.Instance.GetKeyCount(StaticdataConstants.LAPIS));
+                Assert.NotNull(Pet(1026));
+            }
+            Assert.True(screen.popupPetEnhanceResult.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void CombineAllCombinesTheGradesFreePetsInPairs()
+        {
+            LogInAndSelect("1");
+            OpenPetScreen();
+            OpenTab<PetCombineController>(UIPetManager.TabMenuType.Combine);
+            ShownPet(1026).SendMessage("OnClick");
+            Frames();
+            Press("Button_CombineAll");
+            PressYes();
+            Frames(5);
+
+            // 하급 셋 (1026, 1027, 1028) 중 앞의 둘이 한 쌍: 재료 1027 은 없어지고 1028 은 남는다
+            Assert.Null(ServerPet(1027));
+            Assert.Null(Pet(1027));
+            Assert.NotNull(ServerPet(1028));
+            Assert.Equal(Server.accountModel.petList.ConvertAll(m => m.id).OrderBy(id => id), InventoryManager.Instance.GetAllPetList().ConvertAll(p => p.UniqueId).OrderBy(id => id));
+            Assert.True(screen.popupPetEnhanceResult.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void CombineRefusesSuperiorAndWornPetsAndCombineAllBelowTheVipLevel()
+        {
+            LogInAndSelect("1");
+            OpenPetScreen();
+            PetCombineController page = OpenTab<PetCombineController>(UIPetManager.TabMenuType.Combine);
+            ShownPet(1031).SendMessage("OnClick");   // Work_Pet_Superior_1
+            Assert.Equal("UI.Pet.Combine.Error.Superior", ShownPopup().message);
+            CloseNotice();
+            Assert.False(page.selectMaterialController.gameObject.activeSelf);
+            Assert.Null(ShownPet(1040));   // 장착한 Work_Pet_Rare_1 은 조합 목록에 없다
+
+            ShownPet(1029).SendMessage("OnClick");   // Work_Pet_Middle_1: 모두 조합은 VIP 2 부터
+            Press("Button_CombineAll");
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Pet.CombineAll.Error.VIPRequired"), Locale.Locale.Localize("UI.Pet.Middle"), 2), ShownPopup().message);
+            Assert.NotNull(ServerPet(1029));
+            Assert.NotNull(ServerPet(1030));
+        }
+
+        // 목록의 그 줄 잠금 버튼
+        void PressLock(int row)
+        {
+            screen.petList.locks[row].transform.Find("ButtonLock_" + row).SendMessage("OnClick");
+            Frames();
+        }
+
+        [Fact]
+        public void OpeningTheNextLockedRowPaysItsCashAndWidensThePetBag()
+        {
+            Server.accountModel.petSlotSize = 12;   // 한 쪽 16 칸 중 마지막 줄이 잠겼다
+            LogInAndSelect("1");
+            OpenPetScreen();
+            InvenSlotData step = InventoryManager.GetInvenSlotStep(12, 0);
+            int cash = Server.accountModel.cash;
+            Assert.True(screen.petList.locks[3].activeSelf);
+            Assert.Equal(step.Cash.ToString(), screen.petList.locks[3].GetComponentInChildren<UILabel>().text);
+
+            PressLock(3);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Inven.ReauestOpenSlot"), step.Cash), ShownPopup().message);
+            PressYes();
+
+            Assert.Equal(step.SlotSize, Server.accountModel.petSlotSize);
+            Assert.Equal(step.SlotSize, InventoryManager.Instance.GetInventory(Tab.PET_TAB).Size);
+            Assert.Equal(cash - step.Cash, Server.accountModel.cash);
+            Assert.Equal(cash - step.Cash, AccountManager.Instance.Cash);
+            Assert.False(screen.petList.locks[3].activeSelf);
+        }
+
+        [Fact]
+        public void OnlyTheFirstLockedRowOpensAndNotWithoutTheCash()
+        {
+            Server.accountModel.petSlotSize = 8;   // 두 줄이 잠겼다
+            Server.accountModel.cash = 5;
+            LogInAndSelect("1");
+            OpenPetScreen();
+
+            PressLock(3);
+            Assert.Equal("UI.Inven.CantOpenSlot", ShownPopup().message);
+            CloseNotice();
+            PressLock(2);
+            Assert.Equal(Locale.Locale.Localize("UI.SelectStage.NotEnoughRequestCash"), ShownPopup().message);
+            Assert.Equal(UIPetManager.PopupType.NotEnoughRequestCash, screen.popupType);
+            Assert.Equal(8, Server.accountModel.petSlotSize);
+            Assert.Equal(5, Server.accountModel.cash);
+        }
+
+        [Fact]
+        public void TheBookCountsTheOwnedCopiesOfEveryPetAndItsSetListHasARowPerSet()
+        {
+            LogInAndSelect("1");
+            OpenPetScreen();
+            PetBookController book = OpenTab<PetBookController>(UIPetManager.TabMenuType.PetBook);
+
+            List<ItemData> allPets = StaticDataManager.Instance.itemInfo.Values.Where(item => item != null && item.EquipInfo.Part == ItemData.Equip.PartType.PET).ToList();
+            List<SlotData> shown = screen.petList.GetComponentsInChildren<ItemSlot>().Where(slot => slot.itemSlotInfo != null).Select(slot => slot.itemSlotInfo).ToList();
+            Assert.Equal(Math.Min(16, allPets.Count), shown.Count);
+            foreach (SlotData entry in shown)
+                Assert.Equal(Server.accountModel.petList.Count(m => m.itemId == entry.itemData.Id), (int)entry.StackCount);
+            Assert.Equal(2, (int)shown.Find(entry => entry.itemData.Id == "Work_Pet_Low_1").StackCount);
+
+            book.ShowPetSetPopup();   // 세트 버튼
+            Frames();
+            PetSetContents[] rows = book.popupPetSet.GetComponentsInChildren<PetSetContents>();
+            Assert.Equal(StaticDataManager.Instance.petSetData.PetSetDataList.Count, rows.Length);
+        }
+
+        [Fact]
+        public void SummonTrainingAndRebornAreRefusedWithoutTheGoldOrCashTheyCost()
+        {
+            ServerCharacter("1").gold = 100;   // 소환 5000, 1 레벨 교육 200
+            Server.accountModel.cash = 10;     // 중급 펫 부활 40
+            LogInAndSelect("1");
+            OpenPetScreen();
+            int pets = Server.accountModel.petList.Count;
+
+            ShownPet(1026).SendMessage("OnClick");
+            Press("Button_TrainingByGold");
+            Assert.Equal(UIPetManager.PopupType.NotEnoughRequestGold, screen.popupType);
+            Assert.False(Management.popupPetmanagement.gameObject.activeSelf);
+            Assert.Equal(Locale.Locale.Localize("UI.SelectStage.NotEnoughRequestGold"), ShownPopup().message);
+            ShownPopup().buttonNo.SendMessage("OnClick");
+            Frames();
+
+            ShownPet(1029).SendMessage("OnClick");   // Work_Pet_Middle_1
+            Press("Button_Revive");
+            PressYes();
+            Assert.Equal(UIPetManager.PopupType.NotEnoughRequestCash, screen.popupType);
+            Assert.Equal(Locale.Locale.Localize("UI.SelectStage.NotEnoughRequestCash"), ShownPopup().message);
+            ShownPopup().buttonNo.SendMessage("OnClick");
+            Frames();
+
+            OpenTab<PetSummonsController>(UIPetManager.TabMenuType.Summons);
+            Press("Button_Low");
+            Assert.Equal(UIPetManager.PopupType.NotEnoughRequestGold, screen.popupType);
+            Assert.Equal(Locale.Locale.Localize("UI.SelectStage.NotEnoughRequestGold"), ShownPopup().message);
+
+            Assert.Equal(0, ServerPet(1026).exp);
+            Assert.Equal(2, ServerPet(1029).identifyInfo.Count);
+            Assert.Equal(20f, ServerPet(1029).identifyInfo[0].value);
+            Assert.Equal(pets, Server.accountModel.petList.Count);
+            Assert.Equal(100, ServerCharacter("1").gold);
+            Assert.Equal(10, Server.accountModel.cash);
+        }
+
+        // 펫 툴팁의 잠금 버튼 (TooltipPetLock, 아이템 툴팁 EquipItemTooltip 의 펫 칸): 잠근 펫은 서버와 인벤토리에서 잠기고 툴팁이 잠금 표시로 바뀐다.
+        [Fact]
+        public void TheTooltipsLockButtonLocksThePetOnTheServerAndInTheInventory()
+        {
+            LogInAndSelect("1");
+            GameObject go = new GameObject("TooltipPetLock");
+            go.SetActive(false);
+            TooltipPetLock tooltip = go.AddComponent<TooltipPetLock>();
+            foreach (string field in new[] { "lockIcon", "lockButton", "unlockButton" })
+            {
+                GameObject part = new GameObject(field);
+                part.transform.parent = go.transform;
+                typeof(TooltipPetLock).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(tooltip, part);
+            }
+            foreach (string label in new[] { "labelName", "labelGrade", "labelClass", "labelLevel", "labelSpecialAbility" })
+                typeof(TooltipPet).GetField(label).SetValue(tooltip, new GameObject(label).AddComponent<UILabel>());
+            tooltip.itemImage = ((GameObject)UnityEngine.Object.Instantiate(Scenes.Placeholder("UI/ItemSlot", typeof(GameObject)))).GetComponent<ItemSlot>();
+            for (int i = 0; i < 4; i++)
+            {
+                tooltip.statusList.Add(new GameObject("status" + i).AddComponent<UILabel>());
+                tooltip.statusTitleList.Add(new GameObject("statusTitle" + i).AddComponent<UILabel>());
+            }
+            go.SetActive(true);
+            tooltip.Show(Pet(1027), null);   // Work_Pet_Low_2
+
+            tooltip.ClickLockButton();
+            Frames();
+
+            Assert.True(ServerPet(1027).isLock);
+            Assert.True(Pet(1027).isLock);
+            Assert.True(go.transform.Find("lockIcon").gameObject.activeSelf);
+            Assert.False(go.transform.Find("lockButton").gameObject.activeSelf);
+            UnityEngine.Object.DestroyImmediate(go);   // 툴팁을 닫는다
+        }
+    }
+}
