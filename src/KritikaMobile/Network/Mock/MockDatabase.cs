@@ -36,6 +36,9 @@ namespace KritikaMobile.Network.Mock
 			// Static data is loaded as part of this init.
 			SingletonMonoBehaviour<StaticDataManager>.Instance.InitDataEditor();
 
+			// 길드원은 상수 (GuildMember.GUILDMEMBER_GRADE_*) 없이 값만 보낸다.
+			LitJson.JsonMapper.RegisterExporter<GuildMember>(MockGuildHandler.WriteMember);
+
 			// The account storage lives in the account's item list (petTicketList), so every reply that carries the account takes it to the client.
 			if (accountModel != null)
 			{

@@ -18,6 +18,7 @@ namespace KritikaMobile.Network.Mock
 		public delegate bool MatchUrl(string url, string path);
 
 		public const int CREATE_PRICE = 5000000;    // UIGuildManager.createGuildPrice
+		public const int CREATE_LEVEL = 30;         // UIGuildManager.createGuildLevel
 		public const int ATTEND_AP = 100;           // 출석 한 번에 길드가 얻는 활동 포인트
 		public const int MAX_MANAGER = 3;
 		public const int RECOMMEND_COUNT = 10;
@@ -60,6 +61,20 @@ namespace KritikaMobile.Network.Mock
 				return true;
 			}
 			return false;
+		}
+
+		/// <summary>
+		/// A guild member as the server sends it: its values, not the class's constants (the client cannot set those).
+		/// </summary>
+		public static void WriteMember(GuildMember member, JsonWriter writer)
+		{
+			writer.WriteObjectStart();
+			foreach (System.Reflection.FieldInfo field in typeof(GuildMember).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance))
+			{
+				writer.WritePropertyName(field.Name);
+				JsonMapper.ToJson(field.GetValue(member), writer);
+			}
+			writer.WriteObjectEnd();
 		}
 
 		public static GeneralErrorModel Error(UIGuildManager.ErrorType type)
@@ -137,6 +152,32 @@ namespace KritikaMobile.Network.Mock
 			model.guildMemberList = members ?? new List<GuildMember>();
 			model.guildMemberCount = guild == null ? 0 : guild.memberCount;
 			return model;
+		}
+
+		/// <summary>
+		/// A guild name follows the character name rules (length, letters, forbidden words) and is not taken.
+		/// </summary>
+		private static GeneralErrorModel CheckName(string name)
+		{
+			if (MockHallNetworkHandler.CheckNameForm(name) != null) return Error(UIGuildManager.ErrorType.InvalidGuildName);
+			if (Records.guilds.Exists(obj => string.Equals(obj.guildName, name, StringComparison.OrdinalIgnoreCase))) return Error(UIGuildManager.ErrorType.DuplicateGuildName);
+			return null;
+		}
+
+		/// <summary>
+		/// The guild's activity points (up to its level's GuildMaxAP) and experience; full experience raises the level
+		/// (GuildLevelTable: MaxExp of the level, -1 at the top).
+		/// </summary>
+		public static void GainPoints(Guild guild, int ap)
+		{
+			List<GuildLevelData> levels = StaticDataManager.Instance.guildLevelTable.guildLevelDataList;
+			guild.exp += ap;
+			while (guild.level < levels.Count && levels[guild.level - 1].MaxExp >= 0 && guild.exp >= levels[guild.level - 1].MaxExp)
+			{
+				guild.exp -= levels[guild.level - 1].MaxExp;
+				guild.level++;
+			}
+			guild.activityPoint = Math.Min(guild.activityPoint + ap, levels[guild.level - 1].GuildMaxAP);
 		}
 
 		private static bool IsAdmin(CharacterModel me)
@@ -244,9 +285,8 @@ namespace KritikaMobile.Network.Mock
 
 				case "guild/checkname":
 				{
-					string name = Text(param, "guildName");
-					if (string.IsNullOrEmpty(name) || name.Trim().Length < 2) return Error(UIGuildManager.ErrorType.InvalidGuildName);
-					if (Records.guilds.Exists(obj => obj.guildName == name)) return Error(UIGuildManager.ErrorType.DuplicateGuildName);
+					GeneralErrorModel nameError = CheckName(Text(param, "guildName"));
+					if (nameError != null) return nameError;
 					model = Response(null, null);
 					break;
 				}
@@ -255,8 +295,9 @@ namespace KritikaMobile.Network.Mock
 				{
 					string name = Text(param, "guildName");
 					if (me.guildMember != null && FindGuild(me.guildMember.guildId) != null) return Error(UIGuildManager.ErrorType.AlreadyGuildMemberExist);
-					if (string.IsNullOrEmpty(name) || name.Trim().Length < 2) return Error(UIGuildManager.ErrorType.InvalidGuildName);
-					if (Records.guilds.Exists(obj => obj.guildName == name)) return Error(UIGuildManager.ErrorType.DuplicateGuildName);
+					if (me.level < CREATE_LEVEL) return Error(UIGuildManager.ErrorType.NotEnoughCharacterLevel);
+					GeneralErrorModel nameError = CheckName(name);
+					if (nameError != null) return nameError;
 					if (me.gold < CREATE_PRICE) return Error(UIGuildManager.ErrorType.NotEnoughGold);
 					me.gold -= CREATE_PRICE;
 					Guild guild = new Guild();
@@ -292,7 +333,7 @@ namespace KritikaMobile.Network.Mock
 					break;
 
 				case "guild/autoaccept":
-					if (myGuild == null || me.guildMember.grade != GuildMember.GUILDMEMBER_GRADE_MASTER) return Error(UIGuildManager.ErrorType.NotAllow);
+					if (!IsAdmin(me)) return Error(UIGuildManager.ErrorType.NotAllow);
 					myGuild.autoAccept = param["autoAccept"] != null && Convert.ToBoolean(param["autoAccept"]);
 					model = Response(myGuild, null);
 					break;
@@ -311,11 +352,12 @@ namespace KritikaMobile.Network.Mock
 					DateTime reset = lastAttend.Date.AddHours(GuildMember.ATTENDANCE_RESET_TIME);
 					if (reset <= lastAttend) reset = reset.AddDays(1);
 					if (me.guildMember.attendTime > 0 && DateTime.Now < reset) return Error(UIGuildManager.ErrorType.AlreadyCheckedAttendance);
+					// 출석은 하루 한 번이라 새 날의 첫 활동 포인트다.
 					me.guildMember.attendTime = MockModeRecords.NowUnixTime;
 					me.guildMember.activityPoint += ATTEND_AP;
-					me.guildMember.dailyActivityPoint += ATTEND_AP;
-					myGuild.activityPoint += ATTEND_AP;
-					myGuild.exp += ATTEND_AP;
+					me.guildMember.dailyActivityPoint = Math.Min(ATTEND_AP, Constants.GUILD_MEMBER_DAILY_MAX_AP);
+					me.guildMember.dailyActivityPointTime = me.guildMember.attendTime;
+					GainPoints(myGuild, ATTEND_AP);
 					model = Response(myGuild, null);
 					model.apDelta = ATTEND_AP;
 					break;
@@ -440,6 +482,8 @@ namespace KritikaMobile.Network.Mock
 
 			AccountModel account = MockDatabase.Instance.accountModel;
 			int cash = (product.AdditionalCashList.Count >= count) ? Math.Max(0, product.AdditionalCashList[count - 1]) : 0;
+			// 추가 캐시 9999 는 그 수로는 살 수 없다는 뜻이고, 세 개 사기는 VIP 등급이 있어야 한다 (GuildShopBuyButton, GuildShopManager).
+			if (cash == 9999 || (count == 3 && account.vipLevel < Constants.GUILDSHOP_TRIPLE_VIP_LIMIT)) return Error(UIGuildManager.ErrorType.NotAllow);
 			if (account.cash < cash) return Error(UIGuildManager.ErrorType.Fail);
 			if (!MockModeRecords.UseItem(me, Constants.ITEM_GSP, product.Gsp)) return Error(UIGuildManager.ErrorType.Fail);
 			account.cash -= cash;
@@ -483,7 +527,8 @@ namespace KritikaMobile.Network.Mock
 		private static GeneralErrorModel Supply(CharacterModel me, Guild myGuild, Hashtable param, NetworkManager.OnResponse onResponse)
 		{
 			if (myGuild == null) return Error(UIGuildManager.ErrorType.InvalidState);
-			int held = MockModeRecords.ItemCount(me, Constants.ITEM_GUILD_SUPPLIES);
+			InventoryModel stack = MockModeRecords.FindItem(me, Constants.ITEM_GUILD_SUPPLIES);
+			int held = stack == null ? 0 : stack.count;
 			int amount = param["amount"] == null ? -1 : Convert.ToInt32(param["amount"]);
 			if (amount < 0) amount = held;
 			if (amount <= 0 || !MockModeRecords.UseItem(me, Constants.ITEM_GUILD_SUPPLIES, amount)) return Error(UIGuildManager.ErrorType.Fail);
@@ -495,15 +540,8 @@ namespace KritikaMobile.Network.Mock
 			model.success = true;
 			model.guild = myGuild;
 			model.guildMember = me.guildMember;
-			model.modifiedItemList = new List<InventoryModel>();
-			InventoryModel left = MockModeRecords.FindItem(me, Constants.ITEM_GUILD_SUPPLIES);
-			if (left == null)
-			{
-				left = new InventoryModel();
-				left.itemId = Constants.ITEM_GUILD_SUPPLIES;
-				left.equipPart = -1;
-			}
-			model.modifiedItemList.Add(left);
+			// 남은 보급품 (다 냈으면 수 0 인 그 칸)
+			model.modifiedItemList = new List<InventoryModel> { stack };
 			onResponse(JsonMapper.ToJson(model));
 			return null;
 		}

@@ -9,11 +9,13 @@ namespace KritikaMobile.Network.Mock
 {
 	/// <summary>
 	/// Answers the guild tower routes offline. A guild has one tower of each
-	/// UIGuildTowerManager.TowerType (floor -1 until built). Building the next floor (Open) costs the
-	/// guild its activity points (the Redemption tower: victory points and supplies) and opens a
-	/// battle for the floor's BuildTowerTime hours; members fight its boss (Start, at most
-	/// GUILD_TOWER_COUNT_MAX times a day, and Finish with the damage dealt) until their damage
-	/// reaches the boss's health, which clears the floor.
+	/// UIGuildTowerManager.TowerType: finishFloor is the floor built (0: none), floor the floor whose boss
+	/// is out (-1: none). Opening the next floor (finishFloor + 1) costs the guild its BuildTowerAP (the
+	/// Redemption tower: victory points and supplies), summoning the built floor's boss again costs its
+	/// RepeatClearAP; either opens a battle for the floor's BuildTowerTime hours. Members fight the boss
+	/// (Start, at most GUILD_TOWER_COUNT_MAX times a day, and Finish with the damage dealt) until their
+	/// damage reaches its health: the floor is built and the boss leaves (floor -1). A battle whose time
+	/// ran out keeps its floor: the build failed.
 	/// </summary>
 	public class MockGuildTowerHandler
 	{
@@ -83,11 +85,19 @@ namespace KritikaMobile.Network.Mock
 			return towers;
 		}
 
+		/// <summary>
+		/// The towers built or with a boss out, as the list routes send them.
+		/// </summary>
+		private static List<GuildTowerModel> Listed(Guild guild)
+		{
+			return Towers(guild).FindAll(obj => obj.floor > 0 || obj.finishFloor > 0);
+		}
+
 		private static void ShareTowers(Guild guild)
 		{
 			foreach (CharacterModel member in MockGuildHandler.Members(guild.guildId, GuildMember.StatusType.ACCEPT))
 			{
-				member.guildTowerList = Towers(guild).FindAll(obj => obj.floor > 0).ConvertAll(obj => obj.Clone());
+				member.guildTowerList = Listed(guild).ConvertAll(obj => obj.Clone());
 			}
 		}
 
@@ -104,7 +114,7 @@ namespace KritikaMobile.Network.Mock
 		private static bool IsBattleOpen(GuildTowerModel tower)
 		{
 			GuildTowerFloorData floor = FloorData(tower.strTowerId, tower.floor);
-			return floor != null && tower.finishFloor < tower.floor && GuildTowerInfo.RemainTime(tower.battleTime, floor.BuildTowerTime) > TimeSpan.Zero;
+			return floor != null && GuildTowerInfo.RemainTime(tower.battleTime, floor.BuildTowerTime) > TimeSpan.Zero;
 		}
 
 		/// <summary>
@@ -174,7 +184,7 @@ namespace KritikaMobile.Network.Mock
 				case "guildtower/otherlist":
 				{
 					GuildTowerListModel list = new GuildTowerListModel();
-					list.guildTowerList = Towers(guild).FindAll(obj => obj.floor > 0);
+					list.guildTowerList = Listed(guild);
 					ShareTowers(guild);
 					onResponse(JsonMapper.ToJson(list));
 					return null;
@@ -217,8 +227,9 @@ namespace KritikaMobile.Network.Mock
 				}
 				case "guildtower/finish":
 				{
-					if (tower == null || tower.floor < 1) return MockModeRecords.Error(ERROR_OPEN_FAIL, "the tower is not built");
-					if (!IsBattleOpen(tower)) return MockModeRecords.Error(ERROR_BATTLE_CLOSED, "the battle is over");
+					if (tower == null) return MockModeRecords.Error(ERROR_OPEN_FAIL, "no such tower");
+					// 다른 길드원이 보스를 잡았거나 시간이 다 됐다.
+					if (tower.floor < 1 || !IsBattleOpen(tower)) return MockModeRecords.Error(ERROR_BATTLE_CLOSED, "the battle is over");
 					long damage = param["Damage"] == null ? 0 : Math.Max(0, Convert.ToInt64(param["Damage"]));
 					GuildTowerBattleMemberModel mine = MyBattle(me, tower);
 					mine.damage += damage;
@@ -229,22 +240,21 @@ namespace KritikaMobile.Network.Mock
 					List<GuildTowerBattleMemberModel> battle = Battle(guild, tower);
 					long total = 0;
 					foreach (GuildTowerBattleMemberModel member in battle) total += member.damage;
+					GuildTowerFinishModel finish = new GuildTowerFinishModel();
+					finish.guildTowerBattleMemberList = battle;
+					finish.myInfo = mine;
+					finish.towerInfo = tower.Clone();
 					if (total >= BossHp(tower))
 					{
-						// 층을 깼다: 길드가 반복 클리어 포인트를 얻고, 마지막 일격을 한 길드원이 그 층의 보상을 받는다.
-						tower.finishFloor = tower.floor;
+						// 보스를 잡았다: 층이 지어지고 보스는 떠난다. 마지막 일격을 한 길드원이 그 층의 보상을 받는다.
 						GuildTowerFloorData floor = FloorData(tower.strTowerId, tower.floor);
-						guild.activityPoint += floor.RepeatClearAP;
-						guild.exp += floor.RepeatClearAP;
+						tower.finishFloor = Math.Max(tower.finishFloor, tower.floor);
+						tower.floor = -1;
+						finish.towerInfo.finishFloor = tower.finishFloor;
 						int gold;
 						MockModeRecords.RollDrop(me, floor.ItemDropRule, out gold);
 						ShareTowers(guild);
 					}
-
-					GuildTowerFinishModel finish = new GuildTowerFinishModel();
-					finish.guildTowerBattleMemberList = battle;
-					finish.myInfo = mine;
-					finish.towerInfo = tower;
 					onResponse(JsonMapper.ToJson(finish));
 					return null;
 				}
@@ -253,18 +263,23 @@ namespace KritikaMobile.Network.Mock
 		}
 
 		/// <summary>
-		/// Builds the tower up to "Floor" (the next floor) for the guild master or a manager.
+		/// Opens "Floor" of the tower: the next floor to build (finishFloor + 1) or the built floor's boss again
+		/// (finishFloor), for the guild master or a manager with full authority (PopupSelectGuildTower).
 		/// </summary>
 		private static GeneralErrorModel Open(CharacterModel me, Guild guild, GuildTowerModel tower, Hashtable param, NetworkManager.OnResponse onResponse)
 		{
-			if (me.guildMember.grade < GuildMember.GUILDMEMBER_GRADE_MANAGER) return MockModeRecords.Error(ERROR_PERMISSION, "only the master and managers build");
+			if (me.guildMember.grade != GuildMember.GUILDMEMBER_GRADE_MASTER
+				&& !(me.guildMember.grade == GuildMember.GUILDMEMBER_GRADE_MANAGER && me.guildMember.authority == (int)GuildMember.AuthorityType.ADMIN))
+			{
+				return MockModeRecords.Error(ERROR_PERMISSION, "only the master and full managers build");
+			}
 			int floorIndex = param["Floor"] == null ? 0 : Convert.ToInt32(param["Floor"]);
 			if (tower == null) return MockModeRecords.Error(ERROR_OPEN_FAIL, "no such tower");
-			if (IsBattleOpen(tower)) return MockModeRecords.Error(ERROR_ALREADY_OPEN, "a battle is already open");
-			int next = Math.Max(1, tower.floor + 1);
+			if (tower.floor > 0 && IsBattleOpen(tower)) return MockModeRecords.Error(ERROR_ALREADY_OPEN, "a battle is already open");
+			bool repeat = floorIndex == tower.finishFloor;
 			GuildTowerFloorData floor = FloorData(tower.strTowerId, floorIndex);
 			StaticDataManager data = StaticDataManager.Instance;
-			if (floor == null || floorIndex != next || guild.level < data.guildTowerData[tower.strTowerId].OpenGuildLevel)
+			if (floor == null || (floorIndex != tower.finishFloor + 1 && !repeat) || guild.level < data.guildTowerData[tower.strTowerId].OpenGuildLevel)
 			{
 				return MockModeRecords.Error(ERROR_OPEN_FAIL, "this floor cannot be built");
 			}
@@ -277,8 +292,9 @@ namespace KritikaMobile.Network.Mock
 			}
 			else
 			{
-				if (guild.activityPoint < floor.BuildTowerAP) return MockModeRecords.Error(ERROR_OPEN_FAIL, "not enough activity points");
-				guild.activityPoint -= floor.BuildTowerAP;
+				int cost = repeat ? floor.RepeatClearAP : floor.BuildTowerAP;
+				if (guild.activityPoint < cost) return MockModeRecords.Error(ERROR_OPEN_FAIL, "not enough activity points");
+				guild.activityPoint -= cost;
 			}
 
 			tower.floor = floorIndex;

@@ -86,9 +86,9 @@ namespace KritikaMobile.Network.Mock
 		public Dictionary<long, GuildWarInfoModel> guildWars = new Dictionary<long, GuildWarInfoModel>();
 		public Dictionary<long, List<GuildWarLogModel>> guildWarLogs = new Dictionary<long, List<GuildWarLogModel>>();
 		public Dictionary<long, List<string>> guildWarAttackers = new Dictionary<long, List<string>>();
-		public Dictionary<long, List<GuildWarDefenderModel>> guildWarEnemies = new Dictionary<long, List<GuildWarDefenderModel>>();
+		public Dictionary<long, List<GuildWarDefenderModel>> guildWarDefenders = new Dictionary<long, List<GuildWarDefenderModel>>();
 		public Dictionary<long, string> guildWarDays = new Dictionary<long, string>();
-		public Dictionary<int, GuildWarRankingListModel> guildWarRankings = new Dictionary<int, GuildWarRankingListModel>();
+		public Dictionary<int, GuildWarRankingListModel> guildWarRankings = new Dictionary<int, GuildWarRankingListModel>();   // season → guilds' points
 
 		// 다른 처리기의 기록: 처리기마다 같은 이름으로 읽는다
 		public Dictionary<string, Dictionary<string, QuestStateModel>> questStates = new Dictionary<string, Dictionary<string, QuestStateModel>>();

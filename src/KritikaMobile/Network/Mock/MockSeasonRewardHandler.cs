@@ -74,12 +74,7 @@ namespace KritikaMobile.Network.Mock
 				rank = 0;
 				count = records.guilds.Count;
 				if (me.guildMember == null || me.guildMember.status != GuildMember.StatusType.ACCEPT) return false;
-				long guildId = me.guildMember.guildId;
-				GuildWarInfoModel mine;
-				if (!records.guildWars.TryGetValue(guildId, out mine) || mine.seasonNo != MockModeRecords.CurrentSeason - 1 || mine.ranking <= 0) return false;
-				rank = mine.ranking;
-				count = Math.Max(1, mine.totalRankingCount);
-				return true;
+				return MockGuildWarHandler.LastSeasonRank(me.guildMember.guildId, out rank, out count);
 			}
 			RankingModel last = records.Ranking(me, mode, true);
 			rank = last.rank;

@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using KritikaMobile.Network;
+using KritikaMobile.Network.Mock;
+using KritikaMobile.Network.Model;
+using StaticData;
+using UnityEngine;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    // 길드 화면들을 여는 길과 다른 플레이어 (오프라인 서버가 가진 계정의 다른 캐릭터) 의 길드 요청
+    public abstract class GuildTestBase : OfflineGameTest
+    {
+        // 다른 플레이어가 보낸 요청: 오프라인 서버가 그 캐릭터로 답한다. 답 (오류면 그 코드) 을 돌려준다.
+        protected string AsCharacter(string characterId, string route, params object[] data)
+        {
+            string answer = null;
+            NetworkManager.Instance.Request(route, MessageData.Data(data), response => answer = response ?? string.Empty,
+                error => { answer = "error " + error.ErrorCode; return true; }, Server.accountModel.id, characterId);
+            RunUntil(() => answer != null, 5, route);
+            return answer;
+        }
+
+        // 다른 플레이어의 길드: 그 캐릭터가 만들고, members 가 가입 신청을 해 받아들여진다 (자동 가입).
+        protected Guild MakeGuild(string masterId, string name, params string[] members)
+        {
+            ServerCharacter(masterId).gold += MockGuildHandler.CREATE_PRICE;
+            ServerCharacter(masterId).level = Math.Max(ServerCharacter(masterId).level, MockGuildHandler.CREATE_LEVEL);
+            Assert.DoesNotContain("error", AsCharacter(masterId, "Guild/Create", "guildName", name));
+            Guild guild = Server.modeRecords.guilds.Find(g => g.guildName == name);
+            guild.autoAccept = true;
+            foreach (string member in members)
+                Assert.DoesNotContain("error", AsCharacter(member, "Guild/Request", "guildId", guild.guildId));
+            guild.autoAccept = false;
+            return guild;
+        }
+
+        // 로비에서 길드 버튼을 누른다 (UILobbyManager 의 Button_Guild).
+        protected UIGuildManager OpenGuild(string characterId = "1")
+        {
+            LogInAndSelect(characterId);
+            Scenes.BuildScenes(null);
+            SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
+            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
+            Frames();
+            UILobbyManager.Instance.OnClickButtonEvent(GameObject.Find("Button_Guild"));
+            RunUntil(() => UIGuildManager.IsInit, 10, "the guild screen");
+            Frames();
+            return UIGuildManager.Instance;
+        }
+
+        // NGUI 는 누른 오브젝트에 OnClick 을 보낸다. 서버의 답은 다음 프레임에 온다.
+        protected static void Click(GameObject go)
+        {
+            go.SendMessage("OnClick");
+            Frames();
+        }
+
+        protected static void Click(string name)
+        {
+            GameObject go = GameObject.Find(name);
+            Assert.True(go != null, name + " is not on the screen");
+            Click(go);
+        }
+
+        // 떠 있는 메시지 상자 (UI/Popup) 의 글과 그 버튼
+        protected static Popup ShownPopup()
+        {
+            return UnityEngine.Object.FindObjectsOfType<Popup>().FirstOrDefault(p => p.gameObject.activeInHierarchy);
+        }
+
+        protected static string PopupMessage()
+        {
+            Popup shown = ShownPopup();
+            return shown == null ? null : shown.message;
+        }
+
+        protected static void AnswerPopup(string button)
+        {
+            Popup shown = ShownPopup();
+            Assert.NotNull(shown);
+            Click(shown.GetComponentsInChildren<UIButton>().First(b => b.name == button).gameObject);
+        }
+
+        protected static GuildMember ServerMember(string characterId)
+        {
+            return Server.accountModel.characters.Find(c => c.id == characterId).guildMember;
+        }
+
+        protected static T[] Shown<T>(Component under) where T : Component
+        {
+            return under.GetComponentsInChildren<T>();
+        }
+    }
+
+    // 로비의 길드 버튼이 여는 길드 화면 (UIGuildManager, GuildController): 찾기, 만들기, 가입, 관리, 탈퇴, 메시지, 출석
+    public class GuildTests : GuildTestBase
+    {
+        static UIGuildManager Screen => UIGuildManager.Instance;
+
+        [Fact]
+        public void RecommendedListAndSearchShowTheServersGuilds()
+        {
+            MakeGuild("2", "Rippers", "3");
+            MakeGuild("4", "Shadows");
+            OpenGuild("1");
+            Assert.Equal(UIGuildManager.TabMenuType.Recommand, Screen.selectedType);
+            Assert.False(Screen.tabs[0].GetComponent<UIButton>().isEnabled);   // 길드가 없으면 내 길드 탭은 잠긴다
+
+            Click("Button_Option");
+            Click("Option_0");   // 길드원 1~9 명
+            string[] listed = Shown<GuildListContents>(Screen.GuildListController).Select(row => row.labelGuildName.text).ToArray();
+            Assert.Equal(new[] { "Rippers", "Shadows" }, listed);
+            Assert.Equal("Rippers", Screen.GuildInfoWindow.labelGuildName.text);   // 첫 길드를 고른다
+
+            Screen.inputSearchGuild.value = "Shadows";
+            Click("Button_Search");
+            Assert.True(Screen.resultSearchGuild.gameObject.activeSelf);
+            Assert.Equal("Shadows", Screen.resultSearchGuild.labelGuildName.text);
+            Assert.Equal("Shadows", Screen.GuildInfoWindow.labelGuildName.text);
+            Assert.True(Screen.button_backRecommandList.activeSelf);
+        }
+    }
+}
