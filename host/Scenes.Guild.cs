@@ -14,6 +14,15 @@ public static partial class Scenes
 		return root.transform.Find("Root Panel").gameObject.AddComponent<T>();
 	}
 
+	// 로비의 길드 아이콘 줄: 길드 타워 보스 아이콘 (남은 시간 타이머, 보스가 없으면 꺼진다) 과 길드전 점수
+	static void GuildLobbyParts(UILobbyManager lobby)
+	{
+		Give(lobby, "guildIconGrid", "guildIconGrid/iconGuildBoss:GuildTowerTimerController", "guildIconGrid/guildWarLabel");
+		GameObject boss = lobby.transform.Find("guildIconGrid/iconGuildBoss").gameObject;
+		Give(boss.GetComponent<GuildTowerTimerController>(), "timerLabel");
+		boss.SetActive(false);
+	}
+
 	// 로비의 길드 버튼이 여는 화면 (씬 Guild, UIGuildManager)
 	static void BuildGuild()
 	{
@@ -76,6 +85,8 @@ public static partial class Scenes
 	{
 		GiveAll(window);
 		Give(window.guildExpBar, "label", "slider");
+		// 자동 가입 토글: 누르면 먼저 OnClickAutoJoin (플레이어가 바꾼 것), 값이 바뀌면 그 토글로 OnCheckAutoJoin
+		AddMessage(window.button_AutoJoin, window, "OnClickAutoJoin");
 		UIToggle autoJoin = window.button_AutoJoin.AddComponent<UIToggle>();
 		autoJoin.onChange.Add(new EventDelegate(() => window.OnCheckAutoJoin(autoJoin)));
 		AddMessage(window.button_Leave, window, "LeaveGuild");

@@ -24,8 +24,10 @@ public class UIScrollViewExternal : MonoBehaviour
 		Init(count, onChangeIndex, itemPrefab);
 	}
 
+	// 목록을 count 개로 새로 만든다 (있던 항목은 치운다): 항목 번호는 0 부터.
 	public void Init(int count, ChangeIndexDelegate onChangeIndex, GameObject prefab)
 	{
+		RemoveAll();
 		for (int i = 0; i < count; i++)
 		{
 			GameObject go = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject("Item");

@@ -42,6 +42,12 @@ namespace GameClient.Tests
         {
             LogInAndSelect(characterId);
             Scenes.BuildScenes(null);
+            return ReopenGuild();
+        }
+
+        // 로비로 돌아가 길드 버튼을 다시 누른다.
+        protected UIGuildManager ReopenGuild()
+        {
             SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
             RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
             Frames();
@@ -121,6 +127,142 @@ namespace GameClient.Tests
             Assert.Equal("Shadows", Screen.resultSearchGuild.labelGuildName.text);
             Assert.Equal("Shadows", Screen.GuildInfoWindow.labelGuildName.text);
             Assert.True(Screen.button_backRecommandList.activeSelf);
+        }
+
+        static string Localize(string key) => Locale.Locale.Localize(key);
+
+        // 만들기 팝업 (PopupGuildCreate) 에 이름을 넣고 중복 확인을 누른다.
+        static void CheckName(string name)
+        {
+            Screen.PopupGuildCreate.inputId.value = name;
+            Click("Button_CheckGuildName");
+        }
+
+        [Fact]
+        public void CreatingAGuildChecksTheNameAndPaysTheGold()
+        {
+            ServerCharacter("1").gold = MockGuildHandler.CREATE_PRICE + 1000;
+            OpenGuild("1");
+            Click(Screen.button_0);   // 추천 탭에서는 길드 만들기 버튼
+            Assert.True(Screen.PopupGuildCreate.gameObject.activeSelf);
+
+            CheckName("Gradis");
+            Assert.Equal(string.Format(Localize("UI.Hall.CharacterCreate.ErroType.Success"), "Gradis"), PopupMessage());
+            AnswerPopup("Button_Confirm");
+            Click("Button_CreateGuild");
+            AnswerPopup("Button_Yes");   // 이름과 비용을 묻는다
+            Frames();
+
+            Guild made = Server.modeRecords.guilds.Single(g => g.guildName == "Gradis");
+            Assert.Equal("Gradi", made.masterName);
+            Assert.Equal(GuildMember.GUILDMEMBER_GRADE_MASTER, ServerMember("1").grade);
+            Assert.Equal(1000, ServerCharacter("1").gold);
+            Assert.Equal(1000, (int)PlayerManager.Instance.currentCharacterInfo.gold);
+            Assert.Equal(UIGuildManager.TabMenuType.MyGuild, Screen.selectedType);
+            Assert.Equal("Gradis", Screen.GuildInfoWindow.labelGuildName.text);
+            Assert.Equal(new[] { "Gradi" }, Shown<GuildMemberListContents>(Screen.GuildMemberListController).Select(row => row.labelName.text));
+            Assert.True(Screen.tabs[2].gameObject.activeSelf);   // 길드장에게는 관리 탭
+        }
+
+        [Fact]
+        public void GuildCreationIsRefusedForATakenNameTooLittleGoldOrTooLowALevel()
+        {
+            MakeGuild("2", "Rippers");
+            ServerCharacter("1").gold = MockGuildHandler.CREATE_PRICE - 1;
+            OpenGuild("1");
+            Click(Screen.button_0);
+
+            CheckName("rippers");
+            Assert.Equal("UI.Guild.Error.DuplicateGuildName", PopupMessage());
+            Assert.Equal(string.Empty, Screen.PopupGuildCreate.inputId.value);
+            AnswerPopup("Button_Confirm");
+            Click("Button_CreateGuild");   // 확인하지 않은 이름
+            Assert.Equal("UI.Guild.Error.IsNotDuplicateNameCheck", PopupMessage());
+            AnswerPopup("Button_Confirm");
+
+            CheckName("Gradis");
+            AnswerPopup("Button_Confirm");
+            Click("Button_CreateGuild");
+            Assert.Equal("UI.SelectStage.NotEnoughRequestGold", PopupMessage());
+            AnswerPopup("Button_No");
+            Assert.DoesNotContain(Server.modeRecords.guilds, g => g.guildName == "Gradis");
+
+            // 30 레벨이 안 된 캐릭터 (Shadow, 13 레벨) 는 만들기 창을 열지 못한다
+            SelectCharacter("4");
+            ReopenGuild();
+            Click(Screen.button_0);
+            Assert.Equal(string.Format(Localize("UI.Guild.NotEnoughCharacterLevel"), "30"), PopupMessage());
+            Assert.False(Screen.PopupGuildCreate.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void AJoinRequestWaitsForTheGuildAndCanBeCancelled()
+        {
+            MakeGuild("2", "Rippers", "3");
+            OpenGuild("1");
+            Click("Button_Option");
+            Click("Option_0");
+            Assert.Equal("Button_GuildJoin", Screen.button_1.name);
+
+            Click(Screen.button_1);
+            Frames();
+            Assert.Equal(GuildMember.StatusType.REQUEST, ServerMember("1").status);
+            Assert.True(Screen.acceptedGuild.gameObject.activeSelf);
+            Assert.Equal("Rippers", Screen.acceptedGuild.labelGuildName.text);
+            Assert.Equal(Localize("UI.Guild.AcceptWait"), Screen.acceptedGuild.labelAccept.text);
+            Assert.Equal("Button_JoinCancel", Screen.button_1.name);
+
+            Click(Screen.button_1);
+            Assert.Equal(string.Format(Localize("UI.Guild.RequestJoinCancel"), "Rippers"), PopupMessage());
+            AnswerPopup("Button_Yes");
+            Frames();
+            Assert.Null(ServerMember("1"));
+            Assert.False(Screen.acceptedGuild.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void AutoAcceptLetsRequestsInAtOnce()
+        {
+            MakeGuild("1", "Gradis");
+            OpenGuild("1");
+            UIToggle autoJoin = Screen.GuildInfoWindow.button_AutoJoin.GetComponent<UIToggle>();
+            Assert.True(autoJoin.gameObject.activeSelf);
+            Assert.False(autoJoin.value);
+
+            Click(autoJoin.gameObject);
+            Assert.True(Server.modeRecords.guilds.Single(g => g.guildName == "Gradis").autoAccept);
+
+            AsCharacter("3", "Guild/Request", "guildId", Server.modeRecords.guilds.Single(g => g.guildName == "Gradis").guildId);
+            Assert.Equal(GuildMember.StatusType.ACCEPT, ServerMember("3").status);
+            ReopenGuild();
+            Assert.Equal(new[] { "Gradi", "Scythe" }, Shown<GuildMemberListContents>(Screen.GuildMemberListController).Select(row => row.labelName.text));
+            Assert.True(Screen.GuildInfoWindow.button_AutoJoin.GetComponent<UIToggle>().value);
+        }
+
+        [Fact]
+        public void TheMasterAcceptsAndDeclinesJoinRequests()
+        {
+            Guild guild = MakeGuild("1", "Gradis");
+            AsCharacter("3", "Guild/Request", "guildId", guild.guildId);
+            AsCharacter("4", "Guild/Request", "guildId", guild.guildId);
+            OpenGuild("1");
+            Assert.True(Screen.guildManageNew.activeSelf);   // 새 가입 신청
+
+            Click(Screen.tabs[2].gameObject);   // 관리 탭: 가입 신청 목록
+            Frames();
+            GuildMemberListContents[] requests = Shown<GuildMemberListContents>(Screen.GuildMemberListController);
+            Assert.Equal(new[] { "Scythe", "Shadow" }, requests.Select(row => row.labelName.text).OrderBy(n => n));
+
+            Click(requests.Single(row => row.labelName.text == "Scythe").GuildAcceptRefusal.transform.Find("Button_Accept").gameObject);
+            Frames();
+            Assert.Equal(GuildMember.StatusType.ACCEPT, ServerMember("3").status);
+            Click(Shown<GuildMemberListContents>(Screen.GuildMemberListController).Single(row => row.labelName.text == "Shadow").GuildAcceptRefusal.transform.Find("Button_Refusal").gameObject);
+            Assert.Null(ServerMember("4"));
+            Assert.Empty(Shown<GuildMemberListContents>(Screen.GuildMemberListController));
+
+            Click(Screen.tabs[0].gameObject);   // 내 길드 탭: 길드원
+            Assert.Equal(new[] { "Gradi", "Scythe" }, Shown<GuildMemberListContents>(Screen.GuildMemberListController).Select(row => row.labelName.text));
+            Assert.Contains("2/10", Screen.GuildInfoWindow.labelGuildInfo.text);
         }
     }
 }
