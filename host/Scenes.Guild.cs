@@ -436,7 +436,19 @@ public static partial class Scenes
 	// 길드 화면들이 Resources 에서 읽는 길드 팝업 프리팹: 그 팝업과 부품
 	static void GuildPrefabParts(string path, GameObject go)
 	{
-		if (path == "UI/Panel_GuildWar_Supplies")
+		if (path == "UI/UISystemMessage" && go.GetComponent<UISystemMessage>() == null)
+		{
+			// 시스템 메시지 (길드 출석 포인트 등): 위로 올라가는 메시지 칸 넷 (처음엔 꺼져 있다)
+			UISystemMessage messages = go.AddComponent<UISystemMessage>();
+			for (int i = 0; i < 4; i++)
+			{
+				GameObject slot = Child<Transform>(go, "Message_" + i).gameObject;
+				Child<UILabel>(slot, "Label");
+				slot.SetActive(false);
+				messages.goList.Add(slot);
+			}
+		}
+		else if (path == "UI/Panel_GuildWar_Supplies")
 		{
 			// 보급: 길드 보급품과 내 보급품, 길드원 순위 (줄은 GuildSuppliesRankListContents), 1·10·100·전부 내기 버튼과 그 잠금
 			PopupGuildSupplies supplies = go.AddComponent<PopupGuildSupplies>();

@@ -264,5 +264,183 @@ namespace GameClient.Tests
             Assert.Equal(new[] { "Gradi", "Scythe" }, Shown<GuildMemberListContents>(Screen.GuildMemberListController).Select(row => row.labelName.text));
             Assert.Contains("2/10", Screen.GuildInfoWindow.labelGuildInfo.text);
         }
+
+        [Fact]
+        public void FindingAndJoiningAreRefusedForAnUnknownNameOrAFullGuild()
+        {
+            MakeGuild("2", "Rippers", "3", "4", "5", "6", "7", "8", "9", "10", "11");   // 1 레벨 길드는 10 명까지
+            Assert.Equal(10, MockGuildHandler.Members(Server.modeRecords.guilds[0].guildId, GuildMember.StatusType.ACCEPT).Count);
+            OpenGuild("1");
+
+            Screen.inputSearchGuild.value = "Nobody";
+            Click("Button_Search");
+            Assert.Equal("UI.Guild.Error.NotFound", PopupMessage());
+            Assert.False(Screen.resultSearchGuild.gameObject.activeSelf);
+            AnswerPopup("Button_Confirm");
+
+            Screen.inputSearchGuild.value = "Rippers";
+            Click("Button_Search");
+            Click(Screen.button_1);   // 가입
+            Assert.Equal("UI.Guild.Error.GuildMemberMax", PopupMessage());
+            Assert.Null(ServerMember("1"));
+        }
+
+        // 내 길드 탭의 길드원 줄
+        static GuildMemberListContents MemberRow(string name)
+        {
+            return Shown<GuildMemberListContents>(Screen.GuildMemberListController).Single(row => row.labelName.text == name);
+        }
+
+        // 길드원 줄의 관리 버튼을 눌러 관리 팝업을 열고 그 버튼을 누른다.
+        static void Manage(string name, Func<PopupGuildMemberAdmin, UIButton> button)
+        {
+            Click(MemberRow(name).buttonAdmin);
+            Assert.True(Screen.PopupGuildMemberAdmin.gameObject.activeSelf);
+            Click(button(Screen.PopupGuildMemberAdmin).gameObject);
+        }
+
+        [Fact]
+        public void TheMasterAppointsAManagerBansAMemberAndHandsTheGuildOver()
+        {
+            MakeGuild("1", "Gradis", "3", "4", "5");
+            OpenGuild("1");
+            Assert.False(MemberRow("Gradi").buttonAdmin.activeSelf);
+            Assert.True(MemberRow("Scythe").buttonAdmin.activeSelf);
+
+            Manage("Scythe", admin => admin.button_1);   // 부길드장 임명
+            Assert.Equal(string.Format(Localize("UI.Guild.RequestChangeManager"), "Scythe"), PopupMessage());
+            AnswerPopup("Button_Yes");
+            Frames();
+            Assert.Equal(GuildMember.GUILDMEMBER_GRADE_MANAGER, ServerMember("3").grade);
+            Assert.True(MemberRow("Scythe").iconManager.activeSelf);
+
+            Manage("Shadow", admin => admin.button_2);   // 추방
+            AnswerPopup("Button_Yes");
+            Frames();
+            Assert.Null(ServerMember("4"));
+            Assert.DoesNotContain(Shown<GuildMemberListContents>(Screen.GuildMemberListController), row => row.labelName.text == "Shadow");
+
+            Manage("Assassin", admin => admin.button_0);   // 길드장 넘기기
+            AnswerPopup("Button_Yes");
+            Frames();
+            Assert.Equal(GuildMember.GUILDMEMBER_GRADE_MASTER, ServerMember("5").grade);
+            Assert.Equal(GuildMember.GUILDMEMBER_GRADE_COMMON, ServerMember("1").grade);
+            Assert.Equal("Assassin", Server.modeRecords.guilds.Single().masterName);
+            Assert.False(Screen.isMaster);
+            Assert.False(Screen.tabs[2].gameObject.activeSelf);
+            Assert.True(MemberRow("Assassin").iconGuildMaster.activeSelf);
+        }
+
+        [Fact]
+        public void ManagementIsRefusedBeyondThreeManagersForManagersAndAbsentMembersAndWithoutTheRight()
+        {
+            MakeGuild("1", "Gradis", "2", "3", "4", "5", "6");
+            foreach (string id in new[] { "2", "3", "4" }) ServerMember(id).grade = GuildMember.GUILDMEMBER_GRADE_MANAGER;
+            ServerMember("6").lastAccessTime = MockModeRecords.NowUnixTime - (long)TimeSpan.FromDays(15).TotalMilliseconds;
+            OpenGuild("1");
+
+            Manage("Assassin", admin => admin.button_1);
+            AnswerPopup("Button_Yes");
+            Assert.Equal("UI.Guild.Error.GuildManagerMax", PopupMessage());
+            Assert.Equal(GuildMember.GUILDMEMBER_GRADE_COMMON, ServerMember("5").grade);
+            AnswerPopup("Button_Confirm");
+
+            Manage("Ripper", admin => admin.button_2);   // 부길드장은 추방하지 못한다
+            Assert.Equal("UI.Guild.Error.NotAllowManagerBan", PopupMessage());
+            AnswerPopup("Button_Confirm");
+            Assert.NotNull(ServerMember("2"));
+
+            Manage("DemonBlade", admin => admin.button_0);   // 14 일 넘게 오지 않은 길드원에게는 넘기지 못한다
+            Assert.Equal("UI.Guild.Error.CannotChangeMaster", PopupMessage());
+            AnswerPopup("Button_Confirm");
+            Assert.Equal(GuildMember.GUILDMEMBER_GRADE_COMMON, ServerMember("6").grade);
+
+            // 일반 길드원 (Assassin) 에게는 관리 탭도, 관리 버튼도, 자동 가입과 메시지 수정 버튼도 없다
+            SelectCharacter("5");
+            ReopenGuild();
+            Assert.False(Screen.tabs[2].gameObject.activeSelf);
+            Assert.All(Shown<GuildMemberListContents>(Screen.GuildMemberListController), row => Assert.False(row.buttonAdmin.activeSelf));
+            Assert.False(Screen.GuildInfoWindow.button_AutoJoin.activeSelf);
+            Assert.False(Screen.GuildInfoWindow.button_ChangeMsg.activeSelf);
+        }
+
+        [Fact]
+        public void AMemberLeavesAndALoneMasterDisbands()
+        {
+            MakeGuild("2", "Rippers", "1");
+            OpenGuild("1");
+            Click(Screen.GuildInfoWindow.button_Leave);
+            Assert.Equal("UI.Guild.RequestLeaveAutoOff", PopupMessage());
+            AnswerPopup("Button_Yes");
+            Frames();
+            Assert.Null(ServerMember("1"));
+            Assert.Equal(UIGuildManager.TabMenuType.Recommand, Screen.selectedType);
+            Assert.Null(PlayerManager.Instance.currentCharacterInfo.guildController.myGuild);
+
+            MakeGuild("1", "Solo");
+            ReopenGuild();
+            Click(Screen.GuildInfoWindow.button_Leave);
+            Assert.Equal("UI.Guild.RequestDestroy", PopupMessage());
+            AnswerPopup("Button_Yes");
+            Frames();
+            Assert.DoesNotContain(Server.modeRecords.guilds, g => g.guildName == "Solo");
+            Assert.Null(ServerMember("1"));
+            Assert.Equal(UIGuildManager.TabMenuType.Recommand, Screen.selectedType);
+        }
+
+        [Fact]
+        public void AMasterWithMembersCannotLeave()
+        {
+            MakeGuild("1", "Gradis", "3");
+            OpenGuild("1");
+            Click(Screen.GuildInfoWindow.button_Leave);
+            Assert.Equal("UI.Guild.DelegatMaster", PopupMessage());
+            AnswerPopup("Button_Confirm");
+            Assert.Equal(GuildMember.GUILDMEMBER_GRADE_MASTER, ServerMember("1").grade);
+            Assert.Single(Server.modeRecords.guilds);
+        }
+
+        [Fact]
+        public void TheMasterChangesTheGuildMessage()
+        {
+            MakeGuild("1", "Gradis", "3");
+            OpenGuild("1");
+            Assert.Equal(Localize("UI.Guild.Message.Default"), Screen.GuildInfoWindow.labelGuildMessage.text);
+
+            Click(Screen.GuildInfoWindow.button_ChangeMsg);
+            Assert.True(Screen.PopupGuildMsgChange.gameObject.activeSelf);
+            Screen.PopupGuildMsgChange.inputId.value = "Tower tonight";
+            Click("Button_Change");
+            Frames();
+
+            Assert.Equal("Tower tonight", Server.modeRecords.guilds.Single().message);
+            Assert.Equal("Tower tonight", Screen.GuildInfoWindow.labelGuildMessage.text);
+            Assert.False(Screen.PopupGuildMsgChange.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void AttendanceGivesTheGuildItsPointsOnceADay()
+        {
+            MakeGuild("2", "Rippers", "1");
+            OpenGuild("1");
+            GameObject attend = MemberRow("Gradi").buttonAttendCheck;
+            Assert.True(attend.activeSelf);
+            Assert.False(MemberRow("Ripper").buttonAttendCheck.activeSelf);
+            Assert.True(attend.GetComponent<UIButton>().isEnabled);
+
+            Click(attend);
+            Frames();
+            Guild guild = Server.modeRecords.guilds.Single();
+            Assert.Equal(MockGuildHandler.ATTEND_AP, guild.activityPoint);
+            Assert.Equal(MockGuildHandler.ATTEND_AP, ServerMember("1").dailyActivityPoint);
+            Assert.Equal(MockGuildHandler.ATTEND_AP, PlayerManager.Instance.currentCharacterInfo.guildController.myGuild.activityPoint);
+            Assert.Contains(Locale.Locale.GetFormattedNumber(MockGuildHandler.ATTEND_AP) + "/", Screen.GuildInfoWindow.labelGuildInfo.text);
+            Assert.False(MemberRow("Gradi").buttonAttendCheck.GetComponent<UIButton>().isEnabled);
+            string message = string.Format(Localize("UI.Guild.CheckAttendMessage"), MockGuildHandler.ATTEND_AP);
+            Assert.Contains(GameObject.Find("UISystemMessage").GetComponentsInChildren<UILabel>(), label => label.text == message);
+
+            ReopenGuild();   // 하루에 한 번: 다시 와도 출석 버튼은 꺼져 있다
+            Assert.False(MemberRow("Gradi").buttonAttendCheck.GetComponent<UIButton>().isEnabled);
+        }
     }
 }
