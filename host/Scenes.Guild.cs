@@ -195,6 +195,7 @@ public static partial class Scenes
 		Give(info, "labelRepurchase*3", "lockObject");
 		info.lockObject.SetActive(false);
 		TooltipCommon tooltip = Child<TooltipCommon>(info.gameObject, "TooltipCommon");
+		Give(tooltip, "bg:UISprite");
 		GiveAll(tooltip);
 		info.tooltips = new List<TooltipWindow> { tooltip };
 		info.buyButtons = new List<GuildShopBuyButton>();

@@ -280,8 +280,16 @@ public class GuildController
 
 	#region 길드원 관리
 
+	/// <summary>
+	/// 가입 신청 목록. 받아 둔 목록이 있으면 그것을 바로 알린다 (로비에 들어올 때마다 비워 다시 받는다).
+	/// </summary>
 	public void GetRequestList()
 	{
+		if (myGuildRequestList != null)
+		{
+			if (Screen != null) Screen.UI_ResultRequestListGuild(UIGuildManager.ErrorType.Success, myGuildRequestList);
+			return;
+		}
 		Network.RequestAuto("Guild/RequestList", MessageData.Data(), response =>
 		{
 			myGuildRequestList = Parse(response).guildMemberList ?? new List<GuildMember>();

@@ -23,6 +23,8 @@ namespace KritikaMobile.Network.Mock
         /// </summary>
         public System.Collections.IEnumerator Request(string url, System.Collections.Hashtable param, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
 		{
+			// 답은 네트워크처럼 요청한 다음 프레임에 온다 (요청한 쪽이 요청 뒤에 하는 일을 마친 뒤).
+			yield return null;
 			if (MatchUrl(url, "login"))
 			{
 				HandleAuthLogin(param, onResponse, onError);

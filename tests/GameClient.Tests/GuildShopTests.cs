@@ -1,0 +1,118 @@
+using System.Linq;
+using KritikaMobile.Network.Mock;
+using Lobby.Inventory;
+using StaticData;
+using UnityEngine;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    // 길드 화면의 상점 (GuildShopManager: Guild/ProductList, Guild/ProductBuy) 과 보급 (PopupGuildSupplies: Guild/Supply)
+    public class GuildShopTests : GuildTestBase
+    {
+        static UIGuildManager Screen => UIGuildManager.Instance;
+
+        static GuildShopManager Shop => Screen.shop.GetComponent<GuildShopManager>();
+
+        // 길드 상점 포인트 (GSP) 를 가진 Gradi 가 Ripper 의 길드에 들어 있고, 길드 화면의 상점 버튼을 누른다.
+        void OpenShop(int gsp)
+        {
+            MockModeRecords.AddItem(ServerCharacter("1"), Constants.ITEM_GSP, gsp);
+            MakeGuild("2", "Rippers", "1");
+            OpenGuild("1");
+            Assert.Equal("Button_GuildShop", Screen.button_0.name);
+            Click(Screen.button_0);
+            Assert.True(Screen.shop.activeSelf);
+        }
+
+        static GuildShopContent Product(string productId)
+        {
+            return Shop.guildShopListController.GetComponentsInChildren<GuildShopContent>().Single(row => row.productInfo.ProductId == productId);
+        }
+
+        int ServerCount(string itemId) => MockModeRecords.ItemCount(ServerCharacter("1"), itemId);
+
+        [Fact]
+        public void TheGuildShopSellsForGuildPointsAndThenWaitsItsCoolTime()
+        {
+            OpenShop(500);
+            // 길드 레벨로 살 수 있는 것이 먼저, 요구 레벨이 높은 것부터: 잠긴 것은 뒤에
+            string[] shown = Shop.guildShopListController.GetComponentsInChildren<GuildShopContent>().Select(row => row.productInfo.ProductId).ToArray();
+            Assert.Equal(new[] { "GuildShop_HPPotion", "GuildShop_BronzeKey", "GuildShop_Work_WEAPON_Middle" }, shown);
+            int potions = ServerCount("HPPotion");
+
+            Click(Product("GuildShop_HPPotion").gameObject);
+            Assert.True(Shop.guildShopItemInfo.gameObject.activeSelf);
+            Assert.False(Shop.guildShopItemInfo.lockObject.activeSelf);
+            Click("Button_Buy0");   // 한 개 (5 병)
+            AnswerPopup("Button_Yes");
+            Frames();
+
+            Assert.Equal(400, ServerCount(Constants.ITEM_GSP));
+            Assert.Equal(potions + 5, ServerCount("HPPotion"));
+            Assert.Equal(400, PlayerManager.Instance.currentCharacterInfo.guildController.myGuildMember.guildStorePoint);
+            Assert.Equal(potions + 5, (int)InventoryManager.Instance.GetItemData(ItemData.InventoryTabType.EQUIPMENT_TAB, 1).StackCount);
+            // 다시 살 수 있을 때까지 (24 시간) 잠긴다
+            Assert.True(Shop.guildShopItemInfo.lockObject.activeSelf);
+            Assert.True(Product("GuildShop_HPPotion").nextAvailableTime > System.DateTime.UtcNow.AddHours(23));
+
+            ReopenGuild();   // 서버가 산 시각을 돌려준다 (Guild/ProductList)
+            Click(Screen.button_0);
+            Click(Product("GuildShop_HPPotion").gameObject);
+            Assert.True(Shop.guildShopItemInfo.lockObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheGuildShopRefusesTooFewPointsATripleBuyBelowItsVipLevelAndLockedProducts()
+        {
+            OpenShop(50);
+
+            Click(Product("GuildShop_HPPotion").gameObject);
+            Click("Button_Buy0");
+            Assert.Equal("UI.Guild.Error.NotEnoughGSP", PopupMessage());
+            AnswerPopup("Button_Confirm");
+            Click("Button_Buy2");   // 세 개 사기는 VIP 7 부터
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Guild.Error.VipRequired"), Constants.GUILDSHOP_TRIPLE_VIP_LIMIT), PopupMessage());
+            AnswerPopup("Button_Confirm");
+            Assert.Equal(50, ServerCount(Constants.ITEM_GSP));
+
+            Click(Product("GuildShop_BronzeKey").gameObject);   // 한 번만 살 수 있는 것: 두 개, 세 개 사기는 없다
+            Assert.False(Shop.guildShopItemInfo.buyButtons[1].GetComponent<UIButton>().isEnabled);
+            Assert.Equal("UI.Guild.Shop.Purchase.Disable", Shop.guildShopItemInfo.buyButtons[1].labelTitle.text);
+
+            GuildShopContent locked = Product("GuildShop_Work_WEAPON_Middle");   // 길드 2 레벨부터
+            Assert.True(locked.locked);
+            Click(locked.gameObject);
+            Assert.True(Shop.guildShopItemInfo.lockObject.activeSelf);
+        }
+
+        [Fact]
+        public void SuppliesGoFromTheMemberToTheGuild()
+        {
+            MockModeRecords.AddItem(ServerCharacter("1"), Constants.ITEM_GUILD_SUPPLIES, 25);
+            MakeGuild("2", "Rippers", "1");
+            OpenGuild("1");
+
+            Click("Button_Supply");
+            PopupGuildSupplies supplies = Object.FindObjectOfType<PopupGuildSupplies>();
+            Assert.True(supplies.gameObject.activeSelf);
+            // 가진 것보다 많이 내는 버튼은 잠긴다: 100 개 (25 개 가졌다)
+            Assert.Equal(new[] { false, false, true, false }, supplies.supplyButtonLockList.Select(l => l.activeSelf));
+
+            Click(GameObject.Find("10Up"));
+            Assert.Equal(10, Server.modeRecords.guilds.Single().guildSupplies);
+            Assert.Equal(10, ServerMember("1").supplies);
+            Assert.Equal(15, MockModeRecords.ItemCount(ServerCharacter("1"), Constants.ITEM_GUILD_SUPPLIES));
+            Assert.Equal(15, InventoryManager.Instance.GetKeyCount(Constants.ITEM_GUILD_SUPPLIES));
+            Assert.Equal(10, PlayerManager.Instance.currentCharacterInfo.guildController.myGuild.guildSupplies);
+            Assert.Equal(new[] { false, false, true, false }, supplies.supplyButtonLockList.Select(l => l.activeSelf));
+
+            Click(GameObject.Find("MaxUp"));   // 가진 것 모두
+            Assert.Equal(25, Server.modeRecords.guilds.Single().guildSupplies);
+            Assert.Equal(0, InventoryManager.Instance.GetKeyCount(Constants.ITEM_GUILD_SUPPLIES));
+            GuildSuppliesRankListContents row = supplies.GetComponentsInChildren<GuildSuppliesRankListContents>().Single();
+            Assert.Equal(("1", "Gradi", "25"), (row.labelRank.text, row.labelName.text, row.labelSupplies.text));
+            Assert.True(supplies.supplyButtonLockList.All(l => l.activeSelf));
+        }
+    }
+}
