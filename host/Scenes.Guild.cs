@@ -320,6 +320,7 @@ public static partial class Scenes
 		GuildTowerIcon(build.towerIcon);
 		build.towerIcon.IsActive = false;
 		GiveAll(tower.PopupGuildTowerResult);
+		Button(tower.PopupGuildTowerResult.gameObject, "Button_Close", tower.PopupGuildTowerResult, "OnHide");
 	}
 
 	static void RankTabs(List<UIToggle> tabs)

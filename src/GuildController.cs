@@ -76,6 +76,7 @@ public class GuildController
 		myGuildMember = model.status == GuildMember.StatusType.ACCEPT ? myGuildMemberList.Find(obj => obj.characterId == myCharacterId) : null;
 
 		if (Screen != null) Screen.UI_ResultMyGuildInfo(model.status);
+		if (SingletonMonoBehaviour<UIGuildTowerManager>.IsInit) SingletonMonoBehaviour<UIGuildTowerManager>.Instance.UI_ResultMyGuildInfo(model.status);
 	}
 
 	public void GetGuildDailyAPInfo(long guildId)

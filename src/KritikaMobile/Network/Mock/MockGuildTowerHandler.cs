@@ -136,9 +136,10 @@ namespace KritikaMobile.Network.Mock
 			return list;
 		}
 
+		// 한 번 연 보스전 (열 때마다 battleTime 이 바뀐다): 보스를 잡아 floor 가 -1 이 된 뒤에도 그 순위를 읽는다.
 		private static string BattleKey(GuildTowerModel tower)
 		{
-			return tower.strTowerId + "#" + tower.floor + "#" + tower.battleTime;
+			return tower.strTowerId + "#" + tower.battleTime;
 		}
 
 		private static GuildTowerBattleMemberModel MyBattle(CharacterModel me, GuildTowerModel tower)
@@ -202,7 +203,9 @@ namespace KritikaMobile.Network.Mock
 					GuildTowerInfoModel info = new GuildTowerInfoModel();
 					info.towerInfo = tower;
 					info.battleMemberList = Battle(guild, tower);
-					info.myInfo = MyBattle(me, tower);
+					// 이 보스와 싸운 적이 없으면 내 기록은 없다.
+					GuildTowerBattleMemberModel fought;
+					info.myInfo = Records.Get(me.id).guildTowerBattles.TryGetValue(BattleKey(tower), out fought) && fought.totalCount > 0 ? MyBattle(me, tower) : null;
 					onResponse(JsonMapper.ToJson(info));
 					return null;
 				}
