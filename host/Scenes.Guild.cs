@@ -383,6 +383,7 @@ public static partial class Scenes
 			GuildWarButtonContents row = (GuildWarButtonContents)list.rankButtonPrefab.AddComponent(list is GuildWarRankingListContribution ? typeof(GuildWarContributionButtonContents) : typeof(GuildWarRankingButtonContents));
 			list.rankButtonPrefab.AddComponent<BoxCollider>();
 			GiveAll(row);
+			row.rankLabel.text = "0";   // 그리드가 순위 글을 숫자로 읽어 줄을 세운다 (채우기 전에도)
 		}
 		contribution.myRanking = Child<GuildWarContributionButtonContents>(contribution.gameObject, "MyRanking");
 		GiveAll(contribution.myRanking);

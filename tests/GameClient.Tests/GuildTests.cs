@@ -74,7 +74,7 @@ namespace GameClient.Tests
         // 떠 있는 메시지 상자 (UI/Popup) 의 글과 그 버튼
         protected static Popup ShownPopup()
         {
-            return UnityEngine.Object.FindObjectsOfType<Popup>().FirstOrDefault(p => p.gameObject.activeInHierarchy);
+            return UnityEngine.Object.FindObjectsOfType<Popup>().LastOrDefault(p => p.gameObject.activeInHierarchy);   // 마지막에 뜬 것
         }
 
         protected static string PopupMessage()

@@ -128,6 +128,17 @@ namespace KritikaMobile.Network.Mock
 					}
 				}
 			}
+			if (mode == "GuildWar")
+			{
+				// 지난 시즌에 쓰러뜨린 방어자 수로 받는 개인 보상 (가장 높은 것 하나, PopupGuildWarStartSeason 이 보이는 것)
+				long kills = Math.Max(0, MockDatabase.Instance.modeRecords.Point(me.id, mode).lastPoint) / Constants.GUILD_WAR_WINP0INT;
+				PersonalGuildWarKillItem personal = StaticDataManager.Instance.guildWarRewardData.PersonalRewardItemList.Find(obj => kills >= obj.MinimumKillCount);
+				if (personal != null)
+				{
+					MockModeRecords.AddItem(me, personal.ItemId, personal.Count);
+					model.rewardItemIdList.Add(new ItemModel { itemId = personal.ItemId, count = personal.Count });
+				}
+			}
 			me.cash = account.cash;
 			model.updatedCharacterInfo = me;
 			model.accountModel = account;

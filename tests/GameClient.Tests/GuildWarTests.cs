@@ -1,0 +1,257 @@
+using System;
+using System.Linq;
+using KritikaMobile.Network.Mock;
+using KritikaMobile.Network.Model;
+using StaticData;
+using UnityEngine;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    // 길드 화면의 길드전 버튼이 여는 화면 (UIGuildWarManager: GuildWar/Info, 순위, 보상), 그 입장 버튼이 여는 길드전 진영
+    // (UIGuildTowerManager: GuildWar/Lobby/*), 방어자 화면 (UIGuildWarEntranceManager: 결투 시작).
+    // 오프라인 서버의 길드는 만든 순서로 둘씩 맞붙는다: Gradi 의 Gradis (Scythe) 와 Ripper 의 Rippers (Shadow).
+    public class GuildWarTests : GuildTestBase
+    {
+        // 일요일에는 길드전이 없다: 서버 시각 (UTC 와 계정의 시간대) 이 일요일이 아니도록 시간대를 고른다 (UTC -12 ~ +12 시).
+        public GuildWarTests()
+        {
+            DateTime utc = DateTime.UtcNow;
+            int hours = utc.DayOfWeek != DayOfWeek.Sunday ? 0 : (utc.Hour < 12 ? -12 : 12);
+            Server.accountModel.timezoneRawOffset = hours * 3600 * 1000;
+        }
+
+        static UIGuildWarManager War => UIGuildWarManager.Instance;
+
+        static UIGuildTowerManager Field => UIGuildTowerManager.Instance;
+
+        Guild ours, theirs;
+
+        void TwoGuilds()
+        {
+            ours = MakeGuild("1", "Gradis", "3");
+            theirs = MakeGuild("2", "Rippers", "4");
+        }
+
+        // 길드 화면에서 길드전 버튼을 누른다.
+        UIGuildWarManager OpenWar(string characterId = "1")
+        {
+            OpenGuild(characterId);
+            return ReopenWar(false);
+        }
+
+        UIGuildWarManager ReopenWar(bool fromLobby = true)
+        {
+            if (fromLobby) ReopenGuild();
+            Click("Button_GuildWar");
+            RunUntil(() => UIGuildWarManager.IsInit, 10, "the guild war screen");
+            Frames();
+            return War;
+        }
+
+        // 길드전 화면의 입장 버튼: 길드전 진영 (처음엔 상대 진영)
+        void EnterField()
+        {
+            Click("Button_Enter_GuildWar");
+            RunUntil(() => UIGuildTowerManager.IsInit, 10, "the guild war field");
+            Frames();
+        }
+
+        // 진영의 방어자 칸: 타워 tower 의 n 번째
+        static GuildWarMemberListContents Defender(int tower, int n = 0)
+        {
+            return Field.guildWarMemberGroupList[tower].transform.Find("Member_" + n).GetComponent<GuildWarMemberListContents>();
+        }
+
+        // 다른 길드의 공격 (결투는 스테이지 안의 일이라 다른 플레이어의 요청으로 보낸다)
+        void Attack(string characterId, int number, bool won)
+        {
+            Assert.DoesNotContain("error", AsCharacter(characterId, "GuildWar/Lobby/StartBattle", "Number", number));
+            Assert.DoesNotContain("error", AsCharacter(characterId, "GuildWar/Lobby/FinishBattle", "Clear", won, "Point", 0, "RemainHp", won ? 0 : 5000, "Number", number));
+        }
+
+        [Fact]
+        public void TheWarScreenShowsTodaysWarTheMembersContributionsAndTheSeasonRanking()
+        {
+            TwoGuilds();
+            OpenWar();
+
+            GuildWarDetailInfo info = War.guildWarInfo;
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.GuildWar.Season"), MockModeRecords.CurrentSeason + 1), info.seasonCountLabel.text);
+            Assert.Equal("Gradis", info.myGuild.guildName.text);
+            Assert.Equal("icon_attacker_on", info.attackerIcon.spriteName);   // 처음엔 길드원 모두가 공격자다
+            Assert.Equal("Rippers", info.otherGuild.guildName.text);
+            string[] members = War.rankingListController.GetComponentsInChildren<GuildWarContributionButtonContents>().Where(row => row.name != "MyRanking").Select(row => row.nameLabel.text).ToArray();
+            Assert.Equal(new[] { "Gradi", "Scythe" }, members.OrderBy(n => n));
+
+            Click(War.rankingListController.transform.Find("Tab_CurrentSeason").gameObject);   // 이번 시즌 길드 순위
+            string[] guilds = War.rankingListController.GetComponentsInChildren<GuildWarRankingButtonContents>().Where(row => row.name != "MyRanking").Select(row => row.nameLabel.text).ToArray();
+            Assert.Equal(new[] { "Gradis", "Rippers" }, guilds);
+            Assert.Equal("Gradis", War.rankingListController.transform.Find("CurrentSeason/MyRanking").GetComponent<GuildWarRankingButtonContents>().nameLabel.text);
+
+            Click("Button_ShowRankingReward");   // 시즌 순위 보상표
+            Assert.True(War.rewardInfo.gameObject.activeSelf);
+            Assert.Equal(4, War.rewardInfo.rewardContents.Count(row => row.gameObject.activeSelf));
+        }
+
+        [Fact]
+        public void EnteringTheWarShowsBothSidesAndADuelWithADefenderLoadsItsStage()
+        {
+            TwoGuilds();
+            OpenWar();
+            EnterField();
+            Assert.True(Field.isShowGuildWar);
+            Assert.True(Field.isEnemyWarField);
+            Assert.Equal(("Ripper", "Shadow"), (Defender(0).labelName.text, Defender(1).labelName.text));   // 상대 길드원이 타워마다 차례로 지킨다
+            Assert.Equal("Rippers", Field.guildWarGroup.labelEnemyGuildName.text);
+
+            Click("Button_ChangeFieldType");   // 우리 진영
+            Assert.False(Field.isEnemyWarField);
+            Assert.Equal(("Gradi", "Scythe"), (Defender(0).labelName.text, Defender(1).labelName.text));
+            Click("Button_ChangeFieldType");
+
+            Click(Defender(0).gameObject);   // Ripper 에게 결투를 건다
+            RunUntil(() => UIGuildWarEntranceManager.IsInit, 10, "the defender screen");
+            Frames();
+            UIGuildWarEntranceManager entrance = UIGuildWarEntranceManager.Instance;
+            Assert.Equal("Ripper", entrance.labelName.text);
+            Assert.Equal("100%", entrance.labelHp.text);
+            Assert.Equal((string)StaticDataManager.Instance.guildTowerData["Raid_TW_Health"].Name, entrance.labelCampName.text);
+            Assert.True(entrance.buttonGameStart.activeSelf);
+
+            Click(entrance.buttonGameStart);
+            Assert.Equal("GuildWar_Raid_TW_Health", Application.loadedLevelName);
+            Assert.Equal(StageData.StageType.GUILD_WAR, StageManager.Instance.CurrentStageType);
+            Assert.Equal("Ripper", GuildWarManager.Instance.opponentModel.name);
+            Assert.Equal(Server.guildWarOpponentModel.maxHp, GuildWarManager.Instance.opponentModel.hp);
+            Assert.Equal(Constants.GUILD_WAR_COUNT_MAX - 1, GuildWarManager.Instance.guildWarLobbyInfo.remainBattleCount);
+        }
+
+        [Fact]
+        public void TheEnemysAttacksShowOnOurFieldAndInTheWarLogAndTheMasterCallsTheMembersToAttack()
+        {
+            TwoGuilds();
+            Attack("2", 0, true);   // Ripper 가 Gradi 를 쓰러뜨린다
+            Attack("4", 1, false);   // Shadow 는 Scythe 에게 진다
+            OpenWar();
+            EnterField();
+            Click("Button_ChangeFieldType");
+            Assert.True(Defender(0).iconDie.activeSelf);
+            Assert.Equal("0", Defender(0).labelHpPercent.text);
+            Assert.Equal("1", Defender(1).labelAttackedCount.text);   // 막아낸 수
+            Assert.Equal("1", Field.guildWarGroup.labelEnemyScore.text);
+
+            Click("Button_BattleLog");
+            PopupGuildWarBattleLog log = UnityEngine.Object.FindObjectOfType<PopupGuildWarBattleLog>();
+            Assert.Empty(log.GetComponentsInChildren<GuildWarBattleLogContent>());   // 우리는 아직 공격하지 않았다
+            Click(log.tabs[1].gameObject);   // 상대의 공격
+            GuildWarBattleLogContent[] rows = log.GetComponentsInChildren<GuildWarBattleLogContent>();
+            Assert.Equal(new[] { ("Ripper", "Gradi"), ("Shadow", "Scythe") }, rows.Select(row => (row.labelName.text, row.labelOpponentName.text)));
+            Assert.Equal(Locale.Locale.Localize("UI.GuildWar.BattleLog.ResultWin"), rows[0].labelResult.text);
+            log.Hide();
+
+            Assert.False(Field.buttonLockPushGuildWar.activeSelf);
+            Click("Button_PushGuildWarOpenPopup");
+            Click(Field.pushGuildWarPopup.transform.Find("Button_PushGuildWar").gameObject);
+            Assert.False(GuildTowerInfo.EnablePush(Server.modeRecords.guildWars[ours.guildId].pushFlag, Guild.PushType.REQUEST_ATTACK));
+            Assert.True(Field.buttonLockPushGuildWar.activeSelf);   // 오늘은 다시 보내지 못한다
+            Click(Field.buttonLockPushGuildWar);
+            Assert.Equal(Locale.Locale.Localize("UI.GuildWar.SendPushComplete"), PopupMessage());
+        }
+
+        [Fact]
+        public void TheAttackerListShowsTheChosenMembersAndNeedsAFullTeamToSave()
+        {
+            TwoGuilds();
+            OpenWar();
+            EnterField();
+            Click("Button_AttackMember");
+            PopupGuildWarSelectAttacker attackers = UnityEngine.Object.FindObjectOfType<PopupGuildWarSelectAttacker>();
+            Frames();
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.GuildWar.SelectAttacker.ListTitle"), 2, Constants.GUILD_WAR_ATTACKER_MAX), attackers.labelListTitle.text);
+            GuildWarSelectAttackerContents scythe = attackers.GetComponentsInChildren<GuildWarSelectAttackerContents>().Single(row => row.labelName.text == "Scythe");
+            Assert.True(scythe.buttonRelease.activeSelf);
+
+            Click(scythe.buttonRelease);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.GuildWar.SelectAttacker.ListTitle"), 1, Constants.GUILD_WAR_ATTACKER_MAX), attackers.labelListTitle.text);
+            Assert.True(scythe.buttonSelect.activeSelf);
+
+            attackers.OnClickSave();   // 공격자는 24 명이어야 저장된다
+            Assert.Equal("UI.GuildWar.SelectAttacker.Error.NotEnoughAttacker", PopupMessage());
+            Assert.Contains("3", Server.modeRecords.guildWarAttackers[ours.guildId]);
+        }
+
+        [Fact]
+        public void LastSeasonsPlaceIsRewardedWhenTheNewSeasonIsShown()
+        {
+            TwoGuilds();
+            int last = MockModeRecords.CurrentSeason - 1;
+            Server.modeRecords.guildWarRankings[last] = new GuildWarRankingListModel
+            {
+                seasonNo = last,
+                rankingList = new System.Collections.Generic.List<GuildWarRankingModel>
+                {
+                    new GuildWarRankingModel { guildId = ours.guildId, guildName = "Gradis", point = 9 },
+                    new GuildWarRankingModel { guildId = theirs.guildId, guildName = "Rippers", point = 3 },
+                },
+            };
+            Server.modeRecords.Point("1", "GuildWar").lastPoint = 2 * Constants.GUILD_WAR_WINP0INT;   // 지난 시즌에 둘을 쓰러뜨렸다
+            int cash = Server.accountModel.cash;
+            OpenWar();
+
+            PopupGuildWarStartSeason season = UnityEngine.Object.FindObjectOfType<PopupGuildWarStartSeason>();
+            Assert.True(season.gameObject.activeSelf);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.GuildWar.RewardSeason.MyGuildRank"), 1, (50f).ToString("F2")), season.labelMyRank.text);
+            Assert.True(season.rewardItemList.All(slot => slot.gameObject.activeSelf));   // 1 위: 캐시와 GSP
+
+            Click(season.transform.Find("Button_Confirm").gameObject);
+            Assert.Equal(cash + 500, Server.accountModel.cash);
+            Assert.Equal(5000, MockModeRecords.ItemCount(ServerCharacter("1"), Constants.ITEM_GSP));
+            Assert.Equal(1, MockModeRecords.ItemCount(ServerCharacter("1"), "Bronze_GambleBox_Key") - 0);
+            Assert.Equal(1, PlayerManager.Instance.RewardInfo.stageRewardInfo["GuildWar"].status);
+            Assert.Equal("error " + MockSeasonRewardHandler.ERROR_NO_REWARD, AsCharacter("1", "Reward/Get/GuildWar"));   // 한 번만
+        }
+
+        [Fact]
+        public void DuelsAreRefusedToNonAttackersAfterTheDaysBattlesAndOnOurOwnDefendersAndWithoutAnOpponentGuild()
+        {
+            MakeGuild("1", "Gradis", "3");
+            OpenWar();
+            Click("Button_Enter_GuildWar");   // 맞붙을 길드가 없다: 길드원이 24 명이 안 되는 길드는 들어가지 못한다
+            Assert.Equal("UI.GuildWar.Popup.MinimumMemberRequired", PopupMessage());
+            Assert.False(UIGuildTowerManager.IsInit);
+
+            theirs = MakeGuild("2", "Rippers", "4");
+            ours = Server.modeRecords.guilds[0];
+            ReopenWar();
+            EnterField();
+            Click("Button_ChangeFieldType");
+            Click(Defender(1).gameObject);   // 우리 길드원 (Scythe): 볼 수만 있다
+            RunUntil(() => UIGuildWarEntranceManager.IsInit, 10, "the defender screen");
+            Frames();
+            Assert.False(UIGuildWarEntranceManager.Instance.buttonGameStart.activeSelf);
+
+            Server.modeRecords.guildWarAttackers[ours.guildId].Remove("1");   // 길드장이 공격자에서 뺐다
+            ReopenWar();
+            EnterField();   // 지난번에 본 우리 진영이 열린다
+            Click("Button_ChangeFieldType");
+            Click(Defender(0).gameObject);
+            RunUntil(() => UIGuildWarEntranceManager.IsInit, 10, "the defender screen");
+            Frames();
+            Click(UIGuildWarEntranceManager.Instance.buttonGameStart);
+            Assert.Equal("UI.GuildWar.GuildWarEntrance.Error.NotAttacker", PopupMessage());
+
+            Server.modeRecords.guildWarAttackers[ours.guildId].Add("1");
+            Attack("1", 1, false);
+            Attack("1", 1, false);   // 오늘의 두 번을 다 싸웠다
+            ReopenWar();
+            EnterField();
+            Click(Defender(0).gameObject);
+            RunUntil(() => UIGuildWarEntranceManager.IsInit, 10, "the defender screen");
+            Frames();
+            Click(UIGuildWarEntranceManager.Instance.buttonGameStart);
+            Assert.Equal("UI.GuildWar.GuildWarEntrance.Error.NotEnoughTicket", PopupMessage());
+            Assert.Equal(StaticdataConstants.SCENE_GUILDWARENTRANCE, Application.loadedLevelName);
+        }
+    }
+}
