@@ -435,6 +435,8 @@ namespace GameClient.Tests
             Assert.Equal(MockGuildHandler.ATTEND_AP, ServerMember("1").dailyActivityPoint);
             Assert.Equal(MockGuildHandler.ATTEND_AP, PlayerManager.Instance.currentCharacterInfo.guildController.myGuild.activityPoint);
             Assert.Contains(Locale.Locale.GetFormattedNumber(MockGuildHandler.ATTEND_AP) + "/", Screen.GuildInfoWindow.labelGuildInfo.text);
+            // 내 오늘 활동 포인트와 하루 최대치 (Guild/DailyAP)
+            Assert.Contains(Locale.Locale.GetFormattedNumber(MockGuildHandler.ATTEND_AP) + "/" + Locale.Locale.GetFormattedNumber(Constants.GUILD_MEMBER_DAILY_MAX_AP), Screen.GuildInfoWindow.labelGuildInfo.text);
             Assert.False(MemberRow("Gradi").buttonAttendCheck.GetComponent<UIButton>().isEnabled);
             string message = string.Format(Localize("UI.Guild.CheckAttendMessage"), MockGuildHandler.ATTEND_AP);
             Assert.Contains(GameObject.Find("UISystemMessage").GetComponentsInChildren<UILabel>(), label => label.text == message);

@@ -128,6 +128,16 @@ namespace GameClient.Tests
             GuildTowerRankListContents[] rows = ranking.GuildTowerRankListController.GetComponentsInChildren<GuildTowerRankListContents>();
             Assert.Equal(new[] { "Shadow", "Scythe" }, rows.Select(row => row.labelGuildMemberName.text.Split(' ').Last()));
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.GuildTower.MyRank"), "--", "0"), ranking.labelMyRank.text);
+            ranking.Hide();
+
+            // 지은 층의 보스를 다시 부른다 (소환): 그 층의 RepeatClearAP 를 낸다
+            int points = guild.activityPoint;
+            Click(Tower.towerIconList[0].gameObject);
+            Assert.Equal("button_yellow", Tower.PopupSelectGuildTower.summonsButtonBg.spriteName);
+            Click(Tower.PopupSelectGuildTower.buttonSummons.gameObject);
+            Assert.Equal((1, 1), (built.floor, built.finishFloor));
+            Assert.Equal(points - Floor(1).RepeatClearAP, guild.activityPoint);
+            Assert.True(Tower.towerIconList[0].iconBoss.activeSelf);
         }
 
         [Fact]

@@ -210,6 +210,10 @@ namespace GameClient.Tests
             Assert.Equal(1, MockModeRecords.ItemCount(ServerCharacter("1"), "Bronze_GambleBox_Key") - 0);
             Assert.Equal(1, PlayerManager.Instance.RewardInfo.stageRewardInfo["GuildWar"].status);
             Assert.Equal("error " + MockSeasonRewardHandler.ERROR_NO_REWARD, AsCharacter("1", "Reward/Get/GuildWar"));   // 한 번만
+
+            Click(War.rankingListController.transform.Find("Tab_LastSeason").gameObject);   // 지난 시즌 길드 순위
+            GuildWarRankingButtonContents[] rows = War.rankingListController.GetComponentsInChildren<GuildWarRankingButtonContents>().Where(row => row.name != "MyRanking").ToArray();
+            Assert.Equal(new[] { ("1", "Gradis", "9"), ("2", "Rippers", "3") }, rows.Select(row => (row.rankLabel.text, row.nameLabel.text, row.contentsLabel.text)));
         }
 
         [Fact]
