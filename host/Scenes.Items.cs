@@ -115,15 +115,4 @@ public static partial class Scenes
 		list.buttonLeft.onClick.Add(new EventDelegate(list, "ChangePageLeft"));
 		list.buttonRight.onClick.Add(new EventDelegate(list, "ChangePageRight"));
 	}
-
-	// 알림 프리팹 (UI/UISystemMessage): 번갈아 쓰는 알림 줄 넷 (줄마다 글, 처음엔 꺼져 있다)
-	static void SystemMessageParts(UISystemMessage message)
-	{
-		for (int i = 0; i < 4; i++)
-		{
-			GameObject line = Child<UILabel>(message.gameObject, "Message" + i).gameObject;
-			line.SetActive(false);
-			message.goList.Add(line);
-		}
-	}
 }

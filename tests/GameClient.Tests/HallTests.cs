@@ -67,8 +67,7 @@ namespace GameClient.Tests
             Assert.Equal(made.id, Row("Neo").characterId);
             Assert.Contains(AccountManager.Instance.characterInfoList, c => c.id == made.id && c.classType == ClassData.ClassType.IceMagician);
             // 새 캐릭터로 첫 스테이지 (만들기 튜토리얼) 에 들어간다.
-            Frames();
-            Assert.Equal("RG01_St01", Application.loadedLevelName);
+            RunUntil(() => Application.loadedLevelName == "RG01_St01", 10, "the first stage");
             Assert.Equal("Neo", PlayerManager.Instance.currentCharacterInfo.name);
         }
 

@@ -78,6 +78,7 @@ namespace GameClient.Tests
             // 홀에서 캐릭터를 고르면 로비로 간다.
             UICharacterManager.Instance.OnSelectCharacter("2");
             Run(() => Application.loadedLevelName == StaticdataConstants.SCENE_LOBBY && UILobbyManager.IsInit, 100, "the lobby");
+            for (int i = 0; i < 10; i++) EngineHost.Frame();   // 로비가 시작하며 보낸 요청들의 답이 다 온다
 
             FieldInfo connector = typeof(NetworkManager).GetField("networkConnector", BindingFlags.Instance | BindingFlags.NonPublic);
             var recorder = new RecordingConnector { server = (INetworkConnector)connector.GetValue(NetworkManager.Instance) };

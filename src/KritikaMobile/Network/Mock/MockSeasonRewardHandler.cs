@@ -74,12 +74,7 @@ namespace KritikaMobile.Network.Mock
 				rank = 0;
 				count = records.guilds.Count;
 				if (me.guildMember == null || me.guildMember.status != GuildMember.StatusType.ACCEPT) return false;
-				long guildId = me.guildMember.guildId;
-				GuildWarInfoModel mine;
-				if (!records.guildWars.TryGetValue(guildId, out mine) || mine.seasonNo != MockModeRecords.CurrentSeason - 1 || mine.ranking <= 0) return false;
-				rank = mine.ranking;
-				count = Math.Max(1, mine.totalRankingCount);
-				return true;
+				return MockGuildWarHandler.LastSeasonRank(me.guildMember.guildId, out rank, out count);
 			}
 			RankingModel last = records.Ranking(me, mode, true);
 			rank = last.rank;
@@ -131,6 +126,17 @@ namespace KritikaMobile.Network.Mock
 							model.rewardItemIdList.AddRange(MockModeRecords.RollDrop(me, reward.DropRuleId, out gold));
 							break;
 					}
+				}
+			}
+			if (mode == "GuildWar")
+			{
+				// 지난 시즌에 쓰러뜨린 방어자 수로 받는 개인 보상 (가장 높은 것 하나, PopupGuildWarStartSeason 이 보이는 것)
+				long kills = Math.Max(0, MockDatabase.Instance.modeRecords.Point(me.id, mode).lastPoint) / Constants.GUILD_WAR_WINP0INT;
+				PersonalGuildWarKillItem personal = StaticDataManager.Instance.guildWarRewardData.PersonalRewardItemList.Find(obj => kills >= obj.MinimumKillCount);
+				if (personal != null)
+				{
+					MockModeRecords.AddItem(me, personal.ItemId, personal.Count);
+					model.rewardItemIdList.Add(new ItemModel { itemId = personal.ItemId, count = personal.Count });
 				}
 			}
 			me.cash = account.cash;
