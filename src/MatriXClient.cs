@@ -34,6 +34,8 @@ public partial class MatriXClient : SingletonMonoBehaviour<MatriXClient>
 	const string NS_REGISTER = "jabber:iq:register";
 	const string NS_MUC = "http://jabber.org/protocol/muc";
 	const string NS_MUC_OWNER = "http://jabber.org/protocol/muc#owner";
+	// The server folds user names to lower case, so a whisper carries the character name as written.
+	const string NS_NICK = "http://jabber.org/protocol/nick";
 	const string CONFERENCE = "conference.";
 	const string CHANNEL_PREFIX = "channel_";
 	const string GUILD_PREFIX = "guild_";
@@ -171,7 +173,8 @@ public partial class MatriXClient : SingletonMonoBehaviour<MatriXClient>
 		Send(new XElement(XName.Get("message", NS_CLIENT),
 			new XAttribute("to", target + "@" + domain),
 			new XAttribute("type", "chat"),
-			new XElement(XName.Get("body", NS_CLIENT), message)));
+			new XElement(XName.Get("body", NS_CLIENT), message),
+			new XElement(XName.Get("nick", NS_NICK), userName)));
 	}
 
 	public void JoinGuildRoom(string guildId)
@@ -491,7 +494,8 @@ public partial class MatriXClient : SingletonMonoBehaviour<MatriXClient>
 		}
 		else if (type == "chat")
 		{
-			Enqueue(new KM_MessageData(KM_MessageType.Whisper, null, bare.Split('@')[0], body.Value));
+			XElement sender = stanza.Element(XName.Get("nick", NS_NICK));
+			Enqueue(new KM_MessageData(KM_MessageType.Whisper, null, sender != null ? sender.Value : bare.Split('@')[0], body.Value));
 		}
 		else if (type != "error")
 		{

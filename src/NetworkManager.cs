@@ -34,6 +34,10 @@ namespace KritikaMobile.Network
         // OFFLINE일 때 서버 정보에 넣는 게임 서버 주소 (요청은 MockNetworkConnector가 받으므로 쓰지 않는다)
         public string gameServerUrl = string.Empty;
 
+        // OFFLINE일 때 서버 정보에 넣는 채팅 서버 ("주소:포트") 와 그 XMPP 도메인. 비어 있으면 채팅은 꺼져 있다.
+        public string chatServerUrl = string.Empty;
+        public string chatServerHostName = string.Empty;
+
         // 그 밖의 서버: ClientVersionInfo를 받아 오는 주소
         public string clientVersionUrl = string.Empty;
 
@@ -73,7 +77,11 @@ namespace KritikaMobile.Network
                 info.region = region;
                 info.gameServerUrl = gameServerUrl;
                 info.chatServerUrlList = new List<string>();
-                info.chatServerHostName = string.Empty;
+                if (!string.IsNullOrEmpty(chatServerUrl))
+                {
+                    info.chatServerUrlList.Add(chatServerUrl);
+                }
+                info.chatServerHostName = chatServerHostName;
                 info.videoDownloadUrl = string.Empty;
                 info.localeVersion = 0;
                 currentServerInfo = info;
