@@ -9,24 +9,28 @@ public static partial class Scenes
 	// 로비 씬의 친구 창, 메일 창, 채팅 (BuildLobby 가 부른다)
 	static void BuildLobbySocial(GameObject root, UILobbyManager lobby)
 	{
-		FriendWindow(root, lobby.PopupFriendWindow);
+		FriendWindow(lobby, lobby.PopupFriendWindow);
 		MailWindow(lobby.PopupMailWindow);
 		ChatWindow(root);
 	}
 
 	// 친구 창: 현재 친구·추천 친구·받은 신청 탭, 한 목록 (행은 FriendListContents 프리팹), 아래의 두 종류 버튼, 고른 친구의 정보,
 	// 친구 찾기 창과 상세 정보 창 (처음엔 꺼져 있다). 창의 패널 이름 "6. Panel_Friend" 에 메시지 상자가 붙어 창에 답한다.
-	static void FriendWindow(GameObject root, PopupFriendWindow window)
+	static void FriendWindow(UILobbyManager lobby, PopupFriendWindow window)
 	{
 		window.name = "6. Panel_Friend";
 		Give(window, "PopupFriendSearch", "friendList:UIScrollViewExternal:UIPanel", "buttonType_0:UIButton", "buttonType_1:UIButton", "labelFriendNum", "labelRemainGiftNum",
-			"labelCharacterName", "labelCharacterClass", "labelCharacterInfo", "popupCharDetailInfo", "SendStaminaAllButton", "tabs*3:TabButtonController");
+			"labelCharacterName", "labelCharacterClass", "labelCharacterInfo", "popupCharDetailInfo", "tabs*3:TabButtonController");
+		// 창의 버튼들: 누르면 창의 OnClickEvent 가 이름 (ButtonType) 으로 가른다. 모두 받기 버튼은 로비의 FriendAcceptAll 을 부른다.
+		window.SendStaminaAllButton = Button(window.gameObject, PopupFriendWindow.ButtonType.Button_SendStaminaAll.ToString(), window, "OnClickEvent").gameObject;
+		Button(window.gameObject, PopupFriendWindow.ButtonType.Button_FriendSearch.ToString(), window, "OnClickEvent");
+		Button(window.gameObject, PopupFriendWindow.ButtonType.Button_InviteFacebook.ToString(), window, "OnClickEvent");
+		Child<UIButton>(window.gameObject, "Button_AcceptAll").onClick.Add(new EventDelegate(lobby, "FriendAcceptAll"));
 		foreach (UIToggle tab in window.tabs)
 		{
 			tab.group = 3;
 			GiveAll(tab.GetComponent<TabButtonController>());
 		}
-		window.tabs[0].startsActive = true;
 		// 종류 버튼: 누르면 (TypeButtonContoller.OnClick) 창의 OnClickTypeButton 에 종류를 보낸다. 글은 버튼 안의 라벨이다.
 		foreach (TypeButtonContoller button in new[] { window.buttonType_0, window.buttonType_1 })
 		{
@@ -35,12 +39,14 @@ public static partial class Scenes
 		}
 		window.friendList.FriendButton = EngineHost.CreatePrefab("FriendButton");
 		FriendListContents row = window.friendList.FriendButton.AddComponent<FriendListContents>();
+		row.buttonFriendListContents = Button(row.gameObject, FriendListContents.ButtonType.Button_FriendListContents.ToString(), row, "OnClickButtonEvent");
 		GiveAll(row);
-		row.buttonFriendListContents.gameObject.name = FriendListContents.ButtonType.Button_FriendListContents.ToString();
 		PopupFriendSearch search = window.PopupFriendSearch;
 		search.gameObject.SetActive(false);
 		Give(search, "inputId", "labelCharacterName", "labelCharacterClass", "labelCharacterInfo", "friendInfo", "friendInfo/FriendListContents");
 		Give(search.inputId, "label");
+		Button(search.gameObject, PopupFriendSearch.ButtonSearchType.Button_Search.ToString(), search, "OnClickButtonEvent");
+		Button(search.gameObject, PopupFriendSearch.ButtonSearchType.Button_Friend.ToString(), search, "OnClickButtonEvent");
 		GiveAll(search.FriendListContents);
 		window.popupCharDetailInfo.gameObject.SetActive(false);
 		GiveAll(window.popupCharDetailInfo);

@@ -18,6 +18,7 @@ public class UIScrollViewExternal : MonoBehaviour
 	public bool horizontal;
 
 	readonly List<UIListItem> items = new List<UIListItem>();
+	ChangeIndexDelegate onChange;
 
 	public void Init(int count, ChangeIndexDelegate onChangeIndex)
 	{
@@ -26,6 +27,7 @@ public class UIScrollViewExternal : MonoBehaviour
 
 	public void Init(int count, ChangeIndexDelegate onChangeIndex, GameObject prefab)
 	{
+		onChange = onChangeIndex;
 		for (int i = 0; i < count; i++)
 		{
 			GameObject go = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject("Item");
@@ -45,10 +47,13 @@ public class UIScrollViewExternal : MonoBehaviour
 			return;
 		Destroy(items[index].Target);
 		items.RemoveAt(index);
+		// 뒤의 항목은 한 칸씩 당겨지고, 새 자리의 항목으로 다시 채워진다.
 		for (int i = index; i < items.Count; i++)
 		{
 			items[i].Index = i;
 			Place(items[i]);
+			if (onChange != null)
+				onChange(items[i], i);
 		}
 	}
 

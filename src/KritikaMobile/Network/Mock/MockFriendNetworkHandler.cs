@@ -1,5 +1,6 @@
 using KritikaMobile.Network.Model;
 using LitJson;
+using System;
 using System.Collections;
 using System.Collections.Generic;
 namespace KritikaMobile.Network.Mock
@@ -27,10 +28,10 @@ namespace KritikaMobile.Network.Mock
 		// "보낸 캐릭터>받은 캐릭터" -> 스태미나를 보낸 시간 (ms)
 		private static Dictionary<string, long> staminaSendTimes { get { return MockDatabase.Instance.modeRecords.staminaSendTimes; } }
 
-		// 하루에 한 번 스태미나를 보낼 수 있다 (ms)
+		// 하루에 한 번 스태미나를 보낼 수 있다 (ms). 받은 친구 신청도 하루가 지나면 지워진다.
 		private const long STAMINA_SEND_INTERVAL = 24L * 60 * 60 * 1000;
 
-		public bool Handle(string url, Hashtable param, NetworkManager.OnResponse onResponse, MatchUrl matchUrl)
+		public bool Handle(string url, Hashtable param, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError, MatchUrl matchUrl)
 		{
 			if (matchUrl(url, "account/{0}/character/{1}/friend/list"))
 			{
@@ -40,7 +41,7 @@ namespace KritikaMobile.Network.Mock
 
 			if (matchUrl(url, "account/{0}/character/{1}/friend/request"))
 			{
-				Request(url, param, onResponse);
+				Request(url, param, onResponse, onError);
 				return true;
 			}
 
@@ -178,32 +179,39 @@ namespace KritikaMobile.Network.Mock
 
 		/// <summary>
 		/// Applies to another character: not oneself, not a friend, not asked twice, and only while
-		/// both friend lists have room.
+		/// both friend lists have room. A refusal is the friend error code the lobby shows.
 		/// </summary>
-		void Request(string url, Hashtable param, NetworkManager.OnResponse onResponse)
+		void Request(string url, Hashtable param, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
 		{
 			CharacterModel me = MockItemNetworkHandler.FindCharacter(url);
 			string targetId = param["FriendCharacterId"] as string;
 			CharacterModel target = MockDatabase.Instance.accountModel.characters.Find(obj => obj.id == targetId);
 
+			UILobbyManager.ErrorType refusal = UILobbyManager.ErrorType.FriendCommon;
+			if (me == null || target == null) refusal = UILobbyManager.ErrorType.FriendNotFound;
+			else if (target.id == me.id) refusal = UILobbyManager.ErrorType.FriendSameAccount;
+			else if (GetFriends(me.id).Contains(target.id)) refusal = UILobbyManager.ErrorType.FriendAlreadyExist;
+			else if (applies.Exists(obj => obj.fromCharacterId == me.id && obj.toCharacterId == target.id)) refusal = UILobbyManager.ErrorType.FriendAlreadyRequest;
+			else if (applies.Exists(obj => obj.fromCharacterId == target.id && obj.toCharacterId == me.id)) refusal = UILobbyManager.ErrorType.FriendHaveRequestFromHim;
+			else if (GetFriends(me.id).Count >= GetFriendMax(me)) refusal = UILobbyManager.ErrorType.FriendMaxSelf;
+			else if (GetFriends(target.id).Count >= GetFriendMax(target)) refusal = UILobbyManager.ErrorType.FriendMaxTarget;
+			if (refusal != UILobbyManager.ErrorType.FriendCommon)
+			{
+				onError(MockModeRecords.Error((int)refusal, refusal.ToString()));
+				return;
+			}
+
+			Apply apply = new Apply();
+			apply.id = (++MockDatabase.Instance.modeRecords.lastApplyId).ToString();
+			apply.fromCharacterId = me.id;
+			apply.toCharacterId = target.id;
+			apply.time = MockModeRecords.NowUnixTime;
+			applies.Add(apply);
+
 			FriendResponseModel model = new FriendResponseModel();
 			model.characterId = targetId;
-			model.status = FriendResponseModel.Status.StatusFail;
-			if (me != null && target != null && target.id != me.id
-				&& !GetFriends(me.id).Contains(target.id)
-				&& !applies.Exists(obj => obj.fromCharacterId == me.id && obj.toCharacterId == target.id)
-				&& GetFriends(me.id).Count < GetFriendMax(me) && GetFriends(target.id).Count < GetFriendMax(target))
-			{
-				Apply apply = new Apply();
-				apply.id = (++MockDatabase.Instance.modeRecords.lastApplyId).ToString();
-				apply.fromCharacterId = me.id;
-				apply.toCharacterId = target.id;
-				apply.time = MockModeRecords.NowUnixTime;
-				applies.Add(apply);
-
-				model.status = FriendResponseModel.Status.StatusSuccess;
-				model.friendApplyId = apply.id;
-			}
+			model.status = FriendResponseModel.Status.StatusSuccess;
+			model.friendApplyId = apply.id;
 			onResponse(JsonMapper.ToJson(model));
 		}
 
@@ -271,6 +279,7 @@ namespace KritikaMobile.Network.Mock
 			onResponse(JsonMapper.ToJson(model));
 		}
 
+		// 로비가 하루에 한 번 보낸다: 받은 지 하루가 지난 신청을 지운다.
 		void DeleteRequestsAll(string url, Hashtable param, NetworkManager.OnResponse onResponse)
 		{
 			CharacterModel me = MockItemNetworkHandler.FindCharacter(url);
@@ -278,11 +287,12 @@ namespace KritikaMobile.Network.Mock
 			model.successFriendApplyList = new List<string>();
 			if (me != null)
 			{
-				foreach (Apply apply in applies.FindAll(obj => obj.toCharacterId == me.id))
+				Predicate<Apply> old = obj => obj.toCharacterId == me.id && obj.time + STAMINA_SEND_INTERVAL <= MockModeRecords.NowUnixTime;
+				foreach (Apply apply in applies.FindAll(old))
 				{
 					model.successFriendApplyList.Add(apply.id);
 				}
-				applies.RemoveAll(obj => obj.toCharacterId == me.id);
+				applies.RemoveAll(old);
 			}
 			model.complete = true;
 			onResponse(JsonMapper.ToJson(model));

@@ -151,7 +151,7 @@ namespace KritikaMobile.Network.Mock
             {
 
             }
-            else if (friendHandler.Handle(url, param, onResponse, MatchUrl))
+            else if (friendHandler.Handle(url, param, onResponse, onError, MatchUrl))
             {
 
             }
