@@ -68,12 +68,17 @@ public static partial class Scenes
 		list.MailBotton = EngineHost.CreatePrefab("MailBotton");
 		UIMaillistContents row = list.MailBotton.AddComponent<UIMaillistContents>();
 		GiveAll(row);
+		row.okButton.AddComponent<UIButton>().onClick.Add(new EventDelegate(row, "OnPressButtonOk"));
+		row.deleteButton.AddComponent<UIButton>().onClick.Add(new EventDelegate(row, "OnPressButtonDelete"));
+		row.sendButton.AddComponent<UIButton>().onClick.Add(new EventDelegate(row, "OnPressButtonSend"));
 		// 보상 칸: 아이템 칸과 받았음을 보이는 체크 그림
 		foreach (GameObject reward in new[] { row.rewardItem1, row.rewardItem2 })
 		{
 			ItemSlotParts(Child<ItemSlot>(reward, "ItemSlot"));
 			Child<UISprite>(reward, "Check").spriteName = "common_check";
 		}
+		window.gainAll.AddComponent<UIButton>().onClick.Add(new EventDelegate(window, "OnPressedButtonGainAll"));
+		window.deleteAll.AddComponent<UIButton>().onClick.Add(new EventDelegate(window, "OnPressedButtonAllRemove"));
 		window.PopupItemWindow.gameObject.SetActive(false);
 		GiveAll(window.PopupItemWindow);
 	}

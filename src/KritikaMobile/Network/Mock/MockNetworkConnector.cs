@@ -18,11 +18,13 @@ namespace KritikaMobile.Network.Mock
         private MockMailNetworkHandler mailHandler = new MockMailNetworkHandler();
 
         /// <summary>
-        /// Order matters: the first handler that claims the URL wins. The loop answers
-        /// synchronously and yields once afterwards.
+        /// Order matters: the first handler that claims the URL wins. The answer comes on the
+        /// frame after the request, as a server's would.
         /// </summary>
         public System.Collections.IEnumerator Request(string url, System.Collections.Hashtable param, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
 		{
+			// 서버의 답은 요청한 다음 프레임에 온다 (요청한 쪽이 제 할 일을 마친 뒤).
+			yield return null;
 			if (MatchUrl(url, "login"))
 			{
 				HandleAuthLogin(param, onResponse, onError);
