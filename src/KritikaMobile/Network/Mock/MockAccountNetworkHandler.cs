@@ -144,6 +144,7 @@ namespace KritikaMobile.Network.Mock
 				Mail mail = new Mail();
 				mail.mailId = "account_" + now + "_" + database.accountMailList.Count;
 				mail.mailType = Mail.Type.ACCOUNT;
+				mail.fromCharacterName = MockMailNetworkHandler.SYSTEM_SENDER;
 				mail.message = message;
 				mail.sendTime = now;
 				if (reward.RewardItem.Id == StaticData.StaticdataConstants.GOLD)

@@ -365,6 +365,7 @@ namespace KritikaMobile.Network.Mock
 			long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 			mail.mailId = "mail_" + character.id + "_" + now + "_" + character.mailList.Count;
 			mail.mailType = Mail.Type.EVENT;
+			mail.fromCharacterName = MockMailNetworkHandler.SYSTEM_SENDER;
 			mail.message = "UI.Lobby.Popup.ConnectingReward.GetReward";
 			mail.sendTime = now;
 			if (rewardItem.id == StaticdataConstants.GOLD)

@@ -9,6 +9,9 @@ namespace KritikaMobile.Network.Mock
 	/// </summary>
 	public class MockMailNetworkHandler
 	{
+		// 게임이 보내는 메일 (보상, 출석) 의 보낸 이: 메일 목록은 보낸 이를 번역해서 보인다.
+		public const string SYSTEM_SENDER = "UI.Mail.Sender.System";
+
 		public MockMailNetworkHandler()
 		{
 		}

@@ -18,8 +18,8 @@ namespace KritikaMobile.Network.Mock
         private MockMailNetworkHandler mailHandler = new MockMailNetworkHandler();
 
         /// <summary>
-        /// Order matters: the first handler that claims the URL wins. The loop answers
-        /// synchronously and yields once afterwards.
+        /// Order matters: the first handler that claims the URL wins. The answer comes on the
+        /// frame after the request, as a server's would.
         /// </summary>
         public System.Collections.IEnumerator Request(string url, System.Collections.Hashtable param, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
 		{
@@ -153,7 +153,7 @@ namespace KritikaMobile.Network.Mock
             {
 
             }
-            else if (friendHandler.Handle(url, param, onResponse, MatchUrl))
+            else if (friendHandler.Handle(url, param, onResponse, onError, MatchUrl))
             {
 
             }

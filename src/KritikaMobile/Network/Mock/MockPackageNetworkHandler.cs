@@ -275,6 +275,7 @@ namespace KritikaMobile.Network.Mock
 			Mail mail = new Mail();
 			mail.mailId = "mail_" + character.id + "_" + now + "_" + character.mailList.Count;
 			mail.mailType = Mail.Type.EVENT;
+			mail.fromCharacterName = MockMailNetworkHandler.SYSTEM_SENDER;
 			mail.message = message;
 			mail.sendTime = now;
 			foreach (CustomPackageData.RewardItem reward in rewards)
