@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using KritikaMobile.Network.Mock;
 using KritikaMobile.Network.Model;
 using StaticData;
 using UnityEngine;
@@ -155,6 +156,22 @@ namespace GameClient.Tests
             Assert.NotNull(Row("Ice"));
             Assert.NotNull(Row("Lolita"));
             Assert.Equal(11, Server.accountModel.characters.Count);
+        }
+
+        // 길드를 만든 캐릭터 (오프라인 서버의 계정에 그 길드원 정보가 생긴다) 로 다시 로그인하면, 클라이언트가 계정의 길드를 읽고 홀의 줄이 길드 이름을 보인다.
+        [Fact]
+        public void ACharacterThatMadeAGuildLogsInAgainAndItsHallRowShowsTheGuild()
+        {
+            ServerCharacter("1").gold = MockGuildHandler.CREATE_PRICE;
+            LogInAndSelect("1");
+            PlayerManager.Instance.currentCharacterInfo.guildController.CreateGuild("Knights");   // 길드 화면의 만들기
+            Frames();
+            Assert.Equal(GuildMember.StatusType.ACCEPT, ServerCharacter("1").guildMember.status);
+
+            OpenHall();   // 다시 로그인한다
+
+            Assert.Equal("Knights", AccountManager.Instance.characterInfoList.Find(c => c.id == "1").guildMember.guildName);
+            Assert.Equal("Knights", Row("Gradi").transform.Find("guildLabel").GetComponent<UILabel>().text);
         }
 
         CharacterSupportContents Support(int order) => hall.characterSupportContents.Find(s => s.index == order);

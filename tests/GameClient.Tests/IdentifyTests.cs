@@ -15,31 +15,12 @@ namespace GameClient.Tests
     {
         UIEnhanceManager screen;
 
-        // 아이템 정보 팝업 (화면 뿌리 아래의 PopupItemInfo) 에 그 버튼 하나를 달고 아이템을 보인다. 보이면 그 버튼을 돌려준다.
-        T ShowInPopup<T>(SlotData item) where T : PopupItemInfo.IPopupItemInfoModule
-        {
-            GameObject rootPanel = new GameObject("Root Panel");
-            GameObject go = new GameObject("PopupItemInfo");
-            go.SetActive(false);
-            go.transform.parent = rootPanel.transform;
-            PopupItemInfo popup = go.AddComponent<PopupItemInfo>();
-            popup.buttonPanel = new GameObject("ButtonPanel");
-            popup.buttonPanel.transform.parent = go.transform;
-            popup.modules = new List<GameObject>();
-            GameObject prefab = EngineHost.CreatePrefab(typeof(T).Name);
-            prefab.AddComponent<T>().size = new Vector2(200, 60);
-            popup.buttonList = new List<GameObject> { prefab };
-            go.SetActive(true);
-            popup.SetItem(item);
-            T button = popup.buttonPanel.GetComponentInChildren<T>(true);
-            return button.gameObject.activeSelf ? button : null;
-        }
-
-        // 팝업의 버튼을 누르면 강화 화면이 그 탭으로 열린다
+        // 로비의 인벤토리 버튼이 여는 화면에서 그 장비를 누르고, 뜬 아이템 정보 팝업의 그 버튼을 누르면 강화 화면이 그 탭으로 열린다
         void OpenFromPopup<T>(long uniqueId, UIEnhanceManager.TabMenuType tab) where T : PopupItemInfo.IPopupItemInfoModule
         {
-            Scenes.BuildScenes(null);
-            ShowInPopup<T>(Item(uniqueId)).SendMessage("OnClick");
+            T button = Button<T>(Tap(OpenInventory(), uniqueId).rightItem);
+            Assert.True(button.gameObject.activeSelf);
+            Click(button);
             RunUntil(() => UIEnhanceManager.IsInit, 10, "the enhance screen");
             Frames();
             screen = UIEnhanceManager.Instance;
@@ -142,7 +123,7 @@ namespace GameClient.Tests
             Server.accountModel.petTicketList.Find(m => m.itemId == StaticdataConstants.MAO_COIN).count = 2;   // 슈페리어는 6 개
             Served(1101).identifyInfo = new List<ItemIdentifyModel> { new ItemIdentifyModel { statusName = "Armor", value = 0.02f } };
             LogInAndSelect("1");
-            Assert.Null(ShowInPopup<PopupItemInfoButton_Revaluation>(Item(1012)));   // 감정 줄이 없는 Work_WEAPON_Rare
+            Assert.False(Button<PopupItemInfoButton_Revaluation>(Tap(OpenInventory(), 1012).rightItem).gameObject.activeSelf);   // 감정 줄이 없는 Work_WEAPON_Rare
 
             OpenFromPopup<PopupItemInfoButton_Reidentify>(1011, UIEnhanceManager.TabMenuType.Reidentify);
             Press("Button_Cash");

@@ -15,72 +15,17 @@ namespace GameClient.Tests
 {
     // 화면의 아이템 정보 팝업: 목록의 아이템을 누르면 뜨고 (왼쪽은 장착한 것, 오른쪽은 누른 것), 그 버튼 (PopupItemInfoButton_*) 이
     // 아이템을 보고 보일지를 정하고, 누르면 InventoryManager 와 서버로 간다.
-    public class ItemInfoButtonTests : OfflineGameTest
+    public class ItemInfoButtonTests : ItemScreenTest
     {
         static SlotData Slot(Tab tab, long uniqueId)
         {
             return InventoryManager.Instance.GetItemData(tab, uniqueId);
         }
 
-        // 팝업 한쪽의 그 버튼 (꺼진 것도)
-        static T Button<T>(PopupItemInfo side) where T : Component
-        {
-            return side.buttonPanel.GetComponentInChildren<T>(true);
-        }
-
-        // NGUI 는 누른 버튼의 오브젝트에 OnClick 을 보낸다. 서버의 답은 다음 프레임에 온다.
-        static void Click(Component button)
-        {
-            button.gameObject.SendMessage("OnClick");
-            Frames();
-        }
-
         static string PopupMessage()
         {
             Popup shown = UnityEngine.Object.FindObjectOfType<Popup>();
             return shown == null ? null : shown.message;
-        }
-
-        // 로비에서 그 버튼 (Button_Inventory, Button_Pet, Button_Meteor) 으로 화면을 연다.
-        void OpenFromLobby(string button, Func<bool> opened)
-        {
-            Scenes.BuildScenes(null);
-            SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
-            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
-            Frames();
-            UILobbyManager.Instance.OnClickButtonEvent(GameObject.Find(button));
-            RunUntil(opened, 10, button);
-            Frames();
-        }
-
-        UIInventoryManager OpenInventory()
-        {
-            OpenFromLobby("Button_Inventory", () => UIInventoryManager.IsInit);
-            return UIInventoryManager.Instance;
-        }
-
-        // 화면에 보인 그 아이템의 칸 (UI/ItemSlot)
-        static ItemSlot Shown(Component list, long id)
-        {
-            return Array.Find(list.GetComponentsInChildren<ItemSlot>(), slot => slot.itemSlotInfo != null && slot.itemSlotInfo.UniqueId == id);
-        }
-
-        // 인벤토리 목록에서 그 아이템을 찾아 (첫 페이지부터 넘겨 가며) 누르고, 뜬 팝업을 돌려준다.
-        static PopupItemInfoManager Tap(UIInventoryManager screen, long id)
-        {
-            InvenPageListController list = screen.itemList;
-            while (list.currentPage > 1) { list.ChangePageLeft(); Frames(1); }
-            ItemSlot slot = Shown(list, id);
-            for (int page = list.currentPage; slot == null; page = list.currentPage)
-            {
-                list.ChangePageRight();
-                Frames(1);
-                Assert.True(list.currentPage > page, id + " is not listed");
-                slot = Shown(list, id);
-            }
-            slot.SendMessage("OnClick");
-            Assert.True(screen.popupItems.gameObject.activeSelf);
-            return screen.popupItems;
         }
 
         // 팝업 한쪽이 툴팁으로 보이는 아이템의 이름 (그쪽이 꺼졌으면 null)

@@ -25,6 +25,50 @@ namespace GameClient.Tests
             Frames();
         }
 
+        // 로비의 인벤토리 버튼이 여는 화면
+        protected UIInventoryManager OpenInventory()
+        {
+            OpenFromLobby("Button_Inventory", () => UIInventoryManager.IsInit);
+            return UIInventoryManager.Instance;
+        }
+
+        // 화면에 보인 그 아이템의 칸 (UI/ItemSlot)
+        protected static ItemSlot Shown(Component list, long id)
+        {
+            return Array.Find(list.GetComponentsInChildren<ItemSlot>(), slot => slot.itemSlotInfo != null && slot.itemSlotInfo.UniqueId == id);
+        }
+
+        // 인벤토리 목록에서 그 아이템을 찾아 (첫 페이지부터 넘겨 가며) 누르고, 뜬 아이템 정보 팝업을 돌려준다.
+        protected static PopupItemInfoManager Tap(UIInventoryManager screen, long id)
+        {
+            InvenPageListController list = screen.itemList;
+            while (list.currentPage > 1) { list.ChangePageLeft(); Frames(1); }
+            ItemSlot slot = Shown(list, id);
+            for (int page = list.currentPage; slot == null; page = list.currentPage)
+            {
+                list.ChangePageRight();
+                Frames(1);
+                Assert.True(list.currentPage > page, id + " is not listed");
+                slot = Shown(list, id);
+            }
+            slot.SendMessage("OnClick");
+            Assert.True(screen.popupItems.gameObject.activeSelf);
+            return screen.popupItems;
+        }
+
+        // 팝업 한쪽의 그 버튼 (꺼진 것도)
+        protected static T Button<T>(PopupItemInfo side) where T : Component
+        {
+            return side.buttonPanel.GetComponentInChildren<T>(true);
+        }
+
+        // NGUI 는 누른 버튼의 오브젝트에 OnClick 을 보낸다. 서버의 답은 다음 프레임에 온다.
+        protected static void Click(Component button)
+        {
+            button.gameObject.SendMessage("OnClick");
+            Frames();
+        }
+
         // 플레이어처럼 로비로 돌아가고 나서 엔진을 내린다 (화면의 것들이 살아 있는 게임 상태에서 꺼진다)
         public override void Dispose()
         {

@@ -373,39 +373,22 @@ namespace GameClient.Tests
             Assert.Equal(10, Server.accountModel.cash);
         }
 
-        // 펫 툴팁의 잠금 버튼 (TooltipPetLock, 아이템 툴팁 EquipItemTooltip 의 펫 칸): 잠근 펫은 서버와 인벤토리에서 잠기고 툴팁이 잠금 표시로 바뀐다.
+        // 펫 화면의 아이템 정보 팝업이 보이는 펫 툴팁 (TooltipPetLock) 의 잠금 버튼: 잠근 펫은 서버와 인벤토리에서 잠기고 툴팁이 잠금 표시로 바뀐다.
         [Fact]
         public void TheTooltipsLockButtonLocksThePetOnTheServerAndInTheInventory()
         {
             LogInAndSelect("1");
-            GameObject go = new GameObject("TooltipPetLock");
-            go.SetActive(false);
-            TooltipPetLock tooltip = go.AddComponent<TooltipPetLock>();
-            foreach (string field in new[] { "lockIcon", "lockButton", "unlockButton" })
-            {
-                GameObject part = new GameObject(field);
-                part.transform.parent = go.transform;
-                typeof(TooltipPetLock).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(tooltip, part);
-            }
-            foreach (string label in new[] { "labelName", "labelGrade", "labelClass", "labelLevel", "labelSpecialAbility" })
-                typeof(TooltipPet).GetField(label).SetValue(tooltip, new GameObject(label).AddComponent<UILabel>());
-            tooltip.itemImage = ((GameObject)UnityEngine.Object.Instantiate(Scenes.Placeholder("UI/ItemSlot", typeof(GameObject)))).GetComponent<ItemSlot>();
-            for (int i = 0; i < 4; i++)
-            {
-                tooltip.statusList.Add(new GameObject("status" + i).AddComponent<UILabel>());
-                tooltip.statusTitleList.Add(new GameObject("statusTitle" + i).AddComponent<UILabel>());
-            }
-            go.SetActive(true);
-            tooltip.Show(Pet(1027), null);   // Work_Pet_Low_2
+            OpenPetScreen();
+            ShownPet(1027).SendMessage("OnClick");   // Work_Pet_Low_2
+            TooltipPetLock tooltip = screen.popupItemInfoManager.rightItem.GetComponentInChildren<TooltipPetLock>();
 
-            tooltip.ClickLockButton();
+            tooltip.transform.Find("lockButton").SendMessage("OnClick");
             Frames();
 
             Assert.True(ServerPet(1027).isLock);
             Assert.True(Pet(1027).isLock);
-            Assert.True(go.transform.Find("lockIcon").gameObject.activeSelf);
-            Assert.False(go.transform.Find("lockButton").gameObject.activeSelf);
-            UnityEngine.Object.DestroyImmediate(go);   // 툴팁을 닫는다
+            Assert.True(tooltip.transform.Find("lockIcon").gameObject.activeSelf);
+            Assert.False(tooltip.transform.Find("lockButton").gameObject.activeSelf);
         }
     }
 }

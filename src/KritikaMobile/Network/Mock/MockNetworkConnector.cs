@@ -18,6 +18,24 @@ namespace KritikaMobile.Network.Mock
         private MockMailNetworkHandler mailHandler = new MockMailNetworkHandler();
 
         /// <summary>
+        /// A guild member goes out as its instance fields, as the client reads it: JsonMapper would
+        /// also write GuildMember's public constants, which LitJson then cannot set when reading back.
+        /// </summary>
+        static MockNetworkConnector()
+        {
+            LitJson.JsonMapper.RegisterExporter<GuildMember>((member, writer) =>
+            {
+                writer.WriteObjectStart();
+                foreach (System.Reflection.FieldInfo field in typeof(GuildMember).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
+                {
+                    writer.WritePropertyName(field.Name);
+                    LitJson.JsonMapper.ToJson(field.GetValue(member), writer);
+                }
+                writer.WriteObjectEnd();
+            });
+        }
+
+        /// <summary>
         /// Order matters: the first handler that claims the URL wins. The loop answers
         /// synchronously and yields once afterwards.
         /// </summary>
