@@ -173,7 +173,11 @@ public class CharInfo
 	public long nextStaminaUpdateTime;
 	public int monsterWaveCount;
 	public int teamArenaCount;
-	public int arenaRevengeCount;
+	// 복수전 횟수는 복수전 입장권 (ARENA_REVENGE_TICKET) 으로 가진다
+	public int arenaRevengeCount
+	{
+		get { return SingletonMonoBehaviour<InventoryManager>.Instance.GetKeyCount(Constants.ITEM_ARENA_REVENGE_TICKET_STRING); }
+	}
 	public int rivalBattleCount;
 	public int meteorSet;
 	public int gambleBoxLevel;

@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using StaticData;
+using UnityEngine;
+
+/// <summary>
+/// 모드 화면들 (아레나 모드, 아레나 상대, 아레나 버프, 챌린지 모드, 몬스터 웨이브 선택, 타워 트라이얼, 월드 레이드 선택).
+/// 팝업의 답 (SendPopupOk, SendPopupNo) 은 팝업이 붙는 "Root Panel" 로 가므로, 답을 받는 화면은 그 오브젝트에 있다.
+/// </summary>
+public static partial class Scenes
+{
+	// 화면의 뿌리와 그 "Root Panel" 에 붙은 화면 스크립트
+	static T ModeScreen<T>(out GameObject root) where T : Component
+	{
+		root = Root(typeof(T).Name);
+		return root.transform.Find("Root Panel").gameObject.AddComponent<T>();
+	}
+
+	// 버튼 이름이 ButtonType 의 이름인 버튼들 (누르면 target 의 function)
+	static void Buttons(GameObject parent, Type buttonType, Component target, string function)
+	{
+		foreach (string name in Enum.GetNames(buttonType))
+			Button(parent, name, target, function);
+	}
+
+	// 화면 위의 플레이어 정보 (캐시, 골드, 전투력)
+	static void PlayerInfo(GameObject root)
+	{
+		Give(Child<PlayerInfoController>(root, "PlayerInfo"), "gameObjAwakeningEffect", "gameObjSuperAwakeningEffect");
+	}
+
+	static void Hidden(params Component[] popups)
+	{
+		foreach (Component popup in popups)
+			popup.gameObject.SetActive(false);
+	}
+
+	// 로비의 모드 목록 (ModeListContents → UILobbyManager.UI_EnterModeType) 의 아레나가 여는 화면: 아레나, 라이벌전, 팀 아레나
+	static void BuildArenaMode()
+	{
+		GameObject root;
+		UIArenaModeManager mode = ModeScreen<UIArenaModeManager>(out root);
+		GiveAll(mode);
+		// 팀 아레나 잠금 (레벨 글은 켜질 때 이름으로 찾는다), 도움말, 보상 표시
+		Child<UILabel>(mode.TeamArenaClose, "Label_Closelevel");
+		mode.TeamArenaClose.SetActive(false);
+		mode.helpPopup.AddComponent<PopupWindow>();
+		foreach (GameObject hidden in new[] { mode.helpPopup, mode.arenaRankingReward, mode.teamArenaRankingReward, mode.PopupSelectTeamMemeber.gameObject })
+			hidden.SetActive(false);
+		Buttons(mode.gameObject, typeof(UIArenaModeManager.ButtonType), mode, "OnClickButtonEvent");
+		PlayerInfo(root);
+		Activate(root);
+	}
+
+	// 아레나 상대 화면 (씬 ArenaOpponent): 상대 셋 (난이도 칸마다), 갱신 시간, 아레나 정보, 복수전 목록, 보상·시즌 팝업.
+	// 상대 목록은 "GameController" 태그 오브젝트의 SelectArenaOpponentController 가 받는다.
+	static void BuildArenaOpponent()
+	{
+		GameObject controller = new GameObject("GameController");
+		controller.tag = "GameController";
+		controller.AddComponent<SelectArenaOpponentController>();
+
+		GameObject root;
+		UIArenaOpponentManager arena = ModeScreen<UIArenaOpponentManager>(out root);
+		GiveAll(arena);
+		Hidden(arena.PopupSelectArenaRevengeList, arena.PopupSelectTeamMemeber, arena.PopupArenaRewardInfo, arena.PopupArenaStartSeason, arena.PopupArenaChangeRank,
+			arena.SeasonRewardInfoList, arena.popupDailyQuest);
+		foreach (GameObject hidden in new[] { arena.PopupArenaFinishPreBattle, arena.tooltipPreBattle, arena.iconNewRevenge })
+			hidden.SetActive(false);
+		ArenaInfoParts(arena.ArenaInfo);
+		PlayerInfo(root);
+		GiveAll(arena.ArenaOpponentRefreshButtonController);
+		arena.ArenaOpponentRefreshButtonController.gameObject.AddComponent<UIButton>();
+		ArenaRewardParts(arena.PopupArenaRewardInfo, arena.PopupArenaStartSeason, arena.PopupArenaChangeRank);
+		// 복수전 목록: 줄마다 ArenaRevengeListContents 프리팹 (복수 버튼), 남은 횟수와 횟수 초기화 버튼
+		PopupSelectArenaRevengeList revenge = arena.PopupSelectArenaRevengeList;
+		GiveAll(revenge);
+		revenge.ArenaRevengeListController.gameObject.AddComponent<UIScrollViewExternal>();
+		GameObject row = EngineHost.CreatePrefab("RevengeListButton");
+		ArenaRevengeListContents contents = row.AddComponent<ArenaRevengeListContents>();
+		GiveAll(contents);
+		Button(row, "Button_Revenge", contents, "OnClickButtonEvent");
+		revenge.ArenaRevengeListController.RevengeListButton = row;
+		// 상대 칸: 쉬움, 보통, 어려움 (칸의 순서가 상대의 grade), 칸마다 도전 버튼
+		for (int i = 0; i < 3; i++)
+		{
+			ArenaOpponentContents opponent = Child<ArenaOpponentContents>(arena.gameObject, "Opponent" + i);
+			GiveAll(opponent);
+			Button(opponent.gameObject, "Button_Challenge", opponent, "OnClickButtonEvent");
+			arena.opponents.Add(opponent);
+		}
+		Buttons(arena.gameObject, typeof(UIArenaOpponentManager.ButtonType), arena, "OnClickButtonEvent");
+		Activate(root);
+	}
+
+	// 아레나 정보: 시즌, 전투력, 점수, 순위, 입장권 (그림은 버튼 안), 배치전 수 (묶음째 꺼진다)
+	static void ArenaInfoParts(ArenaInfo info)
+	{
+		Give(info, "Ticket/iconTicket", "PreBattle/labelPreBattleCount", "labelSeason", "labelPower", "labelScore", "labelRank", "labelTicket", "labelOpponentPower", "labelReward", "iconCash", "iconPlus");
+		info.iconTicket.transform.parent.gameObject.AddComponent<UIButton>();
+	}
+
+	// 점수 보상 안내 (여섯 줄), 새 시즌과 순위 변동 팝업
+	static void ArenaRewardParts(PopupArenaRewardInfo reward, PopupArenaStartSeason season, PopupArenaChangeRank rank)
+	{
+		Give(reward, "labelHelp", "rankList*6", "scoreList*6", "scoreRewardList*6", "scoreReceiveList*6");
+		Give(season, "labelStartSeason", "labelLastSeason", "labelLastSeasonLeagueReward", "labelLastSeasonTotalReward", "labelLastSeasonScore", "labelCurrentScore", "scoreBox");
+		Give(rank, "labelSeason", "labelLeagueInfo", "labelLastLeagueRank", "labelCurrentLeagueRank", "labelLastRank", "labelCurrentRank");
+	}
+
+	// 아레나 버프 화면 (씬 ArenaBuff): 고른 상대, 아레나 정보, 버프 목록, 입장권 배율 토글 넷 (x2, x3, x5, x8), 시작 컨트롤러들
+	static void BuildArenaBuff()
+	{
+		GameObject root;
+		UIArenaBuffManager buff = ModeScreen<UIArenaBuffManager>(out root);
+		GiveAll(buff);
+		GiveAll(buff.ArenaOpponentContents);
+		ArenaInfoParts(buff.ArenaInfo.AddComponent<ArenaInfo>());
+		PlayerInfo(root);
+		buff.iconRewardCash.AddComponent<UISprite>();
+		Child<UILabel>(buff.useTicketTooltip, "Label");
+		buff.useTicketTooltip.SetActive(false);
+		foreach (string name in new[] { "ToggleSelectTicket_2", "ToggleSelectTicket_3", "ToggleSelectTicket_5", "ToggleSelectTicket_8" })
+		{
+			UIToggle toggle = Button(buff.useTicketInfo, name, buff, "OnClickButtonEvent").gameObject.AddComponent<UIToggle>();
+			toggle.group = 3;
+			Child<UILabel>(toggle.gameObject, "Label");
+			toggle.activeSprite = Child<UISprite>(toggle.gameObject, "Active");
+			buff.useTicketList.Add(toggle);
+		}
+		Button(root, "Button_GoArenaOpponent", buff, "OnClickButtonEvent");
+		Button(root, "Button_GameStart", buff, "OnClickButtonEvent");
+		Button(root, "Button_Ticket", buff, "OnClickButtonEvent");
+		Activate(root);
+	}
+}

@@ -1,0 +1,217 @@
+using System.Collections.Generic;
+using KritikaMobile.Network;
+using KritikaMobile.Network.Model;
+using LitJson;
+using StaticData;
+using UnityEngine;
+using Xunit;
+using Mode = ModeListController.StageModeType;
+
+namespace GameClient.Tests
+{
+    // 모드 화면을 여는 테스트의 바탕: 읽힌 씬 이름을 모으고, 로비에서 모드 목록의 버튼 (ModeListContents → UI_EnterModeType) 을 누른다.
+    public abstract class ModeTest : OfflineGameTest
+    {
+        protected readonly List<string> scenes = new List<string>();
+
+        protected static void GiveServerItem(string characterId, long id, string itemId, int count)
+        {
+            Server.accountModel.characters.Find(c => c.id == characterId).inventory.Add(new InventoryModel { id = id, itemId = itemId, count = count, equipPart = -1 });
+        }
+
+        protected static int ServerItemCount(string characterId, string itemId)
+        {
+            InventoryModel model = Server.accountModel.characters.Find(c => c.id == characterId).inventory.Find(m => m.itemId == itemId);
+            return model == null ? 0 : model.count;
+        }
+
+        protected void EnterMode(Mode mode, System.Func<bool> opened)
+        {
+            Scenes.BuildScenes(scene => scenes.Add(scene));
+            SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
+            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
+            Frames();
+            UILobbyManager.Instance.UI_EnterModeType(mode);
+            RunUntil(opened, 10, mode.ToString());
+            Frames();
+        }
+
+        // 화면의 버튼을 누른다 (NGUI 는 누른 오브젝트에 OnClick 을 보낸다). 서버의 답은 다음 프레임에 온다.
+        protected static void Press(string button)
+        {
+            GameObject.Find(button).SendMessage("OnClick");
+            Frames();
+        }
+
+        protected static void Press(Component under, string button)
+        {
+            under.transform.Find(button).gameObject.SendMessage("OnClick");
+            Frames();
+        }
+
+        protected static Popup ShownPopup => Object.FindObjectOfType<Popup>();
+
+        protected static void AnswerPopup(bool yes)
+        {
+            Popup popup = ShownPopup;
+            GameObject button = popup.oneButton.activeSelf ? popup.oneButton.transform.Find("Button_Confirm").gameObject : yes ? popup.buttonYes.gameObject : popup.buttonNo.gameObject;
+            button.SendMessage("OnClick");
+            Frames();
+        }
+
+        // 클라이언트가 보내는 그 요청의 답
+        protected static T Send<T>(string route, MessageData data)
+        {
+            T result = default(T);
+            NetworkManager.Instance.RequestAuto(route, data, response => result = JsonMapper.ToObject<T>(response));
+            Frames();
+            return result;
+        }
+    }
+
+    // 아레나와 복수전: 로비 → 아레나 모드 → 상대 고르기 → 버프 화면 → 시작 (Exstage/Arena/Start) → 스테이지 "Arena".
+    public class ArenaTests : ModeTest
+    {
+        UIArenaOpponentManager OpenArena()
+        {
+            EnterMode(Mode.ARENA, () => UIArenaModeManager.IsInit);
+            Press("Button_Arena");
+            RunUntil(() => UIArenaOpponentManager.IsInit, 10, "the arena opponents");
+            Frames();
+            return UIArenaOpponentManager.Instance;
+        }
+
+        // 상대 칸의 도전 버튼 → 버프 화면
+        void Challenge(UIArenaOpponentManager screen, int grade)
+        {
+            Press(screen.opponents[grade], "Button_Challenge");
+            RunUntil(() => UIArenaBuffManager.IsInit, 10, "the arena buff screen");
+            Frames();
+        }
+
+        [Fact]
+        public void AnArenaFightStartsAgainstTheChosenOpponentWithTwoTicketsAndLoadsTheArenaStage()
+        {
+            GiveServerItem("1", 3001, Constants.ITEM_ARENA_TICKET_STRING, 5);
+            LogInAndSelect("1");   // Gradi, 전투력 3000
+            UIArenaOpponentManager screen = OpenArena();
+
+            // 전투력이 가까운 셋을 약한 것부터: Shadow (쉬움), Scythe (보통), Ripper (어려움)
+            Assert.Equal(new[] { "Shadow", "Scythe", "Ripper" }, screen.opponents.ConvertAll(o => o.labelName.text));
+            Assert.Equal("5", screen.ArenaInfo.labelTicket.text);
+            Assert.Equal("10:00", screen.labelTimer.text);
+
+            Challenge(screen, 2);
+            UIArenaBuffManager buff = UIArenaBuffManager.Instance;
+            Assert.Equal("Ripper", buff.ArenaOpponentContents.labelName.text);
+            Assert.Equal(2, buff.selectedUseTicketCount);   // 기본 배율 x2
+
+            Press("Button_GameStart");
+
+            Assert.Equal("Arena", scenes[scenes.Count - 1]);
+            Assert.Equal(3, ServerItemCount("1", Constants.ITEM_ARENA_TICKET_STRING));
+            Assert.Equal("2", ArenaManager.Instance.opponent.id);
+            Assert.Equal(StageData.StageType.ARENA, StageManager.Instance.CurrentStageType);
+            Assert.Equal(2, StageManager.Instance.lastArenaKeyFactor);
+        }
+
+        // 결과 (ArenaManager 가 보내는 Exstage/Arena/Finish): 이기면 상대의 승점, 지면 그 반을 잃고 상대가 복수전 목록에 오른다.
+        // 결과 창과 스테이지 (UIArenaManager, StageManager.SetClear) 는 전투 씬 없이는 돌지 않아 그 요청을 같은 값으로 보낸다.
+        [Fact]
+        public void TheArenaFinishAddsTheWinPointAndALossPutsTheOpponentOnTheRevengeList()
+        {
+            LogInAndSelect("1");
+            ArenaResultModel won = Send<ArenaResultModel>("Exstage/Arena/Finish", MessageData.Data("Clear", true, "StageId", "Arena", "OpponentCharacterId", "2", "OpponentDifficulty", 2, "PointBuff", 0d, "RevengeId", -1L));
+            int winPoint = System.Math.Max(5, 10 + (2000 - 3000) / 100);
+            Assert.Equal(winPoint, won.point);
+            Assert.Equal("1", won.updatedCharacterInfo.id);
+            Assert.Equal(1000, won.accountModel.cash);
+
+            ArenaResultModel lost = Send<ArenaResultModel>("Exstage/Arena/Finish", MessageData.Data("Clear", false, "StageId", "Arena", "OpponentCharacterId", "3", "OpponentDifficulty", 1, "PointBuff", 0d, "RevengeId", -1L));
+            Assert.Equal(winPoint - winPoint / 2, lost.point);
+            RevengeInfoModel revenge = Assert.Single(Send<RevengeListModel>("Exstage/Revenge/List", MessageData.Data()).revengeList);
+            Assert.Equal(("3", "Scythe", 1), (revenge.opponentCharacterId, revenge.characterName, revenge.grade));
+        }
+
+        // 복수전: 목록의 복수 버튼은 복수전 입장권이 없으면 횟수 초기화 (캐시 140) 를 묻고, 산 뒤에는 그 상대와 버프 화면으로 간다.
+        // 시작하면 입장권 하나를 쓰고 상대의 등급으로 싸운다.
+        [Fact]
+        public void ARevengeBuysItsTicketsThenStartsAgainstTheOpponentWhoWon()
+        {
+            GiveServerItem("1", 3001, Constants.ITEM_ARENA_TICKET_STRING, 5);
+            LogInAndSelect("1");
+            Send<ArenaResultModel>("Exstage/Arena/Finish", MessageData.Data("Clear", false, "OpponentCharacterId", "3", "OpponentDifficulty", 1, "RevengeId", -1L));
+            UIArenaOpponentManager screen = OpenArena();
+
+            Assert.True(screen.iconNewRevenge.activeSelf);   // 새 복수 상대
+            Press("Button_Revenge");
+            PopupSelectArenaRevengeList popup = screen.PopupSelectArenaRevengeList;
+            Assert.True(popup.gameObject.activeSelf);
+            ArenaRevengeListContents row = popup.GetComponentInChildren<ArenaRevengeListContents>();
+            Assert.Equal("Scythe", row.labelName.text);
+            Assert.Contains("0/5", popup.labelRevengeCount.text);
+
+            Press(row, "Button_Revenge");
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Arena.RefreshRevengePointPopup"), "140"), ShownPopup.message);
+            AnswerPopup(true);
+            Assert.Equal(1000 - 140, Server.accountModel.cash);
+            Assert.Equal(1000 - 140, AccountManager.Instance.Cash);
+            Assert.Contains("5/5", popup.labelRevengeCount.text);
+
+            Press(row, "Button_Revenge");
+            RunUntil(() => UIArenaBuffManager.IsInit, 10, "the arena buff screen");
+            Frames();
+            Assert.Equal(ArenaManager.ArenaType.Revenge, ArenaManager.Instance.arenaType);
+            Press("Button_GameStart");
+
+            Assert.Equal("Arena", scenes[scenes.Count - 1]);
+            Assert.Equal(4, ServerItemCount("1", Constants.ITEM_ARENA_REVENGE_TICKET_STRING));
+            Assert.Equal(5, ServerItemCount("1", Constants.ITEM_ARENA_TICKET_STRING));
+            Assert.Equal(("3", 1), (ArenaManager.Instance.opponent.id, ArenaManager.Instance.opponent.grade));
+        }
+
+        // 갱신은 캐시 1 을 묻고 상대를 다시 뽑는다. 캐시가 없으면 캐시 상점을 묻는다. 입장권이 배율보다 적으면 시작하지 않고 입장권을 묻는다.
+        [Fact]
+        public void RefreshCostsACashAndNeedsOneAndAStartNeedsTheTicketsOfItsRate()
+        {
+            GiveServerItem("1", 3001, Constants.ITEM_ARENA_TICKET_STRING, 1);
+            LogInAndSelect("1");
+            UIArenaOpponentManager screen = OpenArena();
+
+            Press("Button_Refresh");
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Arena.RefreshOpponent"), "1"), ShownPopup.message);
+            AnswerPopup(true);
+            Assert.Equal(999, Server.accountModel.cash);
+            Assert.Equal(999, AccountManager.Instance.Cash);
+
+            AccountManager.Instance.Cash = 0;
+            Press("Button_Refresh");
+            Assert.Equal("UI.SelectStage.NotEnoughRequestCash", ShownPopup.message);
+            AnswerPopup(false);
+            Assert.Equal(999, Server.accountModel.cash);
+
+            Challenge(screen, 0);
+            Press("Button_GameStart");
+            Assert.Equal(UIArenaBuffManager.PopupType.RequestArenaTicket, UIArenaBuffManager.Instance.popupType);
+            Assert.Equal(1, ServerItemCount("1", Constants.ITEM_ARENA_TICKET_STRING));
+            Assert.Equal(StaticdataConstants.ARENA_BUFF, scenes[scenes.Count - 1]);
+        }
+
+        // 아레나 모드 화면: 라이벌전은 라이벌전 입장권이, 팀 아레나는 계정에 35 레벨 캐릭터가 있어야 연다.
+        [Fact]
+        public void TheArenaModeScreenRefusesRivalBattleWithoutTicketsAndTeamArenaBelowLevel35()
+        {
+            LogInAndSelect("1");   // 계정의 가장 높은 캐릭터는 30 레벨
+            EnterMode(Mode.ARENA, () => UIArenaModeManager.IsInit);
+            UIArenaModeManager screen = UIArenaModeManager.Instance;
+            Assert.True(screen.TeamArenaClose.activeSelf);
+
+            Press("Button_RivalBattle");
+            Assert.Equal("UI.Shop.NotEnoughRivaleBattleTicket", ShownPopup.message);
+            AnswerPopup(true);
+            Press("Button_TeamArena");
+            Assert.Equal("UI.ArenaMode.TeamArenaClosed", ShownPopup.message);
+            Assert.Equal(StaticdataConstants.ARENA_MODE, scenes[scenes.Count - 1]);
+        }
+    }
+}
