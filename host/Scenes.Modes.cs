@@ -133,4 +133,103 @@ public static partial class Scenes
 		Button(root, "Button_Ticket", buff, "OnClickButtonEvent");
 		Activate(root);
 	}
+
+	// 로비의 모드 목록의 도전 모드가 여는 화면 (씬 ChallengeMode): 몬스터 웨이브, 타워 트라이얼, 월드 레이드, 원정.
+	// 잠긴 모드의 덮개는 켜질 때 그 레벨 글을 이름으로 찾는다. 월드 레이드의 보스 고르기 창은 보스마다 한 칸 (이름이 월드 레이드 id).
+	static void BuildChallengeMode()
+	{
+		GameObject root;
+		UIChallengeModeManager challenge = ModeScreen<UIChallengeModeManager>(out root);
+		GiveAll(challenge);
+		Child<UILabel>(challenge.TowerTrialClose, "Label_Closelevel");
+		Child<UILabel>(challenge.WorldRaidClose, "Label_WorldRaidCloselevel");
+		Child<UILabel>(challenge.ExpeditionClose, "Label_ExpeditionCloselevel");
+		challenge.helpPopup.AddComponent<PopupWindow>();
+		foreach (GameObject hidden in new[] { challenge.TowerTrialClose, challenge.WorldRaidClose, challenge.ExpeditionClose, challenge.helpPopup, challenge.monsterWaveRankingReward,
+			challenge.worldRaidRankingReward, challenge.PopupWorldRaidBossSelect.gameObject })
+			hidden.SetActive(false);
+		foreach (string boss in SingletonMonoBehaviour<StaticDataManager>.Instance.worldRaidData.Keys)
+		{
+			WorldRaidBossListContents contents = Child<WorldRaidBossListContents>(challenge.PopupWorldRaidBossSelect.gameObject, boss);
+			GiveAll(contents);
+			challenge.PopupWorldRaidBossSelect.bossList.Add(contents);
+		}
+		Buttons(challenge.gameObject, typeof(UIChallengeModeManager.ButtonType), challenge, "OnClickButtonEvent");
+		PlayerInfo(root);
+		Activate(root);
+	}
+
+	// 몬스터 웨이브 선택 화면 (씬 SelectMonsterWave): 웨이브 목록 (그룹마다 한 줄), 입장권 배율 토글 넷 (1, 2, 3, 소탕 중의 max), 소탕권, 정보·보상·시즌 팝업,
+	// 소탕 결과 창 (보상 칸 셋), 시작과 소탕 버튼. 시작 요청은 "GameController" 태그 오브젝트의 SelectMonsterWaveController 가 보낸다.
+	static void BuildSelectMonsterWave()
+	{
+		GameObject controller = new GameObject("GameController");
+		controller.tag = "GameController";
+		controller.AddComponent<SelectMonsterWaveController>();
+
+		GameObject root;
+		UISelectMonsterWaveManager wave = ModeScreen<UISelectMonsterWaveManager>(out root);
+		GiveAll(wave);
+		Hidden(wave.PopupMonsterWaveStartSeason, wave.PopupMonsterWaveChangeRank, wave.SeasonRewardInfoList, wave.popupSweepResult, wave.popupScoreRewardInfo, wave.RewardInfoList);
+		Child<UILabel>(wave.useTicketTooltip, "Label");
+		wave.useTicketTooltip.SetActive(false);
+		foreach (string name in new[] { "ToggleSelectTicket_1", "ToggleSelectTicket_2", "ToggleSelectTicket_3", "ToggleSelectTicket_max" })
+		{
+			UIToggle toggle = Button(wave.gameObject, name, wave, "OnClickButtonEvent").gameObject.AddComponent<UIToggle>();
+			toggle.group = 3;
+			Child<UILabel>(toggle.gameObject, "Label");
+			toggle.activeSprite = Child<UISprite>(toggle.gameObject, "Active");
+			wave.useTicketList.Add(toggle);
+		}
+		wave.SelectedStageId = string.Empty;
+		GiveAll(wave.MonsterWaveInfo);
+		Child<UILabel>(wave.MonsterWaveInfo.CardInfo, "Label");
+		Give(wave.RewardInfoList, "scoreList*6", "scoreRewardList*6", "scoreReceiveList*6");
+		Give(wave.PopupMonsterWaveStartSeason, "labelStartSeason", "labelLastSeason", "labelLastSeasonReward", "labelLastSeasonScore", "labelCurrentScore", "scoreBox");
+		GiveAll(wave.PopupMonsterWaveChangeRank);
+		GiveAll(wave.popupScoreRewardInfo);
+		// 소탕권: 상태마다 한 묶음 (꺼짐, 준비, 켜짐)
+		SweepTicketController sweep = wave.sweepTicketController;
+		GiveAll(sweep);
+		sweep.stateObject = new List<GameObject>();
+		foreach (string state in Enum.GetNames(typeof(SweepTicketController.State)))
+			sweep.stateObject.Add(Child<Transform>(sweep.gameObject, state).gameObject);
+		// 소탕 결과: 보상 칸마다 아이템 칸과 이름 글 ("Label")
+		PopupMonsterWaveSweep result = wave.popupSweepResult;
+		GiveAll(result);
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject slot = Child<Transform>(result.gameObject, "Reward" + i).gameObject;
+			ItemSlotParts(Child<ItemSlot>(slot, "ItemSlot"));
+			Child<UILabel>(slot, "Label");
+			result.ItemList.Add(slot);
+		}
+		// 웨이브 목록: 스크롤 뷰 안, 그룹마다 한 줄 (누르면 OnClick)
+		MonsterWaveListController list = wave.listController;
+		list.transform.parent.gameObject.AddComponent<UIScrollView>();
+		for (int i = 0; i < SingletonMonoBehaviour<StaticDataManager>.Instance.monsterWaveGroupInfo.Count(); i++)
+		{
+			MonsterWaveListContents row = Child<MonsterWaveListContents>(list.gameObject, "MonsterWaveButton" + i);
+			GiveAll(row);
+			row.gameObject.AddComponent<BoxCollider>();
+			list.buttonList.Add(row);
+		}
+		Buttons(wave.gameObject, typeof(UISelectMonsterWaveManager.ButtonType), wave, "OnClickButtonEvent");
+		Child<UIButton>(wave.gameObject, "Button_Sweep").onClick.Add(new EventDelegate(wave, "StartMonsterwaveSweep"));
+		PlayerInfo(root);
+		Activate(root);
+	}
+
+	// 시스템 메시지 프리팹 (UI/UISystemMessage): 번갈아 쓰는 네 줄, 줄마다 글 하나 (처음엔 꺼져 있다)
+	static void SystemMessagePrefab(GameObject prefab)
+	{
+		UISystemMessage message = prefab.AddComponent<UISystemMessage>();
+		for (int i = 0; i < 4; i++)
+		{
+			GameObject line = Child<UIWidget>(prefab, "Message" + i).gameObject;
+			Child<UILabel>(line, "Label");
+			line.SetActive(false);
+			message.goList.Add(line);
+		}
+	}
 }

@@ -28,7 +28,7 @@ namespace KritikaMobile.Network.Mock
 
 		public const int ERROR_NOT_ENOUGH_CASH = 20021;
 		public const int ERROR_NOT_ENOUGH_TEAM_ARENA_TICKET = 20023;
-		public const int ERROR_NOT_ENOUGH_ARENA_TICKET = 20024;
+		public const int ERROR_NOT_ENOUGH_ARENA_TICKET = 20023;
 		public const int ERROR_NO_OPPONENT = 20404;
 
 		private static MockModeRecords Records

@@ -19,7 +19,7 @@ namespace KritikaMobile.Network.Mock
 
 		public const string MONSTER_WAVE = "MonsterWave";
 
-		public const int ERROR_NOT_ENOUGH_TICKET = 20022;
+		public const int ERROR_NOT_ENOUGH_TICKET = 20024;
 		public const int ERROR_NOT_ENOUGH_CASH = 20021;
 		public const int ERROR_UNKNOWN_STAGE = 20404;
 		public const int ERROR_NO_CLEAR_RECORD = 20026;
@@ -230,6 +230,8 @@ namespace KritikaMobile.Network.Mock
 				license.maxPoint = Math.Max(license.maxPoint, (int)point);
 				license.maxGold = Math.Max(license.maxGold, gold);
 			}
+			// 캐릭터와 함께 가는 기록 (선택 화면의 목록과 소탕이 읽는다)
+			me.mwLicense = new List<MwLicenseModel>(Licenses(me).Values);
 
 			if (group == null && stageId != null && StaticDataManager.Instance.monsterWaveGroupInfo.ContainKey(stageId))
 			{

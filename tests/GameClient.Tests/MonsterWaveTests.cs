@@ -1,0 +1,150 @@
+using System;
+using KritikaMobile.Network;
+using KritikaMobile.Network.Model;
+using StaticData;
+using UnityEngine;
+using Xunit;
+using Mode = ModeListController.StageModeType;
+
+namespace GameClient.Tests
+{
+    // 몬스터 웨이브: 로비 → 도전 모드 → 몬스터 웨이브 선택 → 시작 (MonsterWave/Start, 스테이지 씬) 또는 소탕 (MonsterWave/Start 의 Sweep, StartBatch).
+    public class MonsterWaveTests : ModeTest
+    {
+        UISelectMonsterWaveManager OpenMonsterWave()
+        {
+            EnterMode(Mode.MONSTERWAVE, () => UIChallengeModeManager.IsInit);
+            Press("Button_MonsterWave");
+            RunUntil(() => UISelectMonsterWaveManager.IsInit, 10, "the monster wave screen");
+            Frames();
+            return UISelectMonsterWaveManager.Instance;
+        }
+
+        static MonsterWaveListContents Row(UISelectMonsterWaveManager screen, string stageId)
+        {
+            return screen.listController.buttonList.Find(row => row.stageId == stageId);
+        }
+
+        static void Pick(UISelectMonsterWaveManager screen, string stageId)
+        {
+            Row(screen, stageId).SendMessage("OnClick");
+            Frames();
+        }
+
+        // 스테이지가 끝나면 결과 화면 (UIMonsterWaveManager) 이 보내는 MonsterWave/CharacterUpdate. 전투 씬 없이는 돌지 않아 같은 값으로 보낸다.
+        static MonsterWaveRewardModel FinishRun(string stageId, int point, int kill, int gold)
+        {
+            return Send<MonsterWaveRewardModel>("MonsterWave/CharacterUpdate", MessageData.Data("Clear", true, "StageId", stageId, "Point", point, "KillCount", kill, "Gold", gold));
+        }
+
+        [Fact]
+        public void AMonsterWaveRunStartsWithATicketLoadsItsStageAndItsFinishKeepsTheRecord()
+        {
+            LogInAndSelect("1");   // 입장권 5 장, 30 레벨
+            UISelectMonsterWaveManager screen = OpenMonsterWave();
+            Assert.Equal("5", screen.MonsterWaveInfo.CardInfo.GetComponentInChildren<UILabel>().text);
+            Assert.False(Row(screen, "MW_St01").iconStageLock.gameObject.activeSelf);
+            Assert.True(Row(screen, "MW_St02").iconStageLock.gameObject.activeSelf);   // 40 레벨부터
+
+            Pick(screen, "MW_St01");
+            Assert.Equal("MW_St01", screen.SelectedStageId);
+            Press("Button_GameStart");
+
+            Assert.Equal("MW_St01", scenes[scenes.Count - 1]);
+            Assert.Equal(4, ServerCharacter("1").monsterWaveCount);
+            Assert.Equal(4, PlayerManager.Instance.monsterWaveCount);
+            Assert.Equal(StageData.StageType.MONSTER_WAVE, StageManager.Instance.CurrentStageType);
+            Assert.Equal(StageData.StageDifficultyType.NORMAL, StageManager.Instance.CurrentDifficulty);
+
+            long gold = ServerCharacter("1").gold;
+            MonsterWaveRewardModel result = FinishRun("MW_St01", 300, 40, 200);
+            Assert.Equal(300, result.currentPoint);
+            Assert.Equal(1, result.clearedCount);
+            Assert.True(ServerCharacter("1").gold >= gold + 200 + 500);   // 주운 골드와 클리어 골드 (기본 보상이 골드일 수도 있다)
+            MwLicenseModel record = Assert.Single(result.updatedCharacterInfo.mwLicense);
+            Assert.Equal(("MW_St01", 40, 300), (record.mwId, record.maxKill, record.maxPoint));
+        }
+
+        // 소탕: 기록이 있는 웨이브를 입장권으로 돌지 않고 끝낸다. 소탕이 켜져 있으면 "max" 는 가진 입장권을 모두 쓴다 (StartBatch).
+        // 보상은 기록의 점수와 골드에 소탕한 수를 곱한 것이고, 소탕 결과 창이 그것과 받은 아이템을 보인다.
+        [Fact]
+        public void ASweepWithMaxUsesEveryTicketAndShowsTheRecordTimesTheRunsInTheSweepResult()
+        {
+            Server.accountModel.mwBooster = true;
+            Server.accountModel.mwSweepStart = DateTime.UtcNow.ToString("yyyyMMddHHmmss");   // 소탕권을 막 썼다
+            LogInAndSelect("1");
+            FinishRun("MW_St01", 300, 40, 200);   // 지난 판의 기록
+            SelectCharacter("1");
+            UISelectMonsterWaveManager screen = OpenMonsterWave();
+            Assert.True(screen.sweepTicketController.activated);
+            Pick(screen, "MW_St01");
+
+            GameObject.Find("ToggleSelectTicket_max").SendMessage("OnClick");
+            Assert.Equal(4, screen.selectedUseTicketIndex);
+            Press("Button_Sweep");
+
+            Assert.Equal(0, ServerCharacter("1").monsterWaveCount);
+            PopupMonsterWaveSweep popup = screen.popupSweepResult;
+            Assert.True(popup.gameObject.activeSelf);
+            Assert.Equal("5", popup.Label_ClearCount.text);
+            Assert.Equal((300 * 5).ToString(), popup.Label_Subdue_Score.text);
+            Assert.Equal((200 * 5).ToString(), popup.Label_Gold_Hunting.text);
+            Assert.NotNull(popup.ItemList[0].GetComponentInChildren<ItemSlot>().itemSlotInfo);   // 판마다 기본 보상 하나
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.SelectMonsterWave.Title.Score"), 300 * 6), screen.MonsterWaveInfo.LabelScore.text);
+            Assert.Equal(0, PlayerManager.Instance.monsterWaveCount);
+            Assert.Equal(StaticdataConstants.SCENE_MONSTERWAVE, scenes[scenes.Count - 1]);
+        }
+
+        // 소탕 (입장권 하나): MonsterWave/Start 의 Sweep 뒤 결과 요청 (Sweep) 을 보내고 그 판의 기록만큼 받는다.
+        [Fact]
+        public void ASweepOfOneTicketPaysTheRecordOnceWithoutLoadingTheStage()
+        {
+            LogInAndSelect("1");
+            FinishRun("MW_St01", 300, 40, 200);
+            SelectCharacter("1");
+            UISelectMonsterWaveManager screen = OpenMonsterWave();
+            Pick(screen, "MW_St01");
+
+            Press("Button_Sweep");
+
+            Assert.Equal(4, ServerCharacter("1").monsterWaveCount);
+            Assert.Equal("1", screen.popupSweepResult.Label_ClearCount.text);
+            Assert.Equal("300", screen.popupSweepResult.Label_Subdue_Score.text);
+            Assert.Equal(StaticdataConstants.SCENE_MONSTERWAVE, scenes[scenes.Count - 1]);
+        }
+
+        // 거절: 웨이브를 고르지 않은 시작, 잠긴 웨이브, 기록이 없는 소탕, 소탕이 아닌 "max", 배율보다 적은 입장권. 어느 것도 서버에 가지 않는다.
+        [Fact]
+        public void TheMonsterWaveScreenRefusesNoStageNoRecordMaxWithoutSweepAndFewerTicketsThanTheRate()
+        {
+            ServerCharacter("1").monsterWaveCount = 1;
+            Server.accountModel.mwBooster = true;
+            Server.accountModel.mwSweepStart = DateTime.UtcNow.ToString("yyyyMMddHHmmss");
+            LogInAndSelect("1");
+            UISelectMonsterWaveManager screen = OpenMonsterWave();
+
+            Press("Button_GameStart");
+            Assert.Equal("UI.SelectStage.NeedToSelectStage", ShownPopup.message);
+            AnswerPopup(true);
+
+            Pick(screen, "MW_St02");   // 잠긴 줄은 골라지지 않는다
+            Assert.Empty(screen.SelectedStageId);
+            Pick(screen, "MW_St01");
+            Press("Button_Sweep");
+            Assert.Equal("UI.SelectMonsterWave.Error.CannotFindClearRecordInfo", ShownPopup.message);
+            AnswerPopup(true);
+
+            GameObject.Find("ToggleSelectTicket_max").SendMessage("OnClick");
+            Press("Button_GameStart");
+            Assert.Equal("UI.SelectMonsterWave.Sweep.SweepMaxError", ShownPopup.message);
+            AnswerPopup(true);
+
+            GameObject.Find("ToggleSelectTicket_2").SendMessage("OnClick");   // 한 판에 입장권 둘
+            Press("Button_GameStart");
+            Assert.Equal(UISelectMonsterWaveManager.PopupType.RequestMonsterWaveTicket, screen.popupType);
+
+            Assert.Equal(1, ServerCharacter("1").monsterWaveCount);
+            Assert.Equal(StaticdataConstants.SCENE_MONSTERWAVE, scenes[scenes.Count - 1]);
+        }
+    }
+}
