@@ -232,4 +232,35 @@ public static partial class Scenes
 			message.goList.Add(line);
 		}
 	}
+
+	// 팀 아레나 화면의 버튼 (매치, 시작, 갱신, 전적: 화면은 이름으로 가른다) 과 전적 창 (줄마다 TeamArenaRecordItem 프리팹, 상대 셋의 직업·레벨)
+	static void TeamArenaParts(UITeamArenaStart arena)
+	{
+		foreach (KeyValuePair<GameObject, string> button in new Dictionary<GameObject, string> { { arena.buttonMatch, "Button_Match" }, { arena.buttonStart, "Button_Start" },
+			{ arena.buttonRefresh, "Button_Refresh" }, { arena.buttonRecord, "Button_record" } })
+		{
+			button.Key.name = button.Value;
+			button.Key.AddComponent<BoxCollider>();
+			UIButtonMessage message = button.Key.AddComponent<UIButtonMessage>();
+			message.target = arena.gameObject;
+			message.functionName = "OnClickButtonEvent";
+		}
+		PopupTeamArenaRecord record = arena.teamArenaRecord;
+		Give(record, "ScrollView/grid", "labelNoData");
+		record.grid.transform.parent.gameObject.AddComponent<UIScrollView>();
+		record.prefab = EngineHost.CreatePrefab("TeamArenaRecordItem");
+		TeamArenaRecordItem item = record.prefab.AddComponent<TeamArenaRecordItem>();
+		GiveAll(item);
+		item.sprClass = new UISprite[3];
+		item.labelLv = new UILabel[3];
+		item.awakening = new GameObject[3];
+		item.superAwakening = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+		{
+			item.sprClass[i] = Child<UISprite>(item.gameObject, "Class" + i);
+			item.labelLv[i] = Child<UILabel>(item.gameObject, "Level" + i);
+			item.awakening[i] = Child<Transform>(item.gameObject, "Awakening" + i).gameObject;
+			item.superAwakening[i] = Child<Transform>(item.gameObject, "SuperAwakening" + i).gameObject;
+		}
+	}
 }

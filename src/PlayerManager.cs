@@ -324,6 +324,15 @@ public class PlayerManager : SingletonMonoBehaviour<PlayerManager>
 		if (model.inventory != null)
 		{
 			info.inventory = new List<InventoryModel>(model.inventory);
+			// 팀 아레나 입장권은 캐릭터 인벤토리의 아이템으로 온다
+			info.teamArenaCount = 0;
+			foreach (InventoryModel item in model.inventory)
+			{
+				if (item.itemId == Constants.ITEM_TEAM_ARENA_TICKET_STRING)
+				{
+					info.teamArenaCount += item.count;
+				}
+			}
 		}
 		if (model.guildTowerList != null)
 		{

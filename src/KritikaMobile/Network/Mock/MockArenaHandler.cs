@@ -458,21 +458,30 @@ namespace KritikaMobile.Network.Mock
 
 		/// <summary>
 		/// The opposing team: the three characters nearest in power that are not in my team
-		/// (CharacterId1..3). A charged refresh costs REFRESH_CASH.
+		/// (CharacterId1..3). The match (Charged) draws it; a refresh draws it again for the
+		/// teamArenaRefreshPriceList price of the refreshes so far.
 		/// </summary>
 		private static void GetTeamOpponents(CharacterModel me, Hashtable param, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
 		{
 			MockModeRecords.CharacterRecord record = Records.Get(me.id);
 			AccountModel account = MockDatabase.Instance.accountModel;
 			bool charged = ToBool(param["Charged"]);
-			if (charged)
+			bool refresh = ToBool(param["Refresh"]);
+			if (refresh)
 			{
-				if (account.cash < REFRESH_CASH)
+				List<int> prices = StaticDataManager.Instance.constants.teamArenaRefreshPriceList.cashList;
+				int price = prices.Count == 0 ? 0 : prices[Math.Min(record.teamRefreshCount, prices.Count - 1)];
+				if (account.cash < price)
 				{
 					onError(MockModeRecords.Error(ERROR_NOT_ENOUGH_CASH, "not enough cash"));
 					return;
 				}
-				account.cash -= REFRESH_CASH;
+				account.cash -= price;
+				record.teamRefreshCount++;
+			}
+			else if (charged)
+			{
+				record.teamRefreshCount = 0;
 			}
 
 			List<string> myTeam = MyTeam(param);
@@ -483,7 +492,7 @@ namespace KritikaMobile.Network.Mock
 				return;
 			}
 
-			if (charged || ToBool(param["Refresh"]) || record.teamOpponent == null)
+			if (charged || refresh || record.teamOpponent == null)
 			{
 				TeamArenaOpponentsModel.TeamArenaOpponent leader = ToTeamOpponent(others[0]);
 				for (int i = 0; i < 3; ++i)
@@ -506,7 +515,7 @@ namespace KritikaMobile.Network.Mock
 			model.petAllList = account.petList ?? new List<InventoryModel>();
 			model.cash = account.cash;
 			model.teamArenaTicket = MockModeRecords.ItemCount(me, Constants.ITEM_TEAM_ARENA_TICKET_STRING);
-			model.teamArenaRefreshCount = record.teamRound;
+			model.teamArenaRefreshCount = record.teamRefreshCount;
 			model.state = 1;
 			onResponse(JsonMapper.ToJson(model));
 		}

@@ -49,6 +49,7 @@ namespace KritikaMobile.Network.Mock
 			public int teamWin;
 			public int teamLose;
 			public int teamRound;
+			public int teamRefreshCount;    // refreshes of the opposing team drawn now
 			public TeamArenaOpponentsModel.TeamArenaOpponent teamOpponent;
 			public List<string> team = new List<string>();      // the team of the last started fight (character ids, in order)
 			public List<long> teamPets = new List<long>();      // the pet each of them took (0: none)

@@ -1,0 +1,148 @@
+using System;
+using KritikaMobile.Network;
+using KritikaMobile.Network.Model;
+using StaticData;
+using UnityEngine;
+using Xunit;
+using Mode = ModeListController.StageModeType;
+
+namespace GameClient.Tests
+{
+    // 팀 아레나: 로비 → 아레나 모드 → 팀 아레나 화면 (씬 ArenaTeamOpponent) → 팀 셋 고르기 → 매치 (TeamArena/getopponents) → 시작 (TeamArena/Start) → 스테이지 "Arena_02".
+    public class TeamArenaTests : ModeTest
+    {
+        // 화면은 처음에 계정의 앞 세 캐릭터를 팀으로 고른다 (ArenaInfo).
+        UITeamArenaStart OpenTeamArena()
+        {
+            ServerCharacter("2").level = 35;   // 계정에 35 레벨 캐릭터가 있어야 열린다
+            LogInAndSelect("1");
+            EnterMode(Mode.ARENA, () => UIArenaModeManager.IsInit);
+            Press("Button_TeamArena");
+            RunUntil(() => UITeamArenaStart.IsInit, 10, "the team arena screen");
+            Frames();
+            UITeamArenaStart screen = UITeamArenaStart.Instance;
+            Assert.Equal(new[] { "1", "2", "3" }, screen.selectedList.ConvertAll(c => c.id));
+            return screen;
+        }
+
+        // 매치: 펫이 없는 팀원이 있으면 그대로 할지 묻는다.
+        void Match()
+        {
+            Press("Button_Match");
+            Assert.Equal("UI.ArenaMode.TeamArena.Popup.PetNotSelected", ShownPopup.message);
+            AnswerPopup(true);
+        }
+
+        [Fact]
+        public void ATeamArenaMatchShowsTheOpposingTeamAndItsStartUsesATicketAndLoadsTheTeamArenaStage()
+        {
+            GiveServerItem("1", 3001, Constants.ITEM_TEAM_ARENA_TICKET_STRING, 2);
+            UITeamArenaStart screen = OpenTeamArena();
+            Assert.Equal("2", screen.teamArenaInfo.labelTicket.text);
+
+            Match();
+
+            // 내 팀이 아닌 캐릭터 가운데 전투력이 가까운 셋: Shadow, Assassin, DemonBlade
+            Assert.Equal(new[] { "Shadow", "Assassin", "DemonBlade" }, Array.ConvertAll(screen.opponentTeam.items, item => item.labelName.text));
+            Assert.Equal(UITeamArenaStart.TeamArenaState.MATCH, screen.currentState);
+            Assert.True(screen.buttonStart.activeSelf);
+            Assert.False(screen.buttonMatch.activeSelf);
+
+            Press("Button_Start");
+
+            Assert.Equal(StaticdataConstants.SCENE_TEAMARENA, scenes[scenes.Count - 1]);
+            Assert.Equal(1, ServerItemCount("1", Constants.ITEM_TEAM_ARENA_TICKET_STRING));
+            Assert.Equal(new[] { "4", "5", "6" }, ArenaManager.Instance.teamOpponent.teamMembers.ConvertAll(m => m.id));
+            Assert.Equal(new[] { "1", "2", "3" }, ArenaManager.Instance.teamMateInfoList.ConvertAll(m => m.id));
+            Assert.Equal(StageData.StageType.TEAM_ARENA, StageManager.Instance.CurrentStageType);
+        }
+
+        // 결과 (ArenaManager 가 보내는 TeamArena/Finish) 는 점수와 라운드를 주고 전적에 남는다. 결과 창 (UITeamArenaManager) 은 전투 씬 없이는 돌지 않아
+        // 그 요청을 같은 값으로 보낸다. 다음에 화면의 전적 버튼이 그 싸움을 보인다.
+        [Fact]
+        public void ATeamArenaFinishScoresTheRoundAndTheRecordButtonListsTheFight()
+        {
+            GiveServerItem("1", 3001, Constants.ITEM_TEAM_ARENA_TICKET_STRING, 2);
+            UITeamArenaStart screen = OpenTeamArena();
+            Match();
+            Press("Button_Start");
+
+            ArenaResultModel result = Send<ArenaResultModel>("TeamArena/Finish", MessageData.Data("Clear", true, "StageId", "TeamArena", "WarLogId", ArenaManager.Instance.warLogId, "Season", ArenaManager.Instance.season));
+            Assert.Equal(ArenaManager.Instance.winPoint, result.point);
+            Assert.Equal(1, result.roundCount);
+            Assert.Equal("1", result.updatedCharacterInfo.id);
+
+            SceneLoader.Load(StaticdataConstants.ARENA_TEAMOPPONENT);
+            RunUntil(() => UITeamArenaStart.IsInit, 10, "the team arena screen");
+            Frames();
+            Press("Button_record");
+            PopupTeamArenaRecord record = UITeamArenaStart.Instance.teamArenaRecord;
+            Assert.True(record.gameObject.activeSelf);
+            TeamArenaRecordItem row = Assert.Single(record.grid.GetComponentsInChildren<TeamArenaRecordItem>());
+            Assert.Equal("Shadow", row.labelId.text);
+            Assert.True(row.sprWin.activeSelf);
+        }
+
+        // 매치한 뒤 로비 버튼은 포기를 묻고, 포기 (TeamArena/GiveUp) 는 진 것으로 전적에 남긴 뒤 잃은 점수를 보이고 돌아간다.
+        [Fact]
+        public void LeavingAfterAMatchGivesUpAsALoss()
+        {
+            GiveServerItem("1", 3001, Constants.ITEM_TEAM_ARENA_TICKET_STRING, 2);
+            UITeamArenaStart screen = OpenTeamArena();
+            Match();
+
+            Press("Button_GoLobby");
+            Assert.Equal("UI.ArenaMode.TeamArena.Popup.Giveup", ShownPopup.message);
+            AnswerPopup(true);
+
+            Assert.Equal(UITeamArenaStart.TeamArenaState.NONE, screen.currentState);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.ArenaMode.TeamArena.Popup.GiveupResult"), ArenaManager.Instance.playerLosePoint), ShownPopup.message);
+            TeamArenaWarLogListModel log = Send<TeamArenaWarLogListModel>("TeamArena/GetWarLog", MessageData.Data());
+            Assert.False(Assert.Single(log.warLogInfoList).isWin);
+            AnswerPopup(true);
+            Assert.Equal(StaticdataConstants.ARENA_MODE, scenes[scenes.Count - 1]);
+        }
+
+        // 거절: 팀원이 셋이 아니면 매치하지 않고, 입장권이 없으면 입장권을 묻는다.
+        [Fact]
+        public void TheTeamArenaRefusesATeamOfTwoAndAMatchWithoutATicket()
+        {
+            UITeamArenaStart screen = OpenTeamArena();
+            screen.teamSelectController.GetTeamArenaPlayer("3").OnClickSelect();   // 팀에서 뺀다
+            Press("Button_Match");
+            Assert.Equal("UI.ArenaMode.TeamArena.Popup.MinimumRequired", ShownPopup.message);
+            AnswerPopup(true);
+
+            screen.teamSelectController.GetTeamArenaPlayer("3").OnClickSelect();
+            Press("Button_Match");
+            string ticket = Locale.Locale.Localize("UI.Common.TEAM_ARENA_TICKET");
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Shop.RequestTicket"), ticket, "[7c0000][" + ticket + "][-]"), ShownPopup.message);
+            AnswerPopup(false);
+            Assert.Equal(UITeamArenaStart.TeamArenaState.NONE, screen.currentState);
+            Assert.Equal(StaticdataConstants.ARENA_TEAMOPPONENT, scenes[scenes.Count - 1]);
+        }
+
+        // 갱신: 상대 팀을 다시 뽑고 값은 갱신할 때마다 오른다 (teamArenaRefreshPriceList). 캐시가 그 값보다 적으면 캐시 상점을 묻는다.
+        [Fact]
+        public void ARefreshRedrawsForItsRisingPriceAndIsRefusedWithoutTheCash()
+        {
+            GiveServerItem("1", 3001, Constants.ITEM_TEAM_ARENA_TICKET_STRING, 1);
+            Server.accountModel.cash = 15;
+            UITeamArenaStart screen = OpenTeamArena();
+            Match();
+            System.Collections.Generic.List<int> prices = StaticDataManager.Instance.constants.teamArenaRefreshPriceList.cashList;
+            Assert.Equal(prices[0].ToString(), screen.labelRefreshCash.text);
+
+            Press("Button_Refresh");
+            AnswerPopup(true);
+            Assert.Equal(15 - prices[0], Server.accountModel.cash);
+            Assert.Equal(15 - prices[0], AccountManager.Instance.Cash);
+            Assert.Equal(prices[1].ToString(), screen.labelRefreshCash.text);
+
+            Press("Button_Refresh");
+            AnswerPopup(true);
+            Assert.Equal("UI.SelectStage.NotEnoughRequestCash", ShownPopup.message);
+            Assert.Equal(15 - prices[0], Server.accountModel.cash);
+        }
+    }
+}
