@@ -143,7 +143,7 @@ namespace KritikaMobile.Network.Mock
 			return member;
 		}
 
-		private static string TopRanker(string mode)
+		public static string TopRanker(string mode)
 		{
 			MockModeRecords records = MockDatabase.Instance.modeRecords;
 			foreach (CharacterModel character in MockDatabase.Instance.accountModel.characters)

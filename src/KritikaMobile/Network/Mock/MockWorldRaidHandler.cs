@@ -89,6 +89,8 @@ namespace KritikaMobile.Network.Mock
 			model.lastRankingInfo = Records.Ranking(me, mode, true);
 			model.season = MockModeRecords.CurrentSeason;
 			model.seasonFinishTime = MockModeRecords.SeasonFinishTime;
+			model.topRankerName = MockRankingHandler.TopRanker(mode);
+			model.topLeagueRankerName = me.name;
 			return model;
 		}
 
