@@ -263,4 +263,38 @@ public static partial class Scenes
 			item.superAwakening[i] = Child<Transform>(item.gameObject, "SuperAwakening" + i).gameObject;
 		}
 	}
+
+	// 시련의 탑 선택 화면 (씬 SelectTowerTrial): 층 목록 (스크롤 패널 안, 층마다 UI/TowerTrialIcon 프리팹), 고른 층의 이름·권장 전투력, 입장권, 최고 층,
+	// 물리·마법 탑 버튼, 시작 버튼. 시작 요청은 "GameController" 태그 오브젝트의 SelectMonsterWaveController 가 보낸다.
+	static void BuildSelectTowerTrial()
+	{
+		GameObject controller = new GameObject("GameController");
+		controller.tag = "GameController";
+		controller.AddComponent<SelectMonsterWaveController>();
+
+		GameObject root;
+		UISelectTowerTrialManager tower = ModeScreen<UISelectTowerTrialManager>(out root);
+		Give(tower, "ScrollView/TowerTrialListController");
+		GiveAll(tower);
+		GameObject scrollView = tower.TowerTrialListController.transform.parent.gameObject;
+		scrollView.AddComponent<UIPanel>();
+		typeof(TowerTrialListController).GetField("parentScrollView", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+			.SetValue(tower.TowerTrialListController, scrollView.AddComponent<UIScrollView>());
+		Buttons(tower.gameObject, typeof(UISelectTowerTrialManager.ButtonType), tower, "OnClickButtonEvent");
+		Child<UIButton>(tower.gameObject, "Button_Physical").onClick.Add(new EventDelegate(tower.TowerTrialListController, "SetPhysicalTowerData"));
+		Child<UIButton>(tower.gameObject, "Button_Magical").onClick.Add(new EventDelegate(tower.TowerTrialListController, "SetMagicalTowerData"));
+		PlayerInfo(root);
+		Activate(root);
+	}
+
+	// 층 아이콘 프리팹 (UI/TowerTrialIcon): 잠금, 첫 클리어 보상, 도전, 고름 표시와 층 번호, 다음 층으로 잇는 선 넷, 바탕 그림 둘
+	static void TowerTrialIconPrefab(GameObject prefab)
+	{
+		prefab.AddComponent<BoxCollider>();
+		TowerTrialListContents icon = prefab.AddComponent<TowerTrialListContents>();
+		GiveAll(icon);
+		icon.lines = new List<GameObject>();
+		for (int i = 0; i < 4; i++)
+			icon.lines.Add(Child<Transform>(prefab, "Line" + i).gameObject);
+	}
 }

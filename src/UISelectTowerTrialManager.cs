@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using StaticData;
 using KritikaMobile.Network;
@@ -17,8 +18,18 @@ public class UISelectTowerTrialManager : SingletonMonoBehaviour<UISelectTowerTri
 	public UILabel labelTicket;
 	public UILabel labelBestFloor;
 
+	public enum ButtonType
+	{
+		Button_GoLobby,
+		Button_GameStart,
+		Button_Ticket,
+	}
+
 	// 지금까지 도달한 가장 높은 층 (0 이면 아직 도전하지 않았다)
 	[HideInInspector] public int challengeFloor;
+
+	// 목록에서 고른 층
+	[HideInInspector] public OrdealTowerFloorData selectedFloor;
 
 	private SelectMonsterWaveController selectMonsterWaveController;
 
@@ -52,6 +63,22 @@ public class UISelectTowerTrialManager : SingletonMonoBehaviour<UISelectTowerTri
 		RankingInfoModel model = LitJson.JsonMapper.ToObject<RankingInfoModel>(response);
 		challengeFloor = model.rankingInfo != null ? model.rankingInfo.floor : 0;
 
+		// 이 탑의 최고 층과 층별 첫 클리어 여부 (목록의 잠금과 보상 표시가 읽는다): 도달한 층까지는 깼다.
+		CharInfo info = SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo;
+		List<bool> flags = new List<bool>();
+		foreach (OrdealTowerFloorData floor in SingletonMonoBehaviour<TowerStageManager>.Instance.towerFloorList.Values)
+			flags.Add(floor.FloorIndex <= challengeFloor);
+		if (SingletonMonoBehaviour<TowerStageManager>.Instance.currentTowerType == TowerStageManager.TowerType.PHYSICAL)
+		{
+			info.physicalTowerMaxFloor = challengeFloor;
+			info.physicalTowerFloorFlags = flags;
+		}
+		else
+		{
+			info.magicalTowerMaxFloor = challengeFloor;
+			info.magicalTowerFloorFlags = flags;
+		}
+
 		if (labelBestFloor != null)
 			labelBestFloor.text = challengeFloor.ToString();
 
@@ -63,6 +90,7 @@ public class UISelectTowerTrialManager : SingletonMonoBehaviour<UISelectTowerTri
 	{
 		if (info == null)
 			return;
+		selectedFloor = info;
 
 		if (labelFloorName != null)
 			labelFloorName.text = (string)info.Name;
@@ -79,6 +107,47 @@ public class UISelectTowerTrialManager : SingletonMonoBehaviour<UISelectTowerTri
 	{
 		if (labelTicket != null)
 			labelTicket.text = SingletonMonoBehaviour<PlayerManager>.Instance.monsterWaveCount.ToString();
+	}
+
+	public void OnClickButtonEvent(GameObject _go)
+	{
+		switch ((ButtonType)System.Enum.Parse(typeof(ButtonType), _go.name))
+		{
+			case ButtonType.Button_GoLobby:
+				SceneLoader.LoadBack();
+				break;
+			case ButtonType.Button_GameStart:
+				GameStart();
+				break;
+			case ButtonType.Button_Ticket:
+				PopupFunctionallyList.ShowPopupFunctionallyList("Root Panel", UIShopManager.ShopListType.MONSTER_WAVE_TICKET, 100);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// 고른 층이 열려 있고 그 층의 입장권 (몬스터 웨이브 입장권) 이 있으면 시작한다. 탑에는 버프를 쓰지 않는다.
+	/// </summary>
+	private void GameStart()
+	{
+		TowerTrialListContents selected = selectedFloor == null ? null
+			: System.Array.Find(TowerTrialListController.GetComponentsInChildren<TowerTrialListContents>(), contents => contents.info == selectedFloor);
+		if (selected == null || selected.iconLock.activeSelf)
+		{
+			UI_OnShowPopup(Popup.PopupSetType.OneButton, "UI.SelectStage.NeedToSelectStage");
+			return;
+		}
+
+		if (SingletonMonoBehaviour<PlayerManager>.Instance.monsterWaveCount < selectedFloor.TicketCount)
+		{
+			string ticket = Locale.Locale.Localize("UI.Common.MONSTER_WAVE_TICKET");
+			Popup.ShowPopup(Popup.PopupSetType.TwoButton, "Root Panel", 500, 300, string.Format(Locale.Locale.Localize("UI.Shop.RequestTicket"), ticket, "[7c0000][" + ticket + "][-]"), 16,
+				string.Empty, Locale.Locale.Localize("UI.Common.Yes"), Locale.Locale.Localize("UI.Common.No"),
+				() => PopupFunctionallyList.ShowPopupFunctionallyList("Root Panel", UIShopManager.ShopListType.MONSTER_WAVE_TICKET, 100));
+			return;
+		}
+
+		selectMonsterWaveController.OnTowerTrial(selectedFloor, new List<string>(), StageData.StageType.TOWER_TRIAL);
 	}
 
 	public void UI_OnShowPopup(Popup.PopupSetType _buttonType, string _type)

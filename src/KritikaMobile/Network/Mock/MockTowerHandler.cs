@@ -9,7 +9,7 @@ namespace KritikaMobile.Network.Mock
 {
 	/// <summary>
 	/// Answers the tower trial routes (Exstage/Tower/Start, Finish) offline. The floor data come
-	/// from the physical and magical ordeal tower lists: start takes the floor's tower tickets and
+	/// from the physical and magical ordeal tower lists: start takes the floor's monster wave tickets and
 	/// picks one of its maps with the drops rolled from its drop rule; the result keeps the best
 	/// floor and time as the season's tower ranking and pays the clear gold and clear reward, or the
 	/// fail gold.
@@ -20,7 +20,7 @@ namespace KritikaMobile.Network.Mock
 
 		public const string TOWER_TRIAL = "TowerTrial";
 
-		public const int ERROR_NOT_ENOUGH_TICKET = 20022;
+		public const int ERROR_NOT_ENOUGH_TICKET = 20024;
 		public const int ERROR_UNKNOWN_FLOOR = 20032;
 
 		private static readonly Random random = new Random();
@@ -63,11 +63,13 @@ namespace KritikaMobile.Network.Mock
 
 		private static void Start(CharacterModel me, OrdealTowerFloorData floor, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
 		{
-			if (!MockModeRecords.UseItem(me, Constants.ITEM_TOWER_TRIAL_TICKET_STRING, floor.TicketCount))
+			// 탑은 몬스터 웨이브 입장권으로 들어간다 (선택 화면이 그 수를 보이고, 시작 실패는 몬스터 웨이브의 것으로 받는다).
+			if (me.monsterWaveCount < floor.TicketCount)
 			{
-				onError(MockModeRecords.Error(ERROR_NOT_ENOUGH_TICKET, "not enough tower trial tickets"));
+				onError(MockModeRecords.Error(ERROR_NOT_ENOUGH_TICKET, "not enough monster wave tickets"));
 				return;
 			}
+			me.monsterWaveCount -= floor.TicketCount;
 
 			TowerStartModel model = new TowerStartModel();
 			model.updateCharacterInfo = me;
