@@ -297,4 +297,30 @@ public static partial class Scenes
 		for (int i = 0; i < 4; i++)
 			icon.lines.Add(Child<Transform>(prefab, "Line" + i).gameObject);
 	}
+
+	// 월드 레이드 화면 (씬 SelectWorldRaid, 도전 모드의 보스 고르기 창에서 연다): 보스 정보와 체력 게이지, 전체·직업 순위 탭, 순위 네 줄과 내 순위,
+	// 페이지 버튼, 월드 레이드 정보 (시즌, 데미지, 입장권), 처치 결과·시즌 보상·도움말 팝업, 시작 버튼
+	static void BuildSelectWorldRaid()
+	{
+		GameObject root;
+		UISelectWorldRaidManager raid = ModeScreen<UISelectWorldRaidManager>(out root);
+		Give(raid, "tabs*2:TabButtonController", "ranks*4", "myRank");
+		GiveAll(raid);
+		foreach (UIToggle tab in raid.tabs)
+		{
+			tab.group = 4;
+			GiveAll(tab.GetComponent<TabButtonController>());
+		}
+		raid.tabs[0].startsActive = true;
+		foreach (RankListContents rank in raid.ranks)
+			GiveAll(rank);
+		GiveAll(raid.myRank);
+		GiveAll(raid.WorldRaidInfo);
+		GiveAll(raid.gaugeBosshp);
+		Hidden(raid.PopupCharDetailInfo, raid.PopupWorldRaidBossKillSuccess, raid.PopupWorldRaidBossKillFail, raid.SeasonRewardInfoList);
+		raid.PopupHelp.SetActive(false);
+		Buttons(raid.gameObject, typeof(UISelectWorldRaidManager.ButtonType), raid, "OnClickButtonEvent");
+		PlayerInfo(root);
+		Activate(root);
+	}
 }

@@ -141,7 +141,7 @@ namespace KritikaMobile.Network.Mock
 			model.damage = model.rankingInfo.point;
 			model.bossName = boss == null ? string.Empty : boss.name;
 			model.stageId = stage == null ? string.Empty : stage.Id;
-			model.sequence = stage == null ? 0 : stage.Index;
+			model.sequence = stage == null ? 0 : stage.Index + 1;   // 1 부터: 0 이면 화면이 서버의 요일로 고른다
 			model.period = 7;
 			model.bossMaxHp = BossMaxHp(boss);
 			model.topRankerName = string.Empty;
