@@ -197,6 +197,33 @@ namespace GameClient.Tests
             Assert.Equal(StaticdataConstants.ARENA_BUFF, scenes[scenes.Count - 1]);
         }
 
+        // 지난 시즌에 점수가 있으면 로비가 받은 보상 정보 (Reward/Info) 가 아레나 보상을 받을 것으로 두고, 상대 화면이 시즌 팝업을 연다.
+        // 팝업의 확인 (Confirm) 은 지난 시즌 순위의 보상 (Reward/Get/Arena, 1 위: 캐시 100, 골드 10000) 을 받고 한 번만 연다.
+        [Fact]
+        public void LastSeasonsRankPaysItsRewardThroughTheSeasonPopupOnce()
+        {
+            KritikaMobile.Network.Mock.MockModeRecords.SeasonPoint last = Server.modeRecords.Point("1", "Arena");
+            last.season = KritikaMobile.Network.Mock.MockModeRecords.CurrentSeason - 1;
+            last.point = 120;
+            LogInAndSelect("1");
+            long gold = ServerCharacter("1").gold;
+            UIArenaOpponentManager screen = OpenArena();
+
+            PopupArenaStartSeason popup = screen.PopupArenaStartSeason;
+            Assert.True(popup.gameObject.activeSelf);
+            popup.Confirm();
+            Frames();
+
+            Assert.False(popup.gameObject.activeSelf);
+            Assert.Equal(1000 + 100, Server.accountModel.cash);
+            Assert.Equal(gold + 10000, ServerCharacter("1").gold);
+            Assert.Equal(1, PlayerManager.Instance.RewardInfo.stageRewardInfo["Arena"].status);
+            SceneLoader.Load(StaticdataConstants.ARENA_OPPONENT);
+            RunUntil(() => UIArenaOpponentManager.IsInit, 10, "the arena opponents");
+            Frames();
+            Assert.False(UIArenaOpponentManager.Instance.PopupArenaStartSeason.gameObject.activeSelf);
+        }
+
         // 아레나 모드 화면: 라이벌전은 라이벌전 입장권이, 팀 아레나는 계정에 35 레벨 캐릭터가 있어야 연다.
         [Fact]
         public void TheArenaModeScreenRefusesRivalBattleWithoutTicketsAndTeamArenaBelowLevel35()

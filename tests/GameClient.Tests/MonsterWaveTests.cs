@@ -113,6 +113,58 @@ namespace GameClient.Tests
             Assert.Equal(StaticdataConstants.SCENE_MONSTERWAVE, scenes[scenes.Count - 1]);
         }
 
+        // 순위가 바뀌면 (소탕이나 판이 끝난 뒤 다시 연 화면이 지난번에 본 순위와 다르면) 순위 변동 팝업이 지난 순위와 지금 순위를 보인다.
+        [Fact]
+        public void AClimbInTheMonsterWaveRankingShowsTheRankChangePopup()
+        {
+            Server.accountModel.mwBooster = true;
+            Server.accountModel.mwSweepStart = DateTime.UtcNow.ToString("yyyyMMddHHmmss");
+            Server.modeRecords.Point("2", "MonsterWave").point = 1000;   // Ripper 가 1 위
+            LogInAndSelect("1");
+            FinishRun("MW_St01", 300, 40, 200);
+            SelectCharacter("1");
+            UISelectMonsterWaveManager screen = OpenMonsterWave();
+            Pick(screen, "MW_St01");
+            Press("Button_Sweep");   // 600 점, 아직 2 위
+            SceneLoader.Load(StaticdataConstants.SCENE_MONSTERWAVE);   // 이번 순위를 기억한다
+            RunUntil(() => UISelectMonsterWaveManager.IsInit, 10, "the monster wave screen");
+            Frames();
+            screen = UISelectMonsterWaveManager.Instance;
+            Assert.False(screen.PopupMonsterWaveChangeRank.gameObject.activeSelf);
+
+            Pick(screen, "MW_St01");
+            GameObject.Find("ToggleSelectTicket_max").SendMessage("OnClick");
+            Press("Button_Sweep");   // 남은 입장권 넷: 1800 점, 1 위
+            SceneLoader.Load(StaticdataConstants.SCENE_MONSTERWAVE);
+            RunUntil(() => UISelectMonsterWaveManager.IsInit, 10, "the monster wave screen");
+            Frames();
+
+            PopupMonsterWaveChangeRank popup = UISelectMonsterWaveManager.Instance.PopupMonsterWaveChangeRank;
+            Assert.True(popup.gameObject.activeSelf);
+            int count = Server.accountModel.characters.Count;
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), "2", (2f / count * 100f).ToString("f2")), popup.labelLastRank.text);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), "1", (1f / count * 100f).ToString("f2")), popup.labelCurrentRank.text);
+        }
+
+        // 지난 시즌에 점수가 있으면 화면이 시즌 시작 팝업을 열고, 그 확인이 지난 시즌 순위의 보상 (Reward/Get/MonsterWave) 을 받는다.
+        [Fact]
+        public void LastSeasonsMonsterWaveRankPaysItsRewardThroughTheSeasonPopup()
+        {
+            KritikaMobile.Network.Mock.MockModeRecords.SeasonPoint last = Server.modeRecords.Point("1", "MonsterWave");
+            last.season = KritikaMobile.Network.Mock.MockModeRecords.CurrentSeason - 1;
+            last.point = 2000;
+            LogInAndSelect("1");
+            UISelectMonsterWaveManager screen = OpenMonsterWave();
+
+            PopupMonsterWaveStartSeason popup = screen.PopupMonsterWaveStartSeason;
+            Assert.True(popup.gameObject.activeSelf);
+            popup.Confirm();
+            Frames();
+
+            Assert.Equal(1000 + 100, Server.accountModel.cash);   // 지난 시즌 1 위의 보상
+            Assert.Equal((int)RewardStatusData.Status.Received, PlayerManager.Instance.RewardInfo.stageRewardInfo["MonsterWave"].status);
+        }
+
         // 거절: 웨이브를 고르지 않은 시작, 잠긴 웨이브, 기록이 없는 소탕, 소탕이 아닌 "max", 배율보다 적은 입장권. 어느 것도 서버에 가지 않는다.
         [Fact]
         public void TheMonsterWaveScreenRefusesNoStageNoRecordMaxWithoutSweepAndFewerTicketsThanTheRate()
