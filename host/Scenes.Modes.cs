@@ -323,4 +323,68 @@ public static partial class Scenes
 		PlayerInfo(root);
 		Activate(root);
 	}
+
+	// 원정 화면 (씬 Expedition, 도전 모드가 연다): 대원 고르기 (캐릭터마다 SelectMemberButton 프리팹 줄, 선택과 스킬 세트 버튼), 지난 원정의 대원 넷,
+	// 지역 지도 (지역마다 UI/ExpeditionMapIcon, 내 위치 표시), 전투 (대원 넷과 NPC 넷, 일시정지 토글), 스킬 슬롯과 스킬 세트 버튼, 결과 팝업 (지역마다 보상 칸, 경험치 줄 넷)
+	static void BuildExpedition()
+	{
+		GameObject root;
+		UIExpeditionManager expedition = ModeScreen<UIExpeditionManager>(out root);
+		Give(expedition, "ExpeditionEndMemberList*4", "SelectMember/ExpeditionSelectMemberController", "mapIconMe:UISprite", "buttonPause");
+		GiveAll(expedition);
+		expedition.helpPopup.AddComponent<PopupWindow>();
+		expedition.helpPopup.SetActive(false);
+		Child<UILabel>(expedition.iconStart, "Label");
+		foreach (ExpeditionSelectMemberContents member in expedition.ExpeditionEndMemberList)
+			GiveAll(member);
+		// 대원 고르기: 스크롤 목록, 줄마다 선택과 스킬 세트 버튼
+		ExpeditionSelectMemberController select = expedition.ExpeditionSelectMemberController;
+		select.gameObject.AddComponent<UIScrollViewExternal>();
+		select.SelectMemberButton = EngineHost.CreatePrefab("SelectMemberButton");
+		ExpeditionSelectMemberContents row = select.SelectMemberButton.AddComponent<ExpeditionSelectMemberContents>();
+		GiveAll(row);
+		Button(select.SelectMemberButton, "Button_Select", row, "OnClickButtonEvent");
+		Button(select.SelectMemberButton, "Button_Skill", row, "OnClickButtonEvent");
+		// 전투: 대원과 NPC 자리 넷씩 (처음엔 꺼진 전투 화면 안)
+		for (int i = 0; i < 4; i++)
+		{
+			expedition.members.Add(BattleMember(expedition.Battle, "Member_" + i));
+			expedition.npcs.Add(BattleMember(expedition.Battle, "Npc_" + i));
+		}
+		expedition.Battle.SetActive(false);
+		// 스킬 슬롯 (일반과 초각성 슬롯 묶음, 잠금, 버프 도움말) 과 스킬 세트 버튼 셋 (VIP 가 낮으면 둘째, 셋째 대신 잠긴 버튼 둘)
+		SkillSlotController skills = expedition.SkillSlotController;
+		GiveAll(skills);
+		Give(skills, "normalSkillButtonList*4", "superAwakenSkillButtonList*5");
+		GiveAll(expedition.SkillSetButtonController);
+		Give(expedition.SkillSetButtonController, "selectSetButtonList*5", "selectSetCheckIconList*3");
+		// 결과 팝업
+		PopupExpeditionResult result = expedition.PopupExpeditionResult;
+		result.gameObject.SetActive(false);
+		Give(result, "rewardItems*" + SingletonMonoBehaviour<StaticDataManager>.Instance.expeditionStageTable.StageList.Count, "expIconList*4");
+		GiveAll(result);
+		Child<UI3DEffectController>(result.effectLight3, "Effect");
+		foreach (ExpeditionRewardItem reward in result.rewardItems)
+			GiveAll(reward);
+		Buttons(expedition.gameObject, typeof(UIExpeditionManager.ButtonType), expedition, "OnClickButtonEvent");
+		PlayerInfo(root);
+		Activate(root);
+	}
+
+	static ExpeditionBattleMemberContents BattleMember(GameObject battle, string name)
+	{
+		ExpeditionBattleMemberContents member = Child<ExpeditionBattleMemberContents>(battle, name);
+		GiveAll(member);
+		GiveAll(member.gaugeHp);
+		GiveAll(member.iconSkill);
+		return member;
+	}
+
+	// 지역 아이콘 프리팹 (UI/ExpeditionMapIcon): 번호·보상 그림과 번호 글, 다음 지역으로 잇는 선 둘
+	static void ExpeditionMapIconPrefab(GameObject prefab)
+	{
+		ExpeditionMapIcon icon = prefab.AddComponent<ExpeditionMapIcon>();
+		GiveAll(icon);
+		icon.lines = new List<GameObject> { Child<Transform>(prefab, "Line0").gameObject, Child<Transform>(prefab, "Line1").gameObject };
+	}
 }
