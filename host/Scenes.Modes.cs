@@ -108,7 +108,7 @@ public static partial class Scenes
 		Give(rank, "labelSeason", "labelLeagueInfo", "labelLastLeagueRank", "labelCurrentLeagueRank", "labelLastRank", "labelCurrentRank");
 	}
 
-	// 아레나 버프 화면 (씬 ArenaBuff): 고른 상대, 아레나 정보, 버프 목록, 입장권 배율 토글 넷 (x2, x3, x5, x8), 시작 컨트롤러들
+	// 아레나 버프 화면 (씬 ArenaBuff): 고른 상대, 아레나 정보, 버프 목록 (PvP 버프 칸), 입장권 배율 토글 넷 (x2, x3, x5, x8), 시작 컨트롤러들
 	static void BuildArenaBuff()
 	{
 		GameObject root;
@@ -127,6 +127,20 @@ public static partial class Scenes
 			Child<UILabel>(toggle.gameObject, "Label");
 			toggle.activeSprite = Child<UISprite>(toggle.gameObject, "Active");
 			buff.useTicketList.Add(toggle);
+		}
+		// 버프 칸: PvP 버프마다 하나 (누르면 체크 토글)
+		StageBuffListController buffs = buff.ArenaBuffListController;
+		Give(buffs, "labelStageBuffName", "labelStageBuffDesc");
+		StaticDataManager data = SingletonMonoBehaviour<StaticDataManager>.Instance;
+		foreach (string shopId in data.buffShop.Keys)
+		{
+			if (data.buff[data.buffShop[shopId].BuffId].Category != "PvP")
+				continue;
+			StageBuffListContents slot = Child<StageBuffListContents>(buffs.gameObject, "Buff" + buffs.buffList.Count);
+			GiveAll(slot);
+			slot.iconBuff.spriteName = "STAGEBUFF_" + data.buffShop[shopId].BuffId.ToUpper();   // 칸마다 그 버프의 그림
+			slot.index = buffs.buffList.Count;
+			buffs.buffList.Add(slot.gameObject);
 		}
 		Button(root, "Button_GoArenaOpponent", buff, "OnClickButtonEvent");
 		Button(root, "Button_GameStart", buff, "OnClickButtonEvent");

@@ -115,6 +115,44 @@ namespace GameClient.Tests
             Assert.Equal(2, StageManager.Instance.lastArenaKeyFactor);
         }
 
+        // 버프 화면의 PvP 버프: 고르면 시작할 때 서버가 버프 상점 값 (캐시 20) 으로 사서 쓰고, 싸움에 가져갈 버프로 돌려준다.
+        // 캐시가 그 값보다 적으면 고르지 못한다.
+        [Fact]
+        public void APvPBuffChosenOnTheBuffScreenIsBoughtAtTheStartAndGoesIntoTheFight()
+        {
+            GiveServerItem("1", 3001, Constants.ITEM_ARENA_TICKET_STRING, 5);
+            LogInAndSelect("1");
+            Challenge(OpenArena(), 2);
+            UIArenaBuffManager screen = UIArenaBuffManager.Instance;
+            StageBuffListContents slot = screen.ArenaBuffListController.buffList[0].GetComponent<StageBuffListContents>();
+            Assert.Equal("ArenaBuff_PointUp", slot.uniqueId);
+
+            slot.checkBuff.gameObject.SendMessage("OnClick");
+            Assert.Equal(new[] { "ArenaBuff_PointUp" }, screen.GetSelectedBuffList());
+            Press("Button_GameStart");
+
+            Assert.Equal("Arena", scenes[scenes.Count - 1]);
+            Assert.Equal(1000 - 20, Server.accountModel.cash);
+            Assert.Equal("PvPPointUp", Assert.Single(PlayerManager.Instance.UseStageBuffList).id);
+        }
+
+        [Fact]
+        public void APvPBuffCannotBeChosenWithoutItsCash()
+        {
+            Server.accountModel.cash = 10;
+            GiveServerItem("1", 3001, Constants.ITEM_ARENA_TICKET_STRING, 5);
+            LogInAndSelect("1");
+            Challenge(OpenArena(), 2);
+            UIArenaBuffManager screen = UIArenaBuffManager.Instance;
+            StageBuffListContents slot = screen.ArenaBuffListController.buffList[0].GetComponent<StageBuffListContents>();
+
+            slot.checkBuff.gameObject.SendMessage("OnClick");
+
+            Assert.Equal("UI.SelectStage.NotEnoughCash", ShownPopup.message);
+            Assert.False(slot.checkBuff.value);
+            Assert.Empty(screen.GetSelectedBuffList());
+        }
+
         // 결과 (ArenaManager 가 보내는 Exstage/Arena/Finish): 이기면 상대의 승점, 지면 그 반을 잃고 상대가 복수전 목록에 오른다.
         // 결과 창과 스테이지 (UIArenaManager, StageManager.SetClear) 는 전투 씬 없이는 돌지 않아 그 요청을 같은 값으로 보낸다.
         [Fact]

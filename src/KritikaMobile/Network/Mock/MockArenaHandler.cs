@@ -236,6 +236,40 @@ namespace KritikaMobile.Network.Mock
 		}
 
 		/// <summary>
+		/// The buffs a fight starts with (BuffItemList, buff shop ids): a held one is used up, one not
+		/// held is bought for the buff shop's price (gold or cash).
+		/// </summary>
+		private static bool UseBuffs(CharacterModel me, object buffItemList, NetworkManager.OnError onError)
+		{
+			List<string> ids = new List<string>();
+			IEnumerable list = buffItemList as IEnumerable;
+			if (list != null && !(buffItemList is string))
+			{
+				foreach (object id in list)
+				{
+					if (id != null && StaticDataManager.Instance.buffShop.ContainKey(id.ToString())) ids.Add(id.ToString());
+				}
+			}
+			int gold = 0, cash = 0;
+			foreach (string id in ids)
+			{
+				if (MockModeRecords.ItemCount(me, id) > 0) continue;
+				BuffShopData shop = StaticDataManager.Instance.buffShop[id];
+				if (shop.PaymentType == BuffShopData.PriceType.CASH) cash += shop.Price;
+				else gold += shop.Price;
+			}
+			if (!MockItemNetworkHandler.Pay(me, gold, cash, onError))
+			{
+				return false;
+			}
+			foreach (string id in ids)
+			{
+				MockModeRecords.UseItem(me, id, 1);
+			}
+			return true;
+		}
+
+		/// <summary>
 		/// Arena (KeyFactor arena tickets) or revenge (one revenge ticket, RevengeId) start: the full
 		/// opponent comes back, with the revenge's grade for a revenge.
 		/// </summary>
@@ -250,6 +284,8 @@ namespace KritikaMobile.Network.Mock
 
 			long revengeId = param["RevengeId"] == null ? -1 : Convert.ToInt64(param["RevengeId"]);
 			int grade = ToInt(param["OpponentDifficulty"], 0);
+			string ticket = Constants.ITEM_ARENA_TICKET_STRING;
+			int tickets = Math.Max(1, ToInt(param["KeyFactor"], 1));
 			if (revengeId >= 0)
 			{
 				RevengeInfoModel revenge = Records.Get(me.id).revengeList.Find(obj => obj.revengeId == revengeId);
@@ -258,18 +294,20 @@ namespace KritikaMobile.Network.Mock
 					onError(MockModeRecords.Error(ERROR_NO_OPPONENT, "no such revenge"));
 					return;
 				}
-				if (!MockModeRecords.UseItem(me, Constants.ITEM_ARENA_REVENGE_TICKET_STRING, 1))
-				{
-					onError(MockModeRecords.Error(ERROR_NOT_ENOUGH_ARENA_TICKET, "no revenge ticket"));
-					return;
-				}
+				ticket = Constants.ITEM_ARENA_REVENGE_TICKET_STRING;
+				tickets = 1;
 				grade = revenge.grade;
 			}
-			else if (!MockModeRecords.UseItem(me, Constants.ITEM_ARENA_TICKET_STRING, Math.Max(1, ToInt(param["KeyFactor"], 1))))
+			if (MockModeRecords.ItemCount(me, ticket) < tickets)
 			{
-				onError(MockModeRecords.Error(ERROR_NOT_ENOUGH_ARENA_TICKET, "not enough arena tickets"));
+				onError(MockModeRecords.Error(ERROR_NOT_ENOUGH_ARENA_TICKET, "not enough " + ticket));
 				return;
 			}
+			if (!UseBuffs(me, param["BuffItemList"], onError))
+			{
+				return;
+			}
+			MockModeRecords.UseItem(me, ticket, tickets);
 
 			ArenaStartInfoModel model = new ArenaStartInfoModel();
 			model.updatedCharacterInfo = me;
