@@ -75,8 +75,10 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (GameObject go in objects.ToArray())
-                if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
+            // 지우는 동안 (OnDisable, OnDestroy 에서) 새로 생긴 오브젝트도 지운다.
+            while (objects.Exists(go => !go.destroyed && go.transform.parent == null))
+                foreach (GameObject go in objects.ToArray())
+                    if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
             objects.Clear();
             live.Clear();
             pendingDestroys.Clear();

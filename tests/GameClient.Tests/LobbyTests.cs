@@ -103,6 +103,7 @@ namespace GameClient.Tests
                 EngineHost.Frame();
                 Assert.Equal(new[] { scene }, loaded);
                 Assert.Equal(scene, Application.loadedLevelName);
+                Frames();   // 그 화면이 보낸 요청의 답이 온 뒤에 로비로 돌아간다
             }
         }
     }
