@@ -43,11 +43,6 @@ public class ShopController
 	
 	public void GetProductList(CategoryType category, OnResultProductList callback)
 	{
-		if (NetworkManager.Instance.Server == NetworkManager.ServerType.OFFLINE)
-		{   // 오프라인일때는 아무것도 하지 않는다.
-			return;
-		}
-		
 		// A category is fetched from the server only once; after OnProductList stores it, later
 		// calls are answered from productsDataByCategory until OnClose clears it.
 		if (!productsDataByCategory.ContainsKey(category))

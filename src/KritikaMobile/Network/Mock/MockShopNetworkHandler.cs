@@ -57,6 +57,14 @@ namespace KritikaMobile.Network.Mock
                 listModel.productPackChildList = new List<ProductPackageChild>();
 
 
+                // 카테고리 없이 (NONE) 오면 상점 첫 화면의 목록: 모든 카테고리에서 할인 중인 상품
+                if (hashTbl["Category"] == null)
+                {
+                    listModel.productList = AllProducts().FindAll(obj => obj.discount);
+                    listModel.totalCount = listModel.productList.Count;
+                    onResponse(LitJson.JsonMapper.ToJson(listModel));
+                    return true;
+                }
                 // The request table must hold a boxed int under "Category"; a missing key or
                 // another boxed type throws InvalidCastException or NullReferenceException on
                 // unboxing.
@@ -169,13 +177,25 @@ namespace KritikaMobile.Network.Mock
             }
             else if (matchUrl(url, "account/{0}/character/{1}/shop/buygold"))
             {
-                
-
+                var character = MockItemNetworkHandler.FindCharacter(url);
+                if (character == null) return false;
+                BuyByGold(character, hashTbl["ShopId"] as string, System.Convert.ToString(hashTbl["ProductId"]), onResponse, onError);
+                return true;
             }
 
             else if (matchUrl(url, "account/{0}/character/{1}/shop/buycash"))
             {
-
+                var character = MockItemNetworkHandler.FindCharacter(url);
+                if (character == null) return false;
+                BuyByCash(character, new List<long> { MockItemNetworkHandler.ToId(hashTbl["ProductId"]) }, onResponse, onError);
+                return true;
+            }
+            else if (matchUrl(url, "account/{0}/character/{1}/shop/buycash/list"))
+            {
+                var character = MockItemNetworkHandler.FindCharacter(url);
+                if (character == null) return false;
+                BuyByCash(character, MockItemNetworkHandler.ToIdList(hashTbl["ProductIdList"]), onResponse, onError);
+                return true;
             }
             else if (matchUrl(url, "account/{0}/character/{1}/shop/blackmarket/info"))
             {
@@ -433,6 +453,129 @@ namespace KritikaMobile.Network.Mock
             result.buyItemList.Add(MockItemNetworkHandler.Gain(character, item.itemId, item.amount, item.enhanceLv));
             MockItemNetworkHandler.FillAccountValues(result, character);
             onResponse(LitJson.JsonMapper.ToJson(result));
+        }
+
+        // 상점이 캐시로 파는 상품: 카테고리마다 getList 가 보이는 그대로
+        private static readonly Shop.CategoryType[] CASH_CATEGORIES = { Shop.CategoryType.CONSUME, Shop.CategoryType.TICKET, Shop.CategoryType.GOLD,
+            Shop.CategoryType.WEAPON, Shop.CategoryType.BODY, Shop.CategoryType.ACCESSORY, Shop.CategoryType.PACKAGE };
+
+        private static List<Product> AllProducts()
+        {
+            List<Product> products = new List<Product>();
+            foreach (Shop.CategoryType category in CASH_CATEGORIES)
+            {
+                Hashtable request = new Hashtable();
+                request["Category"] = (int)category;
+                Do("shop/getList", request, json => products.AddRange(LitJson.JsonMapper.ToObject<CashProductListModel>(json).productList), null, (requested, path) => path.EndsWith(requested));
+            }
+            return products;
+        }
+
+        // 할인 중이면 할인 가격 (상점 화면의 Product.GetCurrentPrice 와 같다)
+        private static int PriceOf(Product product)
+        {
+            return (product.sale || product.discount) && product.salePrice > 0 ? product.salePrice : product.productPrice;
+        }
+
+        /// <summary>
+        /// Buys a product of the static shop table (Shop/Shop: the category's gold products) with
+        /// the character's gold.
+        /// </summary>
+        private static void BuyByGold(CharacterModel character, string shopId, string productId, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
+        {
+            Shop.ProductsOfCategory products = StaticDataManager.Instance.shopInfo.ProductsByCategory.Find(obj => obj.Category.ToString() == shopId);
+            Shop.Product product = products == null ? null : products.ProductList.Find(obj => obj.ProductId == productId);
+            if (product == null)
+            {
+                MockItemNetworkHandler.Refuse(onError, ServerString.ResponseCode.ItemExchangeDataNotFind, "no such product " + shopId + "/" + productId);
+                return;
+            }
+            if (character.gold < product.Price)
+            {
+                MockItemNetworkHandler.Refuse(onError, (int)GeneralErrorCodeEnumModel.GoldNotEnough, "not enough gold");
+                return;
+            }
+            character.gold -= product.Price;
+            var result = new ResultOfBuyModel();
+            result.buyItemList = new List<InventoryModel>();
+            GiveBought(character, product.ItemId, product.Count, result.buyItemList);
+            FillBuyValues(result, character);
+            onResponse(LitJson.JsonMapper.ToJson(result));
+        }
+
+        /// <summary>
+        /// Buys cash products (one, or the avatar screen's list) with the account's cash, all or
+        /// none.
+        /// </summary>
+        private static void BuyByCash(CharacterModel character, List<long> productIds, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
+        {
+            List<Product> all = AllProducts();
+            List<Product> bought = new List<Product>();
+            int price = 0;
+            foreach (long productId in productIds)
+            {
+                Product product = all.Find(obj => obj.productId == productId);
+                if (product == null)
+                {
+                    MockItemNetworkHandler.Refuse(onError, ServerString.ResponseCode.ItemExchangeDataNotFind, "no such product " + productId);
+                    return;
+                }
+                bought.Add(product);
+                price += PriceOf(product);
+            }
+            var account = MockDatabase.Instance.accountModel;
+            if (account.cash < price)
+            {
+                MockItemNetworkHandler.Refuse(onError, (int)GeneralErrorCodeEnumModel.CashNotEnough, "not enough cash");
+                return;
+            }
+            account.cash -= price;
+            var result = new ResultOfBuyModel();
+            result.buyItemList = new List<InventoryModel>();
+            foreach (Product product in bought)
+            {
+                GiveBought(character, product.itemId, product.productPcs, result.buyItemList);
+            }
+            FillBuyValues(result, character);
+            onResponse(LitJson.JsonMapper.ToJson(result));
+        }
+
+        /// <summary>
+        /// What a bought item becomes: gold, cash, stamina and monster wave tickets are the
+        /// character's counts, anything else goes into the inventory. A new avatar of a part
+        /// counts in the account's avatar collection.
+        /// </summary>
+        public static void GiveBought(CharacterModel character, string itemId, int count, List<InventoryModel> buyItemList)
+        {
+            var account = MockDatabase.Instance.accountModel;
+            if (itemId == StaticdataConstants.GOLD) { character.gold += count; return; }
+            if (itemId == StaticdataConstants.CASH) { account.cash += count; return; }
+            if (itemId == Constants.ITEM_STAMINA_STRING) { character.stamina += count; return; }
+            if (itemId == Constants.ITEM_MONSTERWAVE_TICKET_STRING) { character.monsterWaveCount += count; return; }
+
+            ItemData data = StaticDataManager.Instance.itemInfo.ContainKey(itemId) ? StaticDataManager.Instance.itemInfo[itemId] : null;
+            if (data != null && data.EquipInfo != null && !account.characters.Exists(obj => obj.inventory.Exists(item => item.itemId == itemId)))
+            {
+                if (data.EquipInfo.Part == ItemData.Equip.PartType.AVATAR_BODY) account.avatarBodyCount++;
+                else if (data.EquipInfo.Part == ItemData.Equip.PartType.AVATAR_WEAPON) account.avatarWeaponCount++;
+                else if (data.EquipInfo.Part == ItemData.Equip.PartType.AVATAR_ACCESSORY) account.avatarWingCount++;
+            }
+            buyItemList.Add(MockItemNetworkHandler.Gain(character, itemId, count, 0));
+        }
+
+        /// <summary>
+        /// The account values a purchase reply carries, as they are after it: the ticket counts
+        /// and the avatar collection too, which the client takes from every reply.
+        /// </summary>
+        public static void FillBuyValues(ResultOfBuyModel result, CharacterModel character)
+        {
+            var account = MockDatabase.Instance.accountModel;
+            MockItemNetworkHandler.FillAccountValues(result, character);
+            result.arenaCount = MockItemNetworkHandler.CountOf(character.inventory, Constants.ITEM_ARENA_TICKET_STRING);
+            result.teamArenaCount = MockItemNetworkHandler.CountOf(character.inventory, Constants.ITEM_TEAM_ARENA_TICKET_STRING);
+            result.avatarBodyCount = account.avatarBodyCount;
+            result.avatarWeaponCount = account.avatarWeaponCount;
+            result.avatarWingCount = account.avatarWingCount;
         }
     }
 }

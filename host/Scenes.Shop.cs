@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// 상점 씬 (Shop, UIShopManager) 과 뽑기 상자 씬 (GambleBox), 그리고 로비가 여는 상점 팝업들 (블랙마켓, 교환, VIP).
+/// </summary>
+public static partial class Scenes
+{
+	// 로비의 상점 버튼 (Button_Shop) 이 여는 화면. 매니저는 메시지 상자가 SendPopupOk/No 를 보내는 "Root Panel" 에 있다.
+	static void BuildShop()
+	{
+		GameObject root = Root("UIShopManager");
+		GameObject panel = root.transform.Find("Root Panel").gameObject;
+		UIShopManager shop = panel.AddComponent<UIShopManager>();
+		// 화면의 묶음: 탭 고르기, 상품 목록, 아바타, 뽑기, 패키지 (이름으로 하나만 켠다)
+		// (처음엔 모두 꺼져 있다: 화면이 시작할 때 하나를 켠다)
+		foreach (string page in new[] { "SelectTab", "Shop", "Avatar", "Gamble", "Package" })
+		{
+			shop.activeList.Add(Child<Transform>(panel, page).gameObject);
+			shop.activeList[shop.activeList.Count - 1].SetActive(false);
+		}
+		GameObject list = shop.activeList[1];
+		GameObject avatar = shop.activeList[2];
+		// 탭 고르기의 탭들: "Tab_" + TabMenuType, 누르면 OnSelectTab, 새 상품·할인 표시
+		foreach (string tab in Enum.GetNames(typeof(UIShopManager.TabMenuType)))
+		{
+			UIButton button = Button(shop.activeList[0], "Tab_" + tab, shop, "OnSelectTab");
+			ShopTabItem item = button.gameObject.AddComponent<ShopTabItem>();
+			GiveAll(item);
+			item.IconNew.SetActive(false);
+			item.IconSale.SetActive(false);
+		}
+		// 상품 목록 (스크롤 안의 그리드, 줄은 ShopListContents 프리팹) 과 아바타 부위마다 목록 하나
+		shop.ShopListController = ShopList(list, "ShopList");
+		shop.AvatarBodyListController = ShopList(avatar, "AvatarBodyList");
+		shop.AvatarWeaponListController = ShopList(avatar, "AvatarWeaponList");
+		shop.AvatarAccListController = ShopList(avatar, "AvatarAccList");
+		// 아바타: 착용 칸 셋, 숨김 아이콘과 토글 셋, 가진 것만·숨김 토글, 부위마다 수집 수 ("Label_BodyCount" 들은 이름으로 찾는다)
+		Give(shop, "Avatar/avatarBody", "Avatar/avatarWeapon", "Avatar/avatarAcc", "Avatar/checkHaveAvatar", "Avatar/checkHideAvatar", "Avatar/avatarHidePopup", "avatarCollectionHelpPopup", "Avatar/avatarStatus", "Avatar/lockBuyAll",
+			"modelPan:MouseDragWheelController", "model3D", "petMesh");
+		foreach (string part in new[] { "Body", "Weapon", "Acc" })
+		{
+			shop.AvatarHideIcons.Add(Child<UISprite>(avatar, "Icon_Hide" + part));
+			shop.AvatarHideToggles.Add(Child<UIToggle>(shop.avatarHidePopup, "Toggle_Hide" + part));
+			Child<UILabel>(Button(avatar, "Button_" + part + "Count", shop, "OnClickButtonEvent").gameObject, "Label_" + part + "Count");
+		}
+		shop.avatarHidePopup.SetActive(false);
+		shop.avatarCollectionHelpPopup.SetActive(false);
+		Child<UILabel>(shop.checkHideAvatar.gameObject, "Label");
+		// 아바타 수집 능력치: 부위마다 수와 능력치 글
+		AvatarStatusViewer status = shop.avatarStatus.AddComponent<AvatarStatusViewer>();
+		status.statusGo = new List<GameObject>();
+		foreach (string part in new[] { "Body", "Weapon", "Acc" })
+		{
+			GameObject row = Child<Transform>(shop.avatarStatus, "Status_" + part).gameObject;
+			Child<UILabel>(row, "Label_Count");
+			Child<UILabel>(row, "Label_Status");
+			status.statusGo.Add(row);
+		}
+		shop.avatarStatus.SetActive(false);
+		// 팝업들 (처음엔 꺼져 있다): 상품 정보, 사기 확인, 결과 글
+		Give(shop, "PopupShopTooltip", "PopupItemBuying", "PopupCharacterNameChange", "PopupCharDetailInfo", "helpPopup:PopupWindow", "avatarHelpPopup:PopupWindow", "labelShopTab", "resultSuccess",
+			"selectTab", "closeTabPet", "npcSpeechBalloon", "npcImage", "transferItemController", "packageListController:UIGrid");
+		shop.labelSuccess = Child<UILabel>(shop.resultSuccess, "Label");
+		shop.resultSuccess.SetActive(false);
+		PopupItemBuying buying = shop.PopupItemBuying;
+		buying.gameObject.SetActive(false);
+		Give(buying, "iconSalePrice", "labelItem", "labelPrice", "labelSalePrice", "labelMessage", "itemBuying");
+		foreach (string name in Enum.GetNames(typeof(PopupItemBuying.ButtonType)))
+			Button(buying.gameObject, name, buying, "OnClickEvent");
+		PopupShopTooltip tooltip = shop.PopupShopTooltip;
+		tooltip.gameObject.SetActive(false);
+		Give(tooltip, "tooltip", "labelPrice", "iconPrice", "buttonBuy", "buttonSellEnd", "buttonGuildShop", "buttonEquip", "buttonRemove", "buttonEquipAvatarAcc1", "buttonEquipAvatarAcc2");
+		GiveAll(tooltip.tooltip);
+		foreach (Component popup in new Component[] { shop.PopupCharacterNameChange, shop.PopupCharDetailInfo, shop.helpPopup.transform, shop.avatarHelpPopup.transform, shop.transferItemController })
+			popup.gameObject.SetActive(false);
+		// 레벨업 패키지 남은 시간 (부모째 꺼진다) 과 특가 패키지 목록
+		shop.LevelupPackageTimer = Child<LevelupPackageTitle>(Child<Transform>(shop.activeList[4], "LevelupPackage").gameObject, "Label_Title");
+		shop.LevelupPackageTimer.gameObject.AddComponent<UILabel>();
+		PackageListController packages = shop.packageListController;
+		packages.grid = packages.GetComponent<UIGrid>();
+		packages.transform.parent = shop.activeList[4].transform;
+		Give(packages, "powerupPackage", "growupPackage", "powerupPackageTitle", "maoCoinInfo", "levelupPackage");
+		packages.powerupPackage.SetActive(false);
+		GiveAll(packages.levelupPackage);
+		// 추천 상품 (전체와 탭마다): 그리드, 줄 프리팹, 읽는 중 글
+		Give(shop, "mainRecommendedGrid", "categoryRecommendedGrid", "npcLabel", "mainRecommendedLoadingLabel", "categoryRecommendedLoadingLabel");
+		ShopRow(Give1(shop, "@shopContentGameObject:BoxCollider").AddComponent<ShopListContents>());
+		// 화면의 버튼 (로비로, 모두 사기, 되돌리기, VIP …): 누르면 OnClickButtonEvent
+		foreach (string name in new[] { "Button_GoLobby", "Button_BuyAll", "Button_BackAgain", "Button_Help", "Button_VIP", "Button_EventPackage", "Button_EventMonthly", "Button_AvatarStatus", "Button_Inven" })
+			Button(root, name, shop, "OnClickButtonEvent");
+		Give(Child<PlayerInfoController>(root, "PlayerInfo"), "gameObjAwakeningEffect", "gameObjSuperAwakeningEffect");
+		Activate(root);
+	}
+
+	// 상점 목록: 스크롤 뷰 (UIPanel) 안의 그리드, 줄은 ShopListContents 프리팹 (누르면 정보, 사기 버튼은 OnClickButtonEvent)
+	static ShopListController ShopList(GameObject page, string name)
+	{
+		GameObject scroll = Child<UIPanel>(page, name + "Scroll").gameObject;
+		scroll.AddComponent<UIScrollView>();
+		ShopListController list = Child<UIGrid>(scroll, name).gameObject.AddComponent<ShopListController>();
+		list.ShopButton = EngineHost.CreatePrefab("ShopListButton");
+		list.ShopButton.AddComponent<BoxCollider>();
+		ShopListContents row = list.ShopButton.AddComponent<ShopListContents>();
+		ShopRow(row);
+		return list;
+	}
+
+	static void ShopRow(ShopListContents row)
+	{
+		foreach (string name in Enum.GetNames(typeof(ShopListContents.ButtonType)))
+			Button(row.gameObject, name, row, "OnClickButtonEvent");
+		row.buttonBuyPotion = row.transform.Find("Button_BuyPotion").GetComponent<UIButton>();
+		GiveAll(row);
+		row.iconCompare.AddComponent<UISprite>();
+		row.iconSelected.SetActive(false);
+	}
+}
