@@ -116,4 +116,68 @@ public static partial class Scenes
 		row.iconCompare.AddComponent<UISprite>();
 		row.iconSelected.SetActive(false);
 	}
+
+	// 로비의 뽑기 버튼 (Button_Gamble) 이 여는 화면 (UIGambleBoxManager, 랜덤 상자). 매니저는 "Root Panel" 에 있다.
+	static void BuildGambleBox()
+	{
+		GameObject root = Root("UIGambleBoxManager");
+		GameObject panel = root.transform.Find("Root Panel").gameObject;
+		panel.SetActive(false);
+		UIGambleBoxManager gamble = panel.AddComponent<UIGambleBoxManager>();
+		// 상자 셋 (누르면 고르기 창): 열쇠 수와 가진 수, 상자·캐시·열쇠 그림, 무료 표시
+		foreach (StaticData.GambleBox.GambleBoxLevel level in new[] { StaticData.GambleBox.GambleBoxLevel.Bronze, StaticData.GambleBox.GambleBoxLevel.Silver, StaticData.GambleBox.GambleBoxLevel.Golden })
+		{
+			GambleBoxContents box = Child<GambleBoxContents>(panel, "Box_" + level);
+			box.gameObject.AddComponent<BoxCollider>();
+			box.boxId = (GambleBoxController.BoxId)Enum.Parse(typeof(GambleBoxController.BoxId), level + "Box");
+			box.boxLevel = level;
+			GiveAll(box);
+			gamble.BoxList.Add(box);
+		}
+		Give(gamble, "labelNpcMsg", "labelSpecialTicketTitle", "PopupGambleBoxSelect", "PopupGambleItemGet", "gambleBoxUpGrade", "PopupSpecialBox:PopupWindow", "helpPopup:PopupWindow");
+		// 상자 고르기 창 (처음엔 꺼져 있다): 한 번·여러 번 열기 버튼 (누르면 OnButtonClick, 안에 값 글, 제목 글, 잠금 그림 "disabled")
+		PopupGambleBoxSelect select = gamble.PopupGambleBoxSelect;
+		select.gameObject.SetActive(false);
+		Give(select, "selecter", "icons*1");
+		foreach (string name in new[] { "buttonOne", "buttonMany" })
+		{
+			GameObject button = Button(select.gameObject, name, select, "OnButtonClick").gameObject;
+			Child<UISprite>(button, "disabled");
+			Child<UILabel>(button, "Label_Count");
+			Child<UILabel>(button, "Label_title");
+			select.GetType().GetField(name).SetValue(select, button);
+		}
+		// 여는 연출과 결과 창 (처음엔 꺼져 있다): 상자 그림, 빛 효과 셋 (안에 UI3DEffectController), 얻은 아이템 하나 또는 열 칸
+		GambleRandomBoxAniController get = gamble.PopupGambleItemGet;
+		get.gameObject.SetActive(false);
+		get.gameObject.AddComponent<BoxCollider>();
+		Give(get, "anibox:UISprite", "openBox:UISprite", "items", "item:UIWidget", "iconBox", "iconBoxLight:UIWidget", "iconBackLight:UIWidget", "fieldLight1", "fieldLight2", "fieldLight3",
+			"effectLight1", "effectLight2", "effectLight3", "labelLevel", "labelGrade", "items/getItems*10:UIWidget");
+		foreach (GameObject light in new[] { get.effectLight1, get.effectLight2, get.effectLight3 })
+			Child<UI3DEffectController>(light, "Effect");
+		foreach (GameObject item in new List<GameObject>(get.getItems) { get.item })
+			Give(item.AddComponent<GambleGetItemContents>(), "itemName", "itemSlot", "itemLight:UIWidget", "RareSummonEffect");
+		// 상자 레벨: 경험치 막대, 경험치 올리기와 레벨 올리기 버튼 (누르면 OnClickEvent)
+		GambleBoxUpGrade upgrade = gamble.gambleBoxUpGrade;
+		Give(upgrade, "labelTitle", "labelDesc", "labelUpgrade", "labelLevelup", "labelLevel", "gaugeExp");
+		upgrade.button_levelup = Button(upgrade.gameObject, "Button_LevelUp", upgrade, "OnClickEvent");
+		upgrade.button_upgrade = Button(upgrade.gameObject, "Button_Upgrade", upgrade, "OnClickEvent");
+		gamble.PopupSpecialBox.SetActive(false);
+		gamble.helpPopup.SetActive(false);
+		foreach (string name in Enum.GetNames(typeof(UIGambleBoxManager.ButtonType)))
+			Button(root, name, gamble, "OnClickButtonEvent");
+		Give(Child<PlayerInfoController>(root, "PlayerInfo"), "gameObjAwakeningEffect", "gameObjSuperAwakeningEffect");
+		panel.SetActive(true);
+		Activate(root);
+	}
+
+	// 상점 화면들이 읽는 프리팹: 작은 레벨업 표시 (UI/SmallLevelup: SmallLevelupDirect 와 그림, 글)
+	static void ShopPrefab(string path, GameObject go)
+	{
+		if (path == "UI/SmallLevelup")
+		{
+			go.AddComponent<UIWidget>();
+			GiveAll(go.AddComponent<SmallLevelupDirect>());
+		}
+	}
 }

@@ -351,7 +351,8 @@ namespace KritikaMobile.Network.Mock
 			}
 			if ((roll -= goldWeight) < 0)
 			{
-				character.gold += UnityEngine.Random.Range(drop.Gold.Min, drop.Gold.Max + 1);
+				// 골드도 얻은 것으로 보인다 (결과 창이 골드 양을 보인다).
+				GiveItem(character, StaticData.StaticdataConstants.GOLD, UnityEngine.Random.Range(drop.Gold.Min, drop.Gold.Max + 1), 0, resultModel);
 				return;
 			}
 			if ((roll -= equipWeight) < 0)
