@@ -171,13 +171,65 @@ public static partial class Scenes
 		Activate(root);
 	}
 
-	// 상점 화면들이 읽는 프리팹: 작은 레벨업 표시 (UI/SmallLevelup: SmallLevelupDirect 와 그림, 글)
+	// 상점 화면들이 읽는 프리팹: 블랙마켓 창, 작은 레벨업 표시 (UI/SmallLevelup: SmallLevelupDirect 와 그림, 글)
 	static void ShopPrefab(string path, GameObject go)
 	{
+		if (path == "UI/PopupBlackMarket")
+			BlackMarketPrefab(go);
+		if (path == "UI/UISystemMessage")
+		{
+			// 알림 글 자리 넷 (안에 글)
+			UISystemMessage message = go.AddComponent<UISystemMessage>();
+			for (int i = 0; i < 4; i++)
+			{
+				GameObject slot = Child<UIWidget>(go, "Message_" + i).gameObject;
+				Child<UILabel>(slot, "Label");
+				slot.SetActive(false);
+				message.goList.Add(slot);
+			}
+		}
 		if (path == "UI/SmallLevelup")
 		{
 			go.AddComponent<UIWidget>();
 			GiveAll(go.AddComponent<SmallLevelupDirect>());
 		}
+	}
+
+	// 블랙마켓 창 (UI/PopupBlackMarket): 남은 시간, 캐시로 새로 고치기 (값 글과 버튼), 칸마다 한 줄 (처음 셋은 열려 있고 나머지는 값을 치러 연다),
+	// 줄은 아이템 칸, 이름, 값 (그림과 글), 사기 버튼 (Button_Buying → OnClickButtonEvent) 과 잠금 버튼 (OnClickLock)
+	static void BlackMarketPrefab(GameObject go)
+	{
+		go.AddComponent<UIPanel>();
+		PopupBlackMarket market = go.AddComponent<PopupBlackMarket>();
+		Give(market, "PopupHelp", "labelRemainTime", "labelUpdateCashValue", "resultSuccess", "labelSuccess", "gridScrollView", "saleEvent");
+		GiveAll(market.saleEvent);
+		market.PopupHelp.SetActive(false);
+		market.resultSuccess.SetActive(false);
+		Child<UIButton>(go, "Button_UpdateList").onClick.Add(new EventDelegate(market, "UpdateBlackMarketListWithCash"));
+		for (int i = 0; i < 3 + StaticData.StaticDataManager.Instance.constants.BlackMarketSlotPriceList.Count; i++)
+		{
+			BlackMarketListContents row = Child<BlackMarketListContents>(market.gridScrollView.gameObject, "BlackMarketList_" + i);
+			row.buttonBuying = Button(row.gameObject, "Button_Buying", row, "OnClickButtonEvent").gameObject;
+			UIButton rowLock = Child<UIButton>(row.gameObject, "Button_Lock");
+			rowLock.onClick.Add(new EventDelegate(row, "OnClickLock"));
+			row.buttonLock = rowLock.gameObject;
+			Give(row, "slot", "labelName", "labelLockCashValue", "labelBuyingComplete", "labelPrice", "iconPrice");
+			market.bmList.Add(row);
+		}
+	}
+
+	// 로비에서 상점 팝업 (블랙마켓 …) 이 산 뒤에 고치는 것: 화면 위의 플레이어 정보와 모드 목록 (모험, 몬스터 웨이브, 아레나 버튼)
+	static void LobbyShopParts(UILobbyManager lobby, GameObject root)
+	{
+		Give(Child<PlayerInfoController>(root, "PlayerInfo"), "gameObjAwakeningEffect", "gameObjSuperAwakeningEffect");
+		Give(lobby, "ModeListController:UIGrid");
+		Give(lobby.ModeListController, "@ModeButton:ModeListContents");
+		ModeListContents mode = lobby.ModeListController.ModeButton.GetComponent<ModeListContents>();
+		GiveAll(mode);
+		GiveAll(mode.supportBuff);
+		GiveAll(mode.worldRaidDisplay);
+		// 모드마다의 묶음: 안의 글 (몬스터 웨이브 입장권 수 …)
+		foreach (GameObject type in new[] { mode.stageModeType, mode.monsterWaveType, mode.arenaType })
+			Child<UILabel>(type, "Label");
 	}
 }
