@@ -83,6 +83,13 @@ public static partial class Scenes
 		packages.transform.parent = shop.activeList[4].transform;
 		Give(packages, "powerupPackage", "growupPackage", "powerupPackageTitle", "maoCoinInfo", "levelupPackage");
 		packages.powerupPackage.SetActive(false);
+		// 특가 탭의 캐럿 패키지 버튼 (인앱 상품 karat_100): 값 글, 남은 수 글, 산 뒤의 잠금
+		SinglePackageButtonContents karat = Child<SinglePackageButtonContents>(packages.gameObject, "Package_karat_100");
+		karat.gameObject.AddComponent<UIButton>();
+		karat.gameObject.AddComponent<BoxCollider>();
+		karat.InAppId = "karat_100";
+		Give(karat, "priceLabel", "remainderLabel", "disable");
+		karat.disable.SetActive(false);
 		GiveAll(packages.levelupPackage);
 		// 추천 상품 (전체와 탭마다): 그리드, 줄 프리팹, 읽는 중 글
 		Give(shop, "mainRecommendedGrid", "categoryRecommendedGrid", "npcLabel", "mainRecommendedLoadingLabel", "categoryRecommendedLoadingLabel");

@@ -9,14 +9,23 @@ namespace GameClient.Tests
 {
     // 로비의 상점 버튼으로 연 상점 (Shop, UIShopManager): 탭을 고르면 오프라인 서버가 그 탭의 상품 목록을 주고,
     // 줄의 사기 버튼과 사기 확인 창으로 골드 (Shop/BuyByGold) 나 캐시 (Shop/BuyByCash) 로 산다.
-    public class ShopTests : OfflineGameTest
+    public abstract class ShopScreenTest : OfflineGameTest
     {
-        static UIShopManager Screen => UIShopManager.Instance;
+        protected static UIShopManager Screen => UIShopManager.Instance;
 
         // 로비의 상점 버튼 (UILobbyManager.OnClickButtonEvent) 으로 상점에 간다.
-        protected void OpenShop(string characterId = "1")
+        protected void OpenShop(string characterId = "1", bool throughPlatform = false)
         {
-            LogInAndSelect(characterId);
+            if (throughPlatform)
+            {
+                // 부트 씬과 시작 화면이 하는 것: 플랫폼 초기화와 손님 로그인, 그 뒤에 게임 서버 로그인
+                RalratiaManager.Instance.Initialize();
+                RalratiaManager.Instance.Login(true);
+                RunUntil(() => SceneInitializationManager.Instance.isLogin, 50, "the platform login");
+                SelectCharacter(characterId);
+            }
+            else
+                LogInAndSelect(characterId);
             Scenes.BuildScenes(null);
             SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
             RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
@@ -65,6 +74,10 @@ namespace GameClient.Tests
 
         protected int ServerHeld(string itemId, string characterId = "1") => ServerCharacter(characterId).inventory.Where(item => item.itemId == itemId).Sum(item => item.count);
 
+    }
+
+    public class ShopTests : ShopScreenTest
+    {
         [Fact]
         public void TheCommonTabListsItsProductsAndBuysOneWithGoldAndOneWithCash()
         {

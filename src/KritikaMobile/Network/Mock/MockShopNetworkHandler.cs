@@ -190,6 +190,12 @@ namespace KritikaMobile.Network.Mock
                 BuyByCash(character, new List<long> { MockItemNetworkHandler.ToId(hashTbl["ProductId"]) }, onResponse, onError);
                 return true;
             }
+            else if (matchUrl(url, "account/{0}/character/{1}/shop/inapp/android"))
+            {
+                // 스토어가 결제했다고 답한 뒤에만 온다 (RalratiaManager.Buy): 상품의 캐럿을 주고 VIP 경험치를 올린다.
+                BuyKarat(hashTbl["ProductId"] as string, onResponse, onError);
+                return true;
+            }
             else if (matchUrl(url, "account/{0}/character/{1}/shop/buycash/list"))
             {
                 var character = MockItemNetworkHandler.FindCharacter(url);
@@ -576,6 +582,36 @@ namespace KritikaMobile.Network.Mock
             result.avatarBodyCount = account.avatarBodyCount;
             result.avatarWeaponCount = account.avatarWeaponCount;
             result.avatarWingCount = account.avatarWingCount;
+        }
+
+        /// <summary>
+        /// The verified store purchase of an InAppPurchase product: its karat (CashAmount) to the
+        /// account, counted as VIP exp; the VIP level rises while the exp reaches the level's
+        /// RequiredExp and a next level is listed.
+        /// </summary>
+        private static void BuyKarat(string pid, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
+        {
+            InAppPurchaseProduct product = StaticDataManager.Instance.inAppPurchaseInfo.GetIAPProductOfPid(pid);
+            if (product == null || product.cashAmount < 0)
+            {
+                MockItemNetworkHandler.Refuse(onError, ServerString.ResponseCode.ItemExchangeDataNotFind, "no such in-app product " + pid);
+                return;
+            }
+            var account = MockDatabase.Instance.accountModel;
+            account.cash += product.cashAmount;
+            account.vipExp += product.cashAmount;
+            List<VipData> levels = StaticDataManager.Instance.vipStaticData.VipDataList;
+            while (account.vipLevel + 1 < levels.Count && levels[account.vipLevel].RequiredExp >= 0 && account.vipExp >= levels[account.vipLevel].RequiredExp)
+            {
+                account.vipLevel++;
+            }
+            var model = new BuyKaratModel();
+            model.cash = account.cash;
+            model.vipLevel = account.vipLevel;
+            model.vipExp = account.vipExp;
+            model.firstPackage = account.firstPackage;
+            model.packageCnt = account.packageCnt;
+            onResponse(LitJson.JsonMapper.ToJson(model));
         }
     }
 }
