@@ -1,0 +1,210 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// 상점 씬 (Shop, UIShopManager) 과 뽑기 상자 씬 (GambleBox), 그리고 로비가 여는 상점 팝업들 (블랙마켓, 교환, VIP).
+/// </summary>
+public static partial class Scenes
+{
+	// 로비의 상점 버튼 (Button_Shop) 이 여는 화면. 매니저는 메시지 상자가 SendPopupOk/No 를 보내는 "Root Panel" 에 있다.
+	static void BuildShop()
+	{
+		GameObject root = Root("UIShopManager");
+		GameObject panel = root.transform.Find("Root Panel").gameObject;
+		UIShopManager shop = panel.AddComponent<UIShopManager>();
+		// 화면의 묶음: 탭 고르기, 상품 목록, 아바타, 뽑기, 패키지 (이름으로 하나만 켠다)
+		// (처음엔 모두 꺼져 있다: 화면이 시작할 때 하나를 켠다)
+		foreach (string page in new[] { "SelectTab", "Shop", "Avatar", "Gamble", "Package" })
+		{
+			shop.activeList.Add(Child<Transform>(panel, page).gameObject);
+			shop.activeList[shop.activeList.Count - 1].SetActive(false);
+		}
+		GameObject list = shop.activeList[1];
+		GameObject avatar = shop.activeList[2];
+		// 탭 고르기의 탭들: "Tab_" + TabMenuType, 누르면 OnSelectTab, 새 상품·할인 표시
+		foreach (string tab in Enum.GetNames(typeof(UIShopManager.TabMenuType)))
+		{
+			UIButton button = Button(shop.activeList[0], "Tab_" + tab, shop, "OnSelectTab");
+			ShopTabItem item = button.gameObject.AddComponent<ShopTabItem>();
+			GiveAll(item);
+			item.IconNew.SetActive(false);
+			item.IconSale.SetActive(false);
+		}
+		// 상품 목록 (스크롤 안의 그리드, 줄은 ShopListContents 프리팹) 과 아바타 부위마다 목록 하나
+		shop.ShopListController = ShopList(list, "ShopList");
+		shop.AvatarBodyListController = ShopList(avatar, "AvatarBodyList");
+		shop.AvatarWeaponListController = ShopList(avatar, "AvatarWeaponList");
+		shop.AvatarAccListController = ShopList(avatar, "AvatarAccList");
+		// 아바타: 착용 칸 셋, 숨김 아이콘과 토글 셋, 가진 것만·숨김 토글, 부위마다 수집 수 ("Label_BodyCount" 들은 이름으로 찾는다)
+		Give(shop, "Avatar/avatarBody", "Avatar/avatarWeapon", "Avatar/avatarAcc", "Avatar/checkHaveAvatar", "Avatar/checkHideAvatar", "Avatar/avatarHidePopup", "avatarCollectionHelpPopup", "Avatar/avatarStatus", "Avatar/lockBuyAll",
+			"modelPan:MouseDragWheelController", "model3D", "petMesh");
+		foreach (string part in new[] { "Body", "Weapon", "Acc" })
+		{
+			shop.AvatarHideIcons.Add(Child<UISprite>(avatar, "Icon_Hide" + part));
+			shop.AvatarHideToggles.Add(Child<UIToggle>(shop.avatarHidePopup, "Toggle_Hide" + part));
+			Child<UILabel>(Button(avatar, "Button_" + part + "Count", shop, "OnClickButtonEvent").gameObject, "Label_" + part + "Count");
+		}
+		shop.avatarHidePopup.SetActive(false);
+		shop.avatarCollectionHelpPopup.SetActive(false);
+		Child<UILabel>(shop.checkHideAvatar.gameObject, "Label");
+		// 아바타 수집 능력치: 부위마다 수와 능력치 글
+		AvatarStatusViewer status = shop.avatarStatus.AddComponent<AvatarStatusViewer>();
+		status.statusGo = new List<GameObject>();
+		foreach (string part in new[] { "Body", "Weapon", "Acc" })
+		{
+			GameObject row = Child<Transform>(shop.avatarStatus, "Status_" + part).gameObject;
+			Child<UILabel>(row, "Label_Count");
+			Child<UILabel>(row, "Label_Status");
+			status.statusGo.Add(row);
+		}
+		shop.avatarStatus.SetActive(false);
+		// 팝업들 (처음엔 꺼져 있다): 상품 정보, 사기 확인, 결과 글
+		Give(shop, "PopupShopTooltip", "PopupItemBuying", "PopupCharacterNameChange", "PopupCharDetailInfo", "helpPopup:PopupWindow", "avatarHelpPopup:PopupWindow", "labelShopTab", "resultSuccess",
+			"selectTab", "closeTabPet", "npcSpeechBalloon", "npcImage", "transferItemController", "packageListController:UIGrid");
+		shop.labelSuccess = Child<UILabel>(shop.resultSuccess, "Label");
+		shop.resultSuccess.SetActive(false);
+		PopupItemBuying buying = shop.PopupItemBuying;
+		buying.gameObject.SetActive(false);
+		Give(buying, "iconSalePrice", "labelItem", "labelPrice", "labelSalePrice", "labelMessage", "itemBuying");
+		foreach (string name in Enum.GetNames(typeof(PopupItemBuying.ButtonType)))
+			Button(buying.gameObject, name, buying, "OnClickEvent");
+		PopupShopTooltip tooltip = shop.PopupShopTooltip;
+		tooltip.gameObject.SetActive(false);
+		Give(tooltip, "tooltip", "labelPrice", "iconPrice", "buttonBuy", "buttonSellEnd", "buttonGuildShop", "buttonEquip", "buttonRemove", "buttonEquipAvatarAcc1", "buttonEquipAvatarAcc2");
+		GiveAll(tooltip.tooltip);
+		foreach (Component popup in new Component[] { shop.PopupCharacterNameChange, shop.PopupCharDetailInfo, shop.helpPopup.transform, shop.avatarHelpPopup.transform, shop.transferItemController })
+			popup.gameObject.SetActive(false);
+		// 레벨업 패키지 남은 시간 (부모째 꺼진다) 과 특가 패키지 목록
+		shop.LevelupPackageTimer = Child<LevelupPackageTitle>(Child<Transform>(shop.activeList[4], "LevelupPackage").gameObject, "Label_Title");
+		shop.LevelupPackageTimer.gameObject.AddComponent<UILabel>();
+		PackageListController packages = shop.packageListController;
+		packages.grid = packages.GetComponent<UIGrid>();
+		packages.transform.parent = shop.activeList[4].transform;
+		Give(packages, "powerupPackage", "growupPackage", "powerupPackageTitle", "maoCoinInfo", "levelupPackage");
+		packages.powerupPackage.SetActive(false);
+		// 특가 탭의 캐럿 패키지 버튼 (인앱 상품 karat_100): 값 글, 남은 수 글, 산 뒤의 잠금
+		SinglePackageButtonContents karat = Child<SinglePackageButtonContents>(packages.gameObject, "Package_karat_100");
+		karat.gameObject.AddComponent<UIButton>();
+		karat.gameObject.AddComponent<BoxCollider>();
+		karat.InAppId = "karat_100";
+		Give(karat, "priceLabel", "remainderLabel", "disable");
+		karat.disable.SetActive(false);
+		GiveAll(packages.levelupPackage);
+		// 추천 상품 (전체와 탭마다): 그리드, 줄 프리팹, 읽는 중 글
+		Give(shop, "mainRecommendedGrid", "categoryRecommendedGrid", "npcLabel", "mainRecommendedLoadingLabel", "categoryRecommendedLoadingLabel");
+		ShopRow(Give1(shop, "@shopContentGameObject:BoxCollider").AddComponent<ShopListContents>());
+		// 화면의 버튼 (로비로, 모두 사기, 되돌리기, VIP …): 누르면 OnClickButtonEvent
+		foreach (string name in new[] { "Button_GoLobby", "Button_BuyAll", "Button_BackAgain", "Button_Help", "Button_VIP", "Button_EventPackage", "Button_EventMonthly", "Button_AvatarStatus", "Button_Inven" })
+			Button(root, name, shop, "OnClickButtonEvent");
+		Give(Child<PlayerInfoController>(root, "PlayerInfo"), "gameObjAwakeningEffect", "gameObjSuperAwakeningEffect");
+		Activate(root);
+	}
+
+	// 상점 목록: 스크롤 뷰 (UIPanel) 안의 그리드, 줄은 ShopListContents 프리팹 (누르면 정보, 사기 버튼은 OnClickButtonEvent)
+	static ShopListController ShopList(GameObject page, string name)
+	{
+		GameObject scroll = Child<UIPanel>(page, name + "Scroll").gameObject;
+		scroll.AddComponent<UIScrollView>();
+		ShopListController list = Child<UIGrid>(scroll, name).gameObject.AddComponent<ShopListController>();
+		list.ShopButton = EngineHost.CreatePrefab("ShopListButton");
+		list.ShopButton.AddComponent<BoxCollider>();
+		ShopListContents row = list.ShopButton.AddComponent<ShopListContents>();
+		ShopRow(row);
+		return list;
+	}
+
+	static void ShopRow(ShopListContents row)
+	{
+		foreach (string name in Enum.GetNames(typeof(ShopListContents.ButtonType)))
+			Button(row.gameObject, name, row, "OnClickButtonEvent");
+		row.buttonBuyPotion = row.transform.Find("Button_BuyPotion").GetComponent<UIButton>();
+		GiveAll(row);
+		row.iconCompare.AddComponent<UISprite>();
+		row.iconSelected.SetActive(false);
+	}
+
+	// 로비의 뽑기 버튼 (Button_Gamble) 이 여는 화면 (UIGambleBoxManager, 랜덤 상자). 매니저는 "Root Panel" 에 있다.
+	static void BuildGambleBox()
+	{
+		GameObject root = Root("UIGambleBoxManager");
+		GameObject panel = root.transform.Find("Root Panel").gameObject;
+		panel.SetActive(false);
+		UIGambleBoxManager gamble = panel.AddComponent<UIGambleBoxManager>();
+		// 상자 셋 (누르면 고르기 창): 열쇠 수와 가진 수, 상자·캐시·열쇠 그림, 무료 표시
+		foreach (StaticData.GambleBox.GambleBoxLevel level in new[] { StaticData.GambleBox.GambleBoxLevel.Bronze, StaticData.GambleBox.GambleBoxLevel.Silver, StaticData.GambleBox.GambleBoxLevel.Golden })
+		{
+			GambleBoxContents box = Child<GambleBoxContents>(panel, "Box_" + level);
+			box.gameObject.AddComponent<BoxCollider>();
+			box.boxId = (GambleBoxController.BoxId)Enum.Parse(typeof(GambleBoxController.BoxId), level + "Box");
+			box.boxLevel = level;
+			GiveAll(box);
+			gamble.BoxList.Add(box);
+		}
+		Give(gamble, "labelNpcMsg", "labelSpecialTicketTitle", "PopupGambleBoxSelect", "PopupGambleItemGet", "gambleBoxUpGrade", "PopupSpecialBox:PopupWindow", "helpPopup:PopupWindow");
+		// 상자 고르기 창 (처음엔 꺼져 있다): 한 번·여러 번 열기 버튼 (누르면 OnButtonClick, 안에 값 글, 제목 글, 잠금 그림 "disabled")
+		PopupGambleBoxSelect select = gamble.PopupGambleBoxSelect;
+		select.gameObject.SetActive(false);
+		Give(select, "selecter", "icons*1");
+		foreach (string name in new[] { "buttonOne", "buttonMany" })
+		{
+			GameObject button = Button(select.gameObject, name, select, "OnButtonClick").gameObject;
+			Child<UISprite>(button, "disabled");
+			Child<UILabel>(button, "Label_Count");
+			Child<UILabel>(button, "Label_title");
+			select.GetType().GetField(name).SetValue(select, button);
+		}
+		// 여는 연출과 결과 창 (처음엔 꺼져 있다): 상자 그림, 빛 효과 셋 (안에 UI3DEffectController), 얻은 아이템 하나 또는 열 칸
+		GambleRandomBoxAniController get = gamble.PopupGambleItemGet;
+		get.gameObject.SetActive(false);
+		get.gameObject.AddComponent<BoxCollider>();
+		Give(get, "anibox:UISprite", "openBox:UISprite", "items", "item:UIWidget", "iconBox", "iconBoxLight:UIWidget", "iconBackLight:UIWidget", "fieldLight1", "fieldLight2", "fieldLight3",
+			"effectLight1", "effectLight2", "effectLight3", "labelLevel", "labelGrade", "items/getItems*10:UIWidget");
+		foreach (GameObject light in new[] { get.effectLight1, get.effectLight2, get.effectLight3 })
+			Child<UI3DEffectController>(light, "Effect");
+		foreach (GameObject item in new List<GameObject>(get.getItems) { get.item })
+			Give(item.AddComponent<GambleGetItemContents>(), "itemName", "itemSlot", "itemLight:UIWidget", "RareSummonEffect");
+		// 상자 레벨: 경험치 막대, 경험치 올리기와 레벨 올리기 버튼 (누르면 OnClickEvent)
+		GambleBoxUpGrade upgrade = gamble.gambleBoxUpGrade;
+		Give(upgrade, "labelTitle", "labelDesc", "labelUpgrade", "labelLevelup", "labelLevel", "gaugeExp");
+		upgrade.button_levelup = Button(upgrade.gameObject, "Button_LevelUp", upgrade, "OnClickEvent");
+		upgrade.button_upgrade = Button(upgrade.gameObject, "Button_Upgrade", upgrade, "OnClickEvent");
+		gamble.PopupSpecialBox.SetActive(false);
+		gamble.helpPopup.SetActive(false);
+		foreach (string name in Enum.GetNames(typeof(UIGambleBoxManager.ButtonType)))
+			Button(root, name, gamble, "OnClickButtonEvent");
+		Give(Child<PlayerInfoController>(root, "PlayerInfo"), "gameObjAwakeningEffect", "gameObjSuperAwakeningEffect");
+		panel.SetActive(true);
+		Activate(root);
+	}
+
+	// 상점 화면들이 읽는 프리팹: 블랙마켓 창
+	static void ShopPrefab(string path, GameObject go)
+	{
+		if (path == "UI/PopupBlackMarket")
+			BlackMarketPrefab(go);
+	}
+
+	// 블랙마켓 창 (UI/PopupBlackMarket): 남은 시간, 캐시로 새로 고치기 (값 글과 버튼), 칸마다 한 줄 (처음 셋은 열려 있고 나머지는 값을 치러 연다),
+	// 줄은 아이템 칸, 이름, 값 (그림과 글), 사기 버튼 (Button_Buying → OnClickButtonEvent) 과 잠금 버튼 (OnClickLock)
+	static void BlackMarketPrefab(GameObject go)
+	{
+		go.AddComponent<UIPanel>();
+		PopupBlackMarket market = go.AddComponent<PopupBlackMarket>();
+		Give(market, "PopupHelp", "labelRemainTime", "labelUpdateCashValue", "resultSuccess", "labelSuccess", "gridScrollView", "saleEvent");
+		GiveAll(market.saleEvent);
+		market.PopupHelp.SetActive(false);
+		market.resultSuccess.SetActive(false);
+		Child<UIButton>(go, "Button_UpdateList").onClick.Add(new EventDelegate(market, "UpdateBlackMarketListWithCash"));
+		for (int i = 0; i < 3 + StaticData.StaticDataManager.Instance.constants.BlackMarketSlotPriceList.Count; i++)
+		{
+			BlackMarketListContents row = Child<BlackMarketListContents>(market.gridScrollView.gameObject, "BlackMarketList_" + i);
+			row.buttonBuying = Button(row.gameObject, "Button_Buying", row, "OnClickButtonEvent").gameObject;
+			UIButton rowLock = Child<UIButton>(row.gameObject, "Button_Lock");
+			rowLock.onClick.Add(new EventDelegate(row, "OnClickLock"));
+			row.buttonLock = rowLock.gameObject;
+			Give(row, "slot", "labelName", "labelLockCashValue", "labelBuyingComplete", "labelPrice", "iconPrice");
+			market.bmList.Add(row);
+		}
+	}
+}
