@@ -45,19 +45,19 @@ public static partial class Scenes
 		PageList(selected.maoRevaluationMaterialList = Child<EnhancePageListController>(selected.gameObject, "maoRevaluationMaterialList"), 4, 2);
 		selected.maoRevaluationMaterialList.gameObject.SetActive(false);
 		selected.maoRevaluationController = Child<MaoRevaluationController>(selected.maoRevaluationMaterialList.gameObject, "maoRevaluationController");
-		GiveAll(selected);
-		// 버튼: 누르면 (OnClick) 창의 OnClickEvent 가 버튼 이름으로 할 일을 고른다
-		selected.GoldButton = EnhanceButton<EnhanceButtonContents>(selected, "Button_Gold");
-		selected.GoldButton2 = EnhanceButton<EnhanceButtonContents>(selected, "Button_Gold2");
-		selected.CashButton = EnhanceButton<EnhanceButtonContents>(selected, "Button_Cash");
-		selected.CashButton2 = EnhanceButton<EnhanceDiscoutButtonContents>(selected, "Button_Cash2");
+		// 버튼: 누르면 (OnClick) 창의 OnClickEvent 가 버튼 이름으로 할 일을 고른다. 마오 코인 목록에도 골드·캐시 버튼이 있다.
+		selected.GoldButton = EnhanceButton<EnhanceButtonContents>(selected, selected.gameObject, "Button_Gold");
+		selected.GoldButton2 = EnhanceButton<EnhanceButtonContents>(selected, selected.gameObject, "Button_Gold2");
+		selected.CashButton = EnhanceButton<EnhanceButtonContents>(selected, selected.gameObject, "Button_Cash");
+		selected.CashButton2 = EnhanceButton<EnhanceDiscoutButtonContents>(selected, selected.gameObject, "Button_Cash2");
 		selected.TicketButton = Button(selected.gameObject, "Button_Ticket", selected, "OnClickEvent").gameObject;
 		selected.SocketCarveButton = Button(selected.gameObject, "Button_SocketCarve", selected, "OnClickEvent").gameObject;
 		MaoRevaluationController mao = selected.maoRevaluationController;
-		GiveAll(mao);
-		mao.GoldButton = EnhanceButton<EnhanceButtonContents>(selected, "Button_MaoGold");
-		mao.CashButton = EnhanceButton<EnhanceButtonContents>(selected, "Button_MaoCash");
+		mao.GoldButton = EnhanceButton<EnhanceButtonContents>(selected, mao.gameObject, "Button_Gold");
+		mao.CashButton = EnhanceButton<EnhanceButtonContents>(selected, mao.gameObject, "Button_Cash");
 		Button(mao.gameObject, "Button_MaoCoin", selected, "OnClickEvent");
+		GiveAll(mao);
+		GiveAll(selected);
 		Button(selected.gameObject, "Button_Cancel", enhance, "OnClickButtonEvent");
 
 		// 결과 창 (처음엔 꺼져 있다): 장비 칸, 바뀐 능력치, 성공·실패 표시와 연출 효과
@@ -82,6 +82,89 @@ public static partial class Scenes
 		return root.transform.Find("Root Panel").gameObject.AddComponent<T>();
 	}
 
+	// 로비의 보석 버튼이 여는 화면 (씬 Socket, UISocketManager): 탭 셋 (보석, 장비, 강화), 보석 칸들, 새긴 장비 목록, 보석 목록,
+	// 고른 보석의 정보와 버튼들, 보석 강화·공예 창, 결과 창.
+	static void BuildSocket()
+	{
+		GameObject root = Root("UISocketManager");
+		UISocketManager socket = OnRootPanel<UISocketManager>(root);
+		Give(socket, "tabs*3:TabButtonController", "helpPopup:PopupWindow", "EquipmentList", "EquipmentList/CarvedEquipments/CarvedEquipmentSlotList:UITable");
+		socket.CarvedEquipmentSlotList.transform.parent.gameObject.AddComponent<UIScrollView>();
+		GiveAll(socket);
+		foreach (UIToggle tab in socket.tabs)
+		{
+			tab.group = 1;
+			GiveAll(tab.GetComponent<TabButtonController>());
+		}
+		foreach (GameObject hidden in new[] { socket.SelectionScreen, socket.DescriptionAboutOpal, socket.helpPopup, socket.GemcraftingHelpPopup, socket.iconEnhanceUpEvent, socket.BlindPanel })
+			hidden.SetActive(false);
+		// 보석 칸: UI/SocketSlot 프리팹 여섯 (SocketInvenData 의 줄마다), 3 열 2 줄
+		SocketSlotController slots = socket.SocketSlotList;
+		slots.ColumnCount = 3;
+		slots.RowCount = 2;
+		slots.Width = 110;
+		slots.Height = 110;
+		// 새긴 장비 목록: 5 열 (칸 수를 5 로 맞춰 채운다), 칸마다 감싸는 오브젝트 안의 UI/ItemSlot
+		CarvedEquipmentSlotController carved = socket.CarvedEquipmentSlotList;
+		carved.ColumnCount = 5;
+		carved.Width = 110;
+		carved.Height = 110;
+		carved.EquipmentSlot = Child<Transform>(carved.gameObject, "EquipmentSlot").gameObject;
+		carved.EquipmentSlot.SetActive(false);
+		// 보석 목록: 4 열 3 줄, 쪽을 넘기면 화면 (IChangePage) 이 다음 쪽을 청한다
+		PageList(socket.itemSlotList, 4, 3);
+		socket.itemSlotList.IChangePageContainer = socket.gameObject;
+		GiveAll(socket.itemSlotList);
+		// 고른 보석 (또는 장비) 의 정보와 버튼들: 누르면 (OnClick) 화면의 OnClickEvent 가 버튼 이름으로 할 일을 고른다
+		SocketSelectItemInfo info = socket.selectItemInfo;
+		foreach (string button in new[] { "Button_Equip", "Button_UnEquip", "Button_Sell", "Button_Enhance", "Button_Gemcrafting", "Button_Gemcrafting_Disable" })
+			typeof(SocketSelectItemInfo).GetField(button).SetValue(info, Button(info.gameObject, button, socket, "OnClickEvent").gameObject);
+		GiveAll(info);
+		Button(socket.SelectionScreen, "Button_Cancel", socket, "OnClickEvent");
+
+		// 보석 강화 창 (처음엔 꺼져 있다): 대상, 재료, 결과, 라피스 칸 (칸마다 아이템 칸과 이름 글), 확률 글, 골드·캐시 버튼
+		PopupSocketEnhance enhance = socket.popupSocketEnhance;
+		enhance.gameObject.SetActive(false);
+		enhance.buttonGold = Button(enhance.gameObject, "Button_EnhanceGold", enhance, "OnClickEvent").gameObject;
+		enhance.buttonCash = Button(enhance.gameObject, "Button_EnhanceCash", enhance, "OnClickEvent").gameObject;
+		enhance.lockEnhanceAll = Button(enhance.gameObject, "Lock_EnhanceAll", enhance, "OnClickEvent").gameObject;
+		GiveAll(enhance);
+		foreach (GameObject box in new[] { enhance.TargetSlot, enhance.ResultSlot, enhance.LapisSlot, enhance.MaterialSlot })
+			SlotBox(box, "Label_ItemName", "Label_LapisCount");
+		Child<UILabel>(enhance.MaterialSlot, "Label_NotEnoughEnhMaterial");
+		foreach (GameObject rate in new[] { enhance.RateGold, enhance.RateCash, enhance.goEnhanceAllLeft, enhance.goEnhanceAllRight })
+			Child<UILabel>(rate, "Label");
+
+		// 보석 공예 창 (처음엔 꺼져 있다): 대상, 재료, 결과, 정수 칸, 확률 글, 도움말 표 (보석 일곱 × 단계 여섯), 공예 버튼.
+		// 공예 버튼은 창의 검사를 지나 요청하고 (OnClickEvent), 화면의 결과 창을 연다 (ShowPopupGemcraftingResult).
+		PopupSocketGemcrafting crafting = socket.popupSocketGemcrafting;
+		crafting.gameObject.SetActive(false);
+		UIButton craft = Button(crafting.gameObject, "Button_Gemcrafting", crafting, "OnClickEvent");
+		craft.onClick.Add(new EventDelegate(socket, "ShowPopupGemcraftingResult"));
+		crafting.buttonGold = craft.gameObject;
+		Give(crafting, "selectedSocket*7", "iconEssence:UISprite", "LabelRow1*6", "LabelRow2*6", "LabelRow3*6", "LabelRow4*6", "LabelRow5*6", "LabelRow6*6", "LabelRow7*6");
+		GiveAll(crafting);
+		foreach (GameObject box in new[] { crafting.TargetSlot, crafting.ResultSlot, crafting.essenceSlot, crafting.MaterialSlot })
+			SlotBox(box, "Label_ItemName");
+		Child<UILabel>(crafting.MaterialSlot, "Label_NotEnoughEnhMaterial");
+		Child<UILabel>(crafting.RateGold, "Label");
+
+		EnhanceResult(socket.PopupEnhanceResult);
+		socket.PopupRequestSell.gameObject.SetActive(false);
+		GiveAll(socket.PopupRequestSell);
+		PlayerInfo(root);
+		Button(root, "Button_GoLobby", socket, "OnClickButtonEvent");
+		Activate(root);
+	}
+
+	// 창 안의 아이템 자리: 아이템 칸과 그 이름 글들
+	static void SlotBox(GameObject box, params string[] labels)
+	{
+		ItemSlotParts(Child<ItemSlot>(box, "ItemSlot"));
+		foreach (string label in labels)
+			Child<UILabel>(box, label);
+	}
+
 	// 강화·보석 결과 창 (PopupEnhanceResult): 처음엔 꺼져 있다
 	static void EnhanceResult(PopupEnhanceResult result)
 	{
@@ -96,9 +179,9 @@ public static partial class Scenes
 	}
 
 	// 강화 창의 골드·캐시 버튼: 버튼 오브젝트가 값과 확률 글을 가진다
-	static T EnhanceButton<T>(PopupEnhanceSelectedItem owner, string name) where T : EnhanceButtonContents
+	static T EnhanceButton<T>(PopupEnhanceSelectedItem owner, GameObject parent, string name) where T : EnhanceButtonContents
 	{
-		T contents = Button(owner.gameObject, name, owner, "OnClickEvent").gameObject.AddComponent<T>();
+		T contents = Button(parent, name, owner, "OnClickEvent").gameObject.AddComponent<T>();
 		GiveAll(contents);
 		return contents;
 	}
@@ -115,14 +198,25 @@ public static partial class Scenes
 		list.buttonRight.onClick.Add(new EventDelegate(list, "ChangePageRight"));
 	}
 
-	// 알림 프리팹 (UI/UISystemMessage): 번갈아 쓰는 알림 줄 넷 (줄마다 글, 처음엔 꺼져 있다)
-	static void SystemMessageParts(UISystemMessage message)
+	// 장비 작업 화면들이 읽는 프리팹의 부품. 알림 (UI/UISystemMessage): 번갈아 쓰는 알림 줄 넷 (줄마다 글, 처음엔 꺼져 있다).
+	// 보석 칸 (UI/SocketSlot): 잠금과 여는 조건의 글, 보석을 보이는 아이템 칸; 잠긴 칸을 누르면 (OnClick) 열기를 묻는다.
+	static void ItemScreenPrefabParts(string path, GameObject go)
 	{
-		for (int i = 0; i < 4; i++)
+		if (path == "UI/UISystemMessage")
 		{
-			GameObject line = Child<UILabel>(message.gameObject, "Message" + i).gameObject;
-			line.SetActive(false);
-			message.goList.Add(line);
+			UISystemMessage message = go.AddComponent<UISystemMessage>();
+			for (int i = 0; i < 4; i++)
+			{
+				GameObject line = Child<UILabel>(go, "Message" + i).gameObject;
+				line.SetActive(false);
+				message.goList.Add(line);
+			}
+		}
+		if (path == "UI/SocketSlot")
+		{
+			SocketSlot slot = go.AddComponent<SocketSlot>();
+			go.AddComponent<UIButton>().onClick.Add(new EventDelegate(slot, "OnButtonClick"));
+			GiveAll(slot);
 		}
 	}
 }

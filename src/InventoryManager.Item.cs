@@ -787,12 +787,13 @@ public partial class InventoryManager
 			SingletonMonoBehaviour<UISocketManager>.Instance.UI_OnResultSocketEnhanceMaterials(materials.Count > 0 ? materials[0] : null);
 	}
 
-	// 보석 공예의 재료: 그 종류의 다른 보석 하나, 없으면 null
+	// 보석 공예의 재료: 그 종류의 다른 보석 (보석 화면에서 고른 것이 아닌) 하나, 없으면 null
 	public void GetGemcraftingMaterialItemList(ItemData.Equip.CategoryType socketType)
 	{
 		EnsureInventories();
+		SlotData target = SingletonMonoBehaviour<UISocketManager>.IsInit ? SingletonMonoBehaviour<UISocketManager>.Instance.selectItemInfo.slotData : null;
 		List<SlotData> materials = socketInventory.FindAll(slot => slot.itemData.EquipInfo != null && slot.itemData.EquipInfo.Category == socketType
-			&& IsFreeMaterial(slot) && !IsSocketedGem(slot.UniqueId));
+			&& IsFreeMaterial(slot) && !IsSocketedGem(slot.UniqueId) && (target == null || slot.UniqueId != target.UniqueId));
 		if (SingletonMonoBehaviour<UISocketManager>.IsInit)
 			SingletonMonoBehaviour<UISocketManager>.Instance.UI_OnResultGemcraftingMaterials(materials.Count > 0 ? materials[0] : null);
 	}

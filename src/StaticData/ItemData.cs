@@ -314,7 +314,7 @@ namespace StaticData
 		public ItemEssenceType EssenceType;
 
 		[XmlElement("EquipInfo")]
-		public Equip EquipInfo;
+		public Equip EquipInfo = new Equip();
 
 		[XmlElement("UsableInfo")]
 		public Usable UsableInfo;

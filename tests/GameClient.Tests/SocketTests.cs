@@ -54,5 +54,183 @@ namespace GameClient.Tests
             Assert.Equal(lapis - rare.Lapis - legendary.Lapis, Held(StaticdataConstants.LAPIS));
             Assert.Equal(lapis - rare.Lapis - legendary.Lapis, InventoryManager.Instance.GetKeyCount(StaticdataConstants.LAPIS));
         }
+    
+        UISocketManager OpenSocketScreen()
+        {
+            OpenFromLobby("Button_Socket", () => UISocketManager.IsInit);
+            return UISocketManager.Instance;
+        }
+
+        static SocketSlot GemSlot(UISocketManager screen, int index) => Array.Find(screen.SocketSlotList.GetComponentsInChildren<SocketSlot>(), slot => slot.index == index);
+
+        // 잠긴 다음 보석 칸을 누르고 확인하면 SocketInvenData 의 그 칸 캐시를 내고 칸이 열린다
+        [Fact]
+        public void PressingTheNextLockedGemSlotOpensItForItsCash()
+        {
+            ServerCharacter("1").socketCount = 1;
+            LogInAndSelect("1");
+            UISocketManager screen = OpenSocketScreen();
+            int cash = AccountManager.Instance.Cash;
+            int price = StaticDataManager.Instance.socketInvenData.SocketSlotDataList[1].SocketOpenCondition.Cash;
+            SocketSlot slot = GemSlot(screen, 1);
+            Assert.True(slot.Lock.activeSelf);
+            Assert.Equal(price.ToString(), slot.requiredCash.text);
+
+            slot.SendMessage("OnClick");
+            Yes();
+
+            Assert.False(slot.Lock.activeSelf);
+            Assert.True(GemSlot(screen, 2).Lock.activeSelf);
+            Assert.Equal(2, ServerCharacter("1").socketCount);
+            Assert.Equal(2, InventoryManager.Instance.GetSocketCount());
+            Assert.Equal((cash - price, cash - price), (AccountManager.Instance.Cash, Server.accountModel.cash));
+        }
+    
+        // 보석 탭: 보석을 누르고 강화 버튼을 누르면 같은 보석 같은 단계의 재료가 뜨고, 골드 버튼을 누르면 SocketEnhancement 의 그 단계
+        // 골드와 라피스를 내고 재료를 쓴다. 0 단계의 확률은 1 이다.
+        [Fact]
+        public void EnhancingAGemSpendsTheSameGemAndTheStepsGoldAndLapis()
+        {
+            LogInAndSelect("1");
+            UISocketManager screen = OpenSocketScreen();
+            int gold = PlayerManager.Instance.gold, lapis = Held(StaticdataConstants.LAPIS);
+            SocketEnhancement.SocketEnhancementData step = StaticDataManager.Instance.socketEnhancement.stepDataList[0];
+
+            Press(screen.itemSlotList, 1015);   // Work_Socket_RUBY_Low
+            Press("Button_Enhance");
+            PopupSocketEnhance popup = screen.popupSocketEnhance;
+            Assert.Equal(1016, popup.MaterialSlot.GetComponentInChildren<ItemSlot>().itemSlotInfo.UniqueId);
+            Assert.Equal(step.gold.ToString(), popup.Label_Gold.text);
+            popup.buttonGold.SendMessage("OnClick");
+            Frames();
+            Seconds(4);
+
+            Assert.Equal(1, Served(1015).enhanceLevel);
+            Assert.Equal(1, Gem(1015).enhanceLevel);
+            Assert.Null(Served(1016));
+            Assert.Null(Gem(1016));
+            Assert.Equal((gold - step.gold, gold - step.gold), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
+            Assert.Equal(lapis - step.lapis, Held(StaticdataConstants.LAPIS));
+            Assert.True(screen.PopupEnhanceResult.success.activeSelf);
+            Assert.Equal(1015, screen.PopupEnhanceResult.SelectedItemData.UniqueId);
+        }
+
+        // 10 단계 이상의 보석은 공예 버튼이 공예 창을 연다: 같은 종류의 다른 보석이 재료, Gemcrafting 의 첫 단계가 골드와 정수를 정한다.
+        // 확률을 넘지 않는 수가 나오면 공예 단계 (reidentifyCount) 가 오른다.
+        [Fact]
+        public void GemcraftingRaisesTheGemsCraftLevelForTheStepsGoldEssenceAndAGemOfItsKind()
+        {
+            GiveServerItem(2001, "Work_Socket_RUBY_Low", 10);
+            LogInAndSelect("1");
+            UISocketManager screen = OpenSocketScreen();
+            int gold = PlayerManager.Instance.gold;
+            Gemcrafting.GemcraftingData step = StaticDataManager.Instance.gemcrafting.stepDataList[0].dataList.Find(row => row.type == "SOCKET_RUBY");
+            int essence = Held(step.essence.type);
+
+            Press(screen.itemSlotList, 2001);
+            screen.selectItemInfo.Button_Gemcrafting.SendMessage("OnClick");
+            Frames();
+            PopupSocketGemcrafting popup = screen.popupSocketGemcrafting;
+            Assert.True(popup.gameObject.activeSelf);
+            long material = popup.MaterialSlot.GetComponentInChildren<ItemSlot>().itemSlotInfo.UniqueId;
+            Assert.Contains(material, new long[] { 1015, 1016 });
+            SeedSoThat(draw => draw < step.probability);
+            popup.buttonGold.SendMessage("OnClick");
+            Frames();
+            Seconds(4);
+
+            Assert.Equal(1, Served(2001).reidentifyCount);
+            Assert.Equal(1, Gem(2001).reidentifyCount);
+            Assert.Null(Served(material));
+            Assert.Null(Gem(material));
+            Assert.Equal(essence - step.essence.value, Held(step.essence.type));
+            Assert.Equal((gold - step.gold, gold - step.gold), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
+            Assert.True(screen.PopupEnhanceResult.success.activeSelf);
+        }
+
+        // 장비 탭: 보석을 누르고 장착 버튼을 누르면 보석을 받을 수 있는 새긴 장비들이 뜨고, 하나를 누르고 확인하면 보석이 그 소켓에 박힌다.
+        [Fact]
+        public void EquippingAGemSetsItIntoTheChosenCarvedSocket()
+        {
+            Served(1013).gemSocketType = SocketType.Ruby;   // Work_WEAPON_Rare
+            Served(1012).gemSocketType = SocketType.Opal;   // 오팔 소켓은 오팔만 받는다
+            LogInAndSelect("1");
+            UISocketManager screen = OpenSocketScreen();
+            screen.tabs[(int)UISocketManager.TabMenuType.EQUIPMENT].SendMessage("OnClick");
+            Frames();
+
+            Press(screen.itemSlotList, 1015);   // Work_Socket_RUBY_Low
+            Press("Button_Equip");
+            Assert.True(screen.SelectionScreen.activeSelf);
+            Assert.Equal(new long[] { 1013 }, Shown(screen.CarvedEquipmentSlotList).Select(slot => slot.UniqueId));
+            Press(screen.CarvedEquipmentSlotList, 1013);
+            Yes();
+
+            Assert.Equal(1015, Served(1013).gemSocketItemId);
+            Assert.Equal((int)ItemData.Equip.PartType.SOCKET_CARVING, Served(1015).equipPart);
+            Assert.Equal(1015, Item(1013).gemSocketItemId);
+            Assert.Equal(ItemData.Equip.PartType.SOCKET_CARVING, Gem(1015).Part);
+            Assert.False(screen.SelectionScreen.activeSelf);
+        }
+
+        // 장비 탭: 보석이 박힌 장비를 누르고 해제 버튼을 누르면 GemSocketUnequipPrice 의 값을 묻고, 확인하면 그 골드를 내고 보석이 빠진다.
+        [Fact]
+        public void UnequippingAGemFromACarvedSocketPaysTheUnequipPrice()
+        {
+            Served(1013).gemSocketType = SocketType.Ruby;
+            Served(1013).gemSocketItemId = 1015;
+            Served(1015).enhanceLevel = 2;
+            Served(1015).equipPart = (int)ItemData.Equip.PartType.SOCKET_CARVING;
+            LogInAndSelect("1");
+            UISocketManager screen = OpenSocketScreen();
+            screen.tabs[(int)UISocketManager.TabMenuType.EQUIPMENT].SendMessage("OnClick");
+            Frames();
+            int gold = PlayerManager.Instance.gold;
+            int price = StaticDataManager.Instance.gemSocketUnequipPriceInfo.priceInfos[0].price[2];
+
+            Press(screen.CarvedEquipmentSlotList, 1013);
+            Assert.Equal(1015, screen.selectItemInfo.slotData.UniqueId);
+            Press("Button_UnEquip");
+            Yes();
+
+            Assert.Equal(0, Served(1013).gemSocketItemId);
+            Assert.Equal(-1, Served(1015).equipPart);
+            Assert.Equal(0, Item(1013).gemSocketItemId);
+            Assert.False(Gem(1015).IsEquipped);
+            Assert.Equal((gold - price, gold - price), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
+        }
+
+        // 강화 탭: 오팔을 흡수한 장비를 누르고 강화 버튼, 골드 버튼을 누르면 ItemExAbsorbOpalEnhancement 의 (흡수 단계 - 40) 줄의 골드와
+        // 라피스, 강화석 하나를 쓰고, 강화석의 단계가 정한 확률로 흡수 단계가 오른다.
+        [Fact]
+        public void EnhancingAnAbsorbedOpalUsesAStoneAndRaisesTheAbsorbedLevel()
+        {
+            ServerInventory().Find(m => m.itemId == StaticdataConstants.SOCKET_ENHANCEMENT_STONE).enhanceLevel = 25;
+            LogInAndSelect("1");
+            UISocketManager screen = OpenSocketScreen();
+            screen.tabs[(int)UISocketManager.TabMenuType.ENHANCE].SendMessage("OnClick");
+            Frames();
+            int gold = PlayerManager.Instance.gold, lapis = Held(StaticdataConstants.LAPIS), stones = Held(StaticdataConstants.SOCKET_ENHANCEMENT_STONE);
+            int level = Served(1106).absorbInfo[0].value;   // Work_WEAPON_ExSuperior 가 흡수한 오팔
+            ItemExAbsorbOpalEnhancement.ItemExAbsorbOpalEnhancementData step = StaticDataManager.Instance.itemExAbsorbOpalEnhancement.stepDataList[level - 40];
+            OpalEnhancementProb odds = StaticDataManager.Instance.opalEnhancementProbInfo;
+            float probability = odds.stepInfos[Math.Min(8, 25 * 2 - (level + 1) - odds.stepInfos[0].ingredientLevel)].probability;
+
+            Press(screen.CarvedEquipmentSlotList, 1106);
+            Press("Button_Enhance");
+            PopupSocketEnhance popup = screen.popupSocketEnhance;
+            Assert.Equal(step.gold.ToString(), popup.Label_Gold.text);
+            SeedSoThat(draw => draw < probability);
+            popup.buttonGold.SendMessage("OnClick");
+            Frames();
+            Seconds(4);
+
+            Assert.Equal(level + 1, Served(1106).absorbInfo[0].value);
+            Assert.Equal(level + 1, Item(1106).absorbInfo[0].value);
+            Assert.Equal(stones - 1, Held(StaticdataConstants.SOCKET_ENHANCEMENT_STONE));
+            Assert.Equal(lapis - step.lapis, Held(StaticdataConstants.LAPIS));
+            Assert.Equal((gold - step.gold, gold - step.gold), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
+            Assert.True(screen.PopupEnhanceResult.success.activeSelf);
+        }
     }
 }

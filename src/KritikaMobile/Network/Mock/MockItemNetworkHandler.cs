@@ -778,8 +778,9 @@ namespace KritikaMobile.Network.Mock
 		/// (ItemUpgradeData gold/lapis; with GOLD_/CASH_SUCCESSION it keeps its enhance level and pays
 		/// GetEnhanceSuccessionCost). ex/upgrade: a Superior becomes the ExSuperior item of its part and
 		/// category (ItemExUpgradeData requirement of its part). ex/promote: one more ex level, kept as
-		/// count - 1 like SlotData reads it (ItemExPromoteData gold/lapis). ex/absorb: the two opal
-		/// materials' levels join the target's absorbInfo. The materials (MaterialIdList) go.
+		/// count - 1 like SlotData reads it (ItemExPromoteData gold/lapis). ex/absorb: the target's one
+		/// absorbInfo becomes the first material gem's category at the second (opal) material's level.
+		/// The materials (MaterialIdList) go.
 		/// </summary>
 		private static void Upgrade(CharacterModel character, string route, Hashtable param, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
 		{
@@ -902,14 +903,12 @@ namespace KritikaMobile.Network.Mock
 			}
 			else if (route == "ex/absorb")
 			{
-				if (target.absorbInfo == null) target.absorbInfo = new List<ItemAbsorbModel>();
-				foreach (InventoryModel material in materials)
-				{
-					ItemAbsorbModel absorb = new ItemAbsorbModel();
-					absorb.equipmentCategory = Data(material).EquipInfo.Category.ToString();
-					absorb.value = material.enhanceLevel;
-					target.absorbInfo.Add(absorb);
-				}
+				// 흡수는 하나: 첫 재료 (보석) 의 종류가 능력치를, 둘째 재료 (오팔) 의 강화 단계가 수치를 정하고, 전에 흡수한 것을 바꾼다
+				// (UICombineManager.OnPopupRequestExAbsorbItem 이 보여 주는 대로)
+				ItemAbsorbModel absorb = new ItemAbsorbModel();
+				absorb.equipmentCategory = Data(materials[0]).EquipInfo.Category.ToString();
+				absorb.value = materials[materials.Count - 1].enhanceLevel;
+				target.absorbInfo = new List<ItemAbsorbModel> { absorb };
 				reply.resultItem = target;
 			}
 			else
@@ -1006,7 +1005,7 @@ namespace KritikaMobile.Network.Mock
 			SocketOpenCondition condition = slots.SocketSlotDataList[character.socketCount].SocketOpenCondition;
 			if (condition != null && condition.Level > character.level)
 			{
-				Refuse(onError, ErrorLimit, "level " + condition.Level);
+				Refuse(onError, (int)UISocketManager.ErrorType.NotEnoughLevel, "level " + condition.Level);
 				return;
 			}
 			int cash = condition == null ? 0 : condition.Cash;
@@ -1028,8 +1027,8 @@ namespace KritikaMobile.Network.Mock
 		/// socket/enhance: Count tries, each on a gem of the same id and level (an opal on a
 		/// SOCKET_ENHANCEMENT_STONE, odds from OpalEnhancementProb as PopupSocketEnhance shows
 		/// them), paid as SocketEnhancement / OpalEnhancement's step says (gold or cash, and lapis).
-		/// enhanceAbsorbedSocket: the opal absorbed into an equipment (absorbInfo[0]) by
-		/// ItemExAbsorbOpalEnhancement. gemCrafting: Gemcrafting's step of the gem's
+		/// enhanceAbsorbedSocket: the opal absorbed into an equipment (absorbInfo[0], from level
+		/// COMBINE_EXSUPERIOR_OPALLEVEL) by ItemExAbsorbOpalEnhancement, on a stone like an opal. gemCrafting: Gemcrafting's step of the gem's
 		/// reidentifyCount for its category: gold, essence and the material gem.
 		/// </summary>
 		private static void SocketUpgrade(CharacterModel character, string route, Hashtable param, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
@@ -1073,18 +1072,28 @@ namespace KritikaMobile.Network.Mock
 						essence = step.essence.value;
 					}
 					material = firstMaterialId <= 0 ? null : character.inventory.Find(obj => obj.id == firstMaterialId);
+					// 재료는 공예 단계의 SocketList 종류인 다른 보석 (장착 안 했고, 잠그지 않았고, 박혀 있지 않은 것)
+					if (Data(material) == null || material == target || step.socketList == null || !step.socketList.Exists(gem => gem.gem == Data(material).EquipInfo.Category.ToString())
+						|| material.equipPart != -1 || material.isLock || character.inventory.Exists(item => item.gemSocketItemId == material.id))
+					{
+						Refuse(onError, (int)UISocketManager.ErrorType.NotEnoughEnhMaterial, "gemcrafting material");
+						return;
+					}
 				}
 				else if (route == "enhanceAbsorbedSocket")
 				{
 					if (target.absorbInfo == null || target.absorbInfo.Count == 0) break;
 					ItemExAbsorbOpalEnhancement table = StaticDataManager.Instance.itemExAbsorbOpalEnhancement;
-					int level = target.absorbInfo[0].value;
-					if (table == null || table.stepDataList == null || level >= table.stepDataList.Count) break;
+					// 흡수된 오팔은 COMBINE_EXSUPERIOR_OPALLEVEL 단계부터라 표는 그만큼 뺀 줄부터 (PopupSocketEnhance 와 같다)
+					int level = target.absorbInfo[0].value - Constants.COMBINE_EXSUPERIOR_OPALLEVEL;
+					if (table == null || table.stepDataList == null || level < 0 || level >= table.stepDataList.Count) break;
 					ItemExAbsorbOpalEnhancement.ItemExAbsorbOpalEnhancementData step = table.stepDataList[level];
-					probability = step.probability;
 					gold = byCash ? 0 : step.gold;
 					cash = byCash ? step.cash : 0;
 					lapis = step.lapis;
+					// 확률은 오팔처럼 강화석의 단계로, 강화석 하나를 쓴다
+					material = OpalStone(character, target.absorbInfo[0].value, out probability);
+					if (material == null) break;
 				}
 				else
 				{
@@ -1097,12 +1106,8 @@ namespace KritikaMobile.Network.Mock
 					lapis = step.lapis;
 					if (isOpal)
 					{
-						InventoryModel stone = character.inventory.Find(obj => obj.itemId == StaticdataConstants.SOCKET_ENHANCEMENT_STONE && obj.count > 0);
-						OpalEnhancementProb odds = StaticDataManager.Instance.opalEnhancementProbInfo;
-						if (stone == null || odds == null || odds.stepInfos == null || odds.stepInfos.Count == 0) break;
-						int index = Math.Max(0, Math.Min(odds.stepInfos.Count - 1, Math.Min(8, stone.level * 2 - (target.enhanceLevel + 1) - odds.stepInfos[0].ingredientLevel)));
-						probability = odds.stepInfos[index].probability;
-						material = stone;
+						material = OpalStone(character, target.enhanceLevel, out probability);
+						if (material == null) break;
 					}
 					else
 					{
@@ -1159,6 +1164,24 @@ namespace KritikaMobile.Network.Mock
 		}
 
 		/// <summary>
+		/// The enhancement stone an opal of the level uses, and the odds it gives (OpalEnhancementProb
+		/// by the stone's level, which the client keeps as the stack's enhanceLevel); null without one.
+		/// </summary>
+		private static InventoryModel OpalStone(CharacterModel character, int opalLevel, out float probability)
+		{
+			probability = 0f;
+			InventoryModel stone = character.inventory.Find(obj => obj.itemId == StaticdataConstants.SOCKET_ENHANCEMENT_STONE && obj.count > 0);
+			OpalEnhancementProb odds = StaticDataManager.Instance.opalEnhancementProbInfo;
+			if (stone == null || odds == null || odds.stepInfos == null || odds.stepInfos.Count == 0)
+			{
+				return null;
+			}
+			int index = Math.Max(0, Math.Min(odds.stepInfos.Count - 1, Math.Min(8, stone.enhanceLevel * 2 - (opalLevel + 1) - odds.stepInfos[0].ingredientLevel)));
+			probability = odds.stepInfos[index].probability;
+			return stone;
+		}
+
+		/// <summary>
 		/// Sets a gem into the carved socket of an equipment; a gem set there before comes out.
 		/// </summary>
 		private static void EquipGem(CharacterModel character, long itemId, long gemId, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
@@ -1205,10 +1228,13 @@ namespace KritikaMobile.Network.Mock
 			}
 			int row = gemData.EquipInfo.Category == ItemData.Equip.CategoryType.SOCKET_OPAL ? 1 : 0;
 			int gold = prices == null || prices.priceInfos == null || row >= prices.priceInfos.Count || gem.enhanceLevel >= prices.priceInfos[row].price.Count ? 0 : prices.priceInfos[row].price[gem.enhanceLevel];
-			if (!Pay(character, gold, 0, onError))
+			// 보석 화면의 오류 코드 (UISocketManager.ErrorType)
+			if (character.gold < gold)
 			{
+				Refuse(onError, (int)UISocketManager.ErrorType.NotEnoughGold, "gold");
 				return;
 			}
+			Pay(character, gold, 0, onError);
 			item.gemSocketItemId = 0;
 			gem.equipPart = -1;
 			UnequipGemSocketResultModel reply = new UnequipGemSocketResultModel();
