@@ -61,7 +61,7 @@ namespace GameClient.Tests
             return UISocketManager.Instance;
         }
 
-        static SocketSlot GemSlot(UISocketManager screen, int index) => Array.Find(screen.SocketSlotList.GetComponentsInChildren<SocketSlot>(), slot => slot.index == index);
+        static SocketSlot GemSlot(UISocketManager screen, int index) => Array.Find(screen.SocketSlotList.GetComponentsInChildren<SocketSlot>(true), slot => slot.index == index);
 
         // 잠긴 다음 보석 칸을 누르고 확인하면 SocketInvenData 의 그 칸 캐시를 내고 칸이 열린다
         [Fact]
@@ -231,6 +231,54 @@ namespace GameClient.Tests
             Assert.Equal(lapis - step.lapis, Held(StaticdataConstants.LAPIS));
             Assert.Equal((gold - step.gold, gold - step.gold), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
             Assert.True(screen.PopupEnhanceResult.success.activeSelf);
+        }
+    
+        // 화면과 서버가 막는 것: 다음 칸이 아닌 칸 (묻지 않는다), 레벨이 모자란 칸, 골드가 모자란 보석 강화, 10 단계 전의 공예,
+        // 장비에 박을 수 없는 자수정, 골드가 모자란 보석 해제. 아무것도 바뀌지 않는다.
+        [Fact]
+        public void TheSocketScreenRefusesSlotsOutOfOrderOrLevelShortMoneyEarlyCraftingAndAmethysts()
+        {
+            ServerCharacter("1").socketCount = 3;   // 다음 칸 (3) 은 31 레벨에 열린다, 캐릭터는 30 레벨
+            ServerCharacter("1").gold = 100;
+            Served(1013).gemSocketType = SocketType.Ruby;
+            Served(1013).gemSocketItemId = 1016;
+            Served(1016).enhanceLevel = 2;
+            Served(1016).equipPart = (int)ItemData.Equip.PartType.SOCKET_CARVING;
+            GiveServerItem(2001, "Work_Socket_AMETHYST_Low");
+            LogInAndSelect("1");
+            UISocketManager screen = OpenSocketScreen();
+            string before = LitJson.JsonMapper.ToJson(ServerInventory());
+            List<string> refused = new List<string>();
+
+            GemSlot(screen, 4).SendMessage("OnClick");
+            refused.Add(Answered());
+            GemSlot(screen, 3).SendMessage("OnClick");
+            Yes();
+            refused.Add(Answered());
+            Press(screen.itemSlotList, 1015);
+            Press("Button_Enhance");
+            screen.popupSocketEnhance.buttonGold.SendMessage("OnClick");
+            Frames();
+            refused.Add(Answered());
+            Press(screen.itemSlotList, 1015);
+            Press("Button_Gemcrafting_Disable");
+            refused.Add(Answered());
+            screen.tabs[(int)UISocketManager.TabMenuType.EQUIPMENT].SendMessage("OnClick");
+            Frames();
+            Press(screen.itemSlotList, 2001);
+            Press("Button_Equip");
+            refused.Add(Answered());
+            Press(screen.CarvedEquipmentSlotList, 1013);
+            Press("Button_UnEquip");
+            Yes();
+            refused.Add(Answered());
+
+            Assert.Equal(new[] { null, "UI.Socket.Enhance.Error.NotEnoughLevel", "UI.SelectStage.NotEnoughRequestGold", "UI.Gemcrafting.Error.BelowLevel",
+                "UI.Socket.Equipment.NotAvailable.Carving", "UI.SelectStage.NotEnoughRequestGold" }, refused);
+            Assert.Equal(before, LitJson.JsonMapper.ToJson(ServerInventory()));
+            Assert.Equal((3, 100), (ServerCharacter("1").socketCount, ServerCharacter("1").gold));
+            Assert.True(GemSlot(screen, 3).Lock.activeSelf);
+            Assert.False(screen.SelectionScreen.activeSelf);
         }
     }
 }
