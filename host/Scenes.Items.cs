@@ -157,6 +157,140 @@ public static partial class Scenes
 		Activate(root);
 	}
 
+	// 로비의 조합 버튼이 여는 화면 (씬 Combine, UICombineManager): 탭 셋 (승급, 부위 변경, 익스 슈페리어), 등급 (또는 익스 메뉴) 버튼 다섯,
+	// 장비 목록, 재료를 고르는 창, 결과 창, 여럿을 한꺼번에 조합한 결과 상자, 최고 레벨 조합 창.
+	static void BuildCombine()
+	{
+		GameObject root = Root("UICombineManager");
+		UICombineManager combine = OnRootPanel<UICombineManager>(root);
+		Give(combine, "tabs*3:TabButtonController", "helpPopup:PopupWindow", "panelButtons");
+		// 등급 버튼: 이름이 Button_0..4 (누르면 화면의 OnClickButtonEvent), 안에 글 LabelButton_i 와 새 표시 IconNew_i
+		for (int i = 0; i < 5; i++)
+		{
+			UIButton button = Button(combine.panelButtons.gameObject, "Button_" + i, combine, "OnClickButtonEvent");
+			Child<UILabel>(button.gameObject, "LabelButton_" + i);
+			Child<UISprite>(button.gameObject, "IconNew_" + i);
+			combine.buttons.Add(button);
+		}
+		GiveAll(combine);
+		foreach (UIToggle tab in combine.tabs)
+		{
+			tab.group = 1;
+			GiveAll(tab.GetComponent<TabButtonController>());
+		}
+		combine.tabs[0].startsActive = true;
+		Child<UILabel>(combine.lockUpgradeLegendary, "Label_Lock_UPGRADE_Legendary");
+		Child<UILabel>(combine.buttonExsuperiorLock, "Label");
+		combine.helpPopup.SetActive(false);
+		PageList(combine.itemList, 4, 4);
+		// 슈페리어 부위 변경에서 부위를 고르는 창 (처음엔 꺼져 있다): 무작위, 최고 레벨, 부위마다 버튼 (이름이 할 일)
+		GameObject parts = combine.PopupCombineSelectSuperiorPart;
+		parts.SetActive(false);
+		foreach (string part in new[] { "RANDOM", "MAX_LEVEL", "WEAPON", "HEAD", "UPPER", "LOWER", "HAND", "FOOT", "NECK", "EAR", "FINGER" })
+		{
+			GameObject button = Child<SelectSuperiorPartButtonController>(parts, part).gameObject;
+			Child<UILabel>(button, "Label");
+			if (part == "RANDOM") Child<UISprite>(button, "IconNew_RandomSuperior");
+		}
+
+		// 재료를 고르는 창 (처음엔 꺼져 있다): 후보 목록, 칸 묶음 (이름 끝이 칸 수, 칸은 CombineItemSlot_i), 버튼들 (이름이 할 일, 안에 값 글)
+		PopupCombineSelectGrade select = combine.PopupCombineSelectGrade;
+		select.gameObject.SetActive(false);
+		select.combineItemList = Child<EnhancePageListController>(select.gameObject, "combineItemList");
+		PageList(select.combineItemList, 4, 2);
+		select.slotBoxGroupList = new List<GameObject>();
+		foreach (int count in new[] { 2, 3, 4, 6, 8, 12 })
+			select.slotBoxGroupList.Add(CombineSlots(select.gameObject, "SlotGroup_" + count, "CombineItemSlot_", count));
+		typeof(PopupCombineSelectGrade).GetField("exPromoteGroupList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+			.SetValue(select, new List<GameObject> { CombineSlots(select.gameObject, "ExPromote_Group_3", "CombineItemSlot_", 3), CombineSlots(select.gameObject, "ExPromote_Group_4", "CombineItemSlot_", 4),
+				CombineSlots(select.gameObject, "ExPromote_Group_5", "CombineItemSlot_", 5) });
+		select.buttonFillSlot = CombineButton(select, "Button_FillSlot");
+		select.buttonGold = CombineButton(select, "Button_CombineGold");
+		select.buttonGoldCash = CombineButton(select, "Button_CombineCash");
+		select.buttonGoldLapis = CombineButton(select, "Button_CombineLapis");
+		select.buttonCombineAll = CombineButton(select, "Button_CombineAll");
+		Give(select, "LapisCount/labelLapisCount");
+		select.exPromoteInfoPage = new GameObject[2];
+		for (int i = 0; i < 2; i++)
+		{
+			select.exPromoteInfoPage[i] = Child<Transform>(select.gameObject, "exPromoteInfoPage" + i).gameObject;
+			for (int l = 0; l < 5; l++)
+				Child<UILabel>(select.exPromoteInfoPage[i], "l" + l);
+		}
+		GiveAll(select);
+		Child<UILabel>(select.panelNotEnoughTagetList.gameObject, "Label_NotEnoughTargetList");
+		Child<UILabel>(select.iconAbsorbResultValue, "Label_Status");
+		Child<UILabel>(select.iconAbsorbResultValue, "Label_StatusValue");
+
+		// 결과 창 (처음엔 꺼져 있다): 재료 칸 묶음 (이름 끝이 재료 수, 칸은 ResultSlot_i) 과 빛, 결과 칸과 툴팁, 마오 코인 재조합
+		PopupCombineResult result = combine.PopupCombineResult;
+		result.gameObject.SetActive(false);
+		Give(result, "itemSlotGroup");
+		for (int count = 2; count <= 12; count++)
+		{
+			result.resultSlotList.Add(CombineSlots(result.itemSlotGroup, "Result_" + count, "ResultSlot_", count));
+			result.lightSlotList.Add(Child<UIWidget>(result.itemSlotGroup, "Light_" + count).gameObject);
+		}
+		Give(result, "EquipItemTooltip", "ExSuperiorEffectTooltip");
+		Give(result.EquipItemTooltip, "statusList*8", "statusTitleList*8", "identifyStatusList*8");
+		GiveAll(result.EquipItemTooltip);
+		for (int i = 0; i < 4; i++)
+		{
+			Child<UILabel>(result.ExSuperiorEffectTooltip.gameObject, "Label_Status_" + i);
+			Child<UILabel>(result.ExSuperiorEffectTooltip.gameObject, "Label_Value_" + i);
+		}
+		GiveAll(result);
+		GiveAll(result.AbsorbSocketTooltip);
+		Button(result.maoCoinGroup, "Button_ReCombine", result, "OnClickRecombine");
+
+		// 여럿을 한꺼번에 조합한 결과 상자 (처음엔 꺼져 있다): 상자, 빛 효과들, 나온 아이템 열 자리
+		GambleRandomBoxAniController box = combine.PopupCombineAllResult;
+		box.gameObject.SetActive(false);
+		Give(box, "anibox:UISprite", "iconBoxLight:UIWidget", "iconBackLight:UIWidget", "item:UIWidget:GambleGetItemContents", "getItems*10:UIWidget:GambleGetItemContents");
+		GiveAll(box);
+		foreach (GameObject light in new[] { box.effectLight1, box.effectLight2, box.effectLight3 })
+			Child<UI3DEffectController>(light, "Effect");
+		foreach (GameObject got in new List<GameObject>(box.getItems) { box.item })
+		{
+			GambleGetItemContents contents = got.GetComponent<GambleGetItemContents>();
+			Give(contents, "itemLight:UIWidget");
+			GiveAll(contents);
+		}
+
+		// 최고 레벨 조합 창 (처음엔 꺼져 있다): 버튼 이름이 할 일
+		PopupCombineMaxLevel maxLevel = combine.PopupCombineMaxLevel;
+		maxLevel.gameObject.SetActive(false);
+		foreach (string button in new[] { "Button_SuccessionGold", "Button_SuccessionCash", "Button_Combine" })
+			Button(maxLevel.gameObject, button, maxLevel, "OnClickButtonEvent");
+		GiveAll(maxLevel);
+
+		PlayerInfo(root);
+		Button(root, "Button_GoLobby", combine, "OnClickButtonEvent");
+		Activate(root);
+	}
+
+	// 조합 창의 칸 묶음: 이름 prefix + i 인 CombineItemSlot count 개
+	static GameObject CombineSlots(GameObject parent, string name, string prefix, int count)
+	{
+		GameObject group = Child<Transform>(parent, name).gameObject;
+		for (int i = 0; i < count; i++)
+		{
+			CombineItemSlot slot = Child<CombineItemSlot>(group, prefix + i);
+			ItemSlotParts(slot);
+		}
+		group.SetActive(false);
+		return group;
+	}
+
+	// 조합 창의 버튼: 누르면 (OnClick) 창의 OnClickEvent, 안에 골드·라피스·캐시 글
+	static GameObject CombineButton(PopupCombineSelectGrade owner, string name)
+	{
+		GameObject button = Button(owner.gameObject, name, owner, "OnClickEvent").gameObject;
+		foreach (string label in new[] { "Label_Gold", "Label_Lapis", "Label_Cash" })
+			Child<UILabel>(button, label);
+		return button;
+	}
+
 	// 창 안의 아이템 자리: 아이템 칸과 그 이름 글들
 	static void SlotBox(GameObject box, params string[] labels)
 	{

@@ -580,14 +580,13 @@ public partial class InventoryManager
 	#region 조합
 
 	/// <summary>
-	/// 조합 재료: 그 등급의 (part 가 NONE 이 아니면 그 부위의) 재료로 쓸 수 있는 장비. isEnchant 면 인챈트 그룹만,
-	/// 아니면 인챈트가 아닌 것만.
+	/// 조합 재료: 그 등급의 재료로 쓸 수 있는 장비. useTotalSlot 이 아니고 part 가 장비 부위면 그 부위만, 아니면 모든 부위
+	/// (UICombineManager.GetCombineMaterialList). 인챈트 그룹은 부르는 쪽이 가른다.
 	/// </summary>
-	public List<SlotData> GetCombineMaterialList(CombineType type, ItemData.ItemGrade grade, bool isEnchant, PartType part)
+	public List<SlotData> GetCombineMaterialList(CombineType type, ItemData.ItemGrade grade, bool useTotalSlot, PartType part)
 	{
-		return Equipments(slot => IsFreeMaterial(slot) && slot.itemData.Grade == grade
-			&& (part == PartType.NONE || slot.itemData.EquipInfo.Part == part)
-			&& (slot.itemData.EquipInfo.Group == ItemData.Equip.EquipmentGroup.ENCHANT) == isEnchant);
+		bool onePart = !useTotalSlot && ItemData.IsEnhanceable(part);
+		return Equipments(slot => IsFreeMaterial(slot) && slot.itemData.Grade == grade && (!onePart || slot.itemData.EquipInfo.Part == part));
 	}
 
 	// 초월/흡수 대상: 그 등급이고 강화 수치가 level 이상인 장비

@@ -80,10 +80,10 @@ namespace GameClient.Tests
             return message;
         }
 
-        // 연출 뒤에 결과 창이 채워진다
-        protected static void Seconds(int seconds)
+        // 연출 뒤에 결과 창이 채워진다: 그동안 0.1 초씩 프레임을 돌린다
+        protected static void Seconds(float seconds)
         {
-            for (int i = 0; i < seconds; i++) EngineHost.Frame(1f);
+            for (int i = 0; i < seconds * 10; i++) EngineHost.Frame(0.1f);
         }
 
         // 엔진의 난수가 다음에 draw 를 만족하는 값을 내도록 씨앗을 정한다
