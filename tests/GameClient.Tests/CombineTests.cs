@@ -57,5 +57,74 @@ namespace GameClient.Tests
             Assert.True(screen.PopupCombineResult.gameObject.activeSelf);
             Assert.Equal(made.id, screen.PopupCombineResult.itemSlot.itemSlotInfo.UniqueId);
         }
+    
+        // 한꺼번에 조합: 하급 열둘이면 조합 두 번. 확인하면 두 번의 골드를 내고 중급 둘이 나와 결과 상자에 보인다.
+        [Fact]
+        public void CombiningAllLowItemsMakesOneMiddleItemPerSixForTheirGold()
+        {
+            string[] low = { "Work_WEAPON_Low", "Work_HEAD_Low", "Work_UPPER_Low", "Work_LOWER_Low", "Work_HAND_Low", "Work_FOOT_Low" };
+            for (int i = 0; i < low.Length; i++) GiveServerItem(2001 + i, low[i]);
+            LogInAndSelect("1");
+            OpenCombine();
+            int gold = PlayerManager.Instance.gold;
+            List<long> materials = Ids(Grade.Low);
+            List<long> before = ServerInventory().Select(m => m.id).ToList();
+            int price = InventoryManager.Instance.GetCombinationGoldCost(Grade.Low, 6, InventoryManager.CombineType.UPGRADE);
+
+            Press("Button_0");
+            Press("Button_CombineAll");
+            Yes();
+            Seconds(6);
+
+            List<InventoryModel> made = ServerInventory().Where(m => !before.Contains(m.id)).ToList();
+            Assert.Equal(12, materials.Count);
+            Assert.Equal(2, made.Count);
+            Assert.All(made, m => Assert.Equal(Grade.Middle, StaticDataManager.Instance.itemInfo[m.itemId].Grade));
+            Assert.All(materials, id => Assert.Null(Served(id)));
+            Assert.All(materials, id => Assert.Null(Item(id)));
+            Assert.Equal((gold - 2 * price, gold - 2 * price), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
+            GambleRandomBoxAniController box = screen.PopupCombineAllResult;
+            Assert.True(box.gameObject.activeSelf);
+            Assert.Equal(made.Select(m => m.itemId).OrderBy(id => id), box.getItems.Take(2).Select(got => got.GetComponent<GambleGetItemContents>().itemSlot.itemSlotInfo.itemData.Id).OrderBy(id => id));
+        }
+    
+        // 부위 변경 탭의 슈페리어 무작위 조합: 슈페리어 여섯을 골라 조합하면 다른 슈페리어가 나오고, 결과 창의 재조합 버튼을 누르고
+        // 확인하면 그 회차의 마오 코인을 내고 또 다른 슈페리어로 바뀐다.
+        [Fact]
+        public void ReCombiningARandomSuperiorResultSwapsItForTheRoundsMaoCoins()
+        {
+            GiveServerItem(2001, "Work_HEAD_Superior");
+            LogInAndSelect("1");
+            OpenCombine();
+            screen.tabs[(int)UICombineManager.TabMenuType.CHANGE_PART].SendMessage("OnClick");
+            Frames();
+            Press("Button_4");   // 슈페리어
+            Press("RANDOM");
+            foreach (long id in new long[] { 1101, 1102, 1103, 1104, 1105, 2001 })
+                Press(Select.combineItemList, id);
+            Press("Button_CombineLapis");
+            Seconds(3);
+            PopupCombineResult result = screen.PopupCombineResult;
+            long first = result.itemSlot.itemSlotInfo.UniqueId;
+            Assert.Equal(Grade.Superior, Item(first).itemData.Grade);
+            Assert.True(result.maoCoinGroup.activeSelf);
+            int coins = InventoryManager.Instance.GetAccountTicketCount(StaticdataConstants.MAO_COIN);
+            int price = StaticDataManager.Instance.constants.maoCoin.maoCoinSectionList.Find(row => row.Type == ConstantsData.MaoCoinType.ItemReCombine && row.Grade == Grade.Superior && row.Round == 1).Count;
+            Assert.Equal(price.ToString(), result.labelNeedMaoCoin.text);
+
+            Press("Button_ReCombine");
+            Yes();
+            Seconds(3);
+
+            long second = result.itemSlot.itemSlotInfo.UniqueId;
+            Assert.NotEqual(first, second);
+            Assert.Null(Served(first));
+            Assert.Null(Item(first));
+            Assert.Equal(Grade.Superior, StaticDataManager.Instance.itemInfo[Served(second).itemId].Grade);
+            Assert.Equal(Served(second).itemId, Item(second).itemData.Id);
+            Assert.Equal(coins - price, InventoryManager.Instance.GetAccountTicketCount(StaticdataConstants.MAO_COIN));
+            Assert.Equal(coins - price, Server.accountModel.petTicketList.Find(m => m.itemId == StaticdataConstants.MAO_COIN).count);
+            Assert.Equal(PopupCombineResult.maxRemainReCombineCount - 1, result.remainReCombineCount);
+        }
     }
 }
