@@ -21,6 +21,21 @@ namespace GameClient.Tests
             screen = UICombineManager.Instance;
         }
 
+        // 익스 슈페리어 탭은 70 레벨에 열린다: 70 레벨 캐릭터로 로비의 조합 버튼이 하는 대로 (SceneLoader) 화면을 연다
+        void OpenExSuperiorTab()
+        {
+            ServerCharacter("1").level = Constants.OPEN_COMBINE_EXSUPERIOR_LEVEL;
+            LogInAndSelect("1");
+            Scenes.BuildScenes(null);
+            SceneLoader.Load(StaticdataConstants.SCENE_COMBINE, null, true, false, null);
+            RunUntil(() => UICombineManager.IsInit, 10, "the combine screen");
+            Frames();
+            screen = UICombineManager.Instance;
+            Assert.False(screen.buttonExsuperiorLock.activeSelf);
+            screen.tabs[(int)UICombineManager.TabMenuType.EXSUPERIOR].SendMessage("OnClick");
+            Frames();
+        }
+
         PopupCombineSelectGrade Select => screen.PopupCombineSelectGrade;
 
         // 재료 창의 조합 버튼에 보인 골드
@@ -125,6 +140,99 @@ namespace GameClient.Tests
             Assert.Equal(coins - price, InventoryManager.Instance.GetAccountTicketCount(StaticdataConstants.MAO_COIN));
             Assert.Equal(coins - price, Server.accountModel.petTicketList.Find(m => m.itemId == StaticdataConstants.MAO_COIN).count);
             Assert.Equal(PopupCombineResult.maxRemainReCombineCount - 1, result.remainReCombineCount);
+        }
+    
+        // 익스 슈페리어 조합: 20 강화 슈페리어 무기를 대상으로, 슈페리어 무기 셋을 재료로 고르면 그 부위와 장착 레벨의 값이 보이고,
+        // 조합 버튼을 누르고 확인하면 그 골드와 라피스를 내고 대상과 재료가 익스 슈페리어 무기 하나가 된다.
+        [Fact]
+        public void CombiningExSuperiorTurnsAnEnhancedSuperiorAndThreeMaterialsIntoAnExSuperior()
+        {
+            GiveServerItem(2001, "Work_WEAPON_Superior");
+            GiveServerItem(2002, "Work_WEAPON_Superior");
+            OpenExSuperiorTab();
+            int gold = PlayerManager.Instance.gold, lapis = Held(StaticdataConstants.LAPIS);
+            List<long> before = ServerInventory().Select(m => m.id).ToList();
+            ItemExUpgradeData.Requirement row = StaticDataManager.Instance.itemExUpgradeData.GetRequirementItems(Grade.ExSuperior, 70, ItemData.Equip.PartType.WEAPON).Find(r => r.level == Item(1101).LimitLevel);
+
+            Press("Button_0");   // 익스 슈페리어 조합
+            Assert.Equal(new long[] { 1101 }, Shown(Select.combineItemList).Select(slot => slot.UniqueId));   // 20 강화 슈페리어만
+            foreach (long id in new long[] { 1101, 1102, 2001, 2002 })   // 대상, 재료 셋
+                Press(Select.combineItemList, id);
+            Assert.Equal(row.gold, ShownGold(Select.buttonGoldLapis));
+            Press("Button_CombineLapis");
+            Yes();
+            Seconds(3);
+
+            InventoryModel made = ServerInventory().Single(m => !before.Contains(m.id));
+            Assert.Equal("Work_WEAPON_ExSuperior", made.itemId);
+            Assert.All(new long[] { 1101, 1102, 2001, 2002 }, id => Assert.Null(Served(id)));
+            Assert.All(new long[] { 1101, 1102, 2001, 2002 }, id => Assert.Null(Item(id)));
+            Assert.Equal((gold - row.gold, gold - row.gold), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
+            Assert.Equal(lapis - row.Lapis, Held(StaticdataConstants.LAPIS));
+            Assert.Equal(made.id, screen.PopupCombineResult.itemSlot.itemSlotInfo.UniqueId);
+        }
+
+        // 초월: 20 강화 익스 슈페리어를 대상으로 같은 부위의 익스 슈페리어를 재료로 고르면, 올라갈 초월 단계의 값을 내고 초월 단계가 하나 오른다.
+        [Fact]
+        public void PromotingAnExSuperiorRaisesItsExLevelForTheNextLevelsPrice()
+        {
+            Served(1106).enhanceLevel = Constants.COMBINE_EXSUPERIOR_ABSORB_LEVEL;   // Work_WEAPON_ExSuperior
+            GiveServerItem(2001, "Work_WEAPON_ExSuperior");
+            OpenExSuperiorTab();
+            int gold = PlayerManager.Instance.gold, lapis = Held(StaticdataConstants.LAPIS);
+            int price, lapisPrice;
+            StaticDataManager.Instance.itemExPromoteData.GetUpgradeInfo(1, ItemData.Equip.PartType.WEAPON, out price, out lapisPrice);
+
+            Press("Button_2");   // 초월
+            Press(Select.combineItemList, 1106);
+            Assert.Equal(new long[] { 2001 }, Shown(Select.combineItemList).Select(slot => slot.UniqueId));
+            Press(Select.combineItemList, 2001);
+            Assert.Equal(price, ShownGold(Select.buttonGoldLapis));
+            Press("Button_CombineLapis");
+            Seconds(3);
+
+            Assert.Equal(1, Item(1106).exLevel);
+            Assert.Equal(2, Served(1106).count);   // 초월 단계는 개수 - 1
+            Assert.Null(Served(2001));
+            Assert.Null(Item(2001));
+            Assert.Equal((gold - price, gold - price), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
+            Assert.Equal(lapis - lapisPrice, Held(StaticdataConstants.LAPIS));
+            Assert.Equal(1106, screen.PopupCombineResult.itemSlot.itemSlotInfo.UniqueId);
+        }
+
+        // 보석 흡수: 익스 슈페리어에 10 강화 이상의 보석과 40 강화 이상의 오팔을 고르면, 오팔 단계의 값을 내고 그 보석 종류와 오팔 단계가
+        // 장비의 흡수 정보가 된다 (전에 흡수한 것을 바꾼다고 한 번 더 묻는다).
+        [Fact]
+        public void AbsorbingAGemAndAnOpalReplacesTheExSuperiorsAbsorbedStatus()
+        {
+            Served(1106).enhanceLevel = Constants.COMBINE_EXSUPERIOR_ABSORB_LEVEL;
+            GiveServerItem(2001, "Work_Socket_EMERALD_Low", Constants.COMBINE_EXSUPERIOR_SOCKETLEVEL);
+            GiveServerItem(2002, "Work_Socket_OPAL_Low", Constants.COMBINE_EXSUPERIOR_OPALLEVEL + 2);
+            ServerCharacter("1").gold = 1000000;
+            OpenExSuperiorTab();
+            int gold = PlayerManager.Instance.gold, lapis = Held(StaticdataConstants.LAPIS);
+            float value;
+            int price, lapisPrice;
+            StaticDataManager.Instance.itemAbsorbInfo.GetAbsorbInfo(Constants.COMBINE_EXSUPERIOR_OPALLEVEL + 2, ItemData.Equip.CategoryType.SOCKET_EMERALD, out value, out price, out lapisPrice);
+
+            Press("Button_1");   // 보석 흡수
+            foreach (long id in new long[] { 1106, 2001, 2002 })   // 대상, 보석, 오팔
+                Press(Select.combineItemList, id);
+            Assert.Equal(price, ShownGold(Select.buttonGoldLapis));
+            Press("Button_CombineLapis");
+            Yes();   // 전에 흡수한 것이 있다
+            Yes();
+            Seconds(3);
+
+            Assert.Equal(("SOCKET_EMERALD", Constants.COMBINE_EXSUPERIOR_OPALLEVEL + 2), (Served(1106).absorbInfo.Single().equipmentCategory, Served(1106).absorbInfo.Single().value));
+            Assert.Equal(Constants.COMBINE_EXSUPERIOR_OPALLEVEL + 2, Item(1106).absorbInfo.Single().value);
+            Assert.Null(Served(2001));
+            Assert.Null(Served(2002));
+            Assert.Null(Gem(2001));
+            Assert.Null(Gem(2002));
+            Assert.Equal((gold - price, gold - price), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
+            Assert.Equal(lapis - lapisPrice, Held(StaticdataConstants.LAPIS));
+            Assert.Equal(1106, screen.PopupCombineResult.itemSlot.itemSlotInfo.UniqueId);
         }
     }
 }

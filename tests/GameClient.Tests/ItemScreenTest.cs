@@ -13,9 +13,12 @@ namespace GameClient.Tests
     // 장비 작업 화면 (강화, 조합, 보석) 의 테스트가 같이 쓰는 것: 로비의 버튼으로 화면을 열고, 칸과 버튼을 누르고, 메시지 상자에 답한다.
     public abstract class ItemScreenTest : OfflineGameTest
     {
+        bool fromLobby;
+
         // 로비에서 그 버튼을 누르고 화면이 뜨기를 기다린다
         protected void OpenFromLobby(string button, Func<bool> opened)
         {
+            fromLobby = true;
             Scenes.BuildScenes(null);
             SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
             RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
@@ -28,7 +31,7 @@ namespace GameClient.Tests
         // 플레이어처럼 로비로 돌아가고 나서 엔진을 내린다 (화면의 것들이 살아 있는 게임 상태에서 꺼진다)
         public override void Dispose()
         {
-            if (Application.loadedLevelName != StaticdataConstants.SCENE_LOBBY && GameObject.Find("Button_GoLobby") != null)
+            if (fromLobby && Application.loadedLevelName != StaticdataConstants.SCENE_LOBBY && GameObject.Find("Button_GoLobby") != null)
             {
                 while (Shown() != null) Answered();
                 GameObject.Find("Button_GoLobby").SendMessage("OnClick");

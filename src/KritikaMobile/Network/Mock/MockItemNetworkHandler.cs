@@ -776,11 +776,12 @@ namespace KritikaMobile.Network.Mock
 		/// <summary>
 		/// The ItemUpgradeModel routes. upgrade: the target becomes its SlotData.UpgradeVersionItem
 		/// (ItemUpgradeData gold/lapis; with GOLD_/CASH_SUCCESSION it keeps its enhance level and pays
-		/// GetEnhanceSuccessionCost). ex/upgrade: a Superior becomes the ExSuperior item of its part and
-		/// category (ItemExUpgradeData requirement of its part). ex/promote: one more ex level, kept as
-		/// count - 1 like SlotData reads it (ItemExPromoteData gold/lapis). ex/absorb: the target's one
-		/// absorbInfo becomes the first material gem's category at the second (opal) material's level.
-		/// The materials (MaterialIdList) go.
+		/// GetEnhanceSuccessionCost). ex/upgrade: a Superior enhanced to COMBINE_EXSUPERIOR_MAXLEVEL becomes the
+		/// ExSuperior item of its part and category (ItemExUpgradeData requirement of its part and
+		/// equip level). ex/promote: one more ex level, kept as count - 1 like SlotData reads it
+		/// (ItemExPromoteData gold/lapis of the level it goes to). ex/absorb: the target's one absorbInfo
+		/// becomes the first material gem's category at the second (opal) material's level, for
+		/// ItemExAbsorbData's gold/lapis of that level. The materials (MaterialIdList) go.
 		/// </summary>
 		private static void Upgrade(CharacterModel character, string route, Hashtable param, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
 		{
@@ -829,9 +830,10 @@ namespace KritikaMobile.Network.Mock
 			else if (route == "ex/upgrade")
 			{
 				result = null;
+				// 대상은 COMBINE_EXSUPERIOR_MAXLEVEL 까지 강화한 슈페리어 (UICombineManager 의 대상 목록)
 				foreach (ItemData other in StaticDataManager.Instance.itemInfo.Values)
 				{
-					if (other.Grade == ItemData.ItemGrade.ExSuperior && other.EquipInfo != null && other.EquipInfo.Part == data.EquipInfo.Part && other.EquipInfo.Category == data.EquipInfo.Category)
+					if (data.Grade == ItemData.ItemGrade.Superior && target.enhanceLevel >= Constants.COMBINE_EXSUPERIOR_MAXLEVEL && other.Grade == ItemData.ItemGrade.ExSuperior && other.EquipInfo != null && other.EquipInfo.Part == data.EquipInfo.Part && other.EquipInfo.Category == data.EquipInfo.Category)
 					{
 						result = other;
 						break;
@@ -842,8 +844,13 @@ namespace KritikaMobile.Network.Mock
 					foreach (ItemExUpgradeData.TargetGradeData grade in StaticDataManager.Instance.itemExUpgradeData.targetGradeDataList)
 					{
 						if (grade.grade != ItemData.ItemGrade.ExSuperior || grade.requirement == null) continue;
-						ItemExUpgradeData.Requirement requirement = grade.requirement.Find(obj => obj.part == data.EquipInfo.Part);
-						if (requirement == null) continue;
+						// 값은 대상의 부위와 장착 레벨의 줄 (PopupCombineSelectGrade 가 보여 주는 것)
+						ItemExUpgradeData.Requirement requirement = grade.requirement.Find(obj => obj.part == data.EquipInfo.Part && obj.level == data.EquipInfo.LimitLevel);
+						if (requirement == null)
+						{
+							result = null;
+							continue;
+						}
 						gold += requirement.gold;
 						lapis += requirement.Lapis;
 						break;
@@ -853,7 +860,7 @@ namespace KritikaMobile.Network.Mock
 			else if (route == "ex/promote")
 			{
 				TargetLevelData level = StaticDataManager.Instance.itemExPromoteData == null || StaticDataManager.Instance.itemExPromoteData.targetLevelDataList == null ? null
-					: StaticDataManager.Instance.itemExPromoteData.targetLevelDataList.Find(obj => obj.exLevel == Math.Max(1, target.count) - 1);
+					: StaticDataManager.Instance.itemExPromoteData.targetLevelDataList.Find(obj => obj.exLevel == Math.Max(1, target.count));   // 올라갈 초월 단계의 줄
 				Requirement requirement = level == null || level.requirements == null ? null : level.requirements.Find(obj => obj.part == data.EquipInfo.Part);
 				if (data.Grade != ItemData.ItemGrade.ExSuperior || requirement == null)
 				{
@@ -863,7 +870,26 @@ namespace KritikaMobile.Network.Mock
 				gold += requirement.gold;
 				lapis += requirement.lapis;
 			}
-			if (result == null || (route == "ex/absorb" && materials.Count == 0))
+			else if (route == "ex/absorb")
+			{
+				// 재료는 COMBINE_EXSUPERIOR_SOCKETLEVEL 이상의 보석 (오팔 아닌) 과 COMBINE_EXSUPERIOR_OPALLEVEL 이상의 오팔, 값은 ItemExAbsorbData 의
+				// 오팔 단계 줄 (PopupCombineSelectGrade 가 보여 주는 것)
+				if (materials.Count != 2 || data.Grade != ItemData.ItemGrade.ExSuperior || Data(materials[0]).EquipInfo.Part != ItemData.Equip.PartType.SOCKET
+					|| Data(materials[0]).EquipInfo.Category == ItemData.Equip.CategoryType.SOCKET_OPAL || materials[0].enhanceLevel < Constants.COMBINE_EXSUPERIOR_SOCKETLEVEL
+					|| Data(materials[1]).EquipInfo.Category != ItemData.Equip.CategoryType.SOCKET_OPAL || materials[1].enhanceLevel < Constants.COMBINE_EXSUPERIOR_OPALLEVEL)
+				{
+					result = null;
+				}
+				else
+				{
+					float value;
+					int absorbGold, absorbLapis;
+					StaticDataManager.Instance.itemAbsorbInfo.GetAbsorbInfo(materials[1].enhanceLevel, Data(materials[0]).EquipInfo.Category, out value, out absorbGold, out absorbLapis);
+					gold += absorbGold;
+					lapis += absorbLapis;
+				}
+			}
+			if (result == null)
 			{
 				Refuse(onError, ErrorLimit, route);
 				return;
