@@ -185,6 +185,7 @@ namespace GameClient.Tests
         {
             GiveServerItem("1", 2002, "Work_EAR_ExSuperior");
             LogInAndSelect("1");
+            Scenes.BuildScenes(null);
             OpenPopup(typeof(PopupItemInfoButton_Combine));
             foreach (long hidden in new long[] { 1011, 2002, 1101 })   // 장착한 것, 익스 슈페리어 귀걸이, 무기
             {
@@ -202,8 +203,7 @@ namespace GameClient.Tests
             Click(Button<PopupItemInfoButton_Combine>());
 
             Assert.Equal(StaticdataConstants.SCENE_COMBINE, Application.loadedLevelName);
-            Assert.Same(head, InventoryManager.Instance.invenSelectedItem);
-            Assert.Equal("true", PlayerManager.Instance.temporarySceneInitValues["Combine"]);
+            Assert.Same(head, UICombineManager.Instance.PopupCombineSelectGrade.slotBoxItemList[0].itemSlotInfo);   // 조합 화면이 그 장비를 재료 칸에 넣어 연다
         }
 
         // 팀 아레나 화면 (씬 ArenaTeamOpponent): 팀원 카드의 펫 가방이 여는 고르기 창에서 펫을 누르면 툴팁이 뜨고, 그 장착 버튼이 팀원의 펫을 바꾼다.
