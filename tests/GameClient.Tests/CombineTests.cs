@@ -234,5 +234,38 @@ namespace GameClient.Tests
             Assert.Equal(lapis - lapisPrice, Held(StaticdataConstants.LAPIS));
             Assert.Equal(1106, screen.PopupCombineResult.itemSlot.itemSlotInfo.UniqueId);
         }
+    
+        // 화면이 막는 것: 골드가 모자란 조합, 한 번 분량도 안 되는 한꺼번에 조합, 칸을 다 채우지 않은 부위 고르기 조합. 서버로는 아무것도 가지 않는다.
+        [Fact]
+        public void TheCombineScreenRefusesShortGoldAndTooFewMaterials()
+        {
+            ServerCharacter("1").gold = 10;
+            LogInAndSelect("1");
+            OpenCombine();
+            string before = LitJson.JsonMapper.ToJson(ServerInventory());
+            List<string> refused = new List<string>();
+
+            Press("Button_0");   // 하급
+            Press("Button_FillSlot");
+            Press("Button_CombineGold");
+            refused.Add(Answered());
+            Press("Button_GoLobby");   // 재료 창을 닫는다
+            Press("Button_2");   // 상급: 장착한 무기뿐이다
+            Press("Button_CombineAll");
+            refused.Add(Answered());
+            Press("Button_GoLobby");
+            screen.tabs[(int)UICombineManager.TabMenuType.CHANGE_PART].SendMessage("OnClick");
+            Frames();
+            Press("Button_4");   // 슈페리어
+            Press("WEAPON");
+            Press(Select.combineItemList, 1102);
+            Press("Button_CombineLapis");
+            refused.Add(Answered());
+
+            Assert.Equal(new[] { "UI.SelectStage.NotEnoughRequestGold", "UI.Combine.NotEnoughItemCountAll", "UI.Combine.NotEnoughItemCount" }, refused);
+            Assert.Equal(before, LitJson.JsonMapper.ToJson(ServerInventory()));
+            Assert.Equal(10, ServerCharacter("1").gold);
+            Assert.False(screen.PopupCombineResult.gameObject.activeSelf);
+        }
     }
 }
