@@ -1002,6 +1002,8 @@ public class UICombineManager : SingletonMonoBehaviour<UICombineManager>, IBackK
         goldValue = data.gold;
 
         lapisValue = data.lapis;
+
+        this.PopupCombineSelectGrade.Init(maxSlotNum, selectedType, selectedGrade, goldValue);
     }
 
     public void OnSelectExSuperior()

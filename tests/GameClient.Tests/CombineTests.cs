@@ -267,5 +267,45 @@ namespace GameClient.Tests
             Assert.Equal(10, ServerCharacter("1").gold);
             Assert.False(screen.PopupCombineResult.gameObject.activeSelf);
         }
+    
+        // 부위 변경 탭의 슈페리어 최고 레벨 조합: 대상과 재료 둘을 고르고 조합 버튼을 누르면 최고 레벨 조합 창이 뜨고, 골드 이월 버튼을
+        // 누르면 보인 골드와 이월 재료를 내고 대상이 한 단계 높은 아이템 (UpgradeVersionItem) 이 되며 강화 수치를 지닌다.
+        [Fact]
+        public void UpgradingASuperiorToTheMaxLevelKeepsItsEnhanceForTheShownGoldAndSuccessionMaterials()
+        {
+            GiveServerItem(2001, "Work_WEAPON_Superior");
+            ServerCharacter("1").gold = 10000000;
+            LogInAndSelect("1");
+            OpenCombine();
+            int lapis = Held(StaticdataConstants.LAPIS), materials = Held(Constants.ITEM_SUCCESSION_MATERIAL);
+            List<long> before = ServerInventory().Select(m => m.id).ToList();
+            ItemUpgradeGradeData row = StaticDataManager.Instance.itemUpgradeData.GetUpgradeData(Constants.MAX_CHARACTER_LEVEL - 5, Grade.Superior);
+            SlotData.EnhanceSuccessionCostInfo cost = Item(1101).GetEnhanceSuccessionCost(Item(1101).UpgradeVersionItem);
+
+            screen.tabs[(int)UICombineManager.TabMenuType.CHANGE_PART].SendMessage("OnClick");
+            Frames();
+            Press("Button_4");   // 슈페리어
+            Press("MAX_LEVEL");
+            foreach (long id in new long[] { 1101, 1102, 2001 })   // 대상 (+20), 재료 둘
+                Press(Select.combineItemList, id);
+            Press("Button_CombineLapis");
+            PopupCombineMaxLevel maxLevel = screen.PopupCombineMaxLevel;
+            Assert.True(maxLevel.gameObject.activeSelf);
+            int price = int.Parse(maxLevel.labelSuccessionGoldValue.text);
+            Assert.Equal(row.gold + cost.Gold, price);
+            int gold = PlayerManager.Instance.gold;
+            Press("Button_SuccessionGold");
+            Seconds(3);
+
+            InventoryModel made = ServerInventory().Single(m => !before.Contains(m.id));
+            Assert.Equal(("Work_WEAPON_Superior2", 20), (made.itemId, made.enhanceLevel));
+            Assert.Equal(20, Item(made.id).enhanceLevel);
+            Assert.All(new long[] { 1101, 1102, 2001 }, id => Assert.Null(Served(id)));
+            Assert.All(new long[] { 1101, 1102, 2001 }, id => Assert.Null(Item(id)));
+            Assert.Equal((gold - price, gold - price), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
+            Assert.Equal(lapis - row.lapis, Held(StaticdataConstants.LAPIS));
+            Assert.Equal(materials - cost.GoldMaterial, Held(Constants.ITEM_SUCCESSION_MATERIAL));
+            Assert.Equal(made.id, screen.PopupCombineResult.itemSlot.itemSlotInfo.UniqueId);
+        }
     }
 }

@@ -775,7 +775,7 @@ namespace KritikaMobile.Network.Mock
 
 		/// <summary>
 		/// The ItemUpgradeModel routes. upgrade: the target becomes its SlotData.UpgradeVersionItem
-		/// (ItemUpgradeData gold/lapis; with GOLD_/CASH_SUCCESSION it keeps its enhance level and pays
+		/// (ItemUpgradeData gold/lapis of the max-level upgrade's row, MAX_CHARACTER_LEVEL - 5; with GOLD_/CASH_SUCCESSION it keeps its enhance level and pays
 		/// GetEnhanceSuccessionCost). ex/upgrade: a Superior enhanced to COMBINE_EXSUPERIOR_MAXLEVEL becomes the
 		/// ExSuperior item of its part and category (ItemExUpgradeData requirement of its part and
 		/// equip level). ex/promote: one more ex level, kept as count - 1 like SlotData reads it
@@ -811,7 +811,8 @@ namespace KritikaMobile.Network.Mock
 			{
 				Lobby.Inventory.SlotData slot = new Lobby.Inventory.SlotData(target);
 				result = slot.UpgradeVersionItem;
-				ItemUpgradeGradeData row = StaticDataManager.Instance.itemUpgradeData == null ? null : StaticDataManager.Instance.itemUpgradeData.GetUpgradeData(data.ItemLevel, data.Grade);
+				// 최고 레벨 조합의 줄: 최고 레벨 5 아래 (UICombineManager.OnSelectSuperiorMaxLevel 이 보여 주는 것)
+				ItemUpgradeGradeData row = StaticDataManager.Instance.itemUpgradeData == null ? null : StaticDataManager.Instance.itemUpgradeData.GetUpgradeData(Constants.MAX_CHARACTER_LEVEL - 5, data.Grade);
 				if (row != null)
 				{
 					gold += row.gold;
