@@ -152,5 +152,41 @@ namespace GameClient.Tests
             Assert.Equal(0, Server.accountModel.cash);
             Assert.DoesNotContain(log, line => line.Contains("Request Inventory/"));
         }
+    
+        // 화면이 보내지 않는 것을 서버도 받지 않는다: 한계까지 강화한 장비의 강화, 오팔 소켓의 다시 세공, 보석 자신을 재료로 한 공예,
+        // 덜 강화한 슈페리어의 익스 조합, 보석과 오팔이 바뀐 흡수, 골드 없는 보석 해제. 아무것도 바뀌지 않는다.
+        [Fact]
+        public void TheOfflineServerRefusesItemWorkTheScreensRuleOut()
+        {
+            Served(1002).enhanceLevel = StaticDataManager.Instance.itemEnhancementLimit["Low"].EnhancementLimit;   // Work_HEAD_Low
+            Served(1014).gemSocketType = SocketType.Opal;
+            GiveServerItem(2001, "Work_Socket_RUBY_Low", Constants.GEMCRAFTING_AVAILABLE_ENHANCEMENT_LEVEL);
+            GiveServerItem(2002, "Work_Socket_OPAL_Low", Constants.COMBINE_EXSUPERIOR_OPALLEVEL);
+            Served(1106).enhanceLevel = Constants.COMBINE_EXSUPERIOR_ABSORB_LEVEL;
+            Served(1013).gemSocketType = SocketType.Ruby;
+            Served(1013).gemSocketItemId = 1016;
+            Served(1016).equipPart = (int)ItemData.Equip.PartType.SOCKET_CARVING;
+            ServerCharacter("1").gold = 0;
+            LogInAndSelect("1");
+            string before = LitJson.JsonMapper.ToJson(ServerInventory());
+            InventoryManager inven = InventoryManager.Instance;
+
+            inven.EnhanceItemWithGold(1002, 1003);
+            inven.RequestSocketCarveCash(Item(1014));
+            inven.Gemcrafting(2001, 2001);
+            inven.RequestExUpgrade(1102, new List<long> { 1103, 1104, 1105 }, ItemData.ItemGrade.ExSuperior);
+            inven.RequestExAbsorb(1106, 2002, 2001);
+            inven.RequestUnequipGemSocket(1013);
+            Frames();
+
+            // "[Error] Request <이름> failed: <코드> <내용>"
+            List<string> refused = log.FindAll(line => line.StartsWith("[Error] Request Inventory/")).ConvertAll(line => line.Split(' ')[2] + " " + line.Split(' ')[4]);
+            int limit = KritikaMobile.Network.Mock.MockItemNetworkHandler.ErrorLimit;
+            Assert.Equal(new[] { "Inventory/Enhance " + limit, "Inventory/SocketCarving " + KritikaMobile.Network.Mock.MockItemNetworkHandler.ErrorDefault,
+                "Inventory/GemCrafting " + (int)UISocketManager.ErrorType.NotEnoughEnhMaterial, "Inventory/Ex/Upgrade " + limit, "Inventory/Ex/Absorb " + limit,
+                "Inventory/UnequipGemSocket " + (int)UISocketManager.ErrorType.NotEnoughGold }, refused);
+            Assert.Equal(before, LitJson.JsonMapper.ToJson(ServerInventory()));
+            Assert.Equal(1000, Server.accountModel.cash);
+        }
     }
 }

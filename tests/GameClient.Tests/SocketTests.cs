@@ -280,5 +280,31 @@ namespace GameClient.Tests
             Assert.True(GemSlot(screen, 3).Lock.activeSelf);
             Assert.False(screen.SelectionScreen.activeSelf);
         }
+    
+        // 소켓 세공 탭이 막는 것: 이미 오팔 소켓인 장비 (알림만), 라피스가 모자란 세공
+        [Fact]
+        public void SocketCarvingRefusesAnOpalSocketAndShortLapis()
+        {
+            Served(1014).gemSocketType = SocketType.Opal;   // Work_NECK_Legendary
+            ServerInventory().Find(m => m.itemId == StaticdataConstants.LAPIS).count = 0;
+            LogInAndSelect("1");
+            OpenFromLobby("Button_Enhance", () => UIEnhanceManager.IsInit);
+            UIEnhanceManager screen = UIEnhanceManager.Instance;
+            string before = LitJson.JsonMapper.ToJson(ServerInventory());
+            screen.tabs[(int)UIEnhanceManager.TabMenuType.SocketCarve].SendMessage("OnClick");
+            Frames();
+            List<string> refused = new List<string>();
+
+            Press(screen.itemList, 1014);
+            refused.Add(Answered());
+            Assert.False(screen.PopupEnhanceSelectedItem.gameObject.activeSelf);
+            Press(screen.itemList, 1013);
+            Press(screen.PopupEnhanceSelectedItem.materialList, 1012);
+            Press("Button_Gold2");
+            refused.Add(Answered());
+
+            Assert.Equal(new[] { "UI.Enhance.SocketCarve.Opal.Carved", "UI.Pet.Management.Enhance.NotEnoughLapis" }, refused);
+            Assert.Equal(before, LitJson.JsonMapper.ToJson(ServerInventory()));
+        }
     }
 }
