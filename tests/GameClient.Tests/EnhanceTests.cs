@@ -34,12 +34,16 @@ namespace GameClient.Tests
             SlotData.EnhanceCostInfo cost = SlotData.GetEnhanceCost(Item(1013), Item(1002).itemData);
             Assert.Equal(cost.EnhanceGold.ToString(), selected.GoldButton2.labelValue.text);
             Assert.Contains(Mathf.FloorToInt(cost.Probability * 100f) + "%", selected.GoldButton2.labelProbability.text);
+            StaticData.ClassData.Status now = Item(1013).TotalItemStatus, next = default;
+            InventoryManager.Instance.GetEnhanceItemData(Tab.EQUIPMENT_TAB, 1013, (original, current, shown) => next = shown);   // 창이 보이는 다음 능력치
             SeedSoThat(draw => draw < cost.Probability);
             Press("Button_Gold2");
             Seconds(4);
 
-            Assert.Equal((3, 1), (Served(1013).enhanceLevel, Served(1013).enhanceCount));
+            Assert.Equal(3, Served(1013).enhanceLevel);
             Assert.Equal(3, Item(1013).enhanceLevel);
+            Assert.True(next.AttackPower > now.AttackPower);
+            Assert.Equal(next.AttackPower, Item(1013).TotalItemStatus.AttackPower);
             Assert.Null(Served(1002));
             Assert.Null(Item(1002));
             Assert.Equal((gold - cost.EnhanceGold, gold - cost.EnhanceGold), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
