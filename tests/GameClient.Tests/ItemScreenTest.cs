@@ -33,7 +33,7 @@ namespace GameClient.Tests
         {
             if (fromLobby && Application.loadedLevelName != StaticdataConstants.SCENE_LOBBY && GameObject.Find("Button_GoLobby") != null)
             {
-                while (Shown() != null) Answered();
+                for (int i = 0; i < 5 && Shown() != null; i++) Answered();
                 GameObject.Find("Button_GoLobby").SendMessage("OnClick");
                 Frames();
             }
