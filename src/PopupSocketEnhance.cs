@@ -739,8 +739,8 @@ public class PopupSocketEnhance : PopupWindow
                 // when the player also lacks cash.
                 if( OnErrorNotEnoughLapis() )
                 {
-                    UIPetManager.Instance.popupType = UIPetManager.PopupType.NotEnoughLapis;
-                    UIPetManager.Instance.UI_OnShowPopup( Popup.PopupSetType.OneButton, Locale.Locale.Localize( "UI.Pet.Management.Enhance.NotEnoughLapis" ) );
+                    UISocketManager.Instance.popupType = UISocketManager.PopupType.NotEnoughRequestLapis;
+                    UISocketManager.Instance.UI_OnShowPopup( Popup.PopupSetType.OneButton, Locale.Locale.Localize( "UI.Pet.Management.Enhance.NotEnoughLapis" ) );
                 }
                 else if( SingletonMonoBehaviour<AccountManager>.Instance.Cash < requiredCash * ( goEnhanceAllLeft.activeSelf ? enhanceAllCount : 1 ) )
                 {

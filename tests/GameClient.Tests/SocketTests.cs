@@ -233,13 +233,14 @@ namespace GameClient.Tests
             Assert.True(screen.PopupEnhanceResult.success.activeSelf);
         }
     
-        // 화면과 서버가 막는 것: 다음 칸이 아닌 칸 (묻지 않는다), 레벨이 모자란 칸, 골드가 모자란 보석 강화, 10 단계 전의 공예,
-        // 장비에 박을 수 없는 자수정, 골드가 모자란 보석 해제. 아무것도 바뀌지 않는다.
+        // 화면과 서버가 막는 것: 다음 칸이 아닌 칸 (묻지 않는다), 레벨이 모자란 칸, 라피스가 모자란 보석 강화 (골드로도 캐시로도),
+        // 10 단계 전의 공예, 장비에 박을 수 없는 자수정, 골드가 모자란 보석 해제. 아무것도 바뀌지 않는다.
         [Fact]
-        public void TheSocketScreenRefusesSlotsOutOfOrderOrLevelShortMoneyEarlyCraftingAndAmethysts()
+        public void TheSocketScreenRefusesSlotsOutOfOrderOrLevelShortLapisOrGoldEarlyCraftingAndAmethysts()
         {
             ServerCharacter("1").socketCount = 3;   // 다음 칸 (3) 은 31 레벨에 열린다, 캐릭터는 30 레벨
             ServerCharacter("1").gold = 100;
+            ServerInventory().Find(m => m.itemId == StaticdataConstants.LAPIS).count = 0;
             Served(1013).gemSocketType = SocketType.Ruby;
             Served(1013).gemSocketItemId = 1016;
             Served(1016).enhanceLevel = 2;
@@ -260,6 +261,9 @@ namespace GameClient.Tests
             screen.popupSocketEnhance.buttonGold.SendMessage("OnClick");
             Frames();
             refused.Add(Answered());
+            screen.popupSocketEnhance.buttonCash.SendMessage("OnClick");
+            Frames();
+            refused.Add(Answered());
             Press(screen.itemSlotList, 1015);
             Press("Button_Gemcrafting_Disable");
             refused.Add(Answered());
@@ -273,7 +277,7 @@ namespace GameClient.Tests
             Yes();
             refused.Add(Answered());
 
-            Assert.Equal(new[] { null, "UI.Socket.Enhance.Error.NotEnoughLevel", "UI.SelectStage.NotEnoughRequestGold", "UI.Gemcrafting.Error.BelowLevel",
+            Assert.Equal(new[] { null, "UI.Socket.Enhance.Error.NotEnoughLevel", "UI.Pet.Management.Enhance.NotEnoughLapis", "UI.Pet.Management.Enhance.NotEnoughLapis", "UI.Gemcrafting.Error.BelowLevel",
                 "UI.Socket.Equipment.NotAvailable.Carving", "UI.SelectStage.NotEnoughRequestGold" }, refused);
             Assert.Equal(before, LitJson.JsonMapper.ToJson(ServerInventory()));
             Assert.Equal((3, 100), (ServerCharacter("1").socketCount, ServerCharacter("1").gold));
