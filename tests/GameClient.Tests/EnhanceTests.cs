@@ -34,12 +34,16 @@ namespace GameClient.Tests
             SlotData.EnhanceCostInfo cost = SlotData.GetEnhanceCost(Item(1013), Item(1002).itemData);
             Assert.Equal(cost.EnhanceGold.ToString(), selected.GoldButton2.labelValue.text);
             Assert.Contains(Mathf.FloorToInt(cost.Probability * 100f) + "%", selected.GoldButton2.labelProbability.text);
+            StaticData.ClassData.Status now = Item(1013).TotalItemStatus, next = default;
+            InventoryManager.Instance.GetEnhanceItemData(Tab.EQUIPMENT_TAB, 1013, (original, current, shown) => next = shown);   // 창이 보이는 다음 능력치
             SeedSoThat(draw => draw < cost.Probability);
             Press("Button_Gold2");
             Seconds(4);
 
-            Assert.Equal((3, 1), (Served(1013).enhanceLevel, Served(1013).enhanceCount));
+            Assert.Equal(3, Served(1013).enhanceLevel);
             Assert.Equal(3, Item(1013).enhanceLevel);
+            Assert.True(next.AttackPower > now.AttackPower);
+            Assert.Equal(next.AttackPower, Item(1013).TotalItemStatus.AttackPower);
             Assert.Null(Served(1002));
             Assert.Null(Item(1002));
             Assert.Equal((gold - cost.EnhanceGold, gold - cost.EnhanceGold), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
@@ -151,6 +155,42 @@ namespace GameClient.Tests
             Assert.Equal(before, LitJson.JsonMapper.ToJson(ServerInventory()));
             Assert.Equal(0, Server.accountModel.cash);
             Assert.DoesNotContain(log, line => line.Contains("Request Inventory/"));
+        }
+    
+        // 화면이 보내지 않는 것을 서버도 받지 않는다: 한계까지 강화한 장비의 강화, 오팔 소켓의 다시 세공, 보석 자신을 재료로 한 공예,
+        // 덜 강화한 슈페리어의 익스 조합, 보석과 오팔이 바뀐 흡수, 골드 없는 보석 해제. 아무것도 바뀌지 않는다.
+        [Fact]
+        public void TheOfflineServerRefusesItemWorkTheScreensRuleOut()
+        {
+            Served(1002).enhanceLevel = StaticDataManager.Instance.itemEnhancementLimit["Low"].EnhancementLimit;   // Work_HEAD_Low
+            Served(1014).gemSocketType = SocketType.Opal;
+            GiveServerItem(2001, "Work_Socket_RUBY_Low", Constants.GEMCRAFTING_AVAILABLE_ENHANCEMENT_LEVEL);
+            GiveServerItem(2002, "Work_Socket_OPAL_Low", Constants.COMBINE_EXSUPERIOR_OPALLEVEL);
+            Served(1106).enhanceLevel = Constants.COMBINE_EXSUPERIOR_ABSORB_LEVEL;
+            Served(1013).gemSocketType = SocketType.Ruby;
+            Served(1013).gemSocketItemId = 1016;
+            Served(1016).equipPart = (int)ItemData.Equip.PartType.SOCKET_CARVING;
+            ServerCharacter("1").gold = 0;
+            LogInAndSelect("1");
+            string before = LitJson.JsonMapper.ToJson(ServerInventory());
+            InventoryManager inven = InventoryManager.Instance;
+
+            inven.EnhanceItemWithGold(1002, 1003);
+            inven.RequestSocketCarveCash(Item(1014));
+            inven.Gemcrafting(2001, 2001);
+            inven.RequestExUpgrade(1102, new List<long> { 1103, 1104, 1105 }, ItemData.ItemGrade.ExSuperior);
+            inven.RequestExAbsorb(1106, 2002, 2001);
+            inven.RequestUnequipGemSocket(1013);
+            Frames();
+
+            // "[Error] Request <이름> failed: <코드> <내용>"
+            List<string> refused = log.FindAll(line => line.StartsWith("[Error] Request Inventory/")).ConvertAll(line => line.Split(' ')[2] + " " + line.Split(' ')[4]);
+            int limit = KritikaMobile.Network.Mock.MockItemNetworkHandler.ErrorLimit;
+            Assert.Equal(new[] { "Inventory/Enhance " + limit, "Inventory/SocketCarving " + KritikaMobile.Network.Mock.MockItemNetworkHandler.ErrorDefault,
+                "Inventory/GemCrafting " + (int)UISocketManager.ErrorType.NotEnoughEnhMaterial, "Inventory/Ex/Upgrade " + limit, "Inventory/Ex/Absorb " + limit,
+                "Inventory/UnequipGemSocket " + (int)UISocketManager.ErrorType.NotEnoughGold }, refused);
+            Assert.Equal(before, LitJson.JsonMapper.ToJson(ServerInventory()));
+            Assert.Equal(1000, Server.accountModel.cash);
         }
     }
 }

@@ -184,8 +184,7 @@ namespace GameClient.Tests
             Click(Button<PopupItemInfoButton_Combine>(Tap(screen, 1002).rightItem));
 
             Assert.Equal(StaticdataConstants.SCENE_COMBINE, Application.loadedLevelName);
-            Assert.Same(head, InventoryManager.Instance.invenSelectedItem);
-            Assert.Equal("true", PlayerManager.Instance.temporarySceneInitValues["Combine"]);
+            Assert.Same(head, UICombineManager.Instance.PopupCombineSelectGrade.slotBoxItemList[0].itemSlotInfo);   // 조합 화면이 그 장비를 재료 칸에 넣어 연다
         }
 
         // 로비의 메테오 버튼이 여는 화면 (관리 탭): 목록의 메테오를 누르면 메테오 정보 창이 그 메테오와 판매가를 보인다.

@@ -13,9 +13,12 @@ namespace GameClient.Tests
     // 장비 작업 화면 (강화, 조합, 보석) 의 테스트가 같이 쓰는 것: 로비의 버튼으로 화면을 열고, 칸과 버튼을 누르고, 메시지 상자에 답한다.
     public abstract class ItemScreenTest : OfflineGameTest
     {
+        bool fromLobby;
+
         // 로비에서 그 버튼을 누르고 화면이 뜨기를 기다린다
         protected void OpenFromLobby(string button, Func<bool> opened)
         {
+            fromLobby = true;
             Scenes.BuildScenes(null);
             SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
             RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
@@ -72,9 +75,9 @@ namespace GameClient.Tests
         // 플레이어처럼 로비로 돌아가고 나서 엔진을 내린다 (화면의 것들이 살아 있는 게임 상태에서 꺼진다)
         public override void Dispose()
         {
-            if (Application.loadedLevelName != StaticdataConstants.SCENE_LOBBY && GameObject.Find("Button_GoLobby") != null)
+            if (fromLobby && Application.loadedLevelName != StaticdataConstants.SCENE_LOBBY && GameObject.Find("Button_GoLobby") != null)
             {
-                while (Shown() != null) Answered();
+                for (int i = 0; i < 5 && Shown() != null; i++) Answered();
                 GameObject.Find("Button_GoLobby").SendMessage("OnClick");
                 Frames();
             }
@@ -124,10 +127,10 @@ namespace GameClient.Tests
             return message;
         }
 
-        // 연출 뒤에 결과 창이 채워진다
-        protected static void Seconds(int seconds)
+        // 연출 뒤에 결과 창이 채워진다: 그동안 0.1 초씩 프레임을 돌린다
+        protected static void Seconds(float seconds)
         {
-            for (int i = 0; i < seconds; i++) EngineHost.Frame(1f);
+            for (int i = 0; i < seconds * 10; i++) EngineHost.Frame(0.1f);
         }
 
         // 엔진의 난수가 다음에 draw 를 만족하는 값을 내도록 씨앗을 정한다

@@ -775,11 +775,13 @@ namespace KritikaMobile.Network.Mock
 
 		/// <summary>
 		/// The ItemUpgradeModel routes. upgrade: the target becomes its SlotData.UpgradeVersionItem
-		/// (ItemUpgradeData gold/lapis; with GOLD_/CASH_SUCCESSION it keeps its enhance level and pays
-		/// GetEnhanceSuccessionCost). ex/upgrade: a Superior becomes the ExSuperior item of its part and
-		/// category (ItemExUpgradeData requirement of its part). ex/promote: one more ex level, kept as
-		/// count - 1 like SlotData reads it (ItemExPromoteData gold/lapis). ex/absorb: the two opal
-		/// materials' levels join the target's absorbInfo. The materials (MaterialIdList) go.
+		/// (ItemUpgradeData gold/lapis of the max-level upgrade's row, MAX_CHARACTER_LEVEL - 5; with GOLD_/CASH_SUCCESSION it keeps its enhance level and pays
+		/// GetEnhanceSuccessionCost). ex/upgrade: a Superior enhanced to COMBINE_EXSUPERIOR_MAXLEVEL becomes the
+		/// ExSuperior item of its part and category (ItemExUpgradeData requirement of its part and
+		/// equip level). ex/promote: one more ex level, kept as count - 1 like SlotData reads it
+		/// (ItemExPromoteData gold/lapis of the level it goes to). ex/absorb: the target's one absorbInfo
+		/// becomes the first material gem's category at the second (opal) material's level, for
+		/// ItemExAbsorbData's gold/lapis of that level. The materials (MaterialIdList) go.
 		/// </summary>
 		private static void Upgrade(CharacterModel character, string route, Hashtable param, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
 		{
@@ -809,7 +811,8 @@ namespace KritikaMobile.Network.Mock
 			{
 				Lobby.Inventory.SlotData slot = new Lobby.Inventory.SlotData(target);
 				result = slot.UpgradeVersionItem;
-				ItemUpgradeGradeData row = StaticDataManager.Instance.itemUpgradeData == null ? null : StaticDataManager.Instance.itemUpgradeData.GetUpgradeData(data.ItemLevel, data.Grade);
+				// 최고 레벨 조합의 줄: 최고 레벨 5 아래 (UICombineManager.OnSelectSuperiorMaxLevel 이 보여 주는 것)
+				ItemUpgradeGradeData row = StaticDataManager.Instance.itemUpgradeData == null ? null : StaticDataManager.Instance.itemUpgradeData.GetUpgradeData(Constants.MAX_CHARACTER_LEVEL - 5, data.Grade);
 				if (row != null)
 				{
 					gold += row.gold;
@@ -828,9 +831,10 @@ namespace KritikaMobile.Network.Mock
 			else if (route == "ex/upgrade")
 			{
 				result = null;
+				// 대상은 COMBINE_EXSUPERIOR_MAXLEVEL 까지 강화한 슈페리어 (UICombineManager 의 대상 목록)
 				foreach (ItemData other in StaticDataManager.Instance.itemInfo.Values)
 				{
-					if (other.Grade == ItemData.ItemGrade.ExSuperior && other.EquipInfo != null && other.EquipInfo.Part == data.EquipInfo.Part && other.EquipInfo.Category == data.EquipInfo.Category)
+					if (data.Grade == ItemData.ItemGrade.Superior && target.enhanceLevel >= Constants.COMBINE_EXSUPERIOR_MAXLEVEL && other.Grade == ItemData.ItemGrade.ExSuperior && other.EquipInfo != null && other.EquipInfo.Part == data.EquipInfo.Part && other.EquipInfo.Category == data.EquipInfo.Category)
 					{
 						result = other;
 						break;
@@ -841,8 +845,13 @@ namespace KritikaMobile.Network.Mock
 					foreach (ItemExUpgradeData.TargetGradeData grade in StaticDataManager.Instance.itemExUpgradeData.targetGradeDataList)
 					{
 						if (grade.grade != ItemData.ItemGrade.ExSuperior || grade.requirement == null) continue;
-						ItemExUpgradeData.Requirement requirement = grade.requirement.Find(obj => obj.part == data.EquipInfo.Part);
-						if (requirement == null) continue;
+						// 값은 대상의 부위와 장착 레벨의 줄 (PopupCombineSelectGrade 가 보여 주는 것)
+						ItemExUpgradeData.Requirement requirement = grade.requirement.Find(obj => obj.part == data.EquipInfo.Part && obj.level == data.EquipInfo.LimitLevel);
+						if (requirement == null)
+						{
+							result = null;
+							continue;
+						}
 						gold += requirement.gold;
 						lapis += requirement.Lapis;
 						break;
@@ -852,7 +861,7 @@ namespace KritikaMobile.Network.Mock
 			else if (route == "ex/promote")
 			{
 				TargetLevelData level = StaticDataManager.Instance.itemExPromoteData == null || StaticDataManager.Instance.itemExPromoteData.targetLevelDataList == null ? null
-					: StaticDataManager.Instance.itemExPromoteData.targetLevelDataList.Find(obj => obj.exLevel == Math.Max(1, target.count) - 1);
+					: StaticDataManager.Instance.itemExPromoteData.targetLevelDataList.Find(obj => obj.exLevel == Math.Max(1, target.count));   // 올라갈 초월 단계의 줄
 				Requirement requirement = level == null || level.requirements == null ? null : level.requirements.Find(obj => obj.part == data.EquipInfo.Part);
 				if (data.Grade != ItemData.ItemGrade.ExSuperior || requirement == null)
 				{
@@ -862,7 +871,26 @@ namespace KritikaMobile.Network.Mock
 				gold += requirement.gold;
 				lapis += requirement.lapis;
 			}
-			if (result == null || (route == "ex/absorb" && materials.Count == 0))
+			else if (route == "ex/absorb")
+			{
+				// 재료는 COMBINE_EXSUPERIOR_SOCKETLEVEL 이상의 보석 (오팔 아닌) 과 COMBINE_EXSUPERIOR_OPALLEVEL 이상의 오팔, 값은 ItemExAbsorbData 의
+				// 오팔 단계 줄 (PopupCombineSelectGrade 가 보여 주는 것)
+				if (materials.Count != 2 || data.Grade != ItemData.ItemGrade.ExSuperior || Data(materials[0]).EquipInfo.Part != ItemData.Equip.PartType.SOCKET
+					|| Data(materials[0]).EquipInfo.Category == ItemData.Equip.CategoryType.SOCKET_OPAL || materials[0].enhanceLevel < Constants.COMBINE_EXSUPERIOR_SOCKETLEVEL
+					|| Data(materials[1]).EquipInfo.Category != ItemData.Equip.CategoryType.SOCKET_OPAL || materials[1].enhanceLevel < Constants.COMBINE_EXSUPERIOR_OPALLEVEL)
+				{
+					result = null;
+				}
+				else
+				{
+					float value;
+					int absorbGold, absorbLapis;
+					StaticDataManager.Instance.itemAbsorbInfo.GetAbsorbInfo(materials[1].enhanceLevel, Data(materials[0]).EquipInfo.Category, out value, out absorbGold, out absorbLapis);
+					gold += absorbGold;
+					lapis += absorbLapis;
+				}
+			}
+			if (result == null)
 			{
 				Refuse(onError, ErrorLimit, route);
 				return;
@@ -902,14 +930,12 @@ namespace KritikaMobile.Network.Mock
 			}
 			else if (route == "ex/absorb")
 			{
-				if (target.absorbInfo == null) target.absorbInfo = new List<ItemAbsorbModel>();
-				foreach (InventoryModel material in materials)
-				{
-					ItemAbsorbModel absorb = new ItemAbsorbModel();
-					absorb.equipmentCategory = Data(material).EquipInfo.Category.ToString();
-					absorb.value = material.enhanceLevel;
-					target.absorbInfo.Add(absorb);
-				}
+				// 흡수는 하나: 첫 재료 (보석) 의 종류가 능력치를, 둘째 재료 (오팔) 의 강화 단계가 수치를 정하고, 전에 흡수한 것을 바꾼다
+				// (UICombineManager.OnPopupRequestExAbsorbItem 이 보여 주는 대로)
+				ItemAbsorbModel absorb = new ItemAbsorbModel();
+				absorb.equipmentCategory = Data(materials[0]).EquipInfo.Category.ToString();
+				absorb.value = materials[materials.Count - 1].enhanceLevel;
+				target.absorbInfo = new List<ItemAbsorbModel> { absorb };
 				reply.resultItem = target;
 			}
 			else
@@ -1006,7 +1032,7 @@ namespace KritikaMobile.Network.Mock
 			SocketOpenCondition condition = slots.SocketSlotDataList[character.socketCount].SocketOpenCondition;
 			if (condition != null && condition.Level > character.level)
 			{
-				Refuse(onError, ErrorLimit, "level " + condition.Level);
+				Refuse(onError, (int)UISocketManager.ErrorType.NotEnoughLevel, "level " + condition.Level);
 				return;
 			}
 			int cash = condition == null ? 0 : condition.Cash;
@@ -1028,8 +1054,8 @@ namespace KritikaMobile.Network.Mock
 		/// socket/enhance: Count tries, each on a gem of the same id and level (an opal on a
 		/// SOCKET_ENHANCEMENT_STONE, odds from OpalEnhancementProb as PopupSocketEnhance shows
 		/// them), paid as SocketEnhancement / OpalEnhancement's step says (gold or cash, and lapis).
-		/// enhanceAbsorbedSocket: the opal absorbed into an equipment (absorbInfo[0]) by
-		/// ItemExAbsorbOpalEnhancement. gemCrafting: Gemcrafting's step of the gem's
+		/// enhanceAbsorbedSocket: the opal absorbed into an equipment (absorbInfo[0], from level
+		/// COMBINE_EXSUPERIOR_OPALLEVEL) by ItemExAbsorbOpalEnhancement, on a stone like an opal. gemCrafting: Gemcrafting's step of the gem's
 		/// reidentifyCount for its category: gold, essence and the material gem.
 		/// </summary>
 		private static void SocketUpgrade(CharacterModel character, string route, Hashtable param, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
@@ -1073,18 +1099,28 @@ namespace KritikaMobile.Network.Mock
 						essence = step.essence.value;
 					}
 					material = firstMaterialId <= 0 ? null : character.inventory.Find(obj => obj.id == firstMaterialId);
+					// 재료는 공예 단계의 SocketList 종류인 다른 보석 (장착 안 했고, 잠그지 않았고, 박혀 있지 않은 것)
+					if (Data(material) == null || material == target || step.socketList == null || !step.socketList.Exists(gem => gem.gem == Data(material).EquipInfo.Category.ToString())
+						|| material.equipPart != -1 || material.isLock || character.inventory.Exists(item => item.gemSocketItemId == material.id))
+					{
+						Refuse(onError, (int)UISocketManager.ErrorType.NotEnoughEnhMaterial, "gemcrafting material");
+						return;
+					}
 				}
 				else if (route == "enhanceAbsorbedSocket")
 				{
 					if (target.absorbInfo == null || target.absorbInfo.Count == 0) break;
 					ItemExAbsorbOpalEnhancement table = StaticDataManager.Instance.itemExAbsorbOpalEnhancement;
-					int level = target.absorbInfo[0].value;
-					if (table == null || table.stepDataList == null || level >= table.stepDataList.Count) break;
+					// 흡수된 오팔은 COMBINE_EXSUPERIOR_OPALLEVEL 단계부터라 표는 그만큼 뺀 줄부터 (PopupSocketEnhance 와 같다)
+					int level = target.absorbInfo[0].value - Constants.COMBINE_EXSUPERIOR_OPALLEVEL;
+					if (table == null || table.stepDataList == null || level < 0 || level >= table.stepDataList.Count) break;
 					ItemExAbsorbOpalEnhancement.ItemExAbsorbOpalEnhancementData step = table.stepDataList[level];
-					probability = step.probability;
 					gold = byCash ? 0 : step.gold;
 					cash = byCash ? step.cash : 0;
 					lapis = step.lapis;
+					// 확률은 오팔처럼 강화석의 단계로, 강화석 하나를 쓴다
+					material = OpalStone(character, target.absorbInfo[0].value, out probability);
+					if (material == null) break;
 				}
 				else
 				{
@@ -1097,12 +1133,8 @@ namespace KritikaMobile.Network.Mock
 					lapis = step.lapis;
 					if (isOpal)
 					{
-						InventoryModel stone = character.inventory.Find(obj => obj.itemId == StaticdataConstants.SOCKET_ENHANCEMENT_STONE && obj.count > 0);
-						OpalEnhancementProb odds = StaticDataManager.Instance.opalEnhancementProbInfo;
-						if (stone == null || odds == null || odds.stepInfos == null || odds.stepInfos.Count == 0) break;
-						int index = Math.Max(0, Math.Min(odds.stepInfos.Count - 1, Math.Min(8, stone.level * 2 - (target.enhanceLevel + 1) - odds.stepInfos[0].ingredientLevel)));
-						probability = odds.stepInfos[index].probability;
-						material = stone;
+						material = OpalStone(character, target.enhanceLevel, out probability);
+						if (material == null) break;
 					}
 					else
 					{
@@ -1159,6 +1191,24 @@ namespace KritikaMobile.Network.Mock
 		}
 
 		/// <summary>
+		/// The enhancement stone an opal of the level uses, and the odds it gives (OpalEnhancementProb
+		/// by the stone's level, which the client keeps as the stack's enhanceLevel); null without one.
+		/// </summary>
+		private static InventoryModel OpalStone(CharacterModel character, int opalLevel, out float probability)
+		{
+			probability = 0f;
+			InventoryModel stone = character.inventory.Find(obj => obj.itemId == StaticdataConstants.SOCKET_ENHANCEMENT_STONE && obj.count > 0);
+			OpalEnhancementProb odds = StaticDataManager.Instance.opalEnhancementProbInfo;
+			if (stone == null || odds == null || odds.stepInfos == null || odds.stepInfos.Count == 0)
+			{
+				return null;
+			}
+			int index = Math.Max(0, Math.Min(odds.stepInfos.Count - 1, Math.Min(8, stone.enhanceLevel * 2 - (opalLevel + 1) - odds.stepInfos[0].ingredientLevel)));
+			probability = odds.stepInfos[index].probability;
+			return stone;
+		}
+
+		/// <summary>
 		/// Sets a gem into the carved socket of an equipment; a gem set there before comes out.
 		/// </summary>
 		private static void EquipGem(CharacterModel character, long itemId, long gemId, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
@@ -1205,10 +1255,13 @@ namespace KritikaMobile.Network.Mock
 			}
 			int row = gemData.EquipInfo.Category == ItemData.Equip.CategoryType.SOCKET_OPAL ? 1 : 0;
 			int gold = prices == null || prices.priceInfos == null || row >= prices.priceInfos.Count || gem.enhanceLevel >= prices.priceInfos[row].price.Count ? 0 : prices.priceInfos[row].price[gem.enhanceLevel];
-			if (!Pay(character, gold, 0, onError))
+			// 보석 화면의 오류 코드 (UISocketManager.ErrorType)
+			if (character.gold < gold)
 			{
+				Refuse(onError, (int)UISocketManager.ErrorType.NotEnoughGold, "gold");
 				return;
 			}
+			Pay(character, gold, 0, onError);
 			item.gemSocketItemId = 0;
 			gem.equipPart = -1;
 			UnequipGemSocketResultModel reply = new UnequipGemSocketResultModel();
