@@ -18,15 +18,15 @@ public class SceneInitializationManager : SingletonMonoBehaviour<SceneInitializa
 	public bool isLoggingIn { get; private set; }
 
 	/// <summary>
-	/// 정적 데이터를 다 읽었고 씬을 읽는 중이 아니면 true. 씬의 오브젝트들은 이것을 기다렸다가 데이터를 읽는다.
+	/// 정적 데이터를 다 읽었으면 true. 씬의 오브젝트들 (NPC, 펫) 은 이것을 기다렸다가 데이터를 읽는다: 스테이지 씬의 NPC 는
+	/// 스테이지가 LoadingStage 를 더하는 동안에도 읽는다 (그 동안에도 LateUpdate 가 돈다).
 	/// </summary>
 	public bool isLoaded
 	{
 		get
 		{
 			return SingletonMonoBehaviour<StaticDataManager>.IsInit
-				&& SingletonMonoBehaviour<StaticDataManager>.Instance.isInitData
-				&& !Application.isLoadingLevel;
+				&& SingletonMonoBehaviour<StaticDataManager>.Instance.isInitData;
 		}
 	}
 

@@ -1,0 +1,310 @@
+using System;
+using System.Collections.Generic;
+using StaticData;
+using UnityEngine;
+
+/// <summary>
+/// 전투: 스테이지 씬 (씬 이름 = 스테이지 id) 과 그 위에 더해지는 LoadingStage 씬. 스테이지 씬은 스테이지 (StageController 와
+/// 씬이 주는 스테이지 데이터), 바닥, 카메라, 섹터마다 NPC 와 게이트를 가진다. LoadingStage 는 모든 스테이지가 같이 쓰는 것:
+/// 플레이어와 스트라이커, 투사체 풀, 전투 UI, 그리고 로딩 파이프라인 (LoadingStagePipelineController).
+/// </summary>
+public static partial class Scenes
+{
+	// 섹터 하나: 입구 (이전 섹터가 열고 이 섹터의 GateChecker 가 닫는 게이트), NPC 들
+	sealed class SectorLayout
+	{
+		public float gateZ;          // 이 섹터로 들어오는 게이트의 z (0 번 섹터는 없음)
+		public bool bossGate;
+		public string[] npcs = new string[0];
+		public Vector3[] npcPositions = new Vector3[0];
+	}
+
+	sealed class StageLayout
+	{
+		public Vector3 playerPosition;
+		public float playerRotation;
+		public int cameraRotation;
+		public float length;
+		public SectorLayout[] sectors;
+	}
+
+	// 스테이지마다 씬이 주는 배치: 0 번 섹터는 시작 구역. 섹터 n (n ≥ 1) 의 입구 게이트는 섹터 n-1 에 있고, 섹터 n 을 깨면 열린다.
+	static readonly Dictionary<string, StageLayout> stageLayouts = new Dictionary<string, StageLayout>
+	{
+		{ "RG01_St01", new StageLayout
+		{
+			playerPosition = Vector3.zero, playerRotation = 0, cameraRotation = 0, length = 40,
+			sectors = new[]
+			{
+				new SectorLayout(),
+				new SectorLayout { gateZ = 4, npcs = new[] { "RG01_St01_Npc1", "RG01_St01_Npc1" }, npcPositions = new[] { new Vector3(-1.5f, 0, 14), new Vector3(1.5f, 0, 14) } },
+				new SectorLayout { gateZ = 22, bossGate = true, npcs = new[] { "RG01_St01_Boss1" }, npcPositions = new[] { new Vector3(0, 0, 32) } },
+			}
+		} },
+	};
+
+	public static bool IsStageScene(string scene)
+	{
+		return stageLayouts.ContainsKey(scene);
+	}
+
+	// 프로젝트 설정의 충돌 표: 투사체는 자기 편과 투사체끼리, 바닥과 벽을 지나간다 (맞는 것은 상대 편 캐릭터뿐).
+	static void ProjectPhysics()
+	{
+		int player = LayerMask.NameToLayer("Player"), enemy = LayerMask.NameToLayer("Enemy");
+		int playerShot = LayerMask.NameToLayer("PlayerProjectile"), enemyShot = LayerMask.NameToLayer("EnemyProjectile");
+		foreach (int shot in new[] { playerShot, enemyShot })
+			foreach (int other in new[] { playerShot, enemyShot, LayerMask.NameToLayer("Default"), Constants.WALL_LAYER })
+				Physics.IgnoreLayerCollision(shot, other, true);
+		Physics.IgnoreLayerCollision(playerShot, player, true);
+		Physics.IgnoreLayerCollision(enemyShot, enemy, true);
+	}
+
+	static void BuildStage(string stageId)
+	{
+		ProjectPhysics();
+		StageLayout layout = stageLayouts[stageId];
+		GameObject root = new GameObject(stageId);
+		root.SetActive(false);
+		StageController stage = root.AddComponent<StageController>();
+		stage.data = new StageData { PlayerPosition = layout.playerPosition, PlayerRotation = layout.playerRotation, CameraRotation = layout.cameraRotation };
+
+		// 바닥: 윗면이 y = 0 인 판 (StageBase.FindGround 가 아래에서 위로 쏘아 찾는다)
+		BoxCollider ground = Child<BoxCollider>(root, stageId + "_Ground");
+		ground.center = new Vector3(0, -0.5f, layout.length / 2);
+		ground.size = new Vector3(20, 1, layout.length + 20);
+
+		// 카메라: CameraController (태그 CameraController) 아래 메인 카메라
+		CameraController cameraController = Child<CameraController>(root, "CameraController");
+		cameraController.tag = "CameraController";
+		Camera camera = Child<Camera>(cameraController.gameObject, "Main Camera");
+		camera.tag = "MainCamera";
+		cameraController.mainCamera = camera;
+
+		for (int id = 0; id < layout.sectors.Length; id++)
+		{
+			SectorLayout sector = layout.sectors[id];
+			SectorController sectorController = Child<SectorController>(root, SectorController.SECTOR + id);
+			sectorController.SectorID = id;
+			sectorController.tag = "Sector";
+			for (int n = 0; n < sector.npcs.Length; n++)
+				Npc(sectorController.gameObject, sector.npcs[n], sector.npcPositions[n]);
+			// 다음 섹터로 가는 게이트는 이 섹터에 있다 (이 섹터를 깨면 열린다). 다음 섹터 입구의 GateChecker 가 닫는다.
+			if (id + 1 < layout.sectors.Length)
+			{
+				SectorLayout next = layout.sectors[id + 1];
+				GateController gate = Gate(sectorController.gameObject, next.bossGate ? "Gate_Boss" : "Gate_Exit", next.gateZ, next.bossGate);
+				GateChecker checker = Child<GateChecker>(root, "GateChecker " + (id + 1));
+				checker.tag = "GATE";
+				checker.Gate = gate.gameObject;
+				checker.ClearedSectorIdToCloseTheGate = id;
+				checker.transform.position = new Vector3(0, 1, next.gateZ + 4);
+				BoxCollider area = checker.gameObject.AddComponent<BoxCollider>();
+				area.isTrigger = true;
+				area.size = new Vector3(20, 3, 2);
+			}
+		}
+		Activate(root);
+	}
+
+	// 게이트: 연출용 창살 (열기/닫기), 통행을 막는 벽 콜라이더, 플레이어가 닿으면 열라고 하는 트리거
+	static GateController Gate(GameObject sector, string name, float z, bool boss)
+	{
+		GateController gate = Child<GateController>(sector, name);
+		gate.tag = "GATE";
+		gate.IsBoss = boss;
+		gate.transform.position = new Vector3(0, 0, z);
+		foreach (string bars in new[] { "GateOpen", "GateClose" })
+			Child<MeshRenderer>(gate.gameObject, bars).sharedMaterial = new Material(Shader.Find("FX/GateSlide")) { name = bars };
+		gate.GateOpen = gate.transform.Find("GateOpen").gameObject;
+		gate.GateClose = gate.transform.Find("GateClose").gameObject;
+		BoxCollider wall = Child<BoxCollider>(gate.gameObject, "Wall");
+		wall.size = new Vector3(20, 3, 0.5f);
+		wall.center = new Vector3(0, 1.5f, 0);
+		GateTriggerController trigger = Child<GateTriggerController>(gate.gameObject, "Trigger");
+		trigger.transform.localPosition = new Vector3(0, 1, -2);
+		BoxCollider area = trigger.gameObject.AddComponent<BoxCollider>();
+		area.isTrigger = true;
+		area.size = new Vector3(20, 3, 2);
+		return gate;
+	}
+
+	// 씬에 놓인 NPC: 데이터 id (EnemyController 가 읽는 NpcId), 캐릭터 컨트롤러, 액션과 상태, 그림자
+	static EnemyController Npc(GameObject sector, string npcId, Vector3 position)
+	{
+		GameObject npc = new GameObject(npcId);
+		npc.transform.parent = sector.transform;
+		npc.transform.position = position;
+		npc.transform.rotation = Quaternion.Euler(0, 180, 0);
+		npc.tag = "NPC";
+		npc.layer = LayerMask.NameToLayer("Enemy");
+		npc.AddComponent<CharacterController>();
+		EnemyController enemy = npc.AddComponent<EnemyController>();
+		typeof(EnemyController).GetField("NpcId", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(enemy, npcId);
+		npc.AddComponent<ActionController>();
+		npc.AddComponent<StateController>();
+		npc.AddComponent<BuffController>();
+		npc.AddComponent<AnimationController>();
+		Child<MeshRenderer>(npc, "shadow_mesh");
+		return enemy;
+	}
+
+	// 모든 스테이지가 같이 쓰는 LoadingStage: 플레이어, 스트라이커, 투사체 풀, 전투 UI. 파이프라인은 맨 마지막에 깨어난다.
+	static void BuildLoadingStage()
+	{
+		GameObject root = new GameObject(StaticdataConstants.LOADING_STAGE);
+		root.SetActive(false);
+
+		Fighter(root, "Player", "Player", typeof(PlayerController), typeof(PlayerCamera), typeof(AutoPlayerAiScript));
+		Fighter(root, "Striker", "Striker", typeof(StrikerController), typeof(StrikerAiScript));
+
+		ProjectileManager projectiles = Child<ProjectileManager>(root, "ProjectileManager");
+		projectiles.SphereProjectilePrefab = ProjectilePrefab("SphereProjectile", typeof(SphereCollider), typeof(SphereProjectile));
+		projectiles.CubeProjectilePrefab = ProjectilePrefab("CubeProjectile", typeof(BoxCollider), typeof(CubeProjectile));
+
+		BuildStageUi(root);
+
+		Child<LoadingStagePipelineController>(root, "LoadingStagePipeline");
+		Activate(root);
+	}
+
+	// 전투의 프리팹: 펫 (Prefabs/Stage/NPC/Pet) 은 플레이어를 따라다니는 PetController 와 그 AI, 액션과 상태를 가진다.
+	// 캐릭터의 애니메이션 묶음 (…/Animation/…) 은 게임이 이름으로 트는 대기 동작 (펫의 Stand, Stand2) 의 빈 클립을 가진다.
+	static void BattlePlaceholder(string path, GameObject prefab)
+	{
+		Animation pack = prefab.GetComponent<Animation>();
+		if (pack != null && path.Contains("/Animation/"))
+		{
+			foreach (string clip in new[] { "Stand", "Stand2" })
+				pack.AddClip(new AnimationClip { name = clip, length = 1f, wrapMode = WrapMode.Loop }, clip);
+			pack.clip = pack.GetClip("Stand");
+		}
+		if (path == "Prefabs/Stage/NPC/Pet")
+		{
+			prefab.AddComponent<PetController>();
+			prefab.AddComponent<ActionController>();
+			prefab.AddComponent<StateController>();
+			prefab.AddComponent<AnimationController>();
+			prefab.AddComponent<PetAiScript>();
+		}
+	}
+
+	// 싸우는 캐릭터 (플레이어, 스트라이커): 레이어 Player, 캐릭터 컨트롤러와 액션, 스킬, 명령, 카메라, 자동 전투
+	// (초기화 메시지 Init 을 받는 순서: 직업을 정하는 컨트롤러가 먼저, 액션과 스킬, 애니메이션, 명령은 그 뒤)
+	static GameObject Fighter(GameObject root, string name, string tag, Type controller, params Type[] more)
+	{
+		GameObject go = Child<Transform>(root, name).gameObject;
+		go.tag = tag;
+		go.layer = LayerMask.NameToLayer("Player");
+		go.AddComponent<CharacterController>();
+		go.AddComponent(controller);
+		foreach (Type part in new[] { typeof(ActionController), typeof(StateController), typeof(BuffController), typeof(SkillController), typeof(AnimationController), typeof(ActionCommandController), typeof(EffectControllerV2) })
+			go.AddComponent(part);
+		foreach (Type part in more)
+			go.AddComponent(part);
+		return go;
+	}
+
+	// 투사체 풀의 원본: 트리거 콜라이더와 리지드바디, 투사체 스크립트, 액션과 상태, 디버그용 렌더러
+	static GameObject ProjectilePrefab(string name, Type collider, Type script)
+	{
+		GameObject prefab = EngineHost.CreatePrefab(name);
+		((Collider)prefab.AddComponent(collider)).isTrigger = true;
+		Rigidbody body = prefab.AddComponent<Rigidbody>();
+		body.isKinematic = true;
+		body.useGravity = false;
+		prefab.AddComponent<MeshRenderer>();
+		prefab.AddComponent<ActionController>();
+		prefab.AddComponent<StateController>();
+		prefab.AddComponent(script);
+		return prefab;
+	}
+
+	// 전투 UI: UIStageManager 가 필드와 이름으로 찾는 것들. 스킬 버튼 (Button_DefaultAttack … 누르면 UIInGameManager 를 거쳐
+	// UIStageManager.OnClickButtonEvent), 물약 칸 (ItemSlot_0, _1), 게이지, 결과 화면 (클리어, 보상 고르기), 죽음과 일시정지 창.
+	static void BuildStageUi(GameObject root)
+	{
+		GameObject ui = Child<UIPanel>(root, "UI Root").gameObject;
+		GameObject panel = Child<UIPanel>(ui, "Root Panel").gameObject;
+		// UIInGameManager 가 먼저 깨어난다 (UIStageManager 의 Init 이 그것을 찾는다)
+		UIInGameManager inGame = ui.AddComponent<UIInGameManager>();
+		UIStageManager stage = ui.AddComponent<UIStageManager>();
+
+		// 이름으로 찾는 부품들
+		foreach (string name in new[] { "Button_StageClear", "Ani_BossDeath_Top", "Ani_BossDeath_Bottom", "BossEncounter", "TopLeftOffset", "TopRightOffset", "TopOffset",
+			"BottomRightOffset", "BottomLeftOffset", "StageBuffList", "MaoBuff", "Bg_hp", "Bg_mp" })
+			Child<Transform>(panel, name);
+		Child<UISprite>(panel, "CharacterBuff");
+		Child<UILabel>(panel, "Label_BossName");
+		GiveAll(Child<UIPanel>(panel, "StageEnter").gameObject.AddComponent<StageStartInfoController>());
+		GiveAll(Child<InGamePlayerInfoController>(panel, "InGamePlayerInfo"));
+		GiveAll(Child<ComboController>(panel, "Combo"));
+		UIToggle auto = Child<UIToggle>(panel, "Toggle_Auto");
+		Child<UISprite>(auto.gameObject, "Background_Auto");
+		Child<UISprite>(auto.gameObject, "Checkmark_Auto");
+		for (int i = 0; i < 2; i++)
+			ItemSlotParts(Child<ItemSlot>(panel, "ItemSlot_" + i));
+		Child<UIJoystick>(panel, "Joystick").tag = "joystick";
+
+		// 스킬 버튼: 0 은 기본 공격, 1~4 는 스킬 슬롯, 5 는 초각성 슬롯
+		string[] skillButtons = { "Button_DefaultAttack", "Button_Skill_1", "Button_Skill_2", "Button_Skill_3", "Button_Skill_4", "Button_Skill_SuperAwaken" };
+		for (int i = 0; i < skillButtons.Length; i++)
+		{
+			SkillButtonController button = Button(panel, skillButtons[i], inGame, "OnClickButtonEvent").gameObject.AddComponent<SkillButtonController>();
+			button.index = i;
+			GiveAll(button);
+			stage.skillSlotList.Add(button);
+		}
+
+		Give(stage, "GaugeField:GaugeHpController", "expField", "goldField", "clearController", "EliteStageClearController", "selectRewardController", "popupPause", "popupDie",
+			"bossGauge", "ingameUIController", "lowHpWarningController", "exButtonReady", "evadeButtonEffect", "TempTimer", "Label_Timer", "bossPhaseTitleLabel", "bossPhaseDescriptionLabel",
+			"petBuffController", "AutoStart", "buttonEvadeSkill", "superAwakenSlotEffect");
+		GaugeHpController gauges = stage.GaugeField.GetComponent<GaugeHpController>();
+		gauges.gaugeHp = EngineHost.CreatePrefab("GaugeHp");
+		GiveAll(gauges.gaugeHp.AddComponent<IncreaseprogressBar>());
+		// 대미지 글: 숫자 글 (자신) 과 물리/마법 방어 표시, 튀어 오르는 것은 자신
+		gauges.damageTxt = EngineHost.CreatePrefab("DamageText");
+		FloatingHeader header = gauges.damageTxt.AddComponent<FloatingHeader>();
+		header.label = gauges.damageTxt.AddComponent<UILabel>();
+		header.labelMtPt = Child<UILabel>(gauges.damageTxt, "LabelMtPt");
+		header.tweenTarget = gauges.damageTxt.transform;
+		gauges.damageCriticalTxt = gauges.damageTxt;
+		GiveAll(stage.bossGauge);
+		stage.bossGauge.gameObject.SetActive(false);
+		foreach (Component popup in new Component[] { stage.clearController, stage.EliteStageClearController, stage.selectRewardController, stage.popupPause, stage.popupDie })
+			popup.gameObject.SetActive(false);
+		GiveAll(stage.AutoStart);
+		GiveAll(stage.petBuffController);
+
+		// 클리어 화면: 점수 글들, 별 다섯, 얻은 아이템 목록. 누르면 (OnTouchScreen) 다음 단계로
+		ClearController clear = stage.clearController;
+		Give(clear, "rankSprite*5");
+		GiveAll(clear);
+		Button(clear.gameObject, "TouchArea", clear, "OnTouchScreen");
+
+		// 보상 고르기: 상자 셋 (Box1~3, 누르면 OnSelectReward, 안에 열린 상자 그림), 보상 아이템 셋 (ItemSlot 과 Label_Name), 버튼들
+		SelectRewardController reward = stage.selectRewardController;
+		GiveAll(reward);
+		for (int i = 0; i < 3; i++)
+		{
+			UISprite box = Button(reward.gameObject, "Box" + (i + 1), reward, "OnSelectReward").gameObject.AddComponent<UISprite>();
+			Child<Transform>(box.gameObject, "Open").gameObject.SetActive(false);
+			reward.Boxes.Add(box.gameObject);
+			GameObject item = Child<Transform>(reward.gameObject, "Item" + (i + 1)).gameObject;
+			ItemSlotParts(Child<ItemSlot>(item, "ItemSlot"));
+			Child<UILabel>(item, "Label_Name");
+			reward.Items.Add(item);
+		}
+		reward.buttons = new List<UIButton>();
+		foreach (string name in new[] { "Button_SelectStage", "Button_NextStage", "Button_TryAgain", "Button_GotoLobby", "Button_OneMore", "Button_Pass", "Button_FastStart" })
+			reward.buttons.Add(Button(reward.gameObject, name, reward, "OnClickButtonEvent"));
+
+		// 죽음 창: 부활 (Button_Yes) 과 포기 (Button_No) 는 창 바로 아래 (누르면 PopupWindow.OnClickButtonEvent 가 창에 알린다)
+		PopupDie die = stage.popupDie;
+		GiveAll(die);
+		Button(die.gameObject, "Button_Yes", die, "OnClickButtonEvent");
+		Button(die.gameObject, "Button_No", die, "OnClickButtonEvent");
+		die.buttonYes = die.transform.Find("Button_Yes").gameObject;
+		GiveAll(stage.popupPause);
+	}
+}
