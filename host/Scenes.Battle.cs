@@ -170,8 +170,11 @@ public static partial class Scenes
 
 	// 전투의 프리팹: 펫 (Prefabs/Stage/NPC/Pet) 은 플레이어를 따라다니는 PetController 와 그 AI, 액션과 상태를 가진다.
 	// 캐릭터의 애니메이션 묶음 (…/Animation/…) 은 게임이 이름으로 트는 대기 동작 (펫의 Stand, Stand2) 의 빈 클립을 가진다.
+	// 효과와 소리 프리팹 (Effect/Prefab/…, Sound/Prefab/…) 은 FenberixEffectSystem 이다.
 	static void BattlePlaceholder(string path, GameObject prefab)
 	{
+		if (path.StartsWith("Effect/Prefab/") || path.StartsWith("Sound/Prefab/"))
+			prefab.AddComponent<FenberixEffectSystem>();
 		Animation pack = prefab.GetComponent<Animation>();
 		if (pack != null && path.Contains("/Animation/"))
 		{
@@ -203,6 +206,26 @@ public static partial class Scenes
 		foreach (Type part in more)
 			go.AddComponent(part);
 		return go;
+	}
+
+	// 얻은 아이템 목록: 한 줄에 다섯 칸 (UI/ItemSlot), 앞뒤 페이지 버튼
+	static void ItemList(PageListController list)
+	{
+		list.Column = 5;
+		list.Row = 1;
+		list.Width = 110;
+		list.Height = 110;
+		Give(list, "buttonLeft", "buttonRight", "labelPage");
+	}
+
+	// 게이지: 글과 배경, 채움 그림을 가진 슬라이더
+	static void Gauge(IncreaseprogressBar gauge)
+	{
+		UISlider slider = gauge.gameObject.AddComponent<UISlider>();
+		slider.backgroundWidget = Child<UISprite>(gauge.gameObject, "Background");
+		slider.foregroundWidget = Child<UISprite>(gauge.gameObject, "Foreground");
+		gauge.slider = slider;
+		GiveAll(gauge);
 	}
 
 	// 투사체 풀의 원본: 트리거 콜라이더와 리지드바디, 투사체 스크립트, 액션과 상태, 디버그용 렌더러
@@ -260,8 +283,9 @@ public static partial class Scenes
 			"bossGauge", "ingameUIController", "lowHpWarningController", "exButtonReady", "evadeButtonEffect", "TempTimer", "Label_Timer", "bossPhaseTitleLabel", "bossPhaseDescriptionLabel",
 			"petBuffController", "AutoStart", "buttonEvadeSkill", "superAwakenSlotEffect");
 		GaugeHpController gauges = stage.GaugeField.GetComponent<GaugeHpController>();
+		// HP 게이지 (NPC 머리 위, 풀의 원본): 배경과 채움 그림의 슬라이더
 		gauges.gaugeHp = EngineHost.CreatePrefab("GaugeHp");
-		GiveAll(gauges.gaugeHp.AddComponent<IncreaseprogressBar>());
+		Gauge(gauges.gaugeHp.AddComponent<IncreaseprogressBar>());
 		// 대미지 글: 숫자 글 (자신) 과 물리/마법 방어 표시, 튀어 오르는 것은 자신
 		gauges.damageTxt = EngineHost.CreatePrefab("DamageText");
 		FloatingHeader header = gauges.damageTxt.AddComponent<FloatingHeader>();
@@ -269,7 +293,7 @@ public static partial class Scenes
 		header.labelMtPt = Child<UILabel>(gauges.damageTxt, "LabelMtPt");
 		header.tweenTarget = gauges.damageTxt.transform;
 		gauges.damageCriticalTxt = gauges.damageTxt;
-		GiveAll(stage.bossGauge);
+		Gauge(stage.bossGauge);
 		stage.bossGauge.gameObject.SetActive(false);
 		foreach (Component popup in new Component[] { stage.clearController, stage.EliteStageClearController, stage.selectRewardController, stage.popupPause, stage.popupDie })
 			popup.gameObject.SetActive(false);
@@ -280,6 +304,7 @@ public static partial class Scenes
 		ClearController clear = stage.clearController;
 		Give(clear, "rankSprite*5");
 		GiveAll(clear);
+		ItemList(clear.itemSlotList);
 		Button(clear.gameObject, "TouchArea", clear, "OnTouchScreen");
 
 		// 보상 고르기: 상자 셋 (Box1~3, 누르면 OnSelectReward, 안에 열린 상자 그림), 보상 아이템 셋 (ItemSlot 과 Label_Name), 버튼들
@@ -302,9 +327,11 @@ public static partial class Scenes
 		// 죽음 창: 부활 (Button_Yes) 과 포기 (Button_No) 는 창 바로 아래 (누르면 PopupWindow.OnClickButtonEvent 가 창에 알린다)
 		PopupDie die = stage.popupDie;
 		GiveAll(die);
+		ItemList(die.itemSlotList);
 		Button(die.gameObject, "Button_Yes", die, "OnClickButtonEvent");
 		Button(die.gameObject, "Button_No", die, "OnClickButtonEvent");
 		die.buttonYes = die.transform.Find("Button_Yes").gameObject;
 		GiveAll(stage.popupPause);
+		ItemList(stage.popupPause.itemSlotList);
 	}
 }

@@ -87,6 +87,7 @@ namespace UnityEngine
             fixedAccumulator = 0f;
             building = 0;
             QuitRequested = false;
+            SceneLoading = null;
             Application.loadedLevelName = "";
             Application.loadedLevel = -1;
             PlayerPrefs.DeleteAll();

@@ -76,7 +76,7 @@ namespace GameClient.Tests
             // 골드: 주운 것 100 + 클리어 100 + 첫 클리어 보상 500; 스태미나: Fatigue 1
             Assert.Equal(110000 + 700, ServerCharacter("1").gold);
             Assert.Equal(49, ServerCharacter("1").stamina);
-            Assert.Equal("HPPotion", Assert.Single(result.rewardItemIdList).itemId);
+            Assert.Equal(new[] { "HPPotion", "MPPotion", "Work_HEAD_Low" }, result.rewardItemIdList.Select(item => item.itemId));   // 보상 화면의 상자 셋
             // 가진 버프를 썼다: 서버에서 하나 줄고, 끝난 뒤 버프 목록도 그 수를 센다
             Assert.Equal(2, ServerCharacter("1").inventory.Find(m => m.itemId == "StageBuff_Test").count);
             Assert.Equal(2, Player.currentCharacterInfo.buffItemList.Find(b => b.BuffItemId == "StageBuff_Test").Count);

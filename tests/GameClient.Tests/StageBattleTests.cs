@@ -39,6 +39,109 @@ namespace GameClient.Tests
 
         static GameObject Me => Player.Player.PlayerGameObject;
 
+        static StageController Stage => StageManager.Instance.CurrentStage as StageController;
+
+        static List<EnemyController> Npcs => StageManager.Instance.CurrentStage.enemyList.Cast<EnemyController>().ToList();
+
+        // 조이스틱을 위로 밀어 (카메라에서 먼 쪽, +z) 그 자리까지 달린다
+        void WalkTo(float z)
+        {
+            Stick(new Vector2(0, 1));
+            RunUntil(() => Me.transform.position.z >= z, 300, "walking to z " + z);
+            Stick(Vector2.zero);
+            Frames(2);
+        }
+
+        // 기본 공격 버튼을 거듭 누른다
+        void AttackUntil(System.Func<bool> done, int frames, string what)
+        {
+            for (int frame = 0; frame < frames && !done(); frame++)
+            {
+                if (frame % 10 == 0) Press("Button_DefaultAttack");
+                EngineHost.Frame();
+            }
+            Assert.True(done(), what);
+        }
+
+        // 화면을 한 번 누른다 (UIInGameManager 가 Input.touchCount 를 본다)
+        static void Touch()
+        {
+            Input.SetTouches(new Touch { phase = TouchPhase.Began });
+            EngineHost.Frame();
+            Input.SetTouches();
+        }
+
+        static void Seconds(float seconds)
+        {
+            for (float t = 0; t < seconds; t += 0.5f) EngineHost.Frame(0.5f);
+        }
+
+        // 첫 스테이지를 로비에서 끝까지: 시작 게이트를 지나 섹터 1 의 NPC 둘을, 보스 게이트를 지나 보스를 기본 공격으로 쓰러뜨리면
+        // 스테이지가 깨지고, 화면을 누르면 클리어 화면과 Player/Character/Update, 보상 상자 (하나는 그냥, 하나는 캐시로) 를 고르고 로비로 간다.
+        [Fact]
+        public void TheFirstStagePlayedFromTheLobbyClearsAndPaysWhatTheClearGives()
+        {
+            EnterStage();
+            int killExp = Npcs.Sum(npc => Mathf.FloorToInt(npc.Exp));
+            StageStaticData data = StaticDataManager.Instance.stageInfo["RG01_St01"];
+            int clearGold = data.ClearGold + StaticDataManager.Instance.clearRewardInfo["RG01_St01_EASY"].Gold;   // 쉬움 배율 1, 첫 클리어 보상
+            int hpPotions = ServerCharacter().inventory.Find(m => m.itemId == "HPPotion").count, mpPotions = ServerCharacter().inventory.Find(m => m.itemId == "MPPotion").count;
+            int cash = Server.accountModel.cash;
+
+            // 섹터 1: 게이트 체커를 지나면 NPC 들이 깨어나 다가오고, 기본 공격에 쓰러진다. 섹터가 깨지면 보스 게이트가 다음 길이다.
+            WalkTo(11);
+            Assert.All(Npcs, npc => Assert.Equal(npc.SectorID == 1 ? 0 : 1, npc.UnhitableFlag));
+            AttackUntil(() => Npcs.Count == 1, 300, "the sector 1 NPCs fall");
+            Assert.Equal(1, Stage.lastClearedSector);
+            Assert.Equal(2, ScoreManager.Instance.killCount);
+
+            // 섹터 2: 보스가 깨어나 보스 게이지가 뜨고, 쓰러지면 보스 클리어 연출 뒤에 스테이지가 깨진다
+            WalkTo(28);
+            EnemyController boss = Npcs.Single();
+            Assert.Equal(0, boss.UnhitableFlag);
+            Assert.True(UIStageManager.Instance.bossGauge.gameObject.activeSelf);
+            AttackUntil(() => boss.isDead, 600, "the boss falls");
+            RunUntil(() => StageManager.Instance.IsCleared(), 400, "the clear");
+            Assert.Equal(3, ScoreManager.Instance.killCount);
+            Assert.Equal(killExp, ScoreManager.Instance.primitiveExp);
+
+            // 화면을 누르면 클리어 화면 (얻는 경험치와 골드) 과 서버의 결과
+            Seconds(2);
+            Touch();
+            Frames();
+            ClearController clear = UIStageManager.Instance.clearController;
+            Assert.True(clear.gameObject.activeSelf);
+            Assert.Equal((data.ClearExp + killExp).ToString(), clear.labelExpValue.text);
+            Assert.Equal(data.ClearGold.ToString(), clear.labelGoldValue.text);
+            Assert.Equal((30, data.ClearExp + killExp), (ServerCharacter().level, ServerCharacter().exp));
+            Assert.Equal(110000 + clearGold, ServerCharacter().gold);
+            Assert.Equal((data.ClearExp + killExp, 110000 + clearGold), (Player.exp, Player.gold));
+            Assert.True(Player.GetStageLicense("RG01_St01").clearEasy);
+
+            // 보상 상자: 처음 고른 것은 첫 보상 (HPPotion, 클리어와 함께 받았다), 두 번째는 캐시로 산다 (MPPotion 2 개)
+            Seconds(4);
+            Press("TouchArea");
+            SelectRewardController reward = UIStageManager.Instance.selectRewardController;
+            Assert.True(reward.gameObject.activeSelf);
+            Seconds(5);
+            Press("Box2");
+            Assert.Equal(hpPotions + 1, ServerCharacter().inventory.Find(m => m.itemId == "HPPotion").count);
+            Assert.Equal(hpPotions + 1, InventoryManager.Instance.GetItemData(ItemData.InventoryTabType.EQUIPMENT_TAB, 1).StackCount);
+            Seconds(3);
+            Press("Button_OneMore");
+            GameObject.Find("Button_Yes").SendMessage("OnClick");   // 캐시를 쓸지 묻는 창
+            Seconds(3);
+            Press("Box3");
+            Frames();
+            Assert.Equal(mpPotions + 2, ServerCharacter().inventory.Find(m => m.itemId == "MPPotion").count);
+            Assert.Equal(cash - KritikaMobile.Network.Mock.MockStageNetworkHandler.SELECT_REWARD_CASH, Server.accountModel.cash);
+            Assert.Equal(Server.accountModel.cash, AccountManager.Instance.Cash);
+            Assert.Equal(mpPotions + 2, InventoryManager.Instance.GetItemData(ItemData.InventoryTabType.EQUIPMENT_TAB, 2).StackCount);
+
+            Press("Button_GotoLobby");
+            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
+        }
+
         // 스테이지 씬이 LoadingStage 를 더하고, 파이프라인이 플레이어 (직업, 능력치, 스킬 버튼) 와 그 펫을 만들고, 씬의 NPC 가 데이터대로 선다.
         [Fact]
         public void TheFirstStageLoadsWithThePlayerItsPetAndTheNpcsOfTheScene()

@@ -9,10 +9,11 @@ namespace KritikaMobile.Network.Mock
 	/// <summary>
 	/// Answers the stage routes: the start (stamina, and the chosen stage buffs: a held one is used
 	/// up, another is bought), the finish of a normal stage and of an elite stage (see Finish; an
-	/// elite clear also puts a reward box into the first free elite slot), revive (paid from the
-	/// account cash at the stage's revive fee) and the elite slots (finish the box timer for cash,
-	/// collect a box whose timer has run out). The connector's own start and update answers come
-	/// after this one and are not reached. Elite slots and the start's KeyFactor live here, per
+	/// elite clear also puts a reward box into the first free elite slot), the paid pick of the
+	/// reward screen (selectReward), revive (paid from the account cash at the stage's revive fee)
+	/// and the elite slots (finish the box timer for cash, collect a box whose timer has run out).
+	/// The connector's own start, update and selectReward answers come after this one and are not
+	/// reached. Elite slots and the start's KeyFactor live here, per
 	/// character.
 	/// </summary>
 	public class MockStageNetworkHandler
@@ -24,6 +25,8 @@ namespace KritikaMobile.Network.Mock
 		public const int ELITE_SLOT_COUNT = 3;
 		// 엘리트 보상 상자가 열릴 때까지의 시간 (ms)
 		public const long ELITE_BOX_TIME = 3L * 60 * 60 * 1000;
+		// 보상 화면의 두 번째 상자 값 (SelectRewardController 는 캐시가 이보다 적으면 상점을 연다)
+		public const int SELECT_REWARD_CASH = 7;
 
 		// 캐릭터 id -> 엘리트 슬롯 (상자 아이템 id 와 열리는 시각)
 		public class EliteSlot
@@ -36,6 +39,9 @@ namespace KritikaMobile.Network.Mock
 
 		// 캐릭터 id -> 지금 스테이지의 배수 (Stage/Start 의 KeyFactor, 끝날 때 보상에 곱한다)
 		private static Dictionary<string, int> keyFactors { get { return MockDatabase.Instance.modeRecords.keyFactors; } }
+
+		// 캐릭터 id -> 마지막 클리어가 보상 화면에 내놓은 보상 셋 (0 번은 받았고, 1 번은 selectReward 로 산다)
+		private static Dictionary<string, List<ItemModel>> offeredRewards { get { return MockDatabase.Instance.modeRecords.offeredRewards; } }
 
 		public static bool Do(string url, Hashtable hashTbl, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError, MatchUrl matchUrl)
 		{
@@ -75,6 +81,33 @@ namespace KritikaMobile.Network.Mock
 
 				StageResultModel result = Finish(character, hashTbl);
 				onResponse(JsonMapper.ToJson(result));
+				return true;
+			}
+
+			if (matchUrl(url, "account/{0}/character/{1}/selectReward"))
+			{
+				CharacterModel character = FindCharacter("account/{0}/character/{1}/selectReward", url);
+				if (character == null) return true;
+
+				// The second box of the reward screen: the paid pick, the second of the rewards the
+				// clear offered (the first was the free pick), once per clear.
+				List<ItemModel> offered;
+				if (!offeredRewards.TryGetValue(character.id, out offered) || offered.Count < 2)
+				{
+					onError(MockModeRecords.Error(ServerString.ResponseCode.ItemExchangeDataNotFind, "no reward to select"));
+					return true;
+				}
+				if (!MockItemNetworkHandler.Pay(character, 0, SELECT_REWARD_CASH, onError)) return true;
+				offeredRewards.Remove(character.id);
+
+				SelectedRewardModel model = new SelectedRewardModel();
+				model.rewardItem = offered[1];
+				model.inventoryList.Add(MockItemNetworkHandler.Gain(character, offered[1].itemId, offered[1].count, offered[1].enhanceLevel));
+				model.cash = MockDatabase.Instance.accountModel.cash;
+				model.gold = character.gold;
+				model.monsterWaveCount = character.monsterWaveCount;
+				model.teamArenaCount = MockModeRecords.ItemCount(character, Constants.ITEM_TEAM_ARENA_TICKET_STRING);
+				onResponse(JsonMapper.ToJson(model));
 				return true;
 			}
 
@@ -259,6 +292,11 @@ namespace KritikaMobile.Network.Mock
 						result.rewardItemIdList.Add(item);
 					}
 				}
+				// The first offered reward is the free pick of the reward screen: given with the clear.
+				// The rest wait for the paid pick (selectReward).
+				offeredRewards[character.id] = result.rewardItemIdList;
+				if (result.rewardItemIdList.Count > 0)
+					MockItemNetworkHandler.Gain(character, result.rewardItemIdList[0].itemId, result.rewardItemIdList[0].count, result.rewardItemIdList[0].enhanceLevel);
 			}
 
 			TakeUsedItems(character, hashTbl);
