@@ -331,7 +331,16 @@ public static partial class Scenes
 		Button(die.gameObject, "Button_Yes", die, "OnClickButtonEvent");
 		Button(die.gameObject, "Button_No", die, "OnClickButtonEvent");
 		die.buttonYes = die.transform.Find("Button_Yes").gameObject;
-		GiveAll(stage.popupPause);
-		ItemList(stage.popupPause.itemSlotList);
+		// 포기하면 보이는 도움말 (성장 안내): 닫으면 죽음 창이 스테이지를 실패로 끝낸다
+		die.knowhowPopup.helpType = PopupKnowhow.HelpType.Stage;
+		die.knowhowPopup.gameObject.SetActive(false);
+		Button(die.knowhowPopup.gameObject, "Button_Close", die.knowhowPopup, "OnPressedButtonClosed");
+		// 일시정지: 화면의 버튼 (Button_Pause) 이 여는 창, 나가기 (Button_Ok) 와 계속하기 (Button_Close)
+		Button(panel, "Button_Pause", inGame, "OnClickButtonEvent");
+		PopupPause pause = stage.popupPause;
+		GiveAll(pause);
+		ItemList(pause.itemSlotList);
+		Button(pause.gameObject, "Button_Ok", pause, "OnClickButtonEvent");
+		Button(pause.gameObject, "Button_Close", pause, "OnClickButtonEvent");
 	}
 }

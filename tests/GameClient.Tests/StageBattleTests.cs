@@ -142,6 +142,111 @@ namespace GameClient.Tests
             RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
         }
 
+        // 스테이지 안의 물약: HP 물약 칸 (ItemSlot_0) 을 누르면 (UIInGameManager.OnUseItem → InventoryManager.Use → ItemManager.UseItem →
+        // 플레이어의 Restore 상태) HP 가 총 HP 의 30% 만큼 차고 칸의 수가 준다. 일시정지 창에서 나가면 (StageManager.ExitStage) 실패한
+        // 판으로 Player/Character/Update 를 보내고, 서버의 그 칸도 준다. 로비로 돌아간다.
+        [Fact]
+        public void APotionUsedInTheStageRestoresHpAndComesOffTheStackOnTheServerWhenThePlayerLeaves()
+        {
+            EnterStage();
+            PlayerController me = Player.Player.playerController;
+            me.ChangeStatus(ObjectBase.StatusType.HP, true, -50f);   // 싸우다 HP 를 반 잃었다
+            float hp = me.CurrentHealthPoint;
+            ItemSlot potion = GameObject.Find("ItemSlot_0").GetComponent<ItemSlot>();
+            Assert.Equal(("HPPotion", 10), (potion.itemSlotInfo.itemData.Id, (int)potion.itemSlotInfo.StackCount));
+
+            potion.SendMessage("OnClick");
+
+            float healed = Mathf.Min(me.TotalHealthPoint, hp + 0.3f * me.TotalHealthPoint * me.PotionRate);
+            Assert.Equal(healed, me.CurrentHealthPoint, 0.01f);
+            UILabel hpLabel = GameObject.Find("InGamePlayerInfo").GetComponent<InGamePlayerInfoController>().labelHp;
+            Assert.Equal(Mathf.CeilToInt(me.CurrentHealthPoint) + "/" + Mathf.CeilToInt(me.TotalHealthPoint), hpLabel.text);
+            Assert.Equal(9, InventoryManager.Instance.GetItemData(ItemData.InventoryTabType.EQUIPMENT_TAB, 1).StackCount);
+            Assert.Equal(9, (int)potion.itemSlotInfo.StackCount);
+
+            Press("Button_Pause");
+            PopupPause pause = UIStageManager.Instance.popupPause;
+            Assert.True(pause.gameObject.activeSelf);
+            pause.transform.Find("Button_Ok").SendMessage("OnClick");
+            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
+
+            Assert.Equal(9, ServerCharacter().inventory.Find(m => m.id == 1).count);
+            Assert.Equal(9, InventoryManager.Instance.GetItemData(ItemData.InventoryTabType.EQUIPMENT_TAB, 1).StackCount);
+            Assert.False(ServerCharacter().stageLicense.Exists(l => l.stageId == "RG01_St01" && l.clearEasy));
+        }
+
+        // 첫 죽음의 튜토리얼은 이미 본 계정
+        void FirstDeathTutorialDone()
+        {
+            int index = StaticDataManager.Instance.tutorialInfo.tutorialDataList.FindIndex(t => t.id == TutorialManager.FirstDeathTutorial);
+            Server.accountModel.tutorialList = new List<int> { index + 1 };
+        }
+
+        // HP 가 바닥인 플레이어가 섹터 1 에 들어가 NPC 에게 맞아 죽는다: 죽는 동작 뒤에 죽음 창 (부활 값) 이 뜨고 스테이지가 멈춘다
+        PopupDie DieInSector1()
+        {
+            FirstDeathTutorialDone();
+            EnterStage();
+            PlayerController me = Player.Player.playerController;
+            me.ChangeStatus(ObjectBase.StatusType.HP, true, -99.99f);
+            WalkTo(11);
+            PopupDie die = UIStageManager.Instance.popupDie;
+            RunUntil(() => die.gameObject.activeSelf, 1800, "the death popup");
+            Assert.True(me.isDead);
+            Assert.False(StageManager.Instance.IsPlaying());
+            Assert.Equal(StaticDataManager.Instance.resurrectInfo.GetFee(0).ToString(), die.labelCash.text);
+            return die;
+        }
+
+        // 부활 (Stage/Resurrect): 죽음 창의 예를 누르면 서버가 계정 캐시에서 부활 값을 받고, 플레이어는 HP 를 다 채워 다시 싸운다.
+        // 다음 부활은 값이 오른다.
+        [Fact]
+        public void ThePlayerKilledInTheStageRisesAgainForTheResurrectFee()
+        {
+            PopupDie die = DieInSector1();
+            int cash = Server.accountModel.cash;
+
+            die.transform.Find("Button_Yes").SendMessage("OnClick");
+            Frames();
+
+            Assert.Equal(cash - StaticDataManager.Instance.resurrectInfo.GetFee(0), Server.accountModel.cash);
+            Assert.Equal(Server.accountModel.cash, AccountManager.Instance.Cash);
+            Assert.False(die.gameObject.activeSelf);
+            PlayerController me = Player.Player.playerController;
+            Assert.False(me.isDead);
+            Assert.Equal(me.TotalHealthPoint, me.CurrentHealthPoint);
+            Assert.Equal("Resurrect", Me.GetComponent<ActionController>().CurrentActionId);
+            Assert.True(StageManager.Instance.IsPlaying());
+            Assert.Equal(StaticDataManager.Instance.resurrectInfo.GetFee(1), PopupDie.GetResurrectCash());
+        }
+
+        // 부활 값보다 캐시가 적으면 예는 상점 (캐시) 을 열 뿐 부활하지 않는다. 아니오를 누르고 도움말을 닫으면 실패한 판으로
+        // Player/Character/Update 를 보내고 (처치 경험치만, 클리어 보상은 없다) 로비로 돌아간다.
+        [Fact]
+        public void WithoutTheFeeTheDeadPlayerGoesToTheShopOrGivesUpAndReturnsToTheLobby()
+        {
+            Server.accountModel.cash = StaticDataManager.Instance.resurrectInfo.GetFee(0) - 1;
+            PopupDie die = DieInSector1();
+            int gold = ServerCharacter().gold;
+
+            die.transform.Find("Button_Yes").SendMessage("OnClick");
+            Frames();
+            Popup shop = Object.FindObjectOfType<Popup>();   // 캐시가 모자라니 상점에 갈지 묻는다
+            Assert.Contains("UI.SelectStage.NotEnoughRequestCash", shop.labelMessage.text);
+            shop.buttonNo.SendMessage("OnClick");
+            Assert.True(Player.Player.playerController.isDead);
+            Assert.Equal(StaticDataManager.Instance.resurrectInfo.GetFee(0) - 1, Server.accountModel.cash);
+            Assert.True(die.gameObject.activeSelf);
+
+            die.transform.Find("Button_No").SendMessage("OnClick");
+            Assert.True(die.knowhowPopup.gameObject.activeSelf);
+            die.knowhowPopup.transform.Find("Button_Close").SendMessage("OnClick");
+            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
+
+            Assert.Equal(gold, ServerCharacter().gold);
+            Assert.False(ServerCharacter().stageLicense.Exists(l => l.stageId == "RG01_St01" && l.clearEasy));
+        }
+
         // 스테이지 씬이 LoadingStage 를 더하고, 파이프라인이 플레이어 (직업, 능력치, 스킬 버튼) 와 그 펫을 만들고, 씬의 NPC 가 데이터대로 선다.
         [Fact]
         public void TheFirstStageLoadsWithThePlayerItsPetAndTheNpcsOfTheScene()
