@@ -247,6 +247,117 @@ namespace GameClient.Tests
             Assert.False(ServerCharacter().stageLicense.Exists(l => l.stageId == "RG01_St01" && l.clearEasy));
         }
 
+        // 화면에 떠 있는 대미지 글 (GaugeField 의 FloatingHeader): 값과 색 (흰색은 보통, 노란색은 치명타)
+        static List<(int value, Color color)> DamageShown()
+        {
+            return UIStageManager.Instance.GaugeField.GetComponentsInChildren<FloatingHeader>().Select(h => (int.Parse(h.label.text), h.label.color)).ToList();
+        }
+
+        static void ClearDamageShown()
+        {
+            foreach (FloatingHeader header in UIStageManager.Instance.GaugeField.GetComponentsInChildren<FloatingHeader>()) header.gameObject.SetActive(false);
+        }
+
+        // 기본 공격 한 번의 대미지: 공격력 × 공격 대미지 보너스에 산포 (50 아래는 ±2, 그 위는 ±5%), 방어자의 방어 (공격자 레벨에 따른
+        // 감소율) 와 받는 대미지 감소
+        static (float low, float high) HitBand(ObjectBase attacker, ObjectBase defender)
+        {
+            float damage = attacker.AttackPower * attacker.NTAttackPowerRate * (1f + attacker.AttackDamage);
+            float spread = damage < 50f ? 2f : damage * 0.05f;
+            float through = (1f - GameUtilManager.Instance.statusModule.GetDamageReductionRate(attacker.Level, defender.NTTotalArmor)) * (1f - defender.ReceivingDamageReduction);
+            return ((damage - spread) * through - 0.5f, (damage + spread) * through + 0.5f);
+        }
+
+        // 대미지와 치명타: 섹터 1 의 NPC 들이 기본 공격 한 번에 받는 대미지는 공격력이 방어를 거친 값 (±5%) 이고 흰 글로 뜬다.
+        // 치명타 확률이 다 차면 보스가 받는 대미지는 그 값에 치명타 대미지 (공격자의 치명타 대미지 - 방어자의 치명타 방어) 를 곱한 것이고 노란 글로 뜬다.
+        [Fact]
+        public void AHitDealsTheAttackPowerThroughTheArmorAndACriticalMultipliesItByTheCriticalDamage()
+        {
+            EnterStage();
+            PlayerController me = Player.Player.playerController;
+            me.CriticalChance = 0;   // 치명타 확률 0: 방어자 레벨의 기준값 아래
+            WalkTo(11);
+            EnemyController npc = Npcs[0];
+            (float low, float high) band = HitBand(me, npc);
+            AttackUntil(() => DamageShown().Count == 2, 30, "both NPCs hit");
+            Assert.All(DamageShown(), shown => Assert.InRange(shown.value, band.low, band.high));
+            Assert.All(DamageShown(), shown => Assert.Equal(Color.white, shown.color));
+            RunUntil(() => ScoreManager.Instance.killCount == 2, 10, "the NPCs fall");
+
+            me.BonusCriticalChance = 1;   // 치명타 확률 100%
+            WalkTo(28);
+            EnemyController boss = Npcs.Single();
+            ClearDamageShown();
+            float hp = boss.CurrentHealthPoint;
+            AttackUntil(() => DamageShown().Count == 1, 30, "the boss hit");
+            float critical = me.CriticalDamage - boss.CriticalDamageDef;
+            band = HitBand(me, boss);
+            (int value, Color color) hit = DamageShown().Single();
+            Assert.InRange(hit.value, band.low * critical, band.high * critical);
+            Assert.Equal(Color.yellow, hit.color);
+            Assert.Equal(Mathf.Max(0, hp - hit.value), Mathf.Max(0, boss.CurrentHealthPoint), 1f);
+        }
+
+        // NPC 의 AI (BasicAiScript, NPC 데이터의 거리별 행동표): 깨어났을 때 플레이어가 공격 거리 (2.5) 밖이면 플레이어 쪽으로 달려오고,
+        // 공격은 그 거리 안에서만 고른다. 그 공격은 플레이어에게 NPC 의 공격력이 방어를 거친 대미지를 준다.
+        [Fact]
+        public void AnNpcRunsAtAFarPlayerAndChoosesItsAttackOnlyWithinItsReach()
+        {
+            EnterStage();
+            WalkTo(9);   // 섹터 1 의 게이트 체커를 막 지났다: NPC 들은 5 만큼 떨어져 있다
+            PlayerController me = Player.Player.playerController;
+            EnemyController npc = Npcs[0];
+            float reach = npc.npcData.ActionConditions.Find(c => c.ProbabilityTableList.Exists(p => p.ActionId == "Attack01")).Distance + npc.GetComponent<CharacterController>().radius;
+            List<(string action, float distance)> seen = new List<(string, float)>();
+            for (int frame = 0; frame < 900 && !(seen.Exists(s => s.action == "Attack01") && seen[seen.Count - 1].action == "Stand"); frame++)
+            {
+                EngineHost.Frame();
+                string action = npc.GetComponent<ActionController>().CurrentActionId;
+                if (seen.Count == 0 || seen[seen.Count - 1].action != action)
+                    seen.Add((action, Vector3.Distance(npc.transform.position, Me.transform.position)));
+            }
+
+            Assert.Equal("Run", seen.First(s => s.action != "Stand").action);
+            Assert.True(seen.First(s => s.action == "Run").distance > reach);
+            Assert.All(seen.Where(s => s.action == "Attack01"), s => Assert.True(s.distance < reach));
+            // 플레이어가 받은 대미지 (빨간 글)
+            (float low, float high) band = HitBand(npc, me);
+            List<(int value, Color color)> hits = DamageShown();
+            Assert.NotEmpty(hits);
+            Assert.All(hits, hit => Assert.InRange(hit.value, band.low, band.high));
+            Assert.All(hits, hit => Assert.Equal(Color.red, hit.color));
+            Assert.True(me.CurrentHealthPoint < me.TotalHealthPoint);
+        }
+
+        // 상태의 효과 (보스의 격노): 보스는 맞으면 움찔한다 (Hit). HP 가 반 아래로 떨어지면 보스 AI 가 격노 (Rage) 를 고르고, 격노가 거는
+        // 슈퍼아머 (SetShieldState) 아래에서는 맞아도 대미지만 받고 움찔하지 않는다. 격노가 끝나면 슈퍼아머도 풀린다.
+        [Fact]
+        public void TheBossRagingBelowHalfHpTakesHitsWithoutFlinchingUnderItsSuperArmor()
+        {
+            EnterStage();
+            PlayerController me = Player.Player.playerController;
+            me.AttackPower = 100;   // 약한 플레이어: 보스가 여러 번 맞는다
+            me.CriticalChance = 0;
+            WalkTo(11);
+            AttackUntil(() => Npcs.Count == 1, 300, "the sector 1 NPCs fall");
+            WalkTo(28);
+            EnemyController boss = Npcs.Single();
+            ActionController bossAction = boss.GetComponent<ActionController>();
+
+            AttackUntil(() => bossAction.CurrentActionId == "Hit", 300, "the boss flinches");
+            Assert.True(boss.CurrentHealthPoint < boss.TotalHealthPoint);
+            AttackUntil(() => bossAction.CurrentActionId == "Rage", 600, "the boss rages");
+            Assert.True(boss.CurrentHealthPoint <= boss.TotalHealthPoint * 0.5f);
+            Assert.Equal(StaticData.SetShieldState.ShieldType.SUPERARMOR, boss.ShieldState);
+
+            float hp = boss.CurrentHealthPoint;
+            WalkTo(boss.transform.position.z - 2);   // 밀려난 보스에게 다가가 때린다
+            AttackUntil(() => boss.CurrentHealthPoint < hp, 30, "a hit in the rage");
+            Assert.Equal("Rage", bossAction.CurrentActionId);
+            RunUntil(() => bossAction.CurrentActionId != "Rage", 100, "the rage's end");
+            Assert.Equal(StaticData.SetShieldState.ShieldType.NONE, boss.ShieldState);
+        }
+
         // 스테이지 씬이 LoadingStage 를 더하고, 파이프라인이 플레이어 (직업, 능력치, 스킬 버튼) 와 그 펫을 만들고, 씬의 NPC 가 데이터대로 선다.
         [Fact]
         public void TheFirstStageLoadsWithThePlayerItsPetAndTheNpcsOfTheScene()
