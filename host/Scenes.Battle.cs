@@ -155,7 +155,8 @@ public static partial class Scenes
 		GameObject root = new GameObject(StaticdataConstants.LOADING_STAGE);
 		root.SetActive(false);
 
-		Fighter(root, "Player", "Player", typeof(PlayerController), typeof(PlayerCamera), typeof(AutoPlayerAiScript));
+		// 플레이어는 명령 (조이스틱, 버튼) 을 받고 카메라가 따라간다. 스트라이커는 자기 AI 로 움직인다.
+		Fighter(root, "Player", "Player", typeof(PlayerController), typeof(ActionCommandController), typeof(PlayerCamera), typeof(AutoPlayerAiScript));
 		Fighter(root, "Striker", "Striker", typeof(StrikerController), typeof(StrikerAiScript));
 
 		ProjectileManager projectiles = Child<ProjectileManager>(root, "ProjectileManager");
@@ -193,7 +194,7 @@ public static partial class Scenes
 	}
 
 	// 싸우는 캐릭터 (플레이어, 스트라이커): 레이어 Player, 캐릭터 컨트롤러와 액션, 스킬, 명령, 카메라, 자동 전투
-	// (초기화 메시지 Init 을 받는 순서: 직업을 정하는 컨트롤러가 먼저, 액션과 스킬, 애니메이션, 명령은 그 뒤)
+	// (초기화 메시지 Init 을 받는 순서: 직업을 정하는 컨트롤러가 먼저, 액션과 스킬, 애니메이션은 그 뒤, 그 다음 명령)
 	static GameObject Fighter(GameObject root, string name, string tag, Type controller, params Type[] more)
 	{
 		GameObject go = Child<Transform>(root, name).gameObject;
@@ -201,7 +202,7 @@ public static partial class Scenes
 		go.layer = LayerMask.NameToLayer("Player");
 		go.AddComponent<CharacterController>();
 		go.AddComponent(controller);
-		foreach (Type part in new[] { typeof(ActionController), typeof(StateController), typeof(BuffController), typeof(SkillController), typeof(AnimationController), typeof(ActionCommandController), typeof(EffectControllerV2) })
+		foreach (Type part in new[] { typeof(ActionController), typeof(StateController), typeof(BuffController), typeof(SkillController), typeof(AnimationController), typeof(EffectControllerV2) })
 			go.AddComponent(part);
 		foreach (Type part in more)
 			go.AddComponent(part);

@@ -15,13 +15,16 @@ namespace GameClient.Tests
 
         // 로비에서 스테이지 선택 화면이 하는 것 (UISelectStageModeManager → SelectStageController.OnStage): Stage/Start 를 보내고
         // 스테이지 씬을 읽는다. 스테이지 씬이 LoadingStage 를 더하고 파이프라인이 플레이어를 만들 때까지 돌린다.
-        void EnterStage(string characterId = "1", Difficulty difficulty = Difficulty.EASY)
+        void EnterStage(string characterId = "1", Difficulty difficulty = Difficulty.EASY, string strikerName = null)
         {
             LogInAndSelect(characterId);
             Scenes.BuildScenes(null);
             SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
             RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
-            new GameObject("SelectStage").AddComponent<SelectStageController>().OnStage(difficulty, "RG01_St01", new List<string>(), StageData.StageType.NORMAL, null);
+            Frames();
+            // 스테이지 선택 화면의 스트라이커 고르기 (UISelectStageModeManager.GetStrikerList): 친구 목록의 친구
+            Hall.Friend.UIStruct.Striker striker = strikerName == null ? null : new Hall.Friend.UIStruct.Striker(Player.currentCharacterInfo.friendContainer.friendList.Find(f => f.name == strikerName));
+            new GameObject("SelectStage").AddComponent<SelectStageController>().OnStage(difficulty, "RG01_St01", new List<string>(), StageData.StageType.NORMAL, striker);
             RunUntil(() => Player.Player != null && Player.Player.PlayerGameObject != null && StageManager.Instance.CurrentStage != null, 20, "the stage");
             Frames(10);
         }
@@ -356,6 +359,49 @@ namespace GameClient.Tests
             Assert.Equal("Rage", bossAction.CurrentActionId);
             RunUntil(() => bossAction.CurrentActionId != "Rage", 100, "the rage's end");
             Assert.Equal(StaticData.SetShieldState.ShieldType.NONE, boss.ShieldState);
+        }
+
+        // 스트라이커: 스테이지 선택에서 고른 친구 (Ripper) 가 보스 구역에 들어서면 플레이어 곁에 불려 나와 (CallStriker) 보스에게 달려가
+        // 필살기로 친다. 스트라이커에게 보스가 받는 대미지는 모두 합쳐 총 HP 의 70% 까지다. 치고 나면 사라진다.
+        [Fact]
+        public void TheChosenFriendStrikesTheBossAsTheBossSectorOpensUpToSeventyPercentOfItsHp()
+        {
+            Server.modeRecords.friends["1"] = new List<string> { "2" };
+            Server.modeRecords.friends["2"] = new List<string> { "1" };
+            EnterStage(strikerName: "Ripper");
+            GameObject striker = GameObject.Find(StaticdataConstants.LOADING_STAGE).transform.Find("Striker").gameObject;   // 부를 때까지 꺼져 있다
+            Assert.False(striker.activeSelf);
+            Assert.Equal(ClassData.ClassType.Ripper, striker.GetComponent<StrikerController>().ClassInfo.ClassTypeName);
+            WalkTo(11);
+            AttackUntil(() => Npcs.Count == 1, 300, "the sector 1 NPCs fall");
+
+            WalkTo(28);
+            EnemyController boss = Npcs.Single();
+            Assert.True(striker.activeSelf);
+            Assert.Equal("CallStriker", striker.GetComponent<ActionController>().CurrentActionId);
+            RunUntil(() => striker == null, 300, "the strike");
+            Assert.Equal(boss.TotalHealthPoint * 0.3f, boss.CurrentHealthPoint, 0.5f);
+        }
+
+        // 펫: 장착한 펫이 플레이어 뒤에 서고, 플레이어가 달려가면 따라 달린다 (PetAiScript: 4 보다 멀어지면 쫓고 6 보다 멀면 뒤로 옮겨 온다)
+        [Fact]
+        public void TheEquippedPetFollowsThePlayerThroughTheStage()
+        {
+            EnterStage();
+            PetController pet = Object.FindObjectOfType<PetController>();
+            Assert.True(Vector3.Distance(pet.transform.position, Me.transform.position) <= 2.1f);
+            List<string> actions = new List<string>();
+            Stick(new Vector2(0, 1));
+            for (int frame = 0; frame < 300 && Me.transform.position.z < 20; frame++)
+            {
+                EngineHost.Frame();
+                string action = pet.GetComponent<ActionController>().CurrentActionId;
+                if (actions.Count == 0 || actions[actions.Count - 1] != action) actions.Add(action);
+                Assert.True(Vector3.Distance(pet.transform.position, Me.transform.position) <= 6.5f);
+            }
+            Stick(Vector2.zero);
+            Assert.Contains("Run", actions);
+            Assert.True(pet.transform.position.z > 12);
         }
 
         // 스테이지 씬이 LoadingStage 를 더하고, 파이프라인이 플레이어 (직업, 능력치, 스킬 버튼) 와 그 펫을 만들고, 씬의 NPC 가 데이터대로 선다.
