@@ -256,8 +256,15 @@ public static partial class Scenes
 
 		// 이름으로 찾는 부품들
 		foreach (string name in new[] { "Button_StageClear", "Ani_BossDeath_Top", "Ani_BossDeath_Bottom", "BossEncounter", "TopLeftOffset", "TopRightOffset", "TopOffset",
-			"BottomRightOffset", "BottomLeftOffset", "StageBuffList", "MaoBuff", "Bg_hp", "Bg_mp" })
+			"BottomRightOffset", "BottomLeftOffset", "MaoBuff", "Bg_hp", "Bg_mp" })
 			Child<Transform>(panel, name);
+		// 스테이지 버프 표시: 상점 버프마다 꺼진 그림의 아이콘 (쓰면 UIStageManager 가 그림 이름의 끝 "_off" 를 떼어 켠다)
+		GameObject stageBuffs = Child<Transform>(panel, "StageBuffList").gameObject;
+		foreach (string shopId in StaticDataManager.Instance.buffShop.Keys)
+		{
+			string buffId = StaticDataManager.Instance.buffShop[shopId].BuffId;
+			Child<UISprite>(Child<Transform>(stageBuffs, "StageBuff_" + buffId.ToUpper()).gameObject, "Background").spriteName = "icon_" + buffId + "_off";
+		}
 		Child<UISprite>(panel, "CharacterBuff");
 		Child<UILabel>(panel, "Label_BossName");
 		GiveAll(Child<UIPanel>(panel, "StageEnter").gameObject.AddComponent<StageStartInfoController>());
@@ -276,7 +283,7 @@ public static partial class Scenes
 		{
 			SkillButtonController button = Button(panel, skillButtons[i], inGame, "OnClickButtonEvent").gameObject.AddComponent<SkillButtonController>();
 			button.index = i;
-			GiveAll(button);
+			Give(button, "skillIcon", "spriteCooldown", "labelNum", "selectedObject");   // 쿨타임은 플레이어의 스킬 컨트롤러에서 읽는다
 			stage.skillSlotList.Add(button);
 		}
 

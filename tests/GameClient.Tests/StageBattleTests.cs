@@ -15,7 +15,7 @@ namespace GameClient.Tests
 
         // 로비에서 스테이지 선택 화면이 하는 것 (UISelectStageModeManager → SelectStageController.OnStage): Stage/Start 를 보내고
         // 스테이지 씬을 읽는다. 스테이지 씬이 LoadingStage 를 더하고 파이프라인이 플레이어를 만들 때까지 돌린다.
-        void EnterStage(string characterId = "1", Difficulty difficulty = Difficulty.EASY, string strikerName = null)
+        void EnterStage(string characterId = "1", Difficulty difficulty = Difficulty.EASY, string strikerName = null, params string[] buffs)
         {
             LogInAndSelect(characterId);
             Scenes.BuildScenes(null);
@@ -24,7 +24,7 @@ namespace GameClient.Tests
             Frames();
             // 스테이지 선택 화면의 스트라이커 고르기 (UISelectStageModeManager.GetStrikerList): 친구 목록의 친구
             Hall.Friend.UIStruct.Striker striker = strikerName == null ? null : new Hall.Friend.UIStruct.Striker(Player.currentCharacterInfo.friendContainer.friendList.Find(f => f.name == strikerName));
-            new GameObject("SelectStage").AddComponent<SelectStageController>().OnStage(difficulty, "RG01_St01", new List<string>(), StageData.StageType.NORMAL, striker);
+            new GameObject("SelectStage").AddComponent<SelectStageController>().OnStage(difficulty, "RG01_St01", new List<string>(buffs), StageData.StageType.NORMAL, striker);
             RunUntil(() => Player.Player != null && Player.Player.PlayerGameObject != null && StageManager.Instance.CurrentStage != null, 20, "the stage");
             Frames(10);
         }
@@ -359,6 +359,70 @@ namespace GameClient.Tests
             Assert.Equal("Rage", bossAction.CurrentActionId);
             RunUntil(() => bossAction.CurrentActionId != "Rage", 100, "the rage's end");
             Assert.Equal(StaticData.SetShieldState.ShieldType.NONE, boss.ShieldState);
+        }
+
+        // 스킬: 첫 스킬 칸 (Button_Skill_1) 에 둔 배운 스킬을 누르면 그 스킬의 동작 (Skill01) 이 MP 를 쓰고 스킬의 공격력 배율로 친다.
+        // 버튼이 쿨타임을 보이고, 쿨타임 동안과 MP 가 모자랄 때는 눌러도 쓰이지 않는다.
+        [Fact]
+        public void ASlottedSkillSpendsMpHitsByItsRateAndWaitsForItsCooldown()
+        {
+            ServerCharacter().skillList.Add(new CharInfo.Skill { skillId = "Gradiberserker_Skill01", skillLevel = 1 });   // 배워서 칸에 둔 스킬
+            ServerCharacter().skillSlots[0] = "Gradiberserker_Skill01";
+            EnterStage();
+            PlayerController me = Player.Player.playerController;
+            me.CriticalChance = 0;
+            SkillInfoPerLevel level = StaticDataManager.Instance.skill["Gradiberserker"]["Gradiberserker_Skill01"].skillInfoPerLevelList[0];
+            WalkTo(11);
+            float mp = me.CurrentManaPoint;
+
+            Press("Button_Skill_1");
+            Frames(2);
+            Assert.Equal("Skill01", Me.GetComponent<ActionController>().CurrentActionId);
+            Assert.Equal(mp - level.consumeMp, me.CurrentManaPoint);
+            RunUntil(() => DamageShown().Count == 2, 30, "the skill's hit");
+            (float low, float high) band = HitBand(me, Npcs[0]);
+            Assert.All(DamageShown(), hit => Assert.InRange(hit.value, band.low * level.attackPowerRate, band.high * level.attackPowerRate));
+            SkillButtonController button = GameObject.Find("Button_Skill_1").GetComponent<SkillButtonController>();
+            Assert.Equal(Mathf.CeilToInt(level.cooldown - 2 / 30f).ToString(), button.labelNum.text);
+
+            // 쿨타임 동안은 쓰이지 않는다
+            RunUntil(() => Me.GetComponent<ActionController>().CurrentActionId == "Stand", 60, "the skill's end");
+            Press("Button_Skill_1");
+            Frames(2);
+            Assert.Equal("Stand", Me.GetComponent<ActionController>().CurrentActionId);
+            Assert.Equal(mp - level.consumeMp, me.CurrentManaPoint);
+
+            // 쿨타임이 지나도 MP 가 모자라면 쓰이지 않는다
+            Seconds(level.cooldown);
+            Assert.Equal(string.Empty, button.labelNum.text);
+            me.CurrentManaPoint = level.consumeMp - 1;
+            Press("Button_Skill_1");
+            Frames(2);
+            Assert.Equal("Stand", Me.GetComponent<ActionController>().CurrentActionId);
+            Assert.Equal(level.consumeMp - 1, me.CurrentManaPoint);
+        }
+
+        // 버프와 그 상태: 스테이지 선택에서 고른 버프 (StageBuff_Test → StageBuff_AttackUp) 가 싸움이 시작될 때 플레이어에게 걸려 (BuffController,
+        // BaseStatusBuff 상태) 공격력과 그 배율, 방어를 올린다. 화면의 캐릭터 버프와 스테이지 버프 아이콘이 켜지고, 치는 대미지도 그만큼 크다.
+        [Fact]
+        public void AStageBuffChosenAtTheStartRaisesTheAttackForTheFight()
+        {
+            EnterStage(buffs: "StageBuff_Test");
+            PlayerController me = Player.Player.playerController;
+            ClassData.Status status = Player.PlayerStatus;
+            StaticData.BaseStatusBuff buff = (StaticData.BaseStatusBuff)StaticDataManager.Instance.buff["StageBuff_AttackUp"].LevelList[0].StateList[0];
+
+            Assert.Equal(status.AttackPower + buff.BonusAttackPower, me.AttackPower, 0.01f);
+            Assert.Equal(1 + buff.BonusAttackPowerRate, me.NTAttackPowerRate, 0.0001f);
+            Assert.Equal(status.Armor + buff.BonusArmor, me.Armor, 0.01f);
+            Assert.True(GameObject.Find("CharacterBuff").activeSelf);
+            Assert.Equal("icon_StageBuff_AttackUp", GameObject.Find("StageBuff_STAGEBUFF_ATTACKUP/Background").GetComponent<UISprite>().spriteName);
+
+            me.CriticalChance = 0;
+            WalkTo(11);
+            (float low, float high) band = HitBand(me, Npcs[0]);   // 버프가 올린 공격력과 배율로
+            AttackUntil(() => DamageShown().Count == 2, 30, "both NPCs hit");
+            Assert.All(DamageShown(), hit => Assert.InRange(hit.value, band.low, band.high));
         }
 
         // 스트라이커: 스테이지 선택에서 고른 친구 (Ripper) 가 보스 구역에 들어서면 플레이어 곁에 불려 나와 (CallStriker) 보스에게 달려가
