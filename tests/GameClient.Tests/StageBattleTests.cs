@@ -79,18 +79,10 @@ namespace GameClient.Tests
             for (float t = 0; t < seconds; t += 0.5f) EngineHost.Frame(0.5f);
         }
 
-        // 첫 스테이지를 로비에서 끝까지: 시작 게이트를 지나 섹터 1 의 NPC 둘을, 보스 게이트를 지나 보스를 기본 공격으로 쓰러뜨리면
-        // 스테이지가 깨지고, 화면을 누르면 클리어 화면과 Player/Character/Update, 보상 상자 (하나는 그냥, 하나는 캐시로) 를 고르고 로비로 간다.
-        [Fact]
-        public void TheFirstStagePlayedFromTheLobbyClearsAndPaysWhatTheClearGives()
+        // 스테이지를 끝까지 싸운다: 시작 게이트를 지나 섹터 1 의 NPC 둘을, 보스 게이트를 지나 보스를 기본 공격으로 쓰러뜨리면 보스 클리어
+        // 연출 뒤에 스테이지가 깨진다. 화면을 누르면 클리어 화면이 뜨고 결과 (Player/Character/Update) 를 보낸다.
+        void PlayToTheClear()
         {
-            EnterStage();
-            int killExp = Npcs.Sum(npc => Mathf.FloorToInt(npc.Exp));
-            StageStaticData data = StaticDataManager.Instance.stageInfo["RG01_St01"];
-            int clearGold = data.ClearGold + StaticDataManager.Instance.clearRewardInfo["RG01_St01_EASY"].Gold;   // 쉬움 배율 1, 첫 클리어 보상
-            int hpPotions = ServerCharacter().inventory.Find(m => m.itemId == "HPPotion").count, mpPotions = ServerCharacter().inventory.Find(m => m.itemId == "MPPotion").count;
-            int cash = Server.accountModel.cash;
-
             // 섹터 1: 게이트 체커를 지나면 NPC 들이 깨어나 다가오고, 기본 공격에 쓰러진다. 섹터가 깨지면 보스 게이트가 다음 길이다.
             WalkTo(11);
             Assert.All(Npcs, npc => Assert.Equal(npc.SectorID == 1 ? 0 : 1, npc.UnhitableFlag));
@@ -106,12 +98,38 @@ namespace GameClient.Tests
             AttackUntil(() => boss.isDead, 600, "the boss falls");
             RunUntil(() => StageManager.Instance.IsCleared(), 400, "the clear");
             Assert.Equal(3, ScoreManager.Instance.killCount);
-            Assert.Equal(killExp, ScoreManager.Instance.primitiveExp);
 
-            // 화면을 누르면 클리어 화면 (얻는 경험치와 골드) 과 서버의 결과
             Seconds(2);
             Touch();
             Frames();
+            Assert.True(UIStageManager.Instance.clearController.gameObject.activeSelf);
+        }
+
+        // 클리어 화면을 눌러 보상 화면으로: 보상 셋이 상자 속으로 들어가고 상자를 고를 차례가 된다
+        void OpenTheRewardBoxes()
+        {
+            Seconds(4);
+            Press("TouchArea");
+            Assert.True(UIStageManager.Instance.selectRewardController.gameObject.activeSelf);
+            Seconds(5);
+        }
+
+        // 첫 스테이지를 로비에서 끝까지: NPC 들과 보스가 플레이어의 공격에 쓰러져 스테이지가 깨지면, 클리어 화면과 Player/Character/Update 가
+        // 클리어가 주는 경험치와 골드, 라이센스를 클라이언트와 서버에 준다. 보상 상자 (하나는 그냥, 하나는 캐시로) 를 고르고 로비로 간다.
+        [Fact]
+        public void TheFirstStagePlayedFromTheLobbyClearsAndPaysWhatTheClearGives()
+        {
+            EnterStage();
+            int killExp = Npcs.Sum(npc => Mathf.FloorToInt(npc.Exp));
+            StageStaticData data = StaticDataManager.Instance.stageInfo["RG01_St01"];
+            int clearGold = data.ClearGold + StaticDataManager.Instance.clearRewardInfo["RG01_St01_EASY"].Gold;   // 쉬움 배율 1, 첫 클리어 보상
+            int hpPotions = ServerCharacter().inventory.Find(m => m.itemId == "HPPotion").count, mpPotions = ServerCharacter().inventory.Find(m => m.itemId == "MPPotion").count;
+            int cash = Server.accountModel.cash;
+
+            PlayToTheClear();
+            Assert.Equal(killExp, ScoreManager.Instance.primitiveExp);
+
+            // 클리어 화면 (얻는 경험치와 골드) 과 서버의 결과
             ClearController clear = UIStageManager.Instance.clearController;
             Assert.True(clear.gameObject.activeSelf);
             Assert.Equal((data.ClearExp + killExp).ToString(), clear.labelExpValue.text);
@@ -122,11 +140,7 @@ namespace GameClient.Tests
             Assert.True(Player.GetStageLicense("RG01_St01").clearEasy);
 
             // 보상 상자: 처음 고른 것은 첫 보상 (HPPotion, 클리어와 함께 받았다), 두 번째는 캐시로 산다 (MPPotion 2 개)
-            Seconds(4);
-            Press("TouchArea");
-            SelectRewardController reward = UIStageManager.Instance.selectRewardController;
-            Assert.True(reward.gameObject.activeSelf);
-            Seconds(5);
+            OpenTheRewardBoxes();
             Press("Box2");
             Assert.Equal(hpPotions + 1, ServerCharacter().inventory.Find(m => m.itemId == "HPPotion").count);
             Assert.Equal(hpPotions + 1, InventoryManager.Instance.GetItemData(ItemData.InventoryTabType.EQUIPMENT_TAB, 1).StackCount);
@@ -143,6 +157,32 @@ namespace GameClient.Tests
 
             Press("Button_GotoLobby");
             RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
+        }
+
+        // 두 번째 보상 상자는 캐시 (7) 가 있어야 산다: 모자라면 상점에 갈지 묻고 서버에는 아무것도 보내지 않는다. 넘기면 (Button_Pass)
+        // 스테이지 선택으로 돌아갈 수 있다 (보통 난이도 튜토리얼을 본 뒤에).
+        [Fact]
+        public void WithoutTheCashTheSecondRewardBoxOffersTheShopAndTheRewardScreenLeadsToTheStageSelect()
+        {
+            Server.accountModel.cash = KritikaMobile.Network.Mock.MockStageNetworkHandler.SELECT_REWARD_CASH - 1;
+            TutorialsDone(TutorialManager.NormalDifficultyTutorial);
+            EnterStage();
+            int mpPotions = ServerCharacter().inventory.Find(m => m.itemId == "MPPotion").count;
+            PlayToTheClear();
+            OpenTheRewardBoxes();
+            Press("Box1");
+            Seconds(3);
+
+            Press("Button_OneMore");
+            Popup shop = Object.FindObjectOfType<Popup>();
+            Assert.Contains("UI.SelectStage.NotEnoughRequestCash", shop.labelMessage.text);
+            shop.buttonNo.SendMessage("OnClick");
+            Assert.Equal(mpPotions, ServerCharacter().inventory.Find(m => m.itemId == "MPPotion").count);
+            Assert.Equal(KritikaMobile.Network.Mock.MockStageNetworkHandler.SELECT_REWARD_CASH - 1, Server.accountModel.cash);
+
+            Press("Button_Pass");
+            Press("Button_SelectStage");
+            RunUntil(() => Application.loadedLevelName == StaticdataConstants.SELECT_STAGE, 10, "the stage select");
         }
 
         // 스테이지 안의 물약: HP 물약 칸 (ItemSlot_0) 을 누르면 (UIInGameManager.OnUseItem → InventoryManager.Use → ItemManager.UseItem →
@@ -178,17 +218,16 @@ namespace GameClient.Tests
             Assert.False(ServerCharacter().stageLicense.Exists(l => l.stageId == "RG01_St01" && l.clearEasy));
         }
 
-        // 첫 죽음의 튜토리얼은 이미 본 계정
-        void FirstDeathTutorialDone()
+        // 그 튜토리얼들을 이미 본 계정 (계정은 본 튜토리얼을 순서 + 1 로 가진다)
+        void TutorialsDone(params string[] tutorials)
         {
-            int index = StaticDataManager.Instance.tutorialInfo.tutorialDataList.FindIndex(t => t.id == TutorialManager.FirstDeathTutorial);
-            Server.accountModel.tutorialList = new List<int> { index + 1 };
+            Server.accountModel.tutorialList = tutorials.Select(id => StaticDataManager.Instance.tutorialInfo.tutorialDataList.FindIndex(t => t.id == id) + 1).ToList();
         }
 
         // HP 가 바닥인 플레이어가 섹터 1 에 들어가 NPC 에게 맞아 죽는다: 죽는 동작 뒤에 죽음 창 (부활 값) 이 뜨고 스테이지가 멈춘다
         PopupDie DieInSector1()
         {
-            FirstDeathTutorialDone();
+            TutorialsDone(TutorialManager.FirstDeathTutorial);
             EnterStage();
             PlayerController me = Player.Player.playerController;
             me.ChangeStatus(ObjectBase.StatusType.HP, true, -99.99f);
