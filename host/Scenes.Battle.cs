@@ -129,7 +129,8 @@ public static partial class Scenes
 		return gate;
 	}
 
-	// 씬에 놓인 NPC: 데이터 id (EnemyController 가 읽는 NpcId), 캐릭터 컨트롤러, 액션과 상태, 그림자
+	// 씬에 놓인 NPC: 데이터 id (씬이 EnemyController 의 직렬화된 비공개 필드 NpcId 에 준다), 캐릭터 컨트롤러, 액션과 상태, 그림자.
+	// AI 는 EnemyController 가 데이터의 AiScript 로 붙인다.
 	static EnemyController Npc(GameObject sector, string npcId, Vector3 position)
 	{
 		GameObject npc = new GameObject(npcId);

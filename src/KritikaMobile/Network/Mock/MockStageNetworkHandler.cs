@@ -13,7 +13,7 @@ namespace KritikaMobile.Network.Mock
 	/// reward screen (selectReward), revive (paid from the account cash at the stage's revive fee)
 	/// and the elite slots (finish the box timer for cash, collect a box whose timer has run out).
 	/// The connector's own start, update and selectReward answers come after this one and are not
-	/// reached. Elite slots and the start's KeyFactor live here, per
+	/// reached. Elite slots, the start's KeyFactor and the rewards a clear offered live here, per
 	/// character.
 	/// </summary>
 	public class MockStageNetworkHandler
