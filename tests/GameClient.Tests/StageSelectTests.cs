@@ -100,7 +100,7 @@ namespace GameClient.Tests
             Press(striker, "Button_GameStart");
             Frames();
 
-            Assert.Equal("RG01_St01", scenes.Last());
+            Assert.Equal("RG01_St01", Application.loadedLevelName);
             Assert.Equal("RG01_St01", StageManager.Instance.CurrentStageID);
             Assert.Equal(Difficulty.NORMAL, StageManager.Instance.CurrentDifficulty);
             Assert.Equal("2", StageManager.Instance.currentStriker.Id);
@@ -179,7 +179,7 @@ namespace GameClient.Tests
             Press(Screen.PopupSelectStriker, "Button_AutoStart");
             Press(Screen.PopupSelectStriker.autoStartController, "Button_Start");
             Frames();
-            Assert.Equal("RG01_St01", scenes.Last());
+            Assert.Equal("RG01_St01", Application.loadedLevelName);
             Assert.Equal(0, ServerCharacter("1").stamina);
 
             // 보상 화면 (SelectRewardController) 이 스테이지 선택으로 돌아온다
@@ -255,7 +255,7 @@ namespace GameClient.Tests
             Frames();
             Press(Screen.PopupSelectStriker, "Button_GameStart");
             Frames();
-            Assert.Equal("RG01_St01", scenes.Last());
+            Assert.Equal("RG01_St01", Application.loadedLevelName);
             Assert.True(StageManager.Instance.isUsingMaoSupport);
         }
 
@@ -323,7 +323,7 @@ namespace GameClient.Tests
             Press(popup, "Button_GameStart");
             Frames();
 
-            Assert.Equal("EliteStage_Ep01", scenes.Last());
+            Assert.Equal("EliteStage_Ep01", Application.loadedLevelName);
             Assert.True(StageManager.Instance.IsSelectEliteStage);
             Assert.Equal(50 - 5, ServerCharacter("1").stamina);
 
@@ -377,7 +377,7 @@ namespace GameClient.Tests
             Press(popup, "Button_GameStart");
             Frames();
 
-            Assert.Equal(TodayStage, scenes.Last());
+            Assert.Equal(TodayStage, Application.loadedLevelName);
             Assert.Equal(Difficulty.NORMAL, StageManager.Instance.CurrentDifficulty);
             Assert.Equal(50 - StaticDataManager.Instance.stageInfo[TodayStage].Fatigue, ServerCharacter("1").stamina);
             Assert.Equal(1, Server.accountModel.todayStageCount);
@@ -409,7 +409,7 @@ namespace GameClient.Tests
             Press(popup, "Button_GameStart");
             Click(Screen.GetComponentInChildren<SalePopup>().buttonYes);
             Frames();
-            Assert.Equal(TodayStage, scenes.Last());
+            Assert.Equal(TodayStage, Application.loadedLevelName);
             Assert.Equal((1000 - fee, 1000 - fee), (Server.accountModel.cash, AccountManager.Instance.Cash));
             Assert.Equal(4, Server.accountModel.todayStageCount);
         }

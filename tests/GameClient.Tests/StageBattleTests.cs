@@ -1,0 +1,541 @@
+using System.Collections.Generic;
+using System.Linq;
+using KritikaMobile.Network.Model;
+using StaticData;
+using UnityEngine;
+using Xunit;
+using Difficulty = StageData.StageDifficultyType;
+
+namespace GameClient.Tests
+{
+    // 첫 스테이지 (RG01_St01) 를 로비에서 시작해 끝까지: 스테이지 씬과 LoadingStage, 전투, 클리어와 보상.
+    public class StageBattleTests : OfflineGameTest
+    {
+        static PlayerManager Player => PlayerManager.Instance;
+
+        // 로비에서 스테이지 선택 화면이 하는 것 (UISelectStageModeManager → SelectStageController.OnStage): Stage/Start 를 보내고
+        // 스테이지 씬을 읽는다. 스테이지 씬이 LoadingStage 를 더하고 파이프라인이 플레이어를 만들 때까지 돌린다.
+        void EnterStage(string characterId = "1", Difficulty difficulty = Difficulty.EASY, string strikerName = null, params string[] buffs)
+        {
+            LogInAndSelect(characterId);
+            Scenes.BuildScenes(null);
+            SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
+            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
+            Frames();
+            // 스테이지 선택 화면의 스트라이커 고르기 (UISelectStageModeManager.GetStrikerList): 친구 목록의 친구
+            Hall.Friend.UIStruct.Striker striker = strikerName == null ? null : new Hall.Friend.UIStruct.Striker(Player.currentCharacterInfo.friendContainer.friendList.Find(f => f.name == strikerName));
+            new GameObject("SelectStage").AddComponent<SelectStageController>().OnStage(difficulty, "RG01_St01", new List<string>(buffs), StageData.StageType.NORMAL, striker);
+            RunUntil(() => Player.Player != null && Player.Player.PlayerGameObject != null && StageManager.Instance.CurrentStage != null, 20, "the stage");
+            Frames(10);
+        }
+
+        // 화면의 조이스틱: 밀면 UIStageManager 에 OnMove (방향, "joystick") 를 보낸다 (놓으면 0)
+        static void Stick(Vector2 direction)
+        {
+            UIStageManager.Instance.gameObject.SendMessage("OnMove", MessageData.Data("direction", direction, "type", "joystick"));
+        }
+
+        static void Press(string button)
+        {
+            GameObject.Find(button).SendMessage("OnClick");
+        }
+
+        static GameObject Me => Player.Player.PlayerGameObject;
+
+        static StageController Stage => StageManager.Instance.CurrentStage as StageController;
+
+        static List<EnemyController> Npcs => StageManager.Instance.CurrentStage.enemyList.Cast<EnemyController>().ToList();
+
+        // 조이스틱을 위로 밀어 (카메라에서 먼 쪽, +z) 그 자리까지 달린다
+        void WalkTo(float z)
+        {
+            Stick(new Vector2(0, 1));
+            RunUntil(() => Me.transform.position.z >= z, 300, "walking to z " + z);
+            Stick(Vector2.zero);
+            Frames(2);
+        }
+
+        // 기본 공격 버튼을 거듭 누른다
+        void AttackUntil(System.Func<bool> done, int frames, string what)
+        {
+            for (int frame = 0; frame < frames && !done(); frame++)
+            {
+                if (frame % 10 == 0) Press("Button_DefaultAttack");
+                EngineHost.Frame();
+            }
+            Assert.True(done(), what);
+        }
+
+        // 화면을 한 번 누른다 (UIInGameManager 가 Input.touchCount 를 본다)
+        static void Touch()
+        {
+            Input.SetTouches(new Touch { phase = TouchPhase.Began });
+            EngineHost.Frame();
+            Input.SetTouches();
+        }
+
+        static void Seconds(float seconds)
+        {
+            for (float t = 0; t < seconds; t += 0.5f) EngineHost.Frame(0.5f);
+        }
+
+        // 스테이지를 끝까지 싸운다: 시작 게이트를 지나 섹터 1 의 NPC 둘을, 보스 게이트를 지나 보스를 기본 공격으로 쓰러뜨리면 보스 클리어
+        // 연출 뒤에 스테이지가 깨진다. 화면을 누르면 클리어 화면이 뜨고 결과 (Player/Character/Update) 를 보낸다.
+        void PlayToTheClear()
+        {
+            // 섹터 1: 게이트 체커를 지나면 NPC 들이 깨어나 다가오고, 기본 공격에 쓰러진다. 섹터가 깨지면 보스 게이트가 다음 길이다.
+            WalkTo(11);
+            Assert.All(Npcs, npc => Assert.Equal(npc.SectorID == 1 ? 0 : 1, npc.UnhitableFlag));
+            AttackUntil(() => Npcs.Count == 1, 300, "the sector 1 NPCs fall");
+            Assert.Equal(1, Stage.lastClearedSector);
+            Assert.Equal(2, ScoreManager.Instance.killCount);
+
+            // 섹터 2: 보스가 깨어나 보스 게이지가 뜨고, 쓰러지면 보스 클리어 연출 뒤에 스테이지가 깨진다
+            WalkTo(28);
+            EnemyController boss = Npcs.Single();
+            Assert.Equal(0, boss.UnhitableFlag);
+            Assert.True(UIStageManager.Instance.bossGauge.gameObject.activeSelf);
+            AttackUntil(() => boss.isDead, 600, "the boss falls");
+            RunUntil(() => StageManager.Instance.IsCleared(), 400, "the clear");
+            Assert.Equal(3, ScoreManager.Instance.killCount);
+
+            Seconds(2);
+            Touch();
+            Frames();
+            Assert.True(UIStageManager.Instance.clearController.gameObject.activeSelf);
+        }
+
+        // 클리어 화면을 눌러 보상 화면으로: 보상 셋이 상자 속으로 들어가고 상자를 고를 차례가 된다
+        void OpenTheRewardBoxes()
+        {
+            Seconds(4);
+            Press("TouchArea");
+            Assert.True(UIStageManager.Instance.selectRewardController.gameObject.activeSelf);
+            Seconds(5);
+        }
+
+        // 첫 스테이지를 로비에서 끝까지: NPC 들과 보스가 플레이어의 공격에 쓰러져 스테이지가 깨지면, 클리어 화면과 Player/Character/Update 가
+        // 클리어가 주는 경험치와 골드, 라이센스를 클라이언트와 서버에 준다. 보상 상자 (하나는 그냥, 하나는 캐시로) 를 고르고 로비로 간다.
+        [Fact]
+        public void TheFirstStagePlayedFromTheLobbyClearsAndPaysWhatTheClearGives()
+        {
+            EnterStage();
+            int killExp = Npcs.Sum(npc => Mathf.FloorToInt(npc.Exp));
+            StageStaticData data = StaticDataManager.Instance.stageInfo["RG01_St01"];
+            int clearGold = data.ClearGold + StaticDataManager.Instance.clearRewardInfo["RG01_St01_EASY"].Gold;   // 쉬움 배율 1, 첫 클리어 보상
+            int hpPotions = ServerCharacter().inventory.Find(m => m.itemId == "HPPotion").count, mpPotions = ServerCharacter().inventory.Find(m => m.itemId == "MPPotion").count;
+            int cash = Server.accountModel.cash;
+
+            PlayToTheClear();
+            Assert.Equal(killExp, ScoreManager.Instance.primitiveExp);
+
+            // 클리어 화면 (얻는 경험치와 골드) 과 서버의 결과
+            ClearController clear = UIStageManager.Instance.clearController;
+            Assert.True(clear.gameObject.activeSelf);
+            Assert.Equal((data.ClearExp + killExp).ToString(), clear.labelExpValue.text);
+            Assert.Equal(data.ClearGold.ToString(), clear.labelGoldValue.text);
+            Assert.Equal((30, data.ClearExp + killExp), (ServerCharacter().level, ServerCharacter().exp));
+            Assert.Equal(110000 + clearGold, ServerCharacter().gold);
+            Assert.Equal((data.ClearExp + killExp, 110000 + clearGold), (Player.exp, Player.gold));
+            Assert.True(Player.GetStageLicense("RG01_St01").clearEasy);
+
+            // 보상 상자: 처음 고른 것은 첫 보상 (HPPotion, 클리어와 함께 받았다), 두 번째는 캐시로 산다 (MPPotion 2 개)
+            OpenTheRewardBoxes();
+            Press("Box2");
+            Assert.Equal(hpPotions + 1, ServerCharacter().inventory.Find(m => m.itemId == "HPPotion").count);
+            Assert.Equal(hpPotions + 1, InventoryManager.Instance.GetItemData(ItemData.InventoryTabType.EQUIPMENT_TAB, 1).StackCount);
+            Seconds(3);
+            Press("Button_OneMore");
+            GameObject.Find("Button_Yes").SendMessage("OnClick");   // 캐시를 쓸지 묻는 창
+            Seconds(3);
+            Press("Box3");
+            Frames();
+            Assert.Equal(mpPotions + 2, ServerCharacter().inventory.Find(m => m.itemId == "MPPotion").count);
+            Assert.Equal(cash - KritikaMobile.Network.Mock.MockStageNetworkHandler.SELECT_REWARD_CASH, Server.accountModel.cash);
+            Assert.Equal(Server.accountModel.cash, AccountManager.Instance.Cash);
+            Assert.Equal(mpPotions + 2, InventoryManager.Instance.GetItemData(ItemData.InventoryTabType.EQUIPMENT_TAB, 2).StackCount);
+
+            Press("Button_GotoLobby");
+            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
+        }
+
+        // 두 번째 보상 상자는 캐시 (7) 가 있어야 산다: 모자라면 상점에 갈지 묻고 서버에는 아무것도 보내지 않는다. 넘기면 (Button_Pass)
+        // 스테이지 선택으로 돌아갈 수 있다 (보통 난이도 튜토리얼을 본 뒤에).
+        [Fact]
+        public void WithoutTheCashTheSecondRewardBoxOffersTheShopAndTheRewardScreenLeadsToTheStageSelect()
+        {
+            Server.accountModel.cash = KritikaMobile.Network.Mock.MockStageNetworkHandler.SELECT_REWARD_CASH - 1;
+            TutorialsDone(TutorialManager.NormalDifficultyTutorial);
+            EnterStage();
+            int mpPotions = ServerCharacter().inventory.Find(m => m.itemId == "MPPotion").count;
+            PlayToTheClear();
+            OpenTheRewardBoxes();
+            Press("Box1");
+            Seconds(3);
+
+            Press("Button_OneMore");
+            Popup shop = Object.FindObjectOfType<Popup>();
+            Assert.Contains("UI.SelectStage.NotEnoughRequestCash", shop.labelMessage.text);
+            shop.buttonNo.SendMessage("OnClick");
+            Assert.Equal(mpPotions, ServerCharacter().inventory.Find(m => m.itemId == "MPPotion").count);
+            Assert.Equal(KritikaMobile.Network.Mock.MockStageNetworkHandler.SELECT_REWARD_CASH - 1, Server.accountModel.cash);
+
+            Press("Button_Pass");
+            Press("Button_SelectStage");
+            RunUntil(() => Application.loadedLevelName == StaticdataConstants.SELECT_STAGE, 10, "the stage select");
+        }
+
+        // 스테이지 안의 물약: HP 물약 칸 (ItemSlot_0) 을 누르면 (UIInGameManager.OnUseItem → InventoryManager.Use → ItemManager.UseItem →
+        // 플레이어의 Restore 상태) HP 가 총 HP 의 30% 만큼 차고 칸의 수가 준다. 일시정지 창에서 나가면 (StageManager.ExitStage) 실패한
+        // 판으로 Player/Character/Update 를 보내고, 서버의 그 칸도 준다. 로비로 돌아간다.
+        [Fact]
+        public void APotionUsedInTheStageRestoresHpAndComesOffTheStackOnTheServerWhenThePlayerLeaves()
+        {
+            EnterStage();
+            PlayerController me = Player.Player.playerController;
+            me.ChangeStatus(ObjectBase.StatusType.HP, true, -50f);   // 싸우다 HP 를 반 잃었다
+            float hp = me.CurrentHealthPoint;
+            ItemSlot potion = GameObject.Find("ItemSlot_0").GetComponent<ItemSlot>();
+            Assert.Equal(("HPPotion", 10), (potion.itemSlotInfo.itemData.Id, (int)potion.itemSlotInfo.StackCount));
+
+            potion.SendMessage("OnClick");
+
+            float healed = Mathf.Min(me.TotalHealthPoint, hp + 0.3f * me.TotalHealthPoint * me.PotionRate);
+            Assert.Equal(healed, me.CurrentHealthPoint, 0.01f);
+            UILabel hpLabel = GameObject.Find("InGamePlayerInfo").GetComponent<InGamePlayerInfoController>().labelHp;
+            Assert.Equal(Mathf.CeilToInt(me.CurrentHealthPoint) + "/" + Mathf.CeilToInt(me.TotalHealthPoint), hpLabel.text);
+            Assert.Equal(9, InventoryManager.Instance.GetItemData(ItemData.InventoryTabType.EQUIPMENT_TAB, 1).StackCount);
+            Assert.Equal(9, (int)potion.itemSlotInfo.StackCount);
+
+            Press("Button_Pause");
+            PopupPause pause = UIStageManager.Instance.popupPause;
+            Assert.True(pause.gameObject.activeSelf);
+            pause.transform.Find("Button_Ok").SendMessage("OnClick");
+            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
+
+            Assert.Equal(9, ServerCharacter().inventory.Find(m => m.id == 1).count);
+            Assert.Equal(9, InventoryManager.Instance.GetItemData(ItemData.InventoryTabType.EQUIPMENT_TAB, 1).StackCount);
+            Assert.False(ServerCharacter().stageLicense.Exists(l => l.stageId == "RG01_St01" && l.clearEasy));
+        }
+
+        // 그 튜토리얼들을 이미 본 계정 (계정은 본 튜토리얼을 순서 + 1 로 가진다)
+        void TutorialsDone(params string[] tutorials)
+        {
+            Server.accountModel.tutorialList = tutorials.Select(id => StaticDataManager.Instance.tutorialInfo.tutorialDataList.FindIndex(t => t.id == id) + 1).ToList();
+        }
+
+        // HP 가 바닥인 플레이어가 섹터 1 에 들어가 NPC 에게 맞아 죽는다: 죽는 동작 뒤에 죽음 창 (부활 값) 이 뜨고 스테이지가 멈춘다
+        PopupDie DieInSector1()
+        {
+            TutorialsDone(TutorialManager.FirstDeathTutorial);
+            EnterStage();
+            PlayerController me = Player.Player.playerController;
+            me.ChangeStatus(ObjectBase.StatusType.HP, true, -99.99f);
+            WalkTo(11);
+            PopupDie die = UIStageManager.Instance.popupDie;
+            RunUntil(() => die.gameObject.activeSelf, 1800, "the death popup");
+            Assert.True(me.isDead);
+            Assert.False(StageManager.Instance.IsPlaying());
+            Assert.Equal(StaticDataManager.Instance.resurrectInfo.GetFee(0).ToString(), die.labelCash.text);
+            return die;
+        }
+
+        // 부활 (Stage/Resurrect): 죽음 창의 예를 누르면 서버가 계정 캐시에서 부활 값을 받고, 플레이어는 HP 를 다 채워 다시 싸운다.
+        // 다음 부활은 값이 오른다.
+        [Fact]
+        public void ThePlayerKilledInTheStageRisesAgainForTheResurrectFee()
+        {
+            PopupDie die = DieInSector1();
+            int cash = Server.accountModel.cash;
+
+            die.transform.Find("Button_Yes").SendMessage("OnClick");
+            Frames();
+
+            Assert.Equal(cash - StaticDataManager.Instance.resurrectInfo.GetFee(0), Server.accountModel.cash);
+            Assert.Equal(Server.accountModel.cash, AccountManager.Instance.Cash);
+            Assert.False(die.gameObject.activeSelf);
+            PlayerController me = Player.Player.playerController;
+            Assert.False(me.isDead);
+            Assert.Equal(me.TotalHealthPoint, me.CurrentHealthPoint);
+            Assert.Equal("Resurrect", Me.GetComponent<ActionController>().CurrentActionId);
+            Assert.True(StageManager.Instance.IsPlaying());
+            Assert.Equal(StaticDataManager.Instance.resurrectInfo.GetFee(1), PopupDie.GetResurrectCash());
+        }
+
+        // 부활 값보다 캐시가 적으면 예는 상점 (캐시) 을 열 뿐 부활하지 않는다. 아니오를 누르고 도움말을 닫으면 실패한 판으로
+        // Player/Character/Update 를 보내고 (처치 경험치만, 클리어 보상은 없다) 로비로 돌아간다.
+        [Fact]
+        public void WithoutTheFeeTheDeadPlayerGoesToTheShopOrGivesUpAndReturnsToTheLobby()
+        {
+            Server.accountModel.cash = StaticDataManager.Instance.resurrectInfo.GetFee(0) - 1;
+            PopupDie die = DieInSector1();
+            int gold = ServerCharacter().gold;
+
+            die.transform.Find("Button_Yes").SendMessage("OnClick");
+            Frames();
+            Popup shop = Object.FindObjectOfType<Popup>();   // 캐시가 모자라니 상점에 갈지 묻는다
+            Assert.Contains("UI.SelectStage.NotEnoughRequestCash", shop.labelMessage.text);
+            shop.buttonNo.SendMessage("OnClick");
+            Assert.True(Player.Player.playerController.isDead);
+            Assert.Equal(StaticDataManager.Instance.resurrectInfo.GetFee(0) - 1, Server.accountModel.cash);
+            Assert.True(die.gameObject.activeSelf);
+
+            die.transform.Find("Button_No").SendMessage("OnClick");
+            Assert.True(die.knowhowPopup.gameObject.activeSelf);
+            die.knowhowPopup.transform.Find("Button_Close").SendMessage("OnClick");
+            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
+
+            Assert.Equal(gold, ServerCharacter().gold);
+            Assert.False(ServerCharacter().stageLicense.Exists(l => l.stageId == "RG01_St01" && l.clearEasy));
+        }
+
+        // 화면에 떠 있는 대미지 글 (GaugeField 의 FloatingHeader): 값과 색 (흰색은 보통, 노란색은 치명타)
+        static List<(int value, Color color)> DamageShown()
+        {
+            return UIStageManager.Instance.GaugeField.GetComponentsInChildren<FloatingHeader>().Select(h => (int.Parse(h.label.text), h.label.color)).ToList();
+        }
+
+        static void ClearDamageShown()
+        {
+            foreach (FloatingHeader header in UIStageManager.Instance.GaugeField.GetComponentsInChildren<FloatingHeader>()) header.gameObject.SetActive(false);
+        }
+
+        // 기본 공격 한 번의 대미지: 공격력 × 공격 대미지 보너스에 산포 (50 아래는 ±2, 그 위는 ±5%), 방어자의 방어 (공격자 레벨에 따른
+        // 감소율) 와 받는 대미지 감소
+        static (float low, float high) HitBand(ObjectBase attacker, ObjectBase defender)
+        {
+            float damage = attacker.AttackPower * attacker.NTAttackPowerRate * (1f + attacker.AttackDamage);
+            float spread = damage < 50f ? 2f : damage * 0.05f;
+            float through = (1f - GameUtilManager.Instance.statusModule.GetDamageReductionRate(attacker.Level, defender.NTTotalArmor)) * (1f - defender.ReceivingDamageReduction);
+            return ((damage - spread) * through - 0.5f, (damage + spread) * through + 0.5f);
+        }
+
+        // 대미지와 치명타: 섹터 1 의 NPC 들이 기본 공격 한 번에 받는 대미지는 공격력이 방어를 거친 값 (±5%) 이고 흰 글로 뜬다.
+        // 치명타 확률이 다 차면 보스가 받는 대미지는 그 값에 치명타 대미지 (공격자의 치명타 대미지 - 방어자의 치명타 방어) 를 곱한 것이고 노란 글로 뜬다.
+        [Fact]
+        public void AHitDealsTheAttackPowerThroughTheArmorAndACriticalMultipliesItByTheCriticalDamage()
+        {
+            EnterStage();
+            PlayerController me = Player.Player.playerController;
+            me.CriticalChance = 0;   // 치명타 확률 0: 방어자 레벨의 기준값 아래
+            WalkTo(11);
+            EnemyController npc = Npcs[0];
+            (float low, float high) band = HitBand(me, npc);
+            AttackUntil(() => DamageShown().Count == 2, 30, "both NPCs hit");
+            Assert.All(DamageShown(), shown => Assert.InRange(shown.value, band.low, band.high));
+            Assert.All(DamageShown(), shown => Assert.Equal(Color.white, shown.color));
+            RunUntil(() => ScoreManager.Instance.killCount == 2, 10, "the NPCs fall");
+
+            me.BonusCriticalChance = 1;   // 치명타 확률 100%
+            WalkTo(28);
+            EnemyController boss = Npcs.Single();
+            ClearDamageShown();
+            float hp = boss.CurrentHealthPoint;
+            AttackUntil(() => DamageShown().Count == 1, 30, "the boss hit");
+            float critical = me.CriticalDamage - boss.CriticalDamageDef;
+            band = HitBand(me, boss);
+            (int value, Color color) hit = DamageShown().Single();
+            Assert.InRange(hit.value, band.low * critical, band.high * critical);
+            Assert.Equal(Color.yellow, hit.color);
+            Assert.Equal(Mathf.Max(0, hp - hit.value), Mathf.Max(0, boss.CurrentHealthPoint), 1f);
+        }
+
+        // NPC 의 AI (BasicAiScript, NPC 데이터의 거리별 행동표): 깨어났을 때 플레이어가 공격 거리 (2.5) 밖이면 플레이어 쪽으로 달려오고,
+        // 공격은 그 거리 안에서만 고른다. 그 공격은 플레이어에게 NPC 의 공격력이 방어를 거친 대미지를 준다.
+        [Fact]
+        public void AnNpcRunsAtAFarPlayerAndChoosesItsAttackOnlyWithinItsReach()
+        {
+            EnterStage();
+            WalkTo(9);   // 섹터 1 의 게이트 체커를 막 지났다: NPC 들은 5 만큼 떨어져 있다
+            PlayerController me = Player.Player.playerController;
+            EnemyController npc = Npcs[0];
+            float reach = npc.npcData.ActionConditions.Find(c => c.ProbabilityTableList.Exists(p => p.ActionId == "Attack01")).Distance + npc.GetComponent<CharacterController>().radius;
+            List<(string action, float distance)> seen = new List<(string, float)>();
+            for (int frame = 0; frame < 900 && !(seen.Exists(s => s.action == "Attack01") && seen[seen.Count - 1].action == "Stand"); frame++)
+            {
+                EngineHost.Frame();
+                string action = npc.GetComponent<ActionController>().CurrentActionId;
+                if (seen.Count == 0 || seen[seen.Count - 1].action != action)
+                    seen.Add((action, Vector3.Distance(npc.transform.position, Me.transform.position)));
+            }
+
+            Assert.Equal("Run", seen.First(s => s.action != "Stand").action);
+            Assert.True(seen.First(s => s.action == "Run").distance > reach);
+            Assert.All(seen.Where(s => s.action == "Attack01"), s => Assert.True(s.distance < reach));
+            // 플레이어가 받은 대미지 (빨간 글)
+            (float low, float high) band = HitBand(npc, me);
+            List<(int value, Color color)> hits = DamageShown();
+            Assert.NotEmpty(hits);
+            Assert.All(hits, hit => Assert.InRange(hit.value, band.low, band.high));
+            Assert.All(hits, hit => Assert.Equal(Color.red, hit.color));
+            Assert.True(me.CurrentHealthPoint < me.TotalHealthPoint);
+        }
+
+        // 상태의 효과 (보스의 격노): 보스는 맞으면 움찔한다 (Hit). HP 가 반 아래로 떨어지면 보스 AI 가 격노 (Rage) 를 고르고, 격노가 거는
+        // 슈퍼아머 (SetShieldState) 아래에서는 맞아도 대미지만 받고 움찔하지 않는다. 격노가 끝나면 슈퍼아머도 풀린다.
+        [Fact]
+        public void TheBossRagingBelowHalfHpTakesHitsWithoutFlinchingUnderItsSuperArmor()
+        {
+            EnterStage();
+            PlayerController me = Player.Player.playerController;
+            me.AttackPower = 100;   // 약한 플레이어: 보스가 여러 번 맞는다
+            me.CriticalChance = 0;
+            WalkTo(11);
+            AttackUntil(() => Npcs.Count == 1, 300, "the sector 1 NPCs fall");
+            WalkTo(28);
+            EnemyController boss = Npcs.Single();
+            ActionController bossAction = boss.GetComponent<ActionController>();
+
+            AttackUntil(() => bossAction.CurrentActionId == "Hit", 300, "the boss flinches");
+            Assert.True(boss.CurrentHealthPoint < boss.TotalHealthPoint);
+            AttackUntil(() => bossAction.CurrentActionId == "Rage", 600, "the boss rages");
+            Assert.True(boss.CurrentHealthPoint <= boss.TotalHealthPoint * 0.5f);
+            Assert.Equal(StaticData.SetShieldState.ShieldType.SUPERARMOR, boss.ShieldState);
+
+            float hp = boss.CurrentHealthPoint;
+            WalkTo(boss.transform.position.z - 2);   // 밀려난 보스에게 다가가 때린다
+            AttackUntil(() => boss.CurrentHealthPoint < hp, 30, "a hit in the rage");
+            Assert.Equal("Rage", bossAction.CurrentActionId);
+            RunUntil(() => bossAction.CurrentActionId != "Rage", 100, "the rage's end");
+            Assert.Equal(StaticData.SetShieldState.ShieldType.NONE, boss.ShieldState);
+        }
+
+        // 스킬: 첫 스킬 칸 (Button_Skill_1) 에 둔 배운 스킬을 누르면 그 스킬의 동작 (Skill01) 이 MP 를 쓰고 스킬의 공격력 배율로 친다.
+        // 버튼이 쿨타임을 보이고, 쿨타임 동안과 MP 가 모자랄 때는 눌러도 쓰이지 않는다.
+        [Fact]
+        public void ASlottedSkillSpendsMpHitsByItsRateAndWaitsForItsCooldown()
+        {
+            ServerCharacter().skillList.Add(new CharInfo.Skill { skillId = "Gradiberserker_Skill01", skillLevel = 1 });   // 배워서 칸에 둔 스킬
+            ServerCharacter().skillSlots[0] = "Gradiberserker_Skill01";
+            EnterStage();
+            PlayerController me = Player.Player.playerController;
+            me.CriticalChance = 0;
+            SkillInfoPerLevel level = StaticDataManager.Instance.skill["Gradiberserker"]["Gradiberserker_Skill01"].skillInfoPerLevelList[0];
+            WalkTo(11);
+            float mp = me.CurrentManaPoint;
+
+            Press("Button_Skill_1");
+            Frames(2);
+            Assert.Equal("Skill01", Me.GetComponent<ActionController>().CurrentActionId);
+            Assert.Equal(mp - level.consumeMp, me.CurrentManaPoint);
+            RunUntil(() => DamageShown().Count == 2, 30, "the skill's hit");
+            (float low, float high) band = HitBand(me, Npcs[0]);
+            Assert.All(DamageShown(), hit => Assert.InRange(hit.value, band.low * level.attackPowerRate, band.high * level.attackPowerRate));
+            SkillButtonController button = GameObject.Find("Button_Skill_1").GetComponent<SkillButtonController>();
+            Assert.Equal(Mathf.CeilToInt(level.cooldown - 2 / 30f).ToString(), button.labelNum.text);
+
+            // 쿨타임 동안은 쓰이지 않는다
+            RunUntil(() => Me.GetComponent<ActionController>().CurrentActionId == "Stand", 60, "the skill's end");
+            Press("Button_Skill_1");
+            Frames(2);
+            Assert.Equal("Stand", Me.GetComponent<ActionController>().CurrentActionId);
+            Assert.Equal(mp - level.consumeMp, me.CurrentManaPoint);
+
+            // 쿨타임이 지나도 MP 가 모자라면 쓰이지 않는다
+            Seconds(level.cooldown);
+            Assert.Equal(string.Empty, button.labelNum.text);
+            me.CurrentManaPoint = level.consumeMp - 1;
+            Press("Button_Skill_1");
+            Frames(2);
+            Assert.Equal("Stand", Me.GetComponent<ActionController>().CurrentActionId);
+            Assert.Equal(level.consumeMp - 1, me.CurrentManaPoint);
+        }
+
+        // 버프와 그 상태: 스테이지 선택에서 고른 버프 (StageBuff_Test → StageBuff_AttackUp) 가 싸움이 시작될 때 플레이어에게 걸려 (BuffController,
+        // BaseStatusBuff 상태) 공격력과 그 배율, 방어를 올린다. 화면의 캐릭터 버프와 스테이지 버프 아이콘이 켜지고, 치는 대미지도 그만큼 크다.
+        [Fact]
+        public void AStageBuffChosenAtTheStartRaisesTheAttackForTheFight()
+        {
+            EnterStage(buffs: "StageBuff_Test");
+            PlayerController me = Player.Player.playerController;
+            ClassData.Status status = Player.PlayerStatus;
+            StaticData.BaseStatusBuff buff = (StaticData.BaseStatusBuff)StaticDataManager.Instance.buff["StageBuff_AttackUp"].LevelList[0].StateList[0];
+
+            Assert.Equal(status.AttackPower + buff.BonusAttackPower, me.AttackPower, 0.01f);
+            Assert.Equal(1 + buff.BonusAttackPowerRate, me.NTAttackPowerRate, 0.0001f);
+            Assert.Equal(status.Armor + buff.BonusArmor, me.Armor, 0.01f);
+            Assert.True(GameObject.Find("CharacterBuff").activeSelf);
+            Assert.Equal("icon_StageBuff_AttackUp", GameObject.Find("StageBuff_STAGEBUFF_ATTACKUP/Background").GetComponent<UISprite>().spriteName);
+
+            me.CriticalChance = 0;
+            WalkTo(11);
+            (float low, float high) band = HitBand(me, Npcs[0]);   // 버프가 올린 공격력과 배율로
+            AttackUntil(() => DamageShown().Count == 2, 30, "both NPCs hit");
+            Assert.All(DamageShown(), hit => Assert.InRange(hit.value, band.low, band.high));
+        }
+
+        // 스트라이커: 스테이지 선택에서 고른 친구 (Ripper) 가 보스 구역에 들어서면 플레이어 곁에 불려 나와 (CallStriker) 보스에게 달려가
+        // 필살기로 친다. 스트라이커에게 보스가 받는 대미지는 모두 합쳐 총 HP 의 70% 까지다. 치고 나면 사라진다.
+        [Fact]
+        public void TheChosenFriendStrikesTheBossAsTheBossSectorOpensUpToSeventyPercentOfItsHp()
+        {
+            Server.modeRecords.friends["1"] = new List<string> { "2" };   // Ripper 는 Gradi 의 친구다
+            Server.modeRecords.friends["2"] = new List<string> { "1" };
+            Server.modeRecords.friends["1"] = new List<string> { "2" };
+            Server.modeRecords.friends["2"] = new List<string> { "1" };
+            EnterStage(strikerName: "Ripper");
+            GameObject striker = GameObject.Find(StaticdataConstants.LOADING_STAGE).transform.Find("Striker").gameObject;   // 부를 때까지 꺼져 있다
+            Assert.False(striker.activeSelf);
+            Assert.Equal(ClassData.ClassType.Ripper, striker.GetComponent<StrikerController>().ClassInfo.ClassTypeName);
+            WalkTo(11);
+            AttackUntil(() => Npcs.Count == 1, 300, "the sector 1 NPCs fall");
+
+            WalkTo(28);
+            EnemyController boss = Npcs.Single();
+            Assert.True(striker.activeSelf);
+            Assert.Equal("CallStriker", striker.GetComponent<ActionController>().CurrentActionId);
+            RunUntil(() => striker == null, 300, "the strike");
+            Assert.Equal(boss.TotalHealthPoint * 0.3f, boss.CurrentHealthPoint, 0.5f);
+        }
+
+        // 펫: 장착한 펫이 플레이어 뒤에 서고, 플레이어가 달려가면 따라 달린다 (PetAiScript: 4 보다 멀어지면 쫓고 6 보다 멀면 뒤로 옮겨 온다)
+        [Fact]
+        public void TheEquippedPetFollowsThePlayerThroughTheStage()
+        {
+            EnterStage();
+            PetController pet = Object.FindObjectOfType<PetController>();
+            Assert.True(Vector3.Distance(pet.transform.position, Me.transform.position) <= 2.1f);
+            List<string> actions = new List<string>();
+            Stick(new Vector2(0, 1));
+            for (int frame = 0; frame < 300 && Me.transform.position.z < 20; frame++)
+            {
+                EngineHost.Frame();
+                string action = pet.GetComponent<ActionController>().CurrentActionId;
+                if (actions.Count == 0 || actions[actions.Count - 1] != action) actions.Add(action);
+                Assert.True(Vector3.Distance(pet.transform.position, Me.transform.position) <= 6.5f);
+            }
+            Stick(Vector2.zero);
+            Assert.Contains("Run", actions);
+            Assert.True(pet.transform.position.z > 12);
+        }
+
+        // 스테이지 씬이 LoadingStage 를 더하고, 파이프라인이 플레이어 (직업, 능력치, 스킬 버튼) 와 그 펫을 만들고, 씬의 NPC 가 데이터대로 선다.
+        [Fact]
+        public void TheFirstStageLoadsWithThePlayerItsPetAndTheNpcsOfTheScene()
+        {
+            EnterStage();
+
+            Assert.Equal("RG01_St01", StageManager.Instance.CurrentStageID);
+            PlayerController me = Player.Player.playerController;
+            Assert.Equal("Gradiberserker", me.ClassInfo.Id);
+            Assert.Equal(Player.PlayerStatus.HealthPoint, me.HealthPoint);
+            Assert.Equal(me.TotalHealthPoint, me.CurrentHealthPoint);
+            Assert.Equal(StageManager.Instance.CurrentStage.data.PlayerPosition.z, Me.transform.position.z);
+            Assert.Equal("Stand", Me.GetComponent<ActionController>().CurrentActionId);
+            Assert.Equal("Gradiberserker_NormalAttack", UIStageManager.Instance.skillSlotList[0].skillname);
+            // 장착한 펫 (Work_Pet_Rare_1) 이 플레이어 뒤에 선다
+            PetController pet = Object.FindObjectOfType<PetController>();
+            Assert.Equal("Work_Pet_Rare_1", pet.PetId);
+            Assert.Equal(Me.transform, pet.PlayerTr);
+            // 섹터 1 의 NPC 둘과 섹터 2 의 보스: 스테이지의 몬스터 레벨과 쉬움의 배율로 능력치를 가진다
+            List<EnemyController> npcs = StageManager.Instance.CurrentStage.enemyList.Cast<EnemyController>().ToList();
+            Assert.Equal(new[] { "RG01_St01_Npc1", "RG01_St01_Npc1", "RG01_St01_Boss1" }, npcs.Select(npc => npc.npcData.Id));
+            Assert.Equal(new[] { 1, 1, 2 }, npcs.Select(npc => npc.SectorID));
+            float rate = StaticDataManager.Instance.NpcDifficultyStatusRate.DifficultyStatusList.Find(o => o.Difficulty.ToString() == "EASY").NpcStatusRate.HealthPointRate;
+            Assert.Equal(StaticDataManager.Instance.npcLevelStatusInfo["NORMAL"].StatusList[0].HealthPoint * rate, npcs[0].CurrentHealthPoint);
+            Assert.Equal(StaticDataManager.Instance.npcLevelStatusInfo["BOSS"].StatusList[0].HealthPoint * rate + npcs[2].npcData.AdditionalStatus.HealthPoint, npcs[2].CurrentHealthPoint);
+            // 싸움은 아직이다: 섹터에 들어가기 전의 NPC 는 맞지 않는다
+            Assert.All(npcs, npc => Assert.Equal(1, npc.UnhitableFlag));
+        }
+    }
+}
