@@ -224,8 +224,9 @@ public class GuideMissionButtonController : MonoBehaviour
                     });
             }
         }
-        // The click sound is attached lazily and skipped for the finished-state button.
-        if(go.name != "Button_COMPLETED")
+        // The click sound is attached lazily and skipped for the finished-state button. An answer
+        // that came at once (the offline server) has already rebuilt the list without this row.
+        if(go.name != "Button_COMPLETED" && this != null)
         {
             if(!gameObject.GetComponent<UISoundController>())
             {

@@ -35,7 +35,7 @@ namespace KritikaMobile.Network.Mock
 			{
 
 			}
-			else if (MockQuestNetworkHandler.Do(url, param, onResponse, MatchUrl))
+			else if (MockQuestNetworkHandler.Do(url, param, onResponse, onError, MatchUrl))
 			{
 
 			}

@@ -9,16 +9,22 @@ namespace KritikaMobile.Network.Mock
 	/// <summary>
 	/// Answers quest routes offline from the mock character: the daily quest list for the
 	/// character's level, accept, give up and complete. Quest states are kept per character in
-	/// MockDatabase.modeRecords. A request that is rejected returns true but sends no response.
+	/// MockDatabase.modeRecords. A refused request answers with one of the error codes below.
 	/// </summary>
 	public class MockQuestNetworkHandler
 	{
 		public delegate bool MatchUrl(string url, string path);
 
+		// 완료를 거절하는 코드: 없는 퀘스트, 이미 보상을 받았다, 조건을 채우지 않았다 (가이드 미션은 앞의 미션부터), 캐시가 모자란다
+		public const int ErrorNoQuest = 20401;
+		public const int ErrorAlreadyCompleted = 20402;
+		public const int ErrorNotCompletable = 20403;
+		public const int ErrorNotEnoughCash = 20022;
+
 		// 캐릭터 id -> 퀘스트 id -> 상태
 		private static Dictionary<string, Dictionary<string, QuestStateModel>> questStates { get { return MockDatabase.Instance.modeRecords.questStates; } }
 
-		public static bool Do(string url, Hashtable hashTbl, NetworkManager.OnResponse onResponse, MatchUrl matchUrl)
+		public static bool Do(string url, Hashtable hashTbl, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError, MatchUrl matchUrl)
 		{
 			if (matchUrl(url, "account/{0}/character/{1}/quest/get/sub"))
 			{
@@ -92,8 +98,22 @@ namespace KritikaMobile.Network.Mock
 
 				QuestStateModel state = GetState(character.id, questId, QuestCategory.SUB);
 				// 보상은 한 번만 준다.
-				if (state.questStatus == (int)QuestState.COMPLETED) return true;
-				if (!GiveQuestReward(character, questId, hashTbl, out QuestCompleteModel result)) return true;
+				if (state.questStatus == (int)QuestState.COMPLETED)
+				{
+					MockItemNetworkHandler.Refuse(onError, ErrorAlreadyCompleted, "completed " + questId);
+					return true;
+				}
+				int refusal = CheckCompletable(character, questId, state);
+				if (refusal != 0)
+				{
+					MockItemNetworkHandler.Refuse(onError, refusal, "not completable " + questId);
+					return true;
+				}
+				if (!GiveQuestReward(character, questId, hashTbl, out QuestCompleteModel result))
+				{
+					MockItemNetworkHandler.Refuse(onError, ErrorNotEnoughCash, "cash " + questId);
+					return true;
+				}
 
 				state.questStatus = (int)QuestState.COMPLETED;
 				onResponse(JsonMapper.ToJson(result));
@@ -128,6 +148,7 @@ namespace KritikaMobile.Network.Mock
 				if (character == null) return true;
 				QuestCompleteModel result = CompleteAllAwaken(character, false);
 				if (result != null) onResponse(JsonMapper.ToJson(result));
+				else MockItemNetworkHandler.Refuse(onError, ErrorNotCompletable, "missions left");
 				return true;
 			}
 
@@ -137,6 +158,7 @@ namespace KritikaMobile.Network.Mock
 				if (character == null) return true;
 				QuestCompleteModel result = CompleteAllAwaken(character, true);
 				if (result != null) onResponse(JsonMapper.ToJson(result));
+				else MockItemNetworkHandler.Refuse(onError, ErrorNotCompletable, "missions left");
 				return true;
 			}
 
@@ -271,6 +293,127 @@ namespace KritikaMobile.Network.Mock
 		}
 
 		/// <summary>
+		/// 0 when the quest may be completed now, else the refusal code. A daily quest needs its
+		/// first condition's count (the final daily quest: the share of the character's other daily
+		/// quests completed); a guide mission comes after every mission before it and needs what
+		/// the server can see of its condition (level, skill levels, stage clears; the rest the
+		/// client counts). Awakening missions are counted by the client.
+		/// </summary>
+		private static int CheckCompletable(CharacterModel character, string questId, QuestStateModel state)
+		{
+			StaticDataManager data = StaticDataManager.Instance;
+			if (data.questInfo.ContainKey(questId))
+			{
+				QuestData quest = data.questInfo[questId];
+				if (quest.CommonCondition != null && (character.level < quest.CommonCondition.AcceptMinLevel || character.level > quest.CommonCondition.AcceptMaxLevel))
+				{
+					return ErrorNotCompletable;
+				}
+				if (questId == Constants.DAILY_FINAL_SUB_QUEST)
+				{
+					int others = 0, completed = 0;
+					foreach (QuestData other in data.questInfo.Values)
+					{
+						if (other.Id == questId || other.CommonCondition == null) continue;
+						if (character.level < other.CommonCondition.AcceptMinLevel || character.level > other.CommonCondition.AcceptMaxLevel) continue;
+						others++;
+						if (GetState(character.id, other.Id, QuestCategory.SUB).questStatus == (int)QuestState.COMPLETED) completed++;
+					}
+					return others > 0 && (float)completed / others >= quest.CommonCondition.CompletableQuestRatio ? 0 : ErrorNotCompletable;
+				}
+				if (quest.CompleteCondition == null || quest.CompleteCondition.Length == 0 || state.count < quest.CompleteCondition[0].Count)
+				{
+					return ErrorNotCompletable;
+				}
+				return 0;
+			}
+			if (data.awakenMissionData.ContainKey(questId) || data.superAwakenMissionData.ContainKey(questId))
+			{
+				return 0;
+			}
+
+			List<GuideMission> guides = data.guideMissionData == null || data.guideMissionData.GuideMissionList == null ? new List<GuideMission>() : data.guideMissionData.GuideMissionList;
+			int index = guides.FindIndex(obj => obj.Id == questId);
+			if (index < 0)
+			{
+				return ErrorNoQuest;
+			}
+			for (int i = 0; i < index; i++)
+			{
+				if (GetState(character.id, guides[i].Id, QuestCategory.SUB).questStatus != (int)QuestState.COMPLETED)
+				{
+					return ErrorNotCompletable;
+				}
+			}
+			StaticData.GuideMissionCondition.Base condition = guides[index].CompleteCondition == null || guides[index].CompleteCondition.Length == 0 ? null : guides[index].CompleteCondition[0];
+			if (condition is StaticData.GuideMissionCondition.CharacterLevelup)
+			{
+				return character.level >= condition.Max ? 0 : ErrorNotCompletable;
+			}
+			if (condition is StaticData.GuideMissionCondition.SkillLevelup)
+			{
+				int minimum = ((StaticData.GuideMissionCondition.SkillLevelup)condition).MinimumSkillLevel;
+				SkillData skills = data.skill.ContainKey(character.classType.ToString()) ? data.skill[character.classType.ToString()] : null;
+				int count = character.skillList.FindAll(obj => skills != null && skills.IsContain(obj.skillId) && !skills[obj.skillId].isAwakeningSkill && !skills[obj.skillId].isSuperAwakeningSkill && obj.skillLevel >= minimum).Count;
+				return count >= condition.Max ? 0 : ErrorNotCompletable;
+			}
+			if (condition is StaticData.GuideMissionCondition.StageClear)
+			{
+				return state.count >= condition.Max ? 0 : ErrorNotCompletable;
+			}
+			return 0;
+		}
+
+		/// <summary>
+		/// A cleared stage (the stage finish routes): one more clear on the character's daily quests
+		/// that clear this stage (a day dungeon counts only for the daily-stage quests), and the
+		/// start's key factor more on the guide and (super) awakening missions that name this stage
+		/// and difficulty, as the result screen counts them.
+		/// </summary>
+		public static void CountStageClear(CharacterModel character, string stageId, StageData.StageDifficultyType difficulty, int keyFactor)
+		{
+			StaticDataManager data = StaticDataManager.Instance;
+			bool dayDungeon = data.stageInfo.ContainKey(stageId) && !string.IsNullOrEmpty(data.stageInfo[stageId].Weekdays);
+			foreach (QuestData quest in data.questInfo.Values)
+			{
+				StaticData.Quest.Condition.StageClear clear = quest.CompleteCondition == null || quest.CompleteCondition.Length == 0 ? null : quest.CompleteCondition[0] as StaticData.Quest.Condition.StageClear;
+				if (clear == null || quest.CommonCondition == null) continue;
+				if (character.level < quest.CommonCondition.AcceptMinLevel || character.level > quest.CommonCondition.AcceptMaxLevel) continue;
+				bool counts = dayDungeon ? clear.ClearType == StaticData.Quest.Condition.StageClear.Type.DailyStage
+					: clear.ClearType == StaticData.Quest.Condition.StageClear.Type.StageClear
+						&& (string.IsNullOrEmpty(quest.CommonCondition.CompletableStageId) || (quest.CommonCondition.CompletableStageId == stageId && difficulty >= quest.CommonCondition.CompletableMinimumDifficulty));
+				if (!counts) continue;
+				QuestStateModel state = GetState(character.id, quest.Id, QuestCategory.SUB);
+				if (state.questStatus == (int)QuestState.COMPLETED) continue;
+				state.count = System.Math.Min(state.count + 1, clear.Count);
+			}
+
+			if (data.guideMissionData != null && data.guideMissionData.GuideMissionList != null)
+			{
+				foreach (GuideMission mission in data.guideMissionData.GuideMissionList)
+				{
+					StaticData.GuideMissionCondition.StageClear clear = mission.CompleteCondition == null || mission.CompleteCondition.Length == 0 ? null : mission.CompleteCondition[0] as StaticData.GuideMissionCondition.StageClear;
+					if (clear == null || clear.StageId != stageId || difficulty < clear.Difficulty) continue;
+					QuestStateModel state = GetState(character.id, mission.Id, QuestCategory.SUB);
+					if (state.questStatus != (int)QuestState.COMPLETED) state.count += keyFactor;
+				}
+			}
+
+			foreach (bool super in new bool[] { false, true })
+			{
+				foreach (AwakenMissionData mission in GetMissions(super))
+				{
+					StaticData.AwakenMission.Condition.StageClear clear = mission.Condition as StaticData.AwakenMission.Condition.StageClear;
+					if (clear == null) continue;
+					if (!string.IsNullOrEmpty(clear.StageId) && clear.StageId != stageId) continue;
+					if (clear.Difficulty != StageData.StageDifficultyType.NULL && clear.Difficulty != difficulty) continue;
+					QuestStateModel state = GetState(character.id, mission.Id, QuestCategory.SUB);
+					if (state.questStatus != (int)QuestState.COMPLETED) state.count += keyFactor;
+				}
+			}
+		}
+
+		/// <summary>
 		/// Counts a play event that the server sees (a stamina gift, an opened gamble box …) toward
 		/// the character's daily quests whose first complete condition it fits.
 		/// </summary>
@@ -366,9 +509,10 @@ namespace KritikaMobile.Network.Mock
 			result.addedItemList = new List<InventoryModel>();
 			foreach (KeyValuePair<string, int> item in items)
 			{
-				// 골드와 캐시는 아이템이 아니라 수량으로 준다.
+				// 골드, 캐시, 스태미나는 아이템이 아니라 수량으로 준다.
 				if (item.Key == StaticdataConstants.GOLD) { gold += item.Value; continue; }
 				if (item.Key == StaticdataConstants.CASH) { cash += item.Value; continue; }
+				if (item.Key == Constants.ITEM_STAMINA_STRING) { character.stamina += item.Value; continue; }
 				result.addedItemList.Add(MockItemNetworkHandler.GainNew(character, item.Key, item.Value, 0));
 			}
 

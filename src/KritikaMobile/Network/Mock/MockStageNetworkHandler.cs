@@ -377,6 +377,8 @@ namespace KritikaMobile.Network.Mock
 					}
 				}
 
+				MockQuestNetworkHandler.CountStageClear(character, stageId, difficulty, keyFactor);
+
 				DropRewardInfo drops = StaticDataManager.Instance.dropRewardInfo.Get(stageId, difficulty);
 				if (drops != null && drops.DropInfos != null)
 				{
