@@ -78,14 +78,81 @@ public static partial class Scenes
 		(button.GetComponent<UIButton>() ?? button.AddComponent<UIButton>()).onClick.Add(new EventDelegate(target, function));
 	}
 
+	// 각성 창 (UI/13.Panel_Awaken): 창 (PopupAwakenBase, 각성 미션 목록) 과 같은 오브젝트의 초월 각성 페이지 둘 (초월 각성 미션,
+	// 초월 각성 포인트 미션; 각자의 페이지 오브젝트는 그 탭에서 켜진다). 탭 넷 (AwakenTabType 순서), 준비 중 안내 (처음엔 꺼져 있다).
 	static GameObject AwakenPrefab()
 	{
-		return null;
+		GameObject prefab = EngineHost.CreatePrefab("13.Panel_Awaken");
+		prefab.AddComponent<UIPanel>();
+		PopupAwakenBase window = prefab.AddComponent<PopupAwakenBase>();
+		for (int i = 0; i < 4; i++)
+		{
+			UIToggle tab = Child<UIToggle>(prefab, "Tab_" + (PopupAwakenBase.AwakenTabType)i);
+			tab.group = 41;
+			window.tabs.Add(tab);
+		}
+		Give(window, "toBeUpdated", "toBeUpdatedLabel");
+		window.toBeUpdated.SetActive(false);
+		window.awakenQuestListController = AwakenList<AwakenQuestListController>(window, prefab, AwakenMissionData.MissionType.Awakening);
+
+		// 초월 각성 미션 페이지: 캐릭터 아이콘과 초월 각성 직업 이름, 미션 목록, 초월 각성 버튼 (SuperAwakenCharacter)
+		PopupSuperAwakenMission super = prefab.AddComponent<PopupSuperAwakenMission>();
+		GameObject superPage = Child<Transform>(prefab, "SuperAwaken").gameObject;
+		superPage.SetActive(false);
+		typeof(PopupSuperAwakenMission).GetField("parent", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(super, window);
+		typeof(PopupSuperAwakenMission).GetField("superAwaken", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(super, superPage);
+		super.toBeUpdated = window.toBeUpdated;
+		super.toBeUpdatedLabel = window.toBeUpdatedLabel;
+		super.characterIcon = Child<UISprite>(superPage, "characterIcon");
+		super.characterClassLabel = Child<UILabel>(superPage, "characterClassLabel");
+		super.awakenQuestListController = AwakenList<AwakenQuestListController>(super, superPage, AwakenMissionData.MissionType.SuperAwakening);
+		ClickTo(Child<Transform>(superPage, "Button_SuperAwaken").gameObject, super, "SuperAwakenCharacter");
+
+		// 초월 각성 포인트 미션 페이지: 보상 (포인트 칸) 과 대기 시간, 지금의 포인트, 더 없음 안내
+		PopupSuperAwakenPointMission point = prefab.AddComponent<PopupSuperAwakenPointMission>();
+		GameObject pointPage = Child<Transform>(prefab, "SuperAwakenPoint").gameObject;
+		pointPage.SetActive(false);
+		typeof(PopupSuperAwakenPointMission).GetField("parent", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(point, window);
+		typeof(PopupSuperAwakenPointMission).GetField("superAwakenPoint", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(point, pointPage);
+		point.toBeUpdated = window.toBeUpdated;
+		point.toBeUpdatedLabel = window.toBeUpdatedLabel;
+		point.Reward = Child<Transform>(pointPage, "Reward").gameObject;
+		point.Delay = Child<Transform>(pointPage, "Delay").gameObject;
+		point.SuperAwakenPoint = Child<ItemSlot>(point.Reward, "SuperAwakenPoint");
+		ItemSlotParts(point.SuperAwakenPoint);
+		point.currentSuperAwakenPointLabel = Child<UILabel>(pointPage, "currentSuperAwakenPointLabel");
+		point.delayLabel = Child<UILabel>(point.Delay, "delayLabel");
+		point.superAwakenNotAvailableLabel = Child<UILabel>(pointPage, "superAwakenNotAvailableLabel");
+		point.awakenQuestListController = AwakenList<AwakenPointQuestListController>(point, pointPage, AwakenMissionData.MissionType.SuperAwakeningPoint);
+		return prefab;
 	}
 
+	// 한 페이지의 미션 목록 (그리드에는 줄만): 줄 프리팹 (상태 버튼은 누르면 줄의 OnButtonClickEvent, 캐시 버튼은 OnClickCashButton),
+	// 진행률과 모두 완료 버튼 (글 "Title_Button", 누르면 그 페이지의 OnPressedButtonMissionCompleteAll)
+	static T AwakenList<T>(PopupAwakenBase page, GameObject parent, AwakenMissionData.MissionType type) where T : AwakenQuestListController
+	{
+		T list = Child<T>(Child<UIScrollView>(parent, type + "Scroll").gameObject, type + "List");
+		list.type = type;
+		list.AwakenQuestButton = EngineHost.CreatePrefab("AwakenQuestButton");
+		AwakenQuestListContents row = list.AwakenQuestButton.AddComponent<AwakenQuestListContents>();
+		GiveAll(row);
+		foreach (GameObject button in new[] { row.Button_ACCEPTED, row.Button_COMPLETABLE, row.Button_COMPLETED })
+			ClickTo(button, row, "OnButtonClickEvent");
+		ClickTo(row.Button_CASH_COMPLETABLE, row, "OnClickCashButton");
+		list.buttonComplete = Child<UIButton>(parent, "Button_CompleteAll");
+		ClickTo(list.buttonComplete.gameObject, page, "OnPressedButtonMissionCompleteAll");
+		Child<UILabel>(list.buttonComplete.gameObject, "Title_Button");
+		list.labelcompleteRate = Child<UILabel>(parent, "labelcompleteRate");
+		GiveAll(list.completeRateGauge = Child<IncreaseprogressBar>(parent, "completeRateGauge"));
+		return list;
+	}
+
+	// 각성 성공 창 (UI/13.Panel_AwakenSuccess): 캐릭터 아이콘과 각성 직업 이름
 	static GameObject AwakenSuccessPrefab()
 	{
-		return null;
+		GameObject prefab = EngineHost.CreatePrefab("13.Panel_AwakenSuccess");
+		GiveAll(prefab.AddComponent<AwakenSuccessController>());
+		return prefab;
 	}
 
 	static GameObject KnowhowPrefab()

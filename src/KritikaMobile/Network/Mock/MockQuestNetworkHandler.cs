@@ -177,7 +177,9 @@ namespace KritikaMobile.Network.Mock
 		/// <summary>
 		/// The (super) awakening missions that apply to the character's class now: the awakening
 		/// missions before the class is awakened, then its point missions. Status: NONE below the
-		/// awakening level or without missions, LEVEL_MAX once every one is completed.
+		/// awakening level or without missions, LEVEL_MAX once every one is completed. missionCount
+		/// is the rounds of point missions done, by which the window grows targets and prices: this
+		/// server keeps one round, so none.
 		/// </summary>
 		private static AwakenMissionListModel GetAwakenMissionList(CharacterModel character, bool super)
 		{
@@ -202,14 +204,13 @@ namespace KritikaMobile.Network.Mock
 					if (mission.Type != type) continue;
 					QuestStateModel state = GetState(character.id, mission.Id, QuestCategory.SUB);
 					model.missionList.Add(state);
-					if (state.questStatus == (int)QuestState.COMPLETED) model.missionCount++;
 				}
 			}
 			if (model.missionList.Count == 0)
 			{
 				model.status = AwakenMissionListStatus.NONE.ToString();
 			}
-			else if (model.missionCount == model.missionList.Count)
+			else if (model.missionList.TrueForAll(obj => obj.questStatus == (int)QuestState.COMPLETED))
 			{
 				model.status = AwakenMissionListStatus.LEVEL_MAX.ToString();
 			}
@@ -223,6 +224,35 @@ namespace KritikaMobile.Network.Mock
 		private static IEnumerable<AwakenMissionData> GetMissions(bool super)
 		{
 			return super ? StaticDataManager.Instance.superAwakenMissionData.Values : StaticDataManager.Instance.awakenMissionData.Values;
+		}
+
+		/// <summary>
+		/// The karat that completes an awakening mission at once, as the mission window
+		/// (AwakeningMissionInfo) prices it: the target and the price grow with the missions done,
+		/// and the price with the square of the share still to do (a tenth always stays). Missions
+		/// judged from the character's own state keep the table's price; a negative one is not sold.
+		/// </summary>
+		private static int ImmediateCash(AwakenMissionData mission, QuestStateModel state, int missionCount)
+		{
+			StaticData.AwakenMission.Condition.Base condition = mission.Condition;
+			if (mission.ImmediatelyCompleteCash < 0 || condition == null)
+			{
+				return -1;
+			}
+			if (condition is StaticData.AwakenMission.Condition.AchieveStatus || condition is StaticData.AwakenMission.Condition.AwakenSkillLevelup
+				|| condition is StaticData.AwakenMission.Condition.Equipment || condition is StaticData.AwakenMission.Condition.EquipExSuperiorLevel
+				|| condition is StaticData.AwakenMission.Condition.GemCrafting)
+			{
+				return mission.ImmediatelyCompleteCash;
+			}
+			missionCount = System.Math.Max(0, missionCount);
+			bool awakening = mission.Type == AwakenMissionData.MissionType.Awakening || mission.Type == AwakenMissionData.MissionType.AwakeningPoint;
+			double factor = awakening ? 0.04 : 0.02;
+			long count = missionCount >= (awakening ? 15 : 30)
+				? condition.Count + (long)System.Math.Ceiling(condition.Count * (System.Math.Pow((double)missionCount, 0.7) * factor + 0.33))
+				: condition.Count + (long)System.Math.Ceiling(condition.Count * missionCount * factor);
+			int initCash = (int)System.Math.Ceiling(mission.ImmediatelyCompleteCash * (1 + 0.04 * missionCount));
+			return (int)System.Math.Ceiling(initCash * 0.9 * UnityEngine.Mathf.Pow((float)(count - state.count) / (float)count, 2f)) + (int)System.Math.Ceiling(initCash * 0.1);
 		}
 
 		/// <summary>
@@ -253,7 +283,7 @@ namespace KritikaMobile.Network.Mock
 			result.addedItemList = new List<InventoryModel>();
 			result.updatedCharacterInfo = character;
 			result.accountModel = account;
-			result.missionCount = list.missionCount;
+			result.missionCount = -1;   // 각성 자체 (포인트 미션의 회차가 아니다)
 			result.nextMissionStart = -1;
 			return result;
 		}
@@ -483,11 +513,12 @@ namespace KritikaMobile.Network.Mock
 			else if (data.awakenMissionData.ContainKey(questId) || data.superAwakenMissionData.ContainKey(questId))
 			{
 				AwakenMissionData mission = data.awakenMissionData.ContainKey(questId) ? data.awakenMissionData[questId] : data.superAwakenMissionData[questId];
-				// 캐시로 즉시 완료하면 캐시를 먼저 받는다.
+				// 캐시로 즉시 완료하면 창이 보인 값 (남은 진행만큼) 을 먼저 받는다.
 				if (hashTbl["CompleteByCash"] is bool && (bool)hashTbl["CompleteByCash"])
 				{
-					if (mission.ImmediatelyCompleteCash < 0 || account.cash < mission.ImmediatelyCompleteCash) return false;
-					account.cash -= mission.ImmediatelyCompleteCash;
+					int price = ImmediateCash(mission, GetState(character.id, questId, QuestCategory.SUB), GetAwakenMissionList(character, mission.Type == AwakenMissionData.MissionType.SuperAwakening || mission.Type == AwakenMissionData.MissionType.SuperAwakeningPoint).missionCount);
+					if (price < 0 || account.cash < price) return false;
+					account.cash -= price;
 				}
 				if (mission.RewardItemList != null)
 				{
