@@ -155,8 +155,26 @@ public static partial class Scenes
 		return prefab;
 	}
 
+	// 노하우 창 (UI/Panel_Knowhow): 노하우 버튼 목록 (KnowhowType 순서, 이름은 그 이름, 처음엔 꺼져 있다; 누르면 창의 OnClickButtonEvent,
+	// 배경 "BG_Red" 는 잠김·기준 달성을 색으로 보인다), 닫기 (OnClickHelpClose), 도움말 페이지 (처음엔 꺼져 있다; 가기 버튼은 OnClickGo)
 	static GameObject KnowhowPrefab()
 	{
-		return null;
+		GameObject prefab = EngineHost.CreatePrefab("Panel_Knowhow");
+		PopupKnowhow popup = prefab.AddComponent<PopupKnowhow>();
+		popup.popupButtonList = Child<Transform>(prefab, "ButtonList").gameObject;
+		popup.buttonList = new List<GameObject>();
+		foreach (PopupKnowhow.KnowhowType type in Enum.GetValues(typeof(PopupKnowhow.KnowhowType)))
+		{
+			GameObject button = Button(popup.popupButtonList, type.ToString(), popup, "OnClickButtonEvent").gameObject;
+			Child<UISprite>(button, "BG_Red").spriteName = "button_red";
+			button.SetActive(false);
+			popup.buttonList.Add(button);
+		}
+		ClickTo(Child<Transform>(prefab, "Button_Close").gameObject, popup, "OnClickHelpClose");
+		popup.popupHelp = Child<PopupKnowhowHelp>(prefab, "Help");
+		GiveAll(popup.popupHelp);
+		ClickTo(Child<Transform>(popup.popupHelp.gameObject, "Button_Go").gameObject, popup.popupHelp, "OnClickGo");
+		popup.popupHelp.gameObject.SetActive(false);
+		return prefab;
 	}
 }
