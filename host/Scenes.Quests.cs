@@ -177,4 +177,142 @@ public static partial class Scenes
 		popup.popupHelp.gameObject.SetActive(false);
 		return prefab;
 	}
+	// 로비의 스킬 버튼이 여는 화면 (씬 Skill, UISkillManager, "Root Panel" 에 있어 메시지 상자의 답을 받는다): 탭 둘 (캐릭터 스킬, 마스터 스킬),
+	// 스킬 목록 (칸 프리팹 SkillSlot, 누르면 그 스킬을 고른다), 고른 스킬의 이름·설명·지금과 다음 레벨, 배우기 버튼 (SkillLevelup),
+	// 마스터 스킬의 레벨업 버튼 묶음과 초기화 버튼, 각성·가지 고르기·각성 초기화 창, 슬롯 편집 (슬롯 묶음 셋, 일반 네 칸과 초월 각성 다섯 칸).
+	static void BuildSkill()
+	{
+		GameObject root = Root("UISkillManager");
+		UISkillManager skill = OnRootPanel<UISkillManager>(root);
+		// Init 이 이름으로 찾는 것들 (깨어날 때 켜져 있다)
+		Child<UIDragScrollView>(Child<UIScrollView>(root, "DescScroll").gameObject, "Label_Desc").gameObject.AddComponent<UILabel>();
+		foreach (string label in new[] { "Label_Name", "Label_Current_Name", "Label_Current_SkillInfo" })
+			Child<UILabel>(root, label);
+		SkillStateButton(Child<SkillStateButtonController>(root, "SkillLevelup"));
+		Child<UILabel>(Child<Transform>(root, "InfoSkillPoint").gameObject, "Label");
+		Button(root, "Button_SetSlot", skill, "OnClickButtonEvent");
+		Button(root, "Button_GoLobby", skill, "OnClickButtonEvent");
+		Button(root, "Button_Help", skill, "OnClickButtonEvent");
+
+		for (int i = 0; i < 2; i++)
+		{
+			UIToggle tab = Child<UIToggle>(root, "Tab_" + (UISkillManager.TabMenuType)i);
+			tab.group = 1;
+			tab.startsActive = i == 0;
+			tab.gameObject.AddComponent<BoxCollider>();
+			GiveAll(tab.gameObject.AddComponent<TabButtonController>());
+			skill.tabs.Add(tab);
+		}
+		Give(skill, "characterSkillModule", "masterSkillModule", "skillInfoNext", "skillInfoAwakening", "skillInfoSelectTree", "objSkillTreeNode*2",
+			"labelNextSkillNameList*4", "labelNextSkillSpecList*2", "labelNextTitle", "selectSetTooltip", "labelSelectSetTooltip", "helpPopup:PopupWindow",
+			"currentLabelPanel:UIScrollView", "normalNextLabelPanel:UIScrollView", "awakeningNextLabelPanel:UIScrollView");
+		skill.helpPopup.SetActive(false);
+		skill.selectSetTooltip.SetActive(false);
+
+		// 스킬 목록: 스크롤 안의 테이블, 칸은 눌러 고른다 (태그 UI_Button: 튜토리얼이 칸을 찾는다)
+		skill.skillListController = Child<SkillListController>(Child<UIScrollView>(root, "SkillScroll").gameObject, "SkillList");
+		GameObject slot = EngineHost.CreatePrefab("SkillSlot");
+		slot.tag = "UI_Button";
+		SkillSlot slotParts = slot.AddComponent<SkillSlot>();
+		GiveAll(slotParts);
+		ClickTo(slot, slotParts, "OnSelectSkillSlot");
+		skill.skillListController.SkillSlot = slot;
+
+		// 마스터 스킬: 다음 레벨 버튼, 레벨업 묶음 (1, 10, 100, 최대; 처음엔 꺼져 있다), 포인트 하나일 때의 잠금, 초기화 버튼
+		skill.buttonMasterLevelup = SkillStateButton(Child<SkillStateButtonController>(skill.masterSkillModule, "MasterLevelup"));
+		skill.masterSkillLevelUpButtonGroup = Child<Transform>(skill.masterSkillModule, "MasterLevelUpGroup").gameObject;
+		foreach (string count in new[] { "1", "10", "100", "Max" })
+			ClickTo(Child<Transform>(skill.masterSkillLevelUpButtonGroup, "Button_LevelUp" + count).gameObject, skill, "UI_AccountSkillLevelUp" + count);
+		skill.masterSkillLevelUpButtonLock = Child<Transform>(skill.masterSkillLevelUpButtonGroup, "Lock").gameObject;
+		skill.masterSkillLevelUpButtonGroup.SetActive(false);
+		skill.buttonMasterSkillReset = Button(skill.masterSkillModule, "Button_MasterSkillReset", skill, "OnClickButtonEvent").gameObject;
+
+		// 각성 스킬 초기화 버튼 (각성한 스킬을 고르면 켜진다)
+		ClickTo(skill.buttonAwakeningSkillReset = Child<Transform>(skill.characterSkillModule, "Button_AwakeningSkillReset").gameObject, skill, "UI_SkillAwakeningReset");
+		ClickTo(skill.buttonSuperAwakeningSkillReset = Child<Transform>(skill.characterSkillModule, "Button_SuperAwakeningSkillReset").gameObject, skill, "UI_SkillSuperAwakeningReset");
+		CaratSaleEventController sale = Child<CaratSaleEventController>(skill.characterSkillModule, "AwakeningResetSale");
+		sale.type = GameEvent.GameEventType.AWAKENING_SKILL_RESET_CASH_DISCOUNT_RATE;
+		GiveAll(sale);
+		skill.SaleEventList.Add(sale);
+		SkillAwakeningPopups(skill);
+		SkillSlotEditor(skill);
+		Activate(root);
+	}
+
+	// 배우기·레벨업 버튼: 누르면 (OnClick) 버튼의 SkillStateButtonController 가 받는다
+	static SkillStateButtonController SkillStateButton(SkillStateButtonController button)
+	{
+		button.gameObject.AddComponent<BoxCollider>();
+		button.gameObject.AddComponent<UIButton>();
+		GiveAll(button);
+		return button;
+	}
+
+	// 각성 창 (배우기 버튼), 가지 고르기 창 (가지 TreeNode0, TreeNode1: 누르면 OnClickLevelUp 이 그 가지와 함께), 각성 초기화 창 (초기화 버튼): 처음엔 꺼져 있다
+	static void SkillAwakeningPopups(UISkillManager skill)
+	{
+		GameObject popups = Child<Transform>(skill.gameObject, "AwakeningPopups").gameObject;
+		PopupSkillAwakening awakening = skill.popupSkillAwakening = Child<PopupSkillAwakening>(popups, "PopupSkillAwakening");
+		Give(awakening, "skillSpecPanel:UIScrollView", "skillDescPanel:UIScrollView");
+		GiveAll(awakening);
+		ClickTo(Child<Transform>(awakening.gameObject, "Button_Awaken").gameObject, awakening, "OnClickAwaken");
+		ClickTo(Child<Transform>(awakening.gameObject, "Button_Cancel").gameObject, awakening, "OnCancel");
+
+		PopupSkillAwakeningSelectTree tree = skill.popupSkillAwakeningSelectTree = Child<PopupSkillAwakeningSelectTree>(popups, "PopupSkillAwakeningSelectTree");
+		tree.leftNode = Child<PopupSkillAwakeningSelectTreeNode>(tree.gameObject, "TreeNode0");
+		tree.rightNode = Child<PopupSkillAwakeningSelectTreeNode>(tree.gameObject, "TreeNode1");
+		foreach (PopupSkillAwakeningSelectTreeNode node in new[] { tree.leftNode, tree.rightNode })
+		{
+			GiveAll(node);
+			node.gameObject.AddComponent<BoxCollider>();
+			UIButtonMessage message = node.gameObject.AddComponent<UIButtonMessage>();
+			message.target = tree.gameObject;
+			message.functionName = "OnClickLevelUp";
+		}
+		GiveAll(tree);
+
+		PopupSkillAwakeningReset reset = skill.popupSkillAwakeningReset = Child<PopupSkillAwakeningReset>(popups, "PopupSkillAwakeningReset");
+		GiveAll(reset);
+		ClickTo(Child<Transform>(reset.gameObject, "Button_Reset").gameObject, reset, "OnReset");
+		foreach (Component popup in new Component[] { awakening, tree, reset })
+			popup.gameObject.SetActive(false);
+	}
+
+	// 슬롯 편집 (Button_SetSlot 이 연다): 일반 네 칸과 초월 각성 다섯 칸 (칸 이름 Button_Skill_N, 초월 각성 칸은 Button_Skill_SuperAwaken:
+	// 누르면 화면의 OnClickButtonEvent 가 고른 스킬을 그 칸에), 확인 (ConfirmChange), 슬롯 묶음 버튼 셋과 VIP 잠금 둘 (ButtonSlotN: 누르면 SelectSkillSet)
+	static void SkillSlotEditor(UISkillManager skill)
+	{
+		SkillSlotController editor = skill.skillSlotController = Child<SkillSlotController>(skill.characterSkillModule, "SkillSlotEditor");
+		var fields = new Dictionary<string, object>();
+		GameObject normal = Child<Transform>(editor.gameObject, "SkillSlots").gameObject;
+		GameObject super = Child<Transform>(editor.gameObject, "SuperAwakenSkillSlots").gameObject;
+		fields["skillSlots"] = normal;
+		fields["superAwakenSkillSlots"] = super;
+		fields["superAwakenSkillLock"] = Child<Transform>(super, "Lock").gameObject;
+		fields["superAwakenBuffHelp"] = Child<Transform>(super, "BuffHelp").gameObject;
+		fields["superAwakenBuffLabel"] = Child<UILabel>(super, "BuffLabel");
+		foreach ((string field, GameObject parent, int count) in new[] { ("normalSkillButtonList", normal, 4), ("superAwakenSkillButtonList", super, 5) })
+		{
+			var buttons = new List<SkillButtonController>();
+			for (int i = 0; i < count; i++)
+			{
+				SkillButtonController button = Button(parent, i < 4 ? "Button_Skill_" + i : "Button_Skill_SuperAwaken", skill, "OnClickButtonEvent").gameObject.AddComponent<SkillButtonController>();
+				button.index = i;
+				GiveAll(button);
+				buttons.Add(button);
+			}
+			fields[field] = buttons;
+		}
+		foreach (KeyValuePair<string, object> field in fields)
+			typeof(SkillSlotController).GetField(field.Key, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(editor, field.Value);
+		ClickTo(Child<Transform>(editor.gameObject, "Button_Confirm").gameObject, editor, "ConfirmChange");
+
+		SkillSetButtonController sets = skill.skillSetButtonController = Child<SkillSetButtonController>(skill.characterSkillModule, "SkillSets");
+		sets.selectSetButtonList = new List<UIButton>();
+		sets.selectSetCheckIconList = new List<GameObject>();
+		foreach (string name in new[] { "ButtonSlot0", "ButtonSlot1", "ButtonSlot2", "ButtonSlot1Disable", "ButtonSlot2Disable" })
+			sets.selectSetButtonList.Add(Button(sets.gameObject, name, sets, name.EndsWith("Disable") ? "" : "SelectSkillSet"));
+		for (int i = 0; i < 3; i++)
+			sets.selectSetCheckIconList.Add(Child<Transform>(sets.selectSetButtonList[i].gameObject, "Check").gameObject);
+	}
 }

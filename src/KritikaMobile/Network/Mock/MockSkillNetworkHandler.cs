@@ -150,7 +150,8 @@ namespace KritikaMobile.Network.Mock
 				return;
 			}
 			SkillInfoPerLevel next = skill.skillInfoPerLevelList[level];
-			if (next.minLevelToLearn > character.level)
+			// 레벨이 모자란 스킬은 캐시로 배운다 (스킬 화면이 그때 캐시 값을 보인다)
+			if (next.minLevelToLearn > character.level && paymentType != StaticdataConstants.CASH)
 			{
 				MockItemNetworkHandler.Refuse(onError, ErrorLowLevel, "level " + next.minLevelToLearn);
 				return;
@@ -259,11 +260,14 @@ namespace KritikaMobile.Network.Mock
 			}
 
 			int cost;
+			// 초기화 창 (PopupSkillAwakeningReset) 처럼: 다음 레벨이 없는 1 레벨 각성 스킬은 각성 초기화 값, 나머지는 레벨의 값
+			SkillInfoPerLevel nextLevel = learned.skillLevel < skill.skillInfoPerLevelList.Length ? skill.skillInfoPerLevelList[learned.skillLevel] : null;
+			bool baseAwakening = learned.skillLevel == 1 && (nextLevel == null || nextLevel.hideInUi || nextLevel.minLevelToLearn > character.level);
 			if (skill.isSuperAwakeningSkill)
 			{
 				cost = CostAt(StaticDataManager.Instance.superAwakenResetCostTable, learned.skillLevel);
 			}
-			else if (skill.prerequisites == null || skill.prerequisites.Length == 0 || string.IsNullOrEmpty(skill.prerequisites[0]))
+			else if (baseAwakening)
 			{
 				cost = StaticDataManager.Instance.resetCostTable == null ? 0 : StaticDataManager.Instance.resetCostTable.awakeningCost;
 			}
