@@ -247,7 +247,8 @@ namespace GameClient.Tests
 
             Assert.True(Screen.masterSkillModule.activeSelf);
             Assert.Equal("3", PointLabel);
-            Assert.Equal("MT_HP_UP", Screen.skillListController.GetComponentsInChildren<SkillSlot>().Single().skillId);
+            Assert.Equal(new[] { "MT_ARMOR", "MT_HP_UP" }, Screen.skillListController.GetComponentsInChildren<SkillSlot>().Select(s => s.skillId).OrderBy(id => id));
+            Click(Slot("MT_HP_UP").gameObject);
             Click(Screen.buttonMasterLevelup.gameObject);   // 레벨업 묶음을 연다
             Assert.True(Screen.masterSkillLevelUpButtonGroup.activeSelf);
 

@@ -1,0 +1,150 @@
+using System.Linq;
+using StaticData;
+using UnityEngine;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    // 튜토리얼 (TutorialManager 와 Tuto* 단계): 로비와 화면이 캐릭터 레벨에 맞는 것을 시작하고 (Player/Character/startTutorial, 서버가
+    // 계정에 마친 것으로 적는다), 오버레이 (UI/Tutorial) 의 다음 버튼으로 단계를 넘기며, 마친 튜토리얼은 다시 보이지 않는다.
+    public class TutorialTests : OfflineGameTest
+    {
+        static TutorialManager Tutorials => TutorialManager.Instance;
+
+        static int Position(string id) => StaticDataManager.Instance.tutorialInfo.tutorialDataList.FindIndex(t => t.id == id) + 1;
+
+        static void Click(GameObject button)
+        {
+            button.SendMessage("OnClick");
+            Frames();
+        }
+
+        void OpenLobby()
+        {
+            Scenes.BuildScenes(null);
+            SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
+            RunUntil(() => Application.loadedLevelName == StaticdataConstants.SCENE_LOBBY && UILobbyManager.IsInit, 10, "the lobby");
+            for (int i = 0; i < 5; i++) EngineHost.Frame(0.1f);
+        }
+
+        // 오버레이의 다음 버튼 (TutorialPrefabController.OnNextClick)
+        void Next()
+        {
+            Tutorials.currentPrefabController.OnNextClick();
+            for (int i = 0; i < 3; i++) EngineHost.Frame(0.1f);
+        }
+
+        [Fact]
+        public void TheMasterLevelTutorialStartsInTheLobbyLeadsToTheMasterSkillsAndIsNotShownAgain()
+        {
+            ServerCharacter("1").level = 60;
+            LogInAndSelect("1");
+            OpenLobby();
+
+            // 로비에 들어오면 60 레벨의 튜토리얼: 서버가 계정에 적고, 오버레이가 첫 단계를 보인다
+            Assert.True(Tutorials.IsCurrentTutorial(TutorialManager.MasterLevelTutorial));
+            Assert.Contains(Position(TutorialManager.MasterLevelTutorial), Server.accountModel.tutorialList);
+            Assert.Equal(0, Tutorials.currentStep);
+            Assert.Equal(Locale.Locale.Localize("Tutorial.TutoMasterLevel.Step0"), Tutorials.currentPrefabController.DialogueLabel.text);
+
+            // 13 단계는 스킬 버튼을 가리키고, 다음을 누르면 그 버튼이 눌려 스킬 화면에서 이어진다
+            while (Tutorials.currentStep < 13) Next();
+            Assert.True(Tutorials.currentPrefabController.Shadow.gameObject.activeSelf);
+            Next();
+            RunUntil(() => Tutorials.currentStep == 15, 20, "the tutorial on the skill screen");   // 14 단계는 스킬 화면을 기다려 오버레이를 다시 놓는다
+            Assert.Equal(StaticdataConstants.SCENE_SKILL, Application.loadedLevelName);
+            Assert.NotNull(Tutorials.currentPrefabController);
+            // 15 단계: 마스터 스킬 탭을 누르게 한다
+            Next();
+            Assert.True(UISkillManager.Instance.masterSkillModule.activeSelf);
+            // 18 단계는 MT_ARMOR 칸을 가리키고, 다음이 그 칸을 고른다
+            while (Tutorials.currentStep < 19) Next();
+            Assert.Equal("MT_ARMOR", UISkillManager.Instance.skillListController.selectSkillId);
+            while (Tutorials.CurrentTutorial != null) Next();
+
+            Assert.True(Tutorials.IsTutorialDone(TutorialManager.MasterLevelTutorial));
+            Assert.Null(Object.FindObjectOfType<TutorialPrefabController>());
+
+            // 로비에 돌아와도 다시 시작하지 않는다 (다시 로그인해도: 서버의 목록)
+            LogInAndSelect("1");
+            OpenLobby();
+            Assert.Null(Tutorials.CurrentTutorial);
+            Assert.Null(Tutorials.GetComponent<TutoMasterLevel>());
+            Assert.Null(Object.FindObjectOfType<TutorialPrefabController>());
+            Assert.Single(Server.accountModel.tutorialList, p => p == Position(TutorialManager.MasterLevelTutorial));
+        }
+
+        void OpenEnhance()
+        {
+            Click(GameObject.Find("Button_Enhance"));
+            RunUntil(() => Application.loadedLevelName == StaticdataConstants.SCENE_ENHANCE && UIEnhanceManager.IsInit, 10, "the enhance screen");
+            for (int i = 0; i < 5; i++) EngineHost.Frame(0.1f);
+        }
+
+        // 강화 화면 (UIEnhanceManager.Init → OnEnterEnhance): 첫 강화 안내 (TutoEnhanceRe1) 를 마친 계정에게만 두 번째 안내를 한 번
+        [Fact]
+        public void TheEnhanceScreenStartsTheSecondEnhanceTutorialOnlyAfterTheFirstAndOnlyOnce()
+        {
+            LogInAndSelect("1");   // Gradi 30 레벨
+            OpenLobby();
+            OpenEnhance();
+            Assert.Null(Tutorials.CurrentTutorial);   // 첫 안내를 하지 않았다
+
+            Server.accountModel.tutorialList.Add(Position(TutorialManager.EnhanceRemindTutorial1));
+            LogInAndSelect("1");
+            OpenLobby();
+            OpenEnhance();
+            Assert.True(Tutorials.IsCurrentTutorial(TutorialManager.EnhanceRemindTutorial2));
+            Assert.Contains(Position(TutorialManager.EnhanceRemindTutorial2), Server.accountModel.tutorialList);
+            Assert.Equal(Locale.Locale.Localize("Tutorial.TutoEnhanceRe2.Step1"), Tutorials.currentPrefabController.DialogueLabel.text);
+            Next();
+            Assert.Null(Tutorials.CurrentTutorial);
+            Assert.True(Tutorials.IsTutorialDone(TutorialManager.EnhanceRemindTutorial2));
+
+            OpenLobby();
+            OpenEnhance();
+            Assert.Null(Tutorials.CurrentTutorial);
+            Assert.Null(Object.FindObjectOfType<TutorialPrefabController>());
+        }
+
+        // 홀의 만들기 화면으로 캐릭터를 만든다 (HallTests 처럼: 빈 자리, 직업, 이름 확인, 만들기)
+        void CreateCharacter(string button, string name)
+        {
+            Scenes.BuildScenes(null);
+            SceneLoader.Load(StaticdataConstants.SCENE_HALL);
+            RunUntil(() => UICharacterManager.IsInit && Application.loadedLevelName == StaticdataConstants.SCENE_HALL, 10, "the hall");
+            for (int i = 0; i < 5; i++) EngineHost.Frame(0.1f);
+            UICharacterManager hall = UICharacterManager.Instance;
+            Click(hall.GetComponentsInChildren<CharacterSelectListContents>().First(row => string.IsNullOrEmpty(row.characterId)).gameObject);
+            Click(GameObject.Find(button));
+            hall.create.InputText.value = name;
+            Click(GameObject.Find("Button_NameCheck"));
+            Click(Object.FindObjectOfType<Popup>().labelConfirmButton.transform.parent.gameObject);
+            Click(GameObject.Find("Button_Create"));
+        }
+
+        // 새 캐릭터의 만들기 튜토리얼 (TutoCreateCharacter): 계정이 아직 하지 않았으면 첫 스테이지 (RG01_St01, 쉬움) 를 시작해 읽는다.
+        // 스테이지 안의 단계는 스테이지 화면의 일이다.
+        [Fact]
+        public void ANewCharacterPlaysTheCreateTutorialsFirstStageOnlyOnAnAccountThatHasNotPlayedIt()
+        {
+            Server.accountModel.characters.RemoveAll(c => c.classType == ClassData.ClassType.IceMagician || c.classType == ClassData.ClassType.Lolita);
+            Server.accountModel.tutorialList = new System.Collections.Generic.List<int> { Position(TutorialManager.CreateTutorial) };
+            LogIn();
+            CreateCharacter("Button_IceMagician", "Neo");
+            Frames();
+            Assert.Equal(StaticdataConstants.SCENE_HALL, Application.loadedLevelName);
+            Assert.Null(Tutorials.CurrentTutorial);
+            Assert.Equal("Neo", PlayerManager.Instance.currentCharacterInfo.name);
+
+            Server.accountModel.tutorialList.Clear();
+            LogIn();
+            CreateCharacter("Button_Lolita", "Neo2");
+            RunUntil(() => Application.loadedLevelName == "RG01_St01", 5, "the first stage");
+            Assert.True(Tutorials.IsCurrentTutorial(TutorialManager.CreateTutorial));
+            Assert.Equal(new[] { Position(TutorialManager.CreateTutorial) }, Server.accountModel.tutorialList);
+            Assert.Equal(("RG01_St01", StageData.StageDifficultyType.EASY), (StageManager.Instance.CurrentStageID, StageManager.Instance.CurrentDifficulty));
+            Assert.Equal("Neo2", PlayerManager.Instance.currentCharacterInfo.name);
+        }
+    }
+}
