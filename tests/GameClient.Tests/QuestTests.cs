@@ -212,5 +212,25 @@ namespace GameClient.Tests
             Complete("Guide_StageClear_St02", true);
             Assert.Equal(3, log.Count(line => line.StartsWith("[Error] Request Quest/Complete failed: " + MockQuestNetworkHandler.ErrorNotCompletable)));
         }
+
+        // 로비의 미션 버튼: 가이드 미션 레벨 (3) 전에는 열리는 레벨만 알리고, 일일 퀘스트 레벨 (9) 전에는 가이드 미션 탭으로 열고 일일 퀘스트 탭을 잠근다
+        [Fact]
+        public void BelowTheirLevelsTheMissionButtonOnlyTellsTheLevelAndTheDailyTabIsLocked()
+        {
+            ServerCharacter("7").level = Constants.OPEN_DAILYQUEST_LEVEL - 1;   // Reaper
+            LogInAndSelect("9");   // Burst 2 레벨
+            OpenLobby();
+            Click(GameObject.Find("Button_DailyQuest"));
+            Assert.False(Missions.gameObject.activeSelf);
+            Assert.Contains(Locale.Locale.Localize("UI.Tutorial.CloseButton.DailyQuest"), Object.FindObjectOfType<Popup>().message);
+
+            SelectCharacter("7");
+            OpenLobby();
+            Click(GameObject.Find("Button_DailyQuest"));
+            Assert.True(Missions.gameObject.activeSelf);
+            Assert.True(Missions.dailyQuestLock.activeSelf);
+            Assert.True(Missions.guideMission.activeSelf);
+            Assert.False(Missions.dailyQuest.activeSelf);
+        }
     }
 }

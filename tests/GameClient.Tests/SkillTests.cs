@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using KritikaMobile.Network.Mock;
 using KritikaMobile.Network.Model;
 using StaticData;
 using UnityEngine;
@@ -149,9 +148,7 @@ namespace GameClient.Tests
 
         static int Points() => InventoryManager.Instance.GetKeyCount(Constants.ITEM_AWAKENING_POINT);
 
-        static int ServerPoints() => ServerCharacter1.inventory.Where(i => i.itemId == Constants.ITEM_AWAKENING_POINT).Sum(i => i.count);
-
-        static CharacterModel ServerCharacter1 => MockDatabase.Instance.accountModel.characters.Find(c => c.id == "1");
+        int ServerPoints() => ServerCharacter("1").inventory.Where(i => i.itemId == Constants.ITEM_AWAKENING_POINT).Sum(i => i.count);
 
         [Fact]
         public void AnAwakenedCharacterAwakensAMasteredSkillForPointsPicksABranchAndResetsTheTreeForKarat()

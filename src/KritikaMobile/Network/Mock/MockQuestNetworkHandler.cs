@@ -70,7 +70,11 @@ namespace KritikaMobile.Network.Mock
 
 				QuestCategory category = hashTbl["QuestType"] == null ? QuestCategory.MAIN : (QuestCategory)System.Convert.ToInt32(hashTbl["QuestType"]);
 				QuestStateModel state = GetState(character.id, questId, category);
-				if (state.questStatus == (int)QuestState.COMPLETED) return true;
+				if (state.questStatus == (int)QuestState.COMPLETED)
+				{
+					MockItemNetworkHandler.Refuse(onError, ErrorAlreadyCompleted, "completed " + questId);
+					return true;
+				}
 				state.questStatus = (int)QuestState.ACCEPTED;
 				onResponse(JsonMapper.ToJson(state));
 				return true;
@@ -83,7 +87,11 @@ namespace KritikaMobile.Network.Mock
 				if (character == null || string.IsNullOrEmpty(questId)) return true;
 
 				QuestStateModel state = GetState(character.id, questId, QuestCategory.MAIN);
-				if (state.questStatus == (int)QuestState.COMPLETED) return true;
+				if (state.questStatus == (int)QuestState.COMPLETED)
+				{
+					MockItemNetworkHandler.Refuse(onError, ErrorAlreadyCompleted, "completed " + questId);
+					return true;
+				}
 				state.questStatus = (int)QuestState.ACCEPTABLE;
 				state.count = 0;
 				onResponse(JsonMapper.ToJson(state));
