@@ -106,6 +106,7 @@ namespace Lobby.Inventory
 				itemSkillId = new List<string>(equipment.itemSkillId);
 			}
 			gemSocketItemId = equipment.gemSocketItemId;
+			gemSocketType = equipment.gemSocketType;
 			MeteorSlot = 0;
 			UpdateIdentify();
 			powerValid = false;

@@ -99,6 +99,7 @@ namespace KritikaMobile.Network.Mock
 				equipment.enhanceLevel = item.enhanceLevel;
 				equipment.itemSkillId = item.itemSkillId;
 				equipment.gemSocketItemId = worn.FindIndex(obj => obj.id == item.gemSocketItemId) + 1;
+				equipment.gemSocketType = item.gemSocketType;
 				list.Add(equipment);
 			}
 			return list;

@@ -104,6 +104,8 @@ namespace KritikaMobile.Network.Mock
 		{
 			MockModeRecords records = MockDatabase.Instance.modeRecords;
 			List<RankingModel> rankings = records.RankingList(me, mode, lastSeason, league);
+			// A character without a record in the last season (point -1) is not in its ranking.
+			if (lastSeason) rankings.RemoveAll(obj => obj.point < 0);
 			if (rankings.Count > count) rankings.RemoveRange(count, rankings.Count - count);
 
 			RankingInfoListModel model = new RankingInfoListModel();
@@ -157,7 +159,8 @@ namespace KritikaMobile.Network.Mock
 		{
 			MockModeRecords.CharacterRecord record = MockDatabase.Instance.modeRecords.Get(me.id);
 			Dictionary<string, object> model = new Dictionary<string, object>();
-			model["rank"] = ranking.rank;
+			// A team without points this season is unranked: rank 0 (the screens show "--" or "0").
+			model["rank"] = ranking.point > 0 ? ranking.rank : 0;
 			model["cntRank"] = ranking.cntRank;
 			model["rankLeague"] = ranking.rankLeague;
 			model["cntRankLeague"] = ranking.cntRankLeague;

@@ -19,6 +19,7 @@ namespace Common
         public List<string> itemSkillId;        //아이템 스킬 ("스킬아이디#레벨")
         public long gemSocketItemId;            //장착된 보석 ID
         public int gemSocketEnhanceLevel;       //장착된 보석 강화 수치
+        public KritikaMobile.Network.Model.SocketType gemSocketType;   //세공 소켓 종류 (보석을 박는 자리)
 
         public Equipment()
         {
