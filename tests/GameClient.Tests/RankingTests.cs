@@ -52,6 +52,7 @@ namespace GameClient.Tests
             return slot.gameObject.activeSelf ? slot.itemSlotInfo.itemData.Id : null;
         }
 
+        // 랭킹 고르기의 1~3 위, 전투력 랭킹의 줄 (서버의 캐릭터들을 전투력 순으로), 고른 줄의 장비와 상세 정보 창.
         [Fact]
         public void TheRankScreenShowsTheTop3AndATappedPlayersGearInTheFightingPowerRanking()
         {
@@ -70,7 +71,7 @@ namespace GameClient.Tests
             Assert.True(screen.detailRanking.activeSelf);
             Assert.Equal(Locale.Locale.Localize("UI.Status.FightingPower"), screen.labelRankTitle.text);
             Assert.Equal(new[] { "Gradi", "Ripper", "Scythe", "Shadow", "Assassin" }, Rows());
-            Assert.Equal("3000", Detail.ranks[0].labelPower.text);
+            Assert.Equal(ServerCharacter("1").power.ToString(), Detail.ranks[0].labelPower.text);
             Assert.Equal("1 / 3", Detail.labelPage.text);   // 열한 명, 다섯 줄씩
 
             // 첫 줄 (Gradi) 이 골라져 있고 그 장비가 보인다: 무기에는 박은 오팔
