@@ -22,8 +22,15 @@ namespace GameClient.Tests
             SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
             RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
             Frames();
-            // 스테이지 선택 화면의 스트라이커 고르기 (UISelectStageModeManager.GetStrikerList): 친구 목록의 친구
-            Hall.Friend.UIStruct.Striker striker = strikerName == null ? null : new Hall.Friend.UIStruct.Striker(Player.currentCharacterInfo.friendContainer.friendList.Find(f => f.name == strikerName));
+            // 스테이지 선택 화면의 스트라이커 고르기 (UISelectStageModeManager.GetStrikerList): 로비가 시작할 때 받는 친구 목록 (Friend/List)
+            // 의 지우지 않은 친구
+            Hall.Friend.UIStruct.Striker striker = null;
+            if (strikerName != null)
+            {
+                FriendContainer friends = Player.currentCharacterInfo.friendContainer;
+                RunUntil(() => friends.friendList.Exists(f => f.name == strikerName && !f.deleted), 10, "the lobby's friend list");
+                striker = new Hall.Friend.UIStruct.Striker(friends.friendList.Find(f => f.name == strikerName && !f.deleted));
+            }
             new GameObject("SelectStage").AddComponent<SelectStageController>().OnStage(difficulty, "RG01_St01", new List<string>(buffs), StageData.StageType.NORMAL, striker);
             RunUntil(() => Player.Player != null && Player.Player.PlayerGameObject != null && StageManager.Instance.CurrentStage != null, 20, "the stage");
             Frames(10);
@@ -471,8 +478,6 @@ namespace GameClient.Tests
         {
             Server.modeRecords.friends["1"] = new List<string> { "2" };   // Ripper 는 Gradi 의 친구다
             Server.modeRecords.friends["2"] = new List<string> { "1" };
-            Server.modeRecords.friends["1"] = new List<string> { "2" };
-            Server.modeRecords.friends["2"] = new List<string> { "1" };
             EnterStage(strikerName: "Ripper");
             GameObject striker = GameObject.Find(StaticdataConstants.LOADING_STAGE).transform.Find("Striker").gameObject;   // 부를 때까지 꺼져 있다
             Assert.False(striker.activeSelf);
@@ -486,6 +491,27 @@ namespace GameClient.Tests
             Assert.Equal("CallStriker", striker.GetComponent<ActionController>().CurrentActionId);
             RunUntil(() => striker == null, 300, "the strike");
             Assert.Equal(boss.TotalHealthPoint * 0.3f, boss.CurrentHealthPoint, 0.5f);
+        }
+
+        // 직업마다 (계정의 캐릭터 1~11 은 직업 0~10): 그 직업의 동작과 기본 공격으로 첫 스테이지에 들어가 섹터 1 의 NPC 를 쓰러뜨린다.
+        // 기본 공격의 대미지 종류는 직업의 기본 공격 스킬이 정한다: 마법 직업은 마법, 나머지는 물리 (방어가 있는 NPC 에게 그 표시가 뜬다).
+        [Theory]
+        [InlineData("1")] [InlineData("2")] [InlineData("3")] [InlineData("4")] [InlineData("5")] [InlineData("6")]
+        [InlineData("7")] [InlineData("8")] [InlineData("9")] [InlineData("10")] [InlineData("11")]
+        public void EveryClassEntersTheFirstStageAndFellsAnNpcWithItsNormalAttack(string characterId)
+        {
+            TutorialsDone(TutorialManager.CreateTutorial);   // 1 레벨 캐릭터를 로비가 만들기 튜토리얼로 보내지 않게
+            EnterStage(characterId);
+            ClassData classData = Player.Player.playerController.ClassInfo;
+            Assert.Equal(ServerCharacter(characterId).classType.ToString(), classData.Id);
+            WalkTo(11);
+            foreach (EnemyController npc in Npcs) npc.PTDamageReductionRate = npc.MTDamageReductionRate = 0.1f;
+
+            AttackUntil(() => ScoreManager.Instance.killCount >= 1, 600, classData.Id + " fells an NPC");
+            string kind = classData.BaseAttackType == ClassData.AttackType.MagicalType ? "UI.Stage.Damage.MagicalDamage" : "UI.Stage.Damage.PhysicalDamage";
+            FloatingHeader[] hits = UIStageManager.Instance.GaugeField.GetComponentsInChildren<FloatingHeader>();
+            Assert.NotEmpty(hits);
+            Assert.All(hits, hit => Assert.Equal(Locale.Locale.Localize(kind) + "\n", hit.labelMtPt.text));
         }
 
         // 펫: 장착한 펫이 플레이어 뒤에 서고, 플레이어가 달려가면 따라 달린다 (PetAiScript: 4 보다 멀어지면 쫓고 6 보다 멀면 뒤로 옮겨 온다)

@@ -257,6 +257,15 @@ namespace GameClient.Tests
             Frames();
             Assert.Equal("RG01_St01", Application.loadedLevelName);
             Assert.True(StageManager.Instance.isUsingMaoSupport);
+            // 스테이지의 플레이어는 마오 지원 버프 (MaoSupportBuff: 경험치 보너스) 를 받고, 화면에 마오 지원 표시가 켜진다
+            PlayerManager player = PlayerManager.Instance;
+            RunUntil(() => player.Player != null && player.Player.playerController != null && UIStageManager.IsInit, 20, "the stage");
+            Frames(5);
+            PlayerController me = player.Player.playerController;
+            Assert.Contains(me.GetComponent<BuffController>().CurrentBuffObjectList, buff => buff.buffId == StaticdataConstants.MAO_SUPPORT_BUFF);
+            StaticData.BaseStatusBuff bonus = (StaticData.BaseStatusBuff)StaticDataManager.Instance.buff[StaticdataConstants.MAO_SUPPORT_BUFF].LevelList[0].StateList[0];
+            Assert.Equal(player.PlayerStatus.SubExpBonusRate + bonus.BonusSubExpRate, me.SubExpBonusRate, 0.0001f);
+            Assert.True(GameObject.Find("MaoBuff").activeSelf);
         }
 
         // 월드맵 (WorldMap): 에피소드마다 진행 (깬 스테이지 / 스테이지) 을 보이고, 가운데의 열린 에피소드를 누르면 그 첫 스테이지로 스테이지 선택 화면을 연다.
