@@ -70,6 +70,18 @@ namespace GameClient.Tests
             // 새 캐릭터로 첫 스테이지 (만들기 튜토리얼) 에 들어간다.
             RunUntil(() => Application.loadedLevelName == "RG01_St01", 10, "the first stage");
             Assert.Equal("Neo", PlayerManager.Instance.currentCharacterInfo.name);
+
+            // 스테이지가 돈다: 파이프라인이 새 캐릭터 (IceMagician) 를 세우고, 튜토리얼 오버레이 (UI/Tutorial) 가 전투 화면 위에 첫 단계의 말을 띄운다.
+            TutorialManager tutorial = TutorialManager.Instance;
+            RunUntil(() => PlayerManager.Instance.Player?.PlayerGameObject != null && tutorial.currentPrefabController != null, 30, "the stage and the tutorial");
+            Assert.Equal("IceMagician", PlayerManager.Instance.Player.playerController.ClassInfo.Id);
+            Assert.Equal(Localize("Tutorial.TutoCreateCharacter.Step1"), tutorial.currentPrefabController.DialogueLabel.text);
+            Assert.True(StageManager.Instance.IsPlaying());
+            // 튜토리얼 데이터의 단계는 이것 하나 (startMethod 없음): 다음을 누르면 만들기 튜토리얼이 끝나고 본 것이 된다. 전투는 이어진다.
+            tutorial.currentPrefabController.OnNextClick();
+            Assert.Null(tutorial.CurrentTutorial);
+            Assert.True(tutorial.IsTutorialDone(TutorialManager.CreateTutorial));
+            Assert.True(StageManager.Instance.IsPlaying());
         }
 
         [Fact]

@@ -13,10 +13,10 @@ using Rank = StaticData.NpcData.NPCRankType;
 namespace GameClient.Tests
 {
     // 스테이지를 시작하고 끝낸 캐릭터의 진행 (경험치와 레벨업, 스테이지 라이센스, 쓴 스테이지 버프) 이 서버에서 규칙대로 계산되고
-    // PlayerManager 가 그것을 받는지.
-    public class PlayerProgressTests : OfflineGameTest
+    // PlayerManager 가 그것을 받는지. 라이센스는 스테이지를 싸워 깨서 (StageTest), 경험치 표의 정확한 값이 드는 것은 결과 화면의
+    // 요청을 손으로 보내서.
+    public class PlayerProgressTests : StageTest
     {
-        static PlayerManager Player => PlayerManager.Instance;
 
         static List<int> ExpTable => StaticDataManager.Instance.expTable.ExpTableList;
 
@@ -26,8 +26,8 @@ namespace GameClient.Tests
             return GameUtilManager.Instance.statusModule.GetPower(status, info.skillContainer.skillList, info.classType, InventoryManager.Instance.skillModifier);
         }
 
-        // 스테이지 선택 화면 (UISelectStageModeManager → SelectStageController.OnStage: Stage/Start) 과 스테이지 로딩
-        // (LoadingStagePipelineController → PlayerManager.StartStage).
+        // 스테이지 선택 화면 (UISelectStageModeManager → SelectStageController.OnStage: Stage/Start) 과 스테이지 로딩이 부르는 것
+        // (LoadingStagePipelineController → PlayerManager.StartStage) 만: 싸움 없이 정해 둔 경험치로 끝내는 판을 위해.
         void StartStage(Difficulty difficulty, params string[] buffs)
         {
             new GameObject("SelectStage").AddComponent<SelectStageController>().OnStage(difficulty, "RG01_St01", new List<string>(buffs), StageData.StageType.NORMAL, null);
@@ -36,13 +36,13 @@ namespace GameClient.Tests
         }
 
         // 결과 화면 (UIStageManager.GoSelectReward) 이 보내는 Player/Character/Update (처치 경험치, 주운 골드, 쓴 아이템) 와, 그 답을
-        // 받은 OnUpdateCharacter 가 계정, PlayerManager, 인벤토리에 하는 것. usedItems 는 전투 없이 채울 수 없는 ItemManager 의 목록 대신.
-        StageResultModel Finish(Difficulty difficulty, bool clear, int exp, int gold = 0, List<ConsumedItemToServer> usedItems = null)
+        // 받은 OnUpdateCharacter 가 계정, PlayerManager, 인벤토리에 하는 것: 처치 경험치를 경험치 표의 정확한 값으로 보낸다.
+        StageResultModel Finish(Difficulty difficulty, bool clear, int exp, int gold = 0)
         {
             StageResultModel result = null;
             NetworkManager.Instance.RequestAuto("Player/Character/Update", MessageData.Data(
                 "Clear", clear, "Exp", exp, "Gold", gold, "StageId", "RG01_St01", "StageDifficulty", (int)difficulty,
-                "UsedItemList", usedItems ?? ItemManager.Instance.GetComsumedItemsToServer()), response =>
+                "UsedItemList", ItemManager.Instance.GetComsumedItemsToServer()), response =>
                 {
                     result = JsonMapper.ToObject<StageResultModel>(response);
                     CharacterModel character = result.updatedCharacterInfo;
@@ -80,43 +80,6 @@ namespace GameClient.Tests
             // 가진 버프를 썼다: 서버에서 하나 줄고, 끝난 뒤 버프 목록도 그 수를 센다
             Assert.Equal(2, ServerCharacter("1").inventory.Find(m => m.itemId == "StageBuff_Test").count);
             Assert.Equal(2, Player.currentCharacterInfo.buffItemList.Find(b => b.BuffItemId == "StageBuff_Test").Count);
-        }
-
-        // 스테이지에서 쓴 물약: 결과 화면이 보내는 UsedItemList (고유 id 와 쓴 개수) 만큼 서버의 그 칸이 줄고, 답을 받은 클라이언트도
-        // 그 수를 가진다. 스테이지 안의 사용 (UIStageManager.OnUseItem → InventoryManager.Use → ItemManager.UseItem) 은 플레이어에게
-        // 효과를 걸어서 (StateController, PlayerController, 스테이지 HUD 의 HP 게이지) 전투 씬 없이는 돌지 않는다.
-        [Fact]
-        public void PotionsUsedInAStageComeOffTheServersStackAtTheFinish()
-        {
-            LogInAndSelect("1");   // HPPotion 10 개 (고유 id 1)
-            StartStage(Difficulty.EASY);
-
-            Finish(Difficulty.EASY, false, 0, usedItems: new List<ConsumedItemToServer> { new ConsumedItemToServer(1, 3) });
-
-            Assert.Equal(7, ServerCharacter("1").inventory.Find(m => m.id == 1).count);
-            Assert.Equal(7, InventoryManager.Instance.GetItemData(ItemData.InventoryTabType.EQUIPMENT_TAB, 1).StackCount);
-        }
-
-        // 스테이지 화면 (UIStageManager.SetSkillSlot) 의 스킬 버튼: 0 번은 직업의 기본 공격, 1~4 번은 캐릭터의 슬롯 0~3, 5 번 (초각성 슬롯) 은 초각성한 캐릭터에게만
-        [Fact]
-        public void TheStageSkillButtonsShowTheClassAttackAndTheCharactersSlots()
-        {
-            LogInAndSelect("2");   // Ripper, 초각성 아님, 빈 슬롯 넷
-            // 화면의 나머지 (Awake → Init 이 찾는 LoadingStage 의 오브젝트들) 는 없다: 꺼 둔 오브젝트의 스크립트는 깨지 않는다
-            GameObject root = new GameObject("UI Root");
-            root.SetActive(false);
-            UIStageManager screen = root.AddComponent<UIStageManager>();
-            for (int i = 0; i < 6; i++)
-            {
-                SkillButtonController button = new GameObject("SkillSlot_" + i).AddComponent<SkillButtonController>();
-                button.index = i;
-                screen.skillSlotList.Add(button);
-            }
-
-            screen.SetSkillSlot();
-
-            Assert.Equal(new[] { "Ripper_NormalAttack", "", "", "", "", null }, screen.skillSlotList.Select(b => b.skillname));
-            Assert.False(screen.skillSlotList[5].gameObject.activeSelf);
         }
 
         [Fact]
@@ -201,42 +164,47 @@ namespace GameClient.Tests
             Assert.Equal(StaticDataManager.Instance.episodeInfo.Values.First().Id, StageListController.CurrentEpisode("Daily_St01").Id);
         }
 
+        // 라이센스: 일시정지 창에서 나간 판은 아무것도 열지 않는다. 싸워 깬 쉬움의 첫 클리어 보상 (RG01_St01_EASY) 이 이 스테이지의 보통과
+        // 다음 스테이지의 쉬움을 연다. 보통을 깨면 어려움이 열린다. 다시 깬 쉬움은 보상을 다시 주지 않고 열린 난이도를 내리지 않는다.
+        // 어려움까지 깨면 스테이지를 다 깼다.
         [Fact]
         public void AClearOpensTheLicencesOfItsFirstClearRewardOnceAndAFailureOpensNothing()
         {
-            LogInAndSelect("2");   // Ripper, 라이센스 없음
+            EnterStage("2");   // Ripper, 라이센스 없음
             StageManager stages = StageManager.Instance;
             Assert.Equal(Difficulty.NULL, Player.GetStageLicense("RG01_St02").diffcult);
-
-            StartStage(Difficulty.EASY);
-            Finish(Difficulty.EASY, false, 0);
+            Press("Button_Pause");
+            UIStageManager.Instance.popupPause.transform.Find("Button_Ok").SendMessage("OnClick");
+            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
+            Frames();
             Assert.Empty(ServerCharacter("2").stageLicense);
             Assert.Empty(Player.StageLicenseDic);
 
-            // 쉬움의 첫 클리어 보상 (RG01_St01_EASY): 이 스테이지의 보통과 다음 스테이지의 쉬움이 열린다
-            StartStage(Difficulty.EASY);
-            Finish(Difficulty.EASY, true, 0);
+            StartFromTheLobby(Difficulty.EASY);
+            PlayToTheClear();
             Assert.True(Player.GetStageLicense("RG01_St01").clearEasy);
             Assert.True(stages.HasStageLicense("RG01_St01", Difficulty.NORMAL));
             Assert.False(stages.HasStageLicense("RG01_St01", Difficulty.HARD));
             Assert.True(stages.HasStageLicense("RG01_St02", Difficulty.EASY));
             Assert.False(Player.GetStageLicense("RG01_St02").clearEasy);
-            Assert.Equal(100000 + 100 + 500, ServerCharacter("2").gold);
+            Assert.Equal(100000 + 100 + 500 + ScoreManager.Instance.rawGold, ServerCharacter("2").gold);   // 클리어, 첫 클리어 보상, 주운 골드
+            BackToTheLobby();
 
-            StartStage(Difficulty.NORMAL);
-            Finish(Difficulty.NORMAL, true, 0);
+            StartFromTheLobby(Difficulty.NORMAL);
+            PlayToTheClear();
             Assert.True(stages.HasStageLicense("RG01_St01", Difficulty.HARD));
             Assert.False(Player.isStageAllCleared("RG01_St01"));
+            BackToTheLobby();
 
-            // 다시 깬 쉬움은 보상을 다시 주지 않고, 열린 난이도를 내리지 않는다
             int gold = ServerCharacter("2").gold;
-            StartStage(Difficulty.EASY);
-            Finish(Difficulty.EASY, true, 0);
-            Assert.Equal(gold + 100, ServerCharacter("2").gold);
+            StartFromTheLobby(Difficulty.EASY);
+            PlayToTheClear();
+            Assert.Equal(gold + 100 + ScoreManager.Instance.rawGold, ServerCharacter("2").gold);
             Assert.Equal(Difficulty.HARD, Player.GetStageLicense("RG01_St01").diffcult);
+            BackToTheLobby();
 
-            StartStage(Difficulty.HARD);
-            Finish(Difficulty.HARD, true, 0);
+            StartFromTheLobby(Difficulty.HARD);
+            PlayToTheClear();
             Assert.True(Player.isStageAllCleared("RG01_St01"));
             Assert.Equal(2, ServerCharacter("2").stageLicense.Count);
         }

@@ -8,20 +8,25 @@ using Difficulty = StageData.StageDifficultyType;
 
 namespace GameClient.Tests
 {
-    // 첫 스테이지 (RG01_St01) 를 로비에서 시작해 끝까지: 스테이지 씬과 LoadingStage, 전투, 클리어와 보상.
-    public class StageBattleTests : OfflineGameTest
+    // 첫 스테이지 (RG01_St01) 에 들어가 싸우는 테스트의 바탕: 로비에서 스테이지를 시작하고, 조이스틱과 버튼으로 싸워 깬다.
+    public abstract class StageTest : OfflineGameTest
     {
-        static PlayerManager Player => PlayerManager.Instance;
+        protected static PlayerManager Player => PlayerManager.Instance;
 
-        // 로비에서 스테이지 선택 화면이 하는 것 (UISelectStageModeManager → SelectStageController.OnStage): Stage/Start 를 보내고
-        // 스테이지 씬을 읽는다. 스테이지 씬이 LoadingStage 를 더하고 파이프라인이 플레이어를 만들 때까지 돌린다.
-        void EnterStage(string characterId = "1", Difficulty difficulty = Difficulty.EASY, string strikerName = null, params string[] buffs)
+        protected void EnterStage(string characterId = "1", Difficulty difficulty = Difficulty.EASY, string strikerName = null, params string[] buffs)
         {
             LogInAndSelect(characterId);
             Scenes.BuildScenes(null);
             SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
             RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
             Frames();
+            StartFromTheLobby(difficulty, strikerName, buffs);
+        }
+
+        // 로비에서 스테이지 선택 화면이 하는 것 (UISelectStageModeManager → SelectStageController.OnStage): Stage/Start 를 보내고
+        // 스테이지 씬을 읽는다. 스테이지 씬이 LoadingStage 를 더하고 파이프라인이 플레이어를 만들 때까지 돌린다.
+        protected void StartFromTheLobby(Difficulty difficulty, string strikerName = null, params string[] buffs)
+        {
             // 스테이지 선택 화면의 스트라이커 고르기 (UISelectStageModeManager.GetStrikerList): 로비가 시작할 때 받는 친구 목록 (Friend/List)
             // 의 지우지 않은 친구
             Hall.Friend.UIStruct.Striker striker = null;
@@ -32,29 +37,30 @@ namespace GameClient.Tests
                 striker = new Hall.Friend.UIStruct.Striker(friends.friendList.Find(f => f.name == strikerName && !f.deleted));
             }
             new GameObject("SelectStage").AddComponent<SelectStageController>().OnStage(difficulty, "RG01_St01", new List<string>(buffs), StageData.StageType.NORMAL, striker);
+            RunUntil(() => Application.loadedLevelName == "RG01_St01", 10, "the stage scene");
             RunUntil(() => Player.Player != null && Player.Player.PlayerGameObject != null && StageManager.Instance.CurrentStage != null, 20, "the stage");
             Frames(10);
         }
 
         // 화면의 조이스틱: 밀면 UIStageManager 에 OnMove (방향, "joystick") 를 보낸다 (놓으면 0)
-        static void Stick(Vector2 direction)
+        protected static void Stick(Vector2 direction)
         {
             UIStageManager.Instance.gameObject.SendMessage("OnMove", MessageData.Data("direction", direction, "type", "joystick"));
         }
 
-        static void Press(string button)
+        protected static void Press(string button)
         {
             GameObject.Find(button).SendMessage("OnClick");
         }
 
-        static GameObject Me => Player.Player.PlayerGameObject;
+        protected static GameObject Me => Player.Player.PlayerGameObject;
 
-        static StageController Stage => StageManager.Instance.CurrentStage as StageController;
+        protected static StageController Stage => StageManager.Instance.CurrentStage as StageController;
 
-        static List<EnemyController> Npcs => StageManager.Instance.CurrentStage.enemyList.Cast<EnemyController>().ToList();
+        protected static List<EnemyController> Npcs => StageManager.Instance.CurrentStage.enemyList.Cast<EnemyController>().ToList();
 
         // 조이스틱을 위로 밀어 (카메라에서 먼 쪽, +z) 그 자리까지 달린다
-        void WalkTo(float z)
+        protected void WalkTo(float z)
         {
             Stick(new Vector2(0, 1));
             RunUntil(() => Me.transform.position.z >= z, 300, "walking to z " + z);
@@ -63,7 +69,7 @@ namespace GameClient.Tests
         }
 
         // 기본 공격 버튼을 거듭 누른다
-        void AttackUntil(System.Func<bool> done, int frames, string what)
+        protected void AttackUntil(System.Func<bool> done, int frames, string what)
         {
             for (int frame = 0; frame < frames && !done(); frame++)
             {
@@ -74,21 +80,21 @@ namespace GameClient.Tests
         }
 
         // 화면을 한 번 누른다 (UIInGameManager 가 Input.touchCount 를 본다)
-        static void Touch()
+        protected static void Touch()
         {
             Input.SetTouches(new Touch { phase = TouchPhase.Began });
             EngineHost.Frame();
             Input.SetTouches();
         }
 
-        static void Seconds(float seconds)
+        protected static void Seconds(float seconds)
         {
             for (float t = 0; t < seconds; t += 0.5f) EngineHost.Frame(0.5f);
         }
 
         // 스테이지를 끝까지 싸운다: 시작 게이트를 지나 섹터 1 의 NPC 둘을, 보스 게이트를 지나 보스를 기본 공격으로 쓰러뜨리면 보스 클리어
         // 연출 뒤에 스테이지가 깨진다. 화면을 누르면 클리어 화면이 뜨고 결과 (Player/Character/Update) 를 보낸다.
-        void PlayToTheClear()
+        protected void PlayToTheClear()
         {
             // 섹터 1: 게이트 체커를 지나면 NPC 들이 깨어나 다가오고, 기본 공격에 쓰러진다. 섹터가 깨지면 보스 게이트가 다음 길이다.
             WalkTo(11);
@@ -113,7 +119,7 @@ namespace GameClient.Tests
         }
 
         // 클리어 화면을 눌러 보상 화면으로: 보상 셋이 상자 속으로 들어가고 상자를 고를 차례가 된다
-        void OpenTheRewardBoxes()
+        protected void OpenTheRewardBoxes()
         {
             Seconds(4);
             Press("TouchArea");
@@ -121,6 +127,22 @@ namespace GameClient.Tests
             Seconds(5);
         }
 
+        // 보상 화면에서 첫 상자를 고르고, 두 번째 상자는 넘기고 (Button_Pass) 로비로 간다
+        protected void BackToTheLobby()
+        {
+            OpenTheRewardBoxes();
+            Press("Box1");
+            Seconds(3);
+            Press("Button_Pass");
+            Press("Button_GotoLobby");
+            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
+            Frames();
+        }
+    }
+
+    // 첫 스테이지 (RG01_St01) 를 로비에서 시작해 끝까지: 스테이지 씬과 LoadingStage, 전투, 클리어와 보상.
+    public class StageBattleTests : StageTest
+    {
         // 첫 스테이지를 로비에서 끝까지: NPC 들과 보스가 플레이어의 공격에 쓰러져 스테이지가 깨지면, 클리어 화면과 Player/Character/Update 가
         // 클리어가 주는 경험치와 골드, 라이센스를 클라이언트와 서버에 준다. 보상 상자 (하나는 그냥, 하나는 캐시로) 를 고르고 로비로 간다.
         [Fact]
@@ -135,15 +157,17 @@ namespace GameClient.Tests
 
             PlayToTheClear();
             Assert.Equal(killExp, ScoreManager.Instance.primitiveExp);
+            int pickedGold = ScoreManager.Instance.rawGold;   // NPC 들이 떨어뜨려 주운 골드
+            hpPotions += Player.normalDropList.Count(drop => drop.itemId == "HPPotion");   // 주운 물약
 
             // 클리어 화면 (얻는 경험치와 골드) 과 서버의 결과
             ClearController clear = UIStageManager.Instance.clearController;
             Assert.True(clear.gameObject.activeSelf);
             Assert.Equal((data.ClearExp + killExp).ToString(), clear.labelExpValue.text);
-            Assert.Equal(data.ClearGold.ToString(), clear.labelGoldValue.text);
+            Assert.Equal((data.ClearGold + pickedGold).ToString(), clear.labelGoldValue.text);
             Assert.Equal((30, data.ClearExp + killExp), (ServerCharacter().level, ServerCharacter().exp));
-            Assert.Equal(110000 + clearGold, ServerCharacter().gold);
-            Assert.Equal((data.ClearExp + killExp, 110000 + clearGold), (Player.exp, Player.gold));
+            Assert.Equal(110000 + clearGold + pickedGold, ServerCharacter().gold);
+            Assert.Equal((data.ClearExp + killExp, 110000 + clearGold + pickedGold), (Player.exp, Player.gold));
             Assert.True(Player.GetStageLicense("RG01_St01").clearEasy);
 
             // 보상 상자: 처음 고른 것은 첫 보상 (HPPotion, 클리어와 함께 받았다), 두 번째는 캐시로 산다 (MPPotion 2 개)
@@ -164,6 +188,37 @@ namespace GameClient.Tests
 
             Press("Button_GotoLobby");
             RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
+        }
+
+        // NPC 의 드롭: Stage/Start 의 답이 스테이지의 드롭 규칙 (RG01_St01_NORMAL, RG01_St01_BOSS) 으로 서버가 굴린 드롭을 순위마다 가져온다
+        // (일반 NPC 몫 둘, 보스 하나). 쓰러진 NPC 가 떨어뜨린 것을 줍는다: 골드는 점수에, 아이템은 얻은 목록에. 클리어 화면이 주운 골드를 더해
+        // 보이고 아이템을 늘어놓는다. 서버는 주운 골드와 아이템을 준다.
+        [Fact]
+        public void TheNpcsDropWhatTheStartRolledAndTheClearPaysWhatWasPickedUp()
+        {
+            EnterStage();
+            List<ItemModel> normal = Player.normalDropList, boss = Player.bossDropList;
+            Assert.Equal(2, normal.Count);
+            Assert.All(normal, drop => Assert.Contains(drop.itemId, new[] { Constants.ITEM_NONE_STRING, StaticdataConstants.GOLD, "HPPotion" }));
+            Assert.Equal(("Making_Weapon_Material", 2), (Assert.Single(boss).itemId, boss[0].count));
+            Assert.Empty(Player.champDropList);
+            int gold = normal.Where(drop => drop.itemId == StaticdataConstants.GOLD).Sum(drop => drop.count);
+            int potions = normal.Count(drop => drop.itemId == "HPPotion");
+            int hpPotions = ServerCharacter().inventory.Find(m => m.itemId == "HPPotion").count;
+
+            PlayToTheClear();
+            Assert.Equal(gold, ScoreManager.Instance.rawGold);
+            ClearController clear = UIStageManager.Instance.clearController;
+            Assert.Equal((StaticDataManager.Instance.stageInfo["RG01_St01"].ClearGold + gold).ToString(), clear.labelGoldValue.text);
+            List<(string, int)> shown = clear.itemSlotList.GetComponentsInChildren<ItemSlot>().Where(slot => slot.itemSlotInfo?.itemData != null).Select(slot => (slot.itemSlotInfo.itemData.Id, (int)slot.itemSlotInfo.StackCount)).ToList();
+            Assert.Contains(("Making_Weapon_Material", 2), shown);
+            Assert.Equal(potions > 0, shown.Contains(("HPPotion", potions)));
+
+            // 서버: 클리어 골드와 첫 클리어 보상 골드에 주운 골드, 주운 재료, 주운 물약 (첫 보상 상자의 HPPotion 하나와 함께)
+            int clearGold = StaticDataManager.Instance.stageInfo["RG01_St01"].ClearGold + StaticDataManager.Instance.clearRewardInfo["RG01_St01_EASY"].Gold;
+            Assert.Equal(110000 + clearGold + gold, ServerCharacter().gold);
+            Assert.Equal(2, ServerCharacter().inventory.Find(m => m.itemId == "Making_Weapon_Material").count);
+            Assert.Equal(hpPotions + potions + 1, ServerCharacter().inventory.Find(m => m.itemId == "HPPotion").count);
         }
 
         // 두 번째 보상 상자는 캐시 (7) 가 있어야 산다: 모자라면 상점에 갈지 묻고 서버에는 아무것도 보내지 않는다. 넘기면 (Button_Pass)
@@ -493,7 +548,7 @@ namespace GameClient.Tests
             Assert.Equal(boss.TotalHealthPoint * 0.3f, boss.CurrentHealthPoint, 0.5f);
         }
 
-        // 직업마다 (계정의 캐릭터 1~11 은 직업 0~10): 그 직업의 동작과 기본 공격으로 첫 스테이지에 들어가 섹터 1 의 NPC 를 쓰러뜨린다.
+        // 직업마다 (계정의 캐릭터 1~11 은 직업 0~10, 스킬 슬롯은 비었다): 그 직업의 동작과 기본 공격으로 첫 스테이지에 들어가 섹터 1 의 NPC 를 쓰러뜨린다.
         // 기본 공격의 대미지 종류는 직업의 기본 공격 스킬이 정한다: 마법 직업은 마법, 나머지는 물리 (방어가 있는 NPC 에게 그 표시가 뜬다).
         [Theory]
         [InlineData("1")] [InlineData("2")] [InlineData("3")] [InlineData("4")] [InlineData("5")] [InlineData("6")]
@@ -504,6 +559,9 @@ namespace GameClient.Tests
             EnterStage(characterId);
             ClassData classData = Player.Player.playerController.ClassInfo;
             Assert.Equal(ServerCharacter(characterId).classType.ToString(), classData.Id);
+            // 스킬 버튼 (UIStageManager.SetSkillSlot): 0 번은 직업의 기본 공격, 1~4 번은 캐릭터의 빈 슬롯, 5 번 (초각성 슬롯) 은 초각성하지 않아 꺼져 있다
+            Assert.Equal(new[] { classData.Id + "_NormalAttack", "", "", "", "", null }, UIStageManager.Instance.skillSlotList.Select(button => button.skillname));
+            Assert.False(UIStageManager.Instance.skillSlotList[5].gameObject.activeSelf);
             WalkTo(11);
             foreach (EnemyController npc in Npcs) npc.PTDamageReductionRate = npc.MTDamageReductionRate = 0.1f;
 

@@ -391,7 +391,7 @@ namespace KritikaMobile.Network.Mock
 		/// An equipment of a rolled part and grade at the character's level (rounded down to 5), of
 		/// the categories the class can wear.
 		/// </summary>
-		private static StaticData.ItemData RollEquipment(CharacterModel character, StaticData.ItemDropRule.RandomDropInfoStruct.EquipableInfo info)
+		internal static StaticData.ItemData RollEquipment(CharacterModel character, StaticData.ItemDropRule.RandomDropInfoStruct.EquipableInfo info)
 		{
 			if (info.EquipPartProbabilities == null || info.GradeProbability == null)
 			{

@@ -105,6 +105,7 @@ namespace KritikaMobile.Network.Mock
 		public Dictionary<string, List<MockStageNetworkHandler.EliteSlot>> eliteSlots = new Dictionary<string, List<MockStageNetworkHandler.EliteSlot>>();
 		public Dictionary<string, int> keyFactors = new Dictionary<string, int>();
 		public Dictionary<string, List<ItemModel>> offeredRewards = new Dictionary<string, List<ItemModel>>();
+		public Dictionary<string, List<ItemModel>> stageDrops = new Dictionary<string, List<ItemModel>>();
 
 		public CharacterRecord Get(string characterId)
 		{

@@ -9,7 +9,7 @@ namespace KritikaMobile.Network.Mock
 	/// <summary>
 	/// Answers the stage routes: the start (stamina times the KeyFactor, refused when short; the
 	/// chosen stage buffs: a held one is used up, another is bought; a day dungeon past the day's
-	/// free entries pays its fee; whether the Mao support runs), the Mao support ticket purchase,
+	/// free entries pays its fee; whether the Mao support runs; the drops its NPCs carry), the Mao support ticket purchase,
 	/// the finish of a normal stage and of an elite stage (see Finish; an elite clear also puts a
 	/// reward box into the first free elite slot and names it as the clear reward), the paid pick of
 	/// the reward screen (selectReward), revive (paid from the account cash at the stage's revive fee)
@@ -49,6 +49,12 @@ namespace KritikaMobile.Network.Mock
 
 		// 캐릭터 id -> 마지막 클리어가 보상 화면에 내놓은 보상 셋 (0 번은 받았고, 1 번은 selectReward 로 산다)
 		private static Dictionary<string, List<ItemModel>> offeredRewards { get { return MockDatabase.Instance.modeRecords.offeredRewards; } }
+
+		// 캐릭터 id -> 지금 스테이지의 NPC 들이 가진 드롭 (Stage/Start 가 굴린 것, 끝날 때 주운 것을 준다)
+		private static Dictionary<string, List<ItemModel>> stageDrops { get { return MockDatabase.Instance.modeRecords.stageDrops; } }
+
+		// 스테이지 데이터는 일반 NPC 의 수를 세지 않는다: 일반 NPC 의 드롭은 이만큼 굴린다
+		public const int NORMAL_DROP_COUNT = 2;
 
 		public static bool Do(string url, Hashtable hashTbl, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError, MatchUrl matchUrl)
 		{
@@ -105,6 +111,7 @@ namespace KritikaMobile.Network.Mock
 				model.stageBuffList = MockArenaHandler.ToStageBuffs(buffs);
 				model.friendId = hashTbl["FriendId"] as string;
 				model.usingMaoSupport = !daily && IsMaoSupportRunning(account);
+				RollDrops(character, StaticDataManager.Instance.stageInfo[stageId], (StageData.StageDifficultyType)System.ObjectExtension.ToIntSafe(hashTbl["StageDifficulty"]), model);
 				onResponse(JsonMapper.ToJson(model));
 				return true;
 			}
@@ -278,6 +285,119 @@ namespace KritikaMobile.Network.Mock
 		/// <summary>
 		/// 마오 지원이 시작한 뒤 MAOSUPPORT_DURATION_IN_MIN 분이 지나지 않았다.
 		/// </summary>
+		/// <summary>
+		/// The drops the stage's NPCs carry, rolled at the start; the client hands them out in kill order
+		/// per rank (ItemManager.CreateItem). For each rank the stage's drop rule of that rank (the
+		/// stage's ItemDropRule, or its difficulty's, + "_" + the rank, as ItemManager names a wave's)
+		/// is rolled once per NPC of the rank the stage counts (ChampionEnemyCount, BossEnemyCount,
+		/// EpBossEnemyCount). The stage data does not count its normal NPCs: they get NORMAL_DROP_COUNT
+		/// rolls (the ones killed after those drop nothing). The rolls are kept: the finish gives what
+		/// of them was picked up.
+		/// </summary>
+		private static void RollDrops(CharacterModel character, StageStaticData stage, StageData.StageDifficultyType difficulty, StageStartModel model)
+		{
+			string rule = stage.ItemDropRule;
+			StageStaticData.DifficultyItemDropRule byDifficulty = stage.DifficultyItemDropRules == null ? null : stage.DifficultyItemDropRules.Find(o => o.difficulty == difficulty);
+			if (byDifficulty != null)
+				rule = byDifficulty.itemDropRule;
+			model.normalDropItemList = RollDrops(character, rule, NpcData.NPCRankType.NORMAL, NORMAL_DROP_COUNT);
+			model.championDropItemList = RollDrops(character, rule, NpcData.NPCRankType.CHAMPION, stage.ChampionEnemyCount);
+			model.bossDropItemList = RollDrops(character, rule, NpcData.NPCRankType.BOSS, stage.BossEnemyCount);
+			model.epbossDropItemList = RollDrops(character, rule, NpcData.NPCRankType.EPBOSS, stage.EpBossEnemyCount);
+			List<ItemModel> rolled = new List<ItemModel>();
+			foreach (List<ItemModel> list in new List<ItemModel>[] { model.normalDropItemList, model.championDropItemList, model.bossDropItemList, model.epbossDropItemList })
+				rolled.AddRange(list.FindAll(o => o.itemId != Constants.ITEM_NONE_STRING));
+			stageDrops[character.id] = rolled;
+		}
+
+		private static List<ItemModel> RollDrops(CharacterModel character, string rule, NpcData.NPCRankType rank, int count)
+		{
+			List<ItemModel> drops = new List<ItemModel>();
+			string ruleId = rule + "_" + rank;
+			if (string.IsNullOrEmpty(rule) || !StaticDataManager.Instance.itemDropRuleInfo.ContainKey(ruleId))
+				return drops;
+			ItemDropRule.RandomDropInfoStruct drop = StaticDataManager.Instance.itemDropRuleInfo[ruleId].RandomDropInfo;
+			for (int i = 0; i < count; i++)
+				drops.Add(RollDrop(character, drop));
+			return drops;
+		}
+
+		/// <summary>
+		/// One roll of a drop rule by its weights: nothing (NONE), gold (Min to Max), an equipment the
+		/// class wears or one of its items.
+		/// </summary>
+		private static ItemModel RollDrop(CharacterModel character, ItemDropRule.RandomDropInfoStruct drop)
+		{
+			ItemModel item = new ItemModel();
+			item.itemId = Constants.ITEM_NONE_STRING;
+			item.count = 1;
+			int nothing = System.Math.Max(0, drop.DropNothingProbability);
+			int goldWeight = drop.Gold == null ? 0 : drop.Gold.Probability;
+			int equipWeight = drop.Equipable == null ? 0 : drop.Equipable.Probability;
+			int total = nothing + goldWeight + equipWeight;
+			if (drop.DropItemList != null)
+				foreach (ItemDropRule.RandomDropInfoStruct.DropItemInfo info in drop.DropItemList) total += info.Probability;
+			if (total <= 0)
+				return item;
+
+			int roll = UnityEngine.Random.Range(0, total);
+			if ((roll -= nothing) < 0)
+				return item;
+			if ((roll -= goldWeight) < 0)
+			{
+				item.itemId = StaticdataConstants.GOLD;
+				item.count = UnityEngine.Random.Range(drop.Gold.Min, drop.Gold.Max + 1);
+				return item;
+			}
+			if ((roll -= equipWeight) < 0)
+			{
+				ItemData equip = MockGambleBoxNetworkHandler.RollEquipment(character, drop.Equipable);
+				if (equip != null)
+					item.itemId = equip.Id;
+				return item;
+			}
+			foreach (ItemDropRule.RandomDropInfoStruct.DropItemInfo info in drop.DropItemList)
+			{
+				if ((roll -= info.Probability) < 0)
+				{
+					item.itemId = info.Id;
+					item.count = System.Math.Max(1, info.Count);
+					item.enhanceLevel = info.EnhanceLevel;
+					break;
+				}
+			}
+			return item;
+		}
+
+		/// <summary>
+		/// The items picked up in the stage (ItemList: id and count; the gold comes as Gold) go to the
+		/// inventory, as far as the start rolled them.
+		/// </summary>
+		private static void GivePickedUpItems(CharacterModel character, Hashtable hashTbl)
+		{
+			List<ItemModel> rolled;
+			if (!stageDrops.TryGetValue(character.id, out rolled))
+				return;
+			stageDrops.Remove(character.id);
+			IEnumerable<ItemToServer> pickedUp = hashTbl["ItemList"] as IEnumerable<ItemToServer>;
+			if (pickedUp == null)
+				return;
+			foreach (ItemToServer picked in pickedUp)
+			{
+				if (picked.ItemId == StaticdataConstants.GOLD)
+					continue;
+				int left = picked.Count;
+				foreach (ItemModel drop in rolled.FindAll(o => o.itemId == picked.ItemId))
+				{
+					int count = System.Math.Min(left, drop.count);
+					if (count <= 0)
+						break;
+					MockItemNetworkHandler.Gain(character, drop.itemId, count, drop.enhanceLevel);
+					left -= count;
+				}
+			}
+		}
+
 		private static bool IsMaoSupportRunning(AccountModel account)
 		{
 			System.DateTime start = System.DateTime.ParseExact(account.maoSupportStart, "yyyyMMddHHmmss", null);
@@ -366,7 +486,7 @@ namespace KritikaMobile.Network.Mock
 		/// first clear also gives the difficulty's clear reward (ClearRewardInfo: exp, gold, cash,
 		/// items and licences, a licence opening its stage up to its difficulty) and offers the
 		/// stage's drop rewards to pick from. The exp raises the level (AddExp). The items used in the
-		/// stage (UsedItemList) come off their stacks.
+		/// stage (UsedItemList) come off their stacks; the drops picked up (ItemList) are given.
 		/// </summary>
 		private static StageResultModel Finish(CharacterModel character, Hashtable hashTbl)
 		{
@@ -429,6 +549,7 @@ namespace KritikaMobile.Network.Mock
 			}
 
 			TakeUsedItems(character, hashTbl);
+			GivePickedUpItems(character, hashTbl);
 
 			character.gold += (int)gold;
 			AddExp(character, account, UnityEngine.Mathf.FloorToInt(exp));
