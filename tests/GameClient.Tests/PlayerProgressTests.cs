@@ -17,7 +17,6 @@ namespace GameClient.Tests
     // 요청을 손으로 보내서.
     public class PlayerProgressTests : StageTest
     {
-
         static List<int> ExpTable => StaticDataManager.Instance.expTable.ExpTableList;
 
         static int PowerOf(ClassData.Status status)
