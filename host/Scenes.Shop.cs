@@ -73,6 +73,8 @@ public static partial class Scenes
 		tooltip.gameObject.SetActive(false);
 		Give(tooltip, "tooltip", "labelPrice", "iconPrice", "buttonBuy", "buttonSellEnd", "buttonGuildShop", "buttonEquip", "buttonRemove", "buttonEquipAvatarAcc1", "buttonEquipAvatarAcc2");
 		GiveAll(tooltip.tooltip);
+		NameChangePopupParts(shop.PopupCharacterNameChange);
+		TransferPopupParts(shop.transferItemController);
 		foreach (Component popup in new Component[] { shop.PopupCharacterNameChange, shop.PopupCharDetailInfo, shop.helpPopup.transform, shop.avatarHelpPopup.transform, shop.transferItemController })
 			popup.gameObject.SetActive(false);
 		// 레벨업 패키지 남은 시간 (부모째 꺼진다) 과 특가 패키지 목록
@@ -99,6 +101,34 @@ public static partial class Scenes
 			Button(root, name, shop, "OnClickButtonEvent");
 		Give(Child<PlayerInfoController>(root, "PlayerInfo"), "gameObjAwakeningEffect", "gameObjSuperAwakeningEffect");
 		Activate(root);
+	}
+
+	// 이름 변경 창 (이름 변경권을 사면 열린다): 상품과 값 글, 묻는 글, 새 이름 칸, 버튼들 (이름이 ButtonType, 누르면 OnClickEvent)
+	static void NameChangePopupParts(PopupCharacterNameChange rename)
+	{
+		Give(rename, "labelItem", "labelRequest", "InputText");
+		rename.InputText.label = Child<UILabel>(rename.InputText.gameObject, "Label");
+		foreach (string name in Enum.GetNames(typeof(PopupCharacterNameChange.ButtonType)))
+			Button(rename.gameObject, name, rename, "OnClickEvent");
+	}
+
+	// 이전 창 (이전권을 사면 열린다): 다른 캐릭터 줄 (MyCharacterContents 프리팹, 고르기 버튼은 OnClickButtonEvent) 의 그리드,
+	// 옮길 아이템 칸 (UI/ItemSlot 프리팹) 의 그리드와 쪽 글, 글들, 옮기기·취소·쪽 넘기기 버튼
+	static void TransferPopupParts(PopupTransferItemController transfer)
+	{
+		Give(transfer, "characterGrid", "itemGrid", "pageLabel", "transferTitleLabel", "transferDescLabel", "selectItemTitleLabel");
+		transfer.characterSlotPrefab = EngineHost.CreatePrefab("MyCharacterContents");
+		MyCharacterContents row = transfer.characterSlotPrefab.AddComponent<MyCharacterContents>();
+		GiveAll(row);
+		row.buttonSelect.onClick.Add(new EventDelegate(row, "OnClickButtonEvent"));
+		transfer.itemSlotPrefab = (GameObject)Placeholder("UI/ItemSlot", typeof(GameObject));
+		foreach (string name in new[] { "TransferButtonClicked", "CancelButtonClicked", "LeftButtonClicked", "RightButtonClicked" })
+		{
+			UIButton button = Child<UIButton>(transfer.gameObject, "Button_" + name.Replace("ButtonClicked", ""));
+			button.onClick.Add(new EventDelegate(transfer, name));
+			if (name == "TransferButtonClicked")
+				transfer.transferButton = button;
+		}
 	}
 
 	// 상점 목록: 스크롤 뷰 (UIPanel) 안의 그리드, 줄은 ShopListContents 프리팹 (누르면 정보, 사기 버튼은 OnClickButtonEvent)

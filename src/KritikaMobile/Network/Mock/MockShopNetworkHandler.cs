@@ -122,13 +122,14 @@ namespace KritikaMobile.Network.Mock
 
 
                         // Gold and cash packs are listed together in this category, six of each.
-                        productId = StaticdataConstants.GOLD;
-                        listModel.productList.Add(CreateProduct("18", "골드 10000", productId, false, false, 5, 1, category, 10000, 0, 1));
-                        listModel.productList.Add(CreateProduct("19", "골드 30000", productId, false, true, 15, 13, category, 30000, 0, 1));
-                        listModel.productList.Add(CreateProduct("20", "골드 50000", productId, false, false, 25, 22, category, 50000, 0, 1));
-                        listModel.productList.Add(CreateProduct("21", "골드 100000", productId, false, true, 50, 40, category, 100000, 0, 1));
-                        listModel.productList.Add(CreateProduct("22", "골드 300000", productId, false, false, 150, 130, category, 300000, 0, 1));
-                        listModel.productList.Add(CreateProduct("23", "골드 500000", productId, false, true, 250, 210, category, 500000, 0, 1));
+                        // 골드는 천 골드 묶음 (GOLD_PACK_1K) 으로 판다: 캐시 탭은 첫 상품이 골드 묶음일 때 골드 목록으로 안다.
+                        productId = Constants.ITEM_GOLD_PACK_1K_STRING;
+                        listModel.productList.Add(CreateProduct("18", "골드 10000", productId, false, false, 5, 1, category, 10, 0, 1));
+                        listModel.productList.Add(CreateProduct("19", "골드 30000", productId, false, true, 15, 13, category, 30, 0, 1));
+                        listModel.productList.Add(CreateProduct("20", "골드 50000", productId, false, false, 25, 22, category, 50, 0, 1));
+                        listModel.productList.Add(CreateProduct("21", "골드 100000", productId, false, true, 50, 40, category, 100, 0, 1));
+                        listModel.productList.Add(CreateProduct("22", "골드 300000", productId, false, false, 150, 130, category, 300, 0, 1));
+                        listModel.productList.Add(CreateProduct("23", "골드 500000", productId, false, true, 250, 210, category, 500, 0, 1));
 
                         productId = StaticdataConstants.CASH;
                         listModel.productList.Add(CreateProduct("24", "캐시 70", productId, false, false, 2200, 2000, category, 70, 0, 1));
@@ -163,6 +164,16 @@ namespace KritikaMobile.Network.Mock
                         onResponse(LitJson.JsonMapper.ToJson(listModel));
                         return true;
 
+
+                    // 장비 탭: 캐시로 사는 계정 티켓. 이름 변경창과 이전창은 할인 값을 치르므로 할인 값을 값과 같게 둔다.
+                    case Shop.CategoryType.ITEM:
+                        listModel.productList.Add(CreateProduct("38", "캐릭터 이름 변경권", "CHARACTER_NAME_CHANGE_TICKET", false, false, 300, 300, category, 1, 0, 1));
+                        listModel.productList.Add(CreateProduct("39", "장비 이전권", "EQUIPMENT_TRANSFER_TICKET", false, false, 200, 200, category, 1, 0, 1));
+                        listModel.productList.Add(CreateProduct("40", "초월 장비 이전권", "EXSUPERIOR_EQUIPMENT_TRANSFER_TICKET", false, false, 400, 400, category, 1, 0, 1));
+                        listModel.productList.Add(CreateProduct("41", "문장 이전권", "SOCKET_TRANSFER_TICKET", false, false, 100, 100, category, 1, 0, 1));
+                        listModel.totalCount = 4;
+                        onResponse(LitJson.JsonMapper.ToJson(listModel));
+                        return true;
 
                     // Package samples are not flagged as packs and add nothing to
                     // productPackChildList, which stays empty.
@@ -283,6 +294,20 @@ namespace KritikaMobile.Network.Mock
                 Exchange(character, System.Convert.ToInt64(hashTbl["ItemExchangeId"]), onResponse, onError);
                 return true;
             }
+            else if (matchUrl(url, "account/{0}/character/{1}/inventory/transfer"))
+            {
+                var character = MockItemNetworkHandler.FindCharacter(url);
+                if (character == null) return false;
+                Transfer(character, MockItemNetworkHandler.ToId(hashTbl["TicketItemId"]), MockItemNetworkHandler.ToId(hashTbl["ItemUniqueId"]), hashTbl["ToCharacterId"] as string, onResponse, onError);
+                return true;
+            }
+            else if (matchUrl(url, "account/{0}/character/{1}/rename"))
+            {
+                var character = MockItemNetworkHandler.FindCharacter(url);
+                if (character == null) return false;
+                Rename(character, hashTbl["NewName"] as string, System.Convert.ToString(hashTbl["ProductNo"]), onResponse, onError);
+                return true;
+            }
 
             return false;
         }
@@ -360,6 +385,105 @@ namespace KritikaMobile.Network.Mock
             result.resultItem.count = exchange.amount;
             MockItemNetworkHandler.FillAccountValues(result, character);
             onResponse(LitJson.JsonMapper.ToJson(result));
+        }
+
+        // 이름 변경의 결과 (PopupCharacterNameChange.RenameResult)
+        private const int RENAME_SUCCESS = 0;
+        private const int RENAME_DUPLICATED = 1;
+        private const int RENAME_INVALID_NAME = 2;
+
+        /// <summary>
+        /// Buys a transfer ticket (a cash product of the shop) and with it moves one of the
+        /// character's items to another character of the account: an unequipped, unlocked
+        /// Superior equipment for the equipment ticket, an ExSuperior one for the ExSuperior
+        /// ticket, a socket gem for the socket ticket.
+        /// </summary>
+        private static void Transfer(CharacterModel character, long productId, long itemId, string toCharacterId, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
+        {
+            Product product = AllProducts().Find(obj => obj.productId == productId);
+            ItemData ticket = product == null || !StaticDataManager.Instance.itemInfo.ContainKey(product.itemId) ? null : StaticDataManager.Instance.itemInfo[product.itemId];
+            if (ticket == null || ticket.InventoryTab != ItemData.InventoryTabType.ACCOUNT_TICKET_TAB)
+            {
+                MockItemNetworkHandler.Refuse(onError, ServerString.ResponseCode.ItemExchangeDataNotFind, "no such transfer ticket " + productId);
+                return;
+            }
+            InventoryModel item = character.inventory.Find(obj => obj.id == itemId);
+            ItemData data = MockItemNetworkHandler.Data(item);
+            CharacterModel target = MockDatabase.Instance.accountModel.characters.Find(obj => obj.id == toCharacterId);
+            bool fits = false;
+            if (data != null && data.EquipInfo != null)
+            {
+                switch (ticket.InventorySubTab)
+                {
+                    case ItemData.AccountTicketType.EQUIPMENT_TRANSFER_TICKET:
+                        fits = data.Grade == ItemData.ItemGrade.Superior && data.InventoryTab == ItemData.InventoryTabType.EQUIPMENT_TAB;
+                        break;
+                    case ItemData.AccountTicketType.EQUIPMENT_TRANSFER_TICKET_EXSUPERIOR:
+                        fits = data.Grade == ItemData.ItemGrade.ExSuperior && data.InventoryTab == ItemData.InventoryTabType.EQUIPMENT_TAB;
+                        break;
+                    case ItemData.AccountTicketType.SOCKET_TRANSFER_TICKET:
+                        fits = data.EquipInfo.Part == ItemData.Equip.PartType.SOCKET;
+                        break;
+                }
+            }
+            if (!fits || item.equipPart != -1 || item.isLock || target == null || target == character)
+            {
+                MockItemNetworkHandler.Refuse(onError, (int)GeneralErrorCodeEnumModel.CanNotTransportToAnother, "item " + itemId + " cannot go to " + toCharacterId);
+                return;
+            }
+            var account = MockDatabase.Instance.accountModel;
+            int price = PriceOf(product);
+            if (account.cash < price)
+            {
+                MockItemNetworkHandler.Refuse(onError, (int)GeneralErrorCodeEnumModel.CashNotEnough, "not enough cash");
+                return;
+            }
+            account.cash -= price;
+            character.inventory.Remove(item);
+            target.inventory.Add(item);
+
+            var result = new ItemTransferModel();
+            result.cash = account.cash;
+            result.item = item;
+            onResponse(LitJson.JsonMapper.ToJson(result));
+        }
+
+        /// <summary>
+        /// Buys a character name change ticket (productNo, a cash product of the shop) and renames
+        /// the character with it; a name that breaks the name rules or is taken is answered in the
+        /// result code and costs nothing.
+        /// </summary>
+        private static void Rename(CharacterModel character, string newName, string productNo, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
+        {
+            Product product = AllProducts().Find(obj => obj.strProductId == productNo);
+            if (product == null || product.itemId != "CHARACTER_NAME_CHANGE_TICKET")
+            {
+                MockItemNetworkHandler.Refuse(onError, ServerString.ResponseCode.ItemExchangeDataNotFind, "no name change ticket " + productNo);
+                return;
+            }
+            var model = new CharacterRenameModel();
+            var account = MockDatabase.Instance.accountModel;
+            int price = PriceOf(product);
+            if (MockHallNetworkHandler.CheckNameForm(newName) != null)
+            {
+                model.resultCode = RENAME_INVALID_NAME;
+            }
+            else if (MockHallNetworkHandler.IsNameTaken(newName))
+            {
+                model.resultCode = RENAME_DUPLICATED;
+            }
+            else if (account.cash < price)
+            {
+                MockItemNetworkHandler.Refuse(onError, (int)GeneralErrorCodeEnumModel.CashNotEnough, "not enough cash");
+                return;
+            }
+            else
+            {
+                account.cash -= price;
+                character.name = newName;
+                model.resultCode = RENAME_SUCCESS;
+            }
+            onResponse(LitJson.JsonMapper.ToJson(model));
         }
 
         // 블랙마켓: 처음 열려 있는 칸 수, 물건이 바뀌는 주기
@@ -462,7 +586,7 @@ namespace KritikaMobile.Network.Mock
         }
 
         // 상점이 캐시로 파는 상품: 카테고리마다 getList 가 보이는 그대로
-        private static readonly Shop.CategoryType[] CASH_CATEGORIES = { Shop.CategoryType.CONSUME, Shop.CategoryType.TICKET, Shop.CategoryType.GOLD,
+        private static readonly Shop.CategoryType[] CASH_CATEGORIES = { Shop.CategoryType.CONSUME, Shop.CategoryType.TICKET, Shop.CategoryType.GOLD, Shop.CategoryType.ITEM,
             Shop.CategoryType.WEAPON, Shop.CategoryType.BODY, Shop.CategoryType.ACCESSORY, Shop.CategoryType.PACKAGE };
 
         private static List<Product> AllProducts()
@@ -489,7 +613,9 @@ namespace KritikaMobile.Network.Mock
         /// </summary>
         private static void BuyByGold(CharacterModel character, string shopId, string productId, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
         {
-            Shop.ProductsOfCategory products = StaticDataManager.Instance.shopInfo.ProductsByCategory.Find(obj => obj.Category.ToString() == shopId);
+            // 사기 창 (PopupItemBuying) 은 어느 탭에서나 ShopId 를 CONSUME 으로 보낸다: 상품 번호는 표 전체에서 하나뿐이니 그 카테고리에 없으면 표 전체에서 찾는다.
+            Shop.ProductsOfCategory products = StaticDataManager.Instance.shopInfo.ProductsByCategory.Find(obj => obj.Category.ToString() == shopId && obj.ProductList.Exists(p => p.ProductId == productId))
+                ?? StaticDataManager.Instance.shopInfo.ProductsByCategory.Find(obj => obj.ProductList.Exists(p => p.ProductId == productId));
             Shop.Product product = products == null ? null : products.ProductList.Find(obj => obj.ProductId == productId);
             if (product == null)
             {
@@ -555,6 +681,10 @@ namespace KritikaMobile.Network.Mock
         {
             var account = MockDatabase.Instance.accountModel;
             if (itemId == StaticdataConstants.GOLD) { character.gold += count; return; }
+            // 골드 묶음: 백, 천, 백만 골드씩 (상점 화면이 보이는 대로)
+            if (itemId == Constants.ITEM_GOLD_PACK_STRING) { character.gold += count * 100; return; }
+            if (itemId == Constants.ITEM_GOLD_PACK_1K_STRING) { character.gold += count * 1000; return; }
+            if (itemId == Constants.ITEM_GOLD_PACK_1M_STRING) { character.gold += count * 1000000; return; }
             if (itemId == StaticdataConstants.CASH) { account.cash += count; return; }
             if (itemId == Constants.ITEM_STAMINA_STRING) { character.stamina += count; return; }
             if (itemId == Constants.ITEM_MONSTERWAVE_TICKET_STRING) { character.monsterWaveCount += count; return; }
