@@ -46,6 +46,7 @@ public static partial class Scenes
 			Child<UILabel>(Button(avatar, "Button_" + part + "Count", shop, "OnClickButtonEvent").gameObject, "Label_" + part + "Count");
 		}
 		shop.avatarHidePopup.SetActive(false);
+		AvatarCollectionParts(shop.avatarCollectionHelpPopup);
 		shop.avatarCollectionHelpPopup.SetActive(false);
 		Child<UILabel>(shop.checkHideAvatar.gameObject, "Label");
 		// 아바타 수집 능력치: 부위마다 수와 능력치 글
@@ -73,6 +74,9 @@ public static partial class Scenes
 		tooltip.gameObject.SetActive(false);
 		Give(tooltip, "tooltip", "labelPrice", "iconPrice", "buttonBuy", "buttonSellEnd", "buttonGuildShop", "buttonEquip", "buttonRemove", "buttonEquipAvatarAcc1", "buttonEquipAvatarAcc2");
 		GiveAll(tooltip.tooltip);
+		// 아바타 정보 창: 아이템 칸, 능력치 세 줄과 그 이름
+		Give(tooltip.tooltip.avatar, "itemImage:BoxCollider", "statusList*3", "statusTitleList*3");
+		GiveAll(tooltip.tooltip.avatar);
 		NameChangePopupParts(shop.PopupCharacterNameChange);
 		TransferPopupParts(shop.transferItemController);
 		foreach (Component popup in new Component[] { shop.PopupCharacterNameChange, shop.PopupCharDetailInfo, shop.helpPopup.transform, shop.avatarHelpPopup.transform, shop.transferItemController })
@@ -101,6 +105,19 @@ public static partial class Scenes
 			Button(root, name, shop, "OnClickButtonEvent");
 		Give(Child<PlayerInfoController>(root, "PlayerInfo"), "gameObjAwakeningEffect", "gameObjSuperAwakeningEffect");
 		Activate(root);
+	}
+
+	// 아바타 수집 창 (Button_AvatarStatus 가 연다): 최고 단계의 능력치 글 여섯, 수집 단계마다 한 줄의 목록 (스크롤 뷰 안의 그리드,
+	// 줄 프리팹은 배경 그림과 단계·부위마다 능력치 둘의 글 일곱, 덮개, 부위마다 지금 단계 표시)
+	static void AvatarCollectionParts(GameObject popup)
+	{
+		Give(popup.AddComponent<PopupAvatarCollectionHelp>(), "labels*6");
+		GameObject scroll = Child<UIPanel>(popup, "CollectionScroll").gameObject;
+		scroll.AddComponent<UIScrollView>();
+		AvatarCollectionListController list = Child<UIGrid>(scroll, "CollectionList").gameObject.AddComponent<AvatarCollectionListController>();
+		list.avatarCollectionButton = EngineHost.CreatePrefab("AvatarCollectionButton");
+		list.avatarCollectionButton.AddComponent<UISprite>();
+		Give(list.avatarCollectionButton.AddComponent<AvatarCollectionListContents>(), "labels*7", "cover", "selectedIcons*3");
 	}
 
 	// 이름 변경 창 (이름 변경권을 사면 열린다): 상품과 값 글, 묻는 글, 새 이름 칸, 버튼들 (이름이 ButtonType, 누르면 OnClickEvent)

@@ -148,13 +148,15 @@ namespace KritikaMobile.Network.Mock
                         // price.
                         listModel.productList.Add(CreateProduct("30", "전사 아바타 - 무기(무제한)", "Test_Warrior_Avatar_Weapon", false, false, 100, 80, category, 1, 0, 1));
                         listModel.productList.Add(CreateProduct("31", "전사 아바타 - 무기(7일)", "Test_Warrior_Avatar_Weapon", false, false, 10, 8, category, 1, 0, 1));
-                        listModel.totalCount = 2;
+                        listModel.productList.Add(CreateProduct("43", "전사 아바타 - 무기 2(무제한)", "Test_Warrior_Avatar_Weapon2", false, false, 100, 80, category, 1, 0, 1));
+                        listModel.totalCount = 3;
                         onResponse(LitJson.JsonMapper.ToJson(listModel));
                         return true;
                     case Shop.CategoryType.BODY:
                         listModel.productList.Add(CreateProduct("32", "전사 아바타 - 몸(무제한)", "Test_Warrior_Avatar_Body", false, false, 100, 80, category, 1, 0, 1));
                         listModel.productList.Add(CreateProduct("33", "전사 아바타 - 몸(7일)", "Test_Warrior_Avatar_Body", false, false, 10, 8, category, 1, 0, 1));
-                        listModel.totalCount = 2;
+                        listModel.productList.Add(CreateProduct("42", "전사 아바타 - 몸 2(무제한)", "Test_Warrior_Avatar_Body2", false, false, 120, 100, category, 1, 0, 1));
+                        listModel.totalCount = 3;
                         onResponse(LitJson.JsonMapper.ToJson(listModel));
                         return true;
                     case Shop.CategoryType.ACCESSORY:
