@@ -225,11 +225,45 @@ public static partial class Scenes
 		Activate(root);
 	}
 
-	// 상점 화면들이 읽는 프리팹: 블랙마켓 창
+	// 상점 화면들이 읽는 프리팹: 블랙마켓 창, 교환 창
 	static void ShopPrefab(string path, GameObject go)
 	{
 		if (path == "UI/PopupBlackMarket")
 			BlackMarketPrefab(go);
+		if (path == "UI/Panel_Trade")
+			TradePrefab(go);
+	}
+
+	// 교환 창 (UI/Panel_Trade, 로비의 Button_Trade): 탭 넷 (Tab_0..3, 누르면 OnClickTab) 과 새 표시, 가진 K 코인 글과 도움말,
+	// 교환 목록 (스크롤 뷰 안의 그리드, 줄은 TradeContent 프리팹: 받을 아이템 칸과 이름, 남은 시간, 재료 칸 둘과 그 수, 새 표시,
+	// 교환 버튼은 Buy), 교환 확인 창 (처음엔 꺼져 있다: 받을 아이템과 재료 두 줄, 확인은 창의 ConfirmBuy, 취소는 Hide)
+	static void TradePrefab(GameObject go)
+	{
+		go.AddComponent<UIPanel>();
+		PopupTradeWindow trade = go.AddComponent<PopupTradeWindow>();
+		for (int i = 0; i < 4; i++)
+		{
+			UIButton tab = Button(go, "Tab_" + i, trade, "OnClickTab");
+			trade.tabs.Add(tab.gameObject.AddComponent<UIToggle>());
+			trade.tabNewIcons.Add(Child<Transform>(tab.gameObject, "Icon_New").gameObject);
+			trade.tabNewIcons[i].SetActive(false);
+		}
+		Give(trade, "kCoinCount", "helpKCoin", "popupConfirm");
+		trade.helpKCoin.SetActive(false);
+		GameObject scroll = Child<UIPanel>(go, "TradeScroll").gameObject;
+		scroll.AddComponent<UIScrollView>();
+		trade.tradeItemListController = Child<UIGrid>(scroll, "TradeList").gameObject.AddComponent<TradeItemListController>();
+		GameObject row = EngineHost.CreatePrefab("TradeContent");
+		trade.tradeItemListController.Content = row.AddComponent<TradeContent>();
+		Give(trade.tradeItemListController.Content, "resultItem", "materials*2", "counts*2");
+		GiveAll(trade.tradeItemListController.Content);
+		trade.tradeItemListController.Content.iconNew.gameObject.SetActive(false);
+		Child<UIButton>(row, "Button_Trade").onClick.Add(new EventDelegate(trade.tradeItemListController.Content, "Buy"));
+		PopupTradeConfirmWindow confirm = trade.popupConfirm;
+		Give(confirm, "resultItem", "resultName", "resultCount", "labelMaterials*2", "gameObjectMaterials*2", "itemslotMaterials*2");
+		Child<UIButton>(confirm.gameObject, "Button_Confirm").onClick.Add(new EventDelegate(trade, "ConfirmBuy"));
+		Child<UIButton>(confirm.gameObject, "Button_Cancel").onClick.Add(new EventDelegate(confirm, "Hide"));
+		confirm.gameObject.SetActive(false);
 	}
 
 	// 블랙마켓 창 (UI/PopupBlackMarket): 남은 시간, 캐시로 새로 고치기 (값 글과 버튼), 칸마다 한 줄 (처음 셋은 열려 있고 나머지는 값을 치러 연다),
