@@ -97,6 +97,11 @@ public static partial class Scenes
 		Give(karat, "priceLabel", "remainderLabel", "disable");
 		karat.disable.SetActive(false);
 		GiveAll(packages.levelupPackage);
+		// 묶음 상품 버튼 (누르면 그 창 프리팹을 연다): 특가 패키지, 캐럿 패키지 (각성 포인트), 월정액 캐럿. 펫 소환 패키지 버튼
+		Child<PackageButtonContents>(packages.gameObject, "Package_SuperSale").packagePrefab = SuperSalePackagePrefab();
+		Child<PackageButtonContents>(packages.gameObject, "Package_KaratAwakening").packagePrefab = KaratPackagePrefab("KARAT_AWAKENING_POINT");
+		Child<PackageButtonContents>(packages.gameObject, "Package_Monthly").packagePrefab = MonthlyPackagePrefab();
+		Child<PetPackageButtonContents>(packages.gameObject, "Package_PetSummons");
 		// 추천 상품 (전체와 탭마다): 그리드, 줄 프리팹, 읽는 중 글
 		Give(shop, "mainRecommendedGrid", "categoryRecommendedGrid", "npcLabel", "mainRecommendedLoadingLabel", "categoryRecommendedLoadingLabel");
 		ShopRow(Give1(shop, "@shopContentGameObject:BoxCollider").AddComponent<ShopListContents>());
@@ -225,13 +230,180 @@ public static partial class Scenes
 		Activate(root);
 	}
 
-	// 상점 화면들이 읽는 프리팹: 블랙마켓 창, 교환 창
+	// 상점 화면들이 읽는 프리팹: 블랙마켓 창, 교환 창, VIP 창과 패키지 창들
 	static void ShopPrefab(string path, GameObject go)
 	{
 		if (path == "UI/PopupBlackMarket")
 			BlackMarketPrefab(go);
 		if (path == "UI/Panel_Trade")
 			TradePrefab(go);
+		if (path == "UI/PopupVIPWindow")
+			VipWindowPrefab(go);
+		if (path == "UI/Panel_Package_LevelUp")
+			LevelupPackagePrefab(go);
+		if (path == "UI/Panel_TimeLimitPackage")
+			TimeLimitPackagePrefab(go);
+		if (path == "UI/12.Panel_EventPetSummons")
+			PetSummonsPackagePrefab(go);
+		if (path == "UI/12.Panel_EventPurchaseLimited")
+			PurchaseLimitedPackagePrefab(go);
+	}
+
+	// 버튼 하나: 누르면 target 의 function (인자 없이)
+	static UIButton ClickTo(GameObject parent, string name, MonoBehaviour target, string function)
+	{
+		UIButton button = Child<UIButton>(parent, name);
+		button.onClick.Add(new EventDelegate(target, function));
+		return button;
+	}
+
+	// 묶음 상품의 구성품 칸 넷 (PackageItemListController): 칸마다 아이템 칸과 이름 글, 처음엔 꺼져 있다
+	static void PackageItems(PackageItemListController items)
+	{
+		Give(items, "itemObjectList*4", "labelNameList*4");
+		items.itemSlotList = new List<ItemSlot>();
+		foreach (GameObject item in items.itemObjectList)
+		{
+			items.itemSlotList.Add(Child<ItemSlot>(item, "ItemSlot"));
+			ItemSlotParts(items.itemSlotList[items.itemSlotList.Count - 1]);
+			item.SetActive(false);
+		}
+	}
+
+	// VIP 창 (UI/PopupVIPWindow): 내 단계 글과 경험치 게이지, 단계 정보 둘 (단계, 혜택, 보상 글은 스크롤 패널 안, 보상 칸 넷, 깬 표시 …),
+	// 앞뒤 버튼 (누르면 OnChangeVipLevelInfo), 캐럿 충전 버튼 (OnClickEvent), 닫기
+	static void VipWindowPrefab(GameObject go)
+	{
+		go.AddComponent<UIPanel>();
+		PopupVIPWindow vip = go.AddComponent<PopupVIPWindow>();
+		Give(vip, "labelMyVipLevel", "labelMyVipGauge", "myVipLevelGauge", "VipLevelInfo_0", "VipLevelInfo_1");
+		Gauge(vip.myVipLevelGauge);
+		foreach (VipLevelInfoController info in new[] { vip.VipLevelInfo_0, vip.VipLevelInfo_1 })
+		{
+			Give(info, "labelVipLevel", "labelVipBevefits", "update", "vipLevelInfo", "scrollIcon", "iconClear", "rewardItems");
+			GameObject scroll = Child<UIPanel>(info.vipLevelInfo, "RewardInfoScroll").gameObject;
+			scroll.AddComponent<UIScrollView>();
+			info.labelVipRewardInfos = Child<UILabel>(scroll, "Label_RewardInfos");
+			for (int i = 0; i < 4; i++)
+			{
+				info.rewardItemList.Add(Child<ItemSlot>(info.rewardItems, "RewardItem_" + i));
+				ItemSlotParts(info.rewardItemList[i]);
+			}
+		}
+		vip.buttonPrev = Button(go, "Button_Prev", vip, "OnChangeVipLevelInfo").gameObject;
+		vip.buttonNext = Button(go, "Button_Next", vip, "OnChangeVipLevelInfo").gameObject;
+		Button(go, "Button_ChargeCash", vip, "OnClickEvent");
+		ClickTo(go, "Button_Close", vip, "OnPressedButtonClosed");
+	}
+
+	// 레벨업 패키지 창 (UI/Panel_Package_LevelUp): 값, 제목, 설명 둘 (둘째는 남은 시간), 구성품 칸, 사기 (OnClickEvent) 와 닫기
+	static void LevelupPackagePrefab(GameObject go)
+	{
+		go.AddComponent<UIPanel>();
+		PopupLevelupPackage package = go.AddComponent<PopupLevelupPackage>();
+		Give(package, "priceLabel", "titleLabel", "descriptionLabel1", "descriptionLabel2", "itemListController");
+		PackageItems(package.itemListController);
+		Button(go, "Button_Buy", package, "OnClickEvent");
+		ClickTo(go, "Button_Close", package, "HideLevelupPackage");
+	}
+
+	// 특가 패키지 창 (특가 탭의 버튼이 여는 프리팹): 패키지 둘마다 남은 수, 값, 잠금, 사기 버튼 (Buy_0, Buy_1 → Buy), 구성품 칸 넷 (패키지를 이어서 센다)
+	static GameObject SuperSalePackagePrefab()
+	{
+		GameObject go = EngineHost.CreatePrefab("Panel_SuperSalePackage");
+		go.AddComponent<UIPanel>();
+		PopupSuperSalePackage package = go.AddComponent<PopupSuperSalePackage>();
+		Give(package, "remainCountList*2", "itemList*4", "itemNameList*4", "priceList*2", "disableList*2");
+		for (int i = 0; i < 2; i++)
+		{
+			Button(go, "Buy_" + i, package, "Buy");
+			go.transform.Find("disableList" + i).gameObject.SetActive(false);
+		}
+		ClickTo(go, "Button_Close", package, "Hide");
+		return go;
+	}
+
+	// 캐럿 패키지 창 (특가 탭의 버튼이 여는 프리팹, packageName 이 묻는 묶음): 구성품 칸, 값, 사기 (OnBuy) 와 닫기
+	static GameObject KaratPackagePrefab(string packageName)
+	{
+		GameObject go = EngineHost.CreatePrefab("Panel_KaratPackage_" + packageName);
+		go.AddComponent<UIPanel>();
+		PopupKaratPackage package = go.AddComponent<PopupKaratPackage>();
+		package.packageName = packageName;
+		Give(package, "itemListController", "labelPrice");
+		PackageItems(package.itemListController);
+		ClickTo(go, "Button_Buy", package, "OnBuy");
+		ClickTo(go, "Button_Close", package, "OnHide");
+		return go;
+	}
+
+	// 월정액 캐럿 창 (daily_karat): 값과 안내 글들, 사기 (OnClickEvent) 와 닫기
+	static GameObject MonthlyPackagePrefab()
+	{
+		GameObject go = EngineHost.CreatePrefab("Panel_MonthlyPackage");
+		go.AddComponent<UIPanel>();
+		PopupMonthlyPackage package = go.AddComponent<PopupMonthlyPackage>();
+		Give(package, "priceLabel", "labelImmedialtely", "labelDaily", "labelInfo_0", "labelInfo_1", "labelInfo_2");
+		Button(go, "Button_Buy", package, "OnClickEvent");
+		ClickTo(go, "Button_Close", package, "HideLevelupPackage");
+		return go;
+	}
+
+	// 기간 한정 (월정액) 창 (UI/Panel_TimeLimitPackage): 캐럿과 프리미엄 캐럿의 사기 버튼 (값 글, 회색·보통 그림), 남은 날 글, 닫기
+	static void TimeLimitPackagePrefab(GameObject go)
+	{
+		go.AddComponent<UIPanel>();
+		PopupTimeLimitPackage package = go.AddComponent<PopupTimeLimitPackage>();
+		foreach (string name in new[] { "Karat", "Premium" })
+		{
+			UILabel price = ClickTo(go, "Button_Buy" + name, package, "OnBuy" + name + "Product").gameObject.AddComponent<UILabel>();
+			Child<UISprite>(price.gameObject, "Sprite_Gray");
+			Child<UISprite>(price.gameObject, "Sprite_Normal");
+			typeof(PopupTimeLimitPackage).GetField(name == "Karat" ? "btnBuyKaratProduct" : "btnBuyPremiumProduct").SetValue(package, price.gameObject);
+		}
+		Give(package, "normalKaratRemainLabel", "premiumKaratRemainLabel");
+		ClickTo(go, "Button_Close", package, "OnClose");
+	}
+
+	// 펫 소환 패키지 창 (UI/12.Panel_EventPetSummons): 상품 버튼 둘 (값 글과 잠금, 누르면 그 상품을 산다), 남은 수 글, 닫기
+	static void PetSummonsPackagePrefab(GameObject go)
+	{
+		go.AddComponent<UIPanel>();
+		PopupPetSummonsPackage package = go.AddComponent<PopupPetSummonsPackage>();
+		package.listButtons = new List<PopupPetSummonsButtons>();
+		for (int i = 0; i < 2; i++)
+		{
+			PopupPetSummonsButtons button = Child<PopupPetSummonsButtons>(go, "Button_PetSummons_" + i);
+			button.gameObject.AddComponent<UIButton>();
+			button.index = i;
+			Give(button, "labelPrice", "disable");
+			button.disable.SetActive(false);
+			package.listButtons.Add(button);
+		}
+		Give(package, "LabelRemainCount");
+		ClickTo(go, "Button_Close", package, "CloseWithoutPurchase");
+	}
+
+	// 한정 패키지 창 (UI/12.Panel_EventPurchaseLimited, 기본 복지 상품): 기간과 남은 수 글, 첫 구매 표시, 상품 버튼 둘
+	// (Event10TimeButton: 구성품 칸 다섯과 이름·수 글, 새 표시, 값 글, 잠금, 누르면 그 상품을 산다), 닫기 (ConfirmHide)
+	static void PurchaseLimitedPackagePrefab(GameObject go)
+	{
+		go.AddComponent<UIPanel>();
+		PopupEvent10Time package = go.AddComponent<PopupEvent10Time>();
+		package.popupState = LimitedPackageManager.LimitedPackageType.EventDefault;
+		Give(package, "NoticeLabel", "TitleLabel", "PeriodLabel", "RemainCountLabel", "firstPurchase");
+		for (int i = 0; i < 2; i++)
+		{
+			Event10TimeButton button = Child<Event10TimeButton>(go, "Button_Limited_" + i);
+			button.gameObject.AddComponent<UIButton>();
+			button.index = i;
+			button.parent = package;
+			Give(button, "itemList*5", "itemNameList*5", "itemCountList*5:NumberFormatLabel", "labelPrice", "disabled", "iconNew", "FirstPurchase", "FirstPurchaseLabel");
+			button.disabled.SetActive(false);
+			button.iconNew.SetActive(false);
+			package.listButtons.Add(button);
+		}
+		ClickTo(go, "Button_Close", package, "ConfirmHide");
 	}
 
 	// 교환 창 (UI/Panel_Trade, 로비의 Button_Trade): 탭 넷 (Tab_0..3, 누르면 OnClickTab) 과 새 표시, 가진 K 코인 글과 도움말,

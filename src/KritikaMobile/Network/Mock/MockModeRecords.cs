@@ -102,6 +102,8 @@ namespace KritikaMobile.Network.Mock
 		public Dictionary<long, int> remainReCombine = new Dictionary<long, int>();
 		public Dictionary<string, MockShopNetworkHandler.BlackMarketState> blackMarkets = new Dictionary<string, MockShopNetworkHandler.BlackMarketState>();
 		public long lastBlackMarketId;
+		// 하루에 살 수 있는 수가 정해진 상점 상품 (Product.limitDayOrder): 상품 번호 -> 산 날 (yyyyMMdd) 과 그날 산 수
+		public Dictionary<int, KeyValuePair<string, int>> dailyPurchases = new Dictionary<int, KeyValuePair<string, int>>();
 		public Dictionary<string, List<MockStageNetworkHandler.EliteSlot>> eliteSlots = new Dictionary<string, List<MockStageNetworkHandler.EliteSlot>>();
 		public Dictionary<string, int> keyFactors = new Dictionary<string, int>();
 		public Dictionary<string, List<ItemModel>> offeredRewards = new Dictionary<string, List<ItemModel>>();

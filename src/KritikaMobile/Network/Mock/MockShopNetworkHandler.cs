@@ -38,6 +38,28 @@ namespace KritikaMobile.Network.Mock
         
         
         /// <summary>
+        /// One package product (pack) with its contents in the list's productPackChildList: key is
+        /// its iap id, items are item id and count pairs.
+        /// </summary>
+        static void CreatePackage(CashProductListModel listModel, string productId, string name, string key, int price, int limitDayOrder, params object[] items)
+        {
+            Product product = CreateProduct(productId, name, (string)items[0], true, false, price, price, Shop.CategoryType.PACKAGE, 1, 0, 1);
+            product.strProductId = key;
+            product.limitDayOrder = limitDayOrder;
+            for (int i = 0; i < items.Length; i += 2)
+            {
+                var child = new ProductPackageChild();
+                child.productParentId = product.productId;
+                child.productId = product.productId * 100 + i / 2;
+                child.productName = name;
+                child.itemId = (string)items[i];
+                child.productPcs = (int)items[i + 1];
+                listModel.productPackChildList.Add(child);
+            }
+            listModel.productList.Add(product);
+        }
+
+        /// <summary>
         /// Decides whether a request url belongs to a route template such as
         /// "account/{0}/character/{1}/shop/getList".
         /// </summary>
@@ -182,7 +204,17 @@ namespace KritikaMobile.Network.Mock
                     case Shop.CategoryType.PACKAGE:
                         listModel.productList.Add(CreateProduct("36", "전사 아바타 - 패키지(무제한)", "Cash_Item_Empty_Box1", false, false, 100, 80, category, 1, 0, 1));
                         listModel.productList.Add(CreateProduct("37", "전사 아바타 - 패키지(7일)", "Cash_Item_Empty_Box1", false, false, 10, 8, category, 1, 0, 1));
-                        listModel.totalCount = 2;
+                        // 묶음 상품: 스토어로 사는 것 (레벨업, 특가, 한정, 펫 소환) 은 인앱 표의 ProductId 가 가리키고 iap id 가 그 pid 다.
+                        // 캐럿으로 사는 묶음은 iap id 가 그 이름 (PopupKaratPackage 가 묻는 CashPackageType) 이고 하루에 한 번 산다.
+                        CreatePackage(listModel, "44", "전사 레벨 30 패키지", "levelpack_Warrior_30", 0, 0, "Work_WEAPON_Legendary", 1, Constants.ITEM_GOLD_PACK_1K_STRING, 50, "AWAKENING_POINT", 20);
+                        CreatePackage(listModel, "45", "특가 패키지 1", "special_price_package_1", 0, 0, "LAPIS", 100, Constants.ITEM_GOLD_PACK_1K_STRING, 100);
+                        CreatePackage(listModel, "46", "특가 패키지 2", "special_price_package_2", 0, 0, "Pet_Summon_Rare_Ticket", 1, "SOCKET_ENHANCEMENT_STONE", 10);
+                        CreatePackage(listModel, "47", "각성 포인트 캐럿 패키지", "KARAT_AWAKENING_POINT", 300, 1, "AWAKENING_POINT", 30, "LAPIS", 50);
+                        CreatePackage(listModel, "48", "한정 패키지 1", "limited_package_1", 0, 0, StaticdataConstants.CASH, 300, Constants.ITEM_GOLD_PACK_1K_STRING, 100, "LAPIS", 50);
+                        CreatePackage(listModel, "49", "한정 패키지 2", "limited_package_2", 0, 0, Constants.ITEM_GOLD_PACK_1K_STRING, 300, "Pet_Summon_Legendary_Ticket", 1);
+                        CreatePackage(listModel, "50", "펫 소환 패키지 1", "pet_summons_package_1", 0, 0, "Pet_Summon_Rare_Ticket", 3);
+                        CreatePackage(listModel, "51", "펫 소환 패키지 2", "pet_summons_package_2", 0, 0, "Pet_Summon_Legendary_Ticket", 1, "Pet_Summon_Rare_Ticket", 3);
+                        listModel.totalCount = listModel.productList.Count;
                         onResponse(LitJson.JsonMapper.ToJson(listModel));
                         return true;
                 }
@@ -294,6 +326,54 @@ namespace KritikaMobile.Network.Mock
                 var character = MockItemNetworkHandler.FindCharacter(url);
                 if (character == null) return false;
                 Exchange(character, System.Convert.ToInt64(hashTbl["ItemExchangeId"]), onResponse, onError);
+                return true;
+            }
+            else if (matchUrl(url, "account/{0}/character/{1}/shop/getInfo"))
+            {
+                // 캐시 상품 하나와 그 구성품 (레벨업 패키지 창이 인앱 표의 ProductId 로 묻는다)
+                Product product = AllProducts().Find(obj => obj.productId == MockItemNetworkHandler.ToId(hashTbl["ProductId"]));
+                AnswerProductInfo(product, "no product " + hashTbl["ProductId"], onResponse, onError);
+                return true;
+            }
+            else if (matchUrl(url, "account/{0}/character/{1}/shop/cashpackage/info"))
+            {
+                // 캐럿으로 사는 묶음 상품: iap id 가 묻는 이름인 것
+                string type = hashTbl["CashPackageType"] as string;
+                AnswerProductInfo(AllProducts().Find(obj => obj.pack && obj.strProductId == type), "no cash package " + type, onResponse, onError);
+                return true;
+            }
+            else if (matchUrl(url, "account/{0}/character/{1}/shop/product/item/info"))
+            {
+                // 인앱 표에서 그 종류인 상품마다 이름과 구성품 (특가 패키지 창)
+                var model = new ProductItemInfoListModel();
+                model.productItemInfoModelList = new List<ProductItemInfoModel>();
+                foreach (Product product in StoreProducts(hashTbl["productType"] as string))
+                {
+                    var info = new ProductItemInfoModel();
+                    info.productName = product.productName;
+                    info.productItemList = new List<ProductItem>();
+                    foreach (ProductPackageChild child in ChildrenOf(product))
+                    {
+                        var item = new ProductItem();
+                        item.itemId = child.itemId;
+                        item.count = child.productPcs;
+                        info.productItemList.Add(item);
+                    }
+                    model.productItemInfoModelList.Add(info);
+                }
+                onResponse(LitJson.JsonMapper.ToJson(model));
+                return true;
+            }
+            else if (matchUrl(url, "account/{0}/character/{1}/shop/iap/info"))
+            {
+                // 인앱 표에서 그 종류 (LimitedType) 인 상품마다 상품과 구성품 (한정 패키지 창)
+                var model = new LimitedProductInfoModel();
+                model.productList = new List<ProductInfoModel>();
+                foreach (Product product in StoreProducts(hashTbl["LimitedType"] as string))
+                {
+                    model.productList.Add(ProductInfo(product));
+                }
+                onResponse(LitJson.JsonMapper.ToJson(model));
                 return true;
             }
             else if (matchUrl(url, "account/{0}/character/{1}/inventory/transfer"))
@@ -603,6 +683,96 @@ namespace KritikaMobile.Network.Mock
             return products;
         }
 
+        /// <summary>
+        /// A package's contents, as the package list gives them in productPackChildList.
+        /// </summary>
+        private static List<ProductPackageChild> ChildrenOf(Product product)
+        {
+            List<ProductPackageChild> children = new List<ProductPackageChild>();
+            Hashtable request = new Hashtable();
+            request["Category"] = product.category;
+            Do("shop/getList", request, json => children.AddRange(LitJson.JsonMapper.ToObject<CashProductListModel>(json).productPackChildList.FindAll(obj => obj.productParentId == product.productId)), null, (requested, path) => path.EndsWith(requested));
+            return children;
+        }
+
+        private static ProductInfoModel ProductInfo(Product product)
+        {
+            var model = new ProductInfoModel();
+            model.productInfo = product;
+            model.productPackChildList = ChildrenOf(product);
+            return model;
+        }
+
+        private static void AnswerProductInfo(Product product, string missing, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
+        {
+            if (product == null)
+            {
+                MockItemNetworkHandler.Refuse(onError, ServerString.ResponseCode.ItemExchangeDataNotFind, missing);
+                return;
+            }
+            onResponse(LitJson.JsonMapper.ToJson(ProductInfo(product)));
+        }
+
+        /// <summary>
+        /// The cash products behind the in-app products of a type (InAppPurchase's ProductId), in
+        /// the table's order.
+        /// </summary>
+        private static List<Product> StoreProducts(string productType)
+        {
+            List<Product> all = AllProducts();
+            List<Product> products = new List<Product>();
+            foreach (InAppPurchaseProduct row in StaticDataManager.Instance.inAppPurchaseInfo.ProductList)
+            {
+                Product product = row.productType.ToString() == productType ? all.Find(obj => obj.productId == row.productId) : null;
+                if (product != null)
+                {
+                    products.Add(product);
+                }
+            }
+            return products;
+        }
+
+        /// <summary>
+        /// A package that the store sells (its iap id is an in-app product's pid) is paid only
+        /// through the store, never with karat.
+        /// </summary>
+        private static bool IsStoreProduct(Product product)
+        {
+            return product.pack && StaticDataManager.Instance.inAppPurchaseInfo.GetIAPProductOfPid(product.strProductId) != null;
+        }
+
+        /// <summary>
+        /// One account mail with the given items (item id, count): gold and gold packs in value1,
+        /// karat in value2, the rest attached.
+        /// </summary>
+        private static void SendAccountMail(string message, List<KeyValuePair<string, int>> items)
+        {
+            var database = MockDatabase.Instance;
+            long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            Mail mail = new Mail();
+            mail.mailId = "account_" + now + "_" + database.accountMailList.Count;
+            mail.mailType = Mail.Type.ACCOUNT;
+            mail.fromCharacterName = MockMailNetworkHandler.SYSTEM_SENDER;
+            mail.message = message;
+            mail.sendTime = now;
+            foreach (KeyValuePair<string, int> item in items)
+            {
+                if (item.Key == StaticdataConstants.GOLD) mail.value1 += item.Value;
+                else if (item.Key == Constants.ITEM_GOLD_PACK_STRING) mail.value1 += item.Value * 100;
+                else if (item.Key == Constants.ITEM_GOLD_PACK_1K_STRING) mail.value1 += item.Value * 1000;
+                else if (item.Key == Constants.ITEM_GOLD_PACK_1M_STRING) mail.value1 += item.Value * 1000000;
+                else if (item.Key == StaticdataConstants.CASH) mail.value2 += item.Value;
+                else
+                {
+                    Mail.MailItem attached = new Mail.MailItem();
+                    attached.itemId = item.Key;
+                    attached.count = item.Value;
+                    mail.mailItemList.Add(attached);
+                }
+            }
+            database.accountMailList.Add(mail);
+        }
+
         // 할인 중이면 할인 가격 (상점 화면의 Product.GetCurrentPrice 와 같다)
         private static int PriceOf(Product product)
         {
@@ -654,6 +824,16 @@ namespace KritikaMobile.Network.Mock
                     MockItemNetworkHandler.Refuse(onError, ServerString.ResponseCode.ItemExchangeDataNotFind, "no such product " + productId);
                     return;
                 }
+                if (IsStoreProduct(product))
+                {
+                    MockItemNetworkHandler.Refuse(onError, ServerString.ResponseCode.ItemExchangeDataNotFind, "product " + productId + " is sold by the store");
+                    return;
+                }
+                if (product.limitDayOrder > 0 && BoughtToday(product) >= product.limitDayOrder)
+                {
+                    MockItemNetworkHandler.Refuse(onError, (int)GeneralErrorCodeEnumModel.BuyLimitCount, "product " + productId + " bought today already");
+                    return;
+                }
                 bought.Add(product);
                 price += PriceOf(product);
             }
@@ -668,10 +848,29 @@ namespace KritikaMobile.Network.Mock
             result.buyItemList = new List<InventoryModel>();
             foreach (Product product in bought)
             {
+                if (product.limitDayOrder > 0)
+                {
+                    MockDatabase.Instance.modeRecords.dailyPurchases[product.productId] = new KeyValuePair<string, int>(DateTime.Now.ToString("yyyyMMdd"), BoughtToday(product) + 1);
+                }
+                if (product.pack)
+                {
+                    foreach (ProductPackageChild child in ChildrenOf(product))
+                    {
+                        GiveBought(character, child.itemId, child.productPcs, result.buyItemList);
+                    }
+                    continue;
+                }
                 GiveBought(character, product.itemId, product.productPcs, result.buyItemList);
             }
             FillBuyValues(result, character);
             onResponse(LitJson.JsonMapper.ToJson(result));
+        }
+
+        // 오늘 산 수 (하루 한정 상품)
+        private static int BoughtToday(Product product)
+        {
+            KeyValuePair<string, int> bought;
+            return MockDatabase.Instance.modeRecords.dailyPurchases.TryGetValue(product.productId, out bought) && bought.Key == DateTime.Now.ToString("yyyyMMdd") ? bought.Value : 0;
         }
 
         /// <summary>
@@ -724,18 +923,65 @@ namespace KritikaMobile.Network.Mock
         private static void BuyKarat(string pid, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
         {
             InAppPurchaseProduct product = StaticDataManager.Instance.inAppPurchaseInfo.GetIAPProductOfPid(pid);
-            if (product == null || product.cashAmount < 0)
+            Product package = product == null || product.cashAmount >= 0 ? null : AllProducts().Find(obj => obj.pack && obj.productId == product.productId);
+            if (product == null || (product.cashAmount < 0 && package == null))
             {
                 MockItemNetworkHandler.Refuse(onError, ServerString.ResponseCode.ItemExchangeDataNotFind, "no such in-app product " + pid);
                 return;
             }
             var account = MockDatabase.Instance.accountModel;
-            account.cash += product.cashAmount;
-            account.vipExp += product.cashAmount;
+            if (package != null)
+            {
+                // 스토어의 묶음 상품: 구성품을 계정 메일로 보내고 계정의 패키지 구매 기록 (PackageId) 에 센다.
+                List<KeyValuePair<string, int>> items = new List<KeyValuePair<string, int>>();
+                foreach (ProductPackageChild child in ChildrenOf(package))
+                {
+                    items.Add(new KeyValuePair<string, int>(child.itemId, child.productPcs));
+                }
+                SendAccountMail(package.productName, items);
+                string now = DateTime.Now.ToString("yyyyMMddHHmmss");
+                if (account.productPackageList == null) account.productPackageList = new List<ProductPackageModel>();
+                ProductPackageModel record = account.productPackageList.Find(obj => obj.packageId.ToString() == product.packageId);
+                if (record == null)
+                {
+                    record = new ProductPackageModel();
+                    record.packageId = int.Parse(product.packageId);
+                    account.productPackageList.Add(record);
+                }
+                record.count++;
+                record.purchasedDate = now;
+                account.lastPurchaseTime = now;
+            }
+            else
+            {
+                account.cash += product.cashAmount;
+                account.vipExp += product.cashAmount;
+                // 월정액 캐럿 (일반, 프리미엄): 산 때부터 매일 받는 기간이 시작된다.
+                if (product.productType == InAppPurchaseProduct.ProductType.DAILY_KARAT && product.Id == "premium_daily_karat")
+                {
+                    account.dailyPremiumKaratPurchaseTime = DateTime.Now.ToString("yyyyMMddHHmmss");
+                    account.dailyPremiumKaratCount = 0;
+                }
+                else if (product.productType == InAppPurchaseProduct.ProductType.DAILY_KARAT)
+                {
+                    account.dailyKaratPurchaseTime = DateTime.Now.ToString("yyyyMMddHHmmss");
+                    account.dailyKaratCount = 0;
+                }
+            }
+            // VIP 단계가 오르면 오른 단계마다 그 단계의 달성 보상이 계정 메일로 온다.
             List<VipData> levels = StaticDataManager.Instance.vipStaticData.VipDataList;
             while (account.vipLevel + 1 < levels.Count && levels[account.vipLevel].RequiredExp >= 0 && account.vipExp >= levels[account.vipLevel].RequiredExp)
             {
                 account.vipLevel++;
+                List<KeyValuePair<string, int>> rewards = new List<KeyValuePair<string, int>>();
+                foreach (SimpleItemModel reward in levels[account.vipLevel].AchieveRewardList ?? new List<SimpleItemModel>())
+                {
+                    rewards.Add(new KeyValuePair<string, int>(reward.Id, reward.Count));
+                }
+                if (rewards.Count > 0)
+                {
+                    SendAccountMail("VIP Lv." + account.vipLevel, rewards);
+                }
             }
             var model = new BuyKaratModel();
             model.cash = account.cash;
@@ -743,6 +989,12 @@ namespace KritikaMobile.Network.Mock
             model.vipExp = account.vipExp;
             model.firstPackage = account.firstPackage;
             model.packageCnt = account.packageCnt;
+            model.lastPurchaseTime = account.lastPurchaseTime;
+            model.dailyKaratCount = account.dailyKaratCount;
+            model.dailyKaratPurchaseTime = account.dailyKaratPurchaseTime;
+            model.dailyPremiunKaratCount = account.dailyPremiumKaratCount;
+            model.dailyPremiumKaratPurchaseTime = account.dailyPremiumKaratPurchaseTime;
+            model.productPackageList = account.productPackageList;
             onResponse(LitJson.JsonMapper.ToJson(model));
         }
     }

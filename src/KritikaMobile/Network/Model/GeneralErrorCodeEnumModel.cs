@@ -9,8 +9,8 @@ namespace KritikaMobile.Network.Model
 		GoldNotEnough = 20010,
 		CashNotEnough = 20011,
 		InventoryFull = 20022,
-		BuyLimitCount = 20040,
-		BuyLimitTime = 20041,
+		BuyLimitCount = 20403,
+		BuyLimitTime = 20404,
 		BuyPeriodOver = 20042,
 		CanNotTransportToAnother = 20043,
 	}

@@ -1,0 +1,281 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using KritikaMobile.Network.Model;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace GameClient.Tests
+{
+    // 상점의 패키지: 레벨업 패키지 (Button_EventPackage, Shop/InfoOfCashProduct), 특가 탭의 특가 패키지 (Shop/ProductItemInfoList),
+    // 캐럿 패키지 (Shop/CashPackageInfo, 캐럿으로 Shop/BuyByCash), 펫 소환 패키지와 월정액 캐럿. 스토어로 사는 것은 플랫폼이
+    // 결제하지 않았다고 답해 아무것도 주지 않고, 테스트가 결제됨으로 두면 서버가 구성품을 계정 메일로 보낸다.
+    public class PackageTests : ShopScreenTest
+    {
+        static T Opened<T>() where T : Component => Object.FindObjectsOfType<T>().Single();
+
+        // 특가 탭 (이미 열려 있지 않으면 탭 고르기에서 고른다) 의 버튼을 누른다.
+        static void OpenPackage(string button)
+        {
+            if (Screen.selectedType != UIShopManager.TabMenuType.SpecialOffers)
+                ChooseTab(UIShopManager.TabMenuType.SpecialOffers);
+            Click(GameObject.Find(button));
+            Frames();
+        }
+
+        static string[] Items(PackageItemListController items) => items.itemSlotList.Where(slot => slot.gameObject.activeInHierarchy).Select(slot => slot.itemInfo.Id).ToArray();
+
+        bool TriedToBuy(string pid) => log.Contains("Ralratia: purchase of " + pid + " not done: purchase not paid");
+
+        static void Paid(Action buy)
+        {
+            Ralratia.RalratiaSdk.SetPurchasesPaid(true);
+            try
+            {
+                buy();
+                Frames();
+            }
+            finally
+            {
+                Ralratia.RalratiaSdk.SetPurchasesPaid(false);
+            }
+        }
+
+        PopupLevelupPackage OpenLevelupPackage()
+        {
+            OpenShop(throughPlatform: true);
+            Click(GameObject.Find("Button_EventPackage"));
+            Frames();
+            PopupLevelupPackage package = Opened<PopupLevelupPackage>();
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.EventPackage.Title"), 30), package.titleLabel.text);
+            Assert.Equal("Not Available", package.priceLabel.text);
+            Assert.Equal(new[] { "Work_WEAPON_Legendary", "GOLD_PACK_1K", "AWAKENING_POINT" }, Items(package.itemListController));
+            return package;
+        }
+
+        [Fact]
+        public void TheLevelUpPackageShowsItsContentsAndAnUnpaidPurchaseGivesNothing()
+        {
+            PopupLevelupPackage package = OpenLevelupPackage();
+            int mails = Server.accountMailList.Count;
+            Click(package.transform.Find("Button_Buy"));
+            Frames();
+            Assert.True(TriedToBuy("levelpack_Warrior_30"));
+            Assert.Empty(Object.FindObjectsOfType<PopupLevelupPackage>());
+            Assert.Equal(mails, Server.accountMailList.Count);
+            Assert.True(Server.accountModel.productPackageList.IsNullOrEmpty());
+        }
+
+        [Fact]
+        public void APaidLevelUpPackageArrivesByMailAndIsCounted()
+        {
+            PopupLevelupPackage package = OpenLevelupPackage();
+            int mails = Server.accountMailList.Count;
+            Paid(() => Click(package.transform.Find("Button_Buy")));
+            Assert.Equal(mails + 1, Server.accountMailList.Count);
+            Mail mail = Server.accountMailList.Last();
+            Assert.Equal(50000, mail.value1);
+            Assert.Equal(new[] { ("Work_WEAPON_Legendary", 1), ("AWAKENING_POINT", 20) }, mail.mailItemList.Select(item => (item.itemId, item.count)));
+            Assert.Equal(1, Server.accountModel.productPackageList.Single(p => p.packageId == 44).count);
+        }
+
+        [Fact]
+        public void TheSuperSalePackagesShowTheirItemsAndTwoPurchasesEachAndAnUnpaidPurchaseGivesNothing()
+        {
+            OpenShop(throughPlatform: true);
+            OpenPackage("Package_SuperSale");
+            PopupSuperSalePackage package = Opened<PopupSuperSalePackage>();
+            List<ItemSlot> items = package.GetComponentsInChildren<ItemSlot>().Where(slot => slot.name.StartsWith("itemList")).ToList();
+            Assert.Equal(new[] { ("LAPIS", 100), ("GOLD_PACK_1K", 100), ("Pet_Summon_Rare_Ticket", 1), ("SOCKET_ENHANCEMENT_STONE", 10) }, items.Select(slot => (slot.itemInfo.Id, slot.itemSlotInfo.StackCount)));
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Package.SuperSale.Remain"), 2), package.transform.Find("remainCountList0").GetComponent<UILabel>().text);
+            Assert.Equal("Not Available", package.transform.Find("priceList1").GetComponent<UILabel>().text);
+
+            int mails = Server.accountMailList.Count;
+            Click(package.transform.Find("Buy_1"));
+            Frames();
+            Assert.True(TriedToBuy("special_price_package_2"));
+            Assert.False(package.gameObject.activeSelf);
+            Assert.Equal(mails, Server.accountMailList.Count);
+        }
+
+        // 두 번 산 특가 패키지는 잠겨 사기 버튼을 눌러도 스토어에 가지 않는다.
+        [Fact]
+        public void ASuperSalePackageBoughtTwiceIsLocked()
+        {
+            Server.accountModel.productPackageList = new List<ProductPackageModel> { new ProductPackageModel { packageId = 45, count = 2, purchasedDate = DateTime.Now.ToString("yyyyMMddHHmmss") } };
+            OpenShop(throughPlatform: true);
+            OpenPackage("Package_SuperSale");
+            PopupSuperSalePackage package = Opened<PopupSuperSalePackage>();
+            Assert.True(package.transform.Find("disableList0").gameObject.activeSelf);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Package.SuperSale.Remain"), 0), package.transform.Find("remainCountList0").GetComponent<UILabel>().text);
+
+            Click(package.transform.Find("Buy_0"));
+            Frames();
+            Assert.False(TriedToBuy("special_price_package_1"));
+            Assert.True(package.gameObject.activeSelf);
+        }
+
+        // 특가 탭의 캐럿 패키지 버튼으로 창을 열고 (값과 구성품은 Shop/CashPackageInfo 의 답) 사기를 누른다.
+        static void BuyKaratPackage()
+        {
+            OpenPackage("Package_KaratAwakening");
+            PopupKaratPackage package = Opened<PopupKaratPackage>();
+            Assert.Equal("300", package.labelPrice.text);
+            Assert.Equal(new[] { "AWAKENING_POINT", "LAPIS" }, Items(package.itemListController));
+            Click(package.transform.Find("Button_Buy"));
+            Frames(1);
+        }
+
+        static void Confirm()
+        {
+            Click(Screen.GetComponentsInChildren<Popup>().Last().buttonYes);
+            Frames();
+        }
+
+        int CharacterTicket(string itemId) => InventoryManager.Instance.GetCharacterTicketCount(itemId);
+
+        // 캐럿 패키지는 캐럿으로 사고 구성품이 곧바로 들어온다. 같은 날 두 번째는 서버가 거절한다 (구매 수 제한).
+        [Fact]
+        public void AKaratPackageIsBoughtWithKaratOnceADay()
+        {
+            OpenShop();
+            BuyKaratPackage();
+            Confirm();
+            Assert.Equal((700, 700), (Server.accountModel.cash, (int)AccountManager.Instance.Cash));
+            Assert.Equal((40, 100), (ServerHeld("AWAKENING_POINT"), ServerHeld("LAPIS")));
+            Assert.Equal((40, 100), (CharacterTicket("AWAKENING_POINT"), CharacterTicket("LAPIS")));
+
+            BuyKaratPackage();
+            Confirm();
+            Assert.Equal(Shown("UI.Shop.Error.CountLimit"), TakePopup());
+            Assert.Equal((700, 40), (Server.accountModel.cash, ServerHeld("AWAKENING_POINT")));
+        }
+
+        // 캐럿이 값보다 적으면 모자란다는 창을 띄우고 보내지 않는다.
+        [Fact]
+        public void AKaratPackageWithoutTheKaratIsRefusedBeforeItIsSent()
+        {
+            Server.accountModel.cash = 299;
+            OpenShop();
+            BuyKaratPackage();
+            Assert.Equal(Shown("UI.SelectStage.NotEnoughRequestCash"), TakePopup());
+            Assert.Equal((299, 10), (Server.accountModel.cash, ServerHeld("AWAKENING_POINT")));
+        }
+
+        [Fact]
+        public void ThePetSummonsPackagesCountTheirPurchasesAndAnUnpaidPurchaseGivesNothing()
+        {
+            OpenShop(throughPlatform: true);
+            OpenPackage("Package_PetSummons");
+            PopupPetSummonsPackage package = Opened<PopupPetSummonsPackage>();
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.EventPetSummons.RemainCount"), 5), package.LabelRemainCount.text);
+            Assert.Equal("Not Available", package.listButtons[0].labelPrice.text);
+
+            int mails = Server.accountMailList.Count;
+            Click(package.listButtons[0]);
+            Frames();
+            Assert.True(TriedToBuy("pet_summons_package_1"));
+            Assert.False(package.gameObject.activeSelf);
+            Assert.Equal(mails, Server.accountMailList.Count);
+        }
+
+        // 펫 소환 패키지는 다섯 번까지: 다 사면 버튼이 모두 잠긴다.
+        [Fact]
+        public void PetSummonsPackagesAreLockedAfterFivePurchases()
+        {
+            Server.accountModel.productPackageList = new List<ProductPackageModel> { new ProductPackageModel { packageId = 5, count = 5, purchasedDate = DateTime.Now.ToString("yyyyMMddHHmmss") } };
+            OpenShop();
+            OpenPackage("Package_PetSummons");
+            PopupPetSummonsPackage package = Opened<PopupPetSummonsPackage>();
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.EventPetSummons.RemainCount"), 0), package.LabelRemainCount.text);
+            Assert.All(package.listButtons, button => Assert.True(button.disable.activeSelf && !button.GetComponent<UIButton>().isEnabled));
+        }
+
+        // 상점의 월정액 버튼 (Button_EventMonthly) 이 여는 기간 한정 창: 쓰는 중인 월정액은 남은 날만 알리고 다시 사지 않는다.
+        [Fact]
+        public void TheTimeLimitWindowRefusesASubscriptionStillRunning()
+        {
+            Server.accountModel.dailyKaratPurchaseTime = DateTime.Now.ToString("yyyyMMddHHmmss");
+            Server.accountModel.dailyKaratCount = 1;
+            OpenShop(throughPlatform: true);
+            Click(GameObject.Find("Button_EventMonthly"));
+            Frames(1);
+            PopupTimeLimitPackage package = Opened<PopupTimeLimitPackage>();
+            Assert.Equal(Locale.Locale.Localize("UI.Event.TimeLimitPackage.Apply"), package.btnBuyKaratProduct.GetComponent<UILabel>().text);
+            Assert.Equal("Not Available", package.btnBuyPremiumProduct.GetComponent<UILabel>().text);
+
+            Click(package.btnBuyKaratProduct);
+            Assert.Equal(Shown("UI.Event.TimeLimitPackage.CaratPackage.RemainDays"), TakePopup());
+            Assert.True(package.gameObject.activeSelf);
+            Assert.False(TriedToBuy("daily_karat"));
+        }
+
+        [Fact]
+        public void TheMonthlyKaratPackageIsBoughtOnlyThroughTheStore()
+        {
+            OpenShop(throughPlatform: true);
+            OpenPackage("Package_Monthly");
+            PopupMonthlyPackage package = Opened<PopupMonthlyPackage>();
+            Assert.Equal("Not Available", package.priceLabel.text);
+
+            Click(package.transform.Find("Button_Buy"));
+            Frames();
+            Assert.True(TriedToBuy("daily_karat"));
+            Assert.Equal((1000, 0), (Server.accountModel.cash, Server.accountModel.vipExp));
+
+            // 결제되면 바로 받는 캐럿이 오고 매일 받는 기간이 시작된다.
+            OpenPackage("Package_Monthly");
+            Paid(() => Click(Opened<PopupMonthlyPackage>().transform.Find("Button_Buy")));
+            Assert.Equal((1700, 1700), (Server.accountModel.cash, (int)AccountManager.Instance.Cash));
+            Assert.Equal(DateTime.Now.ToString("yyyyMMdd"), Server.accountModel.dailyKaratPurchaseTime.Substring(0, 8));
+        }
+
+        // 한정 패키지 창 (PopupEvent10Time): 인앱 표의 한정 상품마다 서버가 구성품을 준다 (Shop/LimitedProductInfo). 로비는 들어올 때
+        // (남은 한정 패키지가 있으면) 스스로 띄우고, 이벤트 버튼 (Button_Event) 으로도 연다.
+        PopupEvent10Time EnterLobby()
+        {
+            RalratiaManager.Instance.Initialize();
+            RalratiaManager.Instance.Login(true);
+            RunUntil(() => SceneInitializationManager.Instance.isLogin, 50, "the platform login");
+            SelectCharacter("1");
+            Scenes.BuildScenes(null);
+            SceneLoader.Load(StaticData.StaticdataConstants.SCENE_LOBBY);
+            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
+            Frames();
+            return Object.FindObjectsOfType<PopupEvent10Time>().SingleOrDefault();
+        }
+
+        [Fact]
+        public void TheLimitedPackagesShowTheirContentsAndAnUnpaidPurchaseGivesNothing()
+        {
+            PopupEvent10Time package = EnterLobby();
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.EventDefault.RemainCount"), 10), package.RemainCountLabel.text);
+            Event10TimeButton first = (Event10TimeButton)package.listButtons[0];
+            Assert.Equal(("limited_package_1", "Not Available"), (first.ProductId, first.labelPrice.text));
+            Assert.Equal(new[] { ("CASH", 300), ("GOLD_PACK_1K", 100000), ("LAPIS", 50) },
+                first.itemList.Where(slot => slot.gameObject.activeSelf).Select(slot => (slot.itemInfo.Id, slot.itemSlotInfo.StackCount)));
+            Assert.Equal("Pet_Summon_Legendary_Ticket", ((Event10TimeButton)package.listButtons[1]).itemList[1].itemInfo.Id);
+
+            int mails = Server.accountMailList.Count;
+            Click(first);
+            Frames();
+            Assert.True(TriedToBuy("limited_package_1"));
+            Assert.False(package.gameObject.activeSelf);
+            Assert.Equal(mails, Server.accountMailList.Count);
+        }
+
+        // 남은 한정 패키지 수가 0 이면 로비가 창을 띄우지 않고, 이벤트 버튼으로 연 창의 상품 버튼은 모두 잠긴다.
+        [Fact]
+        public void TheLimitedPackagesAreLockedWhenNoneRemain()
+        {
+            Server.accountModel.packageCnt = 0;
+            Assert.Null(EnterLobby());
+            UILobbyManager.Instance.OnClickButtonEvent(GameObject.Find("Button_Event"));
+            Frames();
+            PopupEvent10Time package = Opened<PopupEvent10Time>();
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.EventDefault.RemainCount"), 0), package.RemainCountLabel.text);
+            Assert.All(package.listButtons, button => Assert.True(button.disabled.activeSelf && !button.GetComponent<UIButton>().isEnabled));
+        }
+    }
+}
