@@ -351,5 +351,6 @@ public static partial class Scenes
 		ItemList(pause.itemSlotList);
 		Button(pause.gameObject, "Button_Ok", pause, "OnClickButtonEvent");
 		Button(pause.gameObject, "Button_Close", pause, "OnClickButtonEvent");
+		GuildBattleUi(panel);
 	}
 }

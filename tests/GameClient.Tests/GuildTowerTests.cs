@@ -36,11 +36,54 @@ namespace GameClient.Tests
             return Tower;
         }
 
-        // 길드원 characterId 가 보스와 싸우고 damage 를 낸다 (보스전 시작과 끝: 스테이지 안의 일이라 다른 플레이어의 요청으로 보낸다).
+        // 길드원 characterId 의 보스전 (다른 길드원의 것이거나 지난번의 것: 그 스테이지가 보내는 시작과 끝을 그 캐릭터로 보낸다)
         void Fight(string characterId, long damage)
         {
             Assert.DoesNotContain("error", AsCharacter(characterId, "GuildTower/Start", "TowerId", Health));
             Assert.DoesNotContain("error", AsCharacter(characterId, "GuildTower/Finish", "TowerId", Health, "Damage", damage, "BattleReport", ""));
+        }
+
+        static GuildTowerStageController Stage => StageManager.Instance.CurrentStage as GuildTowerStageController;
+
+        static EnemyController Boss => Stage.enemyList[0] as EnemyController;
+
+        static GameObject Me => PlayerManager.Instance.Player.PlayerGameObject;
+
+        static UIGuildTowerInGameManager InGame => UIGuildTowerInGameManager.Instance;
+
+        // 시작 팝업의 보스전 시작 (Button_GameStart): GuildTower/Start 의 답으로 층의 보스 씬을 읽는다. 씬이 LoadingStage 를 더해
+        // 플레이어가 서고, 카운트다운 (READY 셋, START!) 뒤에 보스가 깨어나고 플레이어의 명령이 켜진다.
+        void StartBossFight()
+        {
+            Click(Tower.PopupStartGuildTower.transform.Find("Button_GameStart").gameObject);
+            RunUntil(() => Stage != null && PlayerManager.Instance.Player != null && Me != null, 20, "the boss stage");
+            RunUntil(() => Me.GetComponent<ActionCommandController>().enabled, 200, "the countdown");
+        }
+
+        // 기본 공격 버튼을 거듭 누른다 (보스가 플레이어에게 다가와 맞는다)
+        static void AttackUntil(Func<bool> done, int frames, string what)
+        {
+            for (int frame = 0; frame < frames && !done(); frame++)
+            {
+                if (frame % 10 == 0) GameObject.Find("Button_DefaultAttack").SendMessage("OnClick");
+                EngineHost.Frame();
+            }
+            Assert.True(done(), what);
+        }
+
+        // 결과 화면 (스테이지가 끝나고 GuildTower/Finish 의 답이 오면 뜬다)
+        GuildTowerClearController Result()
+        {
+            RunUntil(() => InGame.GuildTowerClearController.gameObject.activeSelf, 300, "the result screen");
+            return InGame.GuildTowerClearController;
+        }
+
+        // 결과 화면을 누르면 (TouchArea) 길드 타워로 돌아간다.
+        void BackToTheTower(Component result)
+        {
+            result.transform.Find("TouchArea").SendMessage("OnClick");
+            RunUntil(() => UIGuildTowerManager.IsInit, 10, "the guild tower screen");
+            Frames();
         }
 
         [Fact]
@@ -73,8 +116,10 @@ namespace GameClient.Tests
             Assert.False(GuildTowerInfo.EnablePush(built.pushFlag, Guild.PushType.BATTLE_START));
         }
 
+        // 보스전: 시작 팝업의 남은 HP 와 순위, 보스 씬에서 남은 HP 로 깨어난 보스, 전투 중 순위 (나는 이번 전투의 피해로 맨 아래에서),
+        // 시간이 다 되면 보스를 남긴 채 끝나고 (시간 끝은 클리어다) 낸 피해를 GuildTower/Finish 로 보낸다. 결과 화면과 서버의 기록.
         [Fact]
-        public void StartingTheBossFightShowsTheBossAndTheRankingAndLoadsItsStage()
+        public void TheBossFightStartsAtTheHpTheMembersLeftAndSendsTheDamageDealtWhenTheTimeRunsOut()
         {
             Guild guild = MakeGuild("1", "Gradis", "3", "4");
             guild.activityPoint = 1000;
@@ -93,31 +138,69 @@ namespace GameClient.Tests
             // 최대 피해 순위: Scythe 5000, Shadow 4000
             GuildTowerRankListContents[] rows = start.GuildTowerRankListController.GetComponentsInChildren<GuildTowerRankListContents>();
             Assert.Equal(new[] { "Scythe", "Shadow" }, rows.Select(row => row.labelGuildMemberName.text.Split(' ').Last()));
+            int gsp = MockModeRecords.ItemCount(ServerCharacter("1"), Constants.ITEM_GSP);
 
-            Click(start.transform.Find("Button_GameStart").gameObject);
+            StartBossFight();
             Assert.Equal(Floor(1).SceneName, Application.loadedLevelName);
             Assert.Equal(StageData.StageType.GUILD_TOWER, StageManager.Instance.CurrentStageType);
             Assert.Equal((Health, 1), (StageManager.Instance.CurrentStageID, StageManager.Instance.guildTowerFloor));
-            GuildTowerBattleMemberModel mine = PlayerManager.Instance.guildTowerInfo.MyInfo;
-            Assert.Equal(1, mine.count);
-            Assert.Equal(1, Server.modeRecords.Get("1").guildTowerBattles.Values.Single().count);
+            Assert.Equal(1, PlayerManager.Instance.guildTowerInfo.MyInfo.count);
+            GuildTowerBattleMemberModel record = Server.modeRecords.Get("1").guildTowerBattles.Values.Single();
+            Assert.Equal(1, record.count);
+            Assert.Equal((hp - 12000f, (float)hp), (Boss.CurrentHealthPoint, Boss.TotalHealthPoint));
+            Assert.True(UIStageManager.Instance.bossGauge.gameObject.activeSelf);
+            Assert.Equal("1 Scythe\n2 Shadow\n[00FE01]3 Gradi[-]\n", InGame.rankController.labelUserList.text);
+
+            AttackUntil(() => Stage.BossDamage > 0, 300, "the boss hit");
+            long damage = Stage.BossDamage;
+            Assert.Equal(hp - 12000f - damage, Boss.CurrentHealthPoint, 1f);
+            Assert.EndsWith("[00FE01]" + Locale.Locale.GetFormattedNumber(damage) + "[-]\n", InGame.rankController.labelDamage.text);
+
+            // 시간 (60 초) 이 다 되면 싸움이 끝난다: 보스는 남고 클리어다
+            RunUntil(() => StageManager.Instance.IsCleared(), 60 * 30, "the end of the time");
+            Assert.Equal("0:00.0", InGame.Label_Timer.text);
+            Assert.False(Boss.isDead);
+            GuildTowerClearController result = Result();
+            Assert.True(result.clear.activeSelf);
+            Assert.Equal(Locale.Locale.GetFormattedNumber(damage), result.labeBossDamage.text);
+            Assert.Equal(Locale.Locale.GetFormattedNumber(damage), result.labeTotallDamage.text);
+            Assert.Equal("1 / 2", result.labelBattleCount.text);
+            Assert.Equal(Constants.GUILD_TOWER_BATTLE_DEFAULT_GSP.ToString(), result.labelGsp.text);
+            Assert.Equal(damage, record.damage);
+            Assert.Equal(gsp + Constants.GUILD_TOWER_BATTLE_DEFAULT_GSP, MockModeRecords.ItemCount(ServerCharacter("1"), Constants.ITEM_GSP));
+            Assert.Equal((1, 0), (ServerTower(guild, Health).floor, ServerTower(guild, Health).finishFloor));
+
+            BackToTheTower(result);
+            Assert.Equal(StaticdataConstants.SCENE_GUILDTOWER, Application.loadedLevelName);
         }
 
+        // 길드원들이 보스를 거의 다 깎아 두었고 (Scythe), 플레이어가 보스전에서 마지막 HP 를 깎아 잡는다: 보스가 쓰러지면 싸움이 끝나고
+        // GuildTower/Finish 로 층이 지어진다. 길드 타워로 돌아가면 지은 결과와 피해 순위가 뜬다.
         [Fact]
-        public void AFloorWhoseBossTheMembersBeatIsBuiltAndShowsTheDamageRanking()
+        public void AFloorWhoseBossThePlayerFinishesOffIsBuiltAndShowsTheDamageRanking()
         {
             Guild guild = MakeGuild("1", "Gradis", "3", "4");
             guild.activityPoint = 1000;
             Assert.DoesNotContain("error", AsCharacter("1", "GuildTower/Open", "TowerId", Health, "Floor", 1));
             OpenTower("1");   // 열린 보스를 본다
             long hp = (long)StaticDataManager.Instance.npcLevelStatusInfo["RAID"].StatusList[Floor(1).MonsterLevel - 1].HealthPoint;
-            Fight("3", hp / 2);
-            Fight("4", hp);   // 보스를 잡는다
+            Fight("3", hp - 100);
+            ReopenTower();
+            Click(Tower.towerIconList[0].gameObject);
+            StartBossFight();
+            Assert.Equal(100f, Boss.CurrentHealthPoint);
 
+            AttackUntil(() => Boss.isDead, 600, "the boss falls");
+            RunUntil(() => StageManager.Instance.IsCleared(), 300, "the clear");
+            GuildTowerClearController result = Result();
+            Assert.True(result.clear.activeSelf);
+            long damage = Stage.BossDamage;
+            Assert.True(damage >= 100);
+            Assert.Equal(Locale.Locale.GetFormattedNumber(damage), result.labeBossDamage.text);
             GuildTowerModel built = ServerTower(guild, Health);
             Assert.Equal((-1, 1), (built.floor, built.finishFloor));
-            ReopenTower();
 
+            BackToTheTower(result);
             Assert.True(Tower.PopupGuildTowerResult.gameObject.activeSelf);
             Assert.Equal("UI.GuildTower.Sucess", Tower.PopupGuildTowerResult.labelResultTitle.text);
             Assert.Contains(Locale.Locale.Localize("UI.Common.Level").Replace("{0}", "1"), Tower.labelStatusName.text);
@@ -126,8 +209,8 @@ namespace GameClient.Tests
             PopupDamageRankList ranking = Tower.PopupDamageRankList;
             Assert.True(ranking.gameObject.activeSelf);
             GuildTowerRankListContents[] rows = ranking.GuildTowerRankListController.GetComponentsInChildren<GuildTowerRankListContents>();
-            Assert.Equal(new[] { "Shadow", "Scythe" }, rows.Select(row => row.labelGuildMemberName.text.Split(' ').Last()));
-            Assert.Equal(string.Format(Locale.Locale.Localize("UI.GuildTower.MyRank"), "--", "0"), ranking.labelMyRank.text);
+            Assert.Equal(new[] { "Scythe", "Gradi" }, rows.Select(row => row.labelGuildMemberName.text.Split(' ').Last()));
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.GuildTower.MyRank"), "2", Locale.Locale.GetFormattedNumber(damage)), ranking.labelMyRank.text);
             ranking.Hide();
 
             // 지은 층의 보스를 다시 부른다 (소환): 그 층의 RepeatClearAP 를 낸다
@@ -138,6 +221,37 @@ namespace GameClient.Tests
             Assert.Equal((1, 1), (built.floor, built.finishFloor));
             Assert.Equal(points - Floor(1).RepeatClearAP, guild.activityPoint);
             Assert.True(Tower.towerIconList[0].iconBoss.activeSelf);
+        }
+
+        // 보스에게 쓰러지면 싸움은 실패로 끝난다: 그때까지 낸 피해는 GuildTower/Finish 로 보내 세고 (보스는 남는다), 결과 화면은 실패를
+        // 보인다. 누르면 도움말 (성장 안내) 이 뜨고, 닫으면 길드 타워로 돌아간다.
+        [Fact]
+        public void APlayerFelledByTheBossFailsTheFightButTheDamageDealtCounts()
+        {
+            Guild guild = MakeGuild("1", "Gradis");
+            guild.activityPoint = 1000;
+            Assert.DoesNotContain("error", AsCharacter("1", "GuildTower/Open", "TowerId", Health, "Floor", 1));
+            OpenTower("1");
+            Click(Tower.towerIconList[0].gameObject);
+            StartBossFight();
+            AttackUntil(() => Stage.BossDamage > 0, 300, "the boss hit");
+            PlayerController me = PlayerManager.Instance.Player.playerController;
+            me.ChangeStatus(ObjectBase.StatusType.HP, true, -99.99f);   // 싸우다 HP 가 바닥났다
+
+            RunUntil(() => me.isDead, 30 * 30, "the player falls");
+            GuildTowerClearController result = Result();
+            Assert.True(StageManager.Instance.IsFailed());
+            Assert.True(result.fail.activeSelf);
+            Assert.False(result.clear.activeSelf);
+            long damage = Stage.BossDamage;
+            Assert.Equal(Locale.Locale.GetFormattedNumber(damage), result.labeBossDamage.text);
+            Assert.Equal(damage, Server.modeRecords.Get("1").guildTowerBattles.Values.Single().damage);
+            Assert.Equal((1, 0), (ServerTower(guild, Health).floor, ServerTower(guild, Health).finishFloor));
+
+            result.transform.Find("TouchArea").SendMessage("OnClick");
+            Assert.True(result.PopupKnowhow.gameObject.activeSelf);
+            result.PopupKnowhow.transform.Find("Button_Close").SendMessage("OnClick");
+            RunUntil(() => UIGuildTowerManager.IsInit, 10, "the guild tower screen");
         }
 
         [Fact]

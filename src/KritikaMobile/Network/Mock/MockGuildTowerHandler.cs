@@ -217,11 +217,12 @@ namespace KritikaMobile.Network.Mock
 					if (!IsBattleOpen(tower)) return MockModeRecords.Error(ERROR_BATTLE_CLOSED, "the battle is over");
 					GuildTowerBattleMemberModel mine = MyBattle(me, tower);
 					if (mine.count >= Constants.GUILD_TOWER_COUNT_MAX) return MockModeRecords.Error(ERROR_OVER_BATTLE_COUNT, "no battles left today");
+					// 전투 중 순위는 내 이번 전투를 따로 센다: 목록은 나를 세기 전에 만든다 (처음 싸우면 나는 없다).
+					GuildTowerStartModel start = new GuildTowerStartModel();
+					start.guildTowerBattleMemberList = Battle(guild, tower);
 					mine.count++;
 					mine.totalCount++;
 
-					GuildTowerStartModel start = new GuildTowerStartModel();
-					start.guildTowerBattleMemberList = Battle(guild, tower);
 					start.myInfo = mine;
 					start.updateItemList = new List<InventoryModel>();
 					start.overflowItemIdList = new List<string>();
