@@ -13,6 +13,7 @@ public static partial class Scenes
 	static readonly Dictionary<string, Action<string>> guildStages = new Dictionary<string, Action<string>>
 	{
 		{ "Raid_TW_Health_Boss", BuildGuildTowerStage },
+		{ "GuildWar_Raid_TW_Health", BuildGuildWarStage },
 	};
 
 	public static bool IsGuildStageScene(string scene)
@@ -61,6 +62,21 @@ public static partial class Scenes
 		Activate(stage.gameObject);
 	}
 
+	// 길드전 결투 씬 (씬 이름이 길드전 탑 데이터의 id): 방어자는 상대 캐릭터 (태그 ArenaOpponent, 레이어 Enemy) 로, 꺼진 채 앞쪽에
+	// 플레이어를 보고 서 있다가 스테이지가 켜고 Init 을 보낸다 (GuildWarOpponentController 가 GuildWarManager 의 상대로 직업과 능력치,
+	// 모델을 정한다). 카운트다운 뒤에 그 자동 전투 AI 가 플레이어에게 달려든다.
+	static void BuildGuildWarStage(string scene)
+	{
+		GuildWarStageController stage = GuildStageRoot<GuildWarStageController>(scene);
+		GameObject opponent = Fighter(stage.gameObject, "GuildWarOpponent", "ArenaOpponent", typeof(GuildWarOpponentController), typeof(ActionCommandController), typeof(AutoPlayerAiScript));
+		opponent.layer = LayerMask.NameToLayer("Enemy");
+		opponent.transform.position = new Vector3(0, 0, 6);
+		opponent.transform.rotation = Quaternion.Euler(0, 180, 0);
+		opponent.SetActive(false);
+		stage.opponentObject = opponent;
+		Activate(stage.gameObject);
+	}
+
 	// LoadingStage 의 길드 전투 UI (전투 UI 의 Root Panel 아래): 매니저마다 자기 오브젝트 (싱글톤은 둘째 것을 오브젝트째 지운다).
 	static void GuildBattleUi(GameObject panel)
 	{
@@ -80,5 +96,15 @@ public static partial class Scenes
 		clear.PopupKnowhow.gameObject.SetActive(false);
 		Button(clear.PopupKnowhow.gameObject, "Button_Close", clear.PopupKnowhow, "OnPressedButtonClosed");
 		Button(clear.gameObject, "TouchArea", clear, "OnTouchScreen");
+
+		// 길드전: 남은 시간 (묶음 "Timer" 안), 카운트다운과 그 동안의 방어자 번호, 결과 화면 (처음엔 꺼져 있다: 승패 그림, 낸 피해와
+		// 깎은 비율, 승점, GSP 칸). 결과 화면을 누르면 (OnTouchScreen) 길드전 진영으로.
+		UIGuildWarInGameManager war = Child<UIGuildWarInGameManager>(panel, "GuildWarInGame");
+		Give(war, "guildWarController", "guildWarController/Timer/Label_Timer", "guildWarController/CountDown", "guildWarController/defenderNo", "guildWarController/defenderNo/labelDefenderNo",
+			"GuildWarRewardController");
+		GuildWarRewardController reward = war.GuildWarRewardController;
+		reward.gameObject.SetActive(false);
+		GiveAll(reward);
+		Button(reward.gameObject, "TouchArea", reward, "OnTouchScreen");
 	}
 }

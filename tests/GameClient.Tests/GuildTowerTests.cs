@@ -9,7 +9,7 @@ using Xunit;
 namespace GameClient.Tests
 {
     // 길드 화면의 길드 타워 버튼이 여는 화면 (UIGuildTowerManager, GuildTowerInfo: GuildTower/*): 층 짓기, 보스전 시작, 피해 순위
-    public class GuildTowerTests : GuildTestBase
+    public class GuildTowerTests : GuildBattleTest
     {
         const string Health = "Raid_TW_Health";
 
@@ -47,43 +47,13 @@ namespace GameClient.Tests
 
         static EnemyController Boss => Stage.enemyList[0] as EnemyController;
 
-        static GameObject Me => PlayerManager.Instance.Player.PlayerGameObject;
-
         static UIGuildTowerInGameManager InGame => UIGuildTowerInGameManager.Instance;
 
-        // 시작 팝업의 보스전 시작 (Button_GameStart): GuildTower/Start 의 답으로 층의 보스 씬을 읽는다. 씬이 LoadingStage 를 더해
-        // 플레이어가 서고, 카운트다운 (READY 셋, START!) 뒤에 보스가 깨어나고 플레이어의 명령이 켜진다.
+        // 시작 팝업의 보스전 시작 (Button_GameStart): GuildTower/Start 의 답으로 층의 보스 씬을 읽는다. 카운트다운 뒤에 보스가 깨어난다.
         void StartBossFight()
         {
             Click(Tower.PopupStartGuildTower.transform.Find("Button_GameStart").gameObject);
-            RunUntil(() => Stage != null && PlayerManager.Instance.Player != null && Me != null, 20, "the boss stage");
-            RunUntil(() => Me.GetComponent<ActionCommandController>().enabled, 200, "the countdown");
-        }
-
-        // 기본 공격 버튼을 거듭 누른다 (보스가 플레이어에게 다가와 맞는다)
-        static void AttackUntil(Func<bool> done, int frames, string what)
-        {
-            for (int frame = 0; frame < frames && !done(); frame++)
-            {
-                if (frame % 10 == 0) GameObject.Find("Button_DefaultAttack").SendMessage("OnClick");
-                EngineHost.Frame();
-            }
-            Assert.True(done(), what);
-        }
-
-        // 결과 화면 (스테이지가 끝나고 GuildTower/Finish 의 답이 오면 뜬다)
-        GuildTowerClearController Result()
-        {
-            RunUntil(() => InGame.GuildTowerClearController.gameObject.activeSelf, 300, "the result screen");
-            return InGame.GuildTowerClearController;
-        }
-
-        // 결과 화면을 누르면 (TouchArea) 길드 타워로 돌아간다.
-        void BackToTheTower(Component result)
-        {
-            result.transform.Find("TouchArea").SendMessage("OnClick");
-            RunUntil(() => UIGuildTowerManager.IsInit, 10, "the guild tower screen");
-            Frames();
+            WaitForTheFight<GuildTowerStageController>();
         }
 
         [Fact]
@@ -160,7 +130,7 @@ namespace GameClient.Tests
             RunUntil(() => StageManager.Instance.IsCleared(), 60 * 30, "the end of the time");
             Assert.Equal("0:00.0", InGame.Label_Timer.text);
             Assert.False(Boss.isDead);
-            GuildTowerClearController result = Result();
+            GuildTowerClearController result = Result(InGame.GuildTowerClearController);
             Assert.True(result.clear.activeSelf);
             Assert.Equal(Locale.Locale.GetFormattedNumber(damage), result.labeBossDamage.text);
             Assert.Equal(Locale.Locale.GetFormattedNumber(damage), result.labeTotallDamage.text);
@@ -170,7 +140,7 @@ namespace GameClient.Tests
             Assert.Equal(gsp + Constants.GUILD_TOWER_BATTLE_DEFAULT_GSP, MockModeRecords.ItemCount(ServerCharacter("1"), Constants.ITEM_GSP));
             Assert.Equal((1, 0), (ServerTower(guild, Health).floor, ServerTower(guild, Health).finishFloor));
 
-            BackToTheTower(result);
+            TouchBack(result);
             Assert.Equal(StaticdataConstants.SCENE_GUILDTOWER, Application.loadedLevelName);
         }
 
@@ -192,7 +162,7 @@ namespace GameClient.Tests
 
             AttackUntil(() => Boss.isDead, 600, "the boss falls");
             RunUntil(() => StageManager.Instance.IsCleared(), 300, "the clear");
-            GuildTowerClearController result = Result();
+            GuildTowerClearController result = Result(InGame.GuildTowerClearController);
             Assert.True(result.clear.activeSelf);
             long damage = Stage.BossDamage;
             Assert.True(damage >= 100);
@@ -200,7 +170,7 @@ namespace GameClient.Tests
             GuildTowerModel built = ServerTower(guild, Health);
             Assert.Equal((-1, 1), (built.floor, built.finishFloor));
 
-            BackToTheTower(result);
+            TouchBack(result);
             Assert.True(Tower.PopupGuildTowerResult.gameObject.activeSelf);
             Assert.Equal("UI.GuildTower.Sucess", Tower.PopupGuildTowerResult.labelResultTitle.text);
             Assert.Contains(Locale.Locale.Localize("UI.Common.Level").Replace("{0}", "1"), Tower.labelStatusName.text);
@@ -239,7 +209,7 @@ namespace GameClient.Tests
             me.ChangeStatus(ObjectBase.StatusType.HP, true, -99.99f);   // 싸우다 HP 가 바닥났다
 
             RunUntil(() => me.isDead, 30 * 30, "the player falls");
-            GuildTowerClearController result = Result();
+            GuildTowerClearController result = Result(InGame.GuildTowerClearController);
             Assert.True(StageManager.Instance.IsFailed());
             Assert.True(result.fail.activeSelf);
             Assert.False(result.clear.activeSelf);

@@ -11,7 +11,7 @@ namespace GameClient.Tests
     // 길드 화면의 길드전 버튼이 여는 화면 (UIGuildWarManager: GuildWar/Info, 순위, 보상), 그 입장 버튼이 여는 길드전 진영
     // (UIGuildTowerManager: GuildWar/Lobby/*), 방어자 화면 (UIGuildWarEntranceManager: 결투 시작).
     // 오프라인 서버의 길드는 만든 순서로 둘씩 맞붙는다: Gradi 의 Gradis (Scythe) 와 Ripper 의 Rippers (Shadow).
-    public class GuildWarTests : GuildTestBase
+    public class GuildWarTests : GuildBattleTest
     {
         // 일요일에는 길드전이 없다: 서버 시각 (UTC 와 계정의 시간대) 이 일요일이 아니도록 시간대를 고른다 (UTC -12 ~ +12 시).
         public GuildWarTests()
@@ -63,11 +63,31 @@ namespace GameClient.Tests
             return Field.guildWarMemberGroupList[tower].transform.Find("Member_" + n).GetComponent<GuildWarMemberListContents>();
         }
 
-        // 다른 길드의 공격 (결투는 스테이지 안의 일이라 다른 플레이어의 요청으로 보낸다)
+        // 길드원 characterId 의 결투 (다른 길드원의 것이거나 지난번의 것: 그 결투 스테이지가 보내는 시작과 끝을 그 캐릭터로 보낸다)
         void Attack(string characterId, int number, bool won)
         {
             Assert.DoesNotContain("error", AsCharacter(characterId, "GuildWar/Lobby/StartBattle", "Number", number));
             Assert.DoesNotContain("error", AsCharacter(characterId, "GuildWar/Lobby/FinishBattle", "Clear", won, "Point", 0, "RemainHp", won ? 0 : 5000, "Number", number));
+        }
+
+        // 진영에서 방어자 칸을 누르면 그 방어자 화면이 열린다.
+        void OpenDefender(int tower)
+        {
+            Click(Defender(tower).gameObject);
+            RunUntil(() => UIGuildWarEntranceManager.IsInit, 10, "the defender screen");
+            Frames();
+        }
+
+        static GuildWarStageController Duel => StageManager.Instance.CurrentStage as GuildWarStageController;
+
+        static GuildWarOpponentController Opponent => Duel.opponent.controller;
+
+        // 방어자 화면의 결투 시작 (buttonGameStart): GuildWar/Lobby/StartBattle 의 답으로 방어자가 지키는 탑의 길드전 씬을 읽는다.
+        // 카운트다운 뒤에 방어자의 AI 가 켜진다.
+        void StartDuel()
+        {
+            Click(UIGuildWarEntranceManager.Instance.buttonGameStart);
+            WaitForTheFight<GuildWarStageController>();
         }
 
         [Fact]
@@ -94,8 +114,10 @@ namespace GameClient.Tests
             Assert.Equal(4, War.rewardInfo.rewardContents.Count(row => row.gameObject.activeSelf));
         }
 
+        // 진영과 결투: 상대 진영의 방어자 (Ripper) 에게 결투를 걸면 그 탑의 결투 씬에서 Ripper 가 방어자 체력으로 선다. 플레이어가 쓰러뜨리면
+        // 결투는 이기고 GuildWar/Lobby/FinishBattle 이 길드에 1 점, 플레이어에게 승점과 GSP 를 준다. 결과 화면을 누르면 진영에서 그 방어자가 쓰러져 있다.
         [Fact]
-        public void EnteringTheWarShowsBothSidesAndADuelWithADefenderLoadsItsStage()
+        public void EnteringTheWarShowsBothSidesAndADuelThatFellsTheDefenderScoresForTheGuild()
         {
             TwoGuilds();
             OpenWar();
@@ -110,21 +132,70 @@ namespace GameClient.Tests
             Assert.Equal(("Gradi", "Scythe"), (Defender(0).labelName.text, Defender(1).labelName.text));
             Click("Button_ChangeFieldType");
 
-            Click(Defender(0).gameObject);   // Ripper 에게 결투를 건다
-            RunUntil(() => UIGuildWarEntranceManager.IsInit, 10, "the defender screen");
-            Frames();
+            OpenDefender(0);   // Ripper 에게 결투를 건다
             UIGuildWarEntranceManager entrance = UIGuildWarEntranceManager.Instance;
             Assert.Equal("Ripper", entrance.labelName.text);
             Assert.Equal("100%", entrance.labelHp.text);
             Assert.Equal((string)StaticDataManager.Instance.guildTowerData["Raid_TW_Health"].Name, entrance.labelCampName.text);
             Assert.True(entrance.buttonGameStart.activeSelf);
+            int gsp = MockModeRecords.ItemCount(ServerCharacter("1"), Constants.ITEM_GSP);
 
-            Click(entrance.buttonGameStart);
+            StartDuel();
             Assert.Equal("GuildWar_Raid_TW_Health", Application.loadedLevelName);
             Assert.Equal(StageData.StageType.GUILD_WAR, StageManager.Instance.CurrentStageType);
             Assert.Equal("Ripper", GuildWarManager.Instance.opponentModel.name);
-            Assert.Equal(Server.guildWarOpponentModel.maxHp, GuildWarManager.Instance.opponentModel.hp);
             Assert.Equal(Constants.GUILD_WAR_COUNT_MAX - 1, GuildWarManager.Instance.guildWarLobbyInfo.remainBattleCount);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.GuildWar.Defender.Number"), "1"), UIGuildWarInGameManager.Instance.labelDefenderNo.text);
+            Assert.Equal(ClassData.ClassType.Ripper, Opponent.ClassInfo.ClassTypeName);
+            Assert.Equal((float)Server.guildWarOpponentModel.maxHp, Opponent.CurrentHealthPoint);
+            Assert.Equal("Ripper", GameObject.Find("Label_BossName").GetComponent<UILabel>().text);
+
+            AttackUntil(() => Opponent.isDead, 30 * 30, "the defender falls");
+            RunUntil(() => StageManager.Instance.IsCleared(), 10, "the win");
+            GuildWarRewardController result = Result(UIGuildWarInGameManager.Instance.GuildWarRewardController);
+            Assert.True(result.win.activeSelf);
+            Assert.Equal(Duel.opponentDamage.ToString(), result.labeBossDamage.text);
+            Assert.Equal("100.00%", result.reducedPercent.text);
+            Assert.Equal(Constants.GUILD_WAR_WINP0INT.ToString(), result.labelWinningPoint.text);
+            Assert.Equal(Constants.GUILD_WAR_WINGSP.ToString(), result.labelGsp.text);
+            Assert.Equal(1, Server.modeRecords.guildWars[ours.guildId].ourScore);
+            Assert.Equal(Constants.GUILD_WAR_WINP0INT, Server.modeRecords.Point("1", "GuildWar").point);
+            Assert.Equal(gsp + Constants.GUILD_WAR_WINGSP, MockModeRecords.ItemCount(ServerCharacter("1"), Constants.ITEM_GSP));
+
+            TouchBack(result);
+            Assert.True(Field.isEnemyWarField);
+            Assert.True(Defender(0).iconDie.activeSelf);
+            Assert.Equal("1", Field.guildWarGroup.labelMyScore.text);
+        }
+
+        // 시간 (30 초) 이 다 되도록 방어자를 쓰러뜨리지 못하면 결투는 진다: 방어자는 남은 체력을 지니고 (GuildWar/Lobby/FinishBattle 의
+        // RemainHp), 길드는 점수를 얻지 못한다. 결과 화면은 낸 피해와 깎은 비율을 보이고, 진영의 방어자는 그 체력 비율이다.
+        [Fact]
+        public void ADuelThatRunsOutOfTimeIsLostAndTheDefenderKeepsTheHpLeft()
+        {
+            TwoGuilds();
+            OpenWar();
+            EnterField();
+            OpenDefender(0);
+            StartDuel();
+            AttackUntil(() => Duel.opponentDamage > 0, 300, "the defender hit");
+
+            RunUntil(() => StageManager.Instance.IsFailed(), 30 * 30, "the end of the time");
+            Assert.False(Opponent.isDead);
+            Assert.Equal("0:00.0", UIGuildWarInGameManager.Instance.Label_Timer.text);
+            GuildWarRewardController result = Result(UIGuildWarInGameManager.Instance.GuildWarRewardController);
+            Assert.True(result.lose.activeSelf);
+            int damage = Duel.opponentDamage, maxHp = Server.guildWarOpponentModel.maxHp;
+            Assert.Equal(damage.ToString(), result.labeBossDamage.text);
+            Assert.Equal(((float)damage / maxHp * 100f).ToString("0.00") + "%", result.reducedPercent.text);
+            Assert.Equal("0", result.labelWinningPoint.text);
+            float left = (float)(int)Opponent.CurrentHealthPoint / maxHp;
+            Assert.Equal(left, Server.modeRecords.guildWarDefenders[theirs.guildId][0].remainHpRate);
+            Assert.Equal(0, Server.modeRecords.guildWars[ours.guildId].ourScore);
+
+            TouchBack(result);
+            Assert.False(Defender(0).iconDie.activeSelf);
+            Assert.Equal(Mathf.FloorToInt(left * 100).ToString(), Defender(0).labelHpPercent.text);
         }
 
         [Fact]
@@ -230,18 +301,14 @@ namespace GameClient.Tests
             ReopenWar();
             EnterField();
             Click("Button_ChangeFieldType");
-            Click(Defender(1).gameObject);   // 우리 길드원 (Scythe): 볼 수만 있다
-            RunUntil(() => UIGuildWarEntranceManager.IsInit, 10, "the defender screen");
-            Frames();
+            OpenDefender(1);   // 우리 길드원 (Scythe): 볼 수만 있다
             Assert.False(UIGuildWarEntranceManager.Instance.buttonGameStart.activeSelf);
 
             Server.modeRecords.guildWarAttackers[ours.guildId].Remove("1");   // 길드장이 공격자에서 뺐다
             ReopenWar();
             EnterField();   // 지난번에 본 우리 진영이 열린다
             Click("Button_ChangeFieldType");
-            Click(Defender(0).gameObject);
-            RunUntil(() => UIGuildWarEntranceManager.IsInit, 10, "the defender screen");
-            Frames();
+            OpenDefender(0);
             Click(UIGuildWarEntranceManager.Instance.buttonGameStart);
             Assert.Equal("UI.GuildWar.GuildWarEntrance.Error.NotAttacker", PopupMessage());
 
@@ -250,9 +317,7 @@ namespace GameClient.Tests
             Attack("1", 1, false);   // 오늘의 두 번을 다 싸웠다
             ReopenWar();
             EnterField();
-            Click(Defender(0).gameObject);
-            RunUntil(() => UIGuildWarEntranceManager.IsInit, 10, "the defender screen");
-            Frames();
+            OpenDefender(0);
             Click(UIGuildWarEntranceManager.Instance.buttonGameStart);
             Assert.Equal("UI.GuildWar.GuildWarEntrance.Error.NotEnoughTicket", PopupMessage());
             Assert.Equal(StaticdataConstants.SCENE_GUILDWARENTRANCE, Application.loadedLevelName);
