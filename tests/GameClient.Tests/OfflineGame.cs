@@ -43,6 +43,7 @@ namespace GameClient.Tests
         protected OfflineGameTest()
         {
             EngineHost.Reset();
+            UnityEngine.Random.InitState(0);   // 테스트마다 같은 난수: 어느 순서로 돌아도 같은 결과
             EngineHost.ResourcesFolder = ConvertedResources.Folder;
             EngineHost.PrefabSource = Scenes.Placeholder;
             previousLog = EngineHost.Log;
