@@ -91,7 +91,12 @@ public static partial class Scenes
 		chat.gameObject.AddComponent<UISoundController>();
 		Give(chat, "buttonChat:UIButton", "display", "labelChat", "chattingWindow");
 		chat.buttonChat.GetComponent<UIButton>().onClick.Add(new EventDelegate(chat, "OnClickButtonEvent"));
-		PopupChattingWindow window = chat.chattingWindow;
+		ChattingWindowParts(chat.chattingWindow);
+	}
+
+	// 채팅 창 (처음엔 꺼져 있다): 로비와 전투 UI 가 같이 쓴다.
+	static void ChattingWindowParts(PopupChattingWindow window)
+	{
 		window.gameObject.SetActive(false);
 		Give(window, "messageField", "messageFieldPanel", "inputControl", "messageTarget:BoxCollider", "messageTargetField", "channel", "tabs*3:TabButtonController:UIButton");
 		Give(window.inputControl, "label");

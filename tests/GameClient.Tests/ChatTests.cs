@@ -14,10 +14,7 @@ namespace GameClient.Tests
     {
         public ChatTests()
         {
-            NetworkManager network = NetworkManager.Instance;
-            network.chatServerUrl = ChatServer.Address;
-            network.chatServerHostName = ChatServer.Domain;
-            network.StartCoroutine(network.InitData());
+            NetworkManager network = ChatServer.GiveTo(NetworkManager.Instance);
             RunUntil(() => network.isInit, 10, "network");
         }
 
@@ -27,16 +24,9 @@ namespace GameClient.Tests
             base.Dispose();
         }
 
-        // 채팅은 자기 스레드에서 서버와 주고받으므로 실제 시간으로 (10초까지) 프레임을 돌리며 기다린다.
         void Wait(Func<bool> done, string what)
         {
-            Stopwatch waited = Stopwatch.StartNew();
-            while (!done() && waited.Elapsed < TimeSpan.FromSeconds(10))
-            {
-                EngineHost.Frame();
-                Thread.Sleep(10);
-            }
-            Assert.True(done(), what + " did not happen:\n" + string.Join("\n", log));
+            Assert.True(ChatServer.WaitFor(done), what + " did not happen:\n" + string.Join("\n", log));
         }
 
         // 로비에 들어가면 채팅 서버에 가입·로그인하고 첫 채널에 들어간다. 채팅 버튼을 누르면 창이 열린다.
