@@ -327,7 +327,8 @@ public class RalratiaManager : SingletonMonoBehaviour<RalratiaManager>
 	}
 
 	/// <summary>
-	/// 페이스북 친구 목록을 받는다. 초대 중이었으면 초대를 끝낸다.
+	/// 페이스북 친구 목록을 받는다. 초대 중이었으면 받은 친구들을 플랫폼의 초대 창으로 초대하고 초대를 끝낸다.
+	/// 초대 보상은 플랫폼이 게임 서버에 알려 계정에 준다 (다음에 받는 계정 정보에 온다).
 	/// </summary>
 	public void GetFacebookUser()
 	{
@@ -340,7 +341,15 @@ public class RalratiaManager : SingletonMonoBehaviour<RalratiaManager>
 				if (!success)
 				{
 					Debug.Log("Ralratia: no facebook account to invite from");
+					return;
 				}
+				RalratiaSdk.InviteFacebookFriends(facebookFriendList, (bool invited) =>
+				{
+					if (!invited)
+					{
+						Debug.Log("Ralratia: no facebook friend invited");
+					}
+				});
 			}
 		});
 	}

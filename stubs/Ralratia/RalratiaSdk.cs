@@ -1,4 +1,4 @@
-// Stand-in for the Ralratia platform SDK (sign-in, in-app purchases, push and local push, notices and web pages). No platform service here: sign-in gives the offline user, every purchase answers unpaid (only a test's own call to SetPurchasesPaid may change that), the push/notice flags and local pushes are kept in memory, and a web page or notice is only recorded.
+// Stand-in for the Ralratia platform SDK (sign-in, in-app purchases, push and local push, notices and web pages). No platform service here: sign-in gives the offline user, every purchase answers unpaid (only a test's own call to SetPurchasesPaid may change that), the push/notice flags and local pushes are kept in memory, and a web page or notice is only recorded, the Facebook friends are the ones a test's own call gives (none otherwise) and an invite to them is only recorded.
 using System;
 using System.Collections.Generic;
 
@@ -61,6 +61,9 @@ namespace Ralratia
         static readonly Dictionary<int, LocalPush> localPushes = new Dictionary<int, LocalPush>();
         static readonly List<string> shownPages = new List<string>();
         static readonly List<RalratiaProduct> products = new List<RalratiaProduct>();
+        static readonly List<string> facebookFriends = new List<string>();
+        static readonly List<string> invitedFriends = new List<string>();
+        static int newInvites;
 
         public static RalratiaAccount Account { get { return account; } }
         // 지난번에 로그인한 방식 (로그아웃하면 NONE): 있으면 자동 로그인한다.
@@ -148,10 +151,36 @@ namespace Ralratia
             shownPages.Add(page);
         }
 
-        // 페이스북 친구 목록: 연결된 계정이 없으므로 비어 있다.
+        // 페이스북 친구 목록: 연결된 계정이 없어 비어 있다 (테스트가 SetFacebookFriends로 준 때만 있다). 친구가 없으면 실패로 답한다.
         public static void GetFacebookFriends(Action<bool, List<string>> onFriends)
         {
-            if (onFriends != null) onFriends(false, new List<string>());
+            if (onFriends != null) onFriends(facebookFriends.Count > 0, new List<string>(facebookFriends));
+        }
+
+        public static void SetFacebookFriends(params string[] friends)
+        {
+            facebookFriends.Clear();
+            facebookFriends.AddRange(friends);
+        }
+
+        // 플랫폼의 초대 창: 목록에 있는 친구에게만 초대를 보내고 그 이름을 남긴다. 하나라도 보냈으면 성공이다.
+        public static void InviteFacebookFriends(List<string> friends, Action<bool> onInvited)
+        {
+            List<string> sent = friends.FindAll(friend => facebookFriends.Contains(friend));
+            invitedFriends.AddRange(sent);
+            newInvites += sent.Count;
+            if (onInvited != null) onInvited(sent.Count > 0);
+        }
+
+        // 보낸 초대 모두
+        public static List<string> InvitedFriends { get { return new List<string>(invitedFriends); } }
+
+        // 플랫폼이 게임 서버에 알리는 새 초대 수: 한 번 알린 초대는 다시 알리지 않는다.
+        public static int ReportNewInvites()
+        {
+            int count = newInvites;
+            newInvites = 0;
+            return count;
         }
 
         public static void Reset()
@@ -166,6 +195,9 @@ namespace Ralratia
             localPushes.Clear();
             shownPages.Clear();
             products.Clear();
+            facebookFriends.Clear();
+            invitedFriends.Clear();
+            newInvites = 0;
         }
     }
 }

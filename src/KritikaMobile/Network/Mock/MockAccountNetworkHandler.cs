@@ -134,6 +134,44 @@ namespace KritikaMobile.Network.Mock
 		}
 
 		/// <summary>
+		/// 페이스북 초대 보상 (계정을 받을 때, Player/Account/Get): 플랫폼이 알린 새 초대가 있고 지난 초대 보상 기간이 끝났으면
+		/// 주간 매일 캐럿 기간을 시작한다 (fbInviteReward, dailyKaratPurchaseTime2 는 지금, dailyKaratCount2 는 0). 기간은 클라이언트의
+		/// DailyKaratModule 처럼 시작에서 DAILY_KARAT_MAX_DAYS_WEEKTYPE + 1 일이다. 기간 동안에는 시작한 날부터 오늘까지 아직 받지 않은
+		/// 날마다 (7일까지) 그날의 캐럿 (DAILY_KARAT_DAILY_KARAT_WEEKTYPE) 을 계정 메일로 보내고 dailyKaratCount2 로 센다.
+		/// 기간 중에 온 초대는 보상이 없다.
+		/// </summary>
+		public static void InviteReward(MockDatabase database)
+		{
+			AccountModel account = database.accountModel;
+			DateTime now = TimeUtil.ServerTime;
+			DateTime start = DateTime.ParseExact(account.dailyKaratPurchaseTime2, "yyyyMMddHHmmss", null);
+			int days = StaticData.Constants.DAILY_KARAT_MAX_DAYS_WEEKTYPE;
+			bool running = now < start.AddDays(days + 1);
+			if (Ralratia.RalratiaSdk.ReportNewInvites() > 0 && !running)
+			{
+				start = now;
+				running = true;
+				account.fbInviteReward = true;
+				account.dailyKaratPurchaseTime2 = now.ToString("yyyyMMddHHmmss");
+				account.dailyKaratCount2 = 0;
+			}
+			if (!account.fbInviteReward || !running)
+			{
+				return;
+			}
+			int due = Math.Min(days, (now.Date - start.Date).Days + 1);
+			while (account.dailyKaratCount2 < due)
+			{
+				account.dailyKaratCount2++;
+				StaticData.LoginReward karat = new StaticData.LoginReward();
+				karat.RewardItem = new StaticData.SimpleItemModel();
+				karat.RewardItem.Id = StaticData.StaticdataConstants.CASH;
+				karat.RewardItem.Count = StaticData.Constants.DAILY_KARAT_DAILY_KARAT_WEEKTYPE;
+				SendAttendReward(database, "Facebook invite day " + account.dailyKaratCount2, new List<StaticData.LoginReward> { karat });
+			}
+		}
+
+		/// <summary>
 		/// 보상 하나마다 계정 메일 하나: 골드는 value1, 캐시는 value2, 아이템은 첨부로.
 		/// </summary>
 		private static void SendAttendReward(MockDatabase database, string message, List<StaticData.LoginReward> rewards)

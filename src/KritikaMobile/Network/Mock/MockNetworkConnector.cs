@@ -539,6 +539,7 @@ namespace KritikaMobile.Network.Mock
             // account id.
             MockDatabase.Instance.accountModel.id = urlElements[1];
             MockAccountNetworkHandler.Attend(MockDatabase.Instance);
+            MockAccountNetworkHandler.InviteReward(MockDatabase.Instance);
             onResponse(LitJson.JsonMapper.ToJson(MockDatabase.Instance.accountModel));
         }
 
