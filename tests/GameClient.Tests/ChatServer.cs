@@ -6,8 +6,6 @@ using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
-using KritikaMobile.Network;
-using UnityEngine;
 
 namespace GameClient.Tests
 {
@@ -64,27 +62,6 @@ namespace GameClient.Tests
                 }
             }
             throw new InvalidOperationException("the chat server did not open its port: " + Log());
-        }
-
-        // 부트 씬이 NetworkManager 에 주듯 채팅 서버의 주소와 도메인을 주고 네트워크를 다시 준비한다 (isInit 이 되면 끝난다).
-        public static NetworkManager GiveTo(NetworkManager network)
-        {
-            network.chatServerUrl = Address;
-            network.chatServerHostName = Domain;
-            network.StartCoroutine(network.InitData());
-            return network;
-        }
-
-        // 채팅은 자기 스레드에서 서버와 주고받으므로 실제 시간으로 (10초까지) 프레임을 돌리며 기다린다.
-        public static bool WaitFor(Func<bool> done)
-        {
-            Stopwatch waited = Stopwatch.StartNew();
-            while (!done() && waited.Elapsed < TimeSpan.FromSeconds(10))
-            {
-                EngineHost.Frame();
-                Thread.Sleep(10);
-            }
-            return done();
         }
 
         // prosody 를 멈추면 지켜보던 셸이 데이터 폴더를 지우고 끝난다.

@@ -8,13 +8,16 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    // 로비의 채팅 (ChattingComponent → PopupChattingWindow) 이 이 기계의 채팅 서버 (prosody) 와 MatriXClient 로 주고받는다.
-    // 부트 씬이 NetworkManager 에 주듯 채팅 서버의 주소와 도메인을 준다.
-    public class ChatTests : OfflineGameTest, IClassFixture<ChatServer>
+    // 이 기계의 채팅 서버 (prosody) 와 MatriXClient 로 주고받는 테스트의 바탕: 부트 씬이 NetworkManager 에 주듯 채팅 서버의 주소와
+    // 도메인을 준다. 스테이지 안의 채팅 (InGameChatTests) 도 쓰므로 StageTest 위에 있다.
+    public abstract class ChatTest : StageTest, IClassFixture<ChatServer>
     {
-        public ChatTests()
+        protected ChatTest()
         {
-            NetworkManager network = ChatServer.GiveTo(NetworkManager.Instance);
+            NetworkManager network = NetworkManager.Instance;
+            network.chatServerUrl = ChatServer.Address;
+            network.chatServerHostName = ChatServer.Domain;
+            network.StartCoroutine(network.InitData());
             RunUntil(() => network.isInit, 10, "network");
         }
 
@@ -24,11 +27,22 @@ namespace GameClient.Tests
             base.Dispose();
         }
 
-        void Wait(Func<bool> done, string what)
+        // 채팅은 자기 스레드에서 서버와 주고받으므로 실제 시간으로 (10초까지) 프레임을 돌리며 기다린다.
+        protected void Wait(Func<bool> done, string what)
         {
-            Assert.True(ChatServer.WaitFor(done), what + " did not happen:\n" + string.Join("\n", log));
+            Stopwatch waited = Stopwatch.StartNew();
+            while (!done() && waited.Elapsed < TimeSpan.FromSeconds(10))
+            {
+                EngineHost.Frame();
+                Thread.Sleep(10);
+            }
+            Assert.True(done(), what + " did not happen:\n" + string.Join("\n", log));
         }
+    }
 
+    // 로비의 채팅 (ChattingComponent → PopupChattingWindow) 이 채팅 서버와 주고받는다.
+    public class ChatTests : ChatTest
+    {
         // 로비에 들어가면 채팅 서버에 가입·로그인하고 첫 채널에 들어간다. 채팅 버튼을 누르면 창이 열린다.
         PopupChattingWindow OpenLobbyChat()
         {

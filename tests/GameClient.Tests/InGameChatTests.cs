@@ -1,31 +1,11 @@
-using System;
-using KritikaMobile.Network;
-using UnityEngine;
 using Xunit;
 
 namespace GameClient.Tests
 {
     // 스테이지의 채팅 (전투 UI 의 InGameChatController): 로비에서 채팅 서버 (prosody) 에 들어간 채로 스테이지에 들어가, 전투 중에
     // 채팅 창으로 보내고 받은 것이 화면의 한 줄과 창에 보인다.
-    public class InGameChatTests : StageTest, IClassFixture<ChatServer>
+    public class InGameChatTests : ChatTest
     {
-        public InGameChatTests()
-        {
-            NetworkManager network = ChatServer.GiveTo(NetworkManager.Instance);
-            RunUntil(() => network.isInit, 10, "network");
-        }
-
-        public override void Dispose()
-        {
-            if (MatriXClient.IsInit) MatriXClient.Instance.Close(true);
-            base.Dispose();
-        }
-
-        void Wait(Func<bool> done, string what)
-        {
-            Assert.True(ChatServer.WaitFor(done), what + " did not happen:\n" + string.Join("\n", log));
-        }
-
         // 스테이지에 들어가 (로비가 채팅 서버에 들어가 첫 채널에 든다) 한 줄 칸을 펼치고 채팅 창을 연다.
         InGameChatController EnterStageChat()
         {
