@@ -452,6 +452,32 @@ namespace KritikaMobile.Network.Mock
 		}
 
 		/// <summary>
+		/// The monsters felled in a cleared stage, as its finish reports them (the battle report's NPC
+		/// list: every boss, the others as far as the report holds them): one more for each on the
+		/// (super) awakening kill missions whose rank (NULL: any) and stage type (None: any) fit, as
+		/// the result screen counts them (PlayerManager.UpdateAwakeningMissionList).
+		/// </summary>
+		public static void CountKills(CharacterModel character, StageBattleReport report, StaticData.AwakenMission.Condition.MonsterKill.StageTypeEnum stageType)
+		{
+			if (report == null || report.npcBattleReportList == null) return;
+			foreach (bool super in new bool[] { false, true })
+			{
+				foreach (AwakenMissionData mission in GetMissions(super))
+				{
+					StaticData.AwakenMission.Condition.MonsterKill kill = mission.Condition as StaticData.AwakenMission.Condition.MonsterKill;
+					if (kill == null) continue;
+					if (kill.StageType != StaticData.AwakenMission.Condition.MonsterKill.StageTypeEnum.None && kill.StageType != stageType) continue;
+					QuestStateModel state = GetState(character.id, mission.Id, QuestCategory.SUB);
+					if (state.questStatus == (int)QuestState.COMPLETED) continue;
+					foreach (NpcBattleReport npc in report.npcBattleReportList)
+					{
+						if (kill.NpcType == NpcData.NPCRankType.NULL || npc.npcRank == kill.NpcType.ToString()) state.count++;
+					}
+				}
+			}
+		}
+
+		/// <summary>
 		/// Counts a play event that the server sees (a stamina gift, an opened gamble box …) toward
 		/// the character's daily quests whose first complete condition it fits.
 		/// </summary>

@@ -485,8 +485,10 @@ namespace KritikaMobile.Network.Mock
 		/// times the difficulty's reward ratio. A clear marks the difficulty cleared (and open); its
 		/// first clear also gives the difficulty's clear reward (ClearRewardInfo: exp, gold, cash,
 		/// items and licences, a licence opening its stage up to its difficulty) and offers the
-		/// stage's drop rewards to pick from. The exp raises the level (AddExp). The items used in the
-		/// stage (UsedItemList) come off their stacks; the drops picked up (ItemList) are given.
+		/// stage's drop rewards to pick from. A clear counts on the quests and missions: the clear, and
+		/// the monsters felled as the battle report (BattleReport) lists them. The exp raises the level
+		/// (AddExp). The items used in the stage (UsedItemList) come off their stacks; the drops picked
+		/// up (ItemList) are given.
 		/// </summary>
 		private static StageResultModel Finish(CharacterModel character, Hashtable hashTbl)
 		{
@@ -531,6 +533,7 @@ namespace KritikaMobile.Network.Mock
 				}
 
 				MockQuestNetworkHandler.CountStageClear(character, stageId, difficulty, keyFactor);
+				MockQuestNetworkHandler.CountKills(character, hashTbl["BattleReport"] as StageBattleReport, StaticData.AwakenMission.Condition.MonsterKill.StageTypeEnum.Normal);
 
 				DropRewardInfo drops = StaticDataManager.Instance.dropRewardInfo.Get(stageId, difficulty);
 				if (drops != null && drops.DropInfos != null)
