@@ -165,6 +165,7 @@ public static partial class Scenes
 		projectiles.CubeProjectilePrefab = ProjectilePrefab("CubeProjectile", typeof(BoxCollider), typeof(CubeProjectile));
 
 		BuildStageUi(root);
+		BuildModeStageUi(root);
 
 		Child<LoadingStagePipelineController>(root, "LoadingStagePipeline");
 		Activate(root);

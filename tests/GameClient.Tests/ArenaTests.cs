@@ -108,7 +108,7 @@ namespace GameClient.Tests
 
             Press("Button_GameStart");
 
-            Assert.Equal("Arena", scenes[scenes.Count - 1]);
+            Assert.Equal("Arena", Application.loadedLevelName);
             Assert.Equal(3, ServerItemCount("1", Constants.ITEM_ARENA_TICKET_STRING));
             Assert.Equal("2", ArenaManager.Instance.opponent.id);
             Assert.Equal(StageData.StageType.ARENA, StageManager.Instance.CurrentStageType);
@@ -131,7 +131,7 @@ namespace GameClient.Tests
             Assert.Equal(new[] { "ArenaBuff_PointUp" }, screen.GetSelectedBuffList());
             Press("Button_GameStart");
 
-            Assert.Equal("Arena", scenes[scenes.Count - 1]);
+            Assert.Equal("Arena", Application.loadedLevelName);
             Assert.Equal(1000 - 20, Server.accountModel.cash);
             Assert.Equal("PvPPointUp", Assert.Single(PlayerManager.Instance.UseStageBuffList).id);
         }
@@ -153,22 +153,119 @@ namespace GameClient.Tests
             Assert.Empty(screen.GetSelectedBuffList());
         }
 
-        // 결과 (ArenaManager 가 보내는 Exstage/Arena/Finish): 이기면 상대의 승점, 지면 그 반을 잃고 상대가 복수전 목록에 오른다.
-        // 결과 창과 스테이지 (UIArenaManager, StageManager.SetClear) 는 전투 씬 없이는 돌지 않아 그 요청을 같은 값으로 보낸다.
-        [Fact]
-        public void TheArenaFinishAddsTheWinPointAndALossPutsTheOpponentOnTheRevengeList()
+        // 아레나 씬에서 싸움이 시작될 때까지: 상대 (꺼진 채 있던 ArenaOpponentController) 가 켜지고, 카운트다운 (READY 셋, START!) 이 지나면
+        // 양쪽의 자동 전투 AI 가 움직이고 시간이 줄기 시작한다.
+        UIArenaManager FightStarted()
         {
-            LogInAndSelect("1");
-            ArenaResultModel won = Send<ArenaResultModel>("Exstage/Arena/Finish", MessageData.Data("Clear", true, "StageId", "Arena", "OpponentCharacterId", "2", "OpponentDifficulty", 2, "PointBuff", 0d, "RevengeId", -1L));
-            int winPoint = System.Math.Max(5, 10 + (2000 - 3000) / 100);
-            Assert.Equal(winPoint, won.point);
-            Assert.Equal("1", won.updatedCharacterInfo.id);
-            Assert.Equal(1000, won.accountModel.cash);
+            RunUntil(() => ArenaManager.Instance.CurrentArenaController != null && Opponent != null, 20, "the arena stage");
+            Assert.Equal("[FFF010]READY", UIArenaManager.Instance.CountDown.text);
+            Seconds(4);
+            Assert.True(ArenaManager.Instance.IsPlaying);
+            return UIArenaManager.Instance;
+        }
 
-            ArenaResultModel lost = Send<ArenaResultModel>("Exstage/Arena/Finish", MessageData.Data("Clear", false, "StageId", "Arena", "OpponentCharacterId", "3", "OpponentDifficulty", 1, "PointBuff", 0d, "RevengeId", -1L));
-            Assert.Equal(winPoint - winPoint / 2, lost.point);
-            RevengeInfoModel revenge = Assert.Single(Send<RevengeListModel>("Exstage/Revenge/List", MessageData.Data()).revengeList);
+        static ArenaOpponentController Opponent => ArenaManager.Instance.CurrentArenaController.Opponent.arenaOpponentController;
+
+        static PlayerController Me => PlayerManager.Instance.Player.playerController;
+
+        static void Seconds(float seconds)
+        {
+            for (float t = 0; t < seconds; t += 1f / 30f) EngineHost.Frame();
+        }
+
+        // 화면을 한 번 누른다 (UIArenaManager 가 Input.touchCount 를 본다)
+        static void Touch()
+        {
+            Input.SetTouches(new Touch { phase = TouchPhase.Began });
+            EngineHost.Frame();
+            Input.SetTouches();
+        }
+
+        // 결과 창의 검은 바탕을 누르면 상대 고르기 화면으로 돌아간다
+        UIArenaOpponentManager LeaveTheResult(PopupArenaResult result)
+        {
+            result.buttonBlack.SendMessage("OnClick");
+            RunUntil(() => UIArenaOpponentManager.IsInit, 20, "the arena opponents");
+            Frames();
+            return UIArenaOpponentManager.Instance;
+        }
+
+        // 아레나 싸움 (ArenaStageController): 플레이어와 상대 (Ripper) 가 자동 전투 AI 로 서로 치고, HP 게이지가 준다. 상대가 쓰러지면
+        // 스테이지가 이기고 ArenaManager 가 Exstage/Arena/Finish 를 보낸다: 서버는 상대의 승점을 입장권 배율 (x2) 만큼, 입장권마다 캐시 1 을 준다.
+        // 화면을 누르면 결과 창 (이김, 보상, 대미지 비교) 이 뜨고, 검은 바탕을 누르면 상대 고르기 화면이 새 점수를 보인다.
+        [Fact]
+        public void AnArenaFightWonByKnockoutPaysTheWinPointTimesTheTicketsAndShowsTheResult()
+        {
+            GiveServerItem("1", 3001, Constants.ITEM_ARENA_TICKET_STRING, 5);
+            LogInAndSelect("1");
+            Challenge(OpenArena(), 2);   // Ripper, 입장권 x2
+            Press("Button_GameStart");
+            UIArenaManager ui = FightStarted();
+            Assert.Equal(("Gradi", "Ripper"), (ui.playerName.text, ui.opponentName.text));
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Common.Level"), "20"), ui.opponentLevel.text);
+            Me.AttackPower *= 5;   // 상대보다 훨씬 센 플레이어
+
+            Seconds(2);
+            Assert.True(Opponent.CurrentHealthPoint < Opponent.TotalHealthPoint);
+            Assert.Equal(Opponent.CurrentHealthPoint / Opponent.TotalHealthPoint, ui.opponentHp.slider.value, 2);
+            RunUntil(() => Opponent.isDead, 900, "the opponent falls");
+            Frames();
+            Assert.Equal("Dead", Opponent.GetComponent<ActionController>().CurrentActionId);
+            Assert.True(ArenaManager.Instance.isWin);
+            Assert.True(StageManager.Instance.IsCleared());
+            int winPoint = System.Math.Max(5, 10 + (2000 - 3000) / 100);
+            Assert.Equal(winPoint * 2, Server.modeRecords.Point("1", "Arena").point);
+            Assert.Equal(1000 + 2, Server.accountModel.cash);
+            Assert.Equal(1000 + 2, AccountManager.Instance.Cash);
+
+            Touch();
+            PopupArenaResult result = ui.PopupArenaResult;
+            Assert.True(result.gameObject.activeSelf);
+            Assert.True(result.iconWin.activeSelf);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Arena.RewardPoint"), winPoint), result.labelWinRewardScore.text);
+            Assert.Equal(("Gradi", "Ripper"), (result.labelPlayerName.text, result.labelOpponentName.text));
+            Seconds(2.1f);
+            Assert.Equal("x2", result.labelCashx.GetComponent<UILabel>().text);
+            ArenaResultDamageList normal = result.damageList[0];   // 기본 공격 대미지의 나눔 (%)
+            Assert.True(int.Parse(normal.labelPlayerDamage.text) > int.Parse(normal.labelOpponentDamage.text));
+            Assert.True(normal.IconPlayerDamage.activeSelf);
+
+            UIArenaOpponentManager screen = LeaveTheResult(result);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Arena.RewardPoint"), winPoint * 2), screen.ArenaInfo.labelScore.text);
+        }
+
+        // 시간이 다 되면 (45 초) HP 가 적게 남은 쪽이 쓰러진다: 반을 잃고 시작한 약한 플레이어가 지면 진 연출 뒤 결과 창이 지고, Exstage/Arena/Finish 가
+        // 승점의 반을 잃게 하고 상대를 복수전 목록에 올린다. 돌아간 상대 고르기 화면에 새 복수 상대 표시가 뜬다.
+        [Fact]
+        public void AtTheTimeOutTheSideWithLessHpFallsAndALossPutsTheOpponentOnTheRevengeList()
+        {
+            Server.modeRecords.Point("1", "Arena").point = 20;
+            GiveServerItem("1", 3001, Constants.ITEM_ARENA_TICKET_STRING, 5);
+            LogInAndSelect("1");
+            Challenge(OpenArena(), 1);   // Scythe
+            Press("Button_GameStart");
+            UIArenaManager ui = FightStarted();
+            Me.CurrentHealthPoint = Me.TotalHealthPoint / 2;   // 반을 잃은, 약한 플레이어
+            Me.AttackPower /= 4;
+
+            Seconds(40);
+            Assert.False(Me.isDead);
+            Assert.False(Opponent.isDead);
+            Assert.False(ArenaManager.Instance.IsPlayerWinning);
+            RunUntil(() => Me.isDead, 300, "the time-out");
+            Assert.Equal("0:00.0", ui.labelTimer.text);
+            RunUntil(() => ui.PopupArenaResult.gameObject.activeSelf, 300, "the lost result");
+            Frames();
+            Assert.True(ui.PopupArenaResult.iconLose.activeSelf);
+            Assert.False(ui.PopupArenaResult.reward.activeSelf);
+            Assert.True(StageManager.Instance.IsFailed());
+            int winPoint = System.Math.Max(5, 10 + (1500 - 3000) / 100);
+            Assert.Equal(20 - winPoint / 2, Server.modeRecords.Point("1", "Arena").point);
+            RevengeInfoModel revenge = Assert.Single(Server.modeRecords.Get("1").revengeList);
             Assert.Equal(("3", "Scythe", 1), (revenge.opponentCharacterId, revenge.characterName, revenge.grade));
+
+            Seconds(2);
+            Assert.True(LeaveTheResult(ui.PopupArenaResult).iconNewRevenge.activeSelf);
         }
 
         // 복수전: 목록의 복수 버튼은 복수전 입장권이 없으면 횟수 초기화 (캐시 140) 를 묻고, 산 뒤에는 그 상대와 버프 화면으로 간다.
@@ -202,7 +299,7 @@ namespace GameClient.Tests
             Assert.Equal(ArenaManager.ArenaType.Revenge, ArenaManager.Instance.arenaType);
             Press("Button_GameStart");
 
-            Assert.Equal("Arena", scenes[scenes.Count - 1]);
+            Assert.Equal("Arena", Application.loadedLevelName);
             Assert.Equal(4, ServerItemCount("1", Constants.ITEM_ARENA_REVENGE_TICKET_STRING));
             Assert.Equal(5, ServerItemCount("1", Constants.ITEM_ARENA_TICKET_STRING));
             Assert.Equal(("3", 1), (ArenaManager.Instance.opponent.id, ArenaManager.Instance.opponent.grade));

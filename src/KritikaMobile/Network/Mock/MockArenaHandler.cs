@@ -22,6 +22,8 @@ namespace KritikaMobile.Network.Mock
 		public const int OPPONENT_EXPIRE_TIME = 10 * 60 * 1000;
 		public const int OPPONENT_COUNT = 3;
 		public const int REFRESH_CASH = 1;
+		// An arena win pays this cash for each ticket the fight started with (the result popup's cash reward).
+		public const int WIN_CASH = 1;
 
 		public const string ARENA = "Arena";
 		public const string TEAM_ARENA = "TeamArena";
@@ -308,6 +310,7 @@ namespace KritikaMobile.Network.Mock
 				return;
 			}
 			MockModeRecords.UseItem(me, ticket, tickets);
+			Records.Get(me.id).arenaKeyFactor = tickets;
 
 			ArenaStartInfoModel model = new ArenaStartInfoModel();
 			model.updatedCharacterInfo = me;
@@ -329,9 +332,10 @@ namespace KritikaMobile.Network.Mock
 		}
 
 		/// <summary>
-		/// Arena or revenge result: a win adds the opponent's win point (times the point buff; a
-		/// revenge gives ARENA_REVENGE_SCORELIST[grade]) and removes the revenge; a loss takes half
-		/// and puts the opponent on the revenge list.
+		/// Arena or revenge result: a win adds the opponent's win point (times the point buff and the
+		/// tickets the fight started with, with WIN_CASH a ticket; a revenge gives
+		/// ARENA_REVENGE_SCORELIST[grade]) and removes the revenge; a loss takes half and puts the
+		/// opponent on the revenge list.
 		/// </summary>
 		private static void FinishArena(CharacterModel me, Hashtable param, NetworkManager.OnResponse onResponse)
 		{
@@ -354,9 +358,10 @@ namespace KritikaMobile.Network.Mock
 
 			if (clear)
 			{
-				point.point += (long)(change * (1 + pointBuff));
+				point.point += (long)(change * (1 + pointBuff)) * record.arenaKeyFactor;
 				record.arenaWin++;
 				if (revenge != null) record.revengeList.Remove(revenge);
+				else MockDatabase.Instance.accountModel.cash += WIN_CASH * record.arenaKeyFactor;
 			}
 			else
 			{

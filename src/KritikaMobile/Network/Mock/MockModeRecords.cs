@@ -41,6 +41,7 @@ namespace KritikaMobile.Network.Mock
 			public int arenaRound;
 			public long revengeSeq;
 			public int rivalWin;        // rival battles won: the step of the next rival
+			public int arenaKeyFactor = 1;  // the tickets the fight started with: its point rate
 			public DateTime opponentsMadeAt;
 			public List<OpponentModel.Opponent> opponents = new List<OpponentModel.Opponent>();
 			public List<RevengeInfoModel> revengeList = new List<RevengeInfoModel>();
