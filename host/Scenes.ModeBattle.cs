@@ -15,6 +15,8 @@ public static partial class Scenes
 	static readonly Dictionary<string, Action<string>> modeStages = new Dictionary<string, Action<string>>
 	{
 		{ "Arena", BuildArenaStage },
+		{ "MW_St01", BuildMonsterWaveStage },
+		{ "OrdealTW_Map01", BuildTowerStage },
 	};
 
 	// 카메라 경로 클립 (씬의 메인 카메라의 Animation 에 든 것) 의 길이
@@ -63,10 +65,133 @@ public static partial class Scenes
 		Activate(root);
 	}
 
+	// 몬스터 웨이브 (MonsterWaveController): 웨이브마다 WaveController (번호, 그 아래 씬에 놓인 NPC 들 — 스폰될 때까지 꺼진다) 와
+	// 스테이지의 웨이브 목록 (웨이브마다 한꺼번에 살아 있는 NPC 의 수; 0 번은 시작 전). 1 번 웨이브부터 되풀이된다.
+	// 1 번은 졸개 넷, 2 번은 보스와 졸개 둘이 플레이어 앞 6~10 에 선다.
+	static void BuildMonsterWaveStage(string scene)
+	{
+		GameObject root;
+		MonsterWaveController stage = ModeStageRoot<MonsterWaveController>(scene, Vector3.zero, 20, null, out root);
+		stage.RepeatStartWave = 1;
+		stage.WaveList = new List<StageData.MonsterWaveData>
+		{
+			new StageData.MonsterWaveData { MaxEnemyCount = 0 },
+			new StageData.MonsterWaveData { MaxEnemyCount = 2 },
+			new StageData.MonsterWaveData { MaxEnemyCount = 3 },
+		};
+		Wave(root, 1, new[] { scene + "_Npc1", scene + "_Npc1", scene + "_Npc1", scene + "_Npc1" },
+			new[] { new Vector3(-2, 0, 6), new Vector3(2, 0, 6), new Vector3(-2, 0, 8), new Vector3(2, 0, 8) });
+		Wave(root, 2, new[] { scene + "_Boss1", scene + "_Npc1", scene + "_Npc1" },
+			new[] { new Vector3(0, 0, 10), new Vector3(-3, 0, 8), new Vector3(3, 0, 8) });
+		Activate(root);
+	}
+
+	static void Wave(GameObject root, int number, string[] npcs, Vector3[] positions)
+	{
+		WaveController wave = Child<WaveController>(root, "Wave" + number);
+		wave.Wave = number;
+		for (int n = 0; n < npcs.Length; n++)
+			wave.EnemyList.Add(Npc(wave.gameObject, npcs[n], positions[n]));
+	}
+
+	// 시련의 탑의 맵 (TowerStageController): 섹터 둘. 섹터 1 의 층에는 웨이브 둘 (졸개 둘, 그들이 쓰러지면 졸개 둘 더) 과 다음 섹터로 가는
+	// 게이트 (층을 깨면 열리고, 플레이어가 그 트리거에 닿으면 다음 섹터로), 섹터 2 는 보스 층 (보스 하나). 섹터마다 들어서는 자리가 있다.
+	static void BuildTowerStage(string scene)
+	{
+		GameObject root;
+		ModeStageRoot<TowerStageController>(scene, Vector3.zero, 40, null, out root);
+		TowerSectorController first = TowerSector(root, 1, Vector3.zero);
+		TowerSectorController boss = TowerSector(root, 2, new Vector3(0, 0, 24));
+		TowerFloorController floor = TowerFloor(first, 1, false, boss);
+		TowerWave(floor, 0, 0, new[] { scene + "_Npc1", scene + "_Npc1" }, new[] { new Vector3(-1.5f, 0, 6), new Vector3(1.5f, 0, 6) });
+		TowerWave(floor, 1, 2, new[] { scene + "_Npc1", scene + "_Npc1" }, new[] { new Vector3(-1.5f, 0, 8), new Vector3(1.5f, 0, 8) });
+		TowerWave(TowerFloor(boss, 2, true, null), 0, 0, new[] { scene + "_Boss1" }, new[] { new Vector3(0, 0, 30) });
+
+		TowerGateController gate = Child<TowerGateController>(first.gameObject, "Gate");
+		gate.tag = "GATE";
+		gate.sectorController = first;
+		gate.transform.position = new Vector3(0, 0, 14);
+		TowerGateTriggerController trigger = Child<TowerGateTriggerController>(gate.gameObject, "Trigger");
+		trigger.transform.localPosition = new Vector3(0, 1, 0);
+		BoxCollider area = trigger.gameObject.AddComponent<BoxCollider>();
+		area.isTrigger = true;
+		area.size = new Vector3(20, 3, 2);
+		Activate(root);
+	}
+
+	static TowerSectorController TowerSector(GameObject root, int id, Vector3 entry)
+	{
+		TowerSectorController sector = Child<TowerSectorController>(root, TowerSectorController.SECTOR + id);
+		sector.SectorID = id;
+		sector.entryPoint = Child<Transform>(sector.gameObject, "EntryPoint");
+		sector.entryPoint.position = entry;
+		return sector;
+	}
+
+	static TowerFloorController TowerFloor(TowerSectorController sector, int number, bool boss, TowerSectorController next)
+	{
+		TowerFloorController floor = Child<TowerFloorController>(sector.gameObject, "Floor " + number);
+		floor.floorNumber = number;
+		floor.isBossFloor = boss;
+		floor.nextSector = next;
+		return floor;
+	}
+
+	// 층의 웨이브: 순서, 나오는 조건 (그 층에서 쓰러진 수), 그 아래 씬에 놓인 NPC 들
+	static void TowerWave(TowerFloorController floor, int order, int deadEnemyCount, string[] npcs, Vector3[] positions)
+	{
+		TowerWaveController wave = Child<TowerWaveController>(floor.gameObject, "Wave" + order);
+		wave.order = order;
+		wave.deadEnemyCount = deadEnemyCount;
+		for (int n = 0; n < npcs.Length; n++)
+			Npc(wave.gameObject, npcs[n], positions[n]);
+	}
+
 	// LoadingStage 의 모드 전투 UI: 그 모드가 아니면 스스로 숨는다.
 	static void BuildModeStageUi(GameObject root)
 	{
 		BuildArenaUi(root);
+		BuildMonsterWaveUi(root);
+		BuildTowerTrialUi(root);
+	}
+
+	// 시련의 탑의 전투 UI (UITowerTrialManager): 층 글, 남은 시간 (틀 안의 글), 카운트다운, 결과 창 (TowerTrialRewardController: 깬 층과
+	// 시간, 골드의 사냥·클리어·합계, 클리어 보상 칸, 얻은 아이템 칸 다섯, 클리어와 실패 표시). 결과 창을 누르면 탑 선택 화면으로 (OnTuchScreen).
+	static void BuildTowerTrialUi(GameObject root)
+	{
+		UITowerTrialManager tower = Child<UITowerTrialManager>(root, "TowerTrialUI");
+		Give(tower, "towerTrialController", "towerTrialController/timer", "towerTrialController/timer/Label_Timer", "towerTrialController/Label_Floor", "towerTrialController/CountDown",
+			"RewardController");
+		TowerTrialRewardController reward = tower.RewardController;
+		Give(reward, "dropItemList*5");
+		GiveAll(reward);
+		Child<UILabel>(reward.Clear, "Label");
+		Button(reward.gameObject, "TouchArea", reward, "OnTuchScreen");
+		reward.gameObject.SetActive(false);
+	}
+
+	// 몬스터 웨이브의 전투 UI (UIMonsterWaveManager): 남은 시간과 처치 수 (틀 안의 글), 카운트다운, 점수 보상 알림, 결과 창
+	// (MonsterWaveRewardController: 점수와 골드의 사냥·클리어·합계, 보상 칸 여섯, 클리어와 실패 표시, 로비와 다시하기 버튼).
+	static void BuildMonsterWaveUi(GameObject root)
+	{
+		UIMonsterWaveManager wave = Child<UIMonsterWaveManager>(root, "MonsterWaveUI");
+		Give(wave, "monsterWaveController", "monsterWaveController/Timer/Label_Timer", "monsterWaveController/KillCount/Label_KillCount", "monsterWaveController/CountDown",
+			"RewardController", "popupScoreRewardInfo");
+		wave.Label_KillCount.text = "0";
+		MonsterWaveRewardController reward = wave.RewardController;
+		Give(reward, "ItemList*6", "newScore", "iconScorex:UISprite", "iconGoldx:UISprite");
+		foreach (GameObject item in reward.ItemList)
+		{
+			ItemSlotParts(Child<ItemSlot>(item, "ItemSlot"));
+			Child<UILabel>(item, "Label");
+		}
+		GiveAll(reward);
+		Child<UILabel>(reward.Clear, "Label");   // 첫 클리어 알림
+		foreach (string name in Enum.GetNames(typeof(UIMonsterWaveManager.ButtonType)))
+			Button(reward.gameObject, name, wave, "OnClickButtonEvent");
+		GiveAll(wave.popupScoreRewardInfo);
+		foreach (GameObject hidden in new[] { reward.iconScorex, reward.iconGoldx, reward.addedGold, reward.gameObject, wave.popupScoreRewardInfo.gameObject })
+			hidden.SetActive(false);
 	}
 
 	// 대미지 글이 뜨는 곳 (GaugeHpController): HP 게이지와 대미지 글의 원본

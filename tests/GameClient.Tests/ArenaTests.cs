@@ -207,7 +207,7 @@ namespace GameClient.Tests
 
             Seconds(2);
             Assert.True(Opponent.CurrentHealthPoint < Opponent.TotalHealthPoint);
-            Assert.Equal(Opponent.CurrentHealthPoint / Opponent.TotalHealthPoint, ui.opponentHp.slider.value, 2);
+            Assert.Equal(Opponent.CurrentHealthPoint / Opponent.TotalHealthPoint, ui.opponentHp.slider.value, 0.02);   // 게이지는 1% 씩 따라간다
             RunUntil(() => Opponent.isDead, 900, "the opponent falls");
             Frames();
             Assert.Equal("Dead", Opponent.GetComponent<ActionController>().CurrentActionId);

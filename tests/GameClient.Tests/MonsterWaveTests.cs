@@ -31,38 +31,110 @@ namespace GameClient.Tests
             Frames();
         }
 
-        // 스테이지가 끝나면 결과 화면 (UIMonsterWaveManager) 이 보내는 MonsterWave/CharacterUpdate. 전투 씬 없이는 돌지 않아 같은 값으로 보낸다.
+        // 지난 판의 기록 (소탕과 순위 테스트의 전제): 판이 끝나면 결과 화면 (UIMonsterWaveManager) 이 보내는 MonsterWave/CharacterUpdate 를
+        // 그 값으로 보낸다. 판을 끝까지 싸우는 길은 AMonsterWaveRunFoughtToTheEndOfItsTime… 가 본다.
         static MonsterWaveRewardModel FinishRun(string stageId, int point, int kill, int gold)
         {
             return Send<MonsterWaveRewardModel>("MonsterWave/CharacterUpdate", MessageData.Data("Clear", true, "StageId", stageId, "Point", point, "KillCount", kill, "Gold", gold));
         }
 
+        // 웨이브 씬이 서고 카운트다운 (READY 셋, START!) 이 지날 때까지
+        static MonsterWaveController Started()
+        {
+            MonsterWaveController stage = null;
+            for (int frame = 0; frame < 30 && (stage == null || PlayerManager.Instance.Player == null); frame++)
+            {
+                EngineHost.Frame();
+                stage = StageManager.Instance.CurrentStage as MonsterWaveController;
+            }
+            Assert.Equal("[FFF010]READY", UIMonsterWaveManager.Instance.CountDown.text);
+            Seconds(4);
+            return stage;
+        }
+
+        static void Seconds(float seconds)
+        {
+            for (float t = 0; t < seconds; t += 1f / 30f) EngineHost.Frame();
+        }
+
+        // 몬스터 웨이브 한 판 (MonsterWaveController): 입장권 하나로 시작하면 웨이브 씬이 서고, 웨이브의 NPC 들이 살아 있는 수 만큼씩 나와
+        // 플레이어에게 달려온다. 자동 전투를 켠 플레이어가 90 초 동안 쓰러뜨린 수와 점수가 화면에 오르고, 시간이 다 되면 판이 깨진다.
+        // 화면을 누르면 결과 (MonsterWave/CharacterUpdate) 가 점수와 골드, 클리어 보너스를 보이고, 서버는 그 합계를 시즌 점수에, 처치 수와
+        // 점수를 그 웨이브의 기록에 남긴다. 로비 버튼은 웨이브 선택 화면으로 돌아가 새 점수를 보인다.
         [Fact]
-        public void AMonsterWaveRunStartsWithATicketLoadsItsStageAndItsFinishKeepsTheRecord()
+        public void AMonsterWaveRunFoughtToTheEndOfItsTimeScoresTheKillsAndKeepsTheRecord()
         {
             LogInAndSelect("1");   // 입장권 5 장, 30 레벨
             UISelectMonsterWaveManager screen = OpenMonsterWave();
             Assert.Equal("5", screen.MonsterWaveInfo.CardInfo.GetComponentInChildren<UILabel>().text);
             Assert.False(Row(screen, "MW_St01").iconStageLock.gameObject.activeSelf);
             Assert.True(Row(screen, "MW_St02").iconStageLock.gameObject.activeSelf);   // 40 레벨부터
-
             Pick(screen, "MW_St01");
-            Assert.Equal("MW_St01", screen.SelectedStageId);
             Press("Button_GameStart");
-
-            Assert.Equal("MW_St01", scenes[scenes.Count - 1]);
+            Assert.Equal("MW_St01", Application.loadedLevelName);
             Assert.Equal(4, ServerCharacter("1").monsterWaveCount);
             Assert.Equal(4, PlayerManager.Instance.monsterWaveCount);
+
+            MonsterWaveController stage = Started();
             Assert.Equal(StageData.StageType.MONSTER_WAVE, StageManager.Instance.CurrentStageType);
-            Assert.Equal(StageData.StageDifficultyType.NORMAL, StageManager.Instance.CurrentDifficulty);
+            Assert.Equal(1, stage.GetCurrentWave());
+            GameObject.Find("Toggle_Auto").SendMessage("OnClick");   // 자동 전투
+            Seconds(20);
+            UIMonsterWaveManager ui = UIMonsterWaveManager.Instance;
+            int kills = ScoreManager.Instance.killCount;
+            Assert.True(kills > 4);   // 첫 웨이브의 넷을 넘어 두 번째 웨이브 (보스) 까지
+            Assert.Equal(kills.ToString(), ui.Label_KillCount.text);
+            Assert.InRange(stage.TotalWaveTime, 69.5f, 70.5f);   // 90 초에서 20 초가 지났다
+            Assert.Matches(@"^1:(09|10)\.\d$", ui.Label_Timer.text);
+            RunUntil(() => StageManager.Instance.IsCleared(), 2400, "the end of the time");
+            Assert.Equal("0:00.0", ui.Label_Timer.text);
 
             long gold = ServerCharacter("1").gold;
-            MonsterWaveRewardModel result = FinishRun("MW_St01", 300, 40, 200);
-            Assert.Equal(300, result.currentPoint);
-            Assert.Equal(1, result.clearedCount);
-            Assert.True(ServerCharacter("1").gold >= gold + 200 + 500);   // 주운 골드와 클리어 골드 (기본 보상이 골드일 수도 있다)
-            MwLicenseModel record = Assert.Single(result.updatedCharacterInfo.mwLicense);
-            Assert.Equal(("MW_St01", 40, 300), (record.mwId, record.maxKill, record.maxPoint));
+            int point = ScoreManager.Instance.conquerPoint, killed = ScoreManager.Instance.killCount;
+            Input.SetTouches(new Touch { phase = TouchPhase.Began });
+            EngineHost.Frame();
+            Input.SetTouches();
+            Frames();
+            MonsterWaveRewardController result = ui.RewardController;
+            Assert.True(result.Clear.activeSelf);
+            int bonus = Mathf.FloorToInt(point * 0.2f);
+            Assert.Equal((point.ToString(), bonus.ToString(), (point + bonus).ToString()), (result.Label_Subdue_Hunting.text, result.Label_Subdue_Clear.text, result.Label_Subdue_Score.text));
+            Assert.Equal("500", result.Label_Gold_Clear.text);
+            Assert.Equal(point + bonus, Server.modeRecords.Point("1", "MonsterWave").point);
+            Assert.True(ServerCharacter("1").gold >= gold + int.Parse(result.Label_Gold_Score.text));   // 기본 보상 상자가 골드일 수도 있다
+            Assert.Equal(ServerCharacter("1").gold, PlayerManager.Instance.gold);
+            MwLicenseModel record = Assert.Single(ServerCharacter("1").mwLicense);
+            Assert.Equal(("MW_St01", killed, point), (record.mwId, record.maxKill, record.maxPoint));
+
+            Press(result, "Button_GoLobby");
+            RunUntil(() => UISelectMonsterWaveManager.IsInit, 20, "the monster wave screen");
+            Frames();
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.SelectMonsterWave.Title.Score"), point + bonus), UISelectMonsterWaveManager.Instance.MonsterWaveInfo.LabelScore.text);
+        }
+
+        // 웨이브에서 쓰러지면 판은 실패로 끝난다: MonsterWaveController 가 그때까지의 점수로 MonsterWave/CharacterUpdate (Clear 없이) 를 보내고,
+        // 결과 화면이 실패와 그 점수를 보인다 (클리어 보너스 없이). 서버는 점수만 더하고 클리어 골드는 주지 않는다.
+        [Fact]
+        public void APlayerFelledInTheWavesEndsTheRunAsAFailureWithThePointsSoFar()
+        {
+            LogInAndSelect("1");
+            UISelectMonsterWaveManager screen = OpenMonsterWave();
+            Pick(screen, "MW_St01");
+            Press("Button_GameStart");
+            Started();
+            PlayerController me = PlayerManager.Instance.Player.playerController;
+            me.ChangeStatus(ObjectBase.StatusType.HP, true, -99.9f);   // HP 가 바닥인 플레이어
+            long gold = ServerCharacter("1").gold;
+
+            RunUntil(() => UIMonsterWaveManager.Instance.RewardController.gameObject.activeSelf, 900, "the failed result");
+            Assert.True(me.isDead);
+            MonsterWaveRewardController result = UIMonsterWaveManager.Instance.RewardController;
+            Assert.True(result.Fail.activeSelf);
+            Assert.False(result.Clear.activeSelf);
+            Assert.Equal("0", result.Label_Subdue_Clear.text);
+            Assert.Equal(ScoreManager.Instance.conquerPoint, Server.modeRecords.Point("1", "MonsterWave").point);
+            Assert.Equal(gold + ScoreManager.Instance.gold, ServerCharacter("1").gold);
+            Assert.False(Assert.Single(ServerCharacter("1").mwLicense).clear);
         }
 
         // 소탕: 기록이 있는 웨이브를 입장권으로 돌지 않고 끝낸다. 소탕이 켜져 있으면 "max" 는 가진 입장권을 모두 쓴다 (StartBatch).
@@ -90,7 +162,7 @@ namespace GameClient.Tests
             Assert.Equal((300 * 5).ToString(), popup.Label_Subdue_Score.text);
             Assert.Equal((200 * 5).ToString(), popup.Label_Gold_Hunting.text);
             Assert.NotNull(popup.ItemList[0].GetComponentInChildren<ItemSlot>().itemSlotInfo);   // 판마다 기본 보상 하나
-            Assert.Equal(string.Format(Locale.Locale.Localize("UI.SelectMonsterWave.Title.Score"), 300 * 6), screen.MonsterWaveInfo.LabelScore.text);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.SelectMonsterWave.Title.Score"), 300 + 60 + 300 * 5), screen.MonsterWaveInfo.LabelScore.text);   // 지난 판은 클리어 보너스와 함께
             Assert.Equal(0, PlayerManager.Instance.monsterWaveCount);
             Assert.Equal(StaticdataConstants.SCENE_MONSTERWAVE, scenes[scenes.Count - 1]);
         }

@@ -24,6 +24,8 @@ namespace KritikaMobile.Network.Mock
 		public const int ERROR_UNKNOWN_STAGE = 20404;
 		public const int ERROR_NO_CLEAR_RECORD = 20026;
 		public const int ERROR_SUPPORT = 20029;
+		// 깬 판의 점수 보너스 (UIMonsterWaveManager 의 결과 화면과 같은 비율)
+		public const float CLEAR_POINT_BONUS = 0.2f;
 
 		private static MockModeRecords Records
 		{
@@ -189,7 +191,9 @@ namespace KritikaMobile.Network.Mock
 
 		/// <summary>
 		/// The end of a run (or a sweep's result, Sweep true): points and gold are the sent ones (a
-		/// sweep's the stage's best) times the tickets used.
+		/// sweep's the stage's best) times the tickets used; a run's are capped at the stage's
+		/// MaxRewardPoint/MaxRewardGold (times the tickets) and a cleared run's point gets the clear
+		/// bonus, as its result screen counts them.
 		/// </summary>
 		private static void Finish(CharacterModel me, Hashtable param, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
 		{
@@ -238,7 +242,16 @@ namespace KritikaMobile.Network.Mock
 				group = StaticDataManager.Instance.monsterWaveGroupInfo[stageId];
 			}
 			record.monsterWaveKeyFactor = 1;
-			onResponse(JsonMapper.ToJson(Reward(me, group, point * keyFactor, gold * keyFactor, clear ? keyFactor : 0, clear)));
+			point *= keyFactor;
+			gold *= keyFactor;
+			if (!sweep && group != null)
+			{
+				// 한 판의 점수와 골드는 그 웨이브의 상한까지, 깬 판의 점수에는 클리어 보너스 (20%) 가 붙는다 (결과 화면이 보이는 합계)
+				point = Math.Min(point, (long)group.MaxRewardPoint * keyFactor);
+				gold = Math.Min(gold, group.MaxRewardGold * keyFactor);
+				if (clear) point += (long)Math.Floor(point * CLEAR_POINT_BONUS);
+			}
+			onResponse(JsonMapper.ToJson(Reward(me, group, point, gold, clear ? keyFactor : 0, clear)));
 		}
 
 		/// <summary>

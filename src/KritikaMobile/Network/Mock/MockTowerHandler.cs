@@ -91,12 +91,12 @@ namespace KritikaMobile.Network.Mock
 			MockModeRecords records = MockDatabase.Instance.modeRecords;
 			MockModeRecords.CharacterRecord record = records.Get(me.id);
 			bool clear = param["Clear"] != null && Convert.ToBoolean(param["Clear"]);
-			int clearedFloor = param["LastClearFloor"] == null ? 0 : Convert.ToInt32(param["LastClearFloor"]);
 			int duration = param["Duration"] == null ? 0 : Convert.ToInt32(param["Duration"]);
 
 			// 가장 높은 층이 먼저, 같은 층이면 짧은 시간이 더 좋은 기록이다.
 			MockModeRecords.SeasonPoint point = records.Point(me.id, TOWER_TRIAL);
-			int reached = floor.FloorIndex - 1 + clearedFloor;
+			// 한 판은 탑의 한 층이다: 맵의 층 (LastClearFloor 는 그 가운데 깬 수) 을 모두 깨면 (Clear) 그 층에 오른다.
+			int reached = clear ? floor.FloorIndex : floor.FloorIndex - 1;
 			if (reached > record.towerFloor || (reached == record.towerFloor && duration < record.towerDuration))
 			{
 				record.towerFloor = reached;
