@@ -17,6 +17,7 @@ public static partial class Scenes
 		{ "Arena", BuildArenaStage },
 		{ "MW_St01", BuildMonsterWaveStage },
 		{ "OrdealTW_Map01", BuildTowerStage },
+		{ "WR_St01", BuildWorldRaidStage },
 	};
 
 	// 카메라 경로 클립 (씬의 메인 카메라의 Animation 에 든 것) 의 길이
@@ -147,12 +148,42 @@ public static partial class Scenes
 			Npc(wave.gameObject, npcs[n], positions[n]);
 	}
 
+	// 월드 레이드 (WorldRaidDoppelGangerStageController): 보스는 서버가 고른 캐릭터의 도플갱어 (DoppelgangerController, 적 편의 NPC 로
+	// 플레이어 앞 6 에 선다) 로, 플레이어처럼 싸우는 캐릭터다: 액션, 스킬, 명령과 자동 전투 AI. 카메라에는 레이드 연출의 클립이 있다.
+	static void BuildWorldRaidStage(string scene)
+	{
+		GameObject root;
+		ModeStageRoot<WorldRaidDoppelGangerStageController>(scene, Vector3.zero, 20, "WorldRaid", out root);
+		GameObject boss = Fighter(root, "Doppelganger", "NPC", typeof(DoppelgangerController), typeof(ActionCommandController), typeof(AutoPlayerAiScript));
+		boss.layer = LayerMask.NameToLayer("Enemy");
+		boss.transform.position = new Vector3(0, 0, 6);
+		boss.transform.rotation = Quaternion.Euler(0, 180, 0);
+		Child<MeshRenderer>(boss, "shadow_mesh");
+		Activate(root);
+	}
+
 	// LoadingStage 의 모드 전투 UI: 그 모드가 아니면 스스로 숨는다.
 	static void BuildModeStageUi(GameObject root)
 	{
 		BuildArenaUi(root);
 		BuildMonsterWaveUi(root);
 		BuildTowerTrialUi(root);
+		BuildRaidUi(root);
+	}
+
+	// 월드 레이드의 전투 UI (UIRaidInGameManager): 최고와 이번 대미지, 새 기록 표시, 남은 시간 (틀 안의 글), 카운트다운, 시즌의 남은 시간 게이지,
+	// 보스 격노 연출, 결과 창 (WorldRaidClearController: 대미지, 시간, 골드, 보상 칸과 이름, 새 기록; 누르면 월드 레이드 화면으로).
+	static void BuildRaidUi(GameObject root)
+	{
+		UIRaidInGameManager raid = Child<UIRaidInGameManager>(root, "RaidUI");
+		Give(raid, "raidUI", "raidUI/newMark", "raidUI/labelHighScore", "raidUI/labelCurrentScore", "raidUI/Timer/labelTimer", "raidUI/CountDown", "raidUI/timeGauge",
+			"raidUI/bossRageDirecting", "clearController");
+		Gauge(raid.timeGauge);
+		GiveAll(raid.clearController);
+		Button(raid.clearController.gameObject, "Button_Close", raid.clearController, "OnClickCloseResult");
+		raid.bossRageDirecting.SetActive(false);
+		raid.clearController.newScore.SetActive(false);
+		raid.clearController.gameObject.SetActive(false);
 	}
 
 	// 시련의 탑의 전투 UI (UITowerTrialManager): 층 글, 남은 시간 (틀 안의 글), 카운트다운, 결과 창 (TowerTrialRewardController: 깬 층과

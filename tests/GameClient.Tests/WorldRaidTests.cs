@@ -28,8 +28,17 @@ namespace GameClient.Tests
             return UISelectWorldRaidManager.Instance;
         }
 
+        static void Seconds(float seconds)
+        {
+            for (float t = 0; t < seconds; t += 1f / 30f) EngineHost.Frame();
+        }
+
+        // 이번 주의 보스 (WR_St01, WorldRaidDoppelGangerStageController): 입장료 (몬스터 웨이브 입장권 다섯) 로 시작하면 가장 강한 캐릭터 (Gradi)
+        // 의 도플갱어가 서버의 남은 HP 로 서고, 카운트다운 뒤에 플레이어와 싸운다. 자동 전투의 플레이어가 준 대미지가 화면의 이번 점수에 오르고,
+        // 제한 시간 (3 분) 이 다 되면 스테이지가 깨져 결과 화면이 WorldRaid/Finish 로 그 대미지를 시즌 점수에, 대미지 단계의 골드를 캐릭터에 준다.
+        // 결과를 닫으면 월드 레이드 화면이 내 순위와 대미지, 줄어든 보스 HP 를 보인다.
         [Fact]
-        public void ThisWeeksBossStartsWithItsAdmissionAndItsFinishPutsTheDamageOnTheRanking()
+        public void ThisWeeksBossFoughtToTheTimeLimitPutsTheDamageOnTheRanking()
         {
             LogInAndSelect("1");   // 30 레벨, 몬스터 웨이브 입장권 5 장
             PopupWorldRaidBossSelect popup = OpenBossSelect();
@@ -43,25 +52,48 @@ namespace GameClient.Tests
             Assert.Equal("Gradi", screen.ranks[0].labelCharName.text);
 
             Press("Button_GameStart");
-
-            Assert.Equal("WR_St01", scenes[scenes.Count - 1]);
+            Assert.Equal("WR_St01", Application.loadedLevelName);
             Assert.Equal(0, ServerCharacter("1").monsterWaveCount);
             Assert.Equal(0, PlayerManager.Instance.monsterWaveCount);
-            Assert.Equal(StageData.StageType.WORLD_RAID, StageManager.Instance.CurrentStageType);
             Assert.Equal("Gradi", StageManager.Instance.WorldBoss.name);   // 가장 강한 캐릭터의 도플갱어
 
-            // 레이드 결과 (UIRaidInGameManager → WorldRaidController 의 WorldRaid/Finish): 전투 씬 없이는 돌지 않아 같은 값으로 보낸다.
-            long gold = ServerCharacter("1").gold;
-            MonsterWaveRewardModel result = Send<MonsterWaveRewardModel>("WorldRaid/Finish", MessageData.Data("Clear", true, "StageId", "WR_St01", "Damage", 5000L));
-            Assert.Equal(5000, result.currentPoint);
-            Assert.True(ServerCharacter("1").gold >= gold + 500);   // 1000 데미지 이상의 골드 (보상 상자가 골드일 수도 있다)
+            RunUntil(() => PlayerManager.Instance.Player != null && Object.FindObjectOfType<DoppelgangerController>() != null, 20, "the raid stage");
+            DoppelgangerController boss = Object.FindObjectOfType<DoppelgangerController>();
+            Assert.Equal(StageData.StageType.WORLD_RAID, StageManager.Instance.CurrentStageType);
+            Assert.Equal(ClassData.ClassType.Gradiberserker, boss.ClassInfo.ClassTypeName);
+            Assert.Equal(3000L * 1000, (long)boss.TotalHealthPoint);   // 보스의 HP: 서버가 준 값
+            Assert.Equal(boss.TotalHealthPoint, boss.CurrentHealthPoint);
+            Seconds(6);   // 등장과 카운트다운
+            GameObject.Find("Toggle_Auto").SendMessage("OnClick");   // 자동 전투
+            Seconds(10);
+            UIRaidInGameManager ui = UIRaidInGameManager.Instance;
+            Assert.True(boss.CurrentHealthPoint < boss.TotalHealthPoint);
+            Assert.Equal(Locale.Locale.GetFormattedNumber(ui.currentScore), ui.labelCurrentScore.text);
+            float lost = boss.TotalHealthPoint - boss.CurrentHealthPoint;   // 보스가 받은 대미지 (타마다 정수로 센다)
+            Assert.InRange(ui.currentScore, lost * 0.99f, lost * 1.01f);
+            Assert.True(ui.newMark.activeSelf);   // 지난 기록 (0) 을 넘었다
 
-            SceneLoader.Load(StaticdataConstants.SCENE_WORLDRAID);
-            RunUntil(() => UISelectWorldRaidManager.IsInit, 10, "the world raid screen");
+            RunUntil(() => StageManager.Instance.IsCleared(), 5400, "the time limit");
+            Assert.Equal("0:00.0", ui.labelTimer.text);
+            long damage = ui.currentScore, gold = ServerCharacter("1").gold;
+            RunUntil(() => ui.clearController.gameObject.activeSelf, 150, "the raid result");
+            Frames();
+            WorldRaidClearController result = ui.clearController;
+            Assert.Equal(Locale.Locale.GetFormattedNumber(damage), result.labelDamage.text);
+            int stepGold = damage >= 100000 ? 5000 : 500;   // 대미지 단계 (1000 이상 500, 100000 이상 5000)
+            Assert.Equal(stepGold.ToString(), result.labelGold.text);
+            Assert.Equal(damage, Server.modeRecords.Point("1", "WorldRaid").point);
+            Assert.True(ServerCharacter("1").gold >= gold + stepGold);   // 보상 상자가 골드일 수도 있다
+            Assert.Equal(ServerCharacter("1").gold, PlayerManager.Instance.gold);
+
+            Seconds(1.5f);
+            Press(result, "Button_Close");
+            RunUntil(() => UISelectWorldRaidManager.IsInit, 20, "the world raid screen");
             Frames();
             screen = UISelectWorldRaidManager.Instance;
             Assert.Equal("1", screen.myRank.labelRank.text);
-            Assert.Equal(string.Format("{0}({1})", Locale.Locale.GetFormattedNumber(5000), 1), screen.myRank.labelPower.text);
+            Assert.Equal(string.Format("{0}({1})", Locale.Locale.GetFormattedNumber(damage), 1), screen.myRank.labelPower.text);
+            Assert.Equal(Mathf.FloorToInt((3000000f - damage) / 3000000f * 100f) + "%", screen.labelBossHpPer.text);
         }
 
         // 거절: 잠긴 보스는 열리지 않고, 지난 시즌의 보스는 볼 수만 있고, 입장권이 입장료보다 적으면 입장권을 묻는다.
