@@ -18,7 +18,12 @@ public static partial class Scenes
 		{ "MW_St01", BuildMonsterWaveStage },
 		{ "OrdealTW_Map01", BuildTowerStage },
 		{ "WR_St01", BuildWorldRaidStage },
+		{ "Arena_02", BuildTeamArenaStage },
+		{ LOADING_TEAM_ARENA_STAGE, BuildLoadingTeamArenaStage },
 	};
+
+	// 팀 아레나의 스테이지 (TeamArenaStageController) 가 LoadingStage 대신 더하는 씬
+	const string LOADING_TEAM_ARENA_STAGE = "LoadingTeamArenaStage";
 
 	// 카메라 경로 클립 (씬의 메인 카메라의 Animation 에 든 것) 의 길이
 	const float CAMERA_CLIP_LENGTH = 2f;
@@ -160,6 +165,78 @@ public static partial class Scenes
 		boss.transform.rotation = Quaternion.Euler(0, 180, 0);
 		Child<MeshRenderer>(boss, "shadow_mesh");
 		Activate(root);
+	}
+
+	// 팀 아레나 (TeamArenaStageController): 라운드마다 같은 순서의 팀원과 상대가 맞선다. 팀원 셋 (TeamArenaMateController, 플레이어 편,
+	// 스테이지의 시작 자리에 선다) 과 상대 셋 (TeamArenaOpponentController, 3 만큼 떨어져 마주 선다) 은 꺼진 채 있고 그 라운드에 켜진다.
+	// 모두 플레이어처럼 싸우는 캐릭터다. 카메라에는 아레나의 연출 클립이 있다. 팀 아레나의 UI 는 이 씬에 있어 스테이지를 가리킨다.
+	static void BuildTeamArenaStage(string scene)
+	{
+		GameObject root;
+		TeamArenaStageController arena = ModeStageRoot<TeamArenaStageController>(scene, Vector3.zero, 10, "Arena", out root);
+		arena.teamMatePointer = EngineHost.CreatePrefab("TeamMatePointer");
+		arena.opponentPointer = EngineHost.CreatePrefab("OpponentPointer");
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject mate = Fighter(root, "TeamArenaMate" + i, "ArenaMate", typeof(TeamArenaMateController), typeof(ActionCommandController), typeof(PlayerCamera), typeof(AutoPlayerAiScript));
+			mate.SetActive(false);
+			arena.TeamArenaMateObjects.Add(mate);
+			GameObject opponent = Fighter(root, "TeamArenaOpponent" + i, "ArenaOpponent", typeof(TeamArenaOpponentController), typeof(ActionCommandController), typeof(AutoPlayerAiScript));
+			opponent.layer = LayerMask.NameToLayer("Enemy");
+			opponent.transform.position = new Vector3(0, 0, 3);
+			opponent.transform.rotation = Quaternion.Euler(0, 180, 0);
+			opponent.SetActive(false);
+			arena.TeamArenaOpponentObjects.Add(opponent);
+		}
+		BuildTeamArenaUi(root, arena);
+		Activate(root);
+	}
+
+	// 팀 아레나의 LoadingStage: LoadingStage 와 같은 것 (플레이어, 스트라이커, 투사체 풀, 전투 UI, 파이프라인) 이되, 플레이어는 팀의 첫 자리
+	// (고른 캐릭터) 의 팀원 (TeamArenaMateController) 이다. 싸우는 것은 스테이지의 팀원들이고, 스테이지가 그의 명령을 끈다.
+	static void BuildLoadingTeamArenaStage(string scene)
+	{
+		GameObject root = new GameObject(scene);
+		root.SetActive(false);
+		Fighter(root, "Player", "Player", typeof(TeamArenaMateController), typeof(ActionCommandController), typeof(PlayerCamera), typeof(AutoPlayerAiScript));
+		Fighter(root, "Striker", "Striker", typeof(StrikerController), typeof(StrikerAiScript));
+		ProjectileManager projectiles = Child<ProjectileManager>(root, "ProjectileManager");
+		projectiles.SphereProjectilePrefab = ProjectilePrefab("SphereProjectile", typeof(SphereCollider), typeof(SphereProjectile));
+		projectiles.CubeProjectilePrefab = ProjectilePrefab("CubeProjectile", typeof(BoxCollider), typeof(CubeProjectile));
+		BuildStageUi(root);
+		BuildModeStageUi(root);
+		Child<LoadingStagePipelineController>(root, "LoadingStagePipeline");
+		Activate(root);
+	}
+
+	// 팀 아레나의 전투 UI (UITeamArenaManager): 라운드 시간 (틀 안의 글), 카운트다운, 라운드의 이김과 짐 표시, 양 팀의 아이콘 (보통과 이번 라운드의 것),
+	// 긴급 회피 버튼, 결과 창 (PopupTeamArenaResult: 이김·짐, 라운드 점수, 라운드마다의 아이콘, 점수 보상, 라운드 보상 알림). 결과 창의 검은 바탕을
+	// 누르면 팀 아레나 화면으로 돌아간다 (OnHide).
+	static void BuildTeamArenaUi(GameObject root, TeamArenaStageController stage)
+	{
+		UITeamArenaManager team = Child<UITeamArenaManager>(root, "TeamArenaUI");
+		team.teamArenaStageController = stage;
+		Give(team, "teamArenaController", "teamArenaController/Timer", "teamArenaController/Timer/Label_Timer", "teamArenaController/CountDown", "teamArenaController/winIcon",
+			"teamArenaController/loseIcon", "teamArenaController/arenaBuffList", "teamArenaController/emergencyButton", "teamArenaController/playerList*3",
+			"teamArenaController/roundPlayerList*3", "teamArenaController/opponentList*3", "teamArenaController/roundOpponentList*3", "teamArenaResultPopup");
+		GiveAll(team.emergencyButton);
+		foreach (List<TeamArenaIconController> icons in new[] { team.playerList, team.roundPlayerList, team.opponentList, team.roundOpponentList })
+			icons.ForEach(icon => GiveAll(icon));
+		team.winIcon.SetActive(false);
+		team.loseIcon.SetActive(false);
+
+		PopupTeamArenaResult result = team.teamArenaResultPopup;
+		Give(result, "playerList*3", "opponentList*3");
+		GiveAll(result);
+		foreach (TeamArenaResultIcon icon in result.playerList.Concat(result.opponentList))
+		{
+			Give(icon, "winList*1", "loseList*1");
+			GiveAll(icon);
+		}
+		Child<UILabel>(result.popupRoundReward, "Label_RoundReward");
+		result.popupRoundReward.SetActive(false);
+		Button(result.gameObject, "ButtonBlack", result, "OnHide");
+		result.gameObject.SetActive(false);
 	}
 
 	// LoadingStage 의 모드 전투 UI: 그 모드가 아니면 스스로 숨는다.

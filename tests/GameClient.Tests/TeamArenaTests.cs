@@ -50,30 +50,65 @@ namespace GameClient.Tests
 
             Press("Button_Start");
 
-            Assert.Equal(StaticdataConstants.SCENE_TEAMARENA, scenes[scenes.Count - 1]);
+            Assert.Equal(StaticdataConstants.SCENE_TEAMARENA, Application.loadedLevelName);
             Assert.Equal(1, ServerItemCount("1", Constants.ITEM_TEAM_ARENA_TICKET_STRING));
             Assert.Equal(new[] { "4", "5", "6" }, ArenaManager.Instance.teamOpponent.teamMembers.ConvertAll(m => m.id));
             Assert.Equal(new[] { "1", "2", "3" }, ArenaManager.Instance.teamMateInfoList.ConvertAll(m => m.id));
             Assert.Equal(StageData.StageType.TEAM_ARENA, StageManager.Instance.CurrentStageType);
         }
 
-        // 결과 (ArenaManager 가 보내는 TeamArena/Finish) 는 점수와 라운드를 주고 전적에 남는다. 결과 창 (UITeamArenaManager) 은 전투 씬 없이는 돌지 않아
-        // 그 요청을 같은 값으로 보낸다. 다음에 화면의 전적 버튼이 그 싸움을 보인다.
+        static TeamArenaStageController Stage => ArenaManager.Instance.CurrentTeamArenaController;
+
+        // 팀 아레나 씬 (Arena_02) 과 LoadingTeamArenaStage 가 서고 첫 라운드가 시작될 때까지 (ROUND 1 과 카메라 연출, START!)
+        UITeamArenaManager FirstRoundStarted()
+        {
+            RunUntil(() => Stage != null && PlayerManager.Instance.Player != null && Stage.Player.PlayerGameObject != null, 20, "the team arena stage");
+            UITeamArenaManager ui = UITeamArenaManager.Instance;
+            Assert.Equal("[FFF010]ROUND 1", ui.CountDown.text);
+            RunUntil(() => ArenaManager.Instance.IsPlaying && Stage.TimeLimit < 30f, 150, "the first round");
+            return ui;
+        }
+
+        // 팀 아레나 싸움 (TeamArenaStageController): 라운드마다 같은 자리의 팀원과 상대가 자동 전투 AI 로 맞서고 (제한 30 초), 라운드의 이김이 팀
+        // 아이콘에 남는다. 두 라운드를 먼저 이긴 팀이 이기고, ArenaManager 가 TeamArena/Finish 를 보낸다: 서버는 승점과 라운드 수를 주고 전적에
+        // 남긴다. 결과 창이 라운드 점수와 승점을 보이고, 검은 바탕을 누르면 팀 아레나 화면의 전적 버튼이 그 싸움을 보인다.
         [Fact]
-        public void ATeamArenaFinishScoresTheRoundAndTheRecordButtonListsTheFight()
+        public void ATeamArenaFightWonInTwoRoundsScoresTheWinPointAndTheRecordButtonListsTheFight()
         {
             GiveServerItem("1", 3001, Constants.ITEM_TEAM_ARENA_TICKET_STRING, 2);
             UITeamArenaStart screen = OpenTeamArena();
             Match();
             Press("Button_Start");
+            UITeamArenaManager ui = FirstRoundStarted();
 
-            ArenaResultModel result = Send<ArenaResultModel>("TeamArena/Finish", MessageData.Data("Clear", true, "StageId", "TeamArena", "WarLogId", ArenaManager.Instance.warLogId, "Season", ArenaManager.Instance.season));
-            Assert.Equal(ArenaManager.Instance.winPoint, result.point);
-            Assert.Equal(1, result.roundCount);
-            Assert.Equal("1", result.updatedCharacterInfo.id);
+            // 1 라운드: 팀의 첫 자리 (Gradi) 와 상대의 첫 자리 (Shadow)
+            Assert.Equal(("1", "4"), (((TeamArenaMateController)Stage.Player.teamArenaCharacterController).mateInfo.id, ((TeamArenaOpponentController)Stage.Opponent.teamArenaCharacterController).opponent.id));
+            Assert.True(ui.roundPlayerList[0].gameObject.activeSelf);
+            Assert.Equal("Gradi", UIArenaManager.Instance.playerName.text);
+            Assert.Equal("Shadow", UIArenaManager.Instance.opponentName.text);
+            RunUntil(() => Stage.RoundResultList.Count == 1, 1200, "the first round's end");
+            Assert.True(Stage.RoundResultList[0]);
+            Assert.True(ui.winIcon.activeSelf);
 
-            SceneLoader.Load(StaticdataConstants.ARENA_TEAMOPPONENT);
-            RunUntil(() => UITeamArenaStart.IsInit, 10, "the team arena screen");
+            // 2 라운드: 두 번째 자리끼리 (Ripper 와 Assassin). 이기면 두 라운드를 이긴 팀이 이긴다.
+            RunUntil(() => Stage.CurrentRound == 1 && ArenaManager.Instance.IsPlaying && Stage.TimeLimit < 30f, 300, "the second round");
+            Assert.Equal(("2", "5"), (((TeamArenaMateController)Stage.Player.teamArenaCharacterController).mateInfo.id, ((TeamArenaOpponentController)Stage.Opponent.teamArenaCharacterController).opponent.id));
+            Assert.True(ui.playerList[0].win.activeSelf);   // 1 라운드를 이긴 Gradi
+            RunUntil(() => ui.teamArenaResultPopup.gameObject.activeSelf, 1500, "the match's end");
+            Frames();
+            Assert.True(ArenaManager.Instance.isWin);
+            Assert.True(StageManager.Instance.IsCleared());
+
+            PopupTeamArenaResult result = ui.teamArenaResultPopup;
+            Assert.True(result.win.activeSelf);
+            Assert.Equal(("2", "0"), (result.playerScore.text, result.opponentScore.text));
+            int winPoint = ArenaManager.Instance.winPoint;
+            Assert.EndsWith(string.Format(Locale.Locale.Localize("UI.Arena.RewardPoint"), winPoint), result.rewardLabel.text);
+            Assert.Equal(winPoint, Server.modeRecords.Point("1", "TeamArena").point);
+            Assert.True(Assert.Single(Server.modeRecords.Get("1").warLogList).isWin);
+
+            result.transform.Find("ButtonBlack").SendMessage("OnClick");
+            RunUntil(() => UITeamArenaStart.IsInit, 20, "the team arena screen");
             Frames();
             Press("Button_record");
             PopupTeamArenaRecord record = UITeamArenaStart.Instance.teamArenaRecord;
@@ -81,6 +116,33 @@ namespace GameClient.Tests
             TeamArenaRecordItem row = Assert.Single(record.grid.GetComponentsInChildren<TeamArenaRecordItem>());
             Assert.Equal("Shadow", row.labelId.text);
             Assert.True(row.sprWin.activeSelf);
+        }
+
+        // 싸움 도중의 일시정지는 포기를 묻는다 (잃을 점수와 함께): 포기하면 (ArenaManager.OnGiveUpTeamArena) 진 것으로 끝나 TeamArena/Finish 가
+        // 진 점수를 빼고 전적에 진 싸움을 남기며, 결과 창이 짐을 보인다.
+        [Fact]
+        public void PausingTheFightOffersGivingUpAndGivingUpLosesTheMatch()
+        {
+            Server.modeRecords.Point("1", "TeamArena").point = 20;
+            GiveServerItem("1", 3001, Constants.ITEM_TEAM_ARENA_TICKET_STRING, 2);
+            OpenTeamArena();
+            Match();
+            Press("Button_Start");
+            UITeamArenaManager ui = FirstRoundStarted();
+
+            UIArenaManager.Instance.buttonPause.SendMessage("OnClick");
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.ArenaMode.TeamArena.Popup.GivupInGame"), ArenaManager.Instance.playerLosePoint), ShownPopup.message);
+            Assert.False(ArenaManager.Instance.IsPlaying);
+            AnswerPopup(true);
+
+            Assert.True(StageManager.Instance.IsFailed());
+            Assert.False(ArenaManager.Instance.isWin);
+            PopupTeamArenaResult result = ui.teamArenaResultPopup;
+            Assert.True(result.gameObject.activeSelf);
+            Assert.False(result.win.activeSelf);
+            Assert.Equal(20 - ArenaManager.Instance.winPoint / 2, Server.modeRecords.Point("1", "TeamArena").point);
+            Assert.False(Assert.Single(Server.modeRecords.Get("1").warLogList).isWin);
+            Assert.Equal("[FF0000]" + string.Format(Locale.Locale.Localize("UI.Arena.RewardPoint"), -ArenaManager.Instance.losePoint), result.rewardLabel.text);
         }
 
         // 매치한 뒤 로비 버튼은 포기를 묻고, 포기 (TeamArena/GiveUp) 는 진 것으로 전적에 남긴 뒤 잃은 점수를 보이고 돌아간다.
