@@ -7,7 +7,8 @@ using UnityEngine;
 /// <summary>
 /// 모드의 전투 씬: 아레나 (씬 Arena), 팀 아레나 (Arena_02 와 그 위에 더해지는 LoadingTeamArenaStage), 몬스터 웨이브 (MW_…),
 /// 시련의 탑의 맵 (OrdealTW_Map…), 월드 레이드 (WR_…). 씬마다 그 모드의 스테이지 컨트롤러와 바닥, 카메라, 그 모드가 싸우는 것
-/// (아레나 상대, 웨이브의 NPC, 탑의 섹터, 레이드 보스) 을 가진다. 모드의 전투 UI (UIArenaManager …) 는 LoadingStage 에 있다.
+/// (아레나 상대, 웨이브의 NPC, 탑의 섹터, 레이드 보스) 을 가진다. 모드의 전투 UI (UIArenaManager …) 는 LoadingStage 에 있다
+/// (팀 아레나의 UI 는 그 스테이지 씬에).
 /// </summary>
 public static partial class Scenes
 {
@@ -335,7 +336,9 @@ public static partial class Scenes
 				Child<UISprite>(Child<Transform>(panel, "ArenaBuff_" + buff.Id.ToUpper()).gameObject, "Background").spriteName = buff.IconFilePath + "_off";
 		}
 		arena.GaugeField = DamageField(panel, "GaugeField");
-		Give(arena, "skillSlotList*5", "buttonPause", "buttonPlay", "PopupArenaResult");
+		arena.buttonPause = Button(arena.gameObject, "buttonPause", arena, "OnControlPause");
+		arena.buttonPlay = Button(arena.gameObject, "buttonPlay", arena, "OnControlPause");
+		Give(arena, "skillSlotList*5", "PopupArenaResult");
 		for (int i = 0; i < arena.skillSlotList.Count; i++)
 		{
 			arena.skillSlotList[i].index = i + 1;
@@ -346,10 +349,6 @@ public static partial class Scenes
 			Gauge(gauge);
 		GiveAll(arena.lowHpWarningController);
 		GiveAll(arena.petBuffController);
-		arena.buttonPause.gameObject.AddComponent<UIButtonMessage>().target = arena.gameObject;
-		arena.buttonPause.GetComponent<UIButtonMessage>().functionName = "OnControlPause";
-		arena.buttonPlay.gameObject.AddComponent<UIButtonMessage>().target = arena.gameObject;
-		arena.buttonPlay.GetComponent<UIButtonMessage>().functionName = "OnControlPause";
 		arena.buttonPlay.gameObject.SetActive(false);
 		ArenaResultPopup(arena.PopupArenaResult);
 	}

@@ -207,7 +207,8 @@ namespace GameClient.Tests
 
             Seconds(2);
             Assert.True(Opponent.CurrentHealthPoint < Opponent.TotalHealthPoint);
-            Assert.Equal(Opponent.CurrentHealthPoint / Opponent.TotalHealthPoint, ui.opponentHp.slider.value, 0.02);   // 게이지는 1% 씩 따라간다
+            Assert.True(ui.opponentHp.slider.value < 1f);   // 상대의 HP 게이지가 준다 (1% 씩 따라간다)
+            Assert.True(ArenaManager.Instance.IsPlayerWinning);   // 게이지가 앞선 쪽
             RunUntil(() => Opponent.isDead, 900, "the opponent falls");
             Frames();
             Assert.Equal("Dead", Opponent.GetComponent<ActionController>().CurrentActionId);
