@@ -192,10 +192,14 @@ namespace GameClient.Tests
 
         // 아레나 싸움 (ArenaStageController): 플레이어와 상대 (Ripper) 가 자동 전투 AI 로 서로 치고, HP 게이지가 준다. 상대가 쓰러지면
         // 스테이지가 이기고 ArenaManager 가 Exstage/Arena/Finish 를 보낸다: 서버는 상대의 승점을 입장권 배율 (x2) 만큼, 입장권마다 캐시 1 을 준다.
-        // 화면을 누르면 결과 창 (이김, 보상, 대미지 비교) 이 뜨고, 검은 바탕을 누르면 상대 고르기 화면이 새 점수를 보인다.
+        // 화면을 누르면 결과 창 (이김, 보상, 대미지 비교) 이 뜨고, 검은 바탕을 누르면 상대 고르기 화면이 새 점수와 순위 변동 (2 위 → 1 위) 을 보인다.
         [Fact]
-        public void AnArenaFightWonByKnockoutPaysTheWinPointTimesTheTicketsAndShowsTheResult()
+        public void AnArenaFightWonByKnockoutPaysTheWinPointTimesTheTicketsAndShowsTheResultAndTheRankChange()
         {
+            KritikaMobile.Network.Mock.MockModeRecords.SeasonPoint mine = Server.modeRecords.Point("1", "Arena");
+            mine.point = 5;
+            mine.count = 10;   // 배치 10 판을 마쳤다
+            Server.modeRecords.Point("2", "Arena").point = 12;   // Ripper 가 1 위
             GiveServerItem("1", 3001, Constants.ITEM_ARENA_TICKET_STRING, 5);
             LogInAndSelect("1");
             Challenge(OpenArena(), 2);   // Ripper, 입장권 x2
@@ -215,7 +219,7 @@ namespace GameClient.Tests
             Assert.True(ArenaManager.Instance.isWin);
             Assert.True(StageManager.Instance.IsCleared());
             int winPoint = System.Math.Max(5, 10 + (2000 - 3000) / 100);
-            Assert.Equal(winPoint * 2, Server.modeRecords.Point("1", "Arena").point);
+            Assert.Equal(5 + winPoint * 2, Server.modeRecords.Point("1", "Arena").point);
             Assert.Equal(1000 + 2, Server.accountModel.cash);
             Assert.Equal(1000 + 2, AccountManager.Instance.Cash);
 
@@ -232,7 +236,12 @@ namespace GameClient.Tests
             Assert.True(normal.IconPlayerDamage.activeSelf);
 
             UIArenaOpponentManager screen = LeaveTheResult(result);
-            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Arena.RewardPoint"), winPoint * 2), screen.ArenaInfo.labelScore.text);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Arena.RewardPoint"), 5 + winPoint * 2), screen.ArenaInfo.labelScore.text);
+            PopupArenaChangeRank rank = screen.PopupArenaChangeRank;
+            Assert.True(rank.gameObject.activeSelf);
+            int count = Server.accountModel.characters.Count;
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), "2", (2f / count * 100f).ToString("f2")), rank.labelLastRank.text);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), "1", (1f / count * 100f).ToString("f2")), rank.labelCurrentRank.text);
         }
 
         // 시간이 다 되면 (45 초) HP 가 적게 남은 쪽이 쓰러진다: 반을 잃고 시작한 약한 플레이어가 지면 진 연출 뒤 결과 창이 지고, Exstage/Arena/Finish 가
