@@ -247,6 +247,48 @@ public static partial class Scenes
 			PetSummonsPackagePrefab(go);
 		if (path == "UI/12.Panel_EventPurchaseLimited")
 			PurchaseLimitedPackagePrefab(go);
+		if (path == "UI/PopupFunctionallyList")
+			FunctionallyListPrefab(go);
+	}
+
+	// 스태미나·티켓·캐시가 모자랄 때 여는 구매 목록 창 (UI/PopupFunctionallyList): 제목과 종류 그림, 가진 수 글, 배경과 상자 (크기를 바꾼다),
+	// 상품 줄의 그리드 (스크롤 뷰 안, 줄은 FunctionallySaleList 프리팹: 사기 버튼 Button_Buying → OnClickButtonEvent, 그림과 글들,
+	// 월초 보너스 표시 안의 글), 캐시 목록의 VIP 정보 (단계 글, 다음 단계 글, 게이지, VIP 창 버튼) 와 월정액 날짜 글,
+	// 오퍼월·한정 패키지·월정액 버튼 (줄처럼 그리드에도 들어가는 것: 누르면 창의 OpenOfferWall … ), 산 뒤의 결과 글, 사기 확인 창
+	// (PopupItemBuying: 버튼 이름이 ButtonType, 누르면 OnClickEvent), 청약 철회 버튼, 닫기
+	static void FunctionallyListPrefab(GameObject go)
+	{
+		go.AddComponent<UIPanel>();
+		PopupFunctionallyList list = go.AddComponent<PopupFunctionallyList>();
+		Give(list, "goBg:UISprite", "goBox:UISprite", "iconType", "labelTitle", "labelCount", "labelMothlyPackage", "resultSuccess", "resultSuccess/labelSuccess",
+			"vipInfo", "vipInfo/labelVipLevel", "vipInfo/labelVipNextInfo", "vipInfo/vipLevelGauge", "PopupItemBuying");
+		Gauge(list.vipLevelGauge);
+		ClickTo(list.vipInfo, "Button_VIP", list, "OnShowPopupVIPWindow");
+		list.resultSuccess.SetActive(false);
+		GameObject scroll = Child<UIPanel>(go, "ListScroll").gameObject;
+		scroll.AddComponent<UIScrollView>();
+		list.gridScrollView = Child<UIGrid>(scroll, "List");
+		list.prefabKaratButton = EngineHost.CreatePrefab("FunctionallySaleList");
+		FunctionallySaleListContents row = list.prefabKaratButton.AddComponent<FunctionallySaleListContents>();
+		row.buttonBuying = Button(list.prefabKaratButton, "Button_Buying", row, "OnClickButtonEvent");
+		Give(row, "iconFirstOfMonth", "iconFirstOfMonth/labelFirstOfMonth");
+		GiveAll(row);
+		row.iconFirstOfMonth.SetActive(false);
+		foreach (string name in new[] { "OfferWall", "EventLimited", "MonthlyPackage" })
+		{
+			GameObject button = ClickTo(go, "Button_" + name, list, "Open" + name).gameObject;
+			button.AddComponent<BoxCollider>();
+			button.AddComponent<FunctionallySaleListContents>();
+			typeof(PopupFunctionallyList).GetField(name == "EventLimited" ? "buttonEventLimit" : "button" + name).SetValue(list, button);
+		}
+		PopupItemBuying buying = list.PopupItemBuying;
+		buying.PopupFunctionallyList = list;
+		Give(buying, "iconSalePrice", "labelItem", "labelPrice", "labelSalePrice", "labelMessage", "itemBuying");
+		foreach (string name in Enum.GetNames(typeof(PopupItemBuying.ButtonType)))
+			Button(buying.gameObject, name, buying, "OnClickEvent");
+		buying.gameObject.SetActive(false);
+		Child<RightToCancelButtonController>(go, "Button_RightToCancel").gameObject.AddComponent<UIButton>();
+		ClickTo(go, "Button_Close", list, "Hide");
 	}
 
 	// 버튼 하나: 누르면 target 의 function (인자 없이)

@@ -217,6 +217,13 @@ namespace KritikaMobile.Network.Mock
                         listModel.totalCount = listModel.productList.Count;
                         onResponse(LitJson.JsonMapper.ToJson(listModel));
                         return true;
+
+                    // 캐시 카테고리 (캐시 목록 창이 묻는다): 상점이 파는 캐럿, 곧 아이템이 캐시인 상품. 창의 줄은 스토어의 상품 설명으로 만든다.
+                    case Shop.CategoryType.CASH:
+                        listModel.productList = AllProducts().FindAll(obj => obj.itemId == StaticdataConstants.CASH);
+                        listModel.totalCount = listModel.productList.Count;
+                        onResponse(LitJson.JsonMapper.ToJson(listModel));
+                        return true;
                 }
 
             }
