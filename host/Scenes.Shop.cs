@@ -249,6 +249,31 @@ public static partial class Scenes
 			PurchaseLimitedPackagePrefab(go);
 		if (path == "UI/PopupFunctionallyList")
 			FunctionallyListPrefab(go);
+		if (path == "UI/Panel_GoldShop")
+			GoldShopPrefab(go);
+	}
+
+	// 골드가 모자랄 때 여는 골드 상점 창 (UI/Panel_GoldShop): 상품 칸 여섯 (ButtonGoldShop: 누르면 그 상품을 산다, 이름과 값 글,
+	// 할인 묶음 안의 할인 전후 값 글), 사기 확인 창 (PopupItemBuying: 버튼 이름이 ButtonType, 누르면 OnClickEvent), 닫기
+	static void GoldShopPrefab(GameObject go)
+	{
+		go.AddComponent<UIPanel>();
+		PopupGoldShop shop = go.AddComponent<PopupGoldShop>();
+		Give(shop, "buttonList*6", "popupItemBuying");
+		foreach (ButtonGoldShop button in shop.buttonList)
+		{
+			button.gameObject.AddComponent<UIButton>();
+			button.gameObject.AddComponent<BoxCollider>();
+			button.popupGoldShop = shop;
+			Give(button, "labelName", "labelPrice", "objectSaleInfo", "objectSaleInfo/labelPriceBeforeSale", "objectSaleInfo/labelPriceAfterSale");
+			button.objectSaleInfo.SetActive(false);
+		}
+		PopupItemBuying buying = shop.popupItemBuying;
+		Give(buying, "iconSalePrice", "labelItem", "labelPrice", "labelSalePrice", "labelMessage", "itemBuying");
+		foreach (string name in Enum.GetNames(typeof(PopupItemBuying.ButtonType)))
+			Button(buying.gameObject, name, buying, "OnClickEvent");
+		buying.gameObject.SetActive(false);
+		ClickTo(go, "Button_Close", shop, "Hide");
 	}
 
 	// 스태미나·티켓·캐시가 모자랄 때 여는 구매 목록 창 (UI/PopupFunctionallyList): 제목과 종류 그림, 가진 수 글, 배경과 상자 (크기를 바꾼다),

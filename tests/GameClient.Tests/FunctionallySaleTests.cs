@@ -91,7 +91,8 @@ namespace GameClient.Tests
         {
             ServerCharacter("1").gold = 9999;
             Server.accountModel.cash = 3;
-            RalratiaSdk.SetProducts(new RalratiaProduct { pid = "karat_100", title = "100 Karat", price = "$0.99" });
+            RalratiaSdk.SetProducts(new RalratiaProduct { pid = "store.karat_100", title = "100 Karat", price = "$0.99" },
+                new RalratiaProduct { pid = "store.karat_500", title = "500 Karat", price = "$4.99" });
             PopupFunctionallyList list = AnswerYesToTheStaminaRefusal();
             List<FunctionallySaleListContents> rows = Rows(list);
 
@@ -109,18 +110,18 @@ namespace GameClient.Tests
             Click(refused.buttonYes);
             Frames();
 
-            // 캐시 목록: VIP 정보와 스토어의 캐럿 상품 (값은 스토어의 것), 그 뒤에 오퍼월 버튼
+            // 캐시 목록: VIP 정보와 스토어의 캐럿 상품 (값은 스토어의 것, 캐럿이 많은 것부터), 그 뒤에 오퍼월 버튼
             PopupFunctionallyList karat = Shown;
             Assert.Equal(UIShopManager.ShopListType.Cash, karat.shopType);
             Assert.True(karat.vipInfo.activeSelf);
             rows = Rows(karat);
-            Assert.Equal(new[] { "FunctionallySaleList0", "Button_OfferWall" }, rows.Select(row => row.name));
-            Assert.Equal(("[000000]100 Karat", "$0.99"), (rows[0].labelName.text, rows[0].labelPrice.text));
-            Click(rows[0].buttonBuying);
+            Assert.Equal(new[] { "FunctionallySaleList0", "FunctionallySaleList1", "Button_OfferWall" }, rows.Select(row => row.name));
+            Assert.Equal(new[] { ("[000000]500 Karat", "$4.99"), ("[000000]100 Karat", "$0.99") }, rows.Take(2).Select(row => (row.labelName.text, row.labelPrice.text)));
+            Click(rows[1].buttonBuying);
             Frames();
 
             Assert.Null(Shown);
-            Assert.Contains(log, line => line == "Ralratia: purchase of karat_100 not done: purchase not paid");
+            Assert.Contains(log, line => line == "Ralratia: purchase of store.karat_100 not done: purchase not paid");
             Assert.Equal((3, 3), (Server.accountModel.cash, (int)AccountManager.Instance.Cash));
             Assert.Equal(0, Server.accountModel.vipExp);
             Assert.Equal((9999, 0), (ServerCharacter("1").gold, ServerCharacter("1").stamina));

@@ -61,7 +61,7 @@ namespace GameClient.Tests
             int mails = Server.accountMailList.Count;
             Click(package.transform.Find("Button_Buy"));
             Frames();
-            Assert.True(TriedToBuy("levelpack_Warrior_30"));
+            Assert.True(TriedToBuy("store.levelpack_Warrior_30"));
             Assert.Empty(Object.FindObjectsOfType<PopupLevelupPackage>());
             Assert.Equal(mails, Server.accountMailList.Count);
             Assert.True(Server.accountModel.productPackageList.IsNullOrEmpty());
@@ -94,7 +94,7 @@ namespace GameClient.Tests
             int mails = Server.accountMailList.Count;
             Click(package.transform.Find("Buy_1"));
             Frames();
-            Assert.True(TriedToBuy("special_price_package_2"));
+            Assert.True(TriedToBuy("store.special_price_package_2"));
             Assert.False(package.gameObject.activeSelf);
             Assert.Equal(mails, Server.accountMailList.Count);
         }
@@ -112,7 +112,7 @@ namespace GameClient.Tests
 
             Click(package.transform.Find("Buy_0"));
             Frames();
-            Assert.False(TriedToBuy("special_price_package_1"));
+            Assert.False(TriedToBuy("store.special_price_package_1"));
             Assert.True(package.gameObject.activeSelf);
         }
 
@@ -175,7 +175,7 @@ namespace GameClient.Tests
             int mails = Server.accountMailList.Count;
             Click(package.listButtons[0]);
             Frames();
-            Assert.True(TriedToBuy("pet_summons_package_1"));
+            Assert.True(TriedToBuy("store.pet_summons_package_1"));
             Assert.False(package.gameObject.activeSelf);
             Assert.Equal(mails, Server.accountMailList.Count);
         }
@@ -208,7 +208,7 @@ namespace GameClient.Tests
             Click(package.btnBuyKaratProduct);
             Assert.Equal(Shown("UI.Event.TimeLimitPackage.CaratPackage.RemainDays"), TakePopup());
             Assert.True(package.gameObject.activeSelf);
-            Assert.False(TriedToBuy("daily_karat"));
+            Assert.False(TriedToBuy("store.daily_karat"));
         }
 
         [Fact]
@@ -221,7 +221,7 @@ namespace GameClient.Tests
 
             Click(package.transform.Find("Button_Buy"));
             Frames();
-            Assert.True(TriedToBuy("daily_karat"));
+            Assert.True(TriedToBuy("store.daily_karat"));
             Assert.Equal((1000, 0), (Server.accountModel.cash, Server.accountModel.vipExp));
 
             // 결제되면 바로 받는 캐럿이 오고 매일 받는 기간이 시작된다.
@@ -260,7 +260,7 @@ namespace GameClient.Tests
             int mails = Server.accountMailList.Count;
             Click(first);
             Frames();
-            Assert.True(TriedToBuy("limited_package_1"));
+            Assert.True(TriedToBuy("store.limited_package_1"));
             Assert.False(package.gameObject.activeSelf);
             Assert.Equal(mails, Server.accountMailList.Count);
         }

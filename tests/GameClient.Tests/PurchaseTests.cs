@@ -26,7 +26,7 @@ namespace GameClient.Tests
             SinglePackageButtonContents button = OpenKaratPackage();
             button.SendMessage("OnClick");
             Frames();
-            Assert.Contains(log, line => line == "Ralratia: purchase of karat_100 not done: purchase not paid");
+            Assert.Contains(log, line => line == "Ralratia: purchase of store.karat_100 not done: purchase not paid");
             Assert.Equal((1000, 1000), (Server.accountModel.cash, (int)AccountManager.Instance.Cash));
             Assert.Equal(0, Server.accountModel.vipExp);
         }

@@ -146,11 +146,12 @@ namespace KritikaMobile.Network.Mock
                         // Gold and cash packs are listed together in this category, six of each.
                         // 골드는 천 골드 묶음 (GOLD_PACK_1K) 으로 판다: 캐시 탭은 첫 상품이 골드 묶음일 때 골드 목록으로 안다.
                         productId = Constants.ITEM_GOLD_PACK_1K_STRING;
-                        listModel.productList.Add(CreateProduct("18", "골드 10000", productId, false, false, 5, 1, category, 10, 0, 1));
+                        // 할인하지 않는 묶음은 할인 값을 값과 같게 둔다: 골드 상점 (PopupGoldShop.Buy) 은 값보다 낮은 할인 값을 치를 값으로 읽는다.
+                        listModel.productList.Add(CreateProduct("18", "골드 10000", productId, false, false, 5, 5, category, 10, 0, 1));
                         listModel.productList.Add(CreateProduct("19", "골드 30000", productId, false, true, 15, 13, category, 30, 0, 1));
-                        listModel.productList.Add(CreateProduct("20", "골드 50000", productId, false, false, 25, 22, category, 50, 0, 1));
+                        listModel.productList.Add(CreateProduct("20", "골드 50000", productId, false, false, 25, 25, category, 50, 0, 1));
                         listModel.productList.Add(CreateProduct("21", "골드 100000", productId, false, true, 50, 40, category, 100, 0, 1));
-                        listModel.productList.Add(CreateProduct("22", "골드 300000", productId, false, false, 150, 130, category, 300, 0, 1));
+                        listModel.productList.Add(CreateProduct("22", "골드 300000", productId, false, false, 150, 150, category, 300, 0, 1));
                         listModel.productList.Add(CreateProduct("23", "골드 500000", productId, false, true, 250, 210, category, 500, 0, 1));
 
                         productId = StaticdataConstants.CASH;
@@ -206,14 +207,14 @@ namespace KritikaMobile.Network.Mock
                         listModel.productList.Add(CreateProduct("37", "전사 아바타 - 패키지(7일)", "Cash_Item_Empty_Box1", false, false, 10, 8, category, 1, 0, 1));
                         // 묶음 상품: 스토어로 사는 것 (레벨업, 특가, 한정, 펫 소환) 은 인앱 표의 ProductId 가 가리키고 iap id 가 그 pid 다.
                         // 캐럿으로 사는 묶음은 iap id 가 그 이름 (PopupKaratPackage 가 묻는 CashPackageType) 이고 하루에 한 번 산다.
-                        CreatePackage(listModel, "44", "전사 레벨 30 패키지", "levelpack_Warrior_30", 0, 0, "Work_WEAPON_Legendary", 1, Constants.ITEM_GOLD_PACK_1K_STRING, 50, "AWAKENING_POINT", 20);
-                        CreatePackage(listModel, "45", "특가 패키지 1", "special_price_package_1", 0, 0, "LAPIS", 100, Constants.ITEM_GOLD_PACK_1K_STRING, 100);
-                        CreatePackage(listModel, "46", "특가 패키지 2", "special_price_package_2", 0, 0, "Pet_Summon_Rare_Ticket", 1, "SOCKET_ENHANCEMENT_STONE", 10);
+                        CreatePackage(listModel, "44", "전사 레벨 30 패키지", "store.levelpack_Warrior_30", 0, 0, "Work_WEAPON_Legendary", 1, Constants.ITEM_GOLD_PACK_1K_STRING, 50, "AWAKENING_POINT", 20);
+                        CreatePackage(listModel, "45", "특가 패키지 1", "store.special_price_package_1", 0, 0, "LAPIS", 100, Constants.ITEM_GOLD_PACK_1K_STRING, 100);
+                        CreatePackage(listModel, "46", "특가 패키지 2", "store.special_price_package_2", 0, 0, "Pet_Summon_Rare_Ticket", 1, "SOCKET_ENHANCEMENT_STONE", 10);
                         CreatePackage(listModel, "47", "각성 포인트 캐럿 패키지", "KARAT_AWAKENING_POINT", 300, 1, "AWAKENING_POINT", 30, "LAPIS", 50);
-                        CreatePackage(listModel, "48", "한정 패키지 1", "limited_package_1", 0, 0, StaticdataConstants.CASH, 300, Constants.ITEM_GOLD_PACK_1K_STRING, 100, "LAPIS", 50);
-                        CreatePackage(listModel, "49", "한정 패키지 2", "limited_package_2", 0, 0, Constants.ITEM_GOLD_PACK_1K_STRING, 300, "Pet_Summon_Legendary_Ticket", 1);
-                        CreatePackage(listModel, "50", "펫 소환 패키지 1", "pet_summons_package_1", 0, 0, "Pet_Summon_Rare_Ticket", 3);
-                        CreatePackage(listModel, "51", "펫 소환 패키지 2", "pet_summons_package_2", 0, 0, "Pet_Summon_Legendary_Ticket", 1, "Pet_Summon_Rare_Ticket", 3);
+                        CreatePackage(listModel, "48", "한정 패키지 1", "store.limited_package_1", 0, 0, StaticdataConstants.CASH, 300, Constants.ITEM_GOLD_PACK_1K_STRING, 100, "LAPIS", 50);
+                        CreatePackage(listModel, "49", "한정 패키지 2", "store.limited_package_2", 0, 0, Constants.ITEM_GOLD_PACK_1K_STRING, 300, "Pet_Summon_Legendary_Ticket", 1);
+                        CreatePackage(listModel, "50", "펫 소환 패키지 1", "store.pet_summons_package_1", 0, 0, "Pet_Summon_Rare_Ticket", 3);
+                        CreatePackage(listModel, "51", "펫 소환 패키지 2", "store.pet_summons_package_2", 0, 0, "Pet_Summon_Legendary_Ticket", 1, "Pet_Summon_Rare_Ticket", 3);
                         listModel.totalCount = listModel.productList.Count;
                         onResponse(LitJson.JsonMapper.ToJson(listModel));
                         return true;
