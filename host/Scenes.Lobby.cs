@@ -28,6 +28,7 @@ public static partial class Scenes
 		GameObject prefab = EngineHost.CreatePrefab("Panel_EventGrowupATKPower");
 		PopupEventGrowupATKPower popup = prefab.AddComponent<PopupEventGrowupATKPower>();
 		Give(popup, "NoticeLabel", "TitleLabel", "listButtons*1", "ScrollList", "@PrefabItem:EventGrowupATKPowerItem", "ScrollGrid", "SubTitleLabel", "BottomLabel");
+		popup.listButtons[0].parent = popup;   // 구매 버튼은 누르면 창을 닫는다
 		GiveAll(popup.listButtons[0]);
 		EventGrowupATKPowerItem row = popup.PrefabItem.GetComponent<EventGrowupATKPowerItem>();
 		GiveAll(row);
@@ -43,6 +44,7 @@ public static partial class Scenes
 		GameObject prefab = EngineHost.CreatePrefab("Panel_EventGrowupLevel");
 		PopupEventGrowupLevel popup = prefab.AddComponent<PopupEventGrowupLevel>();
 		Give(popup, "NoticeLabel", "TitleLabel", "listButtons*1", "LabelPrice", "ListLeft", "ListRight", "@PrefabLeft:EventGrowupLeftItem", "@PrefabRight:EventGrowupRightItem", "leftGrid", "rightGrid");
+		popup.listButtons[0].parent = popup;   // 구매 버튼은 누르면 창을 닫는다
 		GiveAll(popup.listButtons[0]);
 		foreach (MonoBehaviour row in new MonoBehaviour[] { popup.PrefabLeft.GetComponent<EventGrowupLeftItem>(), popup.PrefabRight.GetComponent<EventGrowupRightItem>() })
 		{

@@ -56,7 +56,19 @@ public static partial class Scenes
 		Child<UIButton>(panel, "Button_DayDungeon").onClick.Add(new EventDelegate(select, "OnShowDayDungeonPopup"));
 		// 화면 위의 플레이어 정보 (스태미나를 산 뒤에 구매 목록 창이 갱신한다)
 		Give(Child<PlayerInfoController>(root, "PlayerInfo"), "gameObjAwakeningEffect", "gameObjSuperAwakeningEffect");
+		NormalStaminaEvent(Child<NormalStaminaEventController>(panel, "NormalStaminaEvent"));
 		Activate(root);
+	}
+
+	// 보통 스테이지의 스태미나 소비 이벤트: 단계 글, 쓴 스태미나 글과 게이지, 단계 보상 칸, 보상 받기 버튼 (OnButtonRewardEvent), 도움말 (처음엔 꺼져 있다)
+	static void NormalStaminaEvent(NormalStaminaEventController staminaEvent)
+	{
+		Give(staminaEvent, "staminaEventTooltip", "slider", "level", "comsumption", "itemSlot");
+		staminaEvent.staminaEventTooltip.SetActive(false);
+		UIButton reward = Child<UIButton>(staminaEvent.gameObject, "Button_Reward");
+		reward.gameObject.AddComponent<BoxCollider>();
+		reward.onClick.Add(new EventDelegate(staminaEvent, "OnButtonRewardEvent"));
+		staminaEvent.buttonReward = reward.gameObject;
 	}
 
 	// 스태미나 배수 토글 넷 (ToggleUseStamina_1..4, 한 묶음): 켜진 그림과 배수의 스태미나 글

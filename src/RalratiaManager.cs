@@ -260,6 +260,20 @@ public class RalratiaManager : SingletonMonoBehaviour<RalratiaManager>
 		account.vipExp = model.vipExp;
 		account.firstPackage = model.firstPackage;
 		account.packageCnt = model.packageCnt;
+		// 성장 패키지를 샀으면 답에 그 패키지 정보 (산 표시) 가 온다: 패키지 창이 읽는 캐릭터의 것을 바꾼다.
+		CharInfo character = SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo;
+		if (model.levelUpPackageInfoModel != null)
+		{
+			character.levelUpPackageInfoModel = model.levelUpPackageInfoModel;
+		}
+		if (model.powerUpPackageInfoModel1 != null)
+		{
+			character.powerUpPackageInfoModel1 = model.powerUpPackageInfoModel1;
+		}
+		if (model.powerUpPackageInfoModel2 != null)
+		{
+			character.powerUpPackageInfoModel2 = model.powerUpPackageInfoModel2;
+		}
 		FinishPurchase(true);
 	}
 

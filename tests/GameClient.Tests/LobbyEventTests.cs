@@ -16,9 +16,18 @@ namespace GameClient.Tests
             Frames();
         }
 
-        void EnterLobby(string characterId = "1")
+        // throughPlatform: 부트 씬과 시작 화면이 하는 것처럼 플랫폼 (결제하는 곳) 에 손님으로 로그인한 뒤 게임 서버에 로그인한다.
+        void EnterLobby(string characterId = "1", bool throughPlatform = false)
         {
-            LogInAndSelect(characterId);
+            if (throughPlatform)
+            {
+                RalratiaManager.Instance.Initialize();
+                RalratiaManager.Instance.Login(true);
+                RunUntil(() => SceneInitializationManager.Instance.isLogin, 50, "the platform login");
+                SelectCharacter(characterId);
+            }
+            else
+                LogInAndSelect(characterId);
             Scenes.BuildScenes(null);
             SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
             RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
@@ -121,6 +130,8 @@ namespace GameClient.Tests
 
         EventGrowupLeftItem Normal(int level) => growup.leftGrid.GetComponentsInChildren<EventGrowupLeftItem>(true).Single(row => row.level == level);
 
+        EventGrowupRightItem Special(int level) => growup.rightGrid.GetComponentsInChildren<EventGrowupRightItem>(true).Single(row => row.level == level);
+
         [Fact]
         public void ALevelUpPackageRewardOfAReachedLevelIsSentByMailAndMarked()
         {
@@ -152,7 +163,7 @@ namespace GameClient.Tests
             growup.ClickNormalReceive(35);
             Frames();
             // 특별 보상은 패키지를 사야 받는다.
-            growup.rightGrid.GetComponentsInChildren<EventGrowupRightItem>(true).Single(row => row.level == 15).OnClickReceiveBtn();
+            Special(15).OnClickReceiveBtn();
             Frames();
 
             Assert.Equal(Locale.Locale.Localize("UI.EventCustomized.CUSTOMIZED_GROWUP.NeedBuy"), UnityEngine.Object.FindObjectsOfType<Popup>().Last().message);
@@ -160,17 +171,84 @@ namespace GameClient.Tests
             Assert.Equal((0x40, 0), (Server.levelUpPackages["1"].normalRewardInfo, Server.levelUpPackages["1"].specialRewardInfo));
         }
 
-        // 공격력 성장 패키지는 70 레벨에 레벨업 패키지의 일반 보상을 모두 받은 뒤에 열리고, 보상은 패키지를 사야 받는다.
+        // 공격력 성장 패키지 창: 로비가 여는 것처럼 연다. 70 레벨에 레벨업 패키지의 일반 보상을 모두 받은 뒤에 열린다.
+        PopupEventGrowupATKPower OpenPowerUpPackage()
+        {
+            var popup = (PopupEventGrowupATKPower)LimitedPackageManager.Instance.InstantiateEventLimitedPopup(LimitedPackageManager.LimitedPackageType.EventGrowupATKPower);
+            Frames();
+            Assert.Equal(1, popup.popupIndex);
+            return popup;
+        }
+
+        static EventGrowupATKPowerItem PowerRow(PopupEventGrowupATKPower popup, int idx) => popup.ScrollGrid.GetComponentsInChildren<EventGrowupATKPowerItem>(true).Single(row => row.idx == idx);
+
+        // 패키지 창의 구매 버튼: 스토어 (플랫폼) 가 결제했다고 답하게 두고 누른다.
+        static void BuyPaid(PopupEventLimited popup)
+        {
+            Ralratia.RalratiaSdk.SetPurchasesPaid(true);
+            try
+            {
+                Click(popup.listButtons[0].gameObject);
+            }
+            finally
+            {
+                Ralratia.RalratiaSdk.SetPurchasesPaid(false);
+            }
+        }
+
+        // 산 패키지: 구매 버튼 → 스토어의 결제 → 서버의 영수증 확인이 캐릭터의 패키지를 산 것으로 한다. 다시 연 창에는 구매 버튼이 없고,
+        // 줄의 받기 버튼으로 보상이 메일로 온다 (한 번만). 공격력 패키지의 바로 받는 줄, 레벨업 패키지의 특별 보상 줄.
+        [Fact]
+        public void BoughtGrowthPackagesSendTheirRewardsByMailOnce()
+        {
+            ServerCharacter("1").level = 70;
+            Server.levelUpPackages["1"] = new LevelUpPackageInfoModel { normalRewardInfo = 127 };
+            EnterLobby("1", throughPlatform: true);
+            CharInfo character = PlayerManager.Instance.currentCharacterInfo;
+            int mails = ServerCharacter("1").mailList.Count;
+
+            PopupEventGrowupATKPower power = OpenPowerUpPackage();
+            BuyPaid(power);
+            Assert.False(power.gameObject.activeSelf);
+            Assert.Equal((1, 1), (Server.powerUpPackages["1/powerup1"].product, character.powerUpPackageInfoModel1.product));
+            power = OpenPowerUpPackage();
+            Assert.False(power.listButtons[0].gameObject.activeSelf);
+            Click(PowerRow(power, 0).ButtonGet);
+            Mail mail = ServerCharacter("1").mailList.Last();
+            Assert.Equal(("Power-up package 0", 300), (mail.message, mail.value2));   // 캐럿 300
+            Assert.Equal((100000000, 100000000), (Server.powerUpPackages["1/powerup1"].powerUpPackageInfo, character.powerUpPackageInfoModel1.powerUpPackageInfo));
+            Assert.True(PowerRow(power, 0).BgBlack.activeSelf);
+            Assert.Equal(Locale.Locale.Localize("UI.EventCustomized.CUSTOMIZED_GROWUPPOWER.RewardSend"), UnityEngine.Object.FindObjectsOfType<Popup>().Last().message);
+
+            OpenLevelUpPackage();
+            BuyPaid(growup);
+            Assert.Equal((1, 1), (Server.levelUpPackages["1"].product, character.levelUpPackageInfoModel.product));
+            OpenLevelUpPackage();
+            Assert.False(growup.listButtons[0].gameObject.activeSelf);
+            Click(Special(15).ButtonGet);
+            mail = ServerCharacter("1").mailList.Last();
+            Assert.Equal(("Level-up package Lv.15", 100), (mail.message, mail.value2));
+            Assert.Equal((0x40, 0x40), (Server.levelUpPackages["1"].specialRewardInfo, character.levelUpPackageInfoModel.specialRewardInfo));
+            Assert.False(Special(15).ButtonGet.activeSelf);
+
+            // 받은 줄을 다시 받으려 하면 서버가 거절한다.
+            power.ClickReceive(0);
+            growup.ClickSpecialReceive(15);
+            Frames();
+            Assert.Equal(mails + 2, ServerCharacter("1").mailList.Count);
+            Assert.Equal((100000000, 0x40), (Server.powerUpPackages["1/powerup1"].powerUpPackageInfo, Server.levelUpPackages["1"].specialRewardInfo));
+            Assert.Equal(1000, Server.accountModel.cash);   // 패키지는 캐럿을 주지 않는다 (보상의 캐럿은 메일로)
+        }
+
+        // 사지 않은 공격력 패키지의 보상은 받지 못한다. 구매 버튼을 눌러도 스토어가 결제하지 않았다고 답하면 아무것도 주지 않는다.
         [Fact]
         public void PowerUpPackageRewardsAreRefusedUnbought()
         {
             ServerCharacter("1").level = 70;
             Server.levelUpPackages["1"] = new LevelUpPackageInfoModel { normalRewardInfo = 127 };
-            EnterLobby("1");
-            var popup = (PopupEventGrowupATKPower)LimitedPackageManager.Instance.InstantiateEventLimitedPopup(LimitedPackageManager.LimitedPackageType.EventGrowupATKPower);
-            Frames();
-            Assert.Equal(1, popup.popupIndex);
-            EventGrowupATKPowerItem first = popup.ScrollGrid.GetComponentsInChildren<EventGrowupATKPowerItem>(true).Single(row => row.idx == 0);
+            EnterLobby("1", throughPlatform: true);
+            PopupEventGrowupATKPower popup = OpenPowerUpPackage();
+            EventGrowupATKPowerItem first = PowerRow(popup, 0);
             Assert.True(first.ButtonGet.activeSelf);
             int mails = ServerCharacter("1").mailList.Count;
 
@@ -181,33 +259,12 @@ namespace GameClient.Tests
                 error => { refused = error.Message; return true; });
             Frames();
             Assert.Equal("power-up package powerup1 not bought", refused);
-            Assert.Equal(mails, ServerCharacter("1").mailList.Count);
-            Assert.Equal(0, Server.powerUpPackages["1/powerup1"].powerUpPackageInfo);
-        }
 
-        // 스테이지 선택 화면 (로비의 스테이지 모드 칸이 연다) 의 스태미나 소비 이벤트 (NormalStaminaEventController): 그 씬이 주는 대로 만든다.
-        NormalStaminaEventController StaminaEvent()
-        {
-            GameObject root = new GameObject("NormalStaminaEvent");
-            root.SetActive(false);
-            NormalStaminaEventController controller = root.AddComponent<NormalStaminaEventController>();
-            T Part<T>(string name) where T : Component
-            {
-                GameObject go = new GameObject(name);
-                go.transform.parent = root.transform;
-                return go.GetComponent<T>() ?? go.AddComponent<T>();
-            }
-            controller.staminaEventTooltip = Part<Transform>("Tooltip").gameObject;
-            controller.buttonReward = Part<UIButton>("Button_Reward").gameObject;
-            controller.buttonReward.AddComponent<BoxCollider>();
-            controller.buttonReward.GetComponent<UIButton>().onClick.Add(new EventDelegate(controller, "OnButtonRewardEvent"));
-            controller.slider = Part<UISlider>("Slider");
-            controller.level = Part<UILabel>("Label_Level");
-            controller.comsumption = Part<UILabel>("Label_Consumption");
-            controller.itemSlot = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("UI/ItemSlot"))).GetComponent<ItemSlot>();
-            root.SetActive(true);
-            Frames();
-            return controller;
+            Click(popup.listButtons[0].gameObject);
+            Assert.Contains(log, line => line == "Ralratia: purchase of store.powerup_package_1 not done: purchase not paid");
+            Assert.Equal(mails, ServerCharacter("1").mailList.Count);
+            Assert.Equal((0, 0), (Server.powerUpPackages["1/powerup1"].product, Server.powerUpPackages["1/powerup1"].powerUpPackageInfo));
+            Assert.Equal(0, PlayerManager.Instance.currentCharacterInfo.powerUpPackageInfoModel1.product);
         }
 
         [Fact]
@@ -217,9 +274,11 @@ namespace GameClient.Tests
             ServerCharacter("1").inventory.Add(new InventoryModel { id = 9001, itemId = StaticdataConstants.NormalStaminaEventTicket, count = 40, level = 1, equipPart = -1 });
             EnterLobby();
             int cash = Server.accountModel.cash;
+            // 로비의 스테이지 모드 칸이 스테이지 선택 화면을 연다: 그 화면의 보통 스테이지 스태미나 소비 이벤트
             UnityEngine.Object.FindObjectsOfType<ModeListContents>().First(mode => mode.type == ModeListController.StageModeType.STAGEMODE).SendMessage("OnClick");
+            RunUntil(() => UISelectStageModeManager.IsInit, 10, "the stage select screen");
             Frames();
-            NormalStaminaEventController staminaEvent = StaminaEvent();
+            NormalStaminaEventController staminaEvent = Found<NormalStaminaEventController>();
             Assert.Equal("40/30", staminaEvent.comsumption.text);
             Assert.True(staminaEvent.buttonReward.GetComponent<UIButton>().isEnabled);
 

@@ -14,7 +14,8 @@ namespace KritikaMobile.Network.Mock
 	/// The rewards are the CustomPackage table's rows (LevelUpPackageNormal, LevelUpPackageSpecial,
 	/// PowerUpPackage1/2), each marked by its completion condition; a reward taken is sent by mail
 	/// and marked in the package info, so it cannot be taken twice. The special level rewards and the
-	/// power rewards need the package bought (product 1).
+	/// power rewards need the package bought (product 1): a store purchase of the package, verified by
+	/// the shop's in-app route, marks it bought (BuyGrowthPackage).
 	/// </summary>
 	public class MockPackageNetworkHandler
 	{
@@ -96,6 +97,41 @@ namespace KritikaMobile.Network.Mock
 				packages.Add(key, package);
 			}
 			return package;
+		}
+
+		/// <summary>
+		/// Whether product is a growth package sold in the store: the level-up package (LEVELUP) or
+		/// an attack power package (CUSTOMIZED_POWERUP_PACKAGE1/2).
+		/// </summary>
+		public static bool IsGrowthPackage(InAppPurchaseProduct product)
+		{
+			return product.productType == InAppPurchaseProduct.ProductType.LEVELUP
+				|| product.productType == InAppPurchaseProduct.ProductType.CUSTOMIZED_POWERUP_PACKAGE1
+				|| product.productType == InAppPurchaseProduct.ProductType.CUSTOMIZED_POWERUP_PACKAGE2;
+		}
+
+		/// <summary>
+		/// A verified store purchase of a growth package marks the character's package bought
+		/// (product 1), and the purchase reply carries the package info the client keeps; the rewards
+		/// are then taken row by row. Other products are left alone.
+		/// </summary>
+		public static void BuyGrowthPackage(CharacterModel character, InAppPurchaseProduct product, BuyKaratModel model)
+		{
+			switch (product.productType)
+			{
+				case InAppPurchaseProduct.ProductType.LEVELUP:
+					model.levelUpPackageInfoModel = LevelUpPackage(character);
+					model.levelUpPackageInfoModel.product = 1;
+					break;
+				case InAppPurchaseProduct.ProductType.CUSTOMIZED_POWERUP_PACKAGE1:
+					model.powerUpPackageInfoModel1 = PowerUpPackage(character, "powerup1");
+					model.powerUpPackageInfoModel1.product = 1;
+					break;
+				case InAppPurchaseProduct.ProductType.CUSTOMIZED_POWERUP_PACKAGE2:
+					model.powerUpPackageInfoModel2 = PowerUpPackage(character, "powerup2");
+					model.powerUpPackageInfoModel2.product = 1;
+					break;
+			}
 		}
 
 		/// <summary>

@@ -246,7 +246,9 @@ namespace KritikaMobile.Network.Mock
             else if (matchUrl(url, "account/{0}/character/{1}/shop/inapp/android"))
             {
                 // 스토어가 결제했다고 답한 뒤에만 온다 (RalratiaManager.Buy): 상품의 캐럿을 주고 VIP 경험치를 올린다.
-                BuyKarat(hashTbl["ProductId"] as string, onResponse, onError);
+                var character = MockItemNetworkHandler.FindCharacter(url);
+                if (character == null) return false;
+                BuyKarat(character, hashTbl["ProductId"] as string, onResponse, onError);
                 return true;
             }
             else if (matchUrl(url, "account/{0}/character/{1}/shop/buycash/list"))
@@ -925,14 +927,16 @@ namespace KritikaMobile.Network.Mock
 
         /// <summary>
         /// The verified store purchase of an InAppPurchase product: its karat (CashAmount) to the
-        /// account, counted as VIP exp; the VIP level rises while the exp reaches the level's
+        /// account, counted as VIP exp (a store bundle's items by account mail, a growth package
+        /// marked bought on the character); the VIP level rises while the exp reaches the level's
         /// RequiredExp and a next level is listed.
         /// </summary>
-        private static void BuyKarat(string pid, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
+        private static void BuyKarat(CharacterModel character, string pid, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
         {
             InAppPurchaseProduct product = StaticDataManager.Instance.inAppPurchaseInfo.GetIAPProductOfPid(pid);
-            Product package = product == null || product.cashAmount >= 0 ? null : AllProducts().Find(obj => obj.pack && obj.productId == product.productId);
-            if (product == null || (product.cashAmount < 0 && package == null))
+            bool growth = product != null && MockPackageNetworkHandler.IsGrowthPackage(product);
+            Product package = product == null || product.cashAmount >= 0 || growth ? null : AllProducts().Find(obj => obj.pack && obj.productId == product.productId);
+            if (product == null || (product.cashAmount < 0 && package == null && !growth))
             {
                 MockItemNetworkHandler.Refuse(onError, ServerString.ResponseCode.ItemExchangeDataNotFind, "no such in-app product " + pid);
                 return;
@@ -960,7 +964,7 @@ namespace KritikaMobile.Network.Mock
                 record.purchasedDate = now;
                 account.lastPurchaseTime = now;
             }
-            else
+            else if (!growth)
             {
                 account.cash += product.cashAmount;
                 account.vipExp += product.cashAmount;
@@ -1003,6 +1007,11 @@ namespace KritikaMobile.Network.Mock
             model.dailyPremiunKaratCount = account.dailyPremiumKaratCount;
             model.dailyPremiumKaratPurchaseTime = account.dailyPremiumKaratPurchaseTime;
             model.productPackageList = account.productPackageList;
+            // 성장 패키지 (레벨업, 공격력): 캐릭터의 패키지를 산 것으로 하고, 보상은 패키지 창의 받기 버튼으로 받는다.
+            if (growth)
+            {
+                MockPackageNetworkHandler.BuyGrowthPackage(character, product, model);
+            }
             onResponse(LitJson.JsonMapper.ToJson(model));
         }
     }
