@@ -27,7 +27,8 @@ namespace GameClient.Tests
         {
             Scenes.BuildScenes(null);
             SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
-            RunUntil(() => Application.loadedLevelName == StaticdataConstants.SCENE_LOBBY && UILobbyManager.IsInit, 10, "the lobby");
+            // 로비에서 로비를 다시 열면 (다른 캐릭터를 고른 뒤) 옛 로비가 아니라 새로 읽은 로비를 기다린다
+            RunUntil(() => !Application.isLoadingLevel && Application.loadedLevelName == StaticdataConstants.SCENE_LOBBY && UILobbyManager.IsInit, 10, "the lobby");
             Frames();
         }
 
@@ -82,13 +83,14 @@ namespace GameClient.Tests
             Assert.Equal("COMPLETABLE", Shown(DailyRow("Daily_StageClear")));
             Assert.True(PlayerManager.Instance.IsDailyQuestNewMark);
 
-            int gold = ServerCharacter("1").gold, exp = ServerCharacter("1").exp, potions = Stack("HPPotion");
+            // 서버의 물약은 따로 센다: 클리어가 서버에서 준 첫 보상 (RG01_St01 의 HPPotion) 은 결과 화면이 답에서 읽는데, ClearStage 는 답을 읽지 않는다
+            int gold = ServerCharacter("1").gold, exp = ServerCharacter("1").exp, potions = Stack("HPPotion"), serverPotions = ServerStack(ServerCharacter("1"), "HPPotion");
             Click(DailyRow("Daily_StageClear").Button_COMPLETABLE);
 
             Assert.Equal((gold + 1500, exp + 300), (ServerCharacter("1").gold, ServerCharacter("1").exp));
             Assert.Equal(gold + 1500, PlayerManager.Instance.gold);
             Assert.Equal(potions + 3, Stack("HPPotion"));
-            Assert.Equal(potions + 3, ServerStack(ServerCharacter("1"), "HPPotion"));
+            Assert.Equal(serverPotions + 3, ServerStack(ServerCharacter("1"), "HPPotion"));
             Assert.Equal("COMPLETED", Shown(DailyRow("Daily_StageClear")));
             Assert.Equal("33%", Missions.dailyQuestListController.labelcompleteRate.text);   // 셋 가운데 하나
             Assert.Equal((int)QuestState.COMPLETED, Server.modeRecords.questStates["1"]["Daily_StageClear"].questStatus);

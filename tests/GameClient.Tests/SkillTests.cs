@@ -55,8 +55,9 @@ namespace GameClient.Tests
             OpenSkills();
             int gold = ServerCharacter("1").gold;
 
+            // 목록은 직업의 스킬 표 전부 (SkillContainer.GetSkillInfoList): 전투가 같은 표에서 읽는 평타와 긴급 회피도 든다.
             // 처음 고른 칸: 첫 스킬, 골드로 배운다
-            Assert.Equal(new[] { "Gradiberserker_Passive01", "Gradiberserker_Skill01" }, Screen.skillListController.GetComponentsInChildren<SkillSlot>().Select(s => s.skillId).OrderBy(id => id));
+            Assert.Equal(new[] { "EmergencyEscape", "Gradiberserker_Passive01", "Gradiberserker_Skill01", "NormalAttack" }, Screen.skillListController.GetComponentsInChildren<SkillSlot>().Select(s => s.skillId).OrderBy(id => id));
             Assert.True(Slot("Gradiberserker_Skill01").slotSelected.activeSelf);
             Assert.Equal(Localize("UI.Skill.Learn"), LevelUpButton.labelButton.text);
             Assert.Equal(("100", "icon_GOLD"), (LevelUpButton.labelCost.text, LevelUpButton.IconCostType.spriteName));
