@@ -351,20 +351,24 @@ namespace GameClient.Tests
             EnemyController npc = Npcs[0];
             float reach = npc.npcData.ActionConditions.Find(c => c.ProbabilityTableList.Exists(p => p.ActionId == "Attack01")).Distance + npc.GetComponent<CharacterController>().radius;
             List<(string action, float distance)> seen = new List<(string, float)>();
+            // 플레이어가 받은 대미지 (빨간 글): 글은 0.6 초만 뜨므로 뜰 때마다 적는다
+            List<(int value, Color color)> hits = new List<(int, Color)>();
+            List<FloatingHeader> shown = new List<FloatingHeader>();
             for (int frame = 0; frame < 900 && !(seen.Exists(s => s.action == "Attack01") && seen[seen.Count - 1].action == "Stand"); frame++)
             {
                 EngineHost.Frame();
                 string action = npc.GetComponent<ActionController>().CurrentActionId;
                 if (seen.Count == 0 || seen[seen.Count - 1].action != action)
                     seen.Add((action, Vector3.Distance(npc.transform.position, Me.transform.position)));
+                List<FloatingHeader> now = UIStageManager.Instance.GaugeField.GetComponentsInChildren<FloatingHeader>().ToList();
+                hits.AddRange(now.Except(shown).Select(h => (int.Parse(h.label.text), h.label.color)));
+                shown = now;
             }
 
             Assert.Equal("Run", seen.First(s => s.action != "Stand").action);
             Assert.True(seen.First(s => s.action == "Run").distance > reach);
             Assert.All(seen.Where(s => s.action == "Attack01"), s => Assert.True(s.distance < reach));
-            // 플레이어가 받은 대미지 (빨간 글)
             (float low, float high) band = HitBand(npc, me);
-            List<(int value, Color color)> hits = DamageShown();
             Assert.NotEmpty(hits);
             Assert.All(hits, hit => Assert.InRange(hit.value, band.low, band.high));
             Assert.All(hits, hit => Assert.Equal(Color.red, hit.color));
