@@ -165,6 +165,7 @@ public static partial class Scenes
 		projectiles.CubeProjectilePrefab = ProjectilePrefab("CubeProjectile", typeof(BoxCollider), typeof(CubeProjectile));
 
 		BuildStageUi(root);
+		BuildModeStageUi(root);
 
 		Child<LoadingStagePipelineController>(root, "LoadingStagePipeline");
 		Activate(root);
@@ -277,6 +278,7 @@ public static partial class Scenes
 		for (int i = 0; i < 2; i++)
 			ItemSlotParts(Child<ItemSlot>(panel, "ItemSlot_" + i));
 		Child<UIJoystick>(panel, "Joystick").tag = "joystick";
+		InGameChat(panel);   // 채팅 (Scenes.Social2.cs)
 
 		// 스킬 버튼: 0 은 기본 공격, 1~4 는 스킬 슬롯, 5 는 초각성 슬롯
 		string[] skillButtons = { "Button_DefaultAttack", "Button_Skill_1", "Button_Skill_2", "Button_Skill_3", "Button_Skill_4", "Button_Skill_SuperAwaken" };
@@ -351,5 +353,6 @@ public static partial class Scenes
 		ItemList(pause.itemSlotList);
 		Button(pause.gameObject, "Button_Ok", pause, "OnClickButtonEvent");
 		Button(pause.gameObject, "Button_Close", pause, "OnClickButtonEvent");
+		GuildBattleUi(panel);
 	}
 }

@@ -46,6 +46,7 @@ public static partial class Scenes
 			Child<UILabel>(Button(avatar, "Button_" + part + "Count", shop, "OnClickButtonEvent").gameObject, "Label_" + part + "Count");
 		}
 		shop.avatarHidePopup.SetActive(false);
+		AvatarCollectionParts(shop.avatarCollectionHelpPopup);
 		shop.avatarCollectionHelpPopup.SetActive(false);
 		Child<UILabel>(shop.checkHideAvatar.gameObject, "Label");
 		// 아바타 수집 능력치: 부위마다 수와 능력치 글
@@ -73,6 +74,11 @@ public static partial class Scenes
 		tooltip.gameObject.SetActive(false);
 		Give(tooltip, "tooltip", "labelPrice", "iconPrice", "buttonBuy", "buttonSellEnd", "buttonGuildShop", "buttonEquip", "buttonRemove", "buttonEquipAvatarAcc1", "buttonEquipAvatarAcc2");
 		GiveAll(tooltip.tooltip);
+		// 아바타 정보 창: 아이템 칸, 능력치 세 줄과 그 이름
+		Give(tooltip.tooltip.avatar, "itemImage:BoxCollider", "statusList*3", "statusTitleList*3");
+		GiveAll(tooltip.tooltip.avatar);
+		NameChangePopupParts(shop.PopupCharacterNameChange);
+		TransferPopupParts(shop.transferItemController);
 		foreach (Component popup in new Component[] { shop.PopupCharacterNameChange, shop.PopupCharDetailInfo, shop.helpPopup.transform, shop.avatarHelpPopup.transform, shop.transferItemController })
 			popup.gameObject.SetActive(false);
 		// 레벨업 패키지 남은 시간 (부모째 꺼진다) 과 특가 패키지 목록
@@ -91,6 +97,11 @@ public static partial class Scenes
 		Give(karat, "priceLabel", "remainderLabel", "disable");
 		karat.disable.SetActive(false);
 		GiveAll(packages.levelupPackage);
+		// 묶음 상품 버튼 (누르면 그 창 프리팹을 연다): 특가 패키지, 캐럿 패키지 (각성 포인트), 월정액 캐럿. 펫 소환 패키지 버튼
+		Child<PackageButtonContents>(packages.gameObject, "Package_SuperSale").packagePrefab = SuperSalePackagePrefab();
+		Child<PackageButtonContents>(packages.gameObject, "Package_KaratAwakening").packagePrefab = KaratPackagePrefab("KARAT_AWAKENING_POINT");
+		Child<PackageButtonContents>(packages.gameObject, "Package_Monthly").packagePrefab = MonthlyPackagePrefab();
+		Child<PetPackageButtonContents>(packages.gameObject, "Package_PetSummons");
 		// 추천 상품 (전체와 탭마다): 그리드, 줄 프리팹, 읽는 중 글
 		Give(shop, "mainRecommendedGrid", "categoryRecommendedGrid", "npcLabel", "mainRecommendedLoadingLabel", "categoryRecommendedLoadingLabel");
 		ShopRow(Give1(shop, "@shopContentGameObject:BoxCollider").AddComponent<ShopListContents>());
@@ -99,6 +110,47 @@ public static partial class Scenes
 			Button(root, name, shop, "OnClickButtonEvent");
 		Give(Child<PlayerInfoController>(root, "PlayerInfo"), "gameObjAwakeningEffect", "gameObjSuperAwakeningEffect");
 		Activate(root);
+	}
+
+	// 아바타 수집 창 (Button_AvatarStatus 가 연다): 최고 단계의 능력치 글 여섯, 수집 단계마다 한 줄의 목록 (스크롤 뷰 안의 그리드,
+	// 줄 프리팹은 배경 그림과 단계·부위마다 능력치 둘의 글 일곱, 덮개, 부위마다 지금 단계 표시)
+	static void AvatarCollectionParts(GameObject popup)
+	{
+		Give(popup.AddComponent<PopupAvatarCollectionHelp>(), "labels*6");
+		GameObject scroll = Child<UIPanel>(popup, "CollectionScroll").gameObject;
+		scroll.AddComponent<UIScrollView>();
+		AvatarCollectionListController list = Child<UIGrid>(scroll, "CollectionList").gameObject.AddComponent<AvatarCollectionListController>();
+		list.avatarCollectionButton = EngineHost.CreatePrefab("AvatarCollectionButton");
+		list.avatarCollectionButton.AddComponent<UISprite>();
+		Give(list.avatarCollectionButton.AddComponent<AvatarCollectionListContents>(), "labels*7", "cover", "selectedIcons*3");
+	}
+
+	// 이름 변경 창 (이름 변경권을 사면 열린다): 상품과 값 글, 묻는 글, 새 이름 칸, 버튼들 (이름이 ButtonType, 누르면 OnClickEvent)
+	static void NameChangePopupParts(PopupCharacterNameChange rename)
+	{
+		Give(rename, "labelItem", "labelRequest", "InputText");
+		rename.InputText.label = Child<UILabel>(rename.InputText.gameObject, "Label");
+		foreach (string name in Enum.GetNames(typeof(PopupCharacterNameChange.ButtonType)))
+			Button(rename.gameObject, name, rename, "OnClickEvent");
+	}
+
+	// 이전 창 (이전권을 사면 열린다): 다른 캐릭터 줄 (MyCharacterContents 프리팹, 고르기 버튼은 OnClickButtonEvent) 의 그리드,
+	// 옮길 아이템 칸 (UI/ItemSlot 프리팹) 의 그리드와 쪽 글, 글들, 옮기기·취소·쪽 넘기기 버튼
+	static void TransferPopupParts(PopupTransferItemController transfer)
+	{
+		Give(transfer, "characterGrid", "itemGrid", "pageLabel", "transferTitleLabel", "transferDescLabel", "selectItemTitleLabel");
+		transfer.characterSlotPrefab = EngineHost.CreatePrefab("MyCharacterContents");
+		MyCharacterContents row = transfer.characterSlotPrefab.AddComponent<MyCharacterContents>();
+		GiveAll(row);
+		row.buttonSelect.onClick.Add(new EventDelegate(row, "OnClickButtonEvent"));
+		transfer.itemSlotPrefab = (GameObject)Placeholder("UI/ItemSlot", typeof(GameObject));
+		foreach (string name in new[] { "TransferButtonClicked", "CancelButtonClicked", "LeftButtonClicked", "RightButtonClicked" })
+		{
+			UIButton button = Child<UIButton>(transfer.gameObject, "Button_" + name.Replace("ButtonClicked", ""));
+			button.onClick.Add(new EventDelegate(transfer, name));
+			if (name == "TransferButtonClicked")
+				transfer.transferButton = button;
+		}
 	}
 
 	// 상점 목록: 스크롤 뷰 (UIPanel) 안의 그리드, 줄은 ShopListContents 프리팹 (누르면 정보, 사기 버튼은 OnClickButtonEvent)
@@ -178,11 +230,212 @@ public static partial class Scenes
 		Activate(root);
 	}
 
-	// 상점 화면들이 읽는 프리팹: 블랙마켓 창
+	// 상점 화면들이 읽는 프리팹: 블랙마켓 창, 교환 창, VIP 창과 패키지 창들
 	static void ShopPrefab(string path, GameObject go)
 	{
 		if (path == "UI/PopupBlackMarket")
 			BlackMarketPrefab(go);
+		if (path == "UI/Panel_Trade")
+			TradePrefab(go);
+		if (path == "UI/PopupVIPWindow")
+			VipWindowPrefab(go);
+		if (path == "UI/Panel_Package_LevelUp")
+			LevelupPackagePrefab(go);
+		if (path == "UI/Panel_TimeLimitPackage")
+			TimeLimitPackagePrefab(go);
+		if (path == "UI/12.Panel_EventPetSummons")
+			PetSummonsPackagePrefab(go);
+		if (path == "UI/12.Panel_EventPurchaseLimited")
+			PurchaseLimitedPackagePrefab(go);
+	}
+
+	// 버튼 하나: 누르면 target 의 function (인자 없이)
+	static UIButton ClickTo(GameObject parent, string name, MonoBehaviour target, string function)
+	{
+		UIButton button = Child<UIButton>(parent, name);
+		button.onClick.Add(new EventDelegate(target, function));
+		return button;
+	}
+
+	// 묶음 상품의 구성품 칸 넷 (PackageItemListController): 칸마다 아이템 칸과 이름 글, 처음엔 꺼져 있다
+	static void PackageItems(PackageItemListController items)
+	{
+		Give(items, "itemObjectList*4", "labelNameList*4");
+		items.itemSlotList = new List<ItemSlot>();
+		foreach (GameObject item in items.itemObjectList)
+		{
+			items.itemSlotList.Add(Child<ItemSlot>(item, "ItemSlot"));
+			ItemSlotParts(items.itemSlotList[items.itemSlotList.Count - 1]);
+			item.SetActive(false);
+		}
+	}
+
+	// VIP 창 (UI/PopupVIPWindow): 내 단계 글과 경험치 게이지, 단계 정보 둘 (단계, 혜택, 보상 글은 스크롤 패널 안, 보상 칸 넷, 깬 표시 …),
+	// 앞뒤 버튼 (누르면 OnChangeVipLevelInfo), 캐럿 충전 버튼 (OnClickEvent), 닫기
+	static void VipWindowPrefab(GameObject go)
+	{
+		go.AddComponent<UIPanel>();
+		PopupVIPWindow vip = go.AddComponent<PopupVIPWindow>();
+		Give(vip, "labelMyVipLevel", "labelMyVipGauge", "myVipLevelGauge", "VipLevelInfo_0", "VipLevelInfo_1");
+		Gauge(vip.myVipLevelGauge);
+		foreach (VipLevelInfoController info in new[] { vip.VipLevelInfo_0, vip.VipLevelInfo_1 })
+		{
+			Give(info, "labelVipLevel", "labelVipBevefits", "update", "vipLevelInfo", "scrollIcon", "iconClear", "rewardItems");
+			GameObject scroll = Child<UIPanel>(info.vipLevelInfo, "RewardInfoScroll").gameObject;
+			scroll.AddComponent<UIScrollView>();
+			info.labelVipRewardInfos = Child<UILabel>(scroll, "Label_RewardInfos");
+			for (int i = 0; i < 4; i++)
+			{
+				info.rewardItemList.Add(Child<ItemSlot>(info.rewardItems, "RewardItem_" + i));
+				ItemSlotParts(info.rewardItemList[i]);
+			}
+		}
+		vip.buttonPrev = Button(go, "Button_Prev", vip, "OnChangeVipLevelInfo").gameObject;
+		vip.buttonNext = Button(go, "Button_Next", vip, "OnChangeVipLevelInfo").gameObject;
+		Button(go, "Button_ChargeCash", vip, "OnClickEvent");
+		ClickTo(go, "Button_Close", vip, "OnPressedButtonClosed");
+	}
+
+	// 레벨업 패키지 창 (UI/Panel_Package_LevelUp): 값, 제목, 설명 둘 (둘째는 남은 시간), 구성품 칸, 사기 (OnClickEvent) 와 닫기
+	static void LevelupPackagePrefab(GameObject go)
+	{
+		go.AddComponent<UIPanel>();
+		PopupLevelupPackage package = go.AddComponent<PopupLevelupPackage>();
+		Give(package, "priceLabel", "titleLabel", "descriptionLabel1", "descriptionLabel2", "itemListController");
+		PackageItems(package.itemListController);
+		Button(go, "Button_Buy", package, "OnClickEvent");
+		ClickTo(go, "Button_Close", package, "HideLevelupPackage");
+	}
+
+	// 특가 패키지 창 (특가 탭의 버튼이 여는 프리팹): 패키지 둘마다 남은 수, 값, 잠금, 사기 버튼 (Buy_0, Buy_1 → Buy), 구성품 칸 넷 (패키지를 이어서 센다)
+	static GameObject SuperSalePackagePrefab()
+	{
+		GameObject go = EngineHost.CreatePrefab("Panel_SuperSalePackage");
+		go.AddComponent<UIPanel>();
+		PopupSuperSalePackage package = go.AddComponent<PopupSuperSalePackage>();
+		Give(package, "remainCountList*2", "itemList*4", "itemNameList*4", "priceList*2", "disableList*2");
+		for (int i = 0; i < 2; i++)
+		{
+			Button(go, "Buy_" + i, package, "Buy");
+			go.transform.Find("disableList" + i).gameObject.SetActive(false);
+		}
+		ClickTo(go, "Button_Close", package, "Hide");
+		return go;
+	}
+
+	// 캐럿 패키지 창 (특가 탭의 버튼이 여는 프리팹, packageName 이 묻는 묶음): 구성품 칸, 값, 사기 (OnBuy) 와 닫기
+	static GameObject KaratPackagePrefab(string packageName)
+	{
+		GameObject go = EngineHost.CreatePrefab("Panel_KaratPackage_" + packageName);
+		go.AddComponent<UIPanel>();
+		PopupKaratPackage package = go.AddComponent<PopupKaratPackage>();
+		package.packageName = packageName;
+		Give(package, "itemListController", "labelPrice");
+		PackageItems(package.itemListController);
+		ClickTo(go, "Button_Buy", package, "OnBuy");
+		ClickTo(go, "Button_Close", package, "OnHide");
+		return go;
+	}
+
+	// 월정액 캐럿 창 (daily_karat): 값과 안내 글들, 사기 (OnClickEvent) 와 닫기
+	static GameObject MonthlyPackagePrefab()
+	{
+		GameObject go = EngineHost.CreatePrefab("Panel_MonthlyPackage");
+		go.AddComponent<UIPanel>();
+		PopupMonthlyPackage package = go.AddComponent<PopupMonthlyPackage>();
+		Give(package, "priceLabel", "labelImmedialtely", "labelDaily", "labelInfo_0", "labelInfo_1", "labelInfo_2");
+		Button(go, "Button_Buy", package, "OnClickEvent");
+		ClickTo(go, "Button_Close", package, "HideLevelupPackage");
+		return go;
+	}
+
+	// 기간 한정 (월정액) 창 (UI/Panel_TimeLimitPackage): 캐럿과 프리미엄 캐럿의 사기 버튼 (값 글, 회색·보통 그림), 남은 날 글, 닫기
+	static void TimeLimitPackagePrefab(GameObject go)
+	{
+		go.AddComponent<UIPanel>();
+		PopupTimeLimitPackage package = go.AddComponent<PopupTimeLimitPackage>();
+		foreach (string name in new[] { "Karat", "Premium" })
+		{
+			UILabel price = ClickTo(go, "Button_Buy" + name, package, "OnBuy" + name + "Product").gameObject.AddComponent<UILabel>();
+			Child<UISprite>(price.gameObject, "Sprite_Gray");
+			Child<UISprite>(price.gameObject, "Sprite_Normal");
+			typeof(PopupTimeLimitPackage).GetField(name == "Karat" ? "btnBuyKaratProduct" : "btnBuyPremiumProduct").SetValue(package, price.gameObject);
+		}
+		Give(package, "normalKaratRemainLabel", "premiumKaratRemainLabel");
+		ClickTo(go, "Button_Close", package, "OnClose");
+	}
+
+	// 펫 소환 패키지 창 (UI/12.Panel_EventPetSummons): 상품 버튼 둘 (값 글과 잠금, 누르면 그 상품을 산다), 남은 수 글, 닫기
+	static void PetSummonsPackagePrefab(GameObject go)
+	{
+		go.AddComponent<UIPanel>();
+		PopupPetSummonsPackage package = go.AddComponent<PopupPetSummonsPackage>();
+		package.listButtons = new List<PopupPetSummonsButtons>();
+		for (int i = 0; i < 2; i++)
+		{
+			PopupPetSummonsButtons button = Child<PopupPetSummonsButtons>(go, "Button_PetSummons_" + i);
+			button.gameObject.AddComponent<UIButton>();
+			button.index = i;
+			Give(button, "labelPrice", "disable");
+			button.disable.SetActive(false);
+			package.listButtons.Add(button);
+		}
+		Give(package, "LabelRemainCount");
+		ClickTo(go, "Button_Close", package, "CloseWithoutPurchase");
+	}
+
+	// 한정 패키지 창 (UI/12.Panel_EventPurchaseLimited, 기본 복지 상품): 기간과 남은 수 글, 첫 구매 표시, 상품 버튼 둘
+	// (Event10TimeButton: 구성품 칸 다섯과 이름·수 글, 새 표시, 값 글, 잠금, 누르면 그 상품을 산다), 닫기 (ConfirmHide)
+	static void PurchaseLimitedPackagePrefab(GameObject go)
+	{
+		go.AddComponent<UIPanel>();
+		PopupEvent10Time package = go.AddComponent<PopupEvent10Time>();
+		package.popupState = LimitedPackageManager.LimitedPackageType.EventDefault;
+		Give(package, "NoticeLabel", "TitleLabel", "PeriodLabel", "RemainCountLabel", "firstPurchase");
+		for (int i = 0; i < 2; i++)
+		{
+			Event10TimeButton button = Child<Event10TimeButton>(go, "Button_Limited_" + i);
+			button.gameObject.AddComponent<UIButton>();
+			button.index = i;
+			button.parent = package;
+			Give(button, "itemList*5", "itemNameList*5", "itemCountList*5:NumberFormatLabel", "labelPrice", "disabled", "iconNew", "FirstPurchase", "FirstPurchaseLabel");
+			button.disabled.SetActive(false);
+			button.iconNew.SetActive(false);
+			package.listButtons.Add(button);
+		}
+		ClickTo(go, "Button_Close", package, "ConfirmHide");
+	}
+
+	// 교환 창 (UI/Panel_Trade, 로비의 Button_Trade): 탭 넷 (Tab_0..3, 누르면 OnClickTab) 과 새 표시, 가진 K 코인 글과 도움말,
+	// 교환 목록 (스크롤 뷰 안의 그리드, 줄은 TradeContent 프리팹: 받을 아이템 칸과 이름, 남은 시간, 재료 칸 둘과 그 수, 새 표시,
+	// 교환 버튼은 Buy), 교환 확인 창 (처음엔 꺼져 있다: 받을 아이템과 재료 두 줄, 확인은 창의 ConfirmBuy, 취소는 Hide)
+	static void TradePrefab(GameObject go)
+	{
+		go.AddComponent<UIPanel>();
+		PopupTradeWindow trade = go.AddComponent<PopupTradeWindow>();
+		for (int i = 0; i < 4; i++)
+		{
+			UIButton tab = Button(go, "Tab_" + i, trade, "OnClickTab");
+			trade.tabs.Add(tab.gameObject.AddComponent<UIToggle>());
+			trade.tabNewIcons.Add(Child<Transform>(tab.gameObject, "Icon_New").gameObject);
+			trade.tabNewIcons[i].SetActive(false);
+		}
+		Give(trade, "kCoinCount", "helpKCoin", "popupConfirm");
+		trade.helpKCoin.SetActive(false);
+		GameObject scroll = Child<UIPanel>(go, "TradeScroll").gameObject;
+		scroll.AddComponent<UIScrollView>();
+		trade.tradeItemListController = Child<UIGrid>(scroll, "TradeList").gameObject.AddComponent<TradeItemListController>();
+		GameObject row = EngineHost.CreatePrefab("TradeContent");
+		trade.tradeItemListController.Content = row.AddComponent<TradeContent>();
+		Give(trade.tradeItemListController.Content, "resultItem", "materials*2", "counts*2");
+		GiveAll(trade.tradeItemListController.Content);
+		trade.tradeItemListController.Content.iconNew.gameObject.SetActive(false);
+		Child<UIButton>(row, "Button_Trade").onClick.Add(new EventDelegate(trade.tradeItemListController.Content, "Buy"));
+		PopupTradeConfirmWindow confirm = trade.popupConfirm;
+		Give(confirm, "resultItem", "resultName", "resultCount", "labelMaterials*2", "gameObjectMaterials*2", "itemslotMaterials*2");
+		Child<UIButton>(confirm.gameObject, "Button_Confirm").onClick.Add(new EventDelegate(trade, "ConfirmBuy"));
+		Child<UIButton>(confirm.gameObject, "Button_Cancel").onClick.Add(new EventDelegate(confirm, "Hide"));
+		confirm.gameObject.SetActive(false);
 	}
 
 	// 블랙마켓 창 (UI/PopupBlackMarket): 남은 시간, 캐시로 새로 고치기 (값 글과 버튼), 칸마다 한 줄 (처음 셋은 열려 있고 나머지는 값을 치러 연다),
