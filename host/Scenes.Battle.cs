@@ -151,13 +151,13 @@ public static partial class Scenes
 	}
 
 	// 모든 스테이지가 같이 쓰는 LoadingStage: 플레이어, 스트라이커, 투사체 풀, 전투 UI. 파이프라인은 맨 마지막에 깨어난다.
-	static void BuildLoadingStage()
+	static void BuildLoadingStage(string scene, Type player)
 	{
-		GameObject root = new GameObject(StaticdataConstants.LOADING_STAGE);
+		GameObject root = new GameObject(scene);
 		root.SetActive(false);
 
 		// 플레이어는 명령 (조이스틱, 버튼) 을 받고 카메라가 따라간다. 스트라이커는 자기 AI 로 움직인다.
-		Fighter(root, "Player", "Player", typeof(PlayerController), typeof(ActionCommandController), typeof(PlayerCamera), typeof(AutoPlayerAiScript));
+		Fighter(root, "Player", "Player", player, typeof(ActionCommandController), typeof(PlayerCamera), typeof(AutoPlayerAiScript));
 		Fighter(root, "Striker", "Striker", typeof(StrikerController), typeof(StrikerAiScript));
 
 		ProjectileManager projectiles = Child<ProjectileManager>(root, "ProjectileManager");

@@ -197,17 +197,7 @@ public static partial class Scenes
 	// (고른 캐릭터) 의 팀원 (TeamArenaMateController) 이다. 싸우는 것은 스테이지의 팀원들이고, 스테이지가 그의 명령을 끈다.
 	static void BuildLoadingTeamArenaStage(string scene)
 	{
-		GameObject root = new GameObject(scene);
-		root.SetActive(false);
-		Fighter(root, "Player", "Player", typeof(TeamArenaMateController), typeof(ActionCommandController), typeof(PlayerCamera), typeof(AutoPlayerAiScript));
-		Fighter(root, "Striker", "Striker", typeof(StrikerController), typeof(StrikerAiScript));
-		ProjectileManager projectiles = Child<ProjectileManager>(root, "ProjectileManager");
-		projectiles.SphereProjectilePrefab = ProjectilePrefab("SphereProjectile", typeof(SphereCollider), typeof(SphereProjectile));
-		projectiles.CubeProjectilePrefab = ProjectilePrefab("CubeProjectile", typeof(BoxCollider), typeof(CubeProjectile));
-		BuildStageUi(root);
-		BuildModeStageUi(root);
-		Child<LoadingStagePipelineController>(root, "LoadingStagePipeline");
-		Activate(root);
+		BuildLoadingStage(scene, typeof(TeamArenaMateController));
 	}
 
 	// 팀 아레나의 전투 UI (UITeamArenaManager): 라운드 시간 (틀 안의 글), 카운트다운, 라운드의 이김과 짐 표시, 양 팀의 아이콘 (보통과 이번 라운드의 것),

@@ -116,15 +116,7 @@ public static partial class Scenes
 		UIPetCombineSelectMaterialController select = Child<UIPetCombineSelectMaterialController>(parent, "SelectMaterial");
 		select.petManagementController = management;
 		GiveAll(select);
-		PetListController results = select.resultListController;
-		results.ObjectPath = "UI/ItemSlot";
-		results.ColumnCount = 4;
-		results.RowCount = 1;
-		results.Width = 110;
-		results.Height = 110;
-		Give(results, "pageLabelBG", "helpPopup", "helpLabel", "labelPage", "buttonForward", "buttonBack");
-		results.helpPopup.SetActive(false);
-		results.locks = new List<GameObject>();
+		PetList(select.resultListController, 1);
 		foreach (NormalEnhanceController enhance in new[] { select.normalEnhanceController, select.superior15EnhanceController, select.exSuperior15EnhanceController, select.exSuperior20EnhanceController })
 		{
 			enhance.parent = management;

@@ -108,7 +108,7 @@ public static partial class Scenes
 		// 화면의 버튼 (로비로, 모두 사기, 되돌리기, VIP …): 누르면 OnClickButtonEvent
 		foreach (string name in new[] { "Button_GoLobby", "Button_BuyAll", "Button_BackAgain", "Button_Help", "Button_VIP", "Button_EventPackage", "Button_EventMonthly", "Button_AvatarStatus", "Button_Inven" })
 			Button(root, name, shop, "OnClickButtonEvent");
-		Give(Child<PlayerInfoController>(root, "PlayerInfo"), "gameObjAwakeningEffect", "gameObjSuperAwakeningEffect");
+		PlayerInfo(root);
 		Activate(root);
 	}
 
@@ -225,7 +225,7 @@ public static partial class Scenes
 		gamble.helpPopup.SetActive(false);
 		foreach (string name in Enum.GetNames(typeof(UIGambleBoxManager.ButtonType)))
 			Button(root, name, gamble, "OnClickButtonEvent");
-		Give(Child<PlayerInfoController>(root, "PlayerInfo"), "gameObjAwakeningEffect", "gameObjSuperAwakeningEffect");
+		PlayerInfo(root);
 		panel.SetActive(true);
 		Activate(root);
 	}

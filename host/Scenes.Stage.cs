@@ -55,7 +55,7 @@ public static partial class Scenes
 		// 요일 던전 버튼: 오늘의 던전으로 팝업을 연다
 		Child<UIButton>(panel, "Button_DayDungeon").onClick.Add(new EventDelegate(select, "OnShowDayDungeonPopup"));
 		// 화면 위의 플레이어 정보 (스태미나를 산 뒤에 구매 목록 창이 갱신한다)
-		Give(Child<PlayerInfoController>(root, "PlayerInfo"), "gameObjAwakeningEffect", "gameObjSuperAwakeningEffect");
+		PlayerInfo(root);
 		NormalStaminaEvent(Child<NormalStaminaEventController>(panel, "NormalStaminaEvent"));
 		Activate(root);
 	}

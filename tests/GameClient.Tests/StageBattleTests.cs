@@ -23,8 +23,9 @@ namespace GameClient.Tests
             StartFromTheLobby(difficulty, strikerName, buffs);
         }
 
-        // 로비에서 스테이지 선택 화면이 하는 것 (UISelectStageModeManager → SelectStageController.OnStage): Stage/Start 를 보내고
-        // 스테이지 씬을 읽는다. 스테이지 씬이 LoadingStage 를 더하고 파이프라인이 플레이어를 만들 때까지 돌린다.
+        // 로비의 모험 칸 (UILobbyManager.UI_EnterModeType) 이 여는 스테이지 선택 화면에서, 그 화면의 시작이 하는 것 (UISelectStageModeManager →
+        // 씬의 SelectStageController.OnStage): Stage/Start 를 보내고 스테이지 씬을 읽는다. 스테이지 씬이 LoadingStage 를 더하고 파이프라인이
+        // 플레이어를 만들 때까지 돌린다. (화면의 팝업과 버튼을 누르는 길은 StageSelectTests 가 본다.)
         protected void StartFromTheLobby(Difficulty difficulty, string strikerName = null, params string[] buffs)
         {
             // 스테이지 선택 화면의 스트라이커 고르기 (UISelectStageModeManager.GetStrikerList): 로비가 시작할 때 받는 친구 목록 (Friend/List)
@@ -36,7 +37,10 @@ namespace GameClient.Tests
                 RunUntil(() => friends.friendList.Exists(f => f.name == strikerName && !f.deleted), 10, "the lobby's friend list");
                 striker = new Hall.Friend.UIStruct.Striker(friends.friendList.Find(f => f.name == strikerName && !f.deleted));
             }
-            new GameObject("SelectStage").AddComponent<SelectStageController>().OnStage(difficulty, "RG01_St01", new List<string>(buffs), StageData.StageType.NORMAL, striker);
+            UILobbyManager.Instance.UI_EnterModeType(ModeListController.StageModeType.STAGEMODE);
+            RunUntil(() => Application.loadedLevelName == StaticdataConstants.SELECT_STAGE && UISelectStageModeManager.IsInit, 10, "the stage select screen");
+            Frames();
+            GameObject.FindWithTag("GameController").GetComponent<SelectStageController>().OnStage(difficulty, "RG01_St01", new List<string>(buffs), StageData.StageType.NORMAL, striker);
             RunUntil(() => Application.loadedLevelName == "RG01_St01", 10, "the stage scene");
             RunUntil(() => Player.Player != null && Player.Player.PlayerGameObject != null && StageManager.Instance.CurrentStage != null, 20, "the stage");
             Frames(10);

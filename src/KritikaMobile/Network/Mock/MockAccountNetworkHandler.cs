@@ -176,32 +176,10 @@ namespace KritikaMobile.Network.Mock
 		/// </summary>
 		private static void SendAttendReward(MockDatabase database, string message, List<StaticData.LoginReward> rewards)
 		{
-			long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 			foreach (StaticData.LoginReward reward in rewards)
 			{
-				Mail mail = new Mail();
-				mail.mailId = "account_" + now + "_" + database.accountMailList.Count;
-				mail.mailType = Mail.Type.ACCOUNT;
-				mail.fromCharacterName = MockMailNetworkHandler.SYSTEM_SENDER;
-				mail.message = message;
-				mail.sendTime = now;
-				if (reward.RewardItem.Id == StaticData.StaticdataConstants.GOLD)
-				{
-					mail.value1 = reward.RewardItem.Count;
-				}
-				else if (reward.RewardItem.Id == StaticData.StaticdataConstants.CASH)
-				{
-					mail.value2 = reward.RewardItem.Count;
-				}
-				else
-				{
-					Mail.MailItem item = new Mail.MailItem();
-					item.itemId = reward.RewardItem.Id;
-					item.count = reward.RewardItem.Count;
-					item.enhanceLevel = reward.RewardItem.EnhanceLevel;
-					mail.mailItemList.Add(item);
-				}
-				database.accountMailList.Add(mail);
+				Mail mail = MockMailNetworkHandler.SendSystemMail(null, Mail.Type.ACCOUNT, message);
+				MockMailNetworkHandler.Attach(mail, reward.RewardItem.Id, reward.RewardItem.Count, reward.RewardItem.EnhanceLevel);
 			}
 		}
 

@@ -361,30 +361,8 @@ namespace KritikaMobile.Network.Mock
 			database.timeReward |= 1 << index;
 
 			ConnectingTimeReward.RewardItem rewardItem = rewardDataList[index].rewardItems[0].rewardItem[0];
-			Mail mail = new Mail();
-			long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-			mail.mailId = "mail_" + character.id + "_" + now + "_" + character.mailList.Count;
-			mail.mailType = Mail.Type.EVENT;
-			mail.fromCharacterName = MockMailNetworkHandler.SYSTEM_SENDER;
-			mail.message = "UI.Lobby.Popup.ConnectingReward.GetReward";
-			mail.sendTime = now;
-			if (rewardItem.id == StaticdataConstants.GOLD)
-			{
-				mail.value1 = rewardItem.count;
-			}
-			else if (rewardItem.id == StaticdataConstants.CASH)
-			{
-				mail.value2 = rewardItem.count;
-			}
-			else
-			{
-				Mail.MailItem item = new Mail.MailItem();
-				item.itemId = rewardItem.id;
-				item.count = rewardItem.count;
-				item.enhanceLevel = rewardItem.enhancLevel;
-				mail.mailItemList.Add(item);
-			}
-			character.mailList.Add(mail);
+			Mail mail = MockMailNetworkHandler.SendSystemMail(character, Mail.Type.EVENT, "UI.Lobby.Popup.ConnectingReward.GetReward");
+			MockMailNetworkHandler.Attach(mail, rewardItem.id, rewardItem.count, rewardItem.enhancLevel);
 
 			RewardTimeEventModel model = new RewardTimeEventModel();
 			model.timeReward = database.timeReward;

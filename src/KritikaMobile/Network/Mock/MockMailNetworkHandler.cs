@@ -12,6 +12,48 @@ namespace KritikaMobile.Network.Mock
 		// 게임이 보내는 메일 (보상, 출석) 의 보낸 이: 메일 목록은 보낸 이를 번역해서 보인다.
 		public const string SYSTEM_SENDER = "UI.Mail.Sender.System";
 
+		/// <summary>
+		/// 게임이 보내는 메일 하나 (보낸 이 SYSTEM_SENDER, 지금 보냄): 계정 메일은 계정 메일함에, 그 밖은 캐릭터의 메일함에
+		/// 넣는다. 보상은 Attach 로 붙인다.
+		/// </summary>
+		public static Mail SendSystemMail(Model.CharacterModel character, Mail.Type type, string message)
+		{
+			MockDatabase database = SingletonMonoBehaviour<MockDatabase>.Instance;
+			System.Collections.Generic.List<Mail> box = type == Mail.Type.ACCOUNT ? database.accountMailList : character.mailList;
+			long now = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+			Mail mail = new Mail();
+			mail.mailId = (type == Mail.Type.ACCOUNT ? "account_" : "mail_" + character.id + "_") + now + "_" + box.Count;
+			mail.mailType = type;
+			mail.fromCharacterName = SYSTEM_SENDER;
+			mail.message = message;
+			mail.sendTime = now;
+			box.Add(mail);
+			return mail;
+		}
+
+		/// <summary>
+		/// 보상 하나를 메일에 붙인다: 골드는 value1, 캐시는 value2 에 더하고, 그 밖의 아이템은 첨부로.
+		/// </summary>
+		public static void Attach(Mail mail, string itemId, int count, int enhanceLevel)
+		{
+			if (itemId == StaticData.StaticdataConstants.GOLD)
+			{
+				mail.value1 += count;
+			}
+			else if (itemId == StaticData.StaticdataConstants.CASH)
+			{
+				mail.value2 += count;
+			}
+			else
+			{
+				Mail.MailItem item = new Mail.MailItem();
+				item.itemId = itemId;
+				item.count = count;
+				item.enhanceLevel = enhanceLevel;
+				mail.mailItemList.Add(item);
+			}
+		}
+
 		public MockMailNetworkHandler()
 		{
 		}

@@ -307,33 +307,11 @@ namespace KritikaMobile.Network.Mock
 		/// </summary>
 		private static void SendRewards(CharacterModel character, string message, List<CustomPackageData.RewardItem> rewards)
 		{
-			long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-			Mail mail = new Mail();
-			mail.mailId = "mail_" + character.id + "_" + now + "_" + character.mailList.Count;
-			mail.mailType = Mail.Type.EVENT;
-			mail.fromCharacterName = MockMailNetworkHandler.SYSTEM_SENDER;
-			mail.message = message;
-			mail.sendTime = now;
+			Mail mail = MockMailNetworkHandler.SendSystemMail(character, Mail.Type.EVENT, message);
 			foreach (CustomPackageData.RewardItem reward in rewards)
 			{
-				if (reward.ItemId == StaticdataConstants.GOLD)
-				{
-					mail.value1 += reward.Count;
-				}
-				else if (reward.ItemId == StaticdataConstants.CASH)
-				{
-					mail.value2 += reward.Count;
-				}
-				else
-				{
-					Mail.MailItem item = new Mail.MailItem();
-					item.itemId = reward.ItemId;
-					item.count = reward.Count;
-					item.enhanceLevel = reward.EnhanceLevel;
-					mail.mailItemList.Add(item);
-				}
+				MockMailNetworkHandler.Attach(mail, reward.ItemId, reward.Count, reward.EnhanceLevel);
 			}
-			character.mailList.Add(mail);
 		}
 	}
 }

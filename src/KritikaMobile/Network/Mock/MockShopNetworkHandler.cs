@@ -757,30 +757,14 @@ namespace KritikaMobile.Network.Mock
         /// </summary>
         private static void SendAccountMail(string message, List<KeyValuePair<string, int>> items)
         {
-            var database = MockDatabase.Instance;
-            long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-            Mail mail = new Mail();
-            mail.mailId = "account_" + now + "_" + database.accountMailList.Count;
-            mail.mailType = Mail.Type.ACCOUNT;
-            mail.fromCharacterName = MockMailNetworkHandler.SYSTEM_SENDER;
-            mail.message = message;
-            mail.sendTime = now;
+            Mail mail = MockMailNetworkHandler.SendSystemMail(null, Mail.Type.ACCOUNT, message);
             foreach (KeyValuePair<string, int> item in items)
             {
-                if (item.Key == StaticdataConstants.GOLD) mail.value1 += item.Value;
-                else if (item.Key == Constants.ITEM_GOLD_PACK_STRING) mail.value1 += item.Value * 100;
+                if (item.Key == Constants.ITEM_GOLD_PACK_STRING) mail.value1 += item.Value * 100;
                 else if (item.Key == Constants.ITEM_GOLD_PACK_1K_STRING) mail.value1 += item.Value * 1000;
                 else if (item.Key == Constants.ITEM_GOLD_PACK_1M_STRING) mail.value1 += item.Value * 1000000;
-                else if (item.Key == StaticdataConstants.CASH) mail.value2 += item.Value;
-                else
-                {
-                    Mail.MailItem attached = new Mail.MailItem();
-                    attached.itemId = item.Key;
-                    attached.count = item.Value;
-                    mail.mailItemList.Add(attached);
-                }
+                else MockMailNetworkHandler.Attach(mail, item.Key, item.Value, 0);
             }
-            database.accountMailList.Add(mail);
         }
 
         // 할인 중이면 할인 가격 (상점 화면의 Product.GetCurrentPrice 와 같다)
