@@ -81,8 +81,8 @@ public static partial class Scenes
 		TransferPopupParts(shop.transferItemController);
 		foreach (Component popup in new Component[] { shop.PopupCharacterNameChange, shop.PopupCharDetailInfo, shop.helpPopup.transform, shop.avatarHelpPopup.transform, shop.transferItemController })
 			popup.gameObject.SetActive(false);
-		// 레벨업 패키지 남은 시간 (부모째 꺼진다) 과 특가 패키지 목록
-		shop.LevelupPackageTimer = Child<LevelupPackageTitle>(Child<Transform>(shop.activeList[4], "LevelupPackage").gameObject, "Label_Title");
+		// 레벨업 패키지 버튼 (누르면 OnClickButtonEvent, 안의 제목은 제안이 없으면 버튼째 끈다) 과 특가 패키지 목록
+		shop.LevelupPackageTimer = Child<LevelupPackageTitle>(Button(root, "Button_EventPackage", shop, "OnClickButtonEvent").gameObject, "Label_Title");
 		shop.LevelupPackageTimer.gameObject.AddComponent<UILabel>();
 		PackageListController packages = shop.packageListController;
 		packages.grid = packages.GetComponent<UIGrid>();
@@ -98,7 +98,7 @@ public static partial class Scenes
 		karat.disable.SetActive(false);
 		GiveAll(packages.levelupPackage);
 		// 묶음 상품 버튼 (누르면 그 창 프리팹을 연다): 특가 패키지, 캐럿 패키지 (각성 포인트), 월정액 캐럿. 펫 소환 패키지 버튼
-		Child<PackageButtonContents>(packages.gameObject, "Package_SuperSale").packagePrefab = SuperSalePackagePrefab();
+		Child<PackageButtonContents>(packages.gameObject, "Package_SuperSale").packagePrefab = SuperSalePackagePrefab(EngineHost.CreatePrefab("Panel_SuperSalePackage"));
 		Child<PackageButtonContents>(packages.gameObject, "Package_KaratAwakening").packagePrefab = KaratPackagePrefab("KARAT_AWAKENING_POINT");
 		Child<PackageButtonContents>(packages.gameObject, "Package_Monthly").packagePrefab = MonthlyPackagePrefab();
 		Child<PetPackageButtonContents>(packages.gameObject, "Package_PetSummons");
@@ -106,7 +106,7 @@ public static partial class Scenes
 		Give(shop, "mainRecommendedGrid", "categoryRecommendedGrid", "npcLabel", "mainRecommendedLoadingLabel", "categoryRecommendedLoadingLabel");
 		ShopRow(Give1(shop, "@shopContentGameObject:BoxCollider").AddComponent<ShopListContents>());
 		// 화면의 버튼 (로비로, 모두 사기, 되돌리기, VIP …): 누르면 OnClickButtonEvent
-		foreach (string name in new[] { "Button_GoLobby", "Button_BuyAll", "Button_BackAgain", "Button_Help", "Button_VIP", "Button_EventPackage", "Button_EventMonthly", "Button_AvatarStatus", "Button_Inven" })
+		foreach (string name in new[] { "Button_GoLobby", "Button_BuyAll", "Button_BackAgain", "Button_Help", "Button_VIP", "Button_EventMonthly", "Button_AvatarStatus", "Button_Inven" })
 			Button(root, name, shop, "OnClickButtonEvent");
 		PlayerInfo(root);
 		Activate(root);
@@ -191,6 +191,7 @@ public static partial class Scenes
 			box.boxId = (GambleBoxController.BoxId)Enum.Parse(typeof(GambleBoxController.BoxId), level + "Box");
 			box.boxLevel = level;
 			GiveAll(box);
+			box.icon_FreeAvailable.SetActive(false);   // 무료 표시는 금·은 상자가 무료일 때 스스로 켠다
 			gamble.BoxList.Add(box);
 		}
 		Give(gamble, "labelNpcMsg", "labelSpecialTicketTitle", "PopupGambleBoxSelect", "PopupGambleItemGet", "gambleBoxUpGrade", "PopupSpecialBox:PopupWindow", "helpPopup:PopupWindow");
@@ -251,6 +252,8 @@ public static partial class Scenes
 			FunctionallyListPrefab(go);
 		if (path == "UI/Panel_GoldShop")
 			GoldShopPrefab(go);
+		if (path == "UI/Panel_SuperSalePackage")
+			SuperSalePackagePrefab(go);
 	}
 
 	// 골드가 모자랄 때 여는 골드 상점 창 (UI/Panel_GoldShop): 상품 칸 여섯 (ButtonGoldShop: 누르면 그 상품을 산다, 이름과 값 글,
@@ -374,10 +377,10 @@ public static partial class Scenes
 		ClickTo(go, "Button_Close", package, "HideLevelupPackage");
 	}
 
-	// 특가 패키지 창 (특가 탭의 버튼이 여는 프리팹): 패키지 둘마다 남은 수, 값, 잠금, 사기 버튼 (Buy_0, Buy_1 → Buy), 구성품 칸 넷 (패키지를 이어서 센다)
-	static GameObject SuperSalePackagePrefab()
+	// 특가 패키지 창 (특가 탭의 버튼이 여는 프리팹, 로비의 Button_SuperSalePackage 가 여는 UI/Panel_SuperSalePackage): 패키지 둘마다 남은 수, 값, 잠금,
+	// 사기 버튼 (Buy_0, Buy_1 → Buy), 구성품 칸 넷 (패키지를 이어서 센다)
+	static GameObject SuperSalePackagePrefab(GameObject go)
 	{
-		GameObject go = EngineHost.CreatePrefab("Panel_SuperSalePackage");
 		go.AddComponent<UIPanel>();
 		PopupSuperSalePackage package = go.AddComponent<PopupSuperSalePackage>();
 		Give(package, "remainCountList*2", "itemList*4", "itemNameList*4", "priceList*2", "disableList*2");

@@ -28,7 +28,7 @@ public static partial class Scenes
 		Child<UIButton>(window.gameObject, "Button_AcceptAll").onClick.Add(new EventDelegate(lobby, "FriendAcceptAll"));
 		foreach (UIToggle tab in window.tabs)
 		{
-			tab.group = 3;
+			tab.group = 32;   // 3 은 상세 정보 창의 탭
 			GiveAll(tab.GetComponent<TabButtonController>());
 		}
 		// 종류 버튼: 누르면 (TypeButtonContoller.OnClick) 창의 OnClickTypeButton 에 종류를 보낸다. 글은 버튼 안의 라벨이다.
@@ -48,8 +48,7 @@ public static partial class Scenes
 		Button(search.gameObject, PopupFriendSearch.ButtonSearchType.Button_Search.ToString(), search, "OnClickButtonEvent");
 		Button(search.gameObject, PopupFriendSearch.ButtonSearchType.Button_Friend.ToString(), search, "OnClickButtonEvent");
 		GiveAll(search.FriendListContents);
-		window.popupCharDetailInfo.gameObject.SetActive(false);
-		GiveAll(window.popupCharDetailInfo);
+		CharDetailInfoParts(window.popupCharDetailInfo);
 	}
 
 	// 메일 창: 계정·캐릭터·스트라이커·스태미나 탭, 메일 목록 (행은 MailBotton 프리팹: 보낸 이, 날짜, 글, 받기·삭제·보내기 버튼, 보상 칸 둘),
@@ -109,5 +108,9 @@ public static partial class Scenes
 		}
 		Give(window.channel, "inputChannel", "labelChannel");
 		Give(window.channel.inputChannel, "label");
+		// 입력칸의 보내기 (submit) 는 OnSubmit, 채널 입력칸은 채널의 OnChangeChannel, 보내기 버튼은 창의 OnClickButtonEvent
+		window.inputControl.onSubmit.Add(new EventDelegate(window, "OnSubmit"));
+		window.channel.inputChannel.onSubmit.Add(new EventDelegate(window.channel, "OnChangeChannel"));
+		Button(window.gameObject, PopupChattingWindow.ButtonType.Button_Send_Temp.ToString(), window, "OnClickButtonEvent");
 	}
 }

@@ -75,14 +75,18 @@ namespace GameClient.Tests
             Wait(() => window.channel.labelChannel.text == Channel(1), "the channel label");
 
             window.channel.inputChannel.value = "7";
-            window.channel.OnChangeChannel();
+            window.channel.inputChannel.Submit();
             Wait(() => window.channel.labelChannel.text == Channel(7), "moving to channel 7");
             Assert.Equal(7, MatriXClient.Instance.roomIndex);
 
             window.inputControl.value = "hello channel seven";
-            window.OnSubmit();
+            window.inputControl.Submit();
             Assert.Equal(string.Empty, window.inputControl.value);
             Wait(() => window.messageField.text.Contains("<Gradi> hello channel seven"), "the message in the window");
+
+            window.inputControl.value = "by the button";   // 보내기 버튼
+            window.transform.Find("Button_Send_Temp").SendMessage("OnClick");
+            Wait(() => window.messageField.text.Contains("<Gradi> by the button"), "the button's message in the window");
         }
 
         [Fact]
@@ -95,7 +99,7 @@ namespace GameClient.Tests
                 window.tabs[1].value = true;   // 귓속말 탭
                 window.messageTarget.value = "Ripper";
                 window.inputControl.value = "psst";
-                window.OnSubmit();
+                window.inputControl.Submit();
                 Assert.True(ripper.Received("<body>psst</body>"));
                 Assert.Contains(MatriXClient.Instance.messageQueue, line => line.Contains("<TO : Ripper> psst"));
 
@@ -126,7 +130,7 @@ namespace GameClient.Tests
 
             window.tabs[2].value = true;   // 길드 탭
             window.inputControl.value = "guild hello";
-            window.OnSubmit();
+            window.inputControl.Submit();
             Wait(() => window.messageField.text.Contains("<Gradi> guild hello"), "the guild message on the guild tab");
             Assert.Single(MatriXClient.Instance.guildMessageQueue);
             Assert.DoesNotContain(MatriXClient.Instance.messageQueue, line => line.Contains("guild hello") && !line.StartsWith(Chatting.MessageColors[0]));
@@ -141,17 +145,17 @@ namespace GameClient.Tests
             foreach (string text in new[] { "", "/give me" })
             {
                 window.inputControl.value = text;
-                window.OnSubmit();
+                window.inputControl.Submit();
                 Assert.Equal(string.Empty, window.inputControl.value);
             }
             window.tabs[1].value = true;
             window.messageTarget.value = "Gradi";
             window.inputControl.value = "to myself";
-            window.OnSubmit();
+            window.inputControl.Submit();
             Assert.Equal(string.Empty, window.inputControl.value);
             window.tabs[0].value = true;
             window.inputControl.value = "only this";
-            window.OnSubmit();
+            window.inputControl.Submit();
             Wait(() => window.messageField.text.Contains("<Gradi> only this"), "the message");
             Frames(10);
             Assert.Single(MatriXClient.Instance.messageQueue);
@@ -160,7 +164,7 @@ namespace GameClient.Tests
             foreach (string channel in new[] { "0", "10000", "seven", "1" })
             {
                 window.channel.inputChannel.value = channel;
-                window.channel.OnChangeChannel();
+                window.channel.inputChannel.Submit();
                 Frames();
                 Assert.Equal(Channel(1), window.channel.labelChannel.text);
                 Assert.Equal(1, MatriXClient.Instance.roomIndex);

@@ -75,6 +75,21 @@ namespace GameClient.Tests
             Assert.Equal(Locale.Locale.Localize("UI.Friend.FriendRequestSuccess"), PopupMessage());
         }
 
+        // 추천 탭의 줄을 누르고 상세 정보 버튼을 누르면 그 캐릭터의 상세 정보 창이 장비와 함께 열린다.
+        [Fact]
+        public void ASuggestedCharactersDetailsShowItsGear()
+        {
+            PopupFriendWindow window = OpenFriendWindow("5");
+            Rows(window).Find(row => row.labelId.text == "Gradi").SendMessage("OnClick");
+            Assert.Equal("Gradi", window.labelCharacterName.text);
+            Press(window, window.buttonType_1);   // 상세 정보
+            PopupCharDetailInfo info = window.popupCharDetailInfo;
+            Assert.True(info.gameObject.activeSelf);
+            Assert.EndsWith(" / Gradi", info.labelCharName.text);
+            Assert.Equal("Work_WEAPON_High", info.equipments[0].itemSlotInfo.itemData.Id);
+            Assert.True(window.tabs[1].value);
+        }
+
         // 찾기 창에 이름을 넣고 찾으면 그 캐릭터가 보이고, 친구 신청 버튼이 신청한다.
         [Fact]
         public void SearchingANameShowsTheCharacterAndItsButtonSendsARequest()

@@ -56,6 +56,7 @@ namespace GameClient.Tests
             int limit = StaticDataManager.Instance.itemInfo["Bronze_GambleBox_Key"].MaxPossessionLimit;
             OpenGambleBox();
             Assert.Equal("2/" + limit, Box(GambleBoxController.BoxId.BronzeBox).labelOwnMaxCount.text);
+            Assert.False(Box(GambleBoxController.BoxId.BronzeBox).icon_FreeAvailable.activeSelf);   // 청동 상자는 무료가 없다
 
             OpenOnce(GambleBoxController.BoxId.BronzeBox);
             GambleRandomBoxAniController result = Screen.PopupGambleItemGet;

@@ -29,7 +29,7 @@ namespace GameClient.Tests
         static void Say(PopupChattingWindow window, string text)
         {
             window.inputControl.value = text;
-            window.OnSubmit();
+            window.inputControl.Submit();
         }
 
         [Fact]

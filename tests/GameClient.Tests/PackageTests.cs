@@ -42,9 +42,14 @@ namespace GameClient.Tests
             }
         }
 
+        // 30 레벨이 되어 로비가 레벨업 패키지를 제안한 (그 시간을 남긴) 뒤 상점에 간다: 상점의 레벨업 패키지 버튼이 창을 연다.
         PopupLevelupPackage OpenLevelupPackage()
         {
-            OpenShop(throughPlatform: true);
+            EnterLobby();
+            PlayerPrefsManager.Instance.Set("LevelupPackage", DateTime.Now);
+            Click(GameObject.Find("Button_Shop"));
+            RunUntil(() => UIShopManager.IsInit, 10, "the shop");
+            Frames();
             Click(GameObject.Find("Button_EventPackage"));
             Frames();
             PopupLevelupPackage package = Opened<PopupLevelupPackage>();
@@ -65,6 +70,15 @@ namespace GameClient.Tests
             Assert.Empty(Object.FindObjectsOfType<PopupLevelupPackage>());
             Assert.Equal(mails, Server.accountMailList.Count);
             Assert.True(Server.accountModel.productPackageList.IsNullOrEmpty());
+        }
+
+        // 제안이 없는 캐릭터 (Reaper, 5 레벨) 에게는 레벨업 패키지 버튼이 없다.
+        [Fact]
+        public void WithoutALevelUpOfferTheShopHasNoLevelUpPackageButton()
+        {
+            OpenShop("7");
+            Assert.Null(GameObject.Find("Button_EventPackage"));
+            Assert.NotNull(GameObject.Find("Button_EventMonthly"));
         }
 
         [Fact]
@@ -99,14 +113,16 @@ namespace GameClient.Tests
             Assert.Equal(mails, Server.accountMailList.Count);
         }
 
-        // 두 번 산 특가 패키지는 잠겨 사기 버튼을 눌러도 스토어에 가지 않는다.
+        // 로비의 특가 패키지 버튼도 같은 창을 연다. 두 번 산 특가 패키지는 잠겨 사기 버튼을 눌러도 스토어에 가지 않는다.
         [Fact]
         public void ASuperSalePackageBoughtTwiceIsLocked()
         {
             Server.accountModel.productPackageList = new List<ProductPackageModel> { new ProductPackageModel { packageId = 45, count = 2, purchasedDate = DateTime.Now.ToString("yyyyMMddHHmmss") } };
-            OpenShop(throughPlatform: true);
-            OpenPackage("Package_SuperSale");
+            EnterLobby();
+            Click(GameObject.Find("Button_SuperSalePackage"));
+            Frames();
             PopupSuperSalePackage package = Opened<PopupSuperSalePackage>();
+            Assert.Equal(UILobbyManager.Instance.transform.Find("Root Panel"), package.transform.parent);
             Assert.True(package.transform.Find("disableList0").gameObject.activeSelf);
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.Package.SuperSale.Remain"), 0), package.transform.Find("remainCountList0").GetComponent<UILabel>().text);
 
