@@ -87,7 +87,7 @@ namespace GameClient.Tests
             Assert.True(info.gameObject.activeSelf);
             Assert.EndsWith(" / Gradi", info.labelCharName.text);
             Assert.Equal("Work_WEAPON_High", info.equipments[0].itemSlotInfo.itemData.Id);
-            Assert.True(window.tabs[1].value);
+            Assert.True(window.tabs[1].value);   // 창의 탭은 상세 정보 창의 탭과 다른 묶음
         }
 
         // 찾기 창에 이름을 넣고 찾으면 그 캐릭터가 보이고, 친구 신청 버튼이 신청한다.
