@@ -21,6 +21,7 @@ public static partial class Scenes
 		{ "WR_St01", BuildWorldRaidStage },
 		{ "Arena_02", BuildTeamArenaStage },
 		{ LOADING_TEAM_ARENA_STAGE, BuildLoadingTeamArenaStage },
+		{ StaticdataConstants.ARENA_RIVALBATTLEOPPONENT, scene => BuildArenaRivalBattleOpponent() },   // 라이벌전 상대 화면 (Scenes.Modes.cs)
 	};
 
 	// 팀 아레나의 스테이지 (TeamArenaStageController) 가 LoadingStage 대신 더하는 씬

@@ -4,7 +4,7 @@ using StaticData;
 using UnityEngine;
 
 /// <summary>
-/// 모드 화면들 (아레나 모드, 아레나 상대, 아레나 버프, 챌린지 모드, 몬스터 웨이브 선택, 타워 트라이얼, 월드 레이드 선택).
+/// 모드 화면들 (아레나 모드, 아레나 상대, 라이벌전 상대, 아레나 버프, 챌린지 모드, 몬스터 웨이브 선택, 타워 트라이얼, 월드 레이드 선택).
 /// 팝업의 답 (SendPopupOk, SendPopupNo) 은 팝업이 붙는 "Root Panel" 로 가므로, 답을 받는 화면은 그 오브젝트에 있다.
 /// </summary>
 public static partial class Scenes
@@ -84,6 +84,32 @@ public static partial class Scenes
 			arena.opponents.Add(opponent);
 		}
 		Buttons(arena.gameObject, typeof(UIArenaOpponentManager.ButtonType), arena, "OnClickButtonEvent");
+		Activate(root);
+	}
+
+	// 라이벌전 상대 화면 (씬 ArenaRivalBattleOpponent): 상대 칸 셋 (칸마다 도전 버튼), 갱신 시간, 라이벌전 입장권, 도움말.
+	// 상대 목록은 "GameController" 태그 오브젝트의 SelectRivalController 가 받는다.
+	static void BuildArenaRivalBattleOpponent()
+	{
+		GameObject controller = new GameObject("GameController");
+		controller.tag = "GameController";
+		controller.AddComponent<SelectRivalController>();
+
+		GameObject root;
+		UIRivalBattleOpponentManager rival = ModeScreen<UIRivalBattleOpponentManager>(out root);
+		GiveAll(rival);
+		rival.helpPopup.AddComponent<PopupWindow>();
+		rival.helpPopup.SetActive(false);
+		GiveAll(rival.ArenaOpponentRefreshButtonController);
+		PlayerInfo(root);
+		for (int i = 0; i < 3; i++)
+		{
+			RivalBattleListContents row = Child<RivalBattleListContents>(rival.gameObject, "Rival" + i);
+			GiveAll(row);
+			Button(row.gameObject, "Button_Challenge", row, "OnClickButtonEvent");
+			rival.battleList.Add(row);
+		}
+		Buttons(rival.gameObject, typeof(UIRivalBattleOpponentManager.ButtonType), rival, "OnClickButtonEvent");
 		Activate(root);
 	}
 

@@ -188,6 +188,7 @@ public class AccountManager : SingletonMonoBehaviour<AccountManager>
 
         charInfo.stamina = newCharacter.stamina;
         charInfo.monsterWaveCount = newCharacter.monsterWaveCount;
+        charInfo.rivalBattleCount = newCharacter.rivalBattleCount;
         charInfo.power = newCharacter.power;
         charInfo.nextStaminaUpdateTime = newCharacter.nextStaminaUpdateTime;
 

@@ -319,6 +319,7 @@ public class PlayerManager : SingletonMonoBehaviour<PlayerManager>
 		}
 		info.nextStaminaUpdateTime = model.nextStaminaUpdateTime;
 		info.monsterWaveCount = model.monsterWaveCount;
+		info.rivalBattleCount = model.rivalBattleCount;
 		info.meteorSet = model.meteorSet;
 		info.guildMember = model.guildMember;
 		if (model.inventory != null)

@@ -369,10 +369,58 @@ namespace GameClient.Tests
             Assert.False(UIArenaOpponentManager.Instance.PopupArenaStartSeason.gameObject.activeSelf);
         }
 
+        // 라이벌전: 아레나 모드 화면의 라이벌전 버튼 (캐릭터의 라이벌전 입장권) → 라이벌 상대 화면 → 도전 → 버프 화면 → 시작 (Exstage/RivalBattle/Start 가
+        // 입장권 하나를 쓴다) → 스테이지 "Arena". 상대가 쓰러지면 Exstage/RivalBattle/Finish 가 그 단계의 캐시 (0 단계: 5) 를 주고, 결과 창을 나가면
+        // 라이벌 상대 화면이 남은 입장권과 다음 단계 (+10%) 를 보인다.
+        [Fact]
+        public void ARivalBattleFromTheArenaModeScreenSpendsATicketAndAWinPaysItsStepsCash()
+        {
+            LogInAndSelect("1");
+            EnterMode(Mode.ARENA, () => UIArenaModeManager.IsInit);
+            Assert.Equal("5", UIArenaModeManager.Instance.labelRivalBattleCount.text);
+            Press("Button_RivalBattle");
+            UIRivalBattleOpponentManager screen = RivalScreen();
+            Assert.Equal("5", screen.labelTicket.text);
+            RivalBattleListContents rival = screen.battleList[0];
+            Assert.Equal(("Shadow", "+0%", "5"), (rival.labelCharName.text, rival.labelBonus.text, rival.labelReward.text));
+
+            Press(rival, "Button_Challenge");
+            RunUntil(() => UIArenaBuffManager.IsInit, 10, "the arena buff screen");
+            Frames();
+            Assert.Equal("5", UIArenaBuffManager.Instance.labelRivalBattlCount.text);
+            Press("Button_GameStart");
+            Assert.Equal(4, ServerCharacter("1").rivalBattleCount);
+            Assert.Equal(StageData.StageType.RIVAL_BATTLE, StageManager.Instance.CurrentStageType);
+            UIArenaManager ui = FightStarted();
+            Assert.Equal("Shadow", ui.opponentName.text);
+            Me.AttackPower *= 5;
+            RunUntil(() => Opponent.isDead, 900, "the rival falls");
+            Frames();
+            Assert.Equal(1000 + 5, Server.accountModel.cash);
+
+            Touch();
+            PopupArenaResult result = ui.PopupArenaResult;
+            Assert.True(result.iconWin.activeSelf);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.RivalBattle.RewardInfo"), "5"), result.labelWinRewardTeamArena.text);
+            Seconds(2.1f);
+            result.buttonBlack.SendMessage("OnClick");
+            screen = RivalScreen();
+            Assert.Equal("4", screen.labelTicket.text);
+            Assert.Equal("+10%", screen.battleList[0].labelBonus.text);
+        }
+
+        UIRivalBattleOpponentManager RivalScreen()
+        {
+            RunUntil(() => UIRivalBattleOpponentManager.IsInit, 20, "the rival opponents");
+            Frames();
+            return UIRivalBattleOpponentManager.Instance;
+        }
+
         // 아레나 모드 화면: 라이벌전은 라이벌전 입장권이, 팀 아레나는 계정에 35 레벨 캐릭터가 있어야 연다.
         [Fact]
         public void TheArenaModeScreenRefusesRivalBattleWithoutTicketsAndTeamArenaBelowLevel35()
         {
+            ServerCharacter("1").rivalBattleCount = 0;
             LogInAndSelect("1");   // 계정의 가장 높은 캐릭터는 30 레벨
             EnterMode(Mode.ARENA, () => UIArenaModeManager.IsInit);
             UIArenaModeManager screen = UIArenaModeManager.Instance;

@@ -31,6 +31,7 @@ namespace KritikaMobile.Network.Mock
 		public const int ERROR_NOT_ENOUGH_CASH = 20021;
 		public const int ERROR_NOT_ENOUGH_TEAM_ARENA_TICKET = 20023;
 		public const int ERROR_NOT_ENOUGH_ARENA_TICKET = 20023;
+		public const int ERROR_NOT_ENOUGH_RIVAL_BATTLE_TICKET = 20027;
 		public const int ERROR_NO_OPPONENT = 20404;
 
 		private static MockModeRecords Records
@@ -396,7 +397,8 @@ namespace KritikaMobile.Network.Mock
 		}
 
 		/// <summary>
-		/// Rival battle: the chosen character of the account (no ticket but the rival battle's own).
+		/// Rival battle: the chosen character of the account, for one of the character's own rival
+		/// battle tickets (rivalBattleCount).
 		/// </summary>
 		private static void StartRivalBattle(CharacterModel me, Hashtable param, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
 		{
@@ -406,6 +408,12 @@ namespace KritikaMobile.Network.Mock
 				onError(MockModeRecords.Error(ERROR_NO_OPPONENT, "no such opponent"));
 				return;
 			}
+			if (me.rivalBattleCount < 1)
+			{
+				onError(MockModeRecords.Error(ERROR_NOT_ENOUGH_RIVAL_BATTLE_TICKET, "no rival battle ticket"));
+				return;
+			}
+			me.rivalBattleCount--;
 
 			ArenaStartInfoModel model = new ArenaStartInfoModel();
 			model.updatedCharacterInfo = me;

@@ -53,6 +53,7 @@ namespace KritikaMobile.Network.Model
         public int staminaMax;                              //최대 스태미나
         public long nextStaminaUpdateTime;                  //다음 스태미나 충전 시간
         public int monsterWaveCount;                        //몬스터 웨이브 입장권
+        public int rivalBattleCount;                        //라이벌전 입장권
         public List<InventoryModel> inventory = new List<InventoryModel>();     //인벤토리
         public int inventorySlotSize;                       //인벤토리 슬롯 수
         public int inventorySocketSlotSize;                 //보석 인벤토리 슬롯 수
