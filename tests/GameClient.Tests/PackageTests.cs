@@ -211,6 +211,25 @@ namespace GameClient.Tests
             Assert.False(TriedToBuy("store.daily_karat"));
         }
 
+        // 로비의 월정액 버튼 (Button_Monthly) 이 여는 기간 한정 창: 사기 버튼은 이 기기 (안드로이드) 의 스토어 상품을 사고 창을 닫는다.
+        // 스토어가 결제하지 않았다고 답하면 아무것도 오지 않는다.
+        [Fact]
+        public void TheLobbysTimeLimitWindowBuysThroughTheStoreAndAnUnpaidPurchaseGivesNothing()
+        {
+            EnterLobby();
+            foreach (string product in new[] { "Karat", "Premium" })
+            {
+                Click(GameObject.Find("Button_Monthly"));
+                Frames();
+                Click(Opened<PopupTimeLimitPackage>().transform.Find("Button_Buy" + product));
+                Frames();
+                Assert.Empty(Object.FindObjectsOfType<PopupTimeLimitPackage>());
+            }
+            Assert.True(TriedToBuy("store.daily_karat") && TriedToBuy("store.premium_daily_karat"));
+            Assert.Equal((1000, 1000), (Server.accountModel.cash, (int)AccountManager.Instance.Cash));
+            Assert.Equal((-1, -1), (AccountManager.Instance.dailyNormalKaratModule.remainDays, AccountManager.Instance.dailyPremiumKaratModule.remainDays));
+        }
+
         [Fact]
         public void TheMonthlyKaratPackageIsBoughtOnlyThroughTheStore()
         {
