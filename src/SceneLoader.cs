@@ -34,6 +34,11 @@ public static class SceneLoader
 		}
 		else if (param != null)
 		{
+			// 맨 위가 이미 그 씬의 항목이면 (결과 화면에서 그 씬으로 돌아갈 때) 새로 쌓지 않고 값만 바꾼다.
+			if (playerManager.GetPrevScene().Key == scene)
+			{
+				playerManager.ForcePopPrevSceneStack();
+			}
 			playerManager.SetPrevSceneStack(scene, param);
 		}
 

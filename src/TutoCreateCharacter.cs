@@ -22,6 +22,7 @@ public class TutoCreateCharacter : MonoBehaviour, ITutorial
 	
 	private void LoadStage()
 	{
+		SingletonMonoBehaviour<ScoreManager>.Instance.keyFactor = 1;
 		// The buff list is sent empty and the friend id blank, so the first stage runs with no
 		// buffs and no helper.
 		SingletonMonoBehaviour<NetworkManager>.Instance.RequestAuto("Stage/Start", MessageData.Data(

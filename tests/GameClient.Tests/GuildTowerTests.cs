@@ -87,7 +87,7 @@ namespace GameClient.Tests
         }
 
         // 보스전: 시작 팝업의 남은 HP 와 순위, 보스 씬에서 남은 HP 로 깨어난 보스, 전투 중 순위 (나는 이번 전투의 피해로 맨 아래에서),
-        // 시간이 다 되면 보스를 남긴 채 끝나고 (시간 끝은 클리어다) 낸 피해를 GuildTower/Finish 로 보낸다. 결과 화면과 서버의 기록.
+        // 시간이 다 되면 보스를 남긴 채 끝나고 (시간 끝은 클리어다) 낸 피해를 GuildTower/Finish 로 보낸다. 결과 화면과 서버의 기록. 타워로 돌아가 뒤로 가면 길드 화면이다.
         [Fact]
         public void TheBossFightStartsAtTheHpTheMembersLeftAndSendsTheDamageDealtWhenTheTimeRunsOut()
         {
@@ -142,6 +142,8 @@ namespace GameClient.Tests
 
             TouchBack(result);
             Assert.Equal(StaticdataConstants.SCENE_GUILDTOWER, Application.loadedLevelName);
+            Click("Button_GoLobby");   // 한 번의 뒤로 가기로 길드 화면
+            RunUntil(() => Application.loadedLevelName == StaticdataConstants.SCENE_GUILD, 10, "the guild screen");
         }
 
         // 길드원들이 보스를 거의 다 깎아 두었고 (Scythe), 플레이어가 보스전에서 마지막 HP 를 깎아 잡는다: 보스가 쓰러지면 싸움이 끝나고

@@ -9,7 +9,7 @@ using Xunit;
 namespace GameClient.Tests
 {
     // 홀 (캐릭터 화면, UICharacterManager): 로그인한 뒤 시작 화면처럼 홀을 읽고, 플레이어가 누르는 것을 누른다.
-    public class HallTests : OfflineGameTest
+    public class HallTests : StageTest
     {
         UICharacterManager hall;
 
@@ -82,6 +82,12 @@ namespace GameClient.Tests
             Assert.Null(tutorial.CurrentTutorial);
             Assert.True(tutorial.IsTutorialDone(TutorialManager.CreateTutorial));
             Assert.True(StageManager.Instance.IsPlaying());
+
+            // 끝까지 싸우면 클리어 화면이 서버가 준 경험치와 골드 (첫 클리어 보상의 골드는 빼고: 스테이지와 주운 골드) 를 보인다.
+            PlayToTheClear();
+            ClearController clear = UIStageManager.Instance.clearController;
+            Assert.Equal(made.exp.ToString(), clear.labelExpValue.text);
+            Assert.Equal((made.gold - StaticDataManager.Instance.clearRewardInfo["RG01_St01_EASY"].Gold).ToString(), clear.labelGoldValue.text);
         }
 
         [Fact]

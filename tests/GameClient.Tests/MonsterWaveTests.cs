@@ -60,7 +60,7 @@ namespace GameClient.Tests
         // 몬스터 웨이브 한 판 (MonsterWaveController): 입장권 하나로 시작하면 웨이브 씬이 서고, 웨이브의 NPC 들이 살아 있는 수 만큼씩 나와
         // 플레이어에게 달려온다. 자동 전투를 켠 플레이어가 90 초 동안 쓰러뜨린 수와 점수가 화면에 오르고, 시간이 다 되면 판이 깨진다.
         // 화면을 누르면 결과 (MonsterWave/CharacterUpdate) 가 점수와 골드, 클리어 보너스를 보이고, 서버는 그 합계를 시즌 점수에, 처치 수와
-        // 점수를 그 웨이브의 기록에 남긴다. 로비 버튼은 웨이브 선택 화면으로 돌아가 새 점수를 보인다.
+        // 점수를 그 웨이브의 기록에 남긴다. 로비 버튼은 웨이브 선택 화면으로 돌아가 새 점수를 보이고, 거기서 뒤로 가면 도전 모드다.
         [Fact]
         public void AMonsterWaveRunFoughtToTheEndOfItsTimeScoresTheKillsAndKeepsTheRecord()
         {
@@ -110,6 +110,8 @@ namespace GameClient.Tests
             RunUntil(() => UISelectMonsterWaveManager.IsInit, 20, "the monster wave screen");
             Frames();
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.SelectMonsterWave.Title.Score"), point + bonus), UISelectMonsterWaveManager.Instance.MonsterWaveInfo.LabelScore.text);
+            Press("Button_GoLobby");   // 한 번의 뒤로 가기로 도전 모드
+            Assert.Equal(StaticdataConstants.CHANLLENGE_MODE, scenes[scenes.Count - 1]);
         }
 
         // 웨이브에서 쓰러지면 판은 실패로 끝난다: MonsterWaveController 가 그때까지의 점수로 MonsterWave/CharacterUpdate (Clear 없이) 를 보내고,
