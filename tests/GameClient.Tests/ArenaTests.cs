@@ -373,7 +373,8 @@ namespace GameClient.Tests
         [Fact]
         public void TheArenaModeScreenRefusesRivalBattleWithoutTicketsAndTeamArenaBelowLevel35()
         {
-            LogInAndSelect("1");   // 계정의 가장 높은 캐릭터는 30 레벨
+            ServerCharacter("7").level = 34;   // 계정의 가장 높은 캐릭터 (Reaper) 가 35 레벨 아래면
+            LogInAndSelect("1");
             EnterMode(Mode.ARENA, () => UIArenaModeManager.IsInit);
             UIArenaModeManager screen = UIArenaModeManager.Instance;
             Assert.True(screen.TeamArenaClose.activeSelf);

@@ -63,8 +63,7 @@ namespace GameClient.Tests
         [Fact]
         public void ClearedAndKaratPaidMissionsOpenTheCompleteAllButtonThatAwakensTheCharacter()
         {
-            ServerCharacter("1").level = Constants.OPEN_AWAKEN_LEVEL;   // Gradi
-            LogInAndSelect("1");
+            LogInAndSelect("7");   // Reaper, 65 레벨
             OpenLobby();
             ClearStage("RG01_St01");
             ClearStage("RG01_St01");   // 쉬움 RG01_St01 두 번: 그 미션을 채운다
@@ -82,15 +81,15 @@ namespace GameClient.Tests
 
             Click(cleared.Button_COMPLETABLE);
             Assert.True(cleared.Button_COMPLETED.activeSelf);
-            Assert.Equal((int)QuestState.COMPLETED, Server.modeRecords.questStates["1"]["Awaken_StageClear_St01_Easy"].questStatus);
+            Assert.Equal((int)QuestState.COMPLETED, Server.modeRecords.questStates["7"]["Awaken_StageClear_St01_Easy"].questStatus);
             Assert.Equal("10%", list.labelcompleteRate.text);
 
             CompleteByCash(list);
             Assert.True(list.buttonComplete.isEnabled);
             Click(list.buttonComplete.gameObject);
 
-            Assert.Equal(ClassType.GradiberserkerAwakening, ServerCharacter("1").classType);
-            Assert.Equal(ClassType.GradiberserkerAwakening, PlayerManager.Instance.currentCharacterInfo.classType);
+            Assert.Equal(ClassType.Scythe_01Awakening, ServerCharacter("7").classType);
+            Assert.Equal(ClassType.Scythe_01Awakening, PlayerManager.Instance.currentCharacterInfo.classType);
             Assert.True(PlayerManager.Instance.currentCharacterInfo.isAwakened);
             Assert.Equal(PopupAwakenBase.AwakenTabType.AwakenPoint, popup.TabType);   // 각성한 캐릭터는 포인트 미션 탭으로
         }
@@ -98,9 +97,8 @@ namespace GameClient.Tests
         [Fact]
         public void AnAwakenedCharactersSuperAwakeningShowsTheSuccessWindow()
         {
-            ServerCharacter("1").level = Constants.OPEN_AWAKEN_LEVEL;
-            ServerCharacter("1").classType = ClassType.GradiberserkerAwakening;
-            LogInAndSelect("1");
+            ServerCharacter("7").classType = ClassType.Scythe_01Awakening;   // Reaper, 65 레벨
+            LogInAndSelect("7");
             OpenLobby();
             ClearStage("RG01_St02");
 
@@ -109,16 +107,16 @@ namespace GameClient.Tests
             PopupSuperAwakenMission super = popup.GetComponent<PopupSuperAwakenMission>();
             Assert.Equal(PopupAwakenBase.AwakenTabType.SuperAwaken, popup.TabType);
             Assert.Equal(new[] { "SuperAwaken_AchievePower", "SuperAwaken_StageClear_St02" }, Rows(super.awakenQuestListController).Select(row => row.questId).OrderBy(id => id));
-            Assert.Equal(Locale.Locale.Localize("UI.Class.Super.Awaken.Gradiberserker"), super.characterClassLabel.text);
+            Assert.Equal(Locale.Locale.Localize("UI.Class.Super.Awaken.Scythe_01"), super.characterClassLabel.text);
             Click(Row(super.awakenQuestListController, "SuperAwaken_StageClear_St02").Button_COMPLETABLE);
             CompleteByCash(super.awakenQuestListController);
 
             Click(super.transform.Find("SuperAwaken/Button_SuperAwaken").gameObject);   // 초월 각성 페이지의 버튼
-            Assert.Equal(ClassType.GradiberserkerSuperAwakening, ServerCharacter("1").classType);
+            Assert.Equal(ClassType.Scythe_01SuperAwakening, ServerCharacter("7").classType);
             Assert.True(PlayerManager.Instance.currentCharacterInfo.isSuperAwakened);
             AwakenSuccessController success = Object.FindObjectOfType<AwakenSuccessController>();
             Assert.True(success.gameObject.activeSelf);
-            Assert.Equal(Locale.Locale.Localize("UI.Class.Super.Awaken.Gradiberserker"), success.characterClassLabel.text);
+            Assert.Equal(Locale.Locale.Localize("UI.Class.Super.Awaken.Scythe_01"), success.characterClassLabel.text);
             Assert.False(PopupAwakenBase.IsInit());   // 각성 창은 닫혔다
         }
 
@@ -126,7 +124,6 @@ namespace GameClient.Tests
         public void AwakeningIsRefusedBelowItsLevelShortOfKaratAndWithMissionsLeft()
         {
             ServerCharacter("1").level = Constants.SHOW_AWAKEN_LEVEL;   // Gradi: 버튼은 보이고 잠겨 있다
-            ServerCharacter("3").level = Constants.OPEN_AWAKEN_LEVEL;   // Scythe
             LogInAndSelect("1");
             OpenLobby();
 
@@ -136,7 +133,7 @@ namespace GameClient.Tests
             Assert.Contains(Locale.Locale.Localize("UI.Tutorial.CloseButton.Awaken"), Shown.message);
             Yes();
 
-            SelectCharacter("3");
+            SelectCharacter("7");   // Reaper, 65 레벨
             OpenLobby();
             Click(GameObject.Find("Button_Awaken"));
             AwakenQuestListController list = PopupAwakenBase.GetAwakeningPopup().awakenQuestListController;
@@ -156,8 +153,8 @@ namespace GameClient.Tests
             Frames();
             Assert.Contains(log, line => line.StartsWith("[Error] Request Quest/Complete/All/AwakenMission failed: " + MockQuestNetworkHandler.ErrorNotCompletable));
             Assert.Contains(log, line => line.StartsWith("[Error] Request Quest/Complete failed: " + MockQuestNetworkHandler.ErrorNotEnoughCash));
-            Assert.Equal(ClassType.Scythe_03, ServerCharacter("3").classType);
-            Assert.NotEqual((int)QuestState.COMPLETED, Server.modeRecords.questStates["3"]["Awaken_EliteStageClear"].questStatus);
+            Assert.Equal(ClassType.Scythe_01, ServerCharacter("7").classType);
+            Assert.NotEqual((int)QuestState.COMPLETED, Server.modeRecords.questStates["7"]["Awaken_EliteStageClear"].questStatus);
         }
     }
 }

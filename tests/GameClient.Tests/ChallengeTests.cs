@@ -42,6 +42,7 @@ namespace GameClient.Tests
         [Fact]
         public void ModesBelowTheirLevelAreRefusedInTheLobbyAndOnTheChallengeScreen()
         {
+            ServerCharacter("7").level = 39;   // 원정: 계정의 가장 높은 캐릭터 (Reaper) 가 40 레벨 아래면
             LogInAndSelect("9");   // Burst, 2 레벨
             EnterMode(Mode.ARENA, () => UILobbyManager.IsInit);
             Assert.Equal(LobbyClosed("Arena", Constants.OPEN_ARENA_LEVEL), ShownPopup.message);

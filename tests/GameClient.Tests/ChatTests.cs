@@ -108,8 +108,7 @@ namespace GameClient.Tests
         [Fact]
         public void AGuildMembersMessageGoesToTheGuildRoomAndShowsOnTheGuildTab()
         {
-            ServerCharacter("1").gold = KritikaMobile.Network.Mock.MockGuildHandler.CREATE_PRICE;
-            LogInAndSelect("1");
+            LogInAndSelect("7");   // Reaper, 65 레벨, 골드 5,500,000
             GuildController guild = PlayerManager.Instance.currentCharacterInfo.guildController;
             guild.CreateGuild("Talkers");   // 길드 화면의 만들기, 그리고 화면이 받는 내 길드 상태
             Frames();
@@ -127,7 +126,7 @@ namespace GameClient.Tests
             window.tabs[2].value = true;   // 길드 탭
             window.inputControl.value = "guild hello";
             window.OnSubmit();
-            Wait(() => window.messageField.text.Contains("<Gradi> guild hello"), "the guild message on the guild tab");
+            Wait(() => window.messageField.text.Contains("<Reaper> guild hello"), "the guild message on the guild tab");
             Assert.Single(MatriXClient.Instance.guildMessageQueue);
             Assert.DoesNotContain(MatriXClient.Instance.messageQueue, line => line.Contains("guild hello") && !line.StartsWith(Chatting.MessageColors[0]));
         }

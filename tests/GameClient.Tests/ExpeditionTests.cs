@@ -36,25 +36,26 @@ namespace GameClient.Tests
         [Fact]
         public void FourMembersClearTheAreasAndTheResultShowsTheirExperience()
         {
-            ServerCharacter("1").level = 40;   // 계정에 40 레벨 캐릭터가 있어야 열린다
-            LogInAndSelect("1");
+            LogInAndSelect("1");   // 계정에 40 레벨 캐릭터 (Reaper, 65 레벨) 가 있어야 열린다
             UIExpeditionManager screen = OpenExpedition();
             Assert.True(screen.SelectMember.activeSelf);
             Assert.Equal(new[] { 0, 1, 2, 3 }, screen.ExpeditionSelectMemberController.selectedExpeditionMembers);
             Assert.True(Row(screen, "Gradi").IsSelected);
+            Press(Row(screen, "Shadow"), "Button_Select");   // 40 레벨 대원으로 바꾼다
+            Press(Row(screen, "Reaper"), "Button_Select");
             Assert.Equal(StaticDataManager.Instance.expeditionStageTable.StageList.Count, screen.mapIconList.Count);
 
             Press("Button_Start");
 
             Assert.True(screen.Battle.activeSelf);
-            Assert.Equal(new[] { "Gradi", "Ripper", "Scythe", "Shadow" }, screen.battleMemberListData.ConvertAll(c => c.name).OrderBy(n => n));
+            Assert.Equal(new[] { "Gradi", "Reaper", "Ripper", "Scythe" }, screen.battleMemberListData.ConvertAll(c => c.name).OrderBy(n => n));
             PlayUntil(() => screen.PopupExpeditionResult.gameObject.activeSelf, "the result");
 
             int areas = StaticDataManager.Instance.expeditionStageTable.StageList.Count;
             Assert.Equal(areas, Server.accountModel.expeditionMaxArea);
             Assert.Equal(string.Join("\n", screen.battleMemberListData.ConvertAll(c => c.name)), screen.PopupExpeditionResult.labelMembers.text);
-            int gradi = screen.battleMemberListData.FindIndex(c => c.name == "Gradi");
-            Assert.Equal("+" + 40 * 10 * areas, screen.PopupExpeditionResult.labelExps.text.Split('\n')[gradi]);   // 40 레벨의 지역 경험치 × 지역 수
+            int reaper = screen.battleMemberListData.FindIndex(c => c.name == "Reaper");
+            Assert.Equal("+" + 65 * 10 * areas, screen.PopupExpeditionResult.labelExps.text.Split('\n')[reaper]);   // 65 레벨의 지역 경험치 × 지역 수
             Assert.False(AccountManager.Instance.isEnableExpedition);
         }
 
@@ -62,24 +63,22 @@ namespace GameClient.Tests
         [Fact]
         public void TheExpeditionRefusesNoMemberNoLevel40MemberAsksAboutFewerThanFourAndRefusesASecondRunToday()
         {
-            ServerCharacter("1").level = 40;
             Server.accountModel.expeditionLastClear = DateTime.UtcNow.ToString("yyyyMMddHHmmss");   // 오늘 이미 다녀왔다
             LogInAndSelect("1");
             UIExpeditionManager screen = OpenExpedition();
 
-            Press(Row(screen, "Gradi"), "Button_Select");   // 40 레벨 대원을 뺀다
-            Press("Button_Start");
+            Press("Button_Start");   // 미리 골라진 넷에는 40 레벨 대원이 없다
             string level = string.Format(Locale.Locale.Localize("UI.Common.Level"), Constants.OPEN_EXPEDITION_ACCOUTLEVEL.ToString());
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.Expedition.SelectMemberNotEnoughLevel"), level), ShownPopup.message);
             AnswerPopup(true);
 
-            foreach (string name in new[] { "Ripper", "Scythe", "Shadow" })
+            foreach (string name in new[] { "Gradi", "Ripper", "Scythe", "Shadow" })
                 Press(Row(screen, name), "Button_Select");
             Press("Button_Start");
             Assert.Equal("UI.Expedition.SelectMemberNone", ShownPopup.message);
             AnswerPopup(true);
 
-            Press(Row(screen, "Gradi"), "Button_Select");
+            Press(Row(screen, "Reaper"), "Button_Select");
             Press("Button_Start");
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.Expedition.SelectMemberNotEnoughMax"), "1"), ShownPopup.message);
             AnswerPopup(true);   // 한 명으로 간다: 오늘은 이미 다녀왔다

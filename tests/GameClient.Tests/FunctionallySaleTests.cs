@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using KritikaMobile.Network.Model;
 using Ralratia;
 using StaticData;
 using UnityEngine;
 using Xunit;
-using Difficulty = StageData.StageDifficultyType;
 
 namespace GameClient.Tests
 {
@@ -35,7 +33,6 @@ namespace GameClient.Tests
         PopupFunctionallyList AnswerYesToTheStaminaRefusal()
         {
             ServerCharacter("1").stamina = 0;
-            ServerCharacter("1").stageLicense.Add(new StageLicenseModel { stageId = "RG01_St01", diffcult = Difficulty.EASY });
             RalratiaManager.Instance.Initialize();
             RalratiaManager.Instance.Login(true);
             RunUntil(() => SceneInitializationManager.Instance.isLogin, 50, "the platform login");

@@ -141,26 +141,25 @@ namespace GameClient.Tests
         [Fact]
         public void CreatingAGuildChecksTheNameAndPaysTheGold()
         {
-            ServerCharacter("1").gold = MockGuildHandler.CREATE_PRICE + 1000;
-            OpenGuild("1");
+            OpenGuild("7");   // Reaper, 65 레벨, 골드 5,500,000
             Click(Screen.button_0);   // 추천 탭에서는 길드 만들기 버튼
             Assert.True(Screen.PopupGuildCreate.gameObject.activeSelf);
 
-            CheckName("Gradis");
-            Assert.Equal(string.Format(Localize("UI.Hall.CharacterCreate.ErroType.Success"), "Gradis"), PopupMessage());
+            CheckName("Reapers");
+            Assert.Equal(string.Format(Localize("UI.Hall.CharacterCreate.ErroType.Success"), "Reapers"), PopupMessage());
             AnswerPopup("Button_Confirm");
             Click("Button_CreateGuild");
             AnswerPopup("Button_Yes");   // 이름과 비용을 묻는다
             Frames();
 
-            Guild made = Server.modeRecords.guilds.Single(g => g.guildName == "Gradis");
-            Assert.Equal("Gradi", made.masterName);
-            Assert.Equal(GuildMember.GUILDMEMBER_GRADE_MASTER, ServerMember("1").grade);
-            Assert.Equal(1000, ServerCharacter("1").gold);
-            Assert.Equal(1000, (int)PlayerManager.Instance.currentCharacterInfo.gold);
+            Guild made = Server.modeRecords.guilds.Single(g => g.guildName == "Reapers");
+            Assert.Equal("Reaper", made.masterName);
+            Assert.Equal(GuildMember.GUILDMEMBER_GRADE_MASTER, ServerMember("7").grade);
+            Assert.Equal(500000, ServerCharacter("7").gold);
+            Assert.Equal(500000, (int)PlayerManager.Instance.currentCharacterInfo.gold);
             Assert.Equal(UIGuildManager.TabMenuType.MyGuild, Screen.selectedType);
-            Assert.Equal("Gradis", Screen.GuildInfoWindow.labelGuildName.text);
-            Assert.Equal(new[] { "Gradi" }, Shown<GuildMemberListContents>(Screen.GuildMemberListController).Select(row => row.labelName.text));
+            Assert.Equal("Reapers", Screen.GuildInfoWindow.labelGuildName.text);
+            Assert.Equal(new[] { "Reaper" }, Shown<GuildMemberListContents>(Screen.GuildMemberListController).Select(row => row.labelName.text));
             Assert.True(Screen.tabs[2].gameObject.activeSelf);   // 길드장에게는 관리 탭
         }
 
@@ -168,8 +167,7 @@ namespace GameClient.Tests
         public void GuildCreationIsRefusedForATakenNameTooLittleGoldOrTooLowALevel()
         {
             MakeGuild("2", "Rippers");
-            ServerCharacter("1").gold = MockGuildHandler.CREATE_PRICE - 1;
-            OpenGuild("1");
+            OpenGuild("1");   // Gradi, 골드 110,000
             Click(Screen.button_0);
 
             CheckName("rippers");

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using KritikaMobile.Network.Mock;
 using KritikaMobile.Network.Model;
 using StaticData;
 using UnityEngine;
@@ -173,16 +172,15 @@ namespace GameClient.Tests
         [Fact]
         public void ACharacterThatMadeAGuildLogsInAgainAndItsHallRowShowsTheGuild()
         {
-            ServerCharacter("1").gold = MockGuildHandler.CREATE_PRICE;
-            LogInAndSelect("1");
+            LogInAndSelect("7");   // Reaper, 65 레벨, 골드 5,500,000
             PlayerManager.Instance.currentCharacterInfo.guildController.CreateGuild("Knights");   // 길드 화면의 만들기
             Frames();
-            Assert.Equal(GuildMember.StatusType.ACCEPT, ServerCharacter("1").guildMember.status);
+            Assert.Equal(GuildMember.StatusType.ACCEPT, ServerCharacter("7").guildMember.status);
 
             OpenHall();   // 다시 로그인한다
 
-            Assert.Equal("Knights", AccountManager.Instance.characterInfoList.Find(c => c.id == "1").guildMember.guildName);
-            Assert.Equal("Knights", Row("Gradi").transform.Find("guildLabel").GetComponent<UILabel>().text);
+            Assert.Equal("Knights", AccountManager.Instance.characterInfoList.Find(c => c.id == "7").guildMember.guildName);
+            Assert.Equal("Knights", Row("Reaper").transform.Find("guildLabel").GetComponent<UILabel>().text);
         }
 
         CharacterSupportContents Support(int order) => hall.characterSupportContents.Find(s => s.index == order);

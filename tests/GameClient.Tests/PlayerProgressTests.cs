@@ -169,15 +169,15 @@ namespace GameClient.Tests
         [Fact]
         public void AClearOpensTheLicencesOfItsFirstClearRewardOnceAndAFailureOpensNothing()
         {
-            EnterStage("2");   // Ripper, 라이센스 없음
+            EnterStage("2");   // Ripper, 첫 스테이지의 쉬움만 열렸다
             StageManager stages = StageManager.Instance;
             Assert.Equal(Difficulty.NULL, Player.GetStageLicense("RG01_St02").diffcult);
             Press("Button_Pause");
             UIStageManager.Instance.popupPause.transform.Find("Button_Ok").SendMessage("OnClick");
             RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
             Frames();
-            Assert.Empty(ServerCharacter("2").stageLicense);
-            Assert.Empty(Player.StageLicenseDic);
+            Assert.Equal(Difficulty.EASY, Assert.Single(ServerCharacter("2").stageLicense).diffcult);
+            Assert.False(Player.GetStageLicense("RG01_St01").clearEasy);
 
             StartFromTheLobby(Difficulty.EASY);
             PlayToTheClear();
@@ -213,8 +213,7 @@ namespace GameClient.Tests
         [Fact]
         public void AwakeningMissionsCountOnlyTheClearsKillsAndFloorsTheirConditionsName()
         {
-            ServerCharacter("1").level = Constants.AWAKENING_UI_SHOW_MIN_LEVEL;
-            LogInAndSelect("1");
+            LogInAndSelect("7");   // Reaper, 65 레벨
             AwakeningManager.Instance.RequestAwakeningMissionList(true);   // 로비가 새 표시를 위해 받는 목록
             Frames();
             (float, QuestState) Progress(string id)

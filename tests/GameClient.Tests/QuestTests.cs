@@ -219,14 +219,13 @@ namespace GameClient.Tests
         [Fact]
         public void BelowTheirLevelsTheMissionButtonOnlyTellsTheLevelAndTheDailyTabIsLocked()
         {
-            ServerCharacter("7").level = Constants.OPEN_DAILYQUEST_LEVEL - 1;   // Reaper
             LogInAndSelect("9");   // Burst 2 레벨
             OpenLobby();
             Click(GameObject.Find("Button_DailyQuest"));
             Assert.False(Missions.gameObject.activeSelf);
             Assert.Contains(Locale.Locale.Localize("UI.Tutorial.CloseButton.DailyQuest"), Object.FindObjectOfType<Popup>().message);
 
-            SelectCharacter("7");
+            SelectCharacter("8");   // Side 3 레벨
             OpenLobby();
             Click(GameObject.Find("Button_DailyQuest"));
             Assert.True(Missions.gameObject.activeSelf);

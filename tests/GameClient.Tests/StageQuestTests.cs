@@ -53,8 +53,10 @@ namespace GameClient.Tests
         [Fact]
         public void ClearingTheFirstStageFulfilsItsDailyQuestWhichTheMissionWindowThenPays()
         {
-            ServerCharacter("2").stageLicense.Add(new StageLicenseModel { stageId = "RG01_St01", diffcult = Difficulty.NORMAL, clearEasy = true });   // 쉬움은 깼다
-            EnterStage("2", Difficulty.NORMAL);
+            EnterStage("2", Difficulty.EASY);   // 쉬움을 깨야 보통이 열린다
+            PlayToTheClear();
+            BackToTheLobby();
+            StartFromTheLobby(Difficulty.NORMAL);
             PlayToTheClear();
             BackToTheLobby();
 
@@ -104,12 +106,11 @@ namespace GameClient.Tests
         [Fact]
         public void TheBossesFelledInClearedStagesCountOnTheKillMissionThatTheAwakeningWindowThenCompletes()
         {
-            ServerCharacter("1").level = Constants.OPEN_AWAKEN_LEVEL;
-            EnterStage("1");
+            EnterStage("7");   // Reaper, 65 레벨
             PlayToTheClear();
             BackToTheLobby();
-            Assert.Equal(1, ServerQuest("1", "Awaken_MonsterKill_Boss").count);
-            Assert.Equal(0, ServerQuest("1", "Awaken_MonsterKill_Tower").count);
+            Assert.Equal(1, ServerQuest("7", "Awaken_MonsterKill_Boss").count);
+            Assert.Equal(0, ServerQuest("7", "Awaken_MonsterKill_Tower").count);
 
             StartFromTheLobby(Difficulty.EASY);
             PlayToTheClear();
@@ -120,7 +121,7 @@ namespace GameClient.Tests
 
             Click(AwakenRow("Awaken_MonsterKill_Boss").Button_COMPLETABLE);
             Assert.True(AwakenRow("Awaken_MonsterKill_Boss").Button_COMPLETED.activeSelf);
-            Assert.Equal((int)QuestState.COMPLETED, ServerQuest("1", "Awaken_MonsterKill_Boss").questStatus);
+            Assert.Equal((int)QuestState.COMPLETED, ServerQuest("7", "Awaken_MonsterKill_Boss").questStatus);
         }
     }
 }

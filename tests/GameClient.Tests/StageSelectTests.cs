@@ -67,23 +67,22 @@ namespace GameClient.Tests
         [Fact]
         public void AStageChosenOnTheMapStartsWithItsBuffHelperAndStaminaFactorAndLoadsItsScene()
         {
-            License("1", "RG01_St01", Difficulty.NORMAL, clearEasy: true);
             Server.accountModel.nmBooster = true;   // 스태미나 배수 2, 3 배
-            Server.modeRecords.friends["1"] = new List<string> { "2" };
-            Server.modeRecords.friends["2"] = new List<string> { "1" };
-            OpenStageSelect("1");
+            Server.modeRecords.friends["7"] = new List<string> { "2" };
+            Server.modeRecords.friends["2"] = new List<string> { "7" };
+            OpenStageSelect("7");   // Reaper, 65 레벨: 첫 에피소드를 다 깼다
 
-            // 지도: 마지막 스테이지가 없으니 첫 에피소드, 라이센스가 없는 두 번째 스테이지는 잠겨 있다
+            // 지도: 마지막 스테이지가 없으니 첫 에피소드
             Assert.Equal("UI.Episode.RG01.Name", Screen.labelEpisodeName.text);
             Assert.Equal(new[] { "01", "02" }, Icons.Select(icon => icon.labelIndex.text));
-            Assert.Equal(new[] { false, true }, Icons.Select(icon => icon.iconStageLock.activeSelf));
+            Assert.Equal(new[] { false, false }, Icons.Select(icon => icon.iconStageLock.activeSelf));
 
             Click(Icons[0]);
             Frames();
             Assert.True(StagePopup.gameObject.activeSelf);
-            // 쉬움을 깼으니 보통이 골라져 있고, 어려움은 잠겨 있다
-            Assert.True(StagePopup.buttonNormal.value);
-            Assert.True(StagePopup.iconLockHard.activeSelf);
+            // 다 깼으니 가장 높은 어려움이 골라져 있다
+            Assert.True(StagePopup.buttonHard.value);
+            Assert.False(StagePopup.iconLockHard.activeSelf);
             Assert.True(StagePopup.StartButton.activeSelf);
             Click(Screen.UseStaminaController.useStaminaList[2]);   // 3 배
             Assert.Equal("3", StagePopup.labelStaminaCnt.text);
@@ -102,12 +101,12 @@ namespace GameClient.Tests
 
             Assert.Equal("RG01_St01", Application.loadedLevelName);
             Assert.Equal("RG01_St01", StageManager.Instance.CurrentStageID);
-            Assert.Equal(Difficulty.NORMAL, StageManager.Instance.CurrentDifficulty);
+            Assert.Equal(Difficulty.HARD, StageManager.Instance.CurrentDifficulty);
             Assert.Equal("2", StageManager.Instance.currentStriker.Id);
             Assert.Equal(3, ScoreManager.Instance.keyFactor);
             Assert.Equal("StageBuff_ArmorUp", Assert.Single(PlayerManager.Instance.UseStageBuffList).id);
             // 스태미나: Fatigue 1 × 3, 캐시: 버프 값 20
-            Assert.Equal((47, 47), (ServerCharacter("1").stamina, PlayerManager.Instance.currentCharacterInfo.stamina));
+            Assert.Equal((47, 47), (ServerCharacter("7").stamina, PlayerManager.Instance.currentCharacterInfo.stamina));
             Assert.Equal((980, 980), (Server.accountModel.cash, AccountManager.Instance.Cash));
         }
 
@@ -169,9 +168,8 @@ namespace GameClient.Tests
         [Fact]
         public void AutoStartRestartsTheStageOnReturnAndStopsWhenTheServerRefusesItForStamina()
         {
-            License("1", "RG01_St01", Difficulty.EASY);
-            ServerCharacter("1").stamina = 1;
-            OpenStageSelect("1");
+            ServerCharacter("3").stamina = 1;
+            OpenStageSelect("3");   // Scythe, 15 레벨: 첫 스테이지의 쉬움
             Click(Icons[0]);
             Frames();
             Press(StagePopup, "Button_GameStart");
@@ -180,7 +178,7 @@ namespace GameClient.Tests
             Press(Screen.PopupSelectStriker.autoStartController, "Button_Start");
             Frames();
             Assert.Equal("RG01_St01", Application.loadedLevelName);
-            Assert.Equal(0, ServerCharacter("1").stamina);
+            Assert.Equal(0, ServerCharacter("3").stamina);
 
             // 보상 화면 (SelectRewardController) 이 스테이지 선택으로 돌아온다
             SceneLoader.Load(StaticdataConstants.SELECT_STAGE, "RG01_St01");
@@ -189,7 +187,7 @@ namespace GameClient.Tests
             Assert.Contains(log, line => line.StartsWith("[Error] Request Stage/Start failed: " + KritikaMobile.Network.Mock.MockStageNetworkHandler.ERROR_NOT_ENOUGH_STAMINA));
             Assert.False(InventoryOverflowManager.Instance.AutoStart);
             Assert.Equal(StaticdataConstants.SELECT_STAGE, scenes.Last());
-            Assert.Equal(0, ServerCharacter("1").stamina);
+            Assert.Equal(0, ServerCharacter("3").stamina);
         }
 
         // 가진 것이 없는 버프와 마오 지원 티켓은 값을 치를 골드·캐시가 있어야 고를 수 있다.
@@ -198,7 +196,6 @@ namespace GameClient.Tests
         {
             ServerCharacter("2").gold = 500;
             Server.accountModel.cash = 10;
-            License("2", "RG01_St01", Difficulty.EASY);
             OpenStageSelect("2");
             Click(Icons[0]);
             Frames();
@@ -226,7 +223,6 @@ namespace GameClient.Tests
         [Fact]
         public void BuyingTheSupportTicketsFullLetsTheSupportStartAndTheNextStageRunsWithIt()
         {
-            License("1", "RG01_St01", Difficulty.EASY);
             OpenStageSelect("1");
             Click(Icons[0]);
             Frames();

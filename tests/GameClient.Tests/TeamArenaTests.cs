@@ -14,7 +14,6 @@ namespace GameClient.Tests
         // 화면은 처음에 계정의 앞 세 캐릭터를 팀으로 고른다 (ArenaInfo).
         UITeamArenaStart OpenTeamArena()
         {
-            ServerCharacter("2").level = 35;   // 계정에 35 레벨 캐릭터가 있어야 열린다
             LogInAndSelect("1");
             EnterMode(Mode.ARENA, () => UIArenaModeManager.IsInit);
             Press("Button_TeamArena");
