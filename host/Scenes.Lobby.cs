@@ -156,6 +156,13 @@ public static partial class Scenes
 
 		SettingWindow(lobby);
 
+		// 숨긴 메뉴 (처음엔 꺼져 있다, Button_HideMenu 가 켜고 끈다) 와 첫 구매 창 (처음엔 꺼져 있다): 그 구매·닫기 버튼은 창 안에 있다.
+		Give(lobby, "hideMenu", "PopupFirstPurchase");
+		lobby.hideMenu.SetActive(false);
+		foreach (string name in new[] { "Button_FirstPurchase_Purchase", "Button_FirstPurcahse_Close" })
+			root.transform.Find(name).parent = lobby.PopupFirstPurchase.transform;
+		lobby.PopupFirstPurchase.SetActive(false);
+
 		// 이벤트 출석 창 (처음엔 꺼져 있다, 출석 버튼이 연다): 이레의 보상 줄과 날마다 받은 표시. 닫으면 이번 달 출석 화면이 열린다.
 		Give(lobby, "popupUpdateAttendReward");
 		PopupUpdateAttendReward update = (PopupUpdateAttendReward)typeof(UILobbyManager).GetField("popupUpdateAttendReward", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(lobby);

@@ -12,7 +12,7 @@ using Tab = StaticData.ItemData.InventoryTabType;
 namespace GameClient.Tests
 {
     // 로그인과 캐릭터 선택 뒤 InventoryManager 가 계정과 캐릭터의 아이템을 탭별로 들고 있는지.
-    public class InventoryStateTests : OfflineGameTest
+    public class InventoryStateTests : ItemScreenTest
     {
         static Tab TabOf(InventoryModel model)
         {
@@ -78,7 +78,8 @@ namespace GameClient.Tests
             return screen.itemList.itemList.Select(go => go.GetComponent<ItemSlot>().itemSlotInfo).Where(slot => slot != null).ToList();
         }
 
-        // 로비의 인벤토리 버튼으로 연 화면 (UIInventoryManager): 장비 탭의 아이템을 보이고, 새 아이템 표시를 가져가고, 판매 버튼의 처리로 판다.
+        // 로비의 인벤토리 버튼으로 연 화면 (UIInventoryManager): 장비 탭의 아이템을 보이고, 새 아이템 표시를 가져가고,
+        // 아이템 정보 팝업의 판매 버튼, 판매 확인 창, 희귀 등급을 묻는 메시지 상자의 예로 판다.
         [Fact]
         public void TheInventoryScreenOpenedFromTheLobbyListsTakesTheNewMarksAndSells()
         {
@@ -109,15 +110,17 @@ namespace GameClient.Tests
             long made = inven.GetItems(Tab.EQUIPMENT_TAB, slot => slot.itemData.Id == "Work_HEAD_High")[0].UniqueId;
             Assert.Equal(new[] { made }, screen.itemList.itemList.Select(go => go.GetComponent<ItemSlot>()).Where(slot => slot.iconNew.activeSelf).Select(slot => slot.itemSlotInfo.UniqueId));
 
-            SlotData sold = listed.Find(slot => slot.UniqueId == 1006);   // Work_FOOT_Low
+            SlotData sold = Item(1013);   // Work_WEAPON_Rare +2
             int gold = PlayerManager.Instance.gold;
-            screen.UI_RequestItemSell(sold);
-            Frames();
+            Click(Button<PopupItemInfoButton_Sell>(Tap(screen, 1013).rightItem));
+            Click(screen.popupRequestSell.transform.Find("Button_Sell"));
+            Assert.Equal(gold, PlayerManager.Instance.gold);
+            Yes();
 
-            Assert.DoesNotContain(Listed(screen), slot => slot.UniqueId == 1006);
+            Assert.DoesNotContain(Listed(screen), slot => slot.UniqueId == 1013);
             Assert.Equal(16, Listed(screen).Count);
-            Assert.Null(inven.GetItemData(Tab.EQUIPMENT_TAB, 1006));
-            Assert.Null(ServerCharacter("1").inventory.Find(m => m.id == 1006));
+            Assert.Null(inven.GetItemData(Tab.EQUIPMENT_TAB, 1013));
+            Assert.Null(ServerCharacter("1").inventory.Find(m => m.id == 1013));
             Assert.Equal(gold + sold.SellPrice, PlayerManager.Instance.gold);
             Assert.Equal(gold + sold.SellPrice, ServerCharacter("1").gold);
 
@@ -230,6 +233,7 @@ namespace GameClient.Tests
         [Fact]
         public void OpeningSlotsCostsCashAndIsRefusedWithoutIt()
         {
+            for (long id = 2001; id <= 2009; id++) GiveServerItem(id, "Work_WEAPON_Low");   // 장비 33 개: 셋째 쪽이 있다
             LogInAndSelect("1");
             InventoryManager inven = InventoryManager.Instance;
             // 40 칸 다음 단계: InvenData 표에서 40 칸보다 큰 첫 줄 (44 칸, 10 캐시)
@@ -237,10 +241,15 @@ namespace GameClient.Tests
             int cost = next.Cash;
             int nextSize = next.SlotSize;
             Assert.True(cost > 0 && nextSize > 40);
+            // 인벤토리 화면의 셋째 쪽: 40 칸 다음 줄 (2) 의 잠금을 누르고 메시지 상자의 예
+            UIInventoryManager screen = OpenInventory();
+            Click(screen.itemList.buttonRight);
+            Click(screen.itemList.buttonRight);
+            Assert.Equal(cost.ToString(), screen.locks[2].GetComponentInChildren<UILabel>().text);
+            Click(screen.locks[2].transform.Find("ButtonLock_2"));
+            Yes();
 
-            inven.AddInvenSlotCount();
-            Frames();
-
+            Assert.False(screen.locks[2].activeSelf);
             Assert.Equal(nextSize, inven.GetInventory(Tab.EQUIPMENT_TAB).Size);
             Assert.Equal(nextSize, ServerCharacter("1").inventorySlotSize);
             Assert.Equal(1000 - cost, AccountManager.Instance.Cash);

@@ -187,16 +187,16 @@ namespace GameClient.Tests
             Assert.Same(head, UICombineManager.Instance.PopupCombineSelectGrade.slotBoxItemList[0].itemSlotInfo);   // 조합 화면이 그 장비를 재료 칸에 넣어 연다
         }
 
-        // 로비의 메테오 버튼이 여는 화면 (관리 탭): 목록의 메테오를 누르면 메테오 정보 창이 그 메테오와 판매가를 보인다.
+        // 로비의 메테오 버튼이 여는 화면 (관리 탭): 목록의 메테오를 누르면 메테오 정보 창이 그 메테오와 판매가를 보이고, 그 판매 버튼과 판매 확인 창이 판다.
         [Fact]
-        public void TappingAMeteorOnTheMeteorScreenShowsItsInfoWindow()
+        public void TappingAMeteorOnTheMeteorScreenShowsItsInfoWindowWhoseSellButtonSellsIt()
         {
             LogInAndSelect("1");
             OpenFromLobby("Button_Meteor", () => UIMeteorManager.IsInit);
             UIMeteorManager screen = UIMeteorManager.Instance;
-            SlotData meteor = Slot(Tab.METEOR_TAB, 1033);   // Work_Meteor_Normal_Low, 장착 안 한 것
+            SlotData meteor = Slot(Tab.METEOR_TAB, 1036);   // Work_Meteor_Special_Low, 장착 안 한 것
 
-            Shown(screen.meteorListManager.listController, 1033).SendMessage("OnClick");
+            Shown(screen.meteorListManager.listController, 1036).SendMessage("OnClick");
 
             PopupMeteorInfo info = screen.meteorSlot.popupMeteorInfo;
             Assert.True(info.gameObject.activeSelf);
@@ -205,6 +205,15 @@ namespace GameClient.Tests
             Assert.Equal(StaticDataManager.Instance.constants.MeteorSellPriceList[(int)meteor.itemData.Grade].ToString(), info.sellLabel.text);
             Assert.True(info.buttonArr[0].activeSelf);    // 장착
             Assert.False(info.buttonArr[1].activeSelf);   // 해제
+
+            int gold = PlayerManager.Instance.gold, price = int.Parse(info.sellLabel.text);
+            Click(info.buttonArr[5].transform);   // 골드 판매
+            Click(screen.popupRequestSell.transform.Find("Button_Sell"));
+
+            Assert.Null(Shown(screen.meteorListManager.listController, 1036));
+            Assert.Null(Slot(Tab.METEOR_TAB, 1036));
+            Assert.Null(Server.accountModel.meteorList.Find(m => m.id == 1036));
+            Assert.Equal((gold + price, gold + price), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
         }
 
         // 팀 아레나 화면 (씬 ArenaTeamOpponent): 팀원 카드의 펫 가방이 여는 고르기 창에서 펫을 누르면 툴팁이 뜨고, 그 장착 버튼이 팀원의 펫을 바꾼다.

@@ -41,15 +41,15 @@ namespace GameClient.Tests
             return Array.Find(list.GetComponentsInChildren<ItemSlot>(), slot => slot.itemSlotInfo != null && slot.itemSlotInfo.UniqueId == id);
         }
 
-        // 인벤토리 목록에서 그 아이템을 찾아 (첫 페이지부터 넘겨 가며) 누르고, 뜬 아이템 정보 팝업을 돌려준다.
+        // 인벤토리 목록에서 그 아이템을 찾아 (첫 페이지부터 화살표로 넘겨 가며) 누르고, 뜬 아이템 정보 팝업을 돌려준다.
         protected static PopupItemInfoManager Tap(UIInventoryManager screen, long id)
         {
             InvenPageListController list = screen.itemList;
-            while (list.currentPage > 1) { list.ChangePageLeft(); Frames(1); }
+            while (list.currentPage > 1) { list.buttonLeft.SendMessage("OnClick"); Frames(1); }
             ItemSlot slot = Shown(list, id);
             for (int page = list.currentPage; slot == null; page = list.currentPage)
             {
-                list.ChangePageRight();
+                list.buttonRight.SendMessage("OnClick");
                 Frames(1);
                 Assert.True(list.currentPage > page, id + " is not listed");
                 slot = Shown(list, id);

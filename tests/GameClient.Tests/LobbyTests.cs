@@ -77,6 +77,23 @@ namespace GameClient.Tests
             Assert.Equal(server.stamina + "/" + server.staminaMax, Object.FindObjectOfType<StaminaController>().labelStamina.text);
         }
 
+        // 로비의 숨긴 메뉴 버튼: 누르면 숨긴 메뉴가 열리고, 한 번 더 누르면 닫힌다.
+        [Fact]
+        public void TheHideMenuButtonOpensAndClosesTheHiddenMenu()
+        {
+            LogInAndSelect("1");
+            Scenes.BuildScenes(null);
+            SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
+            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
+            GameObject menu = UILobbyManager.Instance.hideMenu;
+            Assert.False(menu.activeSelf);
+
+            Click(GameObject.Find("Button_HideMenu"));
+            Assert.True(menu.activeSelf);
+            Click(GameObject.Find("Button_HideMenu"));
+            Assert.False(menu.activeSelf);
+        }
+
         // 다른 화면을 여는 로비의 버튼과 모드 목록의 칸: 누르면 SceneLoader 가 그 씬을 읽는다 (호스트가 만들지 않는 씬은 빈 씬이다).
         [Fact]
         public void EachSceneButtonOfTheLobbyLoadsItsScene()

@@ -47,7 +47,7 @@ namespace GameClient.Tests
         // 메테오 화면에 보인 칸 (UI/ItemSlot)
         static List<ItemSlot> Shown(Component list) => new List<ItemSlot>(list.GetComponentsInChildren<ItemSlot>()).FindAll(slot => slot.itemSlotInfo != null);
 
-        // 로비의 메테오 버튼이 여는 화면 (씬 Meteor, UIMeteorManager): 조합 탭에서 마지막 레벨의 같은 등급 둘을 눌러 조합하면, 결과 창이 새 메테오를 보이고 골드를 낸다.
+        // 로비의 메테오 버튼이 여는 화면 (씬 Meteor, UIMeteorManager): 조합 탭에서 마지막 레벨의 같은 등급 둘을 누르고 조합 버튼을 누르면, 결과 창이 새 메테오를 보이고 골드를 낸다.
         [Fact]
         public void CombiningOnTheMeteorScreenShowsTheNewMeteorAndPaysTheGold()
         {
@@ -69,7 +69,7 @@ namespace GameClient.Tests
                 Shown(list).Find(slot => slot.itemSlotInfo.UniqueId == id).SendMessage("OnClick");
             List<string> expected = Shown(select.resultListController).ConvertAll(slot => slot.itemSlotInfo.itemData.Id);
             Assert.Equal(StaticDataManager.Instance.gambleBoxData.GambleBoxList.Find(box => box.Id == "MeteorCombine_Low").RequiredGold, select.fee);
-            screen.meteorCombine.RequestCombine();
+            select.transform.Find("Button_Combine").SendMessage("OnClick");
             Frames();
             for (int second = 0; second < 4; second++) EngineHost.Frame(1f);   // 3 초의 연출 뒤에 결과
 

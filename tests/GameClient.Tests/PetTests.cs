@@ -315,6 +315,27 @@ namespace GameClient.Tests
             Assert.Equal(5, Server.accountModel.cash);
         }
 
+        // 관리 탭의 펫 목록은 한 쪽에 16 마리: 18 마리면 앞 화살표가 둘째 쪽의 두 마리를, 뒤 화살표가 첫 쪽을 보인다.
+        [Fact]
+        public void TheListsArrowsTurnToThePetsPastTheFirstPageAndBack()
+        {
+            for (long id = 3001; id <= 3010; id++) Server.accountModel.petList.Add(new InventoryModel { id = id, itemId = "Work_Pet_Low_2", count = 1, equipPart = -1, tabIndex = 6 });
+            LogInAndSelect("1");
+            OpenPetScreen();
+            List<long> Listed() => screen.petList.GetComponentsInChildren<ItemSlot>().Where(slot => slot.itemSlotInfo != null).Select(slot => slot.itemSlotInfo.UniqueId).ToList();
+            List<long> first = Listed();
+            Assert.Equal(16, first.Count);
+
+            screen.petList.buttonForward.SendMessage("OnClick");
+            Frames();
+
+            Assert.Equal("2 / 2", screen.petList.labelPage.text);
+            Assert.Equal(Server.accountModel.petList.ConvertAll(m => m.id).Except(first).OrderBy(id => id), Listed().OrderBy(id => id));
+            screen.petList.buttonBack.SendMessage("OnClick");
+            Frames();
+            Assert.Equal(first, Listed());
+        }
+
         [Fact]
         public void TheBookCountsTheOwnedCopiesOfEveryPetAndItsSetListHasARowPerSet()
         {

@@ -170,13 +170,17 @@ namespace Lobby.Inventory
 		}
 
 		/// <summary>
-		/// 지운 뒤: 인벤토리가 바뀌었다고 알린다.
+		/// 지운 뒤: 인벤토리가 바뀌었다고 알린다. 메테오 (판 것) 면 메테오 화면이 목록을 다시 받는다.
 		/// </summary>
 		public void DeleteItemAfter()
 		{
 			if (SingletonMonoBehaviour<InventoryManager>.IsInit)
 			{
 				SingletonMonoBehaviour<InventoryManager>.Instance.NotifyInventoriesUpdated(null);
+			}
+			if (InvenType == ItemData.InventoryTabType.METEOR_TAB && SingletonMonoBehaviour<UIMeteorManager>.IsInit)
+			{
+				SingletonMonoBehaviour<UIMeteorManager>.Instance.UI_ResultItemSell();
 			}
 		}
 
