@@ -28,24 +28,27 @@ public static partial class Scenes
 		public SectorLayout[] sectors;
 	}
 
-	// 스테이지마다 씬이 주는 배치: 0 번 섹터는 시작 구역. 섹터 n (n ≥ 1) 의 입구 게이트는 섹터 n-1 에 있고, 섹터 n 을 깨면 열린다.
-	static readonly Dictionary<string, StageLayout> stageLayouts = new Dictionary<string, StageLayout>
+	// 씬이 주는 배치는 스테이지마다 같고 NPC 는 그 스테이지의 NPC 행 (<스테이지 id>_Npc1, <스테이지 id>_Boss1) 이다. 0 번 섹터는 시작 구역,
+	// 섹터 1 은 일반 NPC 둘, 섹터 2 는 보스. 섹터 n (n ≥ 1) 의 입구 게이트는 섹터 n-1 에 있고, 섹터 n 을 깨면 열린다.
+	static StageLayout Layout(string stageId)
 	{
-		{ "RG01_St01", new StageLayout
+		string npc = stageId + "_Npc1";
+		return new StageLayout
 		{
 			playerPosition = Vector3.zero, playerRotation = 0, cameraRotation = 0, length = 40,
 			sectors = new[]
 			{
 				new SectorLayout(),
-				new SectorLayout { gateZ = 4, npcs = new[] { "RG01_St01_Npc1", "RG01_St01_Npc1" }, npcPositions = new[] { new Vector3(-1.5f, 0, 14), new Vector3(1.5f, 0, 14) } },
-				new SectorLayout { gateZ = 22, bossGate = true, npcs = new[] { "RG01_St01_Boss1" }, npcPositions = new[] { new Vector3(0, 0, 32) } },
+				new SectorLayout { gateZ = 4, npcs = new[] { npc, npc }, npcPositions = new[] { new Vector3(-1.5f, 0, 14), new Vector3(1.5f, 0, 14) } },
+				new SectorLayout { gateZ = 22, bossGate = true, npcs = new[] { stageId + "_Boss1" }, npcPositions = new[] { new Vector3(0, 0, 32) } },
 			}
-		} },
-	};
+		};
+	}
 
+	// 스테이지 선택이 시작하는 스테이지: 스테이지 데이터와 그 스테이지의 NPC 행이 있는 것
 	public static bool IsStageScene(string scene)
 	{
-		return stageLayouts.ContainsKey(scene);
+		return StaticDataManager.Instance.stageInfo.ContainKey(scene) && StaticDataManager.Instance.npcInfo.ContainKey(scene + "_Boss1");
 	}
 
 	// 프로젝트 설정의 충돌 표: 투사체는 자기 편과 투사체끼리, 바닥과 벽을 지나간다 (맞는 것은 상대 편 캐릭터뿐).
@@ -63,7 +66,7 @@ public static partial class Scenes
 	static void BuildStage(string stageId)
 	{
 		ProjectPhysics();
-		StageLayout layout = stageLayouts[stageId];
+		StageLayout layout = Layout(stageId);
 		GameObject root = new GameObject(stageId);
 		root.SetActive(false);
 		StageController stage = root.AddComponent<StageController>();
@@ -113,7 +116,6 @@ public static partial class Scenes
 		GateController gate = Child<GateController>(sector, name);
 		gate.tag = "GATE";
 		gate.IsBoss = boss;
-		gate.transform.position = new Vector3(0, 0, z);
 		foreach (string bars in new[] { "GateOpen", "GateClose" })
 			Child<MeshRenderer>(gate.gameObject, bars).sharedMaterial = new Material(Shader.Find("FX/GateSlide")) { name = bars };
 		gate.GateOpen = gate.transform.Find("GateOpen").gameObject;
@@ -126,6 +128,7 @@ public static partial class Scenes
 		BoxCollider area = trigger.gameObject.AddComponent<BoxCollider>();
 		area.isTrigger = true;
 		area.size = new Vector3(20, 3, 2);
+		gate.transform.position = new Vector3(0, 0, z);   // 부품은 게이트 자리에 (부모를 정할 때 부품은 월드 자리를 지킨다)
 		return gate;
 	}
 
@@ -317,6 +320,14 @@ public static partial class Scenes
 		GiveAll(clear);
 		ItemList(clear.itemSlotList);
 		Button(clear.gameObject, "TouchArea", clear, "OnTouchScreen");
+
+		// 엘리트 클리어 화면: 성공 (글 하나) 과 실패, 점수 글, 드롭 칸 다섯, 보상 상자 칸, 조이스틱. 누르면 (OnTuchScreen) 스테이지 선택으로
+		EliteStageClearController elite = stage.EliteStageClearController;
+		elite.joystick = panel.transform.Find("Joystick").gameObject;
+		Give(elite, "dropItemList*5");
+		GiveAll(elite);
+		Child<UILabel>(elite.Clear, "Label");
+		Button(elite.gameObject, "TouchArea", elite, "OnTuchScreen");
 
 		// 보상 고르기: 상자 셋 (Box1~3, 누르면 OnSelectReward, 안에 열린 상자 그림), 보상 아이템 셋 (ItemSlot 과 Label_Name), 버튼들
 		SelectRewardController reward = stage.selectRewardController;

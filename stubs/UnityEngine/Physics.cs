@@ -150,19 +150,45 @@ namespace UnityEngine
             return d.magnitude <= r ? position : seg + d.normalized * r;
         }
 
-        // No ground or walls are simulated: the controller goes the whole way (triggers it reaches are found by
-        // the next physics step). It counts as grounded after a move with no upward part.
+        // As the engine's controller: the move stops short (by the radius) of a solid collider it would pass into (walls,
+        // closed gates: found along the move at half the height) and keeps to the ground: a move whose end has no ground
+        // under it, from a start that has, goes nowhere. Triggers, other controllers and the layers this one's ignores are
+        // passed through (triggers it reaches are found by the next physics step). Grounded after a move with no upward part.
         public CollisionFlags Move(Vector3 motion)
         {
             float dt = Time.deltaTime;
+            Vector3 from = transform.position + Vector3.up * (height * 0.5f), flat = new Vector3(motion.x, 0f, motion.z);
+            collisionFlags = CollisionFlags.None;
+            if (flat.sqrMagnitude > 0f && Solid(new Ray(from, flat), flat.magnitude + radius, out float wall))
+            {
+                flat = flat.normalized * Math.Max(0f, wall - radius);
+                collisionFlags = CollisionFlags.Sides;
+            }
+            if (Solid(new Ray(from, Vector3.down), Mathf.Infinity, out _) && !Solid(new Ray(from + flat, Vector3.down), Mathf.Infinity, out _))
+                flat = Vector3.zero;
+            motion = new Vector3(flat.x, motion.y, flat.z);
             transform.position = transform.position + motion;
             velocity = dt > 0f ? motion / dt : Vector3.zero;
             isGrounded = motion.y <= 0f;
-            collisionFlags = isGrounded ? CollisionFlags.Below : CollisionFlags.None;
+            if (isGrounded) collisionFlags |= CollisionFlags.Below;
             return collisionFlags;
         }
 
-        // Speed in units per second; the vertical part is ignored as the engine does (gravity has no floor here).
+        // The nearest solid collider on the ray that this controller collides with.
+        bool Solid(Ray ray, float maxDistance, out float distance)
+        {
+            distance = maxDistance;
+            bool found = false;
+            foreach (RaycastHit hit in Physics.RaycastAll(ray, maxDistance, Physics.AllLayers))
+                if (!hit.collider.isTrigger && !(hit.collider is CharacterController) && !Physics.GetIgnoreLayerCollision(gameObject.layer, hit.collider.gameObject.layer) && hit.distance <= distance)
+                {
+                    distance = hit.distance;
+                    found = true;
+                }
+            return found;
+        }
+
+        // Speed in units per second; the vertical part is ignored as the engine does.
         public bool SimpleMove(Vector3 speed)
         {
             Move(new Vector3(speed.x, 0f, speed.z) * Time.deltaTime);

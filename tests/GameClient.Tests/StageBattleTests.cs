@@ -41,7 +41,13 @@ namespace GameClient.Tests
             RunUntil(() => Application.loadedLevelName == StaticdataConstants.SELECT_STAGE && UISelectStageModeManager.IsInit, 10, "the stage select screen");
             Frames();
             GameObject.FindWithTag("GameController").GetComponent<SelectStageController>().OnStage(difficulty, "RG01_St01", new List<string>(buffs), StageData.StageType.NORMAL, striker);
-            RunUntil(() => Application.loadedLevelName == "RG01_St01", 10, "the stage scene");
+            UntilTheStage("RG01_St01");
+        }
+
+        // 스테이지 씬을 읽고, 그 씬이 더한 LoadingStage 의 파이프라인이 플레이어를 만들 때까지 돌린다
+        protected void UntilTheStage(string stageId)
+        {
+            RunUntil(() => Application.loadedLevelName == stageId, 10, "the stage scene");
             RunUntil(() => Player.Player != null && Player.Player.PlayerGameObject != null && StageManager.Instance.CurrentStage != null, 20, "the stage");
             Frames(10);
         }
@@ -97,7 +103,8 @@ namespace GameClient.Tests
         }
 
         // 스테이지를 끝까지 싸운다: 시작 게이트를 지나 섹터 1 의 NPC 둘을, 보스 게이트를 지나 보스를 기본 공격으로 쓰러뜨리면 보스 클리어
-        // 연출 뒤에 스테이지가 깨진다. 화면을 누르면 클리어 화면이 뜨고 결과 (Player/Character/Update) 를 보낸다.
+        // 연출 뒤에 스테이지가 깨진다. 화면을 누르면 클리어 화면 (엘리트 스테이지는 엘리트 클리어 화면) 이 뜨고 결과 (Player/Character/Update,
+        // 엘리트 스테이지는 Stage/Elite/Finish) 를 보낸다.
         protected void PlayToTheClear()
         {
             // 섹터 1: 게이트 체커를 지나면 NPC 들이 깨어나 다가오고, 기본 공격에 쓰러진다. 섹터가 깨지면 보스 게이트가 다음 길이다.
@@ -119,7 +126,7 @@ namespace GameClient.Tests
             Seconds(2);
             Touch();
             Frames();
-            Assert.True(UIStageManager.Instance.clearController.gameObject.activeSelf);
+            Assert.True((StageManager.Instance.IsSelectEliteStage ? (Component)UIStageManager.Instance.EliteStageClearController : UIStageManager.Instance.clearController).gameObject.activeSelf);
         }
 
         // 클리어 화면을 눌러 보상 화면으로: 보상 셋이 상자 속으로 들어가고 상자를 고를 차례가 된다
@@ -468,6 +475,29 @@ namespace GameClient.Tests
             Assert.Equal("Rage", bossAction.CurrentActionId);
             RunUntil(() => bossAction.CurrentActionId != "Rage", 100, "the rage's end");
             Assert.Equal(StaticData.SetShieldState.ShieldType.NONE, boss.ShieldState);
+        }
+
+        // 넉백과 게이트: 보스 구역에 들어서면 뒤의 보스 게이트가 닫힌다. 게이트 앞으로 물러선 플레이어를 보스가 쳐서 밀어내도 (HitMove) 플레이어는
+        // 닫힌 게이트의 벽에 막혀 (캐릭터 컨트롤러의 반지름만큼 앞에서) 멈춘다.
+        [Fact]
+        public void ThePlayerKnockedBackByTheBossStopsAtTheClosedBossGate()
+        {
+            EnterStage();
+            PlayerController me = Player.Player.playerController;
+            WalkTo(11);
+            AttackUntil(() => Npcs.Count == 1, 300, "the sector 1 NPCs fall");
+            WalkTo(28);
+            Stick(new Vector2(0, -1));
+            RunUntil(() => Me.transform.position.z <= 23, 100, "back at the gate");
+            Stick(Vector2.zero);
+            float stop = GameObject.Find("Gate_Boss").transform.Find("Wall").GetComponent<Collider>().bounds.max.z + Me.GetComponent<CharacterController>().radius;
+            for (int hit = 0; hit < 2; hit++)
+            {
+                float hp = me.CurrentHealthPoint;
+                RunUntil(() => me.CurrentHealthPoint < hp, 600, "the boss's hit");
+                Frames(30);
+                Assert.Equal(stop, Me.transform.position.z, 0.01f);
+            }
         }
 
         // 스킬: 첫 스킬 칸 (Button_Skill_1) 에 둔 배운 스킬을 누르면 그 스킬의 동작 (Skill01) 이 MP 를 쓰고 스킬의 공격력 배율로 친다.

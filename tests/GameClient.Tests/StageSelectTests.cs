@@ -10,7 +10,7 @@ namespace GameClient.Tests
 {
     // 로비의 모험 버튼으로 연 스테이지 선택 화면 (SelectStageMode, UISelectStageModeManager): 에피소드와 스테이지와 난이도를 고르고,
     // 버프와 도우미를 골라 시작하면 오프라인 서버의 Stage/Start 가 스태미나를 받고 게임이 그 스테이지의 씬을 읽는다.
-    public class StageSelectTests : OfflineGameTest
+    public class StageSelectTests : StageTest
     {
         readonly List<string> scenes = new List<string>();
 
@@ -315,7 +315,8 @@ namespace GameClient.Tests
         // 엘리트 지도의 첫 에피소드 아이콘
         static EliteStageListIconContents FirstEliteIcon => Screen.GetComponentsInChildren<EliteStageListIconContents>().First(icon => icon.name == "EliteStage_0");
 
-        // 엘리트 스테이지: 엘리트 라이센스 (RG10_St09 지옥 클리어) 가 있으면 시작하고, 깨면 (Stage/Elite/Finish) 보상 상자가 빈 칸에 들어가 결과 화면의 보상이 된다.
+        // 엘리트 스테이지: 엘리트 라이센스 (RG10_St09 지옥 클리어) 가 있으면 시작하고, 그 씬의 NPC 들과 보스를 쓰러뜨려 깨면 엘리트 클리어 화면이 뜨고
+        // 엘리트 끝 (Stage/Elite/Finish) 이 클리어 골드를 주고 보상 상자를 빈 칸에 넣어 그 화면의 보상으로 보인다. 화면을 누르면 스테이지 선택으로 간다.
         [Fact]
         public void AnEliteStageStartsWithTheEliteLicenceAndItsClearPutsARewardBoxInASlot()
         {
@@ -328,25 +329,20 @@ namespace GameClient.Tests
             Frames();
             PopupSelectEliteStage popup = Screen.PopupSelectEliteStage;
             Assert.True(popup.gameObject.activeSelf);
-            Assert.Equal("UI.Stage.EliteStage_Ep01.Name", popup.labelStageName.text);
+            Assert.Equal("UI.Stage.ELITE_Ep01.Name", popup.labelStageName.text);
             Press(popup, "Button_GameStart");
-            Frames();
-
-            Assert.Equal("EliteStage_Ep01", Application.loadedLevelName);
+            UntilTheStage("ELITE_Ep01");
             Assert.True(StageManager.Instance.IsSelectEliteStage);
             Assert.Equal(50 - 5, ServerCharacter("1").stamina);
 
-            // 결과 화면 (UIStageManager.GoSelectReward) 이 보내는 엘리트 끝
-            StageResultModel result = null;
-            KritikaMobile.Network.NetworkManager.Instance.RequestAuto("Stage/Elite/Finish", MessageData.Data(
-                "Clear", true, "Exp", 0, "Gold", 0, "StageId", "EliteStage_Ep01", "StageDifficulty", (int)Difficulty.EASY,
-                "UsedItemList", new List<ConsumedItemToServer>()), response => result = LitJson.JsonMapper.ToObject<StageResultModel>(response));
-            Frames();
+            PlayToTheClear();
+            EliteStageClearController clear = UIStageManager.Instance.EliteStageClearController;
             string box = Server.modeRecords.eliteSlots["1"][0].itemId;
             Assert.Equal("EliteBox01_BronzeBox", box);
-            Assert.Equal(box, Assert.Single(result.rewardItemIdList).itemId);
-            Assert.True(StaticDataManager.Instance.itemInfo.ContainKey(box));
-            Assert.Equal(110000 + 5000, result.updatedCharacterInfo.gold);   // 클리어 골드 (난이도 보상 비율 없음 = 1)
+            Assert.Equal(box, clear.clearItem.itemSlotInfo.itemData.Id);
+            Assert.Equal(("5000", 110000 + 5000), (clear.labelGoldValue.text, ServerCharacter("1").gold));   // 클리어 골드 (쉬움의 보상 비율 1), 드롭 규칙이 없어 주운 골드는 없다
+            Press(clear, "TouchArea");
+            RunUntil(() => Application.loadedLevelName == StaticdataConstants.SELECT_STAGE, 10, "the stage select");
         }
 
         [Fact]
@@ -371,9 +367,10 @@ namespace GameClient.Tests
         static string TodayStage => StaticDataManager.Instance.todayStageInfo.TodayStageList.First(id =>
             TimeUtil.parseWeekdays(StaticDataManager.Instance.stageInfo[id].Weekdays).Contains(System.DateTime.UtcNow.DayOfWeek));
 
-        // 요일 던전 버튼: 오늘의 던전을 고른 팝업이 열리고, 무료 입장이 남았으면 시작한다 (스태미나 Fatigue, 오늘 들어간 수).
+        // 요일 던전 버튼: 오늘의 던전을 고른 팝업이 열리고, 무료 입장이 남았으면 시작한다 (스태미나 Fatigue, 오늘 들어간 수). 그 씬의 NPC 들과 보스를
+        // 쓰러뜨려 깨면 Player/Character/Update 가 던전의 클리어 골드 (보통의 보상 비율 1.2) 를 주고 그 난이도를 깬 것으로 적는다.
         [Fact]
-        public void TheDayDungeonButtonOpensTodaysDungeonAndAFreeEntryStartsIt()
+        public void TheDayDungeonButtonOpensTodaysDungeonAndAFreeEntryIsPlayedToItsClear()
         {
             OpenStageSelect("1");
             Click(Screen.transform.Find("Button_DayDungeon"));
@@ -384,14 +381,17 @@ namespace GameClient.Tests
             Assert.Equal("3/3", popup.labelStageCount.text);
             Click(popup.difficultyButtonList[1]);   // 보통
             Press(popup, "Button_GameStart");
-            Frames();
+            UntilTheStage(TodayStage);
 
-            Assert.Equal(TodayStage, Application.loadedLevelName);
             Assert.Equal(Difficulty.NORMAL, StageManager.Instance.CurrentDifficulty);
             Assert.Equal(50 - StaticDataManager.Instance.stageInfo[TodayStage].Fatigue, ServerCharacter("1").stamina);
             Assert.Equal(1, Server.accountModel.todayStageCount);
             Assert.True(Server.accountModel.enableTodayStage);
             Assert.Equal(1000, Server.accountModel.cash);
+
+            PlayToTheClear();
+            Assert.Equal(110000 + 3600, ServerCharacter("1").gold);   // 클리어 골드 3000 × 1.2, 드롭 규칙이 없어 주운 골드는 없다
+            Assert.True(Player.GetStageLicense(TodayStage).clearNormal);
         }
 
         // 오늘의 무료 입장을 다 쓴 요일 던전: 팝업이 추가 입장 요금을 묻고, 예를 누르면 서버가 캐시로 받는다. 캐시가 모자라면 서버가 거절한다.
