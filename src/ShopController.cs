@@ -593,7 +593,8 @@ public class ShopController
         if (itemData.EquipInfo.Part == StaticData.ItemData.Equip.PartType.AVATAR_BODY &&
 			UIShopManager.Instance.avatarAcc.itemInfo != null && UIShopManager.Instance.avatarAcc.isActiveAndEnabled)
 		{
-			WearAvatarItem(UIShopManager.Instance.avatarAcc.itemInfo.Id);
+			// 가방은 다시 붙이기만 한다: 입어 보지 않은 (가진) 가방은 입어 본 목록에 넣지 않는다.
+			UpdateMesh(StaticData.ItemData.Equip.PartType.AVATAR_ACCESSORY, UIShopManager.Instance.avatarAcc.itemInfo.EquipInfo.EffectPath);
 		}
 		
 		UIShopManager.Instance.UI_ResultWear(UIShopManager.ErrorType.Succeess, equippedItemInfo);

@@ -377,6 +377,7 @@ namespace GameClient.Tests
             EnterMode(Mode.ARENA, () => UIArenaModeManager.IsInit);
             UIArenaModeManager screen = UIArenaModeManager.Instance;
             Assert.True(screen.TeamArenaClose.activeSelf);
+            Assert.Equal(("", ""), (screen.labelArenaTopRanker.text, screen.labelArenaTopRankerLeague.text));   // 아직 아무도 점수가 없다
 
             Press("Button_RivalBattle");
             Assert.Equal("UI.Shop.NotEnoughRivaleBattleTicket", ShownPopup.message);

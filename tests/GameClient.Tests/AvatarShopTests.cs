@@ -6,24 +6,30 @@ namespace GameClient.Tests
 {
     // 상점의 아바타 탭: 줄을 누르면 입어 보고, 모두 사기 (Shop/BuyByCash/List) 가 입어 본 것 가운데 없는 것을 산다.
     // 새 아바타는 계정의 아바타 수집 수를 올리고, 수집 단계의 능력치가 캐릭터의 능력치에 더해진다.
-    // DemonBlade (캐릭터 6) 는 검 아바타를 입을 수 있고 아무 아바타도 입고 있지 않다.
+    // DemonBlade (캐릭터 6) 는 검 아바타를 입을 수 있고 아무 아바타도 입고 있지 않다. Gradi (캐릭터 1) 는 아바타 셋을 입고 있다.
     public class AvatarShopTests : ShopScreenTest
     {
-        void OpenAvatars()
+        void OpenAvatars(string characterId = "6")
         {
-            OpenShop("6");
+            OpenShop(characterId);
             ChooseTab(UIShopManager.TabMenuType.Avatar);
         }
 
         static ShopListContents Row(ShopListController list, string itemId) => Rows(list).First(row => row.info.ItemId == itemId);
 
-        // 몸 2 와 무기 2 를 입어 보고 모두 사기와 그 확인을 누른다.
+        // 몸 2, 무기 2, 가방 (계정에 있는 아바타: Gradi 가 가졌다) 을 입어 보고 모두 사기와 그 확인을 누른다.
         static void TryOnAndBuyAll()
         {
+            Click(Row(Screen.AvatarAccListController, "Test_Warrior_Avatar_Accessory"));
             Click(Row(Screen.AvatarBodyListController, "Test_Warrior_Avatar_Body2"));
             Click(Row(Screen.AvatarWeaponListController, "Test_Warrior_Avatar_Weapon2"));
             Assert.Equal(("Test_Warrior_Avatar_Body2", "Test_Warrior_Avatar_Weapon2"), (Screen.avatarBody.itemInfo.Id, Screen.avatarWeapon.itemInfo.Id));
             Assert.False(Screen.lockBuyAll.activeSelf);
+            BuyAll();
+        }
+
+        static void BuyAll()
+        {
             Click(GameObject.Find("Button_BuyAll"));
             Click(Screen.GetComponentsInChildren<Popup>().Last().buttonYes);
             Frames();
@@ -35,10 +41,9 @@ namespace GameClient.Tests
             OpenAvatars();
             StaticData.ClassData.Status before = PlayerManager.Instance.PlayerStatus;
 
-            TryOnAndBuyAll();
-            Assert.Equal((780, 780), (Server.accountModel.cash, (int)AccountManager.Instance.Cash));
-            Assert.Equal(1, ServerHeld("Test_Warrior_Avatar_Body2", "6"));
-            Assert.Equal(1, ServerHeld("Test_Warrior_Avatar_Weapon2", "6"));
+            TryOnAndBuyAll();   // 120 + 100 + 100 캐럿, 아이템마다 하나
+            Assert.Equal((680, 680), (Server.accountModel.cash, (int)AccountManager.Instance.Cash));
+            Assert.Equal((1, 1, 1), (ServerHeld("Test_Warrior_Avatar_Body2", "6"), ServerHeld("Test_Warrior_Avatar_Weapon2", "6"), ServerHeld("Test_Warrior_Avatar_Accessory", "6")));
             Assert.Equal((2, 2, 1), (Server.accountModel.avatarBodyCount, Server.accountModel.avatarWeaponCount, Server.accountModel.avatarWingCount));
             Assert.Equal(("2", "2", "1"), (GameObject.Find("Label_BodyCount").GetComponent<UILabel>().text, GameObject.Find("Label_WeaponCount").GetComponent<UILabel>().text, GameObject.Find("Label_AccCount").GetComponent<UILabel>().text));
             Assert.True(Screen.lockBuyAll.activeSelf);
@@ -62,20 +67,21 @@ namespace GameClient.Tests
             Assert.True(steps[0].selectedIcons[2].activeSelf);
         }
 
-        // 아무것도 입어 보지 않은 모두 사기와 캐럿이 모자란 모두 사기는 보내지 않는다.
+        // 아무것도 입어 보지 않은 모두 사기와 캐럿이 모자란 모두 사기는 보내지 않는다. 입고 있는 가방은 입어 본 것에 들지 않는다 (Gradi 의 몸 2).
         [Fact]
         public void BuyingAllWithNothingTriedOnOrTooLittleCashIsRefused()
         {
-            Server.accountModel.cash = 219;
-            OpenAvatars();
+            Server.accountModel.cash = 119;
+            OpenAvatars("1");
             Click(GameObject.Find("Button_BuyAll"));
             Assert.Equal(Shown("UI.Shop.SelectNone"), TakePopup());
 
-            TryOnAndBuyAll();
+            Click(Row(Screen.AvatarBodyListController, "Test_Warrior_Avatar_Body2"));
+            BuyAll();
             Assert.Equal(UIShopManager.PopupType.NotEnoughCash, Screen.popupType);
             Assert.Equal(Shown("UI.SelectStage.NotEnoughRequestCash"), TakePopup());
-            Assert.Equal((219, 1, 1), (Server.accountModel.cash, Server.accountModel.avatarBodyCount, Server.accountModel.avatarWeaponCount));
-            Assert.Equal(0, ServerHeld("Test_Warrior_Avatar_Body2", "6"));
+            Assert.Equal((119, 1), (Server.accountModel.cash, Server.accountModel.avatarBodyCount));
+            Assert.Equal(0, ServerHeld("Test_Warrior_Avatar_Body2", "1"));
         }
     }
 }

@@ -80,6 +80,13 @@ namespace GameClient.Tests
             Answer(true);
             Assert.Equal((940, 940), (Server.accountModel.cash, (int)AccountManager.Instance.Cash));
             Assert.Equal(new[] { false, false, false, false, true, true }, rows.Select(row => row.buttonLock.activeSelf));
+
+            // 캐시 20 으로 새로 고치면 물건이 바뀌고 연 칸은 열린 채로다.
+            Click(GameObject.Find("Button_UpdateList"));
+            Answer(true);
+            Assert.Equal((920, 920), (Server.accountModel.cash, (int)AccountManager.Instance.Cash));
+            Assert.True(rows[0].buttonBuying.activeSelf);   // 산 칸에 새 물건
+            Assert.Equal(new[] { false, false, false, false, true, true }, rows.Select(row => row.buttonLock.activeSelf));
         }
 
         // 창이 보내기 전에 거절하는 것: 값보다 적은 골드, 칸 여는 값보다 적은 캐시.

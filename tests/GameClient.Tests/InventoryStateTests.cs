@@ -198,7 +198,7 @@ namespace GameClient.Tests
             Assert.Equal(2, ex.exLevel);
             Assert.Equal(1, ex.StackCount);
             Assert.True(ex.SellPrice > 0);
-            int price = inven.GetItemData(Tab.EQUIPMENT_TAB, 1001).GetSellPrice(1) + inven.GetItemData(Tab.EQUIPMENT_TAB, 1).GetSellPrice(3) + ex.SellPrice;
+            int price = inven.GetItemData(Tab.EQUIPMENT_TAB, 1001).GetSellPrice(1) + inven.GetItemData(Tab.EQUIPMENT_TAB, 1).GetSellPrice(3);   // 초월 장비는 K 코인 70 (KCoinPriceTable)
 
             inven.Sell(1001, 1);   // Work_WEAPON_Low
             inven.Sell(1, 3);      // HPPotion 10 개 중 3 개
@@ -213,6 +213,7 @@ namespace GameClient.Tests
             Assert.Equal(7, ServerCharacter("1").inventory.Find(m => m.id == 1).count);
             Assert.Equal(gold + price, PlayerManager.Instance.gold);
             Assert.Equal(gold + price, ServerCharacter("1").gold);
+            Assert.Equal(70, InventoryManager.Instance.GetCharacterTicketCount("KCOIN"));
 
             inven.Sell(1011, 1);   // 장착한 무기
             inven.Sell(1002, 1);   // 잠근 투구

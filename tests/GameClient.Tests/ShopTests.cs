@@ -91,7 +91,7 @@ namespace GameClient.Tests
             ShopListContents goldPotions = rows.Single(row => row.info.ProductId == "1001");
             Assert.Equal(("1000", "icon_GOLD"), (goldPotions.labelButton.text, goldPotions.iconButton.spriteName));
             ShopListContents cashPotions = rows.Single(row => row.info.ProductId == "0");
-            Assert.Equal("icon_CASH", cashPotions.iconButton.spriteName);
+            Assert.Equal(("1000", "icon_CASH"), (cashPotions.labelButton.text, cashPotions.iconButton.spriteName));   // 할인하지 않는 상품은 치를 값
             int potions = Held("HPPotion");
 
             Buy(goldPotions);
@@ -101,6 +101,7 @@ namespace GameClient.Tests
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.Shop.BuyResultSuccess"), "[ " + Locale.Locale.Localize("Item.HPPotion.Name") + " ] "), Screen.labelSuccess.text);
 
             Buy(cashPotions);
+            Assert.False(Screen.PopupItemBuying.iconSalePrice.activeSelf);
             Assert.Equal((0, 0), (Server.accountModel.cash, (int)AccountManager.Instance.Cash));
             Assert.Equal(potions + 20, Held("HPPotion"));
             Assert.Equal(potions + 20, ServerHeld("HPPotion"));

@@ -95,6 +95,11 @@ namespace GameClient.Tests
             // 탑 순위 (Ranking/TotalRanking/Tower): 1 층에 오른 Gradi 가 1 위
             RankingModel top = Send<RankingInfoListModel>("Ranking/TotalRanking/Tower", MessageData.Data("RankingType", "TowerTrial", "TowerType", "PHYSICAL")).rankingInfoList[0];
             Assert.Equal(("Gradi", 1, 1), (top.name, top.rank, top.floor));
+            // 마법 탑의 기록은 따로다: 아직 오른 층이 없다.
+            Press("Button_Magical");
+            Assert.Equal("0", screen.labelBestFloor.text);
+            Assert.True(Floor(screen, 2).iconLock.activeSelf);
+            Assert.Equal(0, Send<RankingInfoListModel>("Ranking/TotalRanking/Tower", MessageData.Data("RankingType", "TowerTrial", "TowerType", "MAGICAL")).rankingInfoList[0].floor);
         }
 
         // 층에서 쓰러지면 판은 실패로 끝난다 (TowerStageController.StageFail): 결과 화면이 실패와 그 층의 실패 골드를 보이고, 서버는 실패 골드만 주며
@@ -116,7 +121,7 @@ namespace GameClient.Tests
             Assert.True(result.Fail.activeSelf);
             Assert.Equal("50", result.Label_Gold_Clear.text);   // 1 층의 실패 골드
             Assert.Equal(gold + 50, ServerCharacter("1").gold);
-            Assert.Equal(0, Server.modeRecords.Get("1").towerFloor);
+            Assert.Empty(Server.modeRecords.Get("1").towerFloor);
         }
 
         // 잠긴 층은 시작하지 않고, 입장권이 층의 수보다 적으면 입장권을 묻는다.

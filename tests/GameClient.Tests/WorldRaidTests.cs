@@ -108,7 +108,8 @@ namespace GameClient.Tests
             Frames();
             Assert.Equal(StaticdataConstants.CHANLLENGE_MODE, scenes[scenes.Count - 1]);
 
-            UISelectWorldRaidManager screen = Enter(popup, "WR_St02");   // 지난 주의 보스
+            UISelectWorldRaidManager screen = Enter(popup, "WR_St02");   // 지난 주의 보스: 아무도 싸우지 않았다
+            Assert.Equal(("-", "0(0)", "-"), (screen.myRank.labelRank.text, screen.myRank.labelPower.text, screen.ranks[0].labelRank.text));
             Press("Button_GameStart");
             Assert.Equal("UI.SelectWorldRaid.NoEnter", ShownPopup.message);
             AnswerPopup(true);

@@ -61,9 +61,9 @@ namespace KritikaMobile.Network.Mock
 			public int monsterWaveKeyFactor = 1;
 			public Dictionary<string, MwLicenseModel> monsterWaveLicenses = new Dictionary<string, MwLicenseModel>();
 
-			// tower
-			public int towerFloor;
-			public int towerDuration;
+			// tower: 탑 (순위의 모드, MockTowerHandler.Mode) 마다 가장 높은 층과 그 시간
+			public Dictionary<string, int> towerFloor = new Dictionary<string, int>();
+			public Dictionary<string, int> towerDuration = new Dictionary<string, int>();
 
 			// expedition in progress
 			public List<string> expeditionMembers = new List<string>();
@@ -177,7 +177,8 @@ namespace KritikaMobile.Network.Mock
 		{
 			if (mode == "Power") return character.power;
 			if (mode == "Account") return MockDatabase.Instance.accountModel.level;
-			return lastSeason ? Point(character.id, mode).lastPoint : Point(character.id, mode).point;
+			// 지난 시즌에 기록이 없으면 (lastPoint -1) 점수 0
+			return lastSeason ? Math.Max(0, Point(character.id, mode).lastPoint) : Point(character.id, mode).point;
 		}
 
 		/// <summary>
@@ -205,8 +206,8 @@ namespace KritikaMobile.Network.Mock
 			model.league = baseClass;
 			model.cntRankLeague = league.Count;
 			model.rankLeague = 1 + league.FindAll(obj => Score(obj, mode, lastSeason) > myPoint).Count;
-			model.floor = Get(character.id).towerFloor;
-			model.duration = Get(character.id).towerDuration;
+			model.floor = Get(character.id).towerFloor.GetValueOrDefault(mode);
+			model.duration = Get(character.id).towerDuration.GetValueOrDefault(mode);
 			MockCommonNetworkHandler.FillInfo(model, character);
 			model.power = character.power;
 			return model;

@@ -32,7 +32,7 @@ namespace KritikaMobile.Network.Mock
 				}
 				CharacterModel character = MockModeRecords.FindCharacter(listPattern, url);
 				bool tower = route.Contains("tower");
-				string listMode = param["RankingType"] == null ? (tower ? MockTowerHandler.TOWER_TRIAL : MockArenaHandler.ARENA) : param["RankingType"].ToString();
+				string listMode = tower ? MockTowerHandler.Mode(param["TowerType"] as string) : (param["RankingType"] == null ? MockArenaHandler.ARENA : param["RankingType"].ToString());
 				bool lastSeason = param["CurrentSeason"] != null && !Convert.ToBoolean(param["CurrentSeason"]);
 				if (route == "ranking/get/tower")
 				{
@@ -77,7 +77,7 @@ namespace KritikaMobile.Network.Mock
 				model.season = MockModeRecords.CurrentSeason;
 				model.seasonFinishTime = MockModeRecords.SeasonFinishTime;
 				model.topRankerName = topName;
-				model.topLeagueRankerName = me.name;
+				model.topLeagueRankerName = TopRanker(mode, me);
 				model.roundCount = records.Get(me.id).teamRound;
 				onResponse(JsonMapper.ToJson(model));
 				return true;
@@ -104,8 +104,8 @@ namespace KritikaMobile.Network.Mock
 		{
 			MockModeRecords records = MockDatabase.Instance.modeRecords;
 			List<RankingModel> rankings = records.RankingList(me, mode, lastSeason, league);
-			// A character without a record in the last season (point -1) is not in its ranking.
-			if (lastSeason) rankings.RemoveAll(obj => obj.point < 0);
+			// A character without a record in the last season (point 0) is not in its ranking.
+			if (lastSeason) rankings.RemoveAll(obj => obj.point <= 0);
 			if (rankings.Count > count) rankings.RemoveRange(count, rankings.Count - count);
 
 			RankingInfoListModel model = new RankingInfoListModel();
@@ -145,12 +145,18 @@ namespace KritikaMobile.Network.Mock
 			return member;
 		}
 
-		public static string TopRanker(string mode)
+		/// <summary>
+		/// The first of the mode's ranking this season (in the league of the given character, when
+		/// one is given): nobody while no one has points.
+		/// </summary>
+		public static string TopRanker(string mode, CharacterModel league = null)
 		{
 			MockModeRecords records = MockDatabase.Instance.modeRecords;
 			foreach (CharacterModel character in MockDatabase.Instance.accountModel.characters)
 			{
-				if (records.Ranking(character, mode, false).rank == 1) return character.name;
+				if (league != null && (int)character.classType % 100 != (int)league.classType % 100) continue;
+				RankingModel ranking = records.Ranking(character, mode, false);
+				if ((league == null ? ranking.rank : ranking.rankLeague) == 1 && ranking.point > 0) return character.name;
 			}
 			return string.Empty;
 		}

@@ -99,12 +99,13 @@ namespace KritikaMobile.Network.Mock
 
                         // Product ids run on across categories, 0 to 37, so each sample id is
                         // unique in the whole mock shop.
-                        listModel.productList.Add(CreateProduct("0", "Hp 물약 10개들이 묶음", "HPPotion", false, false, 1000, 800, category, 10, 0, 1));
+                        // 할인하지 않는 상품은 할인 값을 값과 같게 둔다: 목록과 사기 창은 값과 다른 할인 값을 보인다.
+                        listModel.productList.Add(CreateProduct("0", "Hp 물약 10개들이 묶음", "HPPotion", false, false, 1000, 1000, category, 10, 0, 1));
                         listModel.productList.Add(CreateProduct("1", "Hp 물약 20개들이 묶음", "HPPotion", false, true, 2000, 1600, category, 20, 0, 1));
-                        listModel.productList.Add(CreateProduct("2", "Hp 물약 30개들이 묶음", "HPPotion", false, false, 3000, 2400, category, 30, 0, 1));
-                        listModel.productList.Add(CreateProduct("3", "Mp 물약 10개들이 묶음", "MPPotion", false, false, 1000, 800, category, 10, 0, 1));
+                        listModel.productList.Add(CreateProduct("2", "Hp 물약 30개들이 묶음", "HPPotion", false, false, 3000, 3000, category, 30, 0, 1));
+                        listModel.productList.Add(CreateProduct("3", "Mp 물약 10개들이 묶음", "MPPotion", false, false, 1000, 1000, category, 10, 0, 1));
                         listModel.productList.Add(CreateProduct("4", "Mp 물약 20개들이 묶음", "MPPotion", false, true, 2000, 1600, category, 20, 0, 1));
-                        listModel.productList.Add(CreateProduct("5", "Mp 물약 30개들이 묶음", "MPPotion", false, false, 3000, 2400, category, 30, 0, 1));
+                        listModel.productList.Add(CreateProduct("5", "Mp 물약 30개들이 묶음", "MPPotion", false, false, 3000, 3000, category, 30, 0, 1));
                         // totalCount is set by hand and must be kept equal to the number of
                         // products added above.
                         listModel.totalCount = 6;
@@ -122,19 +123,19 @@ namespace KritikaMobile.Network.Mock
                         var productId = StaticData.Constants.ITEM_MONSTERWAVE_TICKET_STRING;
                         listModel.productList.Add(CreateProduct("6", "몬스터 웨이브 티켓 1장", productId, false, false, 1, 1, category, 1, 0, 1));
                         listModel.productList.Add(CreateProduct("7", "몬스터 웨이브 티켓 6장", productId, false, true, 5, 4, category, 6, 0, 1));
-                        listModel.productList.Add(CreateProduct("8", "몬스터 웨이브 티켓 13장", productId, false, false, 10, 8, category, 13, 0, 1));
+                        listModel.productList.Add(CreateProduct("8", "몬스터 웨이브 티켓 13장", productId, false, false, 10, 10, category, 13, 0, 1));
                         listModel.productList.Add(CreateProduct("9", "몬스터 웨이브 티켓 50장", productId, false, true, 30, 22, category, 50, 0, 1));
 
                         productId = StaticData.Constants.ITEM_ARENA_TICKET_STRING;
                         listModel.productList.Add(CreateProduct("10", "아레나 티켓 1장", productId, false, false, 1, 1, category, 1, 0, 1));
                         listModel.productList.Add(CreateProduct("11", "아레나 티켓 6장", productId, false, true, 5, 4, category, 6, 0, 1));
-                        listModel.productList.Add(CreateProduct("12", "아레나 티켓 13장", productId, false, false, 10, 8, category, 13, 0, 1));
+                        listModel.productList.Add(CreateProduct("12", "아레나 티켓 13장", productId, false, false, 10, 10, category, 13, 0, 1));
                         listModel.productList.Add(CreateProduct("13", "아레나 티켓 20장", productId, false, true, 15, 20, category, 20, 0, 1));
 
                         productId = StaticData.Constants.ITEM_STAMINA_STRING;
                         listModel.productList.Add(CreateProduct("14", "스태미너 5", productId, false, false, 5, 5, category, 5, 0, 1));
                         listModel.productList.Add(CreateProduct("15", "스태미너 20", productId, false, true, 15, 4, category, 20, 0, 1));
-                        listModel.productList.Add(CreateProduct("16", "스태미너 50", productId, false, false, 50, 8, category, 50, 0, 1));
+                        listModel.productList.Add(CreateProduct("16", "스태미너 50", productId, false, false, 50, 50, category, 50, 0, 1));
                         listModel.productList.Add(CreateProduct("17", "스태미너 100", productId, false, true, 100, 20, category, 100, 0, 1));
                         // Kept at 12 to match the three groups of four added above.
                         listModel.totalCount = 12;
@@ -155,11 +156,11 @@ namespace KritikaMobile.Network.Mock
                         listModel.productList.Add(CreateProduct("23", "골드 500000", productId, false, true, 250, 210, category, 500, 0, 1));
 
                         productId = StaticdataConstants.CASH;
-                        listModel.productList.Add(CreateProduct("24", "캐시 70", productId, false, false, 2200, 2000, category, 70, 0, 1));
+                        listModel.productList.Add(CreateProduct("24", "캐시 70", productId, false, false, 2200, 2200, category, 70, 0, 1));
                         listModel.productList.Add(CreateProduct("25", "캐시 175", productId, false, true, 5500, 5000, category, 175, 0, 1));
-                        listModel.productList.Add(CreateProduct("26", "캐시 350", productId, false, false, 11000, 10000, category, 350, 0, 1));
+                        listModel.productList.Add(CreateProduct("26", "캐시 350", productId, false, false, 11000, 11000, category, 350, 0, 1));
                         listModel.productList.Add(CreateProduct("27", "캐시 700", productId, false, true, 22000, 20000, category, 700, 0, 1));
-                        listModel.productList.Add(CreateProduct("28", "캐시 1750", productId, false, false, 55000, 50000, category, 1750, 0, 1));
+                        listModel.productList.Add(CreateProduct("28", "캐시 1750", productId, false, false, 55000, 55000, category, 1750, 0, 1));
                         listModel.productList.Add(CreateProduct("29", "캐시 3500", productId, false, true, 110000, 100000, category, 3500, 0, 1));
                         // 6 gold plus 6 cash entries.
                         listModel.totalCount = 12;
@@ -167,25 +168,21 @@ namespace KritikaMobile.Network.Mock
                         onResponse(LitJson.JsonMapper.ToJson(listModel));
                         return true;
                     case Shop.CategoryType.WEAPON:
-                        // Both entries share one item id; they differ only in name, price and sale
-                        // price.
-                        listModel.productList.Add(CreateProduct("30", "전사 아바타 - 무기(무제한)", "Test_Warrior_Avatar_Weapon", false, false, 100, 80, category, 1, 0, 1));
-                        listModel.productList.Add(CreateProduct("31", "전사 아바타 - 무기(7일)", "Test_Warrior_Avatar_Weapon", false, false, 10, 8, category, 1, 0, 1));
-                        listModel.productList.Add(CreateProduct("43", "전사 아바타 - 무기 2(무제한)", "Test_Warrior_Avatar_Weapon2", false, false, 100, 80, category, 1, 0, 1));
-                        listModel.totalCount = 3;
+                        // 아바타는 아이템 하나에 상품 하나: 모두 사기 (ShopController.BuyWearingItems) 는 입어 본 아이템의 상품을 모두 보낸다.
+                        listModel.productList.Add(CreateProduct("30", "전사 아바타 - 무기(무제한)", "Test_Warrior_Avatar_Weapon", false, false, 100, 100, category, 1, 0, 1));
+                        listModel.productList.Add(CreateProduct("43", "전사 아바타 - 무기 2(무제한)", "Test_Warrior_Avatar_Weapon2", false, false, 100, 100, category, 1, 0, 1));
+                        listModel.totalCount = 2;
                         onResponse(LitJson.JsonMapper.ToJson(listModel));
                         return true;
                     case Shop.CategoryType.BODY:
-                        listModel.productList.Add(CreateProduct("32", "전사 아바타 - 몸(무제한)", "Test_Warrior_Avatar_Body", false, false, 100, 80, category, 1, 0, 1));
-                        listModel.productList.Add(CreateProduct("33", "전사 아바타 - 몸(7일)", "Test_Warrior_Avatar_Body", false, false, 10, 8, category, 1, 0, 1));
-                        listModel.productList.Add(CreateProduct("42", "전사 아바타 - 몸 2(무제한)", "Test_Warrior_Avatar_Body2", false, false, 120, 100, category, 1, 0, 1));
-                        listModel.totalCount = 3;
+                        listModel.productList.Add(CreateProduct("32", "전사 아바타 - 몸(무제한)", "Test_Warrior_Avatar_Body", false, false, 100, 100, category, 1, 0, 1));
+                        listModel.productList.Add(CreateProduct("42", "전사 아바타 - 몸 2(무제한)", "Test_Warrior_Avatar_Body2", false, false, 120, 120, category, 1, 0, 1));
+                        listModel.totalCount = 2;
                         onResponse(LitJson.JsonMapper.ToJson(listModel));
                         return true;
                     case Shop.CategoryType.ACCESSORY:
-                        listModel.productList.Add(CreateProduct("34", "전사 아바타 - 악세서리(무제한)", "Test_Warrior_Avatar_Accessory", false, false, 100, 80, category, 1, 0, 1));
-                        listModel.productList.Add(CreateProduct("35", "전사 아바타 - 악세서리(7일)", "Test_Warrior_Avatar_Accessory", false, false, 10, 8, category, 1, 0, 1));
-                        listModel.totalCount = 2;
+                        listModel.productList.Add(CreateProduct("34", "전사 아바타 - 악세서리(무제한)", "Test_Warrior_Avatar_Accessory", false, false, 100, 100, category, 1, 0, 1));
+                        listModel.totalCount = 1;
                         onResponse(LitJson.JsonMapper.ToJson(listModel));
                         return true;
 
@@ -203,8 +200,8 @@ namespace KritikaMobile.Network.Mock
                     // Package samples are not flagged as packs and add nothing to
                     // productPackChildList, which stays empty.
                     case Shop.CategoryType.PACKAGE:
-                        listModel.productList.Add(CreateProduct("36", "전사 아바타 - 패키지(무제한)", "Cash_Item_Empty_Box1", false, false, 100, 80, category, 1, 0, 1));
-                        listModel.productList.Add(CreateProduct("37", "전사 아바타 - 패키지(7일)", "Cash_Item_Empty_Box1", false, false, 10, 8, category, 1, 0, 1));
+                        listModel.productList.Add(CreateProduct("36", "전사 아바타 - 패키지(무제한)", "Cash_Item_Empty_Box1", false, false, 100, 100, category, 1, 0, 1));
+                        listModel.productList.Add(CreateProduct("37", "전사 아바타 - 패키지(7일)", "Cash_Item_Empty_Box1", false, false, 10, 10, category, 1, 0, 1));
                         // 묶음 상품: 스토어로 사는 것 (레벨업, 특가, 한정, 펫 소환) 은 인앱 표의 ProductId 가 가리키고 iap id 가 그 pid 다.
                         // 캐럿으로 사는 묶음은 iap id 가 그 이름 (PopupKaratPackage 가 묻는 CashPackageType) 이고 하루에 한 번 산다.
                         CreatePackage(listModel, "44", "전사 레벨 30 패키지", "store.levelpack_Warrior_30", 0, 0, "Work_WEAPON_Legendary", 1, Constants.ITEM_GOLD_PACK_1K_STRING, 50, "AWAKENING_POINT", 20);
@@ -275,7 +272,7 @@ namespace KritikaMobile.Network.Mock
                 var account = MockDatabase.Instance.accountModel;
                 if (forceRefresh)
                 {
-                    // 캐시를 내고 곧바로 물건을 바꾼다.
+                    // 캐시를 내고 곧바로 물건을 바꾼다 (연 칸은 열린 채로).
                     int price = StaticDataManager.Instance.constants.BlackMarketRefreshCash;
                     if (account.cash < price)
                     {
@@ -283,7 +280,7 @@ namespace KritikaMobile.Network.Mock
                         return true;
                     }
                     account.cash -= price;
-                    blackMarkets.Remove(character.id);
+                    GetBlackMarket(character, false).refreshAt = DateTime.MinValue;
                 }
                 onResponse(LitJson.JsonMapper.ToJson(ToListModel(GetBlackMarket(character, true))));
                 return true;

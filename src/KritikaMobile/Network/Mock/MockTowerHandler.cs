@@ -52,6 +52,14 @@ namespace KritikaMobile.Network.Mock
 			return true;
 		}
 
+		/// <summary>
+		/// 탑마다 따로 센다: 물리 탑은 TowerTrial, 마법 탑은 TowerTrial.MAGICAL (순위 요청의 TowerType, 없으면 물리 탑).
+		/// </summary>
+		public static string Mode(string towerType)
+		{
+			return towerType == TowerStageManager.TowerType.MAGICAL.ToString() ? TOWER_TRIAL + "." + towerType : TOWER_TRIAL;
+		}
+
 		private static OrdealTowerFloorData Floor(string stageId)
 		{
 			if (stageId == null) return null;
@@ -93,14 +101,16 @@ namespace KritikaMobile.Network.Mock
 			bool clear = param["Clear"] != null && Convert.ToBoolean(param["Clear"]);
 			int duration = param["Duration"] == null ? 0 : Convert.ToInt32(param["Duration"]);
 
-			// 가장 높은 층이 먼저, 같은 층이면 짧은 시간이 더 좋은 기록이다.
-			MockModeRecords.SeasonPoint point = records.Point(me.id, TOWER_TRIAL);
+			// 가장 높은 층이 먼저, 같은 층이면 짧은 시간이 더 좋은 기록이다 (층이 든 탑의 기록).
+			string mode = Mode(StaticDataManager.Instance.magicalTowerFloorList.ContainKey(floor.Id) ? TowerStageManager.TowerType.MAGICAL.ToString() : null);
+			MockModeRecords.SeasonPoint point = records.Point(me.id, mode);
 			// 한 판은 탑의 한 층이다: 맵의 층 (LastClearFloor 는 그 가운데 깬 수) 을 모두 깨면 (Clear) 그 층에 오른다.
 			int reached = clear ? floor.FloorIndex : floor.FloorIndex - 1;
-			if (reached > record.towerFloor || (reached == record.towerFloor && duration < record.towerDuration))
+			int best = record.towerFloor.GetValueOrDefault(mode);
+			if (reached > best || (reached == best && duration < record.towerDuration.GetValueOrDefault(mode)))
 			{
-				record.towerFloor = reached;
-				record.towerDuration = duration;
+				record.towerFloor[mode] = reached;
+				record.towerDuration[mode] = duration;
 			}
 			point.point = Math.Max(point.point, reached);
 			point.count++;

@@ -90,7 +90,7 @@ namespace KritikaMobile.Network.Mock
 			model.season = MockModeRecords.CurrentSeason;
 			model.seasonFinishTime = MockModeRecords.SeasonFinishTime;
 			model.topRankerName = MockRankingHandler.TopRanker(mode);
-			model.topLeagueRankerName = me.name;
+			model.topLeagueRankerName = MockRankingHandler.TopRanker(mode, me);
 			return model;
 		}
 
