@@ -677,7 +677,9 @@ public partial class InventoryManager
 	/// </summary>
 	public void RequestCombine(CombineType type, List<long> itemIdList, int partType, ItemData.ItemGrade grade, bool isAll)
 	{
-		int slotCount = isAll ? CombineSlotCount(type, grade, partType) : itemIdList.Count;
+		// 한 번의 조합은 화면의 칸 수: 아이템 없는 칸 (UICombineManager 가 빈 SlotData 로 채운 것) 은 캐시로 채운 칸이다
+		int slotCount = isAll ? CombineSlotCount(type, grade, partType)
+			: Math.Max(itemIdList.Count, SingletonMonoBehaviour<UICombineManager>.IsInit ? SingletonMonoBehaviour<UICombineManager>.Instance.selectedCombineItemList.Count : 0);
 		NetworkManager.Instance.RequestAuto(
 			isAll ? "Inventory/CombineAll" : "Inventory/Combine",
 			MessageData.Data("ItemIdList", itemIdList, "CombineType", type.ToString(), "PartType", partType, "Grade", grade.ToString(), "SlotCount", slotCount),

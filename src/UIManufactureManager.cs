@@ -506,6 +506,11 @@ public class UIManufactureManager : SingletonMonoBehaviour<UIManufactureManager>
         {
             _grade = "Superior";
         }
+        // 무기 칸의 이름은 MAIN_WEAPON 이고 부위는 WEAPON 이다
+        if(_part == "MAIN_WEAPON")
+        {
+            _part = "WEAPON";
+        }
 
         var getGrade = ( ItemData.ItemGrade )Enum.Parse(typeof( ItemData.ItemGrade ) , _grade);
         var getPart = ( ItemData.Equip.PartType )Enum.Parse(typeof( ItemData.Equip.PartType ) , _part);

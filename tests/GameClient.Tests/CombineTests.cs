@@ -38,8 +38,8 @@ namespace GameClient.Tests
 
         PopupCombineSelectGrade Select => screen.PopupCombineSelectGrade;
 
-        // 재료 창의 조합 버튼에 보인 골드
-        static int ShownGold(GameObject button) => int.Parse(button.GetComponentsInChildren<UILabel>().First(label => label.name == "Label_Gold").text.Replace(",", ""));
+        // 재료 창의 조합 버튼에 보인 골드 (또는 그 이름의 값)
+        static int ShownGold(GameObject button, string name = "Label_Gold") => int.Parse(button.GetComponentsInChildren<UILabel>().First(label => label.name == name).text.Replace(",", ""));
 
         static List<long> Ids(Grade grade) => ServerInventory().Where(m => m.equipPart == -1 && StaticDataManager.Instance.itemInfo[m.itemId].Grade == grade
             && ItemData.IsEnhanceable(StaticDataManager.Instance.itemInfo[m.itemId].EquipInfo.Part)).Select(m => m.id).ToList();
@@ -73,6 +73,34 @@ namespace GameClient.Tests
             Assert.Equal(made.id, screen.PopupCombineResult.itemSlot.itemSlotInfo.UniqueId);
         }
     
+        // 캐시 조합: 채우기 버튼이 상급 재료 하나를 넣고 남은 칸을 캐시로 채운다. 캐시 버튼을 누르고 확인하면 보인 골드와 캐시를 내고 희귀 하나가 나온다.
+        [Fact]
+        public void CombiningWithKaratPaysTheShownGoldAndTheKaratOfTheEmptySlots()
+        {
+            LogInAndSelect("1");
+            OpenCombine();
+            int gold = PlayerManager.Instance.gold, cash = AccountManager.Instance.Cash;
+            List<long> materials = Ids(Grade.High);
+            List<long> before = ServerInventory().Select(m => m.id).ToList();
+
+            Press("Button_2");   // 상급
+            Press("Button_FillSlot");
+            int price = ShownGold(Select.buttonGoldCash), karat = ShownGold(Select.buttonGoldCash, "Label_Cash");
+            Assert.Equal(InventoryManager.Instance.GetCombinationGoldCost(Grade.High, 6, InventoryManager.CombineType.UPGRADE), price);
+            Assert.Equal((6 - materials.Count) * StaticDataManager.Instance.constants.CombineMaterialCashList[(int)Grade.High], karat);
+            Press("Button_CombineCash");
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Combine.RequestCash"), karat), Shown().message);
+            Click(Shown().twoButtonReversed.transform.Find("Button_Yes"));   // 캐시를 묻는 상자는 예/아니오가 뒤바뀐 버튼 줄이다
+            Seconds(3);
+
+            InventoryModel made = ServerInventory().Single(m => !before.Contains(m.id));
+            Assert.Equal(Grade.Rare, StaticDataManager.Instance.itemInfo[made.itemId].Grade);
+            Assert.All(materials, id => Assert.Null(Served(id)));
+            Assert.Equal((gold - price, gold - price), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
+            Assert.Equal((cash - karat, cash - karat), (AccountManager.Instance.Cash, Server.accountModel.cash));
+            Assert.Equal(made.id, screen.PopupCombineResult.itemSlot.itemSlotInfo.UniqueId);
+        }
+
         // 한꺼번에 조합: 하급 열둘이면 조합 두 번. 확인하면 두 번의 골드를 내고 중급 둘이 나와 결과 상자에 보인다.
         [Fact]
         public void CombiningAllLowItemsMakesOneMiddleItemPerSixForTheirGold()

@@ -51,9 +51,9 @@ namespace GameClient.Tests
             Assert.EndsWith(" +3", screen.PopupEnhanceResult.labelItemNameNext.text);
         }
     
-        // 캐시 강화는 재료 없이 장비 자기 등급의 확률로, 실패 횟수만큼 깎인 값을 낸다. 표의 확률을 넘는 수가 나오면 실패다.
+        // 캐시 강화는 재료 없이, 실패 횟수만큼 깎인 값을 내고, 캐시 버튼이 보이는 대로 100% 성공한다 (표의 확률이라면 실패할 수가 나와도).
         [Fact]
-        public void EnhancingWithCashPaysTheDiscountedCashAndFailsAsTheRateSays()
+        public void EnhancingWithCashPaysTheDiscountedCashAndSucceedsAsShown()
         {
             Served(1012).enhanceCount = 2;   // Work_WEAPON_Rare +6, 두 번 실패했다
             LogInAndSelect("1");
@@ -66,17 +66,17 @@ namespace GameClient.Tests
             int price = StaticFunctions.GetDiscountedCash(2, cost.EnhanceCash);
             Assert.True(price < cost.EnhanceCash);
             Assert.Equal(price.ToString(), cashButton.discountedLabel.text);
+            Assert.Equal("100%", cashButton.labelProbability.text);
             Press("Button_Cash2");
             SeedSoThat(draw => draw >= cost.Probability);
             Yes();
             Seconds(4);
 
-            Assert.Equal((6, 3), (Served(1012).enhanceLevel, Served(1012).enhanceCount));
-            Assert.Equal(6, Item(1012).enhanceLevel);
+            Assert.Equal((7, 3), (Served(1012).enhanceLevel, Served(1012).enhanceCount));
+            Assert.Equal(7, Item(1012).enhanceLevel);
             Assert.Equal((cash - price, cash - price), (AccountManager.Instance.Cash, Server.accountModel.cash));
-            Assert.True(screen.PopupEnhanceResult.fail.activeSelf);
-            Assert.False(screen.PopupEnhanceResult.success.activeSelf);
-            Assert.EndsWith(" +6", screen.PopupEnhanceResult.labelItemNameNext.text);
+            Assert.True(screen.PopupEnhanceResult.success.activeSelf);
+            Assert.EndsWith(" +7", screen.PopupEnhanceResult.labelItemNameNext.text);
         }
     
         // 강화 이월 탭: 옮길 장비를 누르면 받을 수 있는 장비 (같은 부위, 낮은 강화) 가 재료 자리에 뜨고, 그것을 누르고 골드 버튼을 누른 뒤 확인하면

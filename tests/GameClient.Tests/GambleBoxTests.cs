@@ -94,6 +94,25 @@ namespace GameClient.Tests
             Assert.Equal(5, Server.accountModel.cash);
         }
 
+        // 은 상자는 하루 한 번 무료로 열린다: 서버는 계정에 그 시간을 적고, 다시 로그인해도 (계정을 다시 읽어도) 화면은 무료 대신 남은 시간을 보인다.
+        [Fact]
+        public void AFreeSilverOpenIsWrittenToTheAccountAndStaysUsedAfterANewLogin()
+        {
+            int cash = Server.accountModel.cash;
+            OpenGambleBox();
+            Assert.True(Box(GambleBoxController.BoxId.SilverBox).icon_FreeAvailable.activeSelf);
+
+            OpenOnce(GambleBoxController.BoxId.SilverBox);
+            RunUntil(() => Screen.PopupGambleItemGet.currentStep == GambleRandomBoxAniController.StepIndex.Complete, 300, "the open motion");
+            Assert.Equal(cash, Server.accountModel.cash);
+            Assert.Equal(System.DateTime.UtcNow.ToString("yyyyMMdd"), Server.accountModel.lastFreeSilverBoxTime.Substring(0, 8));
+
+            LogIn();
+            Frames();
+            Assert.False(Box(GambleBoxController.BoxId.SilverBox).icon_FreeAvailable.activeSelf);
+            Assert.True(Box(GambleBoxController.BoxId.SilverBox).icon_FreeTimer.activeSelf);
+        }
+
         // 상자 레벨: 경험치 올리기는 그 레벨의 골드로 경험치 한 칸, 레벨 올리기는 남은 경험치와 레벨업 골드를 한 번에 낸다.
         [Fact]
         public void TheBoxLevelRaisesItsExpAndLevelForGold()

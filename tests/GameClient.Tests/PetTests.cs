@@ -261,8 +261,11 @@ namespace GameClient.Tests
             Assert.False(page.selectMaterialController.gameObject.activeSelf);
             Assert.Null(ShownPet(1040));   // 장착한 Work_Pet_Rare_1 은 조합 목록에 없다
 
-            ShownPet(1029).SendMessage("OnClick");   // Work_Pet_Middle_1: 모두 조합은 VIP 2 부터
-            Press("Button_CombineAll");
+            ShownPet(1029).SendMessage("OnClick");   // Work_Pet_Middle_1: 재료 없이 조합하면 서버가 재료 수 오류로 거절한다
+            Press("Button_Combine");
+            Assert.Equal("UI.Pet.Combine.Error.InvalidItemCount", ShownPopup().message);
+            CloseNotice();
+            Press("Button_CombineAll");   // 모두 조합은 VIP 2 부터
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.Pet.CombineAll.Error.VIPRequired"), Locale.Locale.Localize("UI.Pet.Middle"), 2), ShownPopup().message);
             Assert.NotNull(ServerPet(1029));
             Assert.NotNull(ServerPet(1030));

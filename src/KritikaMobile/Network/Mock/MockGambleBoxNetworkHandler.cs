@@ -92,9 +92,6 @@ namespace KritikaMobile.Network.Mock
 
 		private static Dictionary<string, BoxLevel> boxLevels { get { return MockDatabase.Instance.modeRecords.boxLevels; } }
 
-		// 계정 id + 상자 Id -> 마지막 무료 열기 시간
-		private static Dictionary<string, System.DateTime> lastFreeOpens { get { return MockDatabase.Instance.modeRecords.lastFreeOpens; } }
-
 		private static CharacterModel FindCharacter(string url)
 		{
 			string characterId = MockNetworkConnector.GetPathVariable("account/{0}/character/{1}/gamble/info", url, 1);
@@ -186,7 +183,8 @@ namespace KritikaMobile.Network.Mock
 		/// <summary>
 		/// Opens Count boxes: a free open (Silver once a day, Golden every three days), the keys
 		/// held, or cash; plus the box's gold. Each box gives one roll of the drop rule for the
-		/// box level; the items go into the inventory.
+		/// box level; the items go into the inventory. An equipment roll that finds none takes
+		/// nothing. The last free open is the account's lastFreeSilverBoxTime / lastFreeGoldBoxTime.
 		/// </summary>
 		private static void Open(CharacterModel character, Hashtable hashTbl, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
 		{
@@ -213,14 +211,15 @@ namespace KritikaMobile.Network.Mock
 			if (isFree)
 			{
 				double days = boxId == "GoldenBox" ? 3 : (boxId == "SilverBox" ? 1 : -1);
-				System.DateTime last;
-				string freeKey = account.id + ":" + boxId;
-				if (days < 0 || (lastFreeOpens.TryGetValue(freeKey, out last) && last.AddDays(days) > System.DateTime.UtcNow))
+				// 마지막 무료 열기는 계정에 적는다: 클라이언트는 로그인 때 읽는다 (AccountManager)
+				string last = boxId == "GoldenBox" ? account.lastFreeGoldBoxTime : account.lastFreeSilverBoxTime;
+				if (days < 0 || System.DateTime.ParseExact(last, "yyyyMMddHHmmss", null).AddDays(days) > System.DateTime.UtcNow)
 				{
 					MockItemNetworkHandler.Refuse(onError, -1, "no free open now: " + boxId);
 					return;
 				}
-				lastFreeOpens[freeKey] = System.DateTime.UtcNow;
+				if (boxId == "GoldenBox") account.lastFreeGoldBoxTime = System.DateTime.UtcNow.ToString("yyyyMMddHHmmss");
+				else account.lastFreeSilverBoxTime = System.DateTime.UtcNow.ToString("yyyyMMddHHmmss");
 				count = 1;
 			}
 			else
@@ -273,17 +272,26 @@ namespace KritikaMobile.Network.Mock
 				return;
 			}
 
+			// 먼저 굴린다: 장비를 찾지 못한 굴림은 값을 받지 않는다
+			BoxLevel level = GetLevel(character, box.GambleType);
+			for (int i = 0; i < count; ++i)
+			{
+				if (!RollBox(character, box, BoxLevelIndex(boxId, level.level), resultModel))
+				{
+					MockItemNetworkHandler.Refuse(onError, -1, "no equipment for " + boxId);
+					return;
+				}
+			}
+
 			account.cash -= cashCost;
 			character.gold -= goldCost;
 			if (keyCost > 0)
 			{
 				TakeItem(character, box.RequiredItemId, keyCost, resultModel.updatedInventory);
 			}
-
-			BoxLevel level = GetLevel(character, box.GambleType);
-			for (int i = 0; i < count; ++i)
+			foreach (ResultOfGambleBoxModel.Item got in resultModel.getItemList)
 			{
-				RollBox(character, box, BoxLevelIndex(boxId, level.level), resultModel);
+				GiveItem(character, got, resultModel);
 			}
 
 			// 뽑기(GAMBLE: 뽑기·랜덤 상자)/제작 일일 퀘스트를 센다.
@@ -315,21 +323,25 @@ namespace KritikaMobile.Network.Mock
 			return 1;
 		}
 
-		private static void RollBox(CharacterModel character, StaticData.GambleBox box, int levelIndex, ResultOfGambleBoxModel resultModel)
+		/// <summary>
+		/// One roll of the box's drop rule into getItemList (given once paid); false when an
+		/// equipment roll finds none.
+		/// </summary>
+		private static bool RollBox(CharacterModel character, StaticData.GambleBox box, int levelIndex, ResultOfGambleBoxModel resultModel)
 		{
 			if (box.ItemDropRuleIdList == null || box.ItemDropRuleIdList.Count == 0)
 			{
-				return;
+				return true;
 			}
 			string ruleId = box.ItemDropRuleIdList[System.Math.Min(levelIndex, box.ItemDropRuleIdList.Count) - 1];
 			if (!StaticData.StaticDataManager.Instance.itemDropRuleInfo.ContainKey(ruleId))
 			{
-				return;
+				return true;
 			}
 			StaticData.ItemDropRule.RandomDropInfoStruct drop = StaticData.StaticDataManager.Instance.itemDropRuleInfo[ruleId].RandomDropInfo;
 			if (drop == null)
 			{
-				return;
+				return true;
 			}
 
 			int goldWeight = drop.Gold == null ? 0 : drop.Gold.Probability;
@@ -341,37 +353,38 @@ namespace KritikaMobile.Network.Mock
 			}
 			if (total <= 0)
 			{
-				return;
+				return true;
 			}
 
 			int roll = UnityEngine.Random.Range(0, total);
 			if ((roll -= System.Math.Max(0, drop.DropNothingProbability)) < 0)
 			{
-				return;
+				return true;
 			}
 			if ((roll -= goldWeight) < 0)
 			{
 				// 골드도 얻은 것으로 보인다 (결과 창이 골드 양을 보인다).
-				GiveItem(character, StaticData.StaticdataConstants.GOLD, UnityEngine.Random.Range(drop.Gold.Min, drop.Gold.Max + 1), 0, resultModel);
-				return;
+				Got(StaticData.StaticdataConstants.GOLD, UnityEngine.Random.Range(drop.Gold.Min, drop.Gold.Max + 1), 0, resultModel);
+				return true;
 			}
 			if ((roll -= equipWeight) < 0)
 			{
 				StaticData.ItemData equip = RollEquipment(character, drop.Equipable);
 				if (equip != null)
 				{
-					GiveItem(character, equip.Id, 1, 0, resultModel);
+					Got(equip.Id, 1, 0, resultModel);
 				}
-				return;
+				return equip != null;
 			}
 			foreach (StaticData.ItemDropRule.RandomDropInfoStruct.DropItemInfo info in drop.DropItemList)
 			{
 				if ((roll -= info.Probability) < 0)
 				{
-					GiveItem(character, info.Id, info.Count, info.EnhanceLevel, resultModel);
-					return;
+					Got(info.Id, info.Count, info.EnhanceLevel, resultModel);
+					return true;
 				}
 			}
+			return true;
 		}
 
 		private static int RollIndex(List<int> weights)
@@ -388,8 +401,8 @@ namespace KritikaMobile.Network.Mock
 		}
 
 		/// <summary>
-		/// An equipment of a rolled part and grade at the character's level (rounded down to 5), of
-		/// the categories the class can wear.
+		/// An equipment of a rolled part and grade at the character's level (rounded down to 5) or the
+		/// highest limit level below it that the item list has, of the categories the class can wear.
 		/// </summary>
 		internal static StaticData.ItemData RollEquipment(CharacterModel character, StaticData.ItemDropRule.RandomDropInfoStruct.EquipableInfo info)
 		{
@@ -414,8 +427,14 @@ namespace KritikaMobile.Network.Mock
 			{
 				categories = StaticData.StaticDataManager.Instance.ClassInfo[character.classType.ToString()].ItemCategoryAbleToEquip;
 			}
-			int level = System.Math.Max(1, character.level - character.level % 5);
-			return StaticData.StaticDataManager.Instance.itemDropEquipList.RetrieveRandom(level, (StaticData.ItemData.Equip.PartType)part, (StaticData.ItemData.ItemGrade)grade, group, categories);
+			// 레벨대 (5 단위 내림) 이하에서 그 부위·등급·계열의 장비가 표에 있는 가장 높은 장착 레벨 (출하된 장비는 1 레벨뿐이다)
+			int band = System.Math.Max(1, character.level - character.level % 5), level = 0;
+			foreach (StaticData.ItemData data in StaticData.StaticDataManager.Instance.itemInfo.Values)
+			{
+				if (data.EquipInfo != null && (int)data.EquipInfo.Part == part && (int)data.Grade == grade && data.EquipInfo.Group == group && data.EquipInfo.LimitLevel <= band
+					&& (categories.Count == 0 || categories.Contains(data.EquipInfo.Category))) level = System.Math.Max(level, data.EquipInfo.LimitLevel);
+			}
+			return level == 0 ? null : StaticData.StaticDataManager.Instance.itemDropEquipList.RetrieveRandom(level, (StaticData.ItemData.Equip.PartType)part, (StaticData.ItemData.ItemGrade)grade, group, categories);
 		}
 
 		private static int CountItem(CharacterModel character, string itemId)
@@ -439,18 +458,21 @@ namespace KritikaMobile.Network.Mock
 			}
 		}
 
-		private static void GiveItem(CharacterModel character, string itemId, int count, int enhanceLevel, ResultOfGambleBoxModel resultModel)
+		private static void Got(string itemId, int count, int enhanceLevel, ResultOfGambleBoxModel resultModel)
 		{
 			ResultOfGambleBoxModel.Item got = new ResultOfGambleBoxModel.Item();
 			got.itemId = itemId;
 			got.count = count;
 			got.enhanceLevel = enhanceLevel;
 			resultModel.getItemList.Add(got);
+		}
 
-			if (itemId == StaticData.StaticdataConstants.GOLD) { character.gold += count; return; }
-			if (itemId == StaticData.StaticdataConstants.CASH) { MockDatabase.Instance.accountModel.cash += count; return; }
+		private static void GiveItem(CharacterModel character, ResultOfGambleBoxModel.Item got, ResultOfGambleBoxModel resultModel)
+		{
+			if (got.itemId == StaticData.StaticdataConstants.GOLD) { character.gold += got.count; return; }
+			if (got.itemId == StaticData.StaticdataConstants.CASH) { MockDatabase.Instance.accountModel.cash += got.count; return; }
 
-			resultModel.updatedInventory.Add(MockItemNetworkHandler.Gain(character, itemId, count, enhanceLevel));
+			resultModel.updatedInventory.Add(MockItemNetworkHandler.Gain(character, got.itemId, got.count, got.enhanceLevel));
 		}
 	}
 }

@@ -21,7 +21,8 @@ namespace KritikaMobile.Network.Mock
 		public delegate bool MatchUrl(string url, string path);
 
 		// UICombineManager.UI_OnErrorCombine / SkillContainer 가 읽는 서버 코드
-		public const int ErrorDefault = 10000;
+		// 화면이 코드로 가리지 않는 거절은 코드 없는 오류 (GeneralErrorModel 의 -1): 10000 은 클라이언트가 네트워크 실패로 읽는다
+		public const int ErrorDefault = -1;
 		public const int ErrorNotEnoughGold = 20021;
 		public const int ErrorNotEnoughCash = 20022;
 		public const int ErrorNotEnoughItem = 20023;
@@ -422,8 +423,8 @@ namespace KritikaMobile.Network.Mock
 		/// <summary>
 		/// One enhance step priced and weighted as the client shows it (SlotData.GetEnhanceCost: the
 		/// ItemEnhancement step of the current level in the material's grade column, or the item's
-		/// own without a material); the material goes. A success raises the level; every try counts
-		/// in enhanceCount.
+		/// own without a material); the material goes. A cash try always succeeds, as the cash button
+		/// shows. A success raises the level; every try counts in enhanceCount.
 		/// </summary>
 		private static void Enhance(CharacterModel character, long uniqueId, long materialId, string paymentType, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
 		{
@@ -465,8 +466,8 @@ namespace KritikaMobile.Network.Mock
 			{
 				character.inventory.Remove(material);
 			}
-			// 성공은 표의 확률대로, 엔진의 난수 (UnityEngine.Random) 로 뽑는다
-			bool success = UnityEngine.Random.value < cost.Probability;
+			// 성공은 표의 확률대로, 엔진의 난수 (UnityEngine.Random) 로 뽑는다. 캐시 강화는 반드시 성공한다 (PopupEnhanceSelectedItem 이 100% 로 보인다)
+			bool success = byCash || UnityEngine.Random.value < cost.Probability;
 			++item.enhanceCount;
 			if (success)
 			{
@@ -631,7 +632,8 @@ namespace KritikaMobile.Network.Mock
 		/// when not sent) make one item: UPGRADE and CHOOSE_PART one grade up, CHANGE_PART and
 		/// LEVEL_UPGRADE the same grade; CHOOSE_PART gives the asked PartType, the others a random
 		/// equipment part. The gold is InventoryManager.GetCombinationGoldCost for the group, the lapis
-		/// its GetCombinationLapisCost.
+		/// its GetCombinationLapisCost. A single combine with fewer materials than SlotCount has its
+		/// other slots filled with cash: ConstantsData.CombineMaterialCashList of the grade each.
 		/// </summary>
 		private static void Combine(CharacterModel character, Hashtable param, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
 		{
@@ -660,10 +662,12 @@ namespace KritikaMobile.Network.Mock
 			}
 			ItemData.ItemGrade grade = Data(materials[0]).Grade;
 			int slotCount = param["SlotCount"] == null ? materials.Count : Math.Max(1, Convert.ToInt32(param["SlotCount"]));
-			int groups = materials.Count / slotCount;
+			// 한 번의 조합에서 아이템 없는 칸은 캐시로 채운 칸: 승급 탭의 슈페리어 아래 등급만 (PopupCombineSelectGrade.fillWithCash)
+			int cashSlots = Math.Max(0, slotCount - materials.Count);
+			int groups = cashSlots > 0 ? 1 : materials.Count / slotCount;
 			int part = param["PartType"] == null ? -1 : Convert.ToInt32(param["PartType"]);
 			ItemData.ItemGrade resultGrade = (type == InventoryManager.CombineType.UPGRADE || type == InventoryManager.CombineType.CHOOSE_PART) && grade < ItemData.ItemGrade.ExSuperior ? grade + 1 : grade;
-			if (groups == 0 || materials.Exists(obj => Data(obj).Grade != grade))
+			if (groups == 0 || materials.Exists(obj => Data(obj).Grade != grade) || (cashSlots > 0 && (type != InventoryManager.CombineType.UPGRADE || grade >= ItemData.ItemGrade.Superior)))
 			{
 				Refuse(onError, ErrorDefault, "materials");
 				return;
@@ -671,12 +675,14 @@ namespace KritikaMobile.Network.Mock
 
 			int gold = SingletonMonoBehaviour<InventoryManager>.Instance.GetCombinationGoldCost(grade, slotCount, type) * groups;
 			int lapis = SingletonMonoBehaviour<InventoryManager>.Instance.GetCombinationLapisCost(slotCount, type) * groups;
+			// 칸마다 그 등급의 CombineMaterialCashList (재료 창과 결과 창이 보이는 값)
+			int cash = cashSlots * StaticDataManager.Instance.constants.CombineMaterialCashList[(int)grade];
 			if (CountOf(character.inventory, StaticdataConstants.LAPIS) < lapis)
 			{
 				Refuse(onError, ErrorNotEnoughItem, "lapis");
 				return;
 			}
-			if (!Pay(character, gold, 0, onError))
+			if (!Pay(character, gold, cash, onError))
 			{
 				return;
 			}
@@ -687,7 +693,7 @@ namespace KritikaMobile.Network.Mock
 			{
 				result.updateItemList.Add(character.inventory.Find(obj => obj.itemId == StaticdataConstants.LAPIS));
 			}
-			for (int i = 0; i < groups * slotCount; i++)
+			for (int i = 0; i < groups * slotCount - cashSlots; i++)
 			{
 				character.inventory.Remove(materials[i]);
 				result.removeItemList.Add(materials[i].id);
@@ -758,8 +764,9 @@ namespace KritikaMobile.Network.Mock
 				if (data.EquipInfo.Part == ItemData.Equip.PartType.WEAPON)
 				{
 					if (sample != null && sample.EquipInfo != null && sample.EquipInfo.Part == ItemData.Equip.PartType.WEAPON && data.EquipInfo.Category != sample.EquipInfo.Category) continue;
-					if (classData != null && classData.ItemCategoryAbleToEquip != null && !classData.ItemCategoryAbleToEquip.Contains(data.EquipInfo.Category)) continue;
 				}
+				// 어느 부위든 직업의 계열 장비만 낄 수 있다 (Validator)
+				if (classData != null && classData.ItemCategoryAbleToEquip != null && !classData.ItemCategoryAbleToEquip.Contains(data.EquipInfo.Category)) continue;
 				candidates.Add(data);
 			}
 			if (candidates.Count == 0)
@@ -1065,7 +1072,7 @@ namespace KritikaMobile.Network.Mock
 			ItemData data = Data(target);
 			if (data == null || data.EquipInfo == null)
 			{
-				Refuse(onError, ErrorDefault, "no item " + targetId);
+				Refuse(onError, (int)UISocketManager.ErrorType.NotExist, "no item " + targetId);
 				return;
 			}
 			bool byCash = param["PaymentType"] as string == StaticdataConstants.CASH;
@@ -1219,7 +1226,7 @@ namespace KritikaMobile.Network.Mock
 			if (Data(item) == null || gemData == null || gemData.EquipInfo.Part != ItemData.Equip.PartType.SOCKET || item.gemSocketType == SocketType.None
 				|| gem.equipPart != -1 || character.inventory.Exists(obj => obj.gemSocketItemId == gemId))
 			{
-				Refuse(onError, ErrorDefault, "gem socket");
+				Refuse(onError, (int)UISocketManager.ErrorType.WrongPart, "gem socket");
 				return;
 			}
 			EquipGemSocketResultModel reply = new EquipGemSocketResultModel();
@@ -1250,7 +1257,7 @@ namespace KritikaMobile.Network.Mock
 			GemSocketUnequipPrice prices = StaticDataManager.Instance.gemSocketUnequipPriceInfo;
 			if (gemData == null)
 			{
-				Refuse(onError, ErrorDefault, "no gem in " + itemId);
+				Refuse(onError, (int)UISocketManager.ErrorType.NotExist, "no gem in " + itemId);
 				return;
 			}
 			int row = gemData.EquipInfo.Category == ItemData.Equip.CategoryType.SOCKET_OPAL ? 1 : 0;

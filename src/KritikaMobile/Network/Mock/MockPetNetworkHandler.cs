@@ -415,7 +415,8 @@ namespace KritikaMobile.Network.Mock
 			PetStatusData status = baseData == null ? null : StatusData(baseData);
 			if (materialData == null || status == null || basePet == material || !IsFree(material) || baseData.Grade != materialData.Grade)
 			{
-				MockItemNetworkHandler.Refuse(onError, MockItemNetworkHandler.ErrorDefault, "pet combine");
+				// 펫 화면 (UIPetManager.OnCombineError) 은 20075 를 재료 수 오류로 보인다
+				MockItemNetworkHandler.Refuse(onError, MockInventoryNetworkHandler.NotEnoughStackCount, "pet combine");
 				return;
 			}
 			List<ItemDropRule.RandomDropInfoStruct.DropItemInfo> drops = MockItemNetworkHandler.RollBox(MockItemNetworkHandler.FindBox(status.combineGambleBoxId));
@@ -475,7 +476,7 @@ namespace KritikaMobile.Network.Mock
 			GambleBox box = status == null ? null : MockItemNetworkHandler.FindBox(status.combineGambleBoxId);
 			if (pets.Count < 2 || box == null)
 			{
-				MockItemNetworkHandler.Refuse(onError, MockItemNetworkHandler.ErrorDefault, "pet combine all");
+				MockItemNetworkHandler.Refuse(onError, MockInventoryNetworkHandler.NotEnoughStackCount, "pet combine all");
 				return;
 			}
 			PetResponseModel result = Reply(character);
