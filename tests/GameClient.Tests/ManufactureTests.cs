@@ -15,7 +15,7 @@ namespace GameClient.Tests
     {
         UIManufactureManager screen;
 
-        // 제작 화면은 5 레벨부터 열린다: 7 번 캐릭터 (Scythe_01, 5 레벨), 1 번 캐릭터 (Gradiberserker, 30 레벨)
+        // 제작 화면은 5 레벨부터 열린다: 7 번 캐릭터 (Scythe_01, 65 레벨), 6 번 캐릭터 (8 레벨), 1 번 캐릭터 (Gradiberserker, 30 레벨)
         void OpenManufacture(string characterId)
         {
             LogInAndSelect(characterId);
@@ -102,10 +102,10 @@ namespace GameClient.Tests
         [Fact]
         public void HigherGradesWaitForTheirLevelAndMakingWaitsForTheGold()
         {
-            GiveMaterial("7", "Making_Armor_Material", 10);
-            ServerCharacter("7").gold = 500;   // 하급 제작 1000
-            OpenManufacture("7");              // 5 레벨
-            int items = ServerCharacter("7").inventory.Count;
+            GiveMaterial("6", "Making_Armor_Material", 10);
+            ServerCharacter("6").gold = 500;   // 하급 제작 1000
+            OpenManufacture("6");              // 8 레벨
+            int items = ServerCharacter("6").inventory.Count;
 
             Press("Grade_armor_Special");
             Assert.Equal("UI.Manufacture.Special.LevelLimit", Answered());
@@ -116,9 +116,9 @@ namespace GameClient.Tests
             Make("Grade_armor_Low", "Item_HEAD");
             Assert.Equal(Locale.Locale.Localize("UI.SelectStage.NotEnoughRequestGold"), Shown().message);
             Assert.False(screen.PopupManufactureBoxOpenMotion.gameObject.activeSelf);
-            Assert.Equal(10, HeldOnServer("7", "Making_Armor_Material"));
-            Assert.Equal(500, ServerCharacter("7").gold);
-            Assert.Equal(items, ServerCharacter("7").inventory.Count);
+            Assert.Equal(10, HeldOnServer("6", "Making_Armor_Material"));
+            Assert.Equal(500, ServerCharacter("6").gold);
+            Assert.Equal(items, ServerCharacter("6").inventory.Count);
         }
     }
 }

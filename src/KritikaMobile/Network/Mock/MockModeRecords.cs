@@ -99,7 +99,6 @@ namespace KritikaMobile.Network.Mock
 		public Dictionary<string, long> staminaSendTimes = new Dictionary<string, long>();
 		public int lastApplyId;
 		public Dictionary<string, MockGambleBoxNetworkHandler.BoxLevel> boxLevels = new Dictionary<string, MockGambleBoxNetworkHandler.BoxLevel>();
-		public Dictionary<string, DateTime> lastFreeOpens = new Dictionary<string, DateTime>();
 		public Dictionary<long, int> remainReCombine = new Dictionary<long, int>();
 		public Dictionary<string, MockShopNetworkHandler.BlackMarketState> blackMarkets = new Dictionary<string, MockShopNetworkHandler.BlackMarketState>();
 		public long lastBlackMarketId;

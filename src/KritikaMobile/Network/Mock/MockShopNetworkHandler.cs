@@ -408,11 +408,13 @@ namespace KritikaMobile.Network.Mock
         /// </summary>
         private static List<ItemExchangeModeModel> GetExchanges(CharacterModel character)
         {
+            ClassData classData = StaticDataManager.Instance.ClassInfo[character.classType.ToString()];
             List<ItemData> items = new List<ItemData>();
             foreach (ItemData item in StaticDataManager.Instance.itemInfo.Values)
             {
                 if (item.EquipInfo == null || item.EquipInfo.Part < ItemData.Equip.PartType.WEAPON || item.EquipInfo.Part > ItemData.Equip.PartType.FINGER) continue;
                 if (item.Grade < ItemData.ItemGrade.Rare || item.EquipInfo.LimitLevel > character.level) continue;
+                if (!classData.ItemCategoryAbleToEquip.Contains(item.EquipInfo.Category)) continue;   // 직업의 계열 장비만
                 items.Add(item);
             }
             items.Sort((a, b) => string.CompareOrdinal(a.Id, b.Id));
