@@ -398,7 +398,7 @@ namespace KritikaMobile.Network.Mock
 
 		/// <summary>
 		/// Rival battle: the chosen character of the account, for one of the character's own rival
-		/// battle tickets (rivalBattleCount).
+		/// battle tickets (rivalBattleCount); the buffs are used or bought as the arena's.
 		/// </summary>
 		private static void StartRivalBattle(CharacterModel me, Hashtable param, NetworkManager.OnResponse onResponse, NetworkManager.OnError onError)
 		{
@@ -411,6 +411,10 @@ namespace KritikaMobile.Network.Mock
 			if (me.rivalBattleCount < 1)
 			{
 				onError(MockModeRecords.Error(ERROR_NOT_ENOUGH_RIVAL_BATTLE_TICKET, "no rival battle ticket"));
+				return;
+			}
+			if (!UseBuffs(me, param["BuffItemList"], onError))
+			{
 				return;
 			}
 			me.rivalBattleCount--;
