@@ -63,7 +63,7 @@ namespace GameClient.Tests
         [Fact]
         public void ClearedAndKaratPaidMissionsOpenTheCompleteAllButtonThatAwakensTheCharacter()
         {
-            LogInAndSelect("7");   // Reaper, 65 레벨
+            LogInAndSelect("7");   // Reaper, 70 레벨
             OpenLobby();
             ClearStage("RG01_St01");
             ClearStage("RG01_St01");   // 쉬움 RG01_St01 두 번: 그 미션을 채운다
@@ -97,7 +97,7 @@ namespace GameClient.Tests
         [Fact]
         public void AnAwakenedCharactersSuperAwakeningShowsTheSuccessWindow()
         {
-            ServerCharacter("7").classType = ClassType.Scythe_01Awakening;   // Reaper, 65 레벨
+            ServerCharacter("7").classType = ClassType.Scythe_01Awakening;   // Reaper, 70 레벨
             LogInAndSelect("7");
             OpenLobby();
             ClearStage("RG01_St02");
@@ -133,7 +133,7 @@ namespace GameClient.Tests
             Assert.Contains(Locale.Locale.Localize("UI.Tutorial.CloseButton.Awaken"), Shown.message);
             Yes();
 
-            SelectCharacter("7");   // Reaper, 65 레벨
+            SelectCharacter("7");   // Reaper, 70 레벨
             OpenLobby();
             Click(GameObject.Find("Button_Awaken"));
             AwakenQuestListController list = PopupAwakenBase.GetAwakeningPopup().awakenQuestListController;

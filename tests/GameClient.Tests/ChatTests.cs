@@ -112,7 +112,7 @@ namespace GameClient.Tests
         [Fact]
         public void AGuildMembersMessageGoesToTheGuildRoomAndShowsOnTheGuildTab()
         {
-            LogInAndSelect("7");   // Reaper, 65 레벨, 골드 5,500,000
+            LogInAndSelect("7");   // Reaper, 70 레벨, 골드 5,500,000
             GuildController guild = PlayerManager.Instance.currentCharacterInfo.guildController;
             guild.CreateGuild("Talkers");   // 길드 화면의 만들기, 그리고 화면이 받는 내 길드 상태
             Frames();

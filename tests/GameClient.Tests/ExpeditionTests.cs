@@ -36,7 +36,7 @@ namespace GameClient.Tests
         [Fact]
         public void FourMembersClearTheAreasAndTheResultShowsTheirExperience()
         {
-            LogInAndSelect("1");   // 계정에 40 레벨 캐릭터 (Reaper, 65 레벨) 가 있어야 열린다
+            LogInAndSelect("1");   // 계정에 40 레벨 캐릭터 (Reaper, 70 레벨) 가 있어야 열린다
             UIExpeditionManager screen = OpenExpedition();
             Assert.True(screen.SelectMember.activeSelf);
             Assert.Equal(new[] { 0, 1, 2, 3 }, screen.ExpeditionSelectMemberController.selectedExpeditionMembers);
@@ -55,7 +55,7 @@ namespace GameClient.Tests
             Assert.Equal(areas, Server.accountModel.expeditionMaxArea);
             Assert.Equal(string.Join("\n", screen.battleMemberListData.ConvertAll(c => c.name)), screen.PopupExpeditionResult.labelMembers.text);
             int reaper = screen.battleMemberListData.FindIndex(c => c.name == "Reaper");
-            Assert.Equal("+" + 65 * 10 * areas, screen.PopupExpeditionResult.labelExps.text.Split('\n')[reaper]);   // 65 레벨의 지역 경험치 × 지역 수
+            Assert.Equal("+" + 70 * 10 * areas, screen.PopupExpeditionResult.labelExps.text.Split('\n')[reaper]);   // 70 레벨의 지역 경험치 × 지역 수
             Assert.False(AccountManager.Instance.isEnableExpedition);
         }
 

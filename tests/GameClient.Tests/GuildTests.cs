@@ -141,7 +141,7 @@ namespace GameClient.Tests
         [Fact]
         public void CreatingAGuildChecksTheNameAndPaysTheGold()
         {
-            OpenGuild("7");   // Reaper, 65 레벨, 골드 5,500,000
+            OpenGuild("7");   // Reaper, 70 레벨, 골드 5,500,000
             Click(Screen.button_0);   // 추천 탭에서는 길드 만들기 버튼
             Assert.True(Screen.PopupGuildCreate.gameObject.activeSelf);
 

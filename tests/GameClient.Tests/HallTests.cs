@@ -178,7 +178,7 @@ namespace GameClient.Tests
         [Fact]
         public void ACharacterThatMadeAGuildLogsInAgainAndItsHallRowShowsTheGuild()
         {
-            LogInAndSelect("7");   // Reaper, 65 레벨, 골드 5,500,000
+            LogInAndSelect("7");   // Reaper, 70 레벨, 골드 5,500,000
             PlayerManager.Instance.currentCharacterInfo.guildController.CreateGuild("Knights");   // 길드 화면의 만들기
             Frames();
             Assert.Equal(GuildMember.StatusType.ACCEPT, ServerCharacter("7").guildMember.status);

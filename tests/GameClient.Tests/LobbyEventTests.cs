@@ -201,42 +201,41 @@ namespace GameClient.Tests
         [Fact]
         public void BoughtGrowthPackagesSendTheirRewardsByMailOnce()
         {
-            ServerCharacter("1").level = 70;
-            Server.levelUpPackages["1"] = new LevelUpPackageInfoModel { normalRewardInfo = 127 };
-            EnterLobby("1", throughPlatform: true);
+            Server.levelUpPackages["7"] = new LevelUpPackageInfoModel { normalRewardInfo = 127 };
+            EnterLobby("7", throughPlatform: true);   // Reaper, 70 레벨
             CharInfo character = PlayerManager.Instance.currentCharacterInfo;
-            int mails = ServerCharacter("1").mailList.Count;
+            int mails = ServerCharacter("7").mailList.Count;
 
             PopupEventGrowupATKPower power = OpenPowerUpPackage();
             BuyPaid(power);
             Assert.False(power.gameObject.activeSelf);
-            Assert.Equal((1, 1), (Server.powerUpPackages["1/powerup1"].product, character.powerUpPackageInfoModel1.product));
+            Assert.Equal((1, 1), (Server.powerUpPackages["7/powerup1"].product, character.powerUpPackageInfoModel1.product));
             power = OpenPowerUpPackage();
             Assert.False(power.listButtons[0].gameObject.activeSelf);
             Click(PowerRow(power, 0).ButtonGet);
-            Mail mail = ServerCharacter("1").mailList.Last();
+            Mail mail = ServerCharacter("7").mailList.Last();
             Assert.Equal(("Power-up package 0", 300), (mail.message, mail.value2));   // 캐럿 300
-            Assert.Equal((100000000, 100000000), (Server.powerUpPackages["1/powerup1"].powerUpPackageInfo, character.powerUpPackageInfoModel1.powerUpPackageInfo));
+            Assert.Equal((100000000, 100000000), (Server.powerUpPackages["7/powerup1"].powerUpPackageInfo, character.powerUpPackageInfoModel1.powerUpPackageInfo));
             Assert.True(PowerRow(power, 0).BgBlack.activeSelf);
             Assert.Equal(Locale.Locale.Localize("UI.EventCustomized.CUSTOMIZED_GROWUPPOWER.RewardSend"), UnityEngine.Object.FindObjectsOfType<Popup>().Last().message);
 
             OpenLevelUpPackage();
             BuyPaid(growup);
-            Assert.Equal((1, 1), (Server.levelUpPackages["1"].product, character.levelUpPackageInfoModel.product));
+            Assert.Equal((1, 1), (Server.levelUpPackages["7"].product, character.levelUpPackageInfoModel.product));
             OpenLevelUpPackage();
             Assert.False(growup.listButtons[0].gameObject.activeSelf);
             Click(Special(15).ButtonGet);
-            mail = ServerCharacter("1").mailList.Last();
+            mail = ServerCharacter("7").mailList.Last();
             Assert.Equal(("Level-up package Lv.15", 100), (mail.message, mail.value2));
-            Assert.Equal((0x40, 0x40), (Server.levelUpPackages["1"].specialRewardInfo, character.levelUpPackageInfoModel.specialRewardInfo));
+            Assert.Equal((0x40, 0x40), (Server.levelUpPackages["7"].specialRewardInfo, character.levelUpPackageInfoModel.specialRewardInfo));
             Assert.False(Special(15).ButtonGet.activeSelf);
 
             // 받은 줄을 다시 받으려 하면 서버가 거절한다.
             power.ClickReceive(0);
             growup.ClickSpecialReceive(15);
             Frames();
-            Assert.Equal(mails + 2, ServerCharacter("1").mailList.Count);
-            Assert.Equal((100000000, 0x40), (Server.powerUpPackages["1/powerup1"].powerUpPackageInfo, Server.levelUpPackages["1"].specialRewardInfo));
+            Assert.Equal(mails + 2, ServerCharacter("7").mailList.Count);
+            Assert.Equal((100000000, 0x40), (Server.powerUpPackages["7/powerup1"].powerUpPackageInfo, Server.levelUpPackages["7"].specialRewardInfo));
             Assert.Equal(1000, Server.accountModel.cash);   // 패키지는 캐럿을 주지 않는다 (보상의 캐럿은 메일로)
         }
 
@@ -244,13 +243,12 @@ namespace GameClient.Tests
         [Fact]
         public void PowerUpPackageRewardsAreRefusedUnbought()
         {
-            ServerCharacter("1").level = 70;
-            Server.levelUpPackages["1"] = new LevelUpPackageInfoModel { normalRewardInfo = 127 };
-            EnterLobby("1", throughPlatform: true);
+            Server.levelUpPackages["7"] = new LevelUpPackageInfoModel { normalRewardInfo = 127 };
+            EnterLobby("7", throughPlatform: true);   // Reaper, 70 레벨
             PopupEventGrowupATKPower popup = OpenPowerUpPackage();
             EventGrowupATKPowerItem first = PowerRow(popup, 0);
             Assert.True(first.ButtonGet.activeSelf);
-            int mails = ServerCharacter("1").mailList.Count;
+            int mails = ServerCharacter("7").mailList.Count;
 
             Click(first.ButtonGet);
             Assert.Equal(Locale.Locale.Localize("UI.EventCustomized.CUSTOMIZED_GROWUPPOWER.NeedBuy"), UnityEngine.Object.FindObjectOfType<Popup>().message);
@@ -262,8 +260,8 @@ namespace GameClient.Tests
 
             Click(popup.listButtons[0].gameObject);
             Assert.Contains(log, line => line == "Ralratia: purchase of store.powerup_package_1 not done: purchase not paid");
-            Assert.Equal(mails, ServerCharacter("1").mailList.Count);
-            Assert.Equal((0, 0), (Server.powerUpPackages["1/powerup1"].product, Server.powerUpPackages["1/powerup1"].powerUpPackageInfo));
+            Assert.Equal(mails, ServerCharacter("7").mailList.Count);
+            Assert.Equal((0, 0), (Server.powerUpPackages["7/powerup1"].product, Server.powerUpPackages["7/powerup1"].powerUpPackageInfo));
             Assert.Equal(0, PlayerManager.Instance.currentCharacterInfo.powerUpPackageInfoModel1.product);
         }
 

@@ -72,7 +72,7 @@ namespace GameClient.Tests
             Assert.True(Server.accountModel.productPackageList.IsNullOrEmpty());
         }
 
-        // 제안이 없는 캐릭터 (Reaper, 5 레벨) 에게는 레벨업 패키지 버튼이 없다.
+        // 제안이 없는 캐릭터 (Reaper, 70 레벨) 에게는 레벨업 패키지 버튼이 없다.
         [Fact]
         public void WithoutALevelUpOfferTheShopHasNoLevelUpPackageButton()
         {

@@ -213,7 +213,7 @@ namespace GameClient.Tests
         [Fact]
         public void AwakeningMissionsCountOnlyTheClearsKillsAndFloorsTheirConditionsName()
         {
-            LogInAndSelect("7");   // Reaper, 65 레벨
+            LogInAndSelect("7");   // Reaper, 70 레벨
             AwakeningManager.Instance.RequestAwakeningMissionList(true);   // 로비가 새 표시를 위해 받는 목록
             Frames();
             (float, QuestState) Progress(string id)

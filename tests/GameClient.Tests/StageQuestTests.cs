@@ -106,7 +106,7 @@ namespace GameClient.Tests
         [Fact]
         public void TheBossesFelledInClearedStagesCountOnTheKillMissionThatTheAwakeningWindowThenCompletes()
         {
-            EnterStage("7");   // Reaper, 65 레벨
+            EnterStage("7");   // Reaper, 70 레벨
             PlayToTheClear();
             BackToTheLobby();
             Assert.Equal(1, ServerQuest("7", "Awaken_MonsterKill_Boss").count);

@@ -70,7 +70,7 @@ namespace GameClient.Tests
             Server.accountModel.nmBooster = true;   // 스태미나 배수 2, 3 배
             Server.modeRecords.friends["7"] = new List<string> { "2" };
             Server.modeRecords.friends["2"] = new List<string> { "7" };
-            OpenStageSelect("7");   // Reaper, 65 레벨: 첫 에피소드를 다 깼다
+            OpenStageSelect("7");   // Reaper, 70 레벨: 첫 에피소드를 다 깼다
 
             // 지도: 마지막 스테이지가 없으니 첫 에피소드
             Assert.Equal("UI.Episode.RG01.Name", Screen.labelEpisodeName.text);
@@ -268,15 +268,14 @@ namespace GameClient.Tests
         [Fact]
         public void TheWorldMapShowsEachEpisodesProgressAndOpensAnOpenOneOnItsFirstStage()
         {
-            License("1", "RG02_St01", Difficulty.EASY);
-            LogInAndSelect("1");
+            LogInAndSelect("7");   // Reaper: 두 에피소드를 다 깼다
             Scenes.BuildScenes(scenes.Add);
             SceneLoader.Load(StaticdataConstants.SCENE_WORLDMAP);   // UISelectStageManager 의 Button_WorldMap
             RunUntil(() => UIWorldMapManager.IsInit, 10, "the world map");
             Frames(10);
             List<WorldMapListContents> cards = UIWorldMapManager.Instance.GetComponentsInChildren<WorldMapListContents>().ToList();
             Assert.Equal(new[] { "RG01", "RG02" }, cards.Select(card => card.stageId));
-            Assert.Equal(new[] { "1 / 2", "0 / 2" }, cards.Select(card => card.Info.transform.Find("Label_Cont").GetComponent<UILabel>().text));
+            Assert.Equal(new[] { "2 / 2", "2 / 2" }, cards.Select(card => card.Info.transform.Find("Label_Cont").GetComponent<UILabel>().text));
             Assert.All(cards, card => Assert.Equal(UIWorldMapManager.State.Open, card.state));
 
             Click(cards[1]);   // 가운데로
@@ -316,8 +315,7 @@ namespace GameClient.Tests
         [Fact]
         public void AnEliteStageStartsWithTheEliteLicenceAndItsClearPutsARewardBoxInASlot()
         {
-            ServerCharacter("1").stageLicense.Add(new StageLicenseModel { stageId = Constants.ELITESTAGE_LICENSE, diffcult = Difficulty.HELL, clearHell = true });
-            OpenStageSelect("1");
+            OpenStageSelect("7");   // Reaper, 70 레벨: RG10_St09 를 지옥까지 깼다
             EliteStageListIconContents icon = FirstEliteIcon;
             Assert.False(icon.iconLock.activeSelf);
 
@@ -329,14 +327,14 @@ namespace GameClient.Tests
             Press(popup, "Button_GameStart");
             UntilTheStage("ELITE_Ep01");
             Assert.True(StageManager.Instance.IsSelectEliteStage);
-            Assert.Equal(50 - 5, ServerCharacter("1").stamina);
+            Assert.Equal(50 - 5, ServerCharacter("7").stamina);
 
             PlayToTheClear();
             EliteStageClearController clear = UIStageManager.Instance.EliteStageClearController;
-            string box = Server.modeRecords.eliteSlots["1"][0].itemId;
+            string box = Server.modeRecords.eliteSlots["7"][0].itemId;
             Assert.Equal("EliteBox01_BronzeBox", box);
             Assert.Equal(box, clear.clearItem.itemSlotInfo.itemData.Id);
-            Assert.Equal(("5000", 110000 + 5000), (clear.labelGoldValue.text, ServerCharacter("1").gold));   // 클리어 골드 (쉬움의 보상 비율 1), 드롭 규칙이 없어 주운 골드는 없다
+            Assert.Equal(("5000", 5500000 + 5000), (clear.labelGoldValue.text, ServerCharacter("7").gold));   // 클리어 골드 (쉬움의 보상 비율 1), 드롭 규칙이 없어 주운 골드는 없다
             Press(clear, "TouchArea");
             RunUntil(() => Application.loadedLevelName == StaticdataConstants.SELECT_STAGE, 10, "the stage select");
         }
