@@ -296,17 +296,7 @@ public static partial class Scenes
 		Give(stage, "GaugeField:GaugeHpController", "expField", "goldField", "clearController", "EliteStageClearController", "selectRewardController", "popupPause", "popupDie",
 			"bossGauge", "ingameUIController", "lowHpWarningController", "exButtonReady", "evadeButtonEffect", "TempTimer", "Label_Timer", "bossPhaseTitleLabel", "bossPhaseDescriptionLabel",
 			"petBuffController", "AutoStart", "buttonEvadeSkill", "superAwakenSlotEffect");
-		GaugeHpController gauges = stage.GaugeField.GetComponent<GaugeHpController>();
-		// HP 게이지 (NPC 머리 위, 풀의 원본): 배경과 채움 그림의 슬라이더
-		gauges.gaugeHp = EngineHost.CreatePrefab("GaugeHp");
-		Gauge(gauges.gaugeHp.AddComponent<IncreaseprogressBar>());
-		// 대미지 글: 숫자 글 (자신) 과 물리/마법 방어 표시, 튀어 오르는 것은 자신
-		gauges.damageTxt = EngineHost.CreatePrefab("DamageText");
-		FloatingHeader header = gauges.damageTxt.AddComponent<FloatingHeader>();
-		header.label = gauges.damageTxt.AddComponent<UILabel>();
-		header.labelMtPt = Child<UILabel>(gauges.damageTxt, "LabelMtPt");
-		header.tweenTarget = gauges.damageTxt.transform;
-		gauges.damageCriticalTxt = gauges.damageTxt;
+		DamageTexts(stage.GaugeField.GetComponent<GaugeHpController>());
 		Gauge(stage.bossGauge);
 		stage.bossGauge.gameObject.SetActive(false);
 		foreach (Component popup in new Component[] { stage.clearController, stage.EliteStageClearController, stage.selectRewardController, stage.popupPause, stage.popupDie })

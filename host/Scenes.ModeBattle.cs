@@ -298,6 +298,13 @@ public static partial class Scenes
 	static GameObject DamageField(GameObject parent, string name)
 	{
 		GaugeHpController gauges = Child<GaugeHpController>(parent, name);
+		DamageTexts(gauges);
+		return gauges.gameObject;
+	}
+
+	// HP 게이지 (NPC 머리 위, 풀의 원본) 와 대미지 글 (숫자 글과 물리/마법 방어 표시, 튀어 오르는 것은 자신) 의 원본
+	static void DamageTexts(GaugeHpController gauges)
+	{
 		gauges.gaugeHp = EngineHost.CreatePrefab("GaugeHp");
 		Gauge(gauges.gaugeHp.AddComponent<IncreaseprogressBar>());
 		gauges.damageTxt = EngineHost.CreatePrefab("DamageText");
@@ -306,7 +313,6 @@ public static partial class Scenes
 		header.labelMtPt = Child<UILabel>(gauges.damageTxt, "LabelMtPt");
 		header.tweenTarget = gauges.damageTxt.transform;
 		gauges.damageCriticalTxt = gauges.damageTxt;
-		return gauges.gameObject;
 	}
 
 	// 아레나의 전투 UI (UIArenaManager): 양쪽의 HP, MP 게이지와 이름, 레벨, 직업 아이콘, 시간 (틀 안의 글), 카운트다운, 스킬 칸 다섯
