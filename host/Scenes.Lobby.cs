@@ -193,8 +193,11 @@ public static partial class Scenes
 		Give(lobby, "PopupEnvironmentSetting");
 		PopupEnvironmentSettingWindow window = lobby.PopupEnvironmentSetting;
 		window.gameObject.SetActive(false);
-		Give(window, "tabs*3:TabButtonController", "Setting", "Info", "InfoCN", "Maker", "firstLogInReward", "LoginButton", "LogOutButton", "ContactUsButton", "ProvisionButton",
+		Give(window, "tabs*3:TabButtonController", "Setting", "Info", "InfoCN", "Maker", "firstLogInReward", "ContactUsButton", "ProvisionButton",
 			"CommunityButton", "AllNotice", "ServerPushGameObj", "LocalPushGameObj", "BottomPushDescription", "cscodeLabel", "versionLabel");
+		// 로그인·로그아웃 버튼: 누르면 OnClickButton 이 그 버튼과 함께 불린다 (버튼 이름으로 할 일을 고른다).
+		window.LoginButton = Button(window.gameObject, "Button_LogIn", window, "OnClickButton").gameObject;
+		window.LogOutButton = Button(window.gameObject, "Button_LogOut", window, "OnClickButton").gameObject;
 		foreach (UIToggle tab in window.tabs)
 		{
 			tab.group = 30;

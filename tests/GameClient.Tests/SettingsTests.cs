@@ -57,5 +57,60 @@ namespace GameClient.Tests
             Assert.True(Choice(window.AllPush, Box.CheckBoxValue.Off).GetComponent<UIToggle>().value);
             Assert.Equal("false", PlayerPrefsManager.Instance.GetStringAccount("LocalPushNoticeSetting"));
         }
+
+        // 손님은 설정 창의 로그인으로 플랫폼 계정에 로그인하고, 그 뒤의 설정 창은 로그아웃을 준다. 로그아웃하면 시작 화면으로 가고,
+        // 그 로그인 버튼으로 홀에 돌아온다. 손님 로그인의 경고에 아니오로 답하면 시작 화면에 남는다.
+        [Fact]
+        public void TheSettingWindowSignsTheGuestInAndOutAndTheStartScreenSignsInAgain()
+        {
+            RalratiaSdk.Reset();
+            RalratiaManager.Instance.Initialize();
+            LogInAndSelect("1");
+            Scenes.BuildScenes(null);
+            SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
+            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
+            Frames();
+
+            Click(GameObject.Find("Button_Option").transform);
+            PopupEnvironmentSettingWindow window = UILobbyManager.Instance.PopupEnvironmentSetting;
+            Assert.Equal((true, false), (window.LoginButton.activeSelf, window.LogOutButton.activeSelf));
+            Click(GameObject.Find("Button_LogIn").transform);
+            Assert.Equal(LoginType.PLATFORM, RalratiaSdk.Account.loginType);
+            Assert.False(RalratiaManager.Instance.isGuestLogin);
+            Assert.True(SceneInitializationManager.Instance.isLogin);
+
+            // 캐릭터 선택 (홀) 을 거쳐 다시 들어온 로비의 설정 창은 로그아웃을 준다.
+            Click(window.transform.parent.Find("Button_Character"));
+            RunUntil(() => UICharacterManager.IsInit, 10, "the hall");
+            Frames(5);
+            Click(GameObject.Find("Button_Select").transform);
+            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby again");
+            Frames();
+            Click(GameObject.Find("Button_Option").transform);
+            window = UILobbyManager.Instance.PopupEnvironmentSetting;
+            Assert.Equal((false, true), (window.LoginButton.activeSelf, window.LogOutButton.activeSelf));
+
+            Click(GameObject.Find("Button_LogOut").transform);
+            RunUntil(() => Application.loadedLevelName == StaticdataConstants.SCENE_START, 10, "the start screen");
+            Frames();
+            StartController start = Object.FindObjectOfType<StartController>();
+            Assert.Null(RalratiaSdk.Account);
+            Assert.False(SceneInitializationManager.Instance.isLogin);
+            Assert.True(start.loginBtn.gameObject.activeSelf && start.loginGuestBtn.gameObject.activeSelf);
+
+            // 손님 로그인은 경고를 띄운다: 아니오면 로그인하지 않는다.
+            Click(start.loginGuestBtn);
+            Popup warning = Object.FindObjectOfType<Popup>();
+            Assert.Equal(Locale.Locale.Localize("UI.Start.GuestWarning"), warning.message);
+            Click(warning.buttonNo);
+            Assert.Null(RalratiaSdk.Account);
+            Assert.Equal(StaticdataConstants.SCENE_START, Application.loadedLevelName);
+
+            Click(start.loginBtn);
+            RunUntil(() => UICharacterManager.IsInit, 10, "the hall");
+            Frames(5);
+            Assert.Equal(LoginType.PLATFORM, RalratiaSdk.Account.loginType);
+            Assert.Equal(11, UICharacterManager.Instance.GetComponentsInChildren<CharacterSelectListContents>().Count(row => !string.IsNullOrEmpty(row.characterId)));
+        }
     }
 }
