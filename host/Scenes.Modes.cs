@@ -346,7 +346,7 @@ public static partial class Scenes
 	}
 
 	// 원정 화면 (씬 Expedition, 도전 모드가 연다): 대원 고르기 (캐릭터마다 SelectMemberButton 프리팹 줄, 선택과 스킬 세트 버튼), 지난 원정의 대원 넷,
-	// 지역 지도 (지역마다 UI/ExpeditionMapIcon, 내 위치 표시), 전투 (대원 넷과 NPC 넷, 일시정지 토글), 스킬 슬롯과 스킬 세트 버튼, 결과 팝업 (지역마다 보상 칸, 경험치 줄 넷)
+	// 지역 지도 (지역마다 UI/ExpeditionMapIcon, 내 위치 표시), 전투 (대원 넷과 NPC 넷, 일시정지 토글), 스킬 슬롯과 스킬 세트 버튼, 결과 팝업 (지역마다 보상 칸, 경험치 줄 넷, 닫기 ButtonBlack)
 	static void BuildExpedition()
 	{
 		GameObject root;
@@ -384,7 +384,9 @@ public static partial class Scenes
 		result.gameObject.SetActive(false);
 		Give(result, "rewardItems*" + SingletonMonoBehaviour<StaticDataManager>.Instance.expeditionStageTable.StageList.Count, "expIconList*4");
 		GiveAll(result);
+		result.effectLight3.transform.parent = expedition.transform;   // 빛 연출은 창 밖: 창이 꺼진 뒤에도 OnHide 가 그 안의 효과를 찾는다
 		Child<UI3DEffectController>(result.effectLight3, "Effect");
+		Button(result.gameObject, "ButtonBlack", result, "OnHide");
 		foreach (ExpeditionRewardItem reward in result.rewardItems)
 			GiveAll(reward);
 		Buttons(expedition.gameObject, typeof(UIExpeditionManager.ButtonType), expedition, "OnClickButtonEvent");

@@ -8,7 +8,7 @@ using Mode = ModeListController.StageModeType;
 namespace GameClient.Tests
 {
     // 원정: 로비 → 도전 모드 → 원정 화면 (씬 Expedition) → 대원 넷 (전투력 순으로 미리 골라진다) → 시작 (Expedition/Start) → 지역마다 전투 (Expedition/Play)
-    // → 결과 팝업. 원정은 하루에 한 번이다.
+    // → 결과 팝업 → 닫기 (대원 고르기로). 원정은 하루에 한 번이다.
     public class ExpeditionTests : ModeTest
     {
         UIExpeditionManager OpenExpedition()
@@ -57,6 +57,17 @@ namespace GameClient.Tests
             int reaper = screen.battleMemberListData.FindIndex(c => c.name == "Reaper");
             Assert.Equal("+" + 70 * 10 * areas, screen.PopupExpeditionResult.labelExps.text.Split('\n')[reaper]);   // 70 레벨의 지역 경험치 × 지역 수
             Assert.False(AccountManager.Instance.isEnableExpedition);
+
+            // 닫기 (ButtonBlack): 첫 1 초는 듣지 않고, 그 뒤엔 창을 닫아 대원 고르기 화면으로 돌아간다 (오늘 다녀온 대원 넷을 보인다)
+            Press(screen.PopupExpeditionResult, "ButtonBlack");
+            Assert.True(screen.PopupExpeditionResult.gameObject.activeSelf);
+            for (int i = 0; i < 11; i++) EngineHost.Frame(0.1f);
+            Press(screen.PopupExpeditionResult, "ButtonBlack");
+            Assert.False(screen.PopupExpeditionResult.gameObject.activeSelf);
+            Assert.True(screen.SelectMember.activeSelf);
+            Assert.False(screen.Battle.activeSelf);
+            Assert.True(screen.panelEndMemberList.activeSelf);
+            Assert.Equal(new[] { "Gradi", "Reaper", "Ripper", "Scythe" }, screen.ExpeditionEndMemberList.ConvertAll(m => m.labelName.text).OrderBy(n => n));
         }
 
         // 거절: 대원이 없거나, 40 레벨 대원이 없으면 시작하지 않고, 넷이 안 되면 그대로 갈지 묻는다. 오늘 원정을 마쳤으면 서버가 거절한다.

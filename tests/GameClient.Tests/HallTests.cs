@@ -77,7 +77,7 @@ namespace GameClient.Tests
             Assert.Equal(Localize("Tutorial.TutoCreateCharacter.Step1"), tutorial.currentPrefabController.DialogueLabel.text);
             Assert.True(StageManager.Instance.IsPlaying());
             // 튜토리얼 데이터의 단계는 이것 하나 (startMethod 없음): 다음을 누르면 만들기 튜토리얼이 끝나고 본 것이 된다. 전투는 이어진다.
-            tutorial.currentPrefabController.OnNextClick();
+            Click(tutorial.currentPrefabController.NextButton.gameObject);
             Assert.Null(tutorial.CurrentTutorial);
             Assert.True(tutorial.IsTutorialDone(TutorialManager.CreateTutorial));
             Assert.True(StageManager.Instance.IsPlaying());
