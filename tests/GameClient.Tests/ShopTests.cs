@@ -84,9 +84,9 @@ namespace GameClient.Tests
             OpenShop();
             ChooseTab(UIShopManager.TabMenuType.Common);
 
-            // 소모품 (서버의 캐시 상품 여섯과 정적 데이터의 골드 상품 둘) 다음에 티켓 열셋 (서버의 열둘과 정적 데이터의 골드 스태미나)
+            // 소모품 (서버의 캐시 상품 여섯과 정적 데이터의 골드 상품 둘) 다음에 티켓 열넷 (서버의 열셋과 정적 데이터의 골드 스태미나)
             List<ShopListContents> rows = Rows(Screen.ShopListController);
-            Assert.Equal(21, rows.Count);
+            Assert.Equal(22, rows.Count);
             Assert.Equal("[000000]Hp 물약 10개들이 묶음[-]", rows[0].labelName.text);
             ShopListContents goldPotions = rows.Single(row => row.info.ProductId == "1001");
             Assert.Equal(("1000", "icon_GOLD"), (goldPotions.labelButton.text, goldPotions.iconButton.spriteName));

@@ -14,7 +14,7 @@ namespace GameClient.Tests
         // 화면은 처음에 계정의 앞 세 캐릭터를 팀으로 고른다 (ArenaInfo).
         UITeamArenaStart OpenTeamArena()
         {
-            LogInAndSelect("1");
+            LogInAndSelect("7");
             EnterMode(Mode.ARENA, () => UIArenaModeManager.IsInit);
             Press("Button_TeamArena");
             RunUntil(() => UITeamArenaStart.IsInit, 10, "the team arena screen");
@@ -22,6 +22,21 @@ namespace GameClient.Tests
             UITeamArenaStart screen = UITeamArenaStart.Instance;
             Assert.Equal(new[] { "1", "2", "3" }, screen.selectedList.ConvertAll(c => c.id));
             return screen;
+        }
+
+        // 티켓이 없으면 매치가 티켓을 사겠느냐고 묻는다: 예는 팀 아레나 티켓 목록 (상점의 티켓 목록) 을 열고, 줄의 사기 버튼과
+        // 사기 확인 창의 사기 버튼이 캐럿으로 한 장 산다 (Shop/BuyByCash).
+        PopupFunctionallyList BuyTicket()
+        {
+            Press("Button_Match");
+            AnswerPopup(true);
+            PopupFunctionallyList list = GameObject.Find("PopupFunctionallyList").GetComponent<PopupFunctionallyList>();
+            Assert.Equal(UIShopManager.ShopListType.TEAM_ARENA_TICKET, list.shopType);
+            FunctionallySaleListContents row = Assert.Single(list.gridScrollView.GetComponentsInChildren<FunctionallySaleListContents>());
+            row.buttonBuying.SendMessage("OnClick");
+            list.PopupItemBuying.transform.Find("Button_Buying").SendMessage("OnClick");
+            Frames();
+            return list;
         }
 
         // 매치: 펫이 없는 팀원이 있으면 그대로 할지 묻는다.
@@ -32,17 +47,27 @@ namespace GameClient.Tests
             AnswerPopup(true);
         }
 
+        // 티켓이 없는 Reaper 가 매치의 물음에서 산 티켓으로 매치하고 시작한다.
         [Fact]
-        public void ATeamArenaMatchShowsTheOpposingTeamAndItsStartUsesATicketAndLoadsTheTeamArenaStage()
+        public void ATicketBoughtFromTheMatchQuestionLetsTheMatchShowTheOpposingTeamAndItsStartUsesItAndLoadsTheTeamArenaStage()
         {
-            GiveServerItem("1", 3001, Constants.ITEM_TEAM_ARENA_TICKET_STRING, 2);
             UITeamArenaStart screen = OpenTeamArena();
-            Assert.Equal("2", screen.teamArenaInfo.labelTicket.text);
+            Assert.Equal("0", screen.teamArenaInfo.labelTicket.text);
+
+            PopupFunctionallyList list = BuyTicket();
+            FunctionallySaleListContents row = list.gridScrollView.GetComponentInChildren<FunctionallySaleListContents>();
+            Assert.Equal(("[000000]팀 아레나 티켓 1장[-]", "1", "icon_CASH"), (row.labelName.text, row.labelPrice.text, row.iconPrice.spriteName));
+            Assert.Equal((999, 999), (Server.accountModel.cash, (int)AccountManager.Instance.Cash));
+            Assert.Equal(1, ServerItemCount("7", Constants.ITEM_TEAM_ARENA_TICKET_STRING));
+            Assert.Equal("1/" + Constants.MAX_TEAM_ARENA_TICKET, list.labelCount.text);
+            Assert.Equal("1", screen.teamArenaInfo.labelTicket.text);
+            Press(list, "Button_Close");
+            Assert.Null(GameObject.Find("PopupFunctionallyList"));
 
             Match();
 
-            // 내 팀이 아닌 캐릭터 가운데 전투력이 가까운 셋: Shadow, Assassin, DemonBlade
-            Assert.Equal(new[] { "Shadow", "Assassin", "DemonBlade" }, Array.ConvertAll(screen.opponentTeam.items, item => item.labelName.text));
+            // 내 팀이 아닌 캐릭터 가운데 Reaper 와 전투력이 가까운 셋: Side, DemonBlade, Burst
+            Assert.Equal(new[] { "Side", "DemonBlade", "Burst" }, Array.ConvertAll(screen.opponentTeam.items, item => item.labelName.text));
             Assert.Equal(UITeamArenaStart.TeamArenaState.MATCH, screen.currentState);
             Assert.True(screen.buttonStart.activeSelf);
             Assert.False(screen.buttonMatch.activeSelf);
@@ -50,8 +75,8 @@ namespace GameClient.Tests
             Press("Button_Start");
 
             Assert.Equal(StaticdataConstants.SCENE_TEAMARENA, Application.loadedLevelName);
-            Assert.Equal(1, ServerItemCount("1", Constants.ITEM_TEAM_ARENA_TICKET_STRING));
-            Assert.Equal(new[] { "4", "5", "6" }, ArenaManager.Instance.teamOpponent.teamMembers.ConvertAll(m => m.id));
+            Assert.Equal(0, ServerItemCount("7", Constants.ITEM_TEAM_ARENA_TICKET_STRING));
+            Assert.Equal(new[] { "8", "6", "9" }, ArenaManager.Instance.teamOpponent.teamMembers.ConvertAll(m => m.id));
             Assert.Equal(new[] { "1", "2", "3" }, ArenaManager.Instance.teamMateInfoList.ConvertAll(m => m.id));
             Assert.Equal(StageData.StageType.TEAM_ARENA, StageManager.Instance.CurrentStageType);
         }
@@ -74,24 +99,24 @@ namespace GameClient.Tests
         [Fact]
         public void ATeamArenaFightWonInTwoRoundsScoresTheWinPointAndTheRecordButtonListsTheFight()
         {
-            GiveServerItem("1", 3001, Constants.ITEM_TEAM_ARENA_TICKET_STRING, 2);
             UITeamArenaStart screen = OpenTeamArena();
+            BuyTicket();
             Match();
             Press("Button_Start");
             UITeamArenaManager ui = FirstRoundStarted();
 
-            // 1 라운드: 팀의 첫 자리 (Gradi) 와 상대의 첫 자리 (Shadow)
-            Assert.Equal(("1", "4"), (((TeamArenaMateController)Stage.Player.teamArenaCharacterController).mateInfo.id, ((TeamArenaOpponentController)Stage.Opponent.teamArenaCharacterController).opponent.id));
+            // 1 라운드: 팀의 첫 자리 (Gradi) 와 상대의 첫 자리 (Side)
+            Assert.Equal(("1", "8"), (((TeamArenaMateController)Stage.Player.teamArenaCharacterController).mateInfo.id, ((TeamArenaOpponentController)Stage.Opponent.teamArenaCharacterController).opponent.id));
             Assert.True(ui.roundPlayerList[0].gameObject.activeSelf);
             Assert.Equal("Gradi", UIArenaManager.Instance.playerName.text);
-            Assert.Equal("Shadow", UIArenaManager.Instance.opponentName.text);
+            Assert.Equal("Side", UIArenaManager.Instance.opponentName.text);
             RunUntil(() => Stage.RoundResultList.Count == 1, 1200, "the first round's end");
             Assert.True(Stage.RoundResultList[0]);
             Assert.True(ui.winIcon.activeSelf);
 
-            // 2 라운드: 두 번째 자리끼리 (Ripper 와 Assassin). 이기면 두 라운드를 이긴 팀이 이긴다.
+            // 2 라운드: 두 번째 자리끼리 (Ripper 와 DemonBlade). 이기면 두 라운드를 이긴 팀이 이긴다.
             RunUntil(() => Stage.CurrentRound == 1 && ArenaManager.Instance.IsPlaying && Stage.TimeLimit < 30f, 300, "the second round");
-            Assert.Equal(("2", "5"), (((TeamArenaMateController)Stage.Player.teamArenaCharacterController).mateInfo.id, ((TeamArenaOpponentController)Stage.Opponent.teamArenaCharacterController).opponent.id));
+            Assert.Equal(("2", "6"), (((TeamArenaMateController)Stage.Player.teamArenaCharacterController).mateInfo.id, ((TeamArenaOpponentController)Stage.Opponent.teamArenaCharacterController).opponent.id));
             Assert.True(ui.playerList[0].win.activeSelf);   // 1 라운드를 이긴 Gradi
             RunUntil(() => ui.teamArenaResultPopup.gameObject.activeSelf, 1500, "the match's end");
             Frames();
@@ -103,8 +128,8 @@ namespace GameClient.Tests
             Assert.Equal(("2", "0"), (result.playerScore.text, result.opponentScore.text));
             int winPoint = ArenaManager.Instance.winPoint;
             Assert.EndsWith(string.Format(Locale.Locale.Localize("UI.Arena.RewardPoint"), winPoint), result.rewardLabel.text);
-            Assert.Equal(winPoint, Server.modeRecords.Point("1", "TeamArena").point);
-            Assert.True(Assert.Single(Server.modeRecords.Get("1").warLogList).isWin);
+            Assert.Equal(winPoint, Server.modeRecords.Point("7", "TeamArena").point);
+            Assert.True(Assert.Single(Server.modeRecords.Get("7").warLogList).isWin);
 
             result.transform.Find("ButtonBlack").SendMessage("OnClick");
             RunUntil(() => UITeamArenaStart.IsInit, 20, "the team arena screen");
@@ -113,7 +138,7 @@ namespace GameClient.Tests
             PopupTeamArenaRecord record = UITeamArenaStart.Instance.teamArenaRecord;
             Assert.True(record.gameObject.activeSelf);
             TeamArenaRecordItem row = Assert.Single(record.grid.GetComponentsInChildren<TeamArenaRecordItem>());
-            Assert.Equal("Shadow", row.labelId.text);
+            Assert.Equal("Side", row.labelId.text);
             Assert.True(row.sprWin.activeSelf);
         }
 
@@ -122,9 +147,9 @@ namespace GameClient.Tests
         [Fact]
         public void PausingTheFightOffersGivingUpAndGivingUpLosesTheMatch()
         {
-            Server.modeRecords.Point("1", "TeamArena").point = 20;
-            GiveServerItem("1", 3001, Constants.ITEM_TEAM_ARENA_TICKET_STRING, 2);
+            Server.modeRecords.Point("7", "TeamArena").point = 20;
             OpenTeamArena();
+            BuyTicket();
             Match();
             Press("Button_Start");
             UITeamArenaManager ui = FirstRoundStarted();
@@ -139,8 +164,8 @@ namespace GameClient.Tests
             PopupTeamArenaResult result = ui.teamArenaResultPopup;
             Assert.True(result.gameObject.activeSelf);
             Assert.False(result.win.activeSelf);
-            Assert.Equal(20 - ArenaManager.Instance.winPoint / 2, Server.modeRecords.Point("1", "TeamArena").point);
-            Assert.False(Assert.Single(Server.modeRecords.Get("1").warLogList).isWin);
+            Assert.Equal(20 - ArenaManager.Instance.winPoint / 2, Server.modeRecords.Point("7", "TeamArena").point);
+            Assert.False(Assert.Single(Server.modeRecords.Get("7").warLogList).isWin);
             Assert.Equal("[FF0000]" + string.Format(Locale.Locale.Localize("UI.Arena.RewardPoint"), -ArenaManager.Instance.losePoint), result.rewardLabel.text);
         }
 
@@ -148,8 +173,8 @@ namespace GameClient.Tests
         [Fact]
         public void LeavingAfterAMatchGivesUpAsALoss()
         {
-            GiveServerItem("1", 3001, Constants.ITEM_TEAM_ARENA_TICKET_STRING, 2);
             UITeamArenaStart screen = OpenTeamArena();
+            BuyTicket();
             Match();
 
             Press("Button_GoLobby");
@@ -187,23 +212,24 @@ namespace GameClient.Tests
         [Fact]
         public void ARefreshRedrawsForItsRisingPriceAndIsRefusedWithoutTheCash()
         {
-            GiveServerItem("1", 3001, Constants.ITEM_TEAM_ARENA_TICKET_STRING, 1);
             Server.accountModel.cash = 15;
             UITeamArenaStart screen = OpenTeamArena();
+            BuyTicket();   // 1 캐럿
+            int cash = Server.accountModel.cash;
             Match();
             System.Collections.Generic.List<int> prices = StaticDataManager.Instance.constants.teamArenaRefreshPriceList.cashList;
             Assert.Equal(prices[0].ToString(), screen.labelRefreshCash.text);
 
             Press("Button_Refresh");
             AnswerPopup(true);
-            Assert.Equal(15 - prices[0], Server.accountModel.cash);
-            Assert.Equal(15 - prices[0], AccountManager.Instance.Cash);
+            Assert.Equal(cash - prices[0], Server.accountModel.cash);
+            Assert.Equal(cash - prices[0], AccountManager.Instance.Cash);
             Assert.Equal(prices[1].ToString(), screen.labelRefreshCash.text);
 
             Press("Button_Refresh");
             AnswerPopup(true);
             Assert.Equal("UI.SelectStage.NotEnoughRequestCash", ShownPopup.message);
-            Assert.Equal(15 - prices[0], Server.accountModel.cash);
+            Assert.Equal(cash - prices[0], Server.accountModel.cash);
         }
     }
 }

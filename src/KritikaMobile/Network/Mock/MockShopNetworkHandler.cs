@@ -131,14 +131,16 @@ namespace KritikaMobile.Network.Mock
                         listModel.productList.Add(CreateProduct("11", "아레나 티켓 6장", productId, false, true, 5, 4, category, 6, 0, 1));
                         listModel.productList.Add(CreateProduct("12", "아레나 티켓 13장", productId, false, false, 10, 10, category, 13, 0, 1));
                         listModel.productList.Add(CreateProduct("13", "아레나 티켓 20장", productId, false, true, 15, 20, category, 20, 0, 1));
+                        // 팀 아레나 티켓: 매치의 티켓 묻기가 여는 목록 (PopupFunctionallyList) 이 이 카테고리에서 찾는다.
+                        listModel.productList.Add(CreateProduct("52", "팀 아레나 티켓 1장", StaticData.Constants.ITEM_TEAM_ARENA_TICKET_STRING, false, false, 1, 1, category, 1, 0, 1));
 
                         productId = StaticData.Constants.ITEM_STAMINA_STRING;
                         listModel.productList.Add(CreateProduct("14", "스태미너 5", productId, false, false, 5, 5, category, 5, 0, 1));
                         listModel.productList.Add(CreateProduct("15", "스태미너 20", productId, false, true, 15, 4, category, 20, 0, 1));
                         listModel.productList.Add(CreateProduct("16", "스태미너 50", productId, false, false, 50, 50, category, 50, 0, 1));
                         listModel.productList.Add(CreateProduct("17", "스태미너 100", productId, false, true, 100, 20, category, 100, 0, 1));
-                        // Kept at 12 to match the three groups of four added above.
-                        listModel.totalCount = 12;
+                        // Kept at 13 to match the three groups of four and the team arena ticket added above.
+                        listModel.totalCount = 13;
                         onResponse(LitJson.JsonMapper.ToJson(listModel));
                         return true;
                     case Shop.CategoryType.GOLD:
