@@ -202,7 +202,9 @@ namespace GameClient.Tests
             Server.modeRecords.Point("2", "Arena").point = 12;   // Ripper 가 1 위
             GiveServerItem("1", 3001, Constants.ITEM_ARENA_TICKET_STRING, 5);
             LogInAndSelect("1");
-            Challenge(OpenArena(), 2);   // Ripper, 입장권 x2
+            UIArenaOpponentManager opponents = OpenArena();
+            Assert.Equal(new[] { "0", "0", "1" }, opponents.opponents.ConvertAll(o => o.labelRank.text));   // 점수가 없는 Shadow, Scythe 는 순위 없음
+            Challenge(opponents, 2);   // Ripper, 입장권 x2
             Press("Button_GameStart");
             UIArenaManager ui = FightStarted();
             Assert.Equal(("Gradi", "Ripper"), (ui.playerName.text, ui.opponentName.text));

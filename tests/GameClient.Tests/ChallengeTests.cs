@@ -25,6 +25,7 @@ namespace GameClient.Tests
             Assert.Equal("Gradi", screen.labelMonsetWaveTopRanker.text);
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), "--", "--"), screen.labelTowerTrialRank.text);   // 아직 오른 층이 없다
             Assert.Equal(("", ""), (screen.labelTowerTrialTopRanker.text, screen.labelTowerTrialTopRankerLeague.text));   // 아무도 오르지 않았다
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), "--", "--"), screen.labelWorldRaidRank.text);   // 월드 레이드 대미지 0: 순위 없음
             Assert.Equal("5", screen.labelMonsetWaveTicket.text);
             Assert.False(screen.TowerTrialClose.activeSelf);
 

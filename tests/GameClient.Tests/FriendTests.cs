@@ -75,7 +75,7 @@ namespace GameClient.Tests
             Assert.Equal(Locale.Locale.Localize("UI.Friend.FriendRequestSuccess"), PopupMessage());
         }
 
-        // 추천 탭의 줄을 누르고 상세 정보 버튼을 누르면 그 캐릭터의 상세 정보 창이 장비와 함께 열린다.
+        // 추천 탭의 줄을 누르고 상세 정보 버튼을 누르면 그 캐릭터의 상세 정보 창이 장비, 펫, 메테오와 함께 열린다.
         [Fact]
         public void ASuggestedCharactersDetailsShowItsGear()
         {
@@ -87,6 +87,8 @@ namespace GameClient.Tests
             Assert.True(info.gameObject.activeSelf);
             Assert.EndsWith(" / Gradi", info.labelCharName.text);
             Assert.Equal("Work_WEAPON_High", info.equipments[0].itemSlotInfo.itemData.Id);
+            Assert.Equal("Work_Pet_Rare_1", info.equipments[info.equipments.Count - 1].itemSlotInfo.itemData.Id);   // 마지막 칸: 일반 장착 펫 (1040)
+            Assert.Equal(new[] { "Work_Meteor_Special_Middle", "Work_Meteor_Normal_Low" }, info.meteors.Take(2).Select(slot => slot.itemSlotInfo.itemData.Id));   // 세트 1 의 1, 2 칸
             Assert.True(window.tabs[1].value);   // 창의 탭은 상세 정보 창의 탭과 다른 묶음
         }
 

@@ -138,21 +138,25 @@ namespace GameClient.Tests
             return string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), rank, percent);
         }
 
-        // 이번 시즌 점수가 없으면 줄의 순위와 내 순위는 0 (0.00) 이다 (팀 아레나도). 점수가 있으면 리그 (직업) 탭은 리그 안의 순위, 전체 탭은 전체 순위.
-        // 타워 트라이얼은 점수가 없어도 순위를 보인다.
+        // 이번 시즌 점수가 없으면 순위가 없다: 1~3 위와 상세 랭킹의 줄에 없고, 내 순위는 0 (0.00) 이다 (팀 아레나도, 오른 층이 없는 타워 트라이얼도).
+        // 점수가 있으면 리그 (직업) 탭은 리그 안의 순위, 전체 탭은 전체 순위.
         [Fact]
-        public void WithoutPointsThisSeasonTheRanksShowZeroExceptInTheTowerTrial()
+        public void WithoutPointsThisSeasonAPlayerIsNotRanked()
         {
             LogInAndSelect("1");
             Send<MonsterWaveRewardModel>("MonsterWave/CharacterUpdate", MessageData.Data("Clear", true, "StageId", "MW_St01", "Point", 300, "KillCount", 40, "Gold", 0));
             OpenRank();
+            Assert.Equal(new[] { "", "", "" }, Top3(2));   // 타워: 아무도 오르지 않았다
+            Assert.Equal(new[] { "", "", "" }, Top3(3));   // 아레나
+            Assert.Equal(new[] { "", "", "" }, Top3(4));   // 팀 아레나
+            Assert.Equal(new[] { "Gradi", "", "" }, Top3(5));   // 몬스터 웨이브: 점수가 있는 Gradi 만
             Press("Button_MonsterWave");
             Assert.True(Detail.tabs[1].value);   // 직업 랭킹: Gradi 혼자
             Assert.Equal(new[] { "Gradi" }, Rows());
             Assert.Equal(MyRank("1", "100.00"), Detail.labelMyRank.text);
             Tap(Detail.tabs[0]);
             Assert.Equal(MyRank("1", (100f / 11).ToString("f2")), Detail.labelMyRank.text);
-            Assert.Equal(new[] { "1", "0", "0", "0", "0" }, Detail.ranks.Select(row => row.labelRank.text));
+            Assert.Equal(new[] { "Gradi" }, Rows());
 
             SelectCharacter("2");   // Ripper: 몬스터 웨이브도 팀 아레나도 점수가 없다
             OpenRank();
@@ -161,11 +165,11 @@ namespace GameClient.Tests
             Press("Button_GoLobby");
             Press("Button_TeamArena");
             Assert.Equal(MyRank("0", "0.00"), Detail.labelMyRank.text);
-            Assert.Equal("0", Detail.teamArenaRanks[0].labelRank.text);
+            Assert.False(Detail.teamArenaRanks[0].gameObject.activeSelf);
             Press("Button_GoLobby");
             Press("Button_TowerTrial");
-            Assert.Equal(MyRank("1", "100.00"), Detail.labelMyRank.text);   // 직업 랭킹의 1 위 (혼자)
-            Assert.True(Detail.ranks[0].IsSelected);   // 타워의 직업 랭킹은 내 줄을 고른다
+            Assert.Equal(MyRank("0", "0.00"), Detail.labelMyRank.text);   // 오른 층이 없다
+            Assert.Empty(Rows());
         }
 
         // 전투력, 마스터 레벨, 타워 트라이얼에는 시즌이 없다: 남은 시간 대신 "기한 없음", 상세 랭킹에 지난 시즌 탭이 없다.
@@ -173,6 +177,7 @@ namespace GameClient.Tests
         [Fact]
         public void RankingsWithoutSeasonsShowNoCountdownAndNoLastSeasonTab()
         {
+            Server.modeRecords.Point("2", "Arena").point = 10;   // 아레나 점수는 Ripper 만
             LogInAndSelect("2");
             SelectRankingController select = OpenRank().selectRanking.GetComponent<SelectRankingController>();
             string[] left = select.rankingRemainSeasonTimeList.Select(label => label.text).ToArray();

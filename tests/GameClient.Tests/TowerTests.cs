@@ -95,11 +95,11 @@ namespace GameClient.Tests
             // 탑 순위 (Ranking/TotalRanking/Tower): 1 층에 오른 Gradi 가 1 위
             RankingModel top = Send<RankingInfoListModel>("Ranking/TotalRanking/Tower", MessageData.Data("RankingType", "TowerTrial", "TowerType", "PHYSICAL")).rankingInfoList[0];
             Assert.Equal(("Gradi", 1, 1), (top.name, top.rank, top.floor));
-            // 마법 탑의 기록은 따로다: 아직 오른 층이 없다.
+            // 마법 탑의 기록은 따로다: 아직 오른 층이 없어 순위에 아무도 없다.
             Press("Button_Magical");
             Assert.Equal("0", screen.labelBestFloor.text);
             Assert.True(Floor(screen, 2).iconLock.activeSelf);
-            Assert.Equal(0, Send<RankingInfoListModel>("Ranking/TotalRanking/Tower", MessageData.Data("RankingType", "TowerTrial", "TowerType", "MAGICAL")).rankingInfoList[0].floor);
+            Assert.Empty(Send<RankingInfoListModel>("Ranking/TotalRanking/Tower", MessageData.Data("RankingType", "TowerTrial", "TowerType", "MAGICAL")).rankingInfoList);
         }
 
         // 층에서 쓰러지면 판은 실패로 끝난다 (TowerStageController.StageFail): 결과 화면이 실패와 그 층의 실패 골드를 보이고, 서버는 실패 골드만 주며

@@ -107,6 +107,8 @@ namespace Lobby.Inventory
 			}
 			gemSocketItemId = equipment.gemSocketItemId;
 			gemSocketType = equipment.gemSocketType;
+			equipSlot = equipment.equipSlot;
+			meteorSet = equipment.meteorSet;
 			MeteorSlot = 0;
 			UpdateIdentify();
 			powerValid = false;

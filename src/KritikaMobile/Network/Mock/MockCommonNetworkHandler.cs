@@ -57,7 +57,6 @@ namespace KritikaMobile.Network.Mock
 			info.accountLevel = account.level;
 			info.classType = character.classType;
 			info.order = character.order;
-			info.equipments = Equipments(character);
 			info.skillList = character.skillList;
 			info.accountSkillList = account.skillList;
 			info.skillSlotList = character.skillSlots;
@@ -74,12 +73,15 @@ namespace KritikaMobile.Network.Mock
 			{
 				info.petInventoryModelList = account.petList.FindAll(obj => obj.equipCharacterId == character.id && (petEquipType < 0 || obj.petEquipType == petEquipType));
 			}
+			// 장비 목록의 펫 칸: 고른 세트의 펫, 지금 장착한 그대로 (CURRENT) 면 일반 장착 펫
+			info.equipments = Equipments(character, info.petInventoryModelList.FindAll(obj => petEquipType >= 0 || obj.petEquipType == (int)Lobby.Inventory.PetInventoryController.PetEquipType.NORMAL));
 		}
 
 		/// <summary>
-		/// The items the character wears (equipPart 0 or more), as others see them; id and gemSocketItemId are places (from 1) in this list.
+		/// The items the character wears (equipPart 0 or more), then the given pets and the meteors it has in a set, as others
+		/// see them; id and gemSocketItemId are places (from 1) in this list.
 		/// </summary>
-		public static List<Common.Equipment> Equipments(CharacterModel character)
+		public static List<Common.Equipment> Equipments(CharacterModel character, List<InventoryModel> pets = null)
 		{
 			List<Common.Equipment> list = new List<Common.Equipment>();
 			if (character.inventory == null)
@@ -87,6 +89,9 @@ namespace KritikaMobile.Network.Mock
 				return list;
 			}
 			List<InventoryModel> worn = character.inventory.FindAll(obj => obj.equipPart >= 0);
+			if (pets != null) worn.AddRange(pets);
+			List<InventoryModel> meteors = MockDatabase.Instance.accountModel.meteorList;
+			if (meteors != null) worn.AddRange(meteors.FindAll(obj => obj.equipCharacterId == character.id && obj.meteorSet > 0 && obj.equipSlot > 0));
 			foreach (InventoryModel item in worn)
 			{
 				Common.Equipment equipment = new Common.Equipment();
@@ -100,6 +105,8 @@ namespace KritikaMobile.Network.Mock
 				equipment.itemSkillId = item.itemSkillId;
 				equipment.gemSocketItemId = worn.FindIndex(obj => obj.id == item.gemSocketItemId) + 1;
 				equipment.gemSocketType = item.gemSocketType;
+				equipment.equipSlot = item.equipSlot;
+				equipment.meteorSet = item.meteorSet;
 				list.Add(equipment);
 			}
 			return list;

@@ -182,7 +182,8 @@ namespace KritikaMobile.Network.Mock
 
 		/// <summary>
 		/// The account's characters are the players of the offline server: a ranking places the asked
-		/// character among them by the mode's score (ties share the place). Classes are leagues.
+		/// character among them by the mode's score (ties share the place; no score, no place: rank 0).
+		/// Classes are leagues.
 		/// </summary>
 		public RankingModel Ranking(CharacterModel character, string mode, bool lastSeason)
 		{
@@ -199,12 +200,13 @@ namespace KritikaMobile.Network.Mock
 			model.count = Point(character.id, mode).count;
 			model.totalPoint = myPoint;
 			model.cntRank = all.Count;
-			model.rank = 1 + all.FindAll(obj => Score(obj, mode, lastSeason) > myPoint).Count;
+			// 점수가 없으면 순위 없음 (0)
+			model.rank = myPoint > 0 ? 1 + all.FindAll(obj => Score(obj, mode, lastSeason) > myPoint).Count : 0;
 			int baseClass = (int)character.classType % 100;
 			List<CharacterModel> league = all.FindAll(obj => (int)obj.classType % 100 == baseClass);
 			model.league = baseClass;
 			model.cntRankLeague = league.Count;
-			model.rankLeague = 1 + league.FindAll(obj => Score(obj, mode, lastSeason) > myPoint).Count;
+			model.rankLeague = myPoint > 0 ? 1 + league.FindAll(obj => Score(obj, mode, lastSeason) > myPoint).Count : 0;
 			model.floor = Get(character.id).towerFloor.GetValueOrDefault(mode);
 			model.duration = Get(character.id).towerDuration.GetValueOrDefault(mode);
 			MockCommonNetworkHandler.FillInfo(model, character);

@@ -104,8 +104,8 @@ namespace KritikaMobile.Network.Mock
 		{
 			MockModeRecords records = MockDatabase.Instance.modeRecords;
 			List<RankingModel> rankings = records.RankingList(me, mode, lastSeason, league);
-			// A character without a record in the last season (point 0) is not in its ranking.
-			if (lastSeason) rankings.RemoveAll(obj => obj.point <= 0);
+			// A character without a record in the season (point 0) is not in its ranking.
+			rankings.RemoveAll(obj => obj.point <= 0);
 			if (rankings.Count > count) rankings.RemoveRange(count, rankings.Count - count);
 
 			RankingInfoListModel model = new RankingInfoListModel();

@@ -170,7 +170,7 @@ namespace KritikaMobile.Network.Mock
 			model.bossMaxHp = BossMaxHp(Boss());
 
 			List<CharacterModel> all = new List<CharacterModel>(MockDatabase.Instance.accountModel.characters);
-			all.Sort((a, b) => Records.Ranking(a, WORLD_RAID, lastSeason).rank.CompareTo(Records.Ranking(b, WORLD_RAID, lastSeason).rank));
+			all.Sort((a, b) => Records.Score(b, WORLD_RAID, lastSeason).CompareTo(Records.Score(a, WORLD_RAID, lastSeason)));   // 순위 없는 (0) 줄은 뒤로
 			foreach (CharacterModel character in all)
 			{
 				RankingModel ranking = Records.Ranking(character, WORLD_RAID, lastSeason);

@@ -20,6 +20,8 @@ namespace Common
         public long gemSocketItemId;            //장착된 보석 ID
         public int gemSocketEnhanceLevel;       //장착된 보석 강화 수치
         public KritikaMobile.Network.Model.SocketType gemSocketType;   //세공 소켓 종류 (보석을 박는 자리)
+        public int equipSlot;                   //메테오의 세트마다 칸 (십진 자리)
+        public int meteorSet;                   //메테오가 든 세트 (비트)
 
         public Equipment()
         {
