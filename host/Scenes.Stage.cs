@@ -45,6 +45,7 @@ public static partial class Scenes
 			box.iconOpenEffect.AddComponent<TweenScale>();
 			box.iconOpenEffect.AddComponent<TweenAlpha>();
 			box.iconOpenEffect.SetActive(false);
+			box.iconBox.gameObject.SetActive(false);   // 상자 모델을 받아야 켜진다
 			select.eliteRewardBoxList.Add(box);
 		}
 

@@ -80,6 +80,7 @@ public class UISelectStageModeManager : SingletonMonoBehaviour<UISelectStageMode
 	private GambleBoxController.BoxId openingBoxId;
 	private int sealedOffSlotIndex = -1;
 	private int sealedOffCash;
+	private bool sealedOffIsBronze;
 
 	/// <summary>
 	/// The episode that holds the stage; an unknown or empty id gives the first episode.
@@ -119,6 +120,9 @@ public class UISelectStageModeManager : SingletonMonoBehaviour<UISelectStageMode
 			closeAutoStart.SetActive(SingletonMonoBehaviour<PlayerManager>.Instance.level < Constants.OPEN_AUTOSTART_LEVEL);
 
 		SingletonMonoBehaviour<StageManager>.Instance.IsSelectEliteStage = false;
+
+		// 서버가 가진 엘리트 보상 상자 칸
+		SingletonMonoBehaviour<NetworkManager>.Instance.RequestAuto("Stage/Elite/Slot/List", MessageData.Data(), OnEliteStageSlotResponse);
 	}
 
 	IEnumerator Start()
@@ -498,12 +502,13 @@ public class UISelectStageModeManager : SingletonMonoBehaviour<UISelectStageMode
 	}
 
 	/// <summary>
-	/// Asks whether to spend cash to finish the slot's timer now.
+	/// Asks whether to spend cash (gold for a bronze box) to finish the slot's timer now.
 	/// </summary>
 	public void OnRequestEliteStageSlotSealedOff(int index, int cashValue, bool isBronze)
 	{
 		sealedOffSlotIndex = index;
 		sealedOffCash = cashValue;
+		sealedOffIsBronze = isBronze;
 		popupType = PopupType.RequestSealedOffEliteSlot;
 		string message = string.Format(Locale.Locale.Localize("UI.SelectStage.EliteSlot.SealedOff"), cashValue);
 		Popup.ShowPopup(Popup.PopupSetType.TwoButton, "Root Panel", 500, 300, message, 20);
@@ -511,10 +516,10 @@ public class UISelectStageModeManager : SingletonMonoBehaviour<UISelectStageMode
 
 	private void RequestEliteStageSlotSealedOff()
 	{
-		if (SingletonMonoBehaviour<AccountManager>.Instance.Cash < sealedOffCash)
+		if ((sealedOffIsBronze ? SingletonMonoBehaviour<PlayerManager>.Instance.gold : SingletonMonoBehaviour<AccountManager>.Instance.Cash) < sealedOffCash)
 		{
 			popupType = PopupType.Error;
-			UI_OnShowPopup("UI.SelectStage.NotEnoughCash");
+			UI_OnShowPopup(sealedOffIsBronze ? "UI.SelectStage.NotEnoughGold" : "UI.SelectStage.NotEnoughCash");
 			return;
 		}
 		SingletonMonoBehaviour<NetworkManager>.Instance.RequestAuto("Stage/Elite/Slot/SealedOff",
@@ -578,6 +583,8 @@ public class UISelectStageModeManager : SingletonMonoBehaviour<UISelectStageMode
 			SingletonMonoBehaviour<AccountManager>.Instance.Cash = model.accountModel.cash;
 		if (model.updatedCharacterInfo != null)
 			SingletonMonoBehaviour<PlayerManager>.Instance.UpdateCharacterInfo(model.updatedCharacterInfo);
+		if (model.resultItem != null)
+			SingletonMonoBehaviour<InventoryManager>.Instance.UpdateInventory(new List<InventoryModel> { model.resultItem });
 		if (model.resultItem != null && SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo.ContainKey(model.resultItem.itemId))
 			SingletonMonoBehaviour<SystemManager>.Instance.AddSystemMessage(SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo[model.resultItem.itemId]);
 		OnSetEliteStageSlots(model.stageSlotList);

@@ -311,9 +311,10 @@ namespace GameClient.Tests
         static EliteStageListIconContents FirstEliteIcon => Screen.GetComponentsInChildren<EliteStageListIconContents>().First(icon => icon.name == "EliteStage_0");
 
         // 엘리트 스테이지: 엘리트 라이센스 (RG10_St09 지옥 클리어) 가 있으면 시작하고, 그 씬의 NPC 들과 보스를 쓰러뜨려 깨면 엘리트 클리어 화면이 뜨고
-        // 엘리트 끝 (Stage/Elite/Finish) 이 클리어 골드를 주고 보상 상자를 빈 칸에 넣어 그 화면의 보상으로 보인다. 화면을 누르면 스테이지 선택으로 간다.
+        // 엘리트 끝 (Stage/Elite/Finish) 이 클리어 골드를 주고 보상 상자를 빈 칸에 넣어 그 화면의 보상으로 보인다. 화면을 누르면 스테이지 선택으로 가고,
+        // 그 칸에 상자와 남은 시간이 보인다. 칸을 누르면 시간을 끝낼지 묻고 (동 상자는 골드로), 아니오면 그대로, 예면 값을 내고 열 수 있게 된다. 다시 누르면 상자를 받는다.
         [Fact]
-        public void AnEliteStageStartsWithTheEliteLicenceAndItsClearPutsARewardBoxInASlot()
+        public void AnEliteStageStartsWithTheEliteLicenceAndItsClearPutsARewardBoxInASlotThatOpens()
         {
             OpenStageSelect("7");   // Reaper, 70 레벨: RG10_St09 를 지옥까지 깼다
             EliteStageListIconContents icon = FirstEliteIcon;
@@ -337,6 +338,31 @@ namespace GameClient.Tests
             Assert.Equal(("5000", 5500000 + 5000), (clear.labelGoldValue.text, ServerCharacter("7").gold));   // 클리어 골드 (쉬움의 보상 비율 1), 드롭 규칙이 없어 주운 골드는 없다
             Press(clear, "TouchArea");
             RunUntil(() => Application.loadedLevelName == StaticdataConstants.SELECT_STAGE, 10, "the stage select");
+            Frames();
+
+            // 칸 0: 동 상자, 3 시간에서 줄어드는 시간, 그 시간을 끝내는 골드 (EliteStageBox 의 SealedOffGold)
+            EliteStageRewardBox slot = Screen.eliteRewardBoxList[0];
+            Assert.Equal((true, "randombox_bronze", "Ep.1"), (slot.iconBox.gameObject.activeSelf, slot.iconBox.spriteName, slot.labelEpIndex.text));
+            Assert.StartsWith("2:59:5", slot.lebelTimer.text);
+            Assert.Equal((true, true, "3,000"), (slot.iconLock.activeSelf, slot.iconGold.activeSelf, slot.labelCashValue.text));
+            Assert.False(Screen.eliteRewardBoxList[1].iconBox.gameObject.activeSelf);
+
+            Click(slot);
+            Assert.Equal(Shown("UI.SelectStage.EliteSlot.SealedOff"), TakePopup());   // 아니오
+            Assert.Equal((box, 5505000), (Server.modeRecords.eliteSlots["7"][0].itemId, ServerCharacter("7").gold));
+            Click(slot);
+            Click(Screen.GetComponentsInChildren<Popup>().Last().buttonYes);
+            Frames();
+            Assert.Equal((5505000 - 3000, 5505000 - 3000), (ServerCharacter("7").gold, Player.gold));
+            Assert.Equal((false, true), (slot.iconLock.activeSelf, slot.labelOpen.gameObject.activeSelf));
+
+            // 열린 상자를 누르면 상자가 인벤토리로 온다 (클라이언트와 서버), 칸은 빈다
+            Click(slot);
+            Frames();
+            Assert.Null(Server.modeRecords.eliteSlots["7"][0].itemId);
+            Assert.Equal(1, ServerCharacter("7").inventory.Find(item => item.itemId == box).count);
+            Assert.Equal(1, InventoryManager.Instance.GetCharacterTicketCount(box));
+            Assert.False(slot.iconBox.gameObject.activeSelf);
         }
 
         [Fact]

@@ -13,7 +13,8 @@ namespace KritikaMobile.Network.Mock
 	/// the finish of a normal stage and of an elite stage (see Finish; an elite clear also puts a
 	/// reward box into the first free elite slot and names it as the clear reward), the paid pick of
 	/// the reward screen (selectReward), revive (paid from the account cash at the stage's revive fee)
-	/// and the elite slots (finish the box timer for cash, collect a box whose timer has run out).
+	/// and the elite slots (the list the stage select shows, finish the box timer for cash (a bronze
+	/// box for gold), collect a box whose timer has run out).
 	/// The connector's own start, update and selectReward answers come after this one and are not
 	/// reached. Elite slots, the start's KeyFactor and the rewards a clear offered live here, per
 	/// character.
@@ -210,6 +211,16 @@ namespace KritikaMobile.Network.Mock
 				return true;
 			}
 
+			// 스테이지 선택 화면이 열릴 때: 캐릭터의 엘리트 칸
+			if (matchUrl(url, "account/{0}/character/{1}/elite/slot/list"))
+			{
+				CharacterModel character = FindCharacter("account/{0}/character/{1}/elite/slot/list", url);
+				if (character == null) return true;
+
+				onResponse(JsonMapper.ToJson(SlotResponse(character, null, 0)));
+				return true;
+			}
+
 			if (matchUrl(url, "account/{0}/character/{1}/elite/slot/sealedoff"))
 			{
 				CharacterModel character = FindCharacter("account/{0}/character/{1}/elite/slot/sealedoff", url);
@@ -222,12 +233,15 @@ namespace KritikaMobile.Network.Mock
 					onError(MockModeRecords.Error(ERROR_SLOT_NOT_READY, "empty slot"));
 					return true;
 				}
-				if (MockDatabase.Instance.accountModel.cash < cash)
+				// 동 상자는 골드로, 다른 상자는 캐시로 연다 (EliteStageRewardBox)
+				bool bronze = slot.itemId.EndsWith("_BronzeBox");
+				if ((bronze ? character.gold : MockDatabase.Instance.accountModel.cash) < cash)
 				{
 					onError(MockModeRecords.Error(ERROR_NOT_ENOUGH_CASH, "not enough cash"));
 					return true;
 				}
-				MockDatabase.Instance.accountModel.cash -= cash;
+				if (bronze) character.gold -= cash;
+				else MockDatabase.Instance.accountModel.cash -= cash;
 				slot.openTime = NowMillis();
 
 				onResponse(JsonMapper.ToJson(SlotResponse(character, null, 0)));
