@@ -42,10 +42,11 @@ namespace GameClient.Tests
             }
         }
 
-        // 30 레벨이 되어 로비가 레벨업 패키지를 제안한 (그 시간을 남긴) 뒤 상점에 간다: 상점의 레벨업 패키지 버튼이 창을 연다.
-        PopupLevelupPackage OpenLevelupPackage()
+        // 제안하는 레벨 (Gradi 30, Scythe 15) 이 되어 로비가 레벨업 패키지를 제안한 (그 시간을 남긴) 뒤 상점에 간다: 상점의 레벨업 패키지
+        // 버튼이 창을 열고, 창은 직업 계열의 패키지 (무기는 그 계열의 것) 를 보인다.
+        PopupLevelupPackage OpenLevelupPackage(string characterId = "1", int level = 30, string weapon = "Work_WEAPON_Legendary")
         {
-            EnterLobby();
+            EnterLobby(characterId);
             PlayerPrefsManager.Instance.Set("LevelupPackage", DateTime.Now);
             Click(GameObject.Find("Button_Shop"));
             RunUntil(() => UIShopManager.IsInit, 10, "the shop");
@@ -53,20 +54,20 @@ namespace GameClient.Tests
             Click(GameObject.Find("Button_EventPackage"));
             Frames();
             PopupLevelupPackage package = Opened<PopupLevelupPackage>();
-            Assert.Equal(string.Format(Locale.Locale.Localize("UI.EventPackage.Title"), 30), package.titleLabel.text);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.EventPackage.Title"), level), package.titleLabel.text);
             Assert.Equal("Not Available", package.priceLabel.text);
-            Assert.Equal(new[] { "Work_WEAPON_Legendary", "GOLD_PACK_1K", "AWAKENING_POINT" }, Items(package.itemListController));
+            Assert.Equal(new[] { weapon, "GOLD_PACK_1K", "AWAKENING_POINT" }, Items(package.itemListController));
             return package;
         }
 
         [Fact]
         public void TheLevelUpPackageShowsItsContentsAndAnUnpaidPurchaseGivesNothing()
         {
-            PopupLevelupPackage package = OpenLevelupPackage();
+            PopupLevelupPackage package = OpenLevelupPackage("3", 15, "Work_WEAPON_Legendary_SCYTHE");
             int mails = Server.accountMailList.Count;
             Click(package.transform.Find("Button_Buy"));
             Frames();
-            Assert.True(TriedToBuy("store.levelpack_Warrior_30"));
+            Assert.True(TriedToBuy("store.levelpack_Scythe_15"));
             Assert.Empty(Object.FindObjectsOfType<PopupLevelupPackage>());
             Assert.Equal(mails, Server.accountMailList.Count);
             Assert.True(Server.accountModel.productPackageList.IsNullOrEmpty());
@@ -268,12 +269,12 @@ namespace GameClient.Tests
 
         // 한정 패키지 창 (PopupEvent10Time): 인앱 표의 한정 상품마다 서버가 구성품을 준다 (Shop/LimitedProductInfo). 로비는 들어올 때
         // (남은 한정 패키지가 있으면) 스스로 띄우고, 이벤트 버튼 (Button_Event) 으로도 연다.
-        PopupEvent10Time EnterLobby()
+        PopupEvent10Time EnterLobby(string characterId = "1")
         {
             RalratiaManager.Instance.Initialize();
             RalratiaManager.Instance.Login(true);
             RunUntil(() => SceneInitializationManager.Instance.isLogin, 50, "the platform login");
-            SelectCharacter("1");
+            SelectCharacter(characterId);
             Scenes.BuildScenes(null);
             SceneLoader.Load(StaticData.StaticdataConstants.SCENE_LOBBY);
             RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");

@@ -383,9 +383,56 @@ namespace GameClient.Tests
             Assert.True(Server.accountModel.enableTodayStage);
             Assert.Equal(1000, Server.accountModel.cash);
 
-            PlayToTheClear();
-            Assert.Equal(110000 + 3600, ServerCharacter("1").gold);   // 클리어 골드 3000 × 1.2, 드롭 규칙이 없어 주운 골드는 없다
-            Assert.True(Player.GetStageLicense(TodayStage).clearNormal);
+            PickTheRewardBoxes("1", TodayStage, () =>
+            {
+                PlayToTheClear();
+                Assert.Equal(110000 + 3600, ServerCharacter("1").gold);   // 클리어 골드 3000 × 1.2, 드롭 규칙이 없어 주운 골드는 없다
+                Assert.True(Player.GetStageLicense(TodayStage).clearNormal);
+            });
+        }
+
+        // 클라이언트 가방과 서버의 그 아이템 수
+        (int, int) Held(string characterId, string itemId) =>
+            (InventoryManager.Instance.GetAll(ItemData.InventoryTabType.EQUIPMENT_TAB).Where(slot => slot.itemData.Id == itemId).Sum(slot => (int)slot.StackCount),
+             ServerCharacter(characterId).inventory.Where(item => item.itemId == itemId).Sum(item => item.count));
+
+        // 스테이지를 깨면 보상 화면의 상자 셋에 그 스테이지의 드롭 보상 셋이 들어간다. 고른 상자는 첫 보상 (클리어와 함께 받았다),
+        // 캐시로 고른 두 번째 상자는 둘째 보상이다. 받은 것은 클라이언트와 서버에 있다.
+        void PickTheRewardBoxes(string characterId, string stageId, System.Action playToTheClear)
+        {
+            List<DropRewardInfo.DropItemInfo> rewards = StaticDataManager.Instance.dropRewardInfo.Get(stageId, StageManager.Instance.CurrentDifficulty).DropInfos;
+            (int, int) first = Held(characterId, rewards[0].Id), second = Held(characterId, rewards[1].Id);
+            int cash = Server.accountModel.cash;
+            playToTheClear();
+
+            OpenTheRewardBoxes();
+            SelectRewardController screen = UIStageManager.Instance.selectRewardController;
+            Assert.Equal(rewards.Select(row => row.Id), screen.Items.Select(item => item.GetComponentInChildren<ItemSlot>().itemSlotInfo.itemData.Id));
+            Press("Box2");
+            Assert.Equal((first.Item1 + rewards[0].Count, first.Item2 + rewards[0].Count), Held(characterId, rewards[0].Id));
+            Seconds(3);
+            Press("Button_OneMore");
+            GameObject.Find("Button_Yes").SendMessage("OnClick");   // 캐시를 쓸지 묻는 창
+            Seconds(3);
+            Press("Box3");
+            Frames();
+            Assert.Equal((second.Item1 + rewards[1].Count, second.Item2 + rewards[1].Count), Held(characterId, rewards[1].Id));
+            cash -= KritikaMobile.Network.Mock.MockStageNetworkHandler.SELECT_REWARD_CASH;
+            Assert.Equal((cash, cash), (Server.accountModel.cash, (int)AccountManager.Instance.Cash));
+        }
+
+        // 첫 에피소드의 두 번째 스테이지 (RG01_St02) 를 깬 Reaper 도 보상 상자 셋에서 고른다.
+        [Fact]
+        public void TheSecondStagesClearOffersThreeRewardBoxesAndPaysThePicks()
+        {
+            OpenStageSelect("7");
+            Click(Icons[1]);
+            Frames();
+            Press(StagePopup, "Button_GameStart");
+            Frames();
+            Press(Screen.PopupSelectStriker, "Button_GameStart");
+            UntilTheStage("RG01_St02");
+            PickTheRewardBoxes("7", "RG01_St02", PlayToTheClear);
         }
 
         // 오늘의 무료 입장을 다 쓴 요일 던전: 팝업이 추가 입장 요금을 묻고, 예를 누르면 서버가 캐시로 받는다. 캐시가 모자라면 서버가 거절한다.

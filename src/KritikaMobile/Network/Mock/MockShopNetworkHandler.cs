@@ -204,7 +204,13 @@ namespace KritikaMobile.Network.Mock
                         listModel.productList.Add(CreateProduct("37", "전사 아바타 - 패키지(7일)", "Cash_Item_Empty_Box1", false, false, 10, 10, category, 1, 0, 1));
                         // 묶음 상품: 스토어로 사는 것 (레벨업, 특가, 한정, 펫 소환) 은 인앱 표의 ProductId 가 가리키고 iap id 가 그 pid 다.
                         // 캐럿으로 사는 묶음은 iap id 가 그 이름 (PopupKaratPackage 가 묻는 CashPackageType) 이고 하루에 한 번 산다.
-                        CreatePackage(listModel, "44", "전사 레벨 30 패키지", "store.levelpack_Warrior_30", 0, 0, "Work_WEAPON_Legendary", 1, Constants.ITEM_GOLD_PACK_1K_STRING, 50, "AWAKENING_POINT", 20);
+                        // 레벨업 패키지: 직업 계열마다 하나 (인앱 표의 levelpack_<계열>_<레벨> 이 모두 그 계열의 것을 가리킨다)
+                        CreatePackage(listModel, "44", "전사 레벨업 패키지", "store.levelpack_Warrior_30", 0, 0, "Work_WEAPON_Legendary", 1, Constants.ITEM_GOLD_PACK_1K_STRING, 50, "AWAKENING_POINT", 20);
+                        CreatePackage(listModel, "52", "도적 레벨업 패키지", "store.levelpack_Rogue_30", 0, 0, "Work_WEAPON_Legendary_KNIFE", 1, Constants.ITEM_GOLD_PACK_1K_STRING, 50, "AWAKENING_POINT", 20);
+                        CreatePackage(listModel, "53", "낫 레벨업 패키지", "store.levelpack_Scythe_30", 0, 0, "Work_WEAPON_Legendary_SCYTHE", 1, Constants.ITEM_GOLD_PACK_1K_STRING, 50, "AWAKENING_POINT", 20);
+                        CreatePackage(listModel, "54", "마법사 레벨업 패키지", "store.levelpack_Mage_30", 0, 0, "Work_WEAPON_Legendary_MAGE", 1, Constants.ITEM_GOLD_PACK_1K_STRING, 50, "AWAKENING_POINT", 20);
+                        CreatePackage(listModel, "55", "에클레어 레벨업 패키지", "store.levelpack_eclair_30", 0, 0, "Work_WEAPON_Legendary_F_SWORD", 1, Constants.ITEM_GOLD_PACK_1K_STRING, 50, "AWAKENING_POINT", 20);
+                        CreatePackage(listModel, "56", "노블리아 레벨업 패키지", "store.levelpack_noblia_30", 0, 0, "Work_WEAPON_Legendary_BOMB", 1, Constants.ITEM_GOLD_PACK_1K_STRING, 50, "AWAKENING_POINT", 20);
                         CreatePackage(listModel, "45", "특가 패키지 1", "store.special_price_package_1", 0, 0, "LAPIS", 100, Constants.ITEM_GOLD_PACK_1K_STRING, 100);
                         CreatePackage(listModel, "46", "특가 패키지 2", "store.special_price_package_2", 0, 0, "Pet_Summon_Rare_Ticket", 1, "SOCKET_ENHANCEMENT_STONE", 10);
                         CreatePackage(listModel, "47", "각성 포인트 캐럿 패키지", "KARAT_AWAKENING_POINT", 300, 1, "AWAKENING_POINT", 30, "LAPIS", 50);
