@@ -31,6 +31,13 @@ namespace KritikaMobile.Network.Handlers
 			return data.ToHashTable();
 		}
 
+		// 스테이지 선택 화면이 열릴 때 서버가 가진 엘리트 보상 상자 칸을 받는다
+		[NetworkHandlerMapping("Stage/Elite/Slot/List", "account/{0}/character/{1}/elite/slot/list")]
+		public Hashtable EliteSlotList(MessageData data)
+		{
+			return data.ToHashTable();
+		}
+
 		[NetworkHandlerMapping("Stage/Elite/Slot/Open", "account/{0}/character/{1}/elite/slot/open")]
 		public Hashtable EliteSlotOpen(MessageData data)
 		{

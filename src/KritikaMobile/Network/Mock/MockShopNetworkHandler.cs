@@ -132,7 +132,7 @@ namespace KritikaMobile.Network.Mock
                         listModel.productList.Add(CreateProduct("12", "아레나 티켓 13장", productId, false, false, 10, 10, category, 13, 0, 1));
                         listModel.productList.Add(CreateProduct("13", "아레나 티켓 20장", productId, false, true, 15, 20, category, 20, 0, 1));
                         // 팀 아레나 티켓: 매치의 티켓 묻기가 여는 목록 (PopupFunctionallyList) 이 이 카테고리에서 찾는다.
-                        listModel.productList.Add(CreateProduct("52", "팀 아레나 티켓 1장", StaticData.Constants.ITEM_TEAM_ARENA_TICKET_STRING, false, false, 1, 1, category, 1, 0, 1));
+                        listModel.productList.Add(CreateProduct("57", "팀 아레나 티켓 1장", StaticData.Constants.ITEM_TEAM_ARENA_TICKET_STRING, false, false, 1, 1, category, 1, 0, 1));
 
                         productId = StaticData.Constants.ITEM_STAMINA_STRING;
                         listModel.productList.Add(CreateProduct("14", "스태미너 5", productId, false, false, 5, 5, category, 5, 0, 1));
