@@ -19,11 +19,11 @@ namespace GameClient.Tests
 
         static Box Choice(List<Box> boxes, Box.CheckBoxValue value) => boxes.Single(box => box.value == value);
 
-        [Fact]
-        public void TheSettingWindowAppliesAndKeepsQualitySoundAndPushChoices()
+        // 부트 씬이 하는 것 (플랫폼의 알림 설정을 읽는다) 뒤에 Gradi 로 로비에 들어가 설정 버튼을 누른다.
+        PopupEnvironmentSettingWindow OpenSettingWindow()
         {
             RalratiaSdk.Reset();
-            RalratiaManager.Instance.Initialize();   // 부트 씬이 하는 것: 플랫폼의 알림 설정을 읽는다
+            RalratiaManager.Instance.Initialize();
             LogInAndSelect("1");
             Scenes.BuildScenes(null);
             SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
@@ -31,7 +31,13 @@ namespace GameClient.Tests
             Frames();
 
             Click(GameObject.Find("Button_Option").transform);
-            PopupEnvironmentSettingWindow window = UILobbyManager.Instance.PopupEnvironmentSetting;
+            return UILobbyManager.Instance.PopupEnvironmentSetting;
+        }
+
+        [Fact]
+        public void TheSettingWindowAppliesAndKeepsQualitySoundAndPushChoices()
+        {
+            PopupEnvironmentSettingWindow window = OpenSettingWindow();
             Assert.True(window.gameObject.activeSelf);
             Click(window.tabs[1]);   // 설정 탭
             EngineHost.Frame(0.6f);
@@ -63,16 +69,7 @@ namespace GameClient.Tests
         [Fact]
         public void TheSettingWindowSignsTheGuestInAndOutAndTheStartScreenSignsInAgain()
         {
-            RalratiaSdk.Reset();
-            RalratiaManager.Instance.Initialize();
-            LogInAndSelect("1");
-            Scenes.BuildScenes(null);
-            SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
-            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
-            Frames();
-
-            Click(GameObject.Find("Button_Option").transform);
-            PopupEnvironmentSettingWindow window = UILobbyManager.Instance.PopupEnvironmentSetting;
+            PopupEnvironmentSettingWindow window = OpenSettingWindow();
             Assert.Equal((true, false), (window.LoginButton.activeSelf, window.LogOutButton.activeSelf));
             Click(GameObject.Find("Button_LogIn").transform);
             Assert.Equal(LoginType.PLATFORM, RalratiaSdk.Account.loginType);
