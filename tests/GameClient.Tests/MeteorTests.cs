@@ -12,29 +12,43 @@ using Tab = StaticData.ItemData.InventoryTabType;
 namespace GameClient.Tests
 {
     // 메테오 화면의 일 (강화, 조합, 진화, 재감정, 판매, 장착) 이 InventoryManager 를 거쳐 서버에서 규칙대로 계산되고 돌아오는지.
-    public class MeteorTests : OfflineGameTest
+    public class MeteorTests : ItemScreenTest
     {
         static InventoryManager Inven => InventoryManager.Instance;
 
         static SlotData Meteor(long id) => Inven.GetItemData(Tab.METEOR_TAB, id);
 
-        static InventoryModel Served(long id) => Server.accountModel.meteorList.Find(m => m.id == id);
+        static new InventoryModel Served(long id) => Server.accountModel.meteorList.Find(m => m.id == id);
 
+        // 관리 탭: 메테오를 누르고 정보 창의 강화 버튼, 재료를 누르면 확인 창이 뜬다. 모두 강화를 누르면 미리 보기 창이 오를 레벨을 보이고,
+        // 그 강화 버튼을 누르면 재료를 쓰고 미리 보인 레벨이 된다.
         [Fact]
-        public void EnhancingWithEveryMatchingMaterialSpendsThemAndReachesThePreviewedLevel()
+        public void EnhancingThroughTheConfirmAndPreviewSpendsEveryMatchingMaterialAndReachesThePreviewedLevel()
         {
             LogInAndSelect("1");
-            SlotData target = Meteor(1033), material = Meteor(1032);   // Work_Meteor_Normal_Low 0 레벨 둘
-            int level = 0, exp = 0;
-            Inven.GetExpectedMeteorEnhanceResult(target, material, true, ref level, ref exp);   // PopupMeteorEnhancePreview
+            OpenFromLobby("Button_Meteor", () => UIMeteorManager.IsInit);
+            MeteorSlotController slots = UIMeteorManager.Instance.meteorSlot;
+            MeteorItemListController list = UIMeteorManager.Instance.meteorListManager.listController;
+            PopupConfirmMeteorEnhance confirm = slots.popupConfirmEnhanceMeteor;
+            PopupMeteorEnhancePreview preview = confirm.popupMeteorEnhancePreview;
 
-            Inven.EnhanceMeteor(target, material, true);
-            Frames();
+            Press(list, 1033);   // Work_Meteor_Normal_Low 0 레벨
+            Click(slots.popupMeteorInfo.buttonArr[2].transform);   // 강화
+            Press(list, 1032);   // 같은 것
+            Assert.True(confirm.gameObject.activeSelf);
+            Assert.NotEmpty(confirm.message.text);
+            Assert.True(confirm.enhanceAllButton.isEnabled);   // 일반 메테오 재료는 모두 강화할 수 있다
+            Click(confirm.transform.Find("Button_EnhanceAll"));
+            Assert.False(confirm.gameObject.activeSelf);
+            Assert.True(preview.gameObject.activeSelf);
+            string shown = preview.labelLevel.text;
+            Click(preview.transform.Find("Button_Enhance"));
 
             // 재료는 같은 종류, 같은 레벨의 장착 안 한 1032 와 1034: 두 재료의 경험치로 1 레벨이 되고 나머지가 남는다
             List<MeteorLevelData> rows = StaticDataManager.Instance.meteorStatusData["Normal_Low"].MeteorLevelDataList;
             int left = 2 * rows[0].MaterialExp - rows[0].NextLevelExp;
-            Assert.Equal((1, left), (level, exp));
+            Assert.Equal("+ 1", shown);
+            Assert.False(preview.gameObject.activeSelf);
             Assert.Equal((1, left), (Meteor(1033).level, Meteor(1033).exp));
             Assert.Equal((1, left), (Served(1033).level, Served(1033).exp));
             Assert.Null(Meteor(1032));
@@ -45,7 +59,7 @@ namespace GameClient.Tests
         }
 
         // 메테오 화면에 보인 칸 (UI/ItemSlot)
-        static List<ItemSlot> Shown(Component list) => new List<ItemSlot>(list.GetComponentsInChildren<ItemSlot>()).FindAll(slot => slot.itemSlotInfo != null);
+        static new List<ItemSlot> Shown(Component list) => new List<ItemSlot>(list.GetComponentsInChildren<ItemSlot>()).FindAll(slot => slot.itemSlotInfo != null);
 
         // 로비의 메테오 버튼이 여는 화면 (씬 Meteor, UIMeteorManager): 조합 탭에서 마지막 레벨의 같은 등급 둘을 누르고 조합 버튼을 누르면, 결과 창이 새 메테오를 보이고 골드를 낸다.
         [Fact]
@@ -87,6 +101,88 @@ namespace GameClient.Tests
             Assert.True(screen.IsNewMeteor(made.id));
             Assert.Empty(Shown(list));   // 새 메테오는 0 레벨이라 조합 목록에 없다
             Assert.Equal((gold - select.fee, gold - select.fee), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
+        }
+
+        static int HeldByAccount(string itemId) => Server.accountModel.petTicketList.Find(m => m.itemId == itemId).count;
+
+        // 재감정 탭 (슈페리어 메테오만 보인다) 에서 메테오를 누르면 뜨는 값 버튼
+        MeteorReidentifyController OpenReidentify(long meteor)
+        {
+            OpenFromLobby("Button_Meteor", () => UIMeteorManager.IsInit);
+            UIMeteorManager screen = UIMeteorManager.Instance;
+            screen.tabs[3].SendMessage("OnClick");
+            Assert.Equal(new long[] { 1302 }, Shown(screen.meteorListManager.listController).Select(slot => slot.itemSlotInfo.UniqueId));   // Work_Meteor_Normal_Superior
+            Press(screen.meteorListManager.listController, meteor);
+            Assert.True(screen.meteorReidentify.popupReidentifyControl.activeSelf);
+            return screen.meteorReidentify;
+        }
+
+        // 값 버튼을 누르고 묻는 상자에 예
+        static void Pay(MeteorReidentifyController reidentify, string button)
+        {
+            Click(reidentify.popupReidentifyControl.transform.Find(button));
+            Yes();
+        }
+
+        // 재감정권, 캐시, 마오 코인 버튼을 누르고 확인하면 버튼이 보인 값 (MeteorPriceData 의 첫 값, 상수의 MeteorIdentify 마오 코인) 을 내고
+        // 감정 능력치를 새로 뽑는다. 결과 창이 그 메테오를 보이고, 재감정권 수는 화면 위에 보인다.
+        [Fact]
+        public void ReidentifyingASuperiorMeteorWithATicketKaratOrMaoCoinsPaysTheShownPrice()
+        {
+            LogInAndSelect("1");
+            int tickets = HeldByAccount(Constants.ITEM_REIDENTIFY_REVALUATION_TICKET), coins = HeldByAccount(StaticdataConstants.MAO_COIN), cash = Server.accountModel.cash;
+            MeteorReidentifyController reidentify = OpenReidentify(1302);
+            UIMeteorManager screen = UIMeteorManager.Instance;
+            List<MeteorPriceData.MeteorIdentify.MeteorPriceTable.CategoryPriceList> prices = StaticDataManager.Instance.MeteorPriceTable.MeteorIdentifyList[0].MeteorPriceTableList[0].MeteorCategoryPriceList;
+            int ticket = prices.Find(p => p.PriceCategory == ItemData.PriceCategoryType.ReidentifyValuation_Ticket).Price, karat = prices.Find(p => p.PriceCategory == ItemData.PriceCategoryType.CASH).Price;
+            int coin = StaticDataManager.Instance.constants.maoCoin.maoCoinSectionList.Find(row => row.Type == ConstantsData.MaoCoinType.MeteorIdentify).Count;
+            Assert.Equal((ticket.ToString(), karat.ToString(), coin.ToString()), (reidentify.labelUseTicket.text, reidentify.labelUseCash.text, reidentify.labelUseMaoCoin.text));
+            Assert.Equal(Locale.Locale.Localize("UI.Meteor.IdentifySkill." + Meteor(1302).itemSkillId[0]), reidentify.labelCurrentIdentify.text);
+
+            foreach (string button in new[] { "Button_Ticket", "Button_Cash", "Button_MaoCoin" })
+                Pay(reidentify, button);
+            Seconds(5);
+
+            Assert.Equal(3, Served(1302).reidentifyCount);
+            Assert.Equal(3, Meteor(1302).reidentifyCount);
+            Assert.Equal(JsonMapper.ToJson(Served(1302).identifyInfo), JsonMapper.ToJson(Meteor(1302).identifyInfo));
+            Assert.Equal((tickets - ticket, coins - coin, cash - karat), (HeldByAccount(Constants.ITEM_REIDENTIFY_REVALUATION_TICKET), HeldByAccount(StaticdataConstants.MAO_COIN), Server.accountModel.cash));
+            Assert.Equal((tickets - ticket).ToString(), screen.enhanceSuccessionLabel.text);
+            Assert.Equal((coins - coin).ToString(), reidentify.labelMaoCoinInfo.text);
+            Assert.Equal(cash - karat, AccountManager.Instance.Cash);
+            Assert.True(screen.popupCombineResult.gameObject.activeSelf);
+            Assert.Equal(1302, screen.popupCombineResult.itemSlot.itemSlotInfo.UniqueId);
+            Assert.Equal(1302, reidentify.target.UniqueId);   // 결과 뒤에도 그 메테오가 골라져 있다
+        }
+
+        // 가진 것이 값에 모자라면 버튼은 묻지 않고 알린다: 재감정권과 마오 코인은 써서 다 떨어진 뒤에, 캐시는 알림의 예가 캐시 목록을 연다.
+        [Fact]
+        public void TheReidentifyButtonsRefuseWhenTheTicketsCoinsOrKaratsHeldFallShort()
+        {
+            LogInAndSelect("1");
+            MeteorReidentifyController reidentify = OpenReidentify(1302);
+            int ticket = int.Parse(reidentify.labelUseTicket.text), coin = int.Parse(reidentify.labelUseMaoCoin.text), karat = int.Parse(reidentify.labelUseCash.text);
+            int count = 0;
+            for (; HeldByAccount(Constants.ITEM_REIDENTIFY_REVALUATION_TICKET) >= ticket; count++) Pay(reidentify, "Button_Ticket");
+            for (; HeldByAccount(StaticdataConstants.MAO_COIN) >= coin; count++) Pay(reidentify, "Button_MaoCoin");
+            for (; Server.accountModel.cash >= karat; count++) Pay(reidentify, "Button_Cash");
+            Seconds(5);
+            string before = JsonMapper.ToJson(Server.accountModel);
+            List<string> refused = new List<string>();
+
+            foreach (string button in new[] { "Button_Ticket", "Button_MaoCoin" })
+            {
+                Click(reidentify.popupReidentifyControl.transform.Find(button));
+                refused.Add(Answered());
+            }
+            Click(reidentify.popupReidentifyControl.transform.Find("Button_Cash"));
+            refused.Add(Shown().message);
+            Yes();
+
+            Assert.Equal(new[] { "UI.Enhance.NotEnoughReidentifyValuationTicket", "UI.SelectStage.NotEnoughMaoCoin", "UI.SelectStage.NotEnoughRequestCash" }, refused);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<PopupFunctionallyList>());   // 캐시 목록
+            Assert.Equal(before, JsonMapper.ToJson(Server.accountModel));
+            Assert.Equal(count, Served(1302).reidentifyCount);
         }
 
         [Fact]
