@@ -15,7 +15,12 @@ public static partial class Scenes
 		GameObject root = Root("UIEnhanceManager");
 		UIEnhanceManager enhance = OnRootPanel<UIEnhanceManager>(root);
 		Give(enhance, "tabs*5:TabButtonController", "ticketSuccessionIcon:UISprite", "helpPopup:PopupWindow");
+		// 소켓 세공 탭의 잠금 (레벨이 모자라면 켜진다, 글은 그 안): 누르면 여는 레벨을 알린다
+		ClickTo(Give1(enhance, "tabs4/socketCarvingTabLock"), enhance, "OnClickSocketCarvingLock");
+		Give(enhance, "tabs4/socketCarvingTabLock/socketCarvingTabLockLabel");
 		GiveAll(enhance);
+		// 소켓 세공 탭에서만 보이는 버튼: 누르면 보석 화면의 장비 탭으로 간다
+		ClickTo(enhance.SocketButton.gameObject, enhance, "LoadSocketScene");
 		foreach (UIToggle tab in enhance.tabs)
 		{
 			tab.group = 1;
@@ -40,6 +45,9 @@ public static partial class Scenes
 			Give(info, "titles*8", "nexts*8", "labelSocketCarvingResult");
 		enhance.enhanceMaterialPageList = selected.materialList.GetComponent<EnhanceMaterialPageListController>();
 		GiveAll(enhance.enhanceMaterialPageList);
+		// 재료 등급 거르기: 창의 거르기 버튼이 목록의 고르기 창을 연다
+		ClickTo(selected.buttonChangeFilter, enhance.enhanceMaterialPageList, "ShowChangeFilterPopup");
+		GradeFilter(enhance.enhanceMaterialPageList.filterOption, enhance.enhanceMaterialPageList, typeof(EnhanceMaterialPageListController.FilterType));
 		PageList(selected.materialList, 4, 2);
 		// 슈페리어 이상의 재세공은 마오 코인 재료 목록과 그 버튼들 (목록과 함께 켜진다)
 		PageList(selected.maoRevaluationMaterialList = Child<EnhancePageListController>(selected.gameObject, "maoRevaluationMaterialList"), 4, 2);
@@ -115,13 +123,19 @@ public static partial class Scenes
 		// 보석 목록: 4 열 3 줄, 쪽을 넘기면 화면 (IChangePage) 이 다음 쪽을 청한다
 		PageList(socket.itemSlotList, 4, 3);
 		socket.itemSlotList.IChangePageContainer = socket.gameObject;
+		// 보석 등급 거르기: 목록의 거르기 버튼 (글은 그 안) 이 고르기 창을 연다
+		Give(socket.itemSlotList, "Button_ChangeFilter/labelChangeFilter");
 		GiveAll(socket.itemSlotList);
+		ClickTo(socket.itemSlotList.transform.Find("Button_ChangeFilter").gameObject, socket.itemSlotList, "ShowChangeFilterPopup");
+		GradeFilter(socket.itemSlotList.filterOption, socket.itemSlotList, typeof(SocketPageListController.FilterType));
 		// 고른 보석 (또는 장비) 의 정보와 버튼들: 누르면 (OnClick) 화면의 OnClickEvent 가 버튼 이름으로 할 일을 고른다
 		SocketSelectItemInfo info = socket.selectItemInfo;
 		foreach (string button in new[] { "Button_Equip", "Button_UnEquip", "Button_Sell", "Button_Enhance", "Button_Gemcrafting", "Button_Gemcrafting_Disable" })
 			typeof(SocketSelectItemInfo).GetField(button).SetValue(info, Button(info.gameObject, button, socket, "OnClickEvent").gameObject);
 		GiveAll(info);
 		Button(socket.SelectionScreen, "Button_Cancel", socket, "OnClickEvent");
+		// 보석을 박을 장비를 고르는 동안의 가림막: 누르면 고르기를 그만둔다
+		ClickTo(Child<Transform>(socket.SelectionScreen, "SocketCarveCancel").gameObject, socket, "OnSocketCarveCancel");
 
 		// 보석 강화 창 (처음엔 꺼져 있다): 대상, 재료, 결과, 라피스 칸 (칸마다 아이템 칸과 이름 글), 확률 글, 골드·캐시 버튼
 		PopupSocketEnhance enhance = socket.popupSocketEnhance;
@@ -319,6 +333,15 @@ public static partial class Scenes
 		T contents = Button(parent, name, owner, "OnClickEvent").gameObject.AddComponent<T>();
 		GiveAll(contents);
 		return contents;
+	}
+
+	// 등급 거르기 고르기 창 (처음엔 꺼져 있다): 거르기마다 버튼 (이름이 FilterType, 누르면 목록의 ChangeFilter) 과 닫기 버튼
+	static void GradeFilter(GameObject option, MonoBehaviour list, Type filters)
+	{
+		option.SetActive(false);
+		foreach (string name in Enum.GetNames(filters))
+			Button(option, name, list, "ChangeFilter");
+		ClickTo(Child<Transform>(option, "Button_CloseFilter").gameObject, list, "CloseFilterOption");
 	}
 
 	// 쪽 목록 (PageListController): column 열 row 줄, 칸은 UI/ItemSlot 프리팹. 앞뒤 버튼은 쪽을 넘긴다.

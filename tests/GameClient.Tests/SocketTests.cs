@@ -55,6 +55,30 @@ namespace GameClient.Tests
             Assert.Equal(lapis - rare.Lapis - legendary.Lapis, InventoryManager.Instance.GetKeyCount(StaticdataConstants.LAPIS));
         }
     
+        // 소켓 세공 탭에서만 보이는 보석 버튼이 보석 화면을 장비 탭으로 열고, 그 화면의 로비 버튼은 강화 화면의 소켓 세공 탭으로 돌아온다.
+        [Fact]
+        public void TheCarveTabsSocketButtonOpensTheSocketScreensEquipmentTabAndComesBackToTheTab()
+        {
+            LogInAndSelect("1");
+            OpenFromLobby("Button_Enhance", () => UIEnhanceManager.IsInit);
+            UIEnhanceManager screen = UIEnhanceManager.Instance;
+            Assert.False(screen.SocketButton.gameObject.activeSelf);
+
+            screen.tabs[(int)UIEnhanceManager.TabMenuType.SocketCarve].SendMessage("OnClick");
+            Frames();
+            Assert.False(screen.tabs[(int)UIEnhanceManager.TabMenuType.SocketCarve].transform.Find("socketCarvingTabLock").gameObject.activeSelf);   // 30 레벨
+            Click(screen.SocketButton);
+            RunUntil(() => Application.loadedLevelName == StaticdataConstants.SCENE_SOCKET && UISocketManager.IsInit, 10, "the socket screen");
+            Frames();
+            Assert.Equal(UISocketManager.TabMenuType.EQUIPMENT, UISocketManager.Instance.currentTab);
+            Press("Button_GoLobby");
+            RunUntil(() => Application.loadedLevelName == StaticdataConstants.SCENE_ENHANCE && UIEnhanceManager.IsInit, 10, "the enhance screen");
+            Frames();
+
+            Assert.Equal(UIEnhanceManager.TabMenuType.SocketCarve, UIEnhanceManager.Instance.selectedType);
+            Assert.True(UIEnhanceManager.Instance.SocketButton.gameObject.activeSelf);
+        }
+
         UISocketManager OpenSocketScreen()
         {
             OpenFromLobby("Button_Socket", () => UISocketManager.IsInit);
@@ -171,6 +195,44 @@ namespace GameClient.Tests
             Assert.Equal(1015, Item(1013).gemSocketItemId);
             Assert.Equal(ItemData.Equip.PartType.SOCKET_CARVING, Gem(1015).Part);
             Assert.False(screen.SelectionScreen.activeSelf);
+        }
+
+        // 장비 탭: 보석의 장착 버튼이 연 장비 고르기는 그 가림막을 누르면 닫히고, 보석의 버튼들이 돌아오고, 보석은 박히지 않는다.
+        [Fact]
+        public void PressingTheCarvedEquipmentChoicesCoverCancelsTheChoice()
+        {
+            LogInAndSelect("1");
+            UISocketManager screen = OpenSocketScreen();
+            screen.tabs[(int)UISocketManager.TabMenuType.EQUIPMENT].SendMessage("OnClick");
+            Frames();
+
+            Press(screen.itemSlotList, 1015);   // Work_Socket_RUBY_Low
+            Press("Button_Equip");
+            Assert.True(screen.SelectionScreen.activeSelf);
+            Assert.False(screen.selectItemInfo.Button_Equip.activeSelf);
+            Click(screen.SelectionScreen.transform.Find("SocketCarveCancel"));
+
+            Assert.False(screen.SelectionScreen.activeSelf);
+            Assert.True(screen.selectItemInfo.Button_Equip.activeSelf);
+            Assert.False(Gem(1015).IsEquipped);
+            Assert.Equal(-1, Served(1015).equipPart);
+        }
+
+        // 보석 목록의 등급 거르기: 거르기 버튼이 고르기 창을 열고, 거르기를 누르면 창이 닫히고 화면의 거르기와 그 글이 그것이 된다.
+        [Fact]
+        public void TheGemListsFilterButtonTakesThePressedFilter()
+        {
+            LogInAndSelect("1");
+            UISocketManager screen = OpenSocketScreen();
+            SocketPageListController gems = screen.itemSlotList;
+
+            Click(gems.transform.Find("Button_ChangeFilter"));
+            Assert.True(gems.filterOption.activeSelf);
+            Click(gems.filterOption.transform.Find("Legendary"));
+
+            Assert.False(gems.filterOption.activeSelf);
+            Assert.Equal(SocketPageListController.FilterType.Legendary, screen.itemFilterType);
+            Assert.Equal(Locale.Locale.Localize("UI.Socket.Filter.Legendary"), gems.labelChangeFilter.text);
         }
 
         // 장비 탭: 보석이 박힌 장비를 누르고 해제 버튼을 누르면 GemSocketUnequipPrice 의 값을 묻고, 확인하면 그 골드를 내고 보석이 빠진다.
@@ -309,6 +371,22 @@ namespace GameClient.Tests
 
             Assert.Equal(new[] { "UI.Enhance.SocketCarve.Opal.Carved", "UI.Pet.Management.Enhance.NotEnoughLapis" }, refused);
             Assert.Equal(before, LitJson.JsonMapper.ToJson(ServerInventory()));
+        }
+
+        // 소켓 세공 탭은 20 레벨에 연다: 15 레벨 캐릭터에게는 탭 위의 잠금이 보이고, 누르면 여는 레벨을 알린다.
+        [Fact]
+        public void TheCarveTabsLockTellsALowerLevelCharacterWhenItOpens()
+        {
+            LogInAndSelect("3");
+            OpenFromLobby("Button_Enhance", () => UIEnhanceManager.IsInit);
+            Transform carvingLock = UIEnhanceManager.Instance.tabs[(int)UIEnhanceManager.TabMenuType.SocketCarve].transform.Find("socketCarvingTabLock");
+            Assert.True(carvingLock.gameObject.activeSelf);
+
+            Click(carvingLock);
+
+            Assert.Equal("PopupSocketCarving", Shown().name);
+            Assert.Equal(UIEnhanceManager.PopupType.ClosetButton, UIEnhanceManager.Instance.popupType);
+            Answered();
         }
     }
 }
