@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using KritikaMobile.Network.Mock;
@@ -124,6 +125,18 @@ namespace GameClient.Tests
             Yes();
         }
 
+        // 가진 것이 값에 모자랄 때까지 그 버튼으로 재감정한다 (번마다 값만큼 낸다). 재감정한 번 수를 돌려준다.
+        static int SpendAll(MeteorReidentifyController reidentify, string button, Func<int> held, int price)
+        {
+            int times = 0;
+            for (int left = held(); left >= price; left -= price, times++)
+            {
+                Pay(reidentify, button);
+                Assert.Equal(left - price, held());
+            }
+            return times;
+        }
+
         // 재감정권, 캐시, 마오 코인 버튼을 누르고 확인하면 버튼이 보인 값 (MeteorPriceData 의 첫 값, 상수의 MeteorIdentify 마오 코인) 을 내고
         // 감정 능력치를 새로 뽑는다. 결과 창이 그 메테오를 보이고, 재감정권 수는 화면 위에 보인다.
         [Fact]
@@ -162,10 +175,9 @@ namespace GameClient.Tests
             LogInAndSelect("1");
             MeteorReidentifyController reidentify = OpenReidentify(1302);
             int ticket = int.Parse(reidentify.labelUseTicket.text), coin = int.Parse(reidentify.labelUseMaoCoin.text), karat = int.Parse(reidentify.labelUseCash.text);
-            int count = 0;
-            for (; HeldByAccount(Constants.ITEM_REIDENTIFY_REVALUATION_TICKET) >= ticket; count++) Pay(reidentify, "Button_Ticket");
-            for (; HeldByAccount(StaticdataConstants.MAO_COIN) >= coin; count++) Pay(reidentify, "Button_MaoCoin");
-            for (; Server.accountModel.cash >= karat; count++) Pay(reidentify, "Button_Cash");
+            int count = SpendAll(reidentify, "Button_Ticket", () => HeldByAccount(Constants.ITEM_REIDENTIFY_REVALUATION_TICKET), ticket)
+                + SpendAll(reidentify, "Button_MaoCoin", () => HeldByAccount(StaticdataConstants.MAO_COIN), coin)
+                + SpendAll(reidentify, "Button_Cash", () => Server.accountModel.cash, karat);
             Seconds(5);
             string before = JsonMapper.ToJson(Server.accountModel);
             List<string> refused = new List<string>();
