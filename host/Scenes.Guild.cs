@@ -441,13 +441,14 @@ public static partial class Scenes
 	{
 		if (path == "UI/Panel_GuildWar_Supplies")
 		{
-			// 보급: 길드 보급품과 내 보급품, 길드원 순위 (줄은 GuildSuppliesRankListContents), 1·10·100·전부 내기 버튼과 그 잠금
+			// 보급: 길드 보급품과 내 보급품, 길드원 순위 (줄은 GuildSuppliesRankListContents), 1·10·100·전부 내기 버튼과 그 잠금, 보급품 사기 버튼 (교환 창의 보급 탭)
 			PopupGuildSupplies supplies = go.AddComponent<PopupGuildSupplies>();
 			Give(supplies, "labelGuildTotalSupplies", "labelMySupplies", "rankListControl", "supplyButtonLockList*4");
 			supplies.objectSuppliesRankListContent = EngineHost.CreatePrefab("GuildSuppliesRankListContents");
 			GiveAll(supplies.objectSuppliesRankListContent.AddComponent<GuildSuppliesRankListContents>());
 			foreach (string name in new[] { "1Up", "10Up", "100Up", "MaxUp" })
 				Button(go, name, supplies, "OnClickSupply");
+			ClickTo(Child<Transform>(go, "Button_BuySupply").gameObject, supplies, "OnClickBuySupply");
 		}
 		else if (path == "UI/Panel_GuildWar_SelectAttacker")
 		{

@@ -41,6 +41,7 @@ public static partial class Scenes
 		mode.helpPopup.AddComponent<PopupWindow>();
 		foreach (GameObject hidden in new[] { mode.helpPopup, mode.arenaRankingReward, mode.teamArenaRankingReward, mode.PopupSelectTeamMemeber.gameObject })
 			hidden.SetActive(false);
+		SelectTeamMemberParts(mode.PopupSelectTeamMemeber);
 		Buttons(mode.gameObject, typeof(UIArenaModeManager.ButtonType), mode, "OnClickButtonEvent");
 		PlayerInfo(root);
 		Activate(root);
@@ -62,6 +63,7 @@ public static partial class Scenes
 		foreach (GameObject hidden in new[] { arena.PopupArenaFinishPreBattle, arena.tooltipPreBattle, arena.iconNewRevenge })
 			hidden.SetActive(false);
 		ArenaInfoParts(arena.ArenaInfo);
+		SelectTeamMemberParts(arena.PopupSelectTeamMemeber);
 		PlayerInfo(root);
 		GiveAll(arena.ArenaOpponentRefreshButtonController);
 		arena.ArenaOpponentRefreshButtonController.gameObject.AddComponent<UIButton>();
@@ -111,6 +113,20 @@ public static partial class Scenes
 		}
 		Buttons(rival.gameObject, typeof(UIRivalBattleOpponentManager.ButtonType), rival, "OnClickButtonEvent");
 		Activate(root);
+	}
+
+	// 팀원 고르기 창 (Button_SelectTeamMember 가 연다): 캐릭터 줄의 그리드 (줄은 TeamMemberButton 프리팹, 고르기 버튼 Button_Select 는 줄의 OnClickButtonEvent),
+	// 닫기와 시작 버튼 (이름은 ButtonType, 누르면 창의 OnClickEvent)
+	static void SelectTeamMemberParts(PopupSelectTeamMemeber popup)
+	{
+		Give(popup, "teamMemberListContoller:UIGrid");
+		TeamMemberListContoller list = popup.teamMemberListContoller;
+		list.TeamMemberButton = EngineHost.CreatePrefab("TeamMemberButton");
+		TeamMemberListContents row = list.TeamMemberButton.AddComponent<TeamMemberListContents>();
+		row.buttonSelect = Button(row.gameObject, "Button_Select", row, "OnClickButtonEvent");
+		GiveAll(row);
+		row.AwakenEffect.SetActive(false);
+		Buttons(popup.gameObject, typeof(PopupSelectTeamMemeber.ButtonType), popup, "OnClickEvent");
 	}
 
 	// 아레나 정보: 시즌, 전투력, 점수, 순위, 입장권 (그림은 버튼 안), 배치전 수 (묶음째 꺼진다)
@@ -254,7 +270,8 @@ public static partial class Scenes
 		Activate(root);
 	}
 
-	// 팀 아레나 화면의 버튼 (매치, 시작, 갱신, 전적: 화면은 이름으로 가른다) 과 전적 창 (줄마다 TeamArenaRecordItem 프리팹, 상대 셋의 직업·레벨)
+	// 팀 아레나 화면의 버튼 (매치, 시작, 갱신, 전적: 화면은 이름으로 가른다) 과 전적 창 (줄마다 TeamArenaRecordItem 프리팹, 상대 셋의 직업·레벨).
+	// 줄의 직업 그림 c1~c3 은 누르면 그 사람의 상세 정보 창을 연다 (OnClickShowInfo: 이름 뒤의 수가 몇째 사람인지).
 	static void TeamArenaParts(UITeamArenaStart arena)
 	{
 		foreach (KeyValuePair<GameObject, string> button in new Dictionary<GameObject, string> { { arena.buttonMatch, "Button_Match" }, { arena.buttonStart, "Button_Start" },
@@ -278,7 +295,7 @@ public static partial class Scenes
 		item.superAwakening = new GameObject[3];
 		for (int i = 0; i < 3; i++)
 		{
-			item.sprClass[i] = Child<UISprite>(item.gameObject, "Class" + i);
+			item.sprClass[i] = Button(item.gameObject, "c" + (i + 1), item, "OnClickShowInfo").gameObject.AddComponent<UISprite>();
 			item.labelLv[i] = Child<UILabel>(item.gameObject, "Level" + i);
 			item.awakening[i] = Child<Transform>(item.gameObject, "Awakening" + i).gameObject;
 			item.superAwakening[i] = Child<Transform>(item.gameObject, "SuperAwakening" + i).gameObject;

@@ -73,6 +73,14 @@ public static partial class Scenes
 		PopupShopTooltip tooltip = shop.PopupShopTooltip;
 		tooltip.gameObject.SetActive(false);
 		Give(tooltip, "tooltip", "labelPrice", "iconPrice", "buttonBuy", "buttonSellEnd", "buttonGuildShop", "buttonEquip", "buttonRemove", "buttonEquipAvatarAcc1", "buttonEquipAvatarAcc2");
+		// 버튼: 사기, 판매 끝, 입기, 벗기, 장신구 칸 둘 (이름은 ButtonType, 누르면 OnClickEvent) 과 길드 아바타 안내 (누르면 OnShowGuildAvataNotice)
+		GameObject[] buttons = { tooltip.buttonBuy, tooltip.buttonSellEnd, tooltip.buttonEquip, tooltip.buttonRemove, tooltip.buttonEquipAvatarAcc1, tooltip.buttonEquipAvatarAcc2 };
+		for (int i = 0; i < buttons.Length; i++)
+		{
+			buttons[i].name = ((PopupShopTooltip.ButtonType)i).ToString();
+			AddMessage(buttons[i], tooltip, "OnClickEvent");
+		}
+		ClickTo(tooltip.buttonGuildShop, tooltip, "OnShowGuildAvataNotice");
 		GiveAll(tooltip.tooltip);
 		// 아바타 정보 창: 아이템 칸, 능력치 세 줄과 그 이름
 		Give(tooltip.tooltip.avatar, "itemImage:BoxCollider", "statusList*3", "statusTitleList*3");

@@ -241,7 +241,7 @@ namespace GameClient.Tests
 
             PopupItemInfoButton_PetEquipTeamArena PickPet(long uniqueId)
             {
-                ripper.OnClickPetEquip();
+                Click(ripper.petCover);   // 카드의 펫 가방 (펫이 있으면 그림만 꺼진다)
                 Shown(screen.petEquipPop.grid, uniqueId).SendMessage("OnClick");
                 return Button<PopupItemInfoButton_PetEquipTeamArena>(screen.petTooltipPopup.rightItem);
             }

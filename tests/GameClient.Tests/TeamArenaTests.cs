@@ -24,6 +24,15 @@ namespace GameClient.Tests
             return screen;
         }
 
+        // 팀원 카드의 고르기 버튼 (누르면 카드의 OnClickSelect)
+        static TeamArenaSelectItem PressCard(UITeamArenaStart screen, string characterId)
+        {
+            TeamArenaSelectItem card = screen.teamSelectController.GetTeamArenaPlayer(characterId);
+            card.buttonSelect.SendMessage("OnClick");
+            Frames();
+            return card;
+        }
+
         // 티켓이 없으면 매치가 티켓을 사겠느냐고 묻는다: 예는 팀 아레나 티켓 목록 (상점의 티켓 목록) 을 열고, 줄의 사기 버튼과
         // 사기 확인 창의 사기 버튼이 캐럿으로 한 장 산다 (Shop/BuyByCash).
         PopupFunctionallyList BuyTicket()
@@ -79,6 +88,22 @@ namespace GameClient.Tests
             Assert.Equal(new[] { "8", "6", "9" }, ArenaManager.Instance.teamOpponent.teamMembers.ConvertAll(m => m.id));
             Assert.Equal(new[] { "1", "2", "3" }, ArenaManager.Instance.teamMateInfoList.ConvertAll(m => m.id));
             Assert.Equal(StageData.StageType.TEAM_ARENA, StageManager.Instance.CurrentStageType);
+        }
+
+        // 카드의 고르기 버튼은 팀원을 빼고 넣는다: 넣은 카드는 팀의 차례 (순서 표시) 를 받고, 빠진 카드는 빨간 버튼을 보인다.
+        [Fact]
+        public void PressingTheCardsTakesScytheOutOfTheTeamAndPutsReaperIn()
+        {
+            UITeamArenaStart screen = OpenTeamArena();
+            TeamArenaSelectItem scythe = PressCard(screen, "3");
+            Assert.Equal(new[] { "1", "2" }, screen.selectedList.ConvertAll(c => c.id));
+            Assert.False(scythe.goRound.activeSelf);
+            Assert.True(scythe.buttonRed.activeSelf);
+
+            TeamArenaSelectItem reaper = PressCard(screen, "7");
+            Assert.Equal(new[] { "1", "2", "7" }, screen.selectedList.ConvertAll(c => c.id));
+            Assert.Equal("3", reaper.labelRound.text);
+            Assert.False(reaper.buttonRed.activeSelf);
         }
 
         static TeamArenaStageController Stage => ArenaManager.Instance.CurrentTeamArenaController;
@@ -140,6 +165,14 @@ namespace GameClient.Tests
             TeamArenaRecordItem row = Assert.Single(record.grid.GetComponentsInChildren<TeamArenaRecordItem>());
             Assert.Equal("Side", row.labelId.text);
             Assert.True(row.sprWin.activeSelf);
+
+            // 줄의 둘째 직업 그림 (c2) 은 상대 팀의 둘째 사람의 상세 정보 (Common/CharacterInfo) 를 연다.
+            row.transform.Find("c2").SendMessage("OnClick");
+            Frames();
+            PopupCharDetailInfo info = record.detailInfo;
+            Assert.True(info.gameObject.activeSelf);
+            Assert.EndsWith(" / DemonBlade", info.labelCharName.text);
+            Assert.Equal("Demon Blade", info.labelClassType.text);
         }
 
         // 싸움 도중의 일시정지는 포기를 묻는다 (잃을 점수와 함께): 포기하면 (ArenaManager.OnGiveUpTeamArena) 진 것으로 끝나 TeamArena/Finish 가
@@ -194,18 +227,64 @@ namespace GameClient.Tests
         public void TheTeamArenaRefusesATeamOfTwoAndAMatchWithoutATicket()
         {
             UITeamArenaStart screen = OpenTeamArena();
-            screen.teamSelectController.GetTeamArenaPlayer("3").OnClickSelect();   // 팀에서 뺀다
+            PressCard(screen, "3");   // 팀에서 뺀다
             Press("Button_Match");
             Assert.Equal("UI.ArenaMode.TeamArena.Popup.MinimumRequired", ShownPopup.message);
             AnswerPopup(true);
 
-            screen.teamSelectController.GetTeamArenaPlayer("3").OnClickSelect();
+            PressCard(screen, "3");
             Press("Button_Match");
             string ticket = Locale.Locale.Localize("UI.Common.TEAM_ARENA_TICKET");
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.Shop.RequestTicket"), ticket, "[7c0000][" + ticket + "][-]"), ShownPopup.message);
             AnswerPopup(false);
             Assert.Equal(UITeamArenaStart.TeamArenaState.NONE, screen.currentState);
             Assert.Equal(StaticdataConstants.ARENA_TEAMOPPONENT, scenes[scenes.Count - 1]);
+        }
+
+        // 아레나 화면 (ArenaOpponent) 의 팀원 버튼이 여는 창: Reaper 보다 레벨이 높지 않은 다른 캐릭터마다 한 줄 (전투력 순), 줄의 고르기 버튼으로
+        // 둘까지 고르고 (셋째는 고르지 않는다), 시작 버튼이 고른 둘을 전투력 순으로 팀 아레나의 팀원 (ArenaManager.teamMate) 으로 두고 창을 닫는다.
+        [Fact]
+        public void TheArenaScreensMemberWindowPicksTwoMatesForTheTeam()
+        {
+            PopupSelectTeamMemeber window = OpenMemberWindow();
+            TeamMemberListContents[] rows = window.teamMemberListContoller.GetComponentsInChildren<TeamMemberListContents>();
+            Assert.Equal(new[] { "Gradi", "Ripper", "Scythe", "Shadow", "Assassin", "DemonBlade", "Side", "Burst", "Ice", "Lolita" }, Array.ConvertAll(rows, row => row.labelName.text));
+
+            foreach (string name in new[] { "Ripper", "Gradi", "Scythe" })
+                Array.Find(rows, row => row.labelName.text == name).buttonSelect.SendMessage("OnClick");
+            Assert.Equal(new[] { true, true, false }, Array.ConvertAll(rows, row => row.IsSelected)[0..3]);
+            Assert.Equal(Locale.Locale.Localize("UI.SelectStage.Release"), rows[0].labelButton.text);
+
+            Press(window, "Button_TeamArenaStart");
+            Assert.Equal(new[] { "1", "2" }, ArenaManager.Instance.teamMate.ConvertAll(c => c.id));
+            Assert.False(window.gameObject.activeSelf);
+            Assert.Equal(StaticdataConstants.ARENA_OPPONENT, Application.loadedLevelName);
+        }
+
+        // 거절: 아무도 고르지 않은 시작은 팀원이 없다고 알리고 창을 그대로 둔다.
+        [Fact]
+        public void TheMemberWindowRefusesToStartWithNobodyPicked()
+        {
+            PopupSelectTeamMemeber window = OpenMemberWindow();
+            Press(window, "Button_TeamArenaStart");
+            Assert.Equal("UI.ArenaMode.NoneTeamMember", ShownPopup.message);
+            Assert.Equal(UIArenaOpponentManager.PopupType.NoneTeamMember, UIArenaOpponentManager.Instance.popupType);
+            AnswerPopup(true);
+            Assert.True(window.gameObject.activeSelf);
+            Assert.Empty(ArenaManager.Instance.teamMate);
+        }
+
+        PopupSelectTeamMemeber OpenMemberWindow()
+        {
+            LogInAndSelect("7");
+            EnterMode(Mode.ARENA, () => UIArenaModeManager.IsInit);
+            Press("Button_Arena");
+            RunUntil(() => UIArenaOpponentManager.IsInit, 10, "the arena screen");
+            Frames();
+            Press("Button_SelectTeamMember");
+            PopupSelectTeamMemeber window = UIArenaOpponentManager.Instance.PopupSelectTeamMemeber;
+            Assert.True(window.gameObject.activeSelf);
+            return window;
         }
 
         // 갱신: 상대 팀을 다시 뽑고 값은 갱신할 때마다 오른다 (teamArenaRefreshPriceList). 캐시가 그 값보다 적으면 캐시 상점을 묻는다.
