@@ -67,6 +67,43 @@ namespace GameClient.Tests
             Assert.True(steps[0].selectedIcons[2].activeSelf);
         }
 
+        // 줄을 누르면 뜨는 상품 정보 창 (PopupShopTooltip): 파는 아바타에는 사기 버튼 (사기 확인 창을 거쳐 Shop/BuyByCash), 가진 아바타에는 입기 버튼
+        // (InventoryManager.Equip: 캐릭터가 입는다), 입은 아바타에는 벗기 버튼.
+        [Fact]
+        public void TheTooltipsBuyButtonBuysAnAvatarAndItsWearButtonPutsItOn()
+        {
+            OpenAvatars();
+            PopupShopTooltip tooltip = Screen.PopupShopTooltip;
+            Click(Row(Screen.AvatarWeaponListController, "Test_Warrior_Avatar_Weapon2"));
+            Assert.True(tooltip.gameObject.activeSelf);
+            Assert.Equal((true, false, false), (tooltip.buttonBuy.activeSelf, tooltip.buttonEquip.activeSelf, tooltip.buttonRemove.activeSelf));
+            Assert.Equal(("100", "icon_CASH"), (tooltip.labelPrice.text, tooltip.iconPrice.spriteName));
+
+            Click(tooltip.buttonBuy);
+            Assert.True(Screen.PopupItemBuying.gameObject.activeSelf);
+            Click(Screen.PopupItemBuying.transform.Find("Button_Buying"));
+            Frames();
+            Assert.Equal((900, 900), (Server.accountModel.cash, (int)AccountManager.Instance.Cash));
+            KritikaMobile.Network.Model.InventoryModel bought = ServerCharacter("6").inventory.Single(item => item.itemId == "Test_Warrior_Avatar_Weapon2");
+            Assert.Equal((1, -1), (bought.count, bought.equipPart));
+            Assert.False(tooltip.gameObject.activeSelf);
+
+            Click(Row(Screen.AvatarWeaponListController, "Test_Warrior_Avatar_Weapon2"));
+            Assert.Equal((false, true, false), (tooltip.buttonBuy.activeSelf, tooltip.buttonEquip.activeSelf, tooltip.buttonRemove.activeSelf));
+            Click(tooltip.buttonEquip);
+            Frames();
+            Assert.Equal((int)StaticData.ItemData.Equip.PartType.AVATAR_WEAPON, bought.equipPart);
+            Assert.Equal("Test_Warrior_Avatar_Weapon2", Screen.avatarWeapon.itemInfo.Id);
+            Assert.Equal(Lobby.Shop.UIStruct.AvataStateType.Equipped, Row(Screen.AvatarWeaponListController, "Test_Warrior_Avatar_Weapon2").info.avataState);
+            Assert.False(tooltip.gameObject.activeSelf);
+
+            Click(Row(Screen.AvatarWeaponListController, "Test_Warrior_Avatar_Weapon2"));
+            Assert.True(tooltip.buttonRemove.activeSelf);
+            Click(tooltip.buttonRemove);
+            Frames();
+            Assert.Equal(-1, bought.equipPart);
+        }
+
         // 아무것도 입어 보지 않은 모두 사기와 캐럿이 모자란 모두 사기는 보내지 않는다. 입고 있는 가방은 입어 본 것에 들지 않는다 (Gradi 의 몸 2).
         [Fact]
         public void BuyingAllWithNothingTriedOnOrTooLittleCashIsRefused()

@@ -113,6 +113,15 @@ namespace GameClient.Tests
             GuildSuppliesRankListContents row = supplies.GetComponentsInChildren<GuildSuppliesRankListContents>().Single();
             Assert.Equal(("1", "Gradi", "25"), (row.labelRank.text, row.labelName.text, row.labelSupplies.text));
             Assert.True(supplies.supplyButtonLockList.All(l => l.activeSelf));
+
+            // 보급품 사기 버튼: 보급 창을 닫고 교환 창을 그 보급 탭 (둘째 탭) 으로 연다. 오프라인 서버의 교환 목록 (Shop/ExchangeItemList) 은
+            // 첫 탭의 K 코인 장비뿐이라 (보급품 교환의 값을 주는 표가 없다) 이 탭은 비어 있다.
+            Click("Button_BuySupply");
+            Assert.False(supplies.gameObject.activeSelf);
+            PopupTradeWindow trade = PopupTradeWindow.GetTradePopup();
+            Assert.True(trade.gameObject.activeSelf);
+            Assert.Equal(new[] { false, true, false, false }, trade.tabs.Select(tab => tab.value));
+            Assert.Empty(trade.tradeItemListController.GetComponentsInChildren<TradeContent>());
         }
     }
 }
