@@ -86,6 +86,9 @@ public static partial class Scenes
 			arena.opponents.Add(opponent);
 		}
 		Buttons(arena.gameObject, typeof(UIArenaOpponentManager.ButtonType), arena, "OnClickButtonEvent");
+		// 팀원 버튼은 화면이 팀 아레나일 때만 켜는 그 버튼이다 (Init)
+		UnityEngine.Object.Destroy(arena.buttonSelectTeamMemeber);
+		arena.buttonSelectTeamMemeber = arena.transform.Find("Button_SelectTeamMember").gameObject;
 		Activate(root);
 	}
 

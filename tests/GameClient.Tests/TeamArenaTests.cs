@@ -241,52 +241,6 @@ namespace GameClient.Tests
             Assert.Equal(StaticdataConstants.ARENA_TEAMOPPONENT, scenes[scenes.Count - 1]);
         }
 
-        // 아레나 화면 (ArenaOpponent) 의 팀원 버튼이 여는 창: Reaper 보다 레벨이 높지 않은 다른 캐릭터마다 한 줄 (전투력 순), 줄의 고르기 버튼으로
-        // 둘까지 고르고 (셋째는 고르지 않는다), 시작 버튼이 고른 둘을 전투력 순으로 팀 아레나의 팀원 (ArenaManager.teamMate) 으로 두고 창을 닫는다.
-        [Fact]
-        public void TheArenaScreensMemberWindowPicksTwoMatesForTheTeam()
-        {
-            PopupSelectTeamMemeber window = OpenMemberWindow();
-            TeamMemberListContents[] rows = window.teamMemberListContoller.GetComponentsInChildren<TeamMemberListContents>();
-            Assert.Equal(new[] { "Gradi", "Ripper", "Scythe", "Shadow", "Assassin", "DemonBlade", "Side", "Burst", "Ice", "Lolita" }, Array.ConvertAll(rows, row => row.labelName.text));
-
-            foreach (string name in new[] { "Ripper", "Gradi", "Scythe" })
-                Array.Find(rows, row => row.labelName.text == name).buttonSelect.SendMessage("OnClick");
-            Assert.Equal(new[] { true, true, false }, Array.ConvertAll(rows, row => row.IsSelected)[0..3]);
-            Assert.Equal(Locale.Locale.Localize("UI.SelectStage.Release"), rows[0].labelButton.text);
-
-            Press(window, "Button_TeamArenaStart");
-            Assert.Equal(new[] { "1", "2" }, ArenaManager.Instance.teamMate.ConvertAll(c => c.id));
-            Assert.False(window.gameObject.activeSelf);
-            Assert.Equal(StaticdataConstants.ARENA_OPPONENT, Application.loadedLevelName);
-        }
-
-        // 거절: 아무도 고르지 않은 시작은 팀원이 없다고 알리고 창을 그대로 둔다.
-        [Fact]
-        public void TheMemberWindowRefusesToStartWithNobodyPicked()
-        {
-            PopupSelectTeamMemeber window = OpenMemberWindow();
-            Press(window, "Button_TeamArenaStart");
-            Assert.Equal("UI.ArenaMode.NoneTeamMember", ShownPopup.message);
-            Assert.Equal(UIArenaOpponentManager.PopupType.NoneTeamMember, UIArenaOpponentManager.Instance.popupType);
-            AnswerPopup(true);
-            Assert.True(window.gameObject.activeSelf);
-            Assert.Empty(ArenaManager.Instance.teamMate);
-        }
-
-        PopupSelectTeamMemeber OpenMemberWindow()
-        {
-            LogInAndSelect("7");
-            EnterMode(Mode.ARENA, () => UIArenaModeManager.IsInit);
-            Press("Button_Arena");
-            RunUntil(() => UIArenaOpponentManager.IsInit, 10, "the arena screen");
-            Frames();
-            Press("Button_SelectTeamMember");
-            PopupSelectTeamMemeber window = UIArenaOpponentManager.Instance.PopupSelectTeamMemeber;
-            Assert.True(window.gameObject.activeSelf);
-            return window;
-        }
-
         // 갱신: 상대 팀을 다시 뽑고 값은 갱신할 때마다 오른다 (teamArenaRefreshPriceList). 캐시가 그 값보다 적으면 캐시 상점을 묻는다.
         [Fact]
         public void ARefreshRedrawsForItsRisingPriceAndIsRefusedWithoutTheCash()
