@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// 펫 화면의 관리 밖 페이지 (소환, 조합, 익스 슈페리어, 도감) 와 관리 페이지의 교육·강화 부품, 유물 제작 화면,
+/// 펫 화면의 관리 밖 페이지 (소환, 조합, 익스 슈페리어, 도감) 와 관리 페이지의 교육·강화·부활·스킬 부품, 유물 제작 화면,
 /// 강화 화면의 재감정·재세공 범위 표.
 /// </summary>
 public static partial class Scenes
@@ -77,6 +77,9 @@ public static partial class Scenes
 		Give(setRow, "petList*4", "shadowList*4");
 		GiveAll(setRow);
 		Give1(sets, "help").SetActive(false);
+		// 세트 목록을 여는 버튼 (도감 페이지) 과 목록의 도움말 버튼
+		ClickTo(book.gameObject, "Button_PetSet", book, "ShowPetSetPopup");
+		ClickTo(book.popupPetSet, "Button_Help", sets, "ShowHelp");
 
 		// 익스 슈페리어: 펫 목록은 화면의 것, 제작 팝업과 결과 창 (처음엔 꺼져 있다)
 		ExSuperiorPetController exSuperior = pages[3].GetComponent<ExSuperiorPetController>();
@@ -88,7 +91,7 @@ public static partial class Scenes
 	}
 
 	// BuildPet 이 관리 페이지의 나머지를 채우기 전에 부른다: 버튼 (이름은 ButtonType, 누르면 페이지의 OnClickButtonEvent),
-	// 강화의 대상·재료 고르기 창과 그 골드·캐시 강화 버튼, 골드 교육 창 (교육, 닫기 버튼은 창의 OnClickEvent)
+	// 강화의 대상·재료 고르기 창과 그 골드·캐시·초월 강화 버튼, 교육 창 (교육, 닫기 버튼은 창의 OnClickEvent), 장비 교육 고르기 창, 스킬 창, 부활 창
 	static void PetManagementParts(PetManagementController management)
 	{
 		foreach (PetManagementController.ButtonType type in Enum.GetValues(typeof(PetManagementController.ButtonType)))
@@ -100,14 +103,52 @@ public static partial class Scenes
 			if (type == PetManagementController.ButtonType.Button_PetEnhance) management.buttonEnhance = button;
 			if (type == PetManagementController.ButtonType.Button_Cancel) management.cancel = button.gameObject;
 		}
+		// 강화 버튼 묶음: 일반 (골드·캐시) 과 초월 (누르면 페이지의 EnhanceUltra). 창이 강화 단계에 따라 한 묶음만 켠다.
 		management.selectMaterialController = SelectMaterial(management.gameObject, management);
-		Button(management.selectMaterialController.enhance, "Button_EnhanceByGold", management, "EnhanceByGold");
-		Button(management.selectMaterialController.enhance, "Button_EnhanceByCash", management, "EnhanceByCash");
+		UIPetCombineSelectMaterialController select = management.selectMaterialController;
+		Button(select.buttonNormalEnhance, "Button_EnhanceByGold", management, "EnhanceByGold");
+		Button(select.buttonNormalEnhance, "Button_EnhanceByCash", management, "EnhanceByCash");
+		ClickTo(select.buttonUltraEnhance, "Button_EnhanceUltra", management, "EnhanceUltra");
 		PopupPetmanagement training = Child<PopupPetmanagement>(management.gameObject, "PopupPetmanagement");
 		management.popupPetmanagement = training;
 		GiveAll(training);
 		training.buttonTraining = Button(training.gameObject, "Button_Training", training, "OnClickEvent");
 		Button(training.gameObject, "Button_Cancel", training, "OnClickEvent");
+		// 장비 교육을 고르는 창 (관리 페이지 아래: 고른 것을 부모에 알린다): 글과 버튼 셋 (이름은 ButtonType, 누르면 창의 OnClickEvent)
+		PopupPetSelectTrainingByEquipment byEquipment = Child<PopupPetSelectTrainingByEquipment>(management.gameObject, "PopupPetSelectTrainingByEquipment");
+		management.popupPetSelectTrainingByEquipment = byEquipment;
+		GiveAll(byEquipment);
+		foreach (PopupPetSelectTrainingByEquipment.ButtonType type in Enum.GetValues(typeof(PopupPetSelectTrainingByEquipment.ButtonType)))
+			Button(byEquipment.gameObject, type.ToString(), byEquipment, "OnClickEvent");
+		// 펫 스킬 버튼과 창 (처음엔 꺼져 있다): 고른 펫의 스킬 글, 닫기
+		ClickTo(management.gameObject, "Button_PetSkill", management, "ShowPetSkill");
+		Give(management, "petSkillPanel", "petSkillPanel/labelPetSkill");
+		ClickTo(management.petSkillPanel, "Button_Close", management, "HidePetSkill");
+		PetReborn(management);
+	}
+
+	// 부활 창 (슈페리어 이상): 능력치 이름 여섯 줄과 그 토글 (이름 "번호.능력치", 누르면 창의 ClickStatus), 설명과 캐시·마오 코인 글,
+	// 캐시 부활·마오 코인 부활·닫기 버튼, 마오 코인 도움말 (처음엔 꺼져 있다, 여는·닫는 버튼)
+	static void PetReborn(PetManagementController management)
+	{
+		PetMaoRebornController reborn = Child<PetMaoRebornController>(management.gameObject, "PopupMaoReborn");
+		management.popupMaoReborn = reborn;
+		Give(reborn, "statusNameList*6");
+		reborn.statusToggleList = new List<UIToggle>();
+		for (int i = 0; i < reborn.statusNameList.Count; i++)
+		{
+			UIToggle toggle = Button(reborn.gameObject, i + ".Status", reborn, "ClickStatus").gameObject.AddComponent<UIToggle>();
+			toggle.group = 3;
+			reborn.statusNameList[i].transform.parent = toggle.transform;
+			reborn.statusToggleList.Add(toggle);
+		}
+		GiveAll(reborn);
+		reborn.maoCoinHelp.SetActive(false);
+		ClickTo(reborn.gameObject, "Button_Reborn", reborn, "ClickReborn");
+		ClickTo(reborn.gameObject, "Button_MaoReborn", reborn, "ClickMaoReborn");
+		ClickTo(reborn.gameObject, "Button_Close", reborn, "Hide");
+		ClickTo(reborn.gameObject, "Button_MaoHelp", reborn, "ClickMaoHelp");
+		ClickTo(reborn.maoCoinHelp, "Button_Close", reborn, "HideMaoHelp");
 	}
 
 	// 조합과 강화가 같이 쓰는 대상·재료 고르기 창: 조합의 결과 목록, 강화의 네 가지 강화 부품 (관리 페이지가 쓰는 것), 버튼 묶음
@@ -115,6 +156,7 @@ public static partial class Scenes
 	{
 		UIPetCombineSelectMaterialController select = Child<UIPetCombineSelectMaterialController>(parent, "SelectMaterial");
 		select.petManagementController = management;
+		Give(select, "enhance", "enhance/buttonNormalEnhance", "enhance/buttonUltraEnhance");
 		GiveAll(select);
 		PetList(select.resultListController, 1);
 		foreach (NormalEnhanceController enhance in new[] { select.normalEnhanceController, select.superior15EnhanceController, select.exSuperior15EnhanceController, select.exSuperior20EnhanceController })

@@ -59,11 +59,11 @@ public partial class InventoryManager
 			SingletonMonoBehaviour<UIPetManager>.Instance.UI_ResultEnhancablePetList(list);
 	}
 
-	// 익스 슈페리어 펫의 궁극 강화가 아직 남았는지
+	// 15 강화부터의 초월 강화 (라피스) 가 아직 남았는지
 	public bool CanUltraPetEnhance(long uniqueId)
 	{
 		SlotData pet = GetPet(uniqueId);
-		if (pet == null || pet.itemData.Grade != ItemData.ItemGrade.ExSuperior)
+		if (pet == null || pet.enhanceLevel < 15)
 		{
 			return false;
 		}

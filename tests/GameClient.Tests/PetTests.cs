@@ -10,7 +10,7 @@ using Tab = StaticData.ItemData.InventoryTabType;
 
 namespace GameClient.Tests
 {
-    // 로비의 펫 버튼이 여는 펫 화면 (씬 Pet, UIPetManager) 의 탭: 소환, 관리 (교육, 강화, 부활, 칸 열기, 잠금), 조합, 도감과 세트 목록.
+    // 로비의 펫 버튼이 여는 펫 화면 (씬 Pet, UIPetManager) 의 탭: 소환, 관리 (골드·장비 교육, 강화와 초월 강화, 부활과 부활 창, 스킬 창, 칸 열기, 잠금), 조합, 도감과 세트 목록.
     public class PetTests : OfflineGameTest
     {
         UIPetManager screen;
@@ -189,6 +189,210 @@ namespace GameClient.Tests
             Assert.Same(Pet(1029), screen.selectedPet);
         }
 
+        // 관리 페이지의 스킬 버튼: 고른 펫 (들어오면 장착한 펫) 의 스킬 창을 열고, 창의 닫기 버튼이 닫는다.
+        [Fact]
+        public void TheSkillButtonShowsTheSelectedPetsSkillsUntilClosed()
+        {
+            LogInAndSelect("1");
+            OpenPetScreen();
+            Assert.Equal(1040, screen.selectedPet.UniqueId);   // 장착한 Work_Pet_Rare_1: 스킬이 없다
+
+            Press("Button_PetSkill");
+
+            Assert.True(Management.petSkillPanel.activeSelf);
+            Assert.Equal(Locale.Locale.Localize("UI.Pet.Option.None"), Management.labelPetSkill.text);
+            Management.petSkillPanel.transform.Find("Button_Close").SendMessage("OnClick");
+            Frames();
+            Assert.False(Management.petSkillPanel.activeSelf);
+        }
+
+        // 장비 교육: 교육 버튼이 목록을 장비로 바꾸고, 장비를 누르면 고르는 창, 그 교육 버튼이 교육 창을 연다. 교육하면 장비가 없어지고 펫이 그 경험치를 얻는다.
+        [Fact]
+        public void EquipmentTrainingFeedsThePickedEquipmentToThePet()
+        {
+            LogInAndSelect("1");
+            OpenPetScreen();
+            ShownPet(1026).SendMessage("OnClick");   // Work_Pet_Low_1, 1 레벨
+            Press("Button_TrainingByEquipment");
+            ItemSlot helm = ShownPet(1007);          // Work_HEAD_Middle
+            int exp = (int)screen.GetExpEquipment(helm.itemSlotInfo);
+            helm.SendMessage("OnClick");
+            Frames();
+            PopupPetSelectTrainingByEquipment choice = Management.popupPetSelectTrainingByEquipment;
+            Assert.True(choice.gameObject.activeSelf);
+
+            choice.transform.Find("Button_Training").SendMessage("OnClick");
+            Frames();
+            Assert.False(choice.gameObject.activeSelf);
+            Assert.True(Management.popupPetmanagement.gameObject.activeSelf);
+            Management.popupPetmanagement.buttonTraining.SendMessage("OnClick");
+            Frames(10);
+
+            Assert.Null(ServerCharacter("1").inventory.Find(m => m.id == 1007));
+            Assert.Null(InventoryManager.Instance.GetItemData(Tab.EQUIPMENT_TAB, 1007));
+            PetStatusData status = StaticDataManager.Instance.petStatusData["Low"];
+            int level = 1;
+            for (; exp >= status.petLevelDataList[level - 1].petExpData.nextLevelExp; level++)
+                exp -= status.petLevelDataList[level - 1].petExpData.nextLevelExp;
+            Assert.Equal((level, exp), (ServerPet(1026).level, ServerPet(1026).exp));
+            Assert.Equal((level, exp), ((int)Pet(1026).level, (int)Pet(1026).exp));
+            Assert.False(Management.popupPetmanagement.gameObject.activeSelf);
+            Assert.Null(ShownPet(1007));
+        }
+
+        // 골라 둔 펫이 없으면 (장착한 펫이 없는 Ripper) 스킬 창과 장비 교육은 펫을 고르라고 한다.
+        [Fact]
+        public void TheSkillPanelAndEquipmentTrainingAskForAPetFirst()
+        {
+            LogInAndSelect("2");
+            OpenPetScreen();
+            Assert.Null(screen.selectedPet);
+
+            Press("Button_PetSkill");
+            Assert.Equal("UI.Pet.PopupNotice.Message.NotSelectPet", ShownPopup().message);
+            Assert.False(Management.petSkillPanel.activeSelf);
+            CloseNotice();
+            Press("Button_TrainingByEquipment");
+            Assert.Equal("UI.Pet.PopupNotice.Message.NotSelectPet", ShownPopup().message);
+            Assert.NotNull(ShownPet(1026));   // 목록은 펫 그대로
+        }
+
+        // 초월 강화 (15 강화부터, 라피스): 15 강화한 펫은 공용 계정에 없어서 서버의 펫 하나를 15 강화로 둔다.
+        void PickUltraTarget()
+        {
+            Press("Button_PetEnhance");
+            ShownPet(1026).SendMessage("OnClick");   // 대상: Work_Pet_Low_1 +15
+            Frames();
+            ShownPet(1028).SendMessage("OnClick");   // 재료: Work_Pet_Low_1
+            Frames();
+            Press("Button_EnhanceUltra");
+        }
+
+        [Fact]
+        public void UltraEnhanceAtPlusFifteenPaysTheStepsLapisAndTakesTheMaterial()
+        {
+            ServerPet(1026).enhanceLevel = 15;
+            LogInAndSelect("1");
+            OpenPetScreen();
+            int lapis = LapisOnServer();
+            int price = (int)StaticDataManager.Instance.petEnhancementData["Low"].enhancementStepList[15].lapis;
+            UIPetCombineSelectMaterialController select = Management.selectMaterialController;
+
+            PickUltraTarget();
+            Assert.True(select.buttonUltraEnhance.activeSelf);
+            Assert.False(select.buttonNormalEnhance.activeSelf);
+            Assert.False(select.enhanceUltraButtonLock.activeSelf);
+            Assert.Equal(UIPetManager.PopupType.EnhanceUltra, screen.popupType);
+            PressYes();
+
+            Assert.Equal(lapis - price, LapisOnServer());
+            Assert.Equal(lapis - price, InventoryManager.Instance.GetKeyCount(StaticdataConstants.LAPIS));
+            Assert.Null(ServerPet(1028));
+            Assert.Null(Pet(1028));
+            Assert.InRange(ServerPet(1026).enhanceLevel, 15, 16);   // 확률 0.55 × 1.1
+            Assert.Equal(ServerPet(1026).enhanceLevel, (int)Pet(1026).enhanceLevel);
+            Assert.True(screen.popupPetEnhanceResult.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void UltraEnhanceIsRefusedWithoutTheStepsLapis()
+        {
+            ServerPet(1026).enhanceLevel = 15;
+            ServerCharacter("1").inventory.Find(m => m.itemId == StaticdataConstants.LAPIS).count = 3;   // 15 단계는 4
+            LogInAndSelect("1");
+            OpenPetScreen();
+
+            PickUltraTarget();
+            PressYes();
+
+            Assert.Equal(Locale.Locale.Localize("UI.Pet.Management.Enhance.NotEnoughLapis"), ShownPopup().message);
+            Assert.Equal(3, LapisOnServer());
+            Assert.Equal(15, ServerPet(1026).enhanceLevel);
+            Assert.NotNull(ServerPet(1028));
+        }
+
+        PetMaoRebornController Reborn => Management.popupMaoReborn;
+
+        // 부활 창의 능력치 토글 가운데 그 능력치의 것
+        void PressStatus(string statusName)
+        {
+            int i = Reborn.statusNameList.FindIndex(label => label.text == Locale.Locale.Localize("UI.Status." + statusName));
+            Reborn.statusToggleList[i].SendMessage("OnClick");
+            Frames();
+        }
+
+        // 슈페리어 펫의 부활은 창에서: 캐시로 능력치를 새로 뽑고, 마오 코인으로는 고른 능력치를 남기고 뽑는다.
+        [Fact]
+        public void TheRebornWindowDrawsTheStatusesForCashOrKeepsThePickedOneForMaoCoins()
+        {
+            LogInAndSelect("1");
+            OpenPetScreen();
+            int cash = Server.accountModel.cash;
+            int coins = InventoryManager.Instance.GetAccountTicketCount(StaticdataConstants.MAO_COIN);
+            ConstantsData constants = StaticDataManager.Instance.constants;
+            int price = constants.petRebornCashList.cashList[(int)ItemData.ItemGrade.Superior];
+            int coinPrice = constants.maoCoin.maoCoinSectionList.Find(o => o.Type == ConstantsData.MaoCoinType.PetReborn && o.Grade == ItemData.ItemGrade.Superior).Count;
+            ShownPet(1031).SendMessage("OnClick");   // 슈페리어 펫
+            Press("Button_Revive");
+            Assert.True(Reborn.gameObject.activeSelf);
+            Assert.Equal((price.ToString(), coins.ToString(), coinPrice.ToString()), (Reborn.rebornCashCountLabel.text, Reborn.maoCoinCountLabel.text, Reborn.maoCoinRequireLabel.text));
+
+            Reborn.transform.Find("Button_Reborn").SendMessage("OnClick");
+            Frames();
+            PressYes();
+            Assert.Equal(cash - price, Server.accountModel.cash);
+            Assert.Equal(cash - price, AccountManager.Instance.Cash);
+            List<ItemIdentifyModel> drawn = ServerPet(1031).identifyInfo;
+            Assert.Equal(StaticDataManager.Instance.petStatusData["Superior"].statusCount, drawn.Count);
+
+            Press("Button_Revive");
+            PressStatus(drawn[0].statusName);
+            Reborn.transform.Find("Button_MaoReborn").SendMessage("OnClick");
+            Frames();
+            PressYes();
+
+            Assert.Equal(coins - coinPrice, MockItemCount(Server.accountModel.petTicketList, StaticdataConstants.MAO_COIN));
+            Assert.Equal(coins - coinPrice, InventoryManager.Instance.GetAccountTicketCount(StaticdataConstants.MAO_COIN));
+            Assert.Contains(ServerPet(1031).identifyInfo, line => line.statusName == drawn[0].statusName && line.value == drawn[0].value);
+            Assert.Equal(ServerPet(1031).identifyInfo.ConvertAll(l => l.statusName), Pet(1031).identifyInfo.ConvertAll(l => l.statusName));
+            Assert.Equal(cash - price, Server.accountModel.cash);
+            Assert.False(Reborn.gameObject.activeSelf);
+            Assert.True(screen.popupPetEnhanceResult.gameObject.activeSelf);
+        }
+
+        static int MockItemCount(List<InventoryModel> items, string itemId)
+        {
+            return items.FindAll(m => m.itemId == itemId).Sum(m => m.count);
+        }
+
+        // 부활 창의 마오 코인 부활은 고른 능력치와 그 등급의 마오 코인이 있어야 한다 (공용 계정의 슈페리어 펫은 능력치 줄이 없어 캐시로 한 번 부활한 뒤).
+        [Fact]
+        public void MaoCoinRebornIsRefusedWithoutAPickedStatusOrTheCoins()
+        {
+            Server.accountModel.petTicketList.Find(m => m.itemId == StaticdataConstants.MAO_COIN).count = 5;   // 슈페리어 7
+            LogInAndSelect("1");
+            OpenPetScreen();
+            ShownPet(1031).SendMessage("OnClick");
+            Press("Button_Revive");
+
+            Reborn.transform.Find("Button_MaoReborn").SendMessage("OnClick");
+            Frames();
+            Assert.Equal(Locale.Locale.Localize("UI.Pet.MaoCoin.Reborn.Status.NotSelected"), ShownPopup().message);
+            CloseNotice();
+            Reborn.transform.Find("Button_Reborn").SendMessage("OnClick");
+            Frames();
+            PressYes();
+            List<ItemIdentifyModel> drawn = ServerPet(1031).identifyInfo;
+            Press("Button_Revive");
+            PressStatus(drawn[0].statusName);
+            Reborn.transform.Find("Button_MaoReborn").SendMessage("OnClick");
+            Frames();
+
+            Assert.Equal(Locale.Locale.Localize("UI.Common.NotEnough.MaoCoin"), ShownPopup().message);
+            Assert.Same(drawn, ServerPet(1031).identifyInfo);
+            Assert.Equal(5, MockItemCount(Server.accountModel.petTicketList, StaticdataConstants.MAO_COIN));
+        }
+
         int LapisOnServer()
         {
             return ServerCharacter("1").inventory.FindAll(m => m.itemId == StaticdataConstants.LAPIS).ConvertAll(m => m.count).Sum();
@@ -353,8 +557,7 @@ namespace GameClient.Tests
                 Assert.Equal(Server.accountModel.petList.Count(m => m.itemId == entry.itemData.Id), (int)entry.StackCount);
             Assert.Equal(2, (int)shown.Find(entry => entry.itemData.Id == "Work_Pet_Low_1").StackCount);
 
-            book.ShowPetSetPopup();   // 세트 버튼
-            Frames();
+            Press("Button_PetSet");
             PetSetContents[] rows = book.popupPetSet.GetComponentsInChildren<PetSetContents>();
             Assert.Equal(StaticDataManager.Instance.petSetData.PetSetDataList.Count, rows.Length);
         }
@@ -363,7 +566,7 @@ namespace GameClient.Tests
         public void SummonTrainingAndRebornAreRefusedWithoutTheGoldOrCashTheyCost()
         {
             ServerCharacter("1").gold = 100;   // 소환 5000, 1 레벨 교육 200
-            Server.accountModel.cash = 10;     // 중급 펫 부활 40
+            Server.accountModel.cash = 10;     // 중급 펫 부활 40, 슈페리어 120
             LogInAndSelect("1");
             OpenPetScreen();
             int pets = Server.accountModel.petList.Count;
@@ -383,6 +586,16 @@ namespace GameClient.Tests
             Assert.Equal(Locale.Locale.Localize("UI.SelectStage.NotEnoughRequestCash"), ShownPopup().message);
             ShownPopup().buttonNo.SendMessage("OnClick");
             Frames();
+            ShownPet(1031).SendMessage("OnClick");   // 슈페리어 펫 (120) 은 부활 창의 캐시 부활
+            Press("Button_Revive");
+            Reborn.transform.Find("Button_Reborn").SendMessage("OnClick");
+            Frames();
+            Assert.Equal(UIPetManager.PopupType.NotEnoughRequestCash, screen.popupType);
+            Assert.Equal(Locale.Locale.Localize("UI.SelectStage.NotEnoughRequestCash"), ShownPopup().message);
+            ShownPopup().buttonNo.SendMessage("OnClick");
+            Frames();
+            Reborn.transform.Find("Button_Close").SendMessage("OnClick");
+            Frames();
 
             OpenTab<PetSummonsController>(UIPetManager.TabMenuType.Summons);
             Press("Button_Low");
@@ -392,6 +605,7 @@ namespace GameClient.Tests
             Assert.Equal(0, ServerPet(1026).exp);
             Assert.Equal(2, ServerPet(1029).identifyInfo.Count);
             Assert.Equal(20f, ServerPet(1029).identifyInfo[0].value);
+            Assert.Null(ServerPet(1031).identifyInfo);
             Assert.Equal(pets, Server.accountModel.petList.Count);
             Assert.Equal(100, ServerCharacter("1").gold);
             Assert.Equal(10, Server.accountModel.cash);
