@@ -157,14 +157,14 @@ namespace GameClient.Tests
             Click(Normal(15).ButtonGet);
             int mails = ServerCharacter("1").mailList.Count;
 
-            Assert.False(Normal(35).ButtonGet.activeSelf);   // 아직 닿지 않은 레벨
-            growup.ClickNormalReceive(15);   // 받은 것을 다시
-            Frames();
-            growup.ClickNormalReceive(35);
-            Frames();
-            // 특별 보상은 패키지를 사야 받는다.
-            Special(15).OnClickReceiveBtn();
-            Frames();
+            // 받은 줄과 아직 닿지 않은 레벨의 줄에는 받기 버튼이 없다.
+            Assert.False(Normal(15).ButtonGet.activeSelf);
+            Assert.Equal(Locale.Locale.Localize("UI.EventCustomized.CUSTOMIZED_GROWUP.Button2"), Normal(15).LabelProgress.text);
+            Assert.False(Normal(35).ButtonGet.activeSelf);
+            Assert.Equal(Locale.Locale.Localize("UI.EventCustomized.CUSTOMIZED_GROWUP.Button1"), Normal(35).LabelProgress.text);
+            // 특별 보상은 패키지를 사야 받는다: 줄의 받기 버튼
+            Assert.True(Special(15).ButtonGet.activeSelf);
+            Click(Special(15).ButtonGet);
 
             Assert.Equal(Locale.Locale.Localize("UI.EventCustomized.CUSTOMIZED_GROWUP.NeedBuy"), UnityEngine.Object.FindObjectsOfType<Popup>().Last().message);
             Assert.Equal(mails, ServerCharacter("1").mailList.Count);
@@ -217,6 +217,7 @@ namespace GameClient.Tests
             Assert.Equal(("Power-up package 0", 300), (mail.message, mail.value2));   // 캐럿 300
             Assert.Equal((100000000, 100000000), (Server.powerUpPackages["7/powerup1"].powerUpPackageInfo, character.powerUpPackageInfoModel1.powerUpPackageInfo));
             Assert.True(PowerRow(power, 0).BgBlack.activeSelf);
+            Assert.False(PowerRow(power, 0).ButtonGet.activeSelf);
             Assert.Equal(Locale.Locale.Localize("UI.EventCustomized.CUSTOMIZED_GROWUPPOWER.RewardSend"), UnityEngine.Object.FindObjectsOfType<Popup>().Last().message);
 
             OpenLevelUpPackage();
@@ -228,12 +229,7 @@ namespace GameClient.Tests
             mail = ServerCharacter("7").mailList.Last();
             Assert.Equal(("Level-up package Lv.15", 100), (mail.message, mail.value2));
             Assert.Equal((0x40, 0x40), (Server.levelUpPackages["7"].specialRewardInfo, character.levelUpPackageInfoModel.specialRewardInfo));
-            Assert.False(Special(15).ButtonGet.activeSelf);
-
-            // 받은 줄을 다시 받으려 하면 서버가 거절한다.
-            power.ClickReceive(0);
-            growup.ClickSpecialReceive(15);
-            Frames();
+            Assert.False(Special(15).ButtonGet.activeSelf);   // 받은 줄은 다시 받을 버튼이 없다
             Assert.Equal(mails + 2, ServerCharacter("7").mailList.Count);
             Assert.Equal((100000000, 0x40), (Server.powerUpPackages["7/powerup1"].powerUpPackageInfo, Server.levelUpPackages["7"].specialRewardInfo));
             Assert.Equal(1000, Server.accountModel.cash);   // 패키지는 캐럿을 주지 않는다 (보상의 캐럿은 메일로)
