@@ -99,7 +99,7 @@ public static partial class Scenes
 		GiveAll(packages.levelupPackage);
 		// 묶음 상품 버튼 (누르면 그 창 프리팹을 연다): 특가 패키지, 캐럿 패키지 (각성 포인트), 월정액 캐럿. 펫 소환 패키지 버튼
 		Child<PackageButtonContents>(packages.gameObject, "Package_SuperSale").packagePrefab = SuperSalePackagePrefab(EngineHost.CreatePrefab("Panel_SuperSalePackage"));
-		Child<PackageButtonContents>(packages.gameObject, "Package_KaratAwakening").packagePrefab = KaratPackagePrefab("KARAT_AWAKENING_POINT");
+		Child<PackageButtonContents>(packages.gameObject, "Package_KaratAwakening").packagePrefab = KaratPackagePrefab(EngineHost.CreatePrefab("Panel_KaratPackage_KARAT_AWAKENING_POINT"), "KARAT_AWAKENING_POINT");
 		Child<PackageButtonContents>(packages.gameObject, "Package_Monthly").packagePrefab = MonthlyPackagePrefab();
 		Child<PetPackageButtonContents>(packages.gameObject, "Package_PetSummons");
 		// 추천 상품 (전체와 탭마다): 그리드, 줄 프리팹, 읽는 중 글
@@ -254,6 +254,40 @@ public static partial class Scenes
 			GoldShopPrefab(go);
 		if (path == "UI/Panel_SuperSalePackage")
 			SuperSalePackagePrefab(go);
+		// 펫 화면과 메테오 화면이 들어올 때 띄우는 창: 슈페리어 펫 선택, 펫과 메테오의 캐럿 패키지
+		if (path == "UI/12.Panel_ExSuperiorPetSelection")
+			SuperiorPetSelectionPrefab(go);
+		if (path == "UI/Panel_Package_Pet")
+			KaratPackagePrefab(go, "KARAT_PET");
+		if (path == "UI/Panel_Package_Meteor")
+			KaratPackagePrefab(go, "KARAT_METEOR");
+	}
+
+	// 슈페리어 펫 선택 창 (UI/12.Panel_ExSuperiorPetSelection): 상품 쪽 (parent: 고른 +20 펫과 펫의 칸 (고르기 전엔 꺼져 있다) 과 이름 글,
+	// 소환권 칸, 값 글 셋, 기간 글, 산 뒤의 잠금 둘 (처음엔 꺼져 있다), 고르기 버튼 둘 (InitSuperiorPet20, InitSuperiorPet), 사기 버튼 셋, 닫기),
+	// 펫 고르기 쪽 (child, 처음엔 꺼져 있다: 그리드 안의 펫 칸 아홉 (처음엔 꺼져 있다, 누르면 그 칸을 들고 PetSelected), 확인 (ClickConfirm))
+	static void SuperiorPetSelectionPrefab(GameObject go)
+	{
+		go.AddComponent<UIPanel>();
+		PopupExSuperiorPetSelection selection = go.AddComponent<PopupExSuperiorPetSelection>();
+		Give(selection, "parent", "child", "parent/superiorPet20", "parent/superiorPet", "parent/superiorTicket", "parent/superiorPet20Name", "parent/superiorPetName",
+			"parent/priceLabelSuperior20", "parent/priceLabelSuperior", "parent/priceLabelSuperiorTicket", "parent/labelPurchasePeriod", "parent/disableButton20", "parent/disableButton",
+			"child/grid", "child/grid/petList*9");
+		foreach (GameObject part in new[] { selection.superiorPet20.gameObject, selection.superiorPet.gameObject, selection.disableButton20, selection.disableButton })
+			part.SetActive(false);
+		foreach (ItemSlot slot in selection.petList)
+		{
+			slot.GetComponent<UIButton>().onClick.Add(new EventDelegate(selection, "PetSelected") { parameters = new[] { new EventDelegate.Parameter(slot) } });
+			slot.gameObject.SetActive(false);
+		}
+		ClickTo(selection.parent, "Button_SelectPet20", selection, "InitSuperiorPet20");
+		ClickTo(selection.parent, "Button_SelectPet", selection, "InitSuperiorPet");
+		ClickTo(selection.parent, "Button_BuyPet20", selection, "Buy20Superior");
+		ClickTo(selection.parent, "Button_BuyPet", selection, "BuySuperior");
+		ClickTo(selection.parent, "Button_BuyTicket", selection, "BuyTicket");
+		ClickTo(selection.parent, "Button_Close", selection, "Close");
+		ClickTo(selection.child, "Button_Confirm", selection, "ClickConfirm");
+		selection.child.SetActive(false);
 	}
 
 	// 골드가 모자랄 때 여는 골드 상점 창 (UI/Panel_GoldShop): 상품 칸 여섯 (ButtonGoldShop: 누르면 그 상품을 산다, 이름과 값 글,
@@ -393,10 +427,10 @@ public static partial class Scenes
 		return go;
 	}
 
-	// 캐럿 패키지 창 (특가 탭의 버튼이 여는 프리팹, packageName 이 묻는 묶음): 구성품 칸, 값, 사기 (OnBuy) 와 닫기
-	static GameObject KaratPackagePrefab(string packageName)
+	// 캐럿 패키지 창 (특가 탭의 버튼이 여는 프리팹, 펫 화면의 UI/Panel_Package_Pet, 메테오 화면의 UI/Panel_Package_Meteor; packageName 이 묻는 묶음):
+	// 구성품 칸, 값, 사기 (OnBuy) 와 닫기
+	static GameObject KaratPackagePrefab(GameObject go, string packageName)
 	{
-		GameObject go = EngineHost.CreatePrefab("Panel_KaratPackage_" + packageName);
 		go.AddComponent<UIPanel>();
 		PopupKaratPackage package = go.AddComponent<PopupKaratPackage>();
 		package.packageName = packageName;

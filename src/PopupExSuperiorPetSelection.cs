@@ -103,7 +103,7 @@ public class PopupExSuperiorPetSelection : PopupWindow
         }
         if (inAppSuperiorTicketDescriptionData == null)
         {
-            priceLabelSuperiorTicket.text = "Not Availabel";
+            priceLabelSuperiorTicket.text = "Not Available";
         }
         else
         {

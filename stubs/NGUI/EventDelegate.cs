@@ -1,4 +1,5 @@
-// Stand-in for the NGUI library: EventDelegate, a callable entry in an event list (delegate or target + method name).
+// Stand-in for the NGUI library: EventDelegate, a callable entry in an event list (delegate or target + method name,
+// with the arguments a scene gives it).
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -11,7 +12,20 @@ public class EventDelegate
 	public MonoBehaviour target;
 	public string methodName;
 	public bool oneShot = false;
+	// The arguments of target.methodName, as a scene sets them (the objects it names).
+	public Parameter[] parameters;
 	Callback mCallback;
+
+	[System.Serializable]
+	public class Parameter
+	{
+		public Object obj;
+
+		public Parameter() { }
+		public Parameter(Object obj) { this.obj = obj; }
+
+		public object value { get { return obj; } }
+	}
 
 	public EventDelegate() { }
 	public EventDelegate(Callback call) { mCallback = call; }
@@ -34,10 +48,15 @@ public class EventDelegate
 	{
 		if (!isValid) return false;
 		if (mCallback != null) { mCallback(); return true; }
+		int count = parameters == null ? 0 : parameters.Length;
 		for (System.Type t = target.GetType(); t != null; t = t.BaseType)
 		{
-			MethodInfo mi = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, System.Type.EmptyTypes, null);
-			if (mi != null) { mi.Invoke(target, null); return true; }
+			foreach (MethodInfo mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (mi.Name != methodName || mi.GetParameters().Length != count) continue;
+				mi.Invoke(target, count == 0 ? null : System.Array.ConvertAll(parameters, p => p.value));
+				return true;
+			}
 		}
 		return false;
 	}

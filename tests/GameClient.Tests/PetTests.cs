@@ -113,6 +113,125 @@ namespace GameClient.Tests
             Assert.True(page.popupPetSummonsResult.gameObject.activeSelf);
         }
 
+        static readonly string[] SuperiorSummons = { "Button_Superior_Attack", "Button_Superior_Ability", "Button_Superior_Defense" };
+
+        static string Price(string button) => GameObject.Find(button).GetComponent<SummonsButton>().labelPrice.text;
+
+        // 계정의 펫 티켓 (소환석) 수: 서버와 인벤토리
+        static (int, int) Stones(string itemId) => (Server.accountModel.petTicketList.Where(m => m.itemId == itemId).Sum(m => m.count), InventoryManager.Instance.GetAccountTicketCount(itemId));
+
+        // 슈페리어 공격·능력·방어 소환 버튼은 가진 소환석 수와 값을 보인다 (계정은 공격 소환석 하나를 가졌다). 공격 소환은 묻고, 예를 누르면
+        // 소환석을 내고 슈페리어 펫 (PetSummonBox_Superior_Drop) 이 서버의 펫 목록에 든다.
+        [Fact]
+        public void TheSuperiorAttackStoneSummonsASuperiorPetTheServerKeeps()
+        {
+            LogInAndSelect("1");
+            OpenPetScreen();
+            PetSummonsController page = OpenTab<PetSummonsController>(UIPetManager.TabMenuType.Summons);
+            Assert.Equal(new[] { "1/1", "0/1", "0/1" }, SuperiorSummons.Select(Price));
+            int pets = Server.accountModel.petList.Count;
+
+            Press("Button_Superior_Attack");
+            Assert.Equal(UIPetManager.PopupType.Summon_Superior_Attack, screen.popupType);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Pet.PopupNotice.Message.SummonsByMaterial"), Locale.Locale.Localize("UI.Pet.Summons.Superior.Attack"), "1",
+                Locale.Locale.Localize("UI.Pet.Summons.Material.Superior.Attack")), ShownPopup().message);
+            PressYes();
+
+            Assert.Equal(pets + 1, Server.accountModel.petList.Count);
+            InventoryModel summoned = Server.accountModel.petList[pets];
+            Assert.Contains(summoned.itemId, new[] { "Pet_001_Superior", "Pet_002_Superior" });
+            Assert.Equal(summoned.itemId, Pet(summoned.id).itemData.Id);
+            Assert.Equal((0, 0), Stones("Pet_Summon_Superior_Attack_Ticket"));
+            Assert.Equal("0/1", Price("Button_Superior_Attack"));
+            Assert.True(page.popupPetSummonsResult.gameObject.activeSelf);
+        }
+
+        // 소환석이 없는 슈페리어 능력·방어 소환 버튼은 꺼져 있어, 누르면 묻지 않고 가진 수와 값을 알리는 툴팁을 띄운다.
+        // 슈페리어 펫 선택 창은 펫을 고르기 전의 사기를 알림으로 거절하고 스토어에 가지 않는다.
+        [Fact]
+        public void SuperiorSummonsWithoutTheirStoneAndAnOfferBuyBeforeAPetIsPickedAreRefused()
+        {
+            LogInAndSelect("1");
+            OpenPetScreen();
+            PetSummonsController page = OpenTab<PetSummonsController>(UIPetManager.TabMenuType.Summons);
+            int pets = Server.accountModel.petList.Count;
+            foreach (string button in new[] { "Button_Superior_Ability", "Button_Superior_Defense" })
+            {
+                Press(button);
+                Assert.True(page.deactivatedTooltip.activeSelf);
+                Assert.Equal(string.Format(Locale.Locale.Localize("UI.Pet.Summons.Tooltip"), "0", "1"), page.deactivatedTooltipLabel.text);
+            }
+            Assert.Null(ShownPopup());
+
+            Offer().transform.Find("parent/Button_BuyPet").SendMessage("OnClick");
+            Frames();
+            Assert.Equal(Locale.Locale.Localize("UI.Shop.ExSuperiorPet.Not.Selected"), ShownPopup().message);
+            Assert.DoesNotContain(log, line => line.StartsWith("Ralratia: purchase of"));
+            Assert.Equal(pets, Server.accountModel.petList.Count);
+        }
+
+        static PopupExSuperiorPetSelection Offer() => UnityEngine.Object.FindObjectsOfType<PopupExSuperiorPetSelection>().Single();
+
+        // 펫 화면에 들어오면 슈페리어 펫 선택 창 (Panel_Superior_Selection) 이 뜬다: 값 셋 (스토어가 값을 주지 않았다) 과 소환권 칸. +20 고르기는
+        // 슈페리어 펫마다 +20 칸을 보이고, 고른 펫을 사면 그 펫의 스토어 상품을 산다. 결제되지 않으면 창이 닫히고 아무것도 오지 않는다.
+        [Fact]
+        public void TheSuperiorPetOfferListsTheSuperiorPetsAndAnUnpaidBuyGivesNothing()
+        {
+            // 부트 씬과 시작 화면이 하는 것: 플랫폼 초기화와 손님 로그인, 그 뒤에 게임 서버 로그인
+            RalratiaManager.Instance.Initialize();
+            RalratiaManager.Instance.Login(true);
+            RunUntil(() => SceneInitializationManager.Instance.isLogin, 50, "the platform login");
+            SelectCharacter("1");
+            OpenPetScreen();
+            PopupExSuperiorPetSelection offer = Offer();
+            Assert.Equal("Panel_Superior_Selection", offer.name);
+            Assert.Equal(new[] { "Not Available", "Not Available", "Not Available" }, new[] { offer.priceLabelSuperior20.text, offer.priceLabelSuperior.text, offer.priceLabelSuperiorTicket.text });
+            Assert.Equal("PetSummonBox_Superior_Ticket", offer.superiorTicket.itemInfo.Id);
+
+            offer.transform.Find("parent/Button_SelectPet20").SendMessage("OnClick");
+            Frames();
+            Assert.True(offer.child.activeSelf);
+            List<ItemSlot> shown = offer.petList.Where(slot => slot.gameObject.activeSelf).ToList();
+            Assert.Equal(new[] { ("Pet_001_Superior", 20), ("Pet_002_Superior", 20) }, shown.Select(slot => (slot.itemInfo.Id, slot.itemSlotInfo.enhanceLevel)).OrderBy(pet => pet.Item1));
+            ItemSlot maureen = shown.Single(slot => slot.itemInfo.Id == "Pet_002_Superior");
+            maureen.SendMessage("OnClick");
+            offer.transform.Find("child/Button_Confirm").SendMessage("OnClick");
+            Frames();
+            Assert.True(offer.parent.activeSelf);
+            Assert.Equal("Pet_002_Superior", offer.superiorPet20.itemInfo.Id);
+            Assert.Equal((string)maureen.itemInfo.Name + "+20", offer.superiorPet20Name.text);
+
+            int pets = Server.accountModel.petList.Count, cash = Server.accountModel.cash;
+            offer.transform.Find("parent/Button_BuyPet20").SendMessage("OnClick");
+            Frames();
+            Assert.Contains("Ralratia: purchase of store.etherealpet_maureen20 not done: purchase not paid", log);
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<PopupExSuperiorPetSelection>());
+            Assert.Equal((pets, cash), (Server.accountModel.petList.Count, Server.accountModel.cash));
+            Assert.True(Server.accountModel.productPackageList.IsNullOrEmpty());
+        }
+
+        // 슈페리어 펫 선택 창을 닫으면 펫 캐럿 패키지 (UI/Panel_Package_Pet, KARAT_PET) 가 뜬다: 값과 구성품. 사기는 값을 묻고, 예를 누르면 캐럿으로 산다.
+        [Fact]
+        public void ClosingTheOfferShowsThePetKaratPackageBoughtWithKarat()
+        {
+            LogInAndSelect("1");
+            OpenPetScreen();
+            Offer().transform.Find("parent/Button_Close").SendMessage("OnClick");
+            Frames();
+            PopupKaratPackage package = UnityEngine.Object.FindObjectsOfType<PopupKaratPackage>().Single();
+            Assert.Equal("Panel_Package_Pet", package.name);
+            Assert.Equal("300", package.labelPrice.text);
+            Assert.Equal(new[] { "Pet_Summon_Rare_Ticket", "LAPIS" }, package.itemListController.itemSlotList.Where(slot => slot.gameObject.activeInHierarchy).Select(slot => slot.itemInfo.Id));
+            int lapis = LapisOnServer();
+
+            package.transform.Find("Button_Buy").SendMessage("OnClick");
+            Frames();
+            PressYes();
+            Assert.Equal((700, 700), (Server.accountModel.cash, (int)AccountManager.Instance.Cash));
+            Assert.Equal(lapis + 50, LapisOnServer());
+            Assert.Equal(3, InventoryManager.Instance.GetAccountTicketCount("Pet_Summon_Rare_Ticket"));
+        }
+
         PetManagementController Management => (PetManagementController)screen.pageList[(int)UIPetManager.TabMenuType.Management];
 
         [Fact]
@@ -255,7 +374,7 @@ namespace GameClient.Tests
             LogInAndSelect("1");
             OpenPetScreen();
             PetCombineController page = OpenTab<PetCombineController>(UIPetManager.TabMenuType.Combine);
-            ShownPet(1031).SendMessage("OnClick");   // Work_Pet_Superior_1
+            ShownPet(1031).SendMessage("OnClick");   // Pet_001_Superior
             Assert.Equal("UI.Pet.Combine.Error.Superior", ShownPopup().message);
             CloseNotice();
             Assert.False(page.selectMaterialController.gameObject.activeSelf);

@@ -216,6 +216,9 @@ namespace KritikaMobile.Network.Mock
                         CreatePackage(listModel, "45", "특가 패키지 1", "store.special_price_package_1", 0, 0, "LAPIS", 100, Constants.ITEM_GOLD_PACK_1K_STRING, 100);
                         CreatePackage(listModel, "46", "특가 패키지 2", "store.special_price_package_2", 0, 0, "Pet_Summon_Rare_Ticket", 1, "SOCKET_ENHANCEMENT_STONE", 10);
                         CreatePackage(listModel, "47", "각성 포인트 캐럿 패키지", "KARAT_AWAKENING_POINT", 300, 1, "AWAKENING_POINT", 30, "LAPIS", 50);
+                        // 펫 화면과 메테오 화면이 들어올 때 띄우는 캐럿 패키지 (UI/Panel_Package_Pet, UI/Panel_Package_Meteor)
+                        CreatePackage(listModel, "58", "펫 캐럿 패키지", "KARAT_PET", 300, 1, "Pet_Summon_Rare_Ticket", 3, "LAPIS", 50);
+                        CreatePackage(listModel, "59", "메테오 캐럿 패키지", "KARAT_METEOR", 300, 1, Constants.ITEM_GOLD_PACK_1K_STRING, 50, "LAPIS", 50);
                         CreatePackage(listModel, "48", "한정 패키지 1", "store.limited_package_1", 0, 0, StaticdataConstants.CASH, 300, Constants.ITEM_GOLD_PACK_1K_STRING, 100, "LAPIS", 50);
                         CreatePackage(listModel, "49", "한정 패키지 2", "store.limited_package_2", 0, 0, Constants.ITEM_GOLD_PACK_1K_STRING, 300, "Pet_Summon_Legendary_Ticket", 1);
                         CreatePackage(listModel, "50", "펫 소환 패키지 1", "store.pet_summons_package_1", 0, 0, "Pet_Summon_Rare_Ticket", 3);
