@@ -89,6 +89,33 @@ namespace GameClient.Tests
             Assert.Equal((gold - select.fee, gold - select.fee), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
         }
 
+        // 메테오 화면에 들어오면 메테오 캐럿 패키지 (UI/Panel_Package_Meteor, KARAT_METEOR) 가 뜬다: 값과 구성품. 닫은 창은 화면의 패키지 버튼이 다시 열고,
+        // 사기는 값을 묻고, 예를 누르면 캐럿으로 산다.
+        [Fact]
+        public void TheMeteorScreensKaratPackageOpensOnEntryAndAgainByItsButtonAndIsBoughtWithKarat()
+        {
+            LogInAndSelect("1");
+            int gold = ServerCharacter("1").gold;
+            Scenes.BuildScenes(null);
+            SceneLoader.Load(StaticdataConstants.SCENE_METEOR);
+            RunUntil(() => UIMeteorManager.IsInit, 10, "the meteor screen");
+            Frames();
+            PopupKaratPackage package = Object.FindObjectsOfType<PopupKaratPackage>().Single();
+            Assert.Equal("300", package.labelPrice.text);
+            Assert.Equal(new[] { Constants.ITEM_GOLD_PACK_1K_STRING, StaticdataConstants.LAPIS }, package.itemListController.itemSlotList.Where(slot => slot.gameObject.activeInHierarchy).Select(slot => slot.itemInfo.Id));
+            package.transform.Find("Button_Close").SendMessage("OnClick");
+            Assert.False(package.gameObject.activeSelf);
+            GameObject.Find("Button_package").SendMessage("OnClick");
+            Assert.True(package.gameObject.activeSelf);
+
+            package.transform.Find("Button_Buy").SendMessage("OnClick");
+            Frames();
+            Object.FindObjectOfType<Popup>().buttonYes.SendMessage("OnClick");
+            Frames();
+            Assert.Equal((700, 700), (Server.accountModel.cash, (int)AccountManager.Instance.Cash));
+            Assert.Equal((gold + 50000, gold + 50000), (ServerCharacter("1").gold, PlayerManager.Instance.gold));
+        }
+
         [Fact]
         public void TheServerRefusesWhatTheMeteorScreensRuleOutAndChangesNothing()
         {
