@@ -71,10 +71,23 @@ public static partial class Scenes
 		Activate(root);
 	}
 
-	// 화면 위의 플레이어 정보 (PlayerInfoController): 각성 효과 둘
+	// 화면 위의 플레이어 정보 (PlayerInfoController, 로비와 모든 화면이 같다): 이름, 레벨, 경험치, 전투력, 마스터 레벨, 각성 효과 둘,
+	// 골드와 캐시 (PlayerInfoController 에 등록한다; 그 버튼은 누르면 OnClickButtonEvent: 골드 상점, 캐시 목록) 와 바로 가기 버튼 (ShowShortCutMenu).
 	static void PlayerInfo(GameObject root)
 	{
-		Give(Child<PlayerInfoController>(root, "PlayerInfo"), "gameObjAwakeningEffect", "gameObjSuperAwakeningEffect");
+		PlayerInfoController info = Child<PlayerInfoController>(root, "PlayerInfo");
+		Give(info, "labelPlayerId", "labelLevel", "labelExp", "labelExp2", "labelPower", "iconLocal", "gaugeExp:IncreaseprogressBar", "gaugeMaxExp:IncreaseprogressBar",
+			"gameObjAwakeningEffect", "gameObjSuperAwakeningEffect", "characterMasterLevel");
+		foreach (GameObject gauge in new[] { info.gaugeExp, info.gaugeMaxExp })
+			GiveAll(gauge.GetComponent<IncreaseprogressBar>());
+		Give(info.characterMasterLevel, "gradeIconSprite*3", "gradeBGSpriteList*2", "gradeIconSpriteSecond*3", "objectWing", "Label_Level", "Label_Title", "bgGameObject");
+		PlayerInfoGold gold = Child<PlayerInfoGold>(info.gameObject, "Gold");
+		Give(gold, "labelGold");
+		Button(gold.gameObject, "Button_BuyGold", gold, "OnClickButtonEvent");
+		PlayerInfoCash cash = Child<PlayerInfoCash>(info.gameObject, "Cash");
+		Give(cash, "labelCash");
+		Button(cash.gameObject, "Button_BuyCash", cash, "OnClickButtonEvent");
+		ClickTo(Child<UIButton>(info.gameObject, "Button_ShortCut").gameObject, info, "ShowShortCutMenu");
 	}
 
 	// 메시지 상자의 답 (SendPopupOk, SendPopupNo) 은 "Root Panel" 로 간다: 화면 관리자는 그 오브젝트에 있다

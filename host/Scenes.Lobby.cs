@@ -18,8 +18,40 @@ public static partial class Scenes
 			case "UI/PopupReturnAccountReward": return ReturnAccountRewardPrefab();
 			case "UI/Panel_EventGrowupLevel": return GrowupLevelPrefab();
 			case "UI/Panel_EventGrowupATKPower": return GrowupPowerPrefab();
+			case "UI/ShortCut": return ShortCutPrefab();
+			case "UI/UIPowerChangeDisplay": return PowerChangeDisplayPrefab();
 		}
 		return null;
+	}
+
+	// 플레이어 정보의 바로 가기 메뉴 (UI/ShortCut): 버튼마다 이름이 씬 (또는 Mail, DailyQuest, Trade, Awaken, SuperAwaken) 이고 누르면 메뉴의
+	// OnClickButton 이 그 버튼과 함께 불린다. 버튼의 새·이벤트·무료 표시는 꺼진 채 시작한다. 메뉴 바탕을 누르면 (OnClick) 닫힌다.
+	static GameObject ShortCutPrefab()
+	{
+		GameObject prefab = EngineHost.CreatePrefab("ShortCut");
+		prefab.AddComponent<BoxCollider>();
+		ShortCutController menu = prefab.AddComponent<ShortCutController>();
+		menu.buttonList = new List<ShortCutButton>();
+		foreach (string name in new[] { "Lobby", "Inventory", "Skill", "Enhance", "Combine", "Socket", "Meteor", "Pet", "GambleBox", "Manufacture", "Shop", "Guild", "Hall",
+			"Mail", "DailyQuest", "Trade", "Awaken", "SuperAwaken" })
+		{
+			GameObject button = Button(prefab, name, menu, "OnClickButton").gameObject;
+			Type type = name == "DailyQuest" ? typeof(ShortCutButtonDailyQuest) : name == "Guild" ? typeof(ShortCutButtonGuild) : name == "Socket" ? typeof(ShortCutButtonSocket) : typeof(ShortCutButton);
+			ShortCutButton shortCut = (ShortCutButton)button.AddComponent(type);
+			GiveAll(shortCut);
+			foreach (GameObject mark in new[] { shortCut.objectNew, shortCut.objectEvent, shortCut.objectFree })
+				mark.SetActive(false);
+			menu.buttonList.Add(shortCut);
+		}
+		return prefab;
+	}
+
+	// 전투력이 바뀌면 뜨는 표시 (UI/UIPowerChangeDisplay): 오르내림 화살표와 바뀐 값의 글이 든 아이콘 (그림)
+	static GameObject PowerChangeDisplayPrefab()
+	{
+		GameObject prefab = EngineHost.CreatePrefab("UIPowerChangeDisplay");
+		Give(prefab.AddComponent<UIPowerChangeDisplay>(), "icon:UISprite", "icon/iconAllow", "icon/labelValue");
+		return prefab;
 	}
 
 	// 공격력 성장 패키지 창 (UI/Panel_EventGrowupATKPower): 구매 버튼, 제목과 설명, 보상 줄 프리팹과 그 목록. 줄의 받기 버튼은 OnClickReceiveBtn.
@@ -126,15 +158,7 @@ public static partial class Scenes
 			message.functionName = "OnClickButtonEvent";
 		}
 
-		// 플레이어 정보: 이름, 레벨, 경험치, 전투력, 마스터 레벨, 골드와 캐시 (PlayerInfoController 에 등록한다)
-		PlayerInfoController info = Child<PlayerInfoController>(root, "PlayerInfo");
-		Give(info, "labelPlayerId", "labelLevel", "labelExp", "labelExp2", "labelPower", "iconLocal", "gaugeExp:IncreaseprogressBar", "gaugeMaxExp:IncreaseprogressBar",
-			"gameObjAwakeningEffect", "gameObjSuperAwakeningEffect", "characterMasterLevel");
-		foreach (GameObject gauge in new[] { info.gaugeExp, info.gaugeMaxExp })
-			GiveAll(gauge.GetComponent<IncreaseprogressBar>());
-		Give(info.characterMasterLevel, "gradeIconSprite*3", "gradeBGSpriteList*2", "gradeIconSpriteSecond*3", "objectWing", "Label_Level", "Label_Title", "bgGameObject");
-		Give(Child<PlayerInfoGold>(info.gameObject, "Gold"), "labelGold");
-		Give(Child<PlayerInfoCash>(info.gameObject, "Cash"), "labelCash");
+		PlayerInfo(root);
 
 		// 모드 목록: 스테이지 모드, 도전 모드, 아레나 (ModeButton 프리팹, 누르면 그 모드로). 스테이지 모드 칸은 스태미나와 충전 시간을 보인다.
 		GameObject modeList = Child<UIGrid>(root, "ModeList").gameObject;

@@ -16,15 +16,28 @@ public static partial class Scenes
 			case "UI/13.Panel_Awaken": return AwakenPrefab();
 			case "UI/13.Panel_AwakenSuccess": return AwakenSuccessPrefab();
 			case "UI/Panel_Knowhow": return KnowhowPrefab();
+			case "UI/7.Panel_DailyQuest": return DailyQuestPrefab();
 		}
 		return null;
 	}
 
-	// 로비의 미션 창 (PopupDailyQuest) 의 나머지: 탭 둘 (이름 "0" 일일 퀘스트, "1" 가이드 미션), 탭의 새 표시, 잠금,
-	// 진행률, 일일 퀘스트 줄의 버튼, 마지막 일일 퀘스트 버튼, 가이드 미션 목록.
-	static void QuestPopups(GameObject root, UILobbyManager lobby)
+	// 바로 가기 메뉴가 여는 미션 창 (UI/7.Panel_DailyQuest, 꺼진 채 만들어 Show 로 켠다): 로비의 미션 창과 같다
+	static GameObject DailyQuestPrefab()
 	{
-		PopupDailyQuest popup = lobby.PopupDailyQuest;
+		GameObject prefab = EngineHost.CreatePrefab("7.Panel_DailyQuest");
+		prefab.SetActive(false);
+		DailyQuestWindow(prefab.AddComponent<PopupDailyQuest>());
+		return prefab;
+	}
+
+	// 미션 창 (PopupDailyQuest: 로비의 것과 바로 가기 메뉴가 여는 UI/7.Panel_DailyQuest): 일일 퀘스트 목록 (줄은 DailyQuestListContents 프리팹),
+	// 탭 둘 (이름 "0" 일일 퀘스트, "1" 가이드 미션), 탭의 새 표시, 잠금, 진행률, 일일 퀘스트 줄의 버튼, 마지막 일일 퀘스트 버튼, 가이드 미션 목록.
+	static void DailyQuestWindow(PopupDailyQuest popup)
+	{
+		Give(popup, "dailyQuestListController:UIGrid", "addedExp", "labelAddedExp");
+		DailyQuestListController quests = popup.dailyQuestListController;
+		Give(quests, "labelcompleteRate", "completeRateGauge", "buttonComplete");
+		GiveAll(Give1(quests, "@DailyQuestBotton:DailyQuestListContents").GetComponent<DailyQuestListContents>());
 		for (int i = 0; i < 2; i++)
 		{
 			UIToggle tab = Child<UIToggle>(popup.gameObject, i.ToString());
@@ -38,7 +51,6 @@ public static partial class Scenes
 		GiveAll(popup.missionCompleteGauge.AddComponent<IncreaseprogressBar>());
 
 		// 일일 퀘스트: 줄의 상태 버튼은 누르면 그 줄의 OnButtonClickEvent, 마지막 퀘스트 버튼 (글 "Title_Button") 은 OnCompleteFinalDailyQuest
-		DailyQuestListController quests = popup.dailyQuestListController;
 		GiveAll(quests.completeRateGauge);
 		DailyQuestListContents row = quests.DailyQuestBotton.GetComponent<DailyQuestListContents>();
 		foreach (GameObject button in new[] { row.Button_ACCEPTED, row.Button_COMPLETABLE, row.Button_COMPLETED })

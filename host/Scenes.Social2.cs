@@ -28,8 +28,16 @@ public static partial class Scenes
 
 	// 친구 초대 창 (UI/PopupFriendInvite, 꺼진 채 만들어 Show 로 켠다): 닫기 버튼 (창의 OnClickButtonEvent 가 OnPressedButtonClosed 로) 과
 	// 페이스북으로 초대하기 버튼 (OnPressedGoFacebook).
+	// 바로 가기 메뉴가 여는 메일 창 (UI/5. Panel_Mail, 꺼진 채 만들어 Show 로 켠다) 은 로비의 메일 창과 같다.
 	static GameObject SocialPrefab(string path)
 	{
+		if (path == "UI/5. Panel_Mail")
+		{
+			GameObject mail = EngineHost.CreatePrefab("5. Panel_Mail");
+			mail.SetActive(false);
+			MailWindow(mail.AddComponent<PopupMailWindow>());
+			return mail;
+		}
 		if (path != "UI/PopupFriendInvite")
 			return null;
 		GameObject prefab = EngineHost.CreatePrefab("PopupFriendInvite");

@@ -77,7 +77,7 @@ namespace GameClient.Tests
             // 넷째 칸: 50 캐시
             Assert.Equal("50", rows[3].labelLockCashValue.text);
             Click(rows[3].buttonLock);
-            Answer(true);
+            Assert.Equal("[322314]Open a new slot for 50 Karat?[-]", Answer(true));
             Assert.Equal((940, 940), (Server.accountModel.cash, (int)AccountManager.Instance.Cash));
             Assert.Equal(new[] { false, false, false, false, true, true }, rows.Select(row => row.buttonLock.activeSelf));
 

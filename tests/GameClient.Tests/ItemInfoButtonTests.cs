@@ -76,6 +76,26 @@ namespace GameClient.Tests
             Assert.False(Button<PopupItemInfoButton_Sell>(popup.rightItem).gameObject.activeSelf);
         }
 
+        // 화면 위의 플레이어 정보는 캐릭터의 전투력을 보이고, 장착으로 전투력이 바뀌면 그 차이와 오르내림을 전투력 변화 표시 (UI/UIPowerChangeDisplay) 로 보인다.
+        [Fact]
+        public void AnEquipThatChangesThePowerShowsItOnTheInfoBarWithThePowerChangeDisplay()
+        {
+            LogInAndSelect("1");
+            UIInventoryManager screen = OpenInventory();
+            PlayerManager player = PlayerManager.Instance;
+            int before = player.GetPower();
+            Assert.Equal("Power " + Locale.Locale.GetFormattedNumber(before), PlayerInfoController.Instance.labelPower.text);
+
+            Click(Button<PopupItemInfoButton_Equip>(Tap(screen, 1012).rightItem));   // Work_WEAPON_Rare 는 장착한 1011 Work_WEAPON_High 보다 약하다
+            for (int i = 0; i < 30; i++) EngineHost.Frame(0.1f);
+
+            int after = player.GetPower();
+            Assert.True(after < before);
+            Assert.Equal("Power " + Locale.Locale.GetFormattedNumber(after), PlayerInfoController.Instance.labelPower.text);
+            UIPowerChangeDisplay change = GameObject.Find("UIPowerChangeDisplay").GetComponent<UIPowerChangeDisplay>();
+            Assert.Equal(((before - after).ToString(), "icon_down_arrow"), (change.labelValue.text, change.iconAllow.spriteName));
+        }
+
         // 물약은 인벤토리의 장착 버튼으로 물약 칸에, 펫은 펫 화면의 장착 버튼으로 펫 칸에 간다.
         [Fact]
         public void EquipButtonSendsPotionsToThePotionSlotsAndPetsToThePetSlot()

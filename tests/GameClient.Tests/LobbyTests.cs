@@ -53,6 +53,23 @@ namespace GameClient.Tests
             for (int i = 0; i < 20; i++) EngineHost.Frame(0.1f);
         }
 
+        // 고른 캐릭터로 로비를 (다시) 읽는다
+        void OpenLobby()
+        {
+            SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
+            RunUntil(() => Application.loadedLevelName == StaticdataConstants.SCENE_LOBBY && UILobbyManager.IsInit, 10, "the lobby");
+            Frames();
+        }
+
+        // 플레이어 정보의 바로 가기 버튼이 연 메뉴
+        static ShortCutController OpenShortCut()
+        {
+            Click(GameObject.Find("Button_ShortCut"));
+            ShortCutController menu = Object.FindObjectOfType<ShortCutController>();
+            Assert.True(menu.gameObject.activeInHierarchy);
+            return menu;
+        }
+
         [Fact]
         public void SelectingACharacterEntersTheLobbyWithItsRequestsAnsweredAndShowsItsInfo()
         {
@@ -75,6 +92,65 @@ namespace GameClient.Tests
             Assert.Equal(Locale.Locale.GetFormattedNumber(server.gold), Object.FindObjectOfType<PlayerInfoGold>().labelGold.text);
             Assert.Equal(Locale.Locale.GetFormattedNumber(Server.accountModel.cash), Object.FindObjectOfType<PlayerInfoCash>().labelCash.text);
             Assert.Equal(server.stamina + "/" + server.staminaMax, Object.FindObjectOfType<StaminaController>().labelStamina.text);
+            Assert.Equal("Power " + Locale.Locale.GetFormattedNumber(PlayerManager.Instance.GetPower()), PlayerInfoController.Instance.labelPower.text);
+        }
+
+        // 플레이어 정보의 골드 버튼은 골드 상점 (골드 묶음 여섯) 을, 캐시 버튼은 캐시 (캐럿) 목록을 연다.
+        [Fact]
+        public void TheInfoBarsGoldAndKaratButtonsOpenTheGoldShopAndTheKaratList()
+        {
+            LogInAndSelect("1");
+            Scenes.BuildScenes(null);
+            OpenLobby();
+
+            Click(GameObject.Find("Button_BuyGold"));
+            PopupGoldShop shop = Object.FindObjectOfType<PopupGoldShop>();
+            Assert.True(shop.gameObject.activeInHierarchy);
+            Assert.Equal(6, shop.buttonList.Count);
+
+            Click(GameObject.Find("Button_BuyCash"));
+            PopupFunctionallyList karat = GameObject.Find("PopupFunctionallyList").GetComponent<PopupFunctionallyList>();
+            Assert.True(karat.gameObject.activeInHierarchy);
+            Assert.Equal(UIShopManager.ShopListType.Cash, karat.shopType);
+        }
+
+        // 플레이어 정보의 바로 가기 버튼이 여는 메뉴 (UI/ShortCut): 씬 이름의 버튼은 그 씬을 읽고, 미션과 메일 버튼은 그 창 (UI/7.Panel_DailyQuest,
+        // UI/5. Panel_Mail) 을 열어 서버의 일일 퀘스트와 메일을 보인다. 캐릭터 레벨이 모자란 버튼 (각성, 65 레벨) 은 메뉴에 없다.
+        [Fact]
+        public void TheShortCutMenuLoadsTheScenesOfItsButtonsAndOpensTheMissionAndMailPanels()
+        {
+            LogInAndSelect("1");   // Gradi 30 레벨
+            var loaded = new List<string>();
+            Scenes.BuildScenes(loaded.Add);
+            foreach (string scene in new[] { StaticdataConstants.SCENE_INVENTORY, StaticdataConstants.SCENE_SKILL, StaticdataConstants.SCENE_ENHANCE, StaticdataConstants.SCENE_COMBINE,
+                StaticdataConstants.SCENE_SOCKET, StaticdataConstants.SCENE_METEOR, StaticdataConstants.SCENE_PET, StaticdataConstants.SCENE_GAMBLE, StaticdataConstants.SCENE_MANUFACTURE,
+                StaticdataConstants.SCENE_SHOP, StaticdataConstants.SCENE_GUILD, StaticdataConstants.SCENE_HALL })
+            {
+                OpenLobby();
+                ShortCutController shortCut = OpenShortCut();
+                loaded.Clear();
+                shortCut.transform.Find(scene).SendMessage("OnClick");
+                EngineHost.Frame();
+                Assert.Equal(new[] { scene }, loaded);
+                Frames();
+            }
+
+            OpenLobby();
+            ShortCutController menu = OpenShortCut();
+            Assert.False(menu.transform.Find("Awaken").gameObject.activeSelf);
+            Click(menu.transform.Find("DailyQuest").gameObject);
+            Assert.True(menu.isDailyQuestOpen);
+            PopupDailyQuest missions = Object.FindObjectsOfType<PopupDailyQuest>().Single(popup => popup != UILobbyManager.Instance.PopupDailyQuest);
+            Assert.Equal(new[] { "Daily_GambleBox", "Daily_SendStamina", "Daily_StageClear" },
+                missions.dailyQuestListController.GetComponentsInChildren<DailyQuestListContents>().Select(row => row.questId).OrderBy(id => id));
+            missions.Hide();
+
+            Click(OpenShortCut().transform.Find("Mail").gameObject);
+            Assert.True(menu.isMailOpen);
+            PopupMailWindow mail = Object.FindObjectsOfType<PopupMailWindow>().Single(window => window != UILobbyManager.Instance.PopupMailWindow);
+            Assert.Equal(PlayerManager.Instance.currentCharacterInfo.mailContainer.accountMailList.Select(m => m.mailId),
+                mail.mailListController.GetComponentsInChildren<UIMaillistContents>().Select(row => row.mailId));
+            Assert.NotEmpty(PlayerManager.Instance.currentCharacterInfo.mailContainer.accountMailList);
         }
 
         // 로비의 숨긴 메뉴 버튼: 누르면 숨긴 메뉴가 열리고, 한 번 더 누르면 닫힌다.
