@@ -223,7 +223,8 @@ namespace GameClient.Tests
             Assert.Equal("Not Available", package.btnBuyPremiumProduct.GetComponent<UILabel>().text);
 
             Click(package.btnBuyKaratProduct);
-            Assert.Equal(Shown("UI.Event.TimeLimitPackage.CaratPackage.RemainDays"), TakePopup());
+            Assert.Equal(Shown("UI.Event.TimeLimitPackage.CaratPackage.RemainDays",
+                string.Format(Locale.Locale.Localize("UI.Event.AttendDay"), AccountManager.Instance.dailyNormalKaratModule.remainDays - 1)), TakePopup());
             Assert.True(package.gameObject.activeSelf);
             Assert.False(TriedToBuy("store.daily_karat"));
         }

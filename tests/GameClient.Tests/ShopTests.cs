@@ -68,7 +68,7 @@ namespace GameClient.Tests
             return text;
         }
 
-        protected static string Shown(string key) => "[322314]" + Locale.Locale.Localize(key) + "[-]";
+        protected static string Shown(string key, params object[] values) => "[322314]" + string.Format(Locale.Locale.Localize(key), values) + "[-]";
 
         protected static int Held(string itemId) => InventoryManager.Instance.GetAll(ItemData.InventoryTabType.EQUIPMENT_TAB).Where(slot => slot.itemData.Id == itemId).Sum(slot => slot.StackCount);
 

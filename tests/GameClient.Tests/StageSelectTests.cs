@@ -60,7 +60,7 @@ namespace GameClient.Tests
             return text;
         }
 
-        static string Shown(string key) => "[322314]" + Locale.Locale.Localize(key) + "[-]";
+        static string Shown(string key, params object[] values) => "[322314]" + string.Format(Locale.Locale.Localize(key), values) + "[-]";
 
         static StageBuffListContents Buff(string shopId) => StagePopup.StageBuffListController.buffList.Select(slot => slot.GetComponent<StageBuffListContents>()).First(slot => slot.uniqueId == shopId);
 
@@ -131,7 +131,7 @@ namespace GameClient.Tests
             Frames();
             Press(StagePopup, "Button_GameStart");
             Assert.Equal(UISelectStageModeManager.PopupType.MinimumLevelToGetLicense, Screen.popupType);
-            Assert.Equal(Shown("UI.SelectStage.MinimumLevelToGetLicense"), TakePopup());
+            Assert.Equal(Shown("UI.SelectStage.MinimumLevelToGetLicense", 40), TakePopup());
             Press(StagePopup, "Button_Close");
 
             Click(Icons[0]);   // RG02_St01: 지옥은 70 레벨, 3 배 스태미나는 9
@@ -140,7 +140,7 @@ namespace GameClient.Tests
             Assert.True(StagePopup.StartButton.activeSelf);
             Press(StagePopup, "Button_GameStart");
             Assert.Equal(UISelectStageModeManager.PopupType.NotHaveStageLicense, Screen.popupType);
-            Assert.Equal(Shown("UI.SelectStage.HELL.RG01_St06.NotNecessaryLv"), TakePopup());
+            Assert.Equal(Shown("UI.SelectStage.HELL.RG01_St06.NotNecessaryLv", StageManager.HELl_NECESSARY_LEVEL), TakePopup());
             Click(Screen.UseStaminaController.useStaminaList[2]);
             Press(StagePopup, "Button_GameStart");
             Assert.Equal(UISelectStageModeManager.PopupType.NotEnoughStamina, Screen.popupType);
@@ -348,7 +348,7 @@ namespace GameClient.Tests
             Assert.False(Screen.eliteRewardBoxList[1].iconBox.gameObject.activeSelf);
 
             Click(slot);
-            Assert.Equal(Shown("UI.SelectStage.EliteSlot.SealedOff"), TakePopup());   // 아니오
+            Assert.Equal(Shown("UI.SelectStage.EliteSlot.SealedOff", 3000), TakePopup());   // 아니오
             Assert.Equal((box, 5505000), (Server.modeRecords.eliteSlots["7"][0].itemId, ServerCharacter("7").gold));
             Click(slot);
             Click(Screen.GetComponentsInChildren<Popup>().Last().buttonYes);
