@@ -30,19 +30,17 @@ public static partial class Scenes
 
 	// 씬이 주는 배치는 스테이지마다 같고 NPC 는 그 스테이지의 NPC 행 (<스테이지 id>_Npc1, <스테이지 id>_Boss1) 이다. 0 번 섹터는 시작 구역,
 	// 섹터 1 은 일반 NPC 둘, 섹터 2 는 보스. 섹터 n (n ≥ 1) 의 입구 게이트는 섹터 n-1 에 있고, 섹터 n 을 깨면 열린다.
+	// 첫 스테이지 (RG01_St01, 만들기 튜토리얼의 스테이지) 는 섹터 2 도 일반 NPC 둘이고 보스는 섹터 3 이다: 튜토리얼은 섹터 2 와 3 에
+	// 들어올 때 다음 단계로 간다 (StageController.StartAI).
 	static StageLayout Layout(string stageId)
 	{
 		string npc = stageId + "_Npc1";
-		return new StageLayout
-		{
-			playerPosition = Vector3.zero, playerRotation = 0, cameraRotation = 0, length = 40,
-			sectors = new[]
-			{
-				new SectorLayout(),
-				new SectorLayout { gateZ = 4, npcs = new[] { npc, npc }, npcPositions = new[] { new Vector3(-1.5f, 0, 14), new Vector3(1.5f, 0, 14) } },
-				new SectorLayout { gateZ = 22, bossGate = true, npcs = new[] { stageId + "_Boss1" }, npcPositions = new[] { new Vector3(0, 0, 32) } },
-			}
-		};
+		List<SectorLayout> sectors = new List<SectorLayout> { new SectorLayout() };
+		int fights = stageId == "RG01_St01" ? 2 : 1;
+		for (int n = 0; n < fights; n++)
+			sectors.Add(new SectorLayout { gateZ = 4 + 18 * n, npcs = new[] { npc, npc }, npcPositions = new[] { new Vector3(-1.5f, 0, 14 + 18 * n), new Vector3(1.5f, 0, 14 + 18 * n) } });
+		sectors.Add(new SectorLayout { gateZ = 4 + 18 * fights, bossGate = true, npcs = new[] { stageId + "_Boss1" }, npcPositions = new[] { new Vector3(0, 0, 14 + 18 * fights) } });
+		return new StageLayout { playerPosition = Vector3.zero, playerRotation = 0, cameraRotation = 0, length = 22 + 18 * fights, sectors = sectors.ToArray() };
 	}
 
 	// 스테이지 선택이 시작하는 스테이지: 스테이지 데이터와 그 스테이지의 NPC 행이 있는 것

@@ -173,7 +173,7 @@ public class TutoCreateCharacter : MonoBehaviour, ITutorial
 		SelectRewardController rewardController = UIStageManager.Instance.selectRewardController;
 		foreach(UIButton button in rewardController.buttons)
 		{
-			if(button.name == "Button_TryAgain" || button.name == "Button_GoNextStage")
+			if(button.name == "Button_TryAgain" || button.name == "Button_NextStage")
 			{
 				button.gameObject.SetActive(false);
 				continue;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using KritikaMobile.Network.Model;
 using StaticData;
@@ -71,22 +72,89 @@ namespace GameClient.Tests
             Assert.Equal("Neo", PlayerManager.Instance.currentCharacterInfo.name);
 
             // 스테이지가 돈다: 파이프라인이 새 캐릭터 (IceMagician) 를 세우고, 튜토리얼 오버레이 (UI/Tutorial) 가 전투 화면 위에 첫 단계의 말을 띄운다.
+            // 첫 단계 (step0) 는 일시정지와 자동 전투를 숨기고, 스킬 칸 1 을 비워 잠근다.
             TutorialManager tutorial = TutorialManager.Instance;
             RunUntil(() => PlayerManager.Instance.Player?.PlayerGameObject != null && tutorial.currentPrefabController != null, 30, "the stage and the tutorial");
+            TutorialPrefabController overlay = tutorial.currentPrefabController;
             Assert.Equal("IceMagician", PlayerManager.Instance.Player.playerController.ClassInfo.Id);
-            Assert.Equal(Localize("Tutorial.TutoCreateCharacter.Step1"), tutorial.currentPrefabController.DialogueLabel.text);
+            Assert.Equal(Localize("Tutorial.TutoCreateCharacter.Step0"), overlay.DialogueLabel.text);
             Assert.True(StageManager.Instance.IsPlaying());
-            // 튜토리얼 데이터의 단계는 이것 하나 (startMethod 없음): 다음을 누르면 만들기 튜토리얼이 끝나고 본 것이 된다. 전투는 이어진다.
-            Click(tutorial.currentPrefabController.NextButton.gameObject);
-            Assert.Null(tutorial.CurrentTutorial);
-            Assert.True(tutorial.IsTutorialDone(TutorialManager.CreateTutorial));
-            Assert.True(StageManager.Instance.IsPlaying());
+            Assert.Null(GameObject.Find("Button_Pause"));
+            Assert.Null(GameObject.Find("Toggle_Auto"));
+            Assert.False(UIStageManager.Instance.skillSlotList[1].GetComponent<BoxCollider>().enabled);
 
-            // 끝까지 싸우면 클리어 화면이 서버가 준 경험치와 골드 (첫 클리어 보상의 골드는 빼고: 스테이지와 주운 골드) 를 보인다.
+            // 말은 다음 버튼으로 넘긴다. 3, 4 단계는 조이스틱을 가리키고 (다음 버튼이 숨는다) 화면을 누르면 (DefaultCollider) 넘어간다.
+            for (int step = 0; step < 3; step++) Click(overlay.NextButton.gameObject);
+            Assert.Equal(3, tutorial.currentStep);
+            Assert.False(overlay.NextButton.gameObject.activeSelf);
+            Assert.True(overlay.TouchPoint.activeSelf && overlay.Shadow.gameObject.activeSelf);
+            Assert.True(GameObject.FindGameObjectWithTag("joystick").activeSelf);
+            Click(overlay.DefaultCollider.gameObject);
+            Click(overlay.DefaultCollider.gameObject);
+
+            // 5 단계: 오버레이 없이 싸운다. 섹터 1 을 깨면 돌아와 (6 단계) 말을 하는 동안 플레이어를 멈춘다.
+            Assert.Equal(5, tutorial.currentStep);
+            Assert.False(overlay.gameObject.activeSelf);
+            ClearSector(1);
+            Assert.Equal(6, tutorial.currentStep);
+            Seconds(1);
+            Assert.True(overlay.gameObject.activeSelf && overlay.NextButton.gameObject.activeSelf);
+            Click(overlay.NextButton.gameObject);
+            Click(overlay.NextButton.gameObject);
+            Click(overlay.NextButton.gameObject);
+            Assert.False(overlay.gameObject.activeSelf);   // 9 단계: 다시 싸운다
+
+            // 섹터 2 에 들어서면 (10 단계) 1 초 뒤에 게임이 멈추고 스킬 칸 1 을 가리킨다: 누르는 자리 (TouchCollider) 가 그 칸 위에 있다.
+            Stick(new Vector2(0, 1));
+            RunUntil(() => tutorial.currentStep == 10, 300, "entering sector 2");
+            Stick(Vector2.zero);
+            RunUntil(() => Time.timeScale == 0, 60, "the pause at the skill slot");
+            GameObject skill = UIStageManager.Instance.skillSlotList[1].gameObject;
+            Assert.True(overlay.gameObject.activeSelf);
+            Assert.False(overlay.DefaultCollider.gameObject.activeSelf);
+            Assert.Equal(skill.transform.position, overlay.TouchCollider.transform.position);
+            Assert.True(skill.GetComponent<BoxCollider>().enabled);
+            Click(overlay.TouchCollider.gameObject);
+            Assert.Equal(11, tutorial.currentStep);
+            Assert.Equal(1, Time.timeScale);
+            Assert.False(overlay.gameObject.activeSelf);
+
+            // 섹터 2 를 깨고 보스 구역 (섹터 3) 에 들어서면 (12 단계) 게임이 멈추고 말을 한다. 14 단계에서 다시 싸운다.
+            ClearSector(2);
+            Stick(new Vector2(0, 1));
+            RunUntil(() => tutorial.currentStep == 12, 300, "entering sector 3");
+            Stick(Vector2.zero);
+            Assert.Equal(0, Time.timeScale);
+            Assert.True(overlay.gameObject.activeSelf && overlay.NextButton.gameObject.activeSelf);
+            Click(overlay.NextButton.gameObject);
+            Click(overlay.NextButton.gameObject);
+            Assert.Equal(14, tutorial.currentStep);
+            Assert.Equal(1, Time.timeScale);
+            Assert.False(overlay.gameObject.activeSelf);
+
+            // 보스를 쓰러뜨리면 클리어 화면이 서버가 준 경험치와 골드 (첫 클리어 보상의 골드는 빼고: 스테이지와 주운 골드) 를 보인다.
             PlayToTheClear();
             ClearController clear = UIStageManager.Instance.clearController;
             Assert.Equal(made.exp.ToString(), clear.labelExpValue.text);
             Assert.Equal((made.gold - StaticDataManager.Instance.clearRewardInfo["RG01_St01_EASY"].Gold).ToString(), clear.labelGoldValue.text);
+            Assert.True(tutorial.IsCurrentTutorial(TutorialManager.CreateTutorial));
+
+            // 보상 화면: 상자 하나를 고르고 캐시로 하나 더 고르면 버튼들이 뜨는 자리에서 튜토리얼의 마지막 단계 (15) 가 다시 하기와 다음
+            // 스테이지를 숨기고 끝난다. 마지막에는 로비 버튼만 남는다.
+            OpenTheRewardBoxes();
+            Press("Box1");
+            Seconds(3);
+            Press("Button_OneMore");
+            Answer();
+            List<UIButton> buttons = UIStageManager.Instance.selectRewardController.buttons;
+            Assert.Null(tutorial.CurrentTutorial);
+            Assert.True(tutorial.IsTutorialDone(TutorialManager.CreateTutorial));
+            Assert.Contains(StaticDataManager.Instance.tutorialInfo.tutorialDataList.FindIndex(t => t.id == TutorialManager.CreateTutorial) + 1, Server.accountModel.tutorialList);
+            Assert.False(buttons.Exists(b => (b.name == "Button_TryAgain" || b.name == "Button_NextStage") && b.gameObject.activeSelf));
+            Seconds(3);
+            Press("Box2");
+            Seconds(2);
+            Assert.Equal(new[] { "Button_GotoLobby" }, buttons.Where(b => b.gameObject.activeSelf).Select(b => b.name));
         }
 
         [Fact]

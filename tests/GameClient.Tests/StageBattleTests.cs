@@ -102,31 +102,44 @@ namespace GameClient.Tests
             for (float t = 0; t < seconds; t += 0.5f) EngineHost.Frame(0.5f);
         }
 
-        // 스테이지를 끝까지 싸운다: 시작 게이트를 지나 섹터 1 의 NPC 둘을, 보스 게이트를 지나 보스를 기본 공격으로 쓰러뜨리면 보스 클리어
-        // 연출 뒤에 스테이지가 깨진다. 화면을 누르면 클리어 화면 (엘리트 스테이지는 엘리트 클리어 화면) 이 뜨고 결과 (Player/Character/Update,
-        // 엘리트 스테이지는 Stage/Elite/Finish) 를 보낸다.
+        // 스테이지를 끝까지 싸운다: 보스 앞의 섹터들을 깨고, 보스 게이트를 지나 보스를 기본 공격으로 쓰러뜨리면 보스 클리어 연출 뒤에 스테이지가
+        // 깨진다. 화면을 누르면 클리어 화면 (엘리트 스테이지는 엘리트 클리어 화면) 이 뜨고 결과 (Player/Character/Update, 엘리트 스테이지는
+        // Stage/Elite/Finish) 를 보낸다.
         protected void PlayToTheClear()
         {
-            // 섹터 1: 게이트 체커를 지나면 NPC 들이 깨어나 다가오고, 기본 공격에 쓰러진다. 섹터가 깨지면 보스 게이트가 다음 길이다.
-            WalkTo(11);
-            Assert.All(Npcs, npc => Assert.Equal(npc.SectorID == 1 ? 0 : 1, npc.UnhitableFlag));
-            AttackUntil(() => Npcs.Count == 1, 300, "the sector 1 NPCs fall");
-            Assert.Equal(1, Stage.lastClearedSector);
-            Assert.Equal(2, ScoreManager.Instance.killCount);
-
-            // 섹터 2: 보스가 깨어나 보스 게이지가 뜨고, 쓰러지면 보스 클리어 연출 뒤에 스테이지가 깨진다
-            WalkTo(28);
-            EnemyController boss = Npcs.Single();
+            int kills = ScoreManager.Instance.killCount + Npcs.Count;
+            EnemyController boss = ToTheBoss();
             Assert.Equal(0, boss.UnhitableFlag);
             Assert.True(UIStageManager.Instance.bossGauge.gameObject.activeSelf);
             AttackUntil(() => boss.isDead, 600, "the boss falls");
             RunUntil(() => StageManager.Instance.IsCleared(), 400, "the clear");
-            Assert.Equal(3, ScoreManager.Instance.killCount);
+            Assert.Equal(kills, ScoreManager.Instance.killCount);
 
             Seconds(2);
             Touch();
             Frames();
             Assert.True((StageManager.Instance.IsSelectEliteStage ? (Component)UIStageManager.Instance.EliteStageClearController : UIStageManager.Instance.clearController).gameObject.activeSelf);
+        }
+
+        // 섹터 하나를 깬다: 게이트 체커를 지나면 그 섹터의 NPC 들이 깨어나 다가오고 (다른 섹터의 NPC 는 맞지 않는다), 기본 공격에 쓰러진다.
+        // 섹터가 깨지면 다음 섹터의 게이트가 열린다.
+        protected void ClearSector(int sector)
+        {
+            WalkTo(Npcs.Where(npc => npc.SectorID == sector).Min(npc => npc.transform.position.z) - 3);
+            Assert.All(Npcs, npc => Assert.Equal(npc.SectorID == sector ? 0 : 1, npc.UnhitableFlag));
+            AttackUntil(() => Npcs.All(npc => npc.SectorID != sector), 300, "the sector " + sector + " NPCs fall");
+            Assert.Equal(sector, Stage.lastClearedSector);
+        }
+
+        // 보스 앞의 섹터들 (첫 스테이지는 섹터 1 과 2, 다른 스테이지는 섹터 1) 중 아직 깨지 않은 것을 깨고 보스 구역에 들어서 보스 앞에 선다
+        protected EnemyController ToTheBoss()
+        {
+            int bossSector = Npcs.Max(npc => npc.SectorID);
+            for (int sector = 1; sector < bossSector; sector++)
+                if (Npcs.Exists(npc => npc.SectorID == sector)) ClearSector(sector);
+            EnemyController boss = Npcs.Single();
+            WalkTo(boss.transform.position.z - 4);
+            return boss;
         }
 
         // 클리어 화면을 눌러 보상 화면으로: 보상 셋이 상자 속으로 들어가고 상자를 고를 차례가 된다
@@ -400,8 +413,7 @@ namespace GameClient.Tests
             RunUntil(() => ScoreManager.Instance.killCount == 2, 10, "the NPCs fall");
 
             me.BonusCriticalChance = 1;   // 치명타 확률 100%
-            WalkTo(28);
-            EnemyController boss = Npcs.Single();
+            EnemyController boss = ToTheBoss();
             ClearDamageShown();
             float hp = boss.CurrentHealthPoint;
             AttackUntil(() => DamageShown().Count == 1, 30, "the boss hit");
@@ -457,10 +469,7 @@ namespace GameClient.Tests
             PlayerController me = Player.Player.playerController;
             me.AttackPower = 100;   // 약한 플레이어: 보스가 여러 번 맞는다
             me.CriticalChance = 0;
-            WalkTo(11);
-            AttackUntil(() => Npcs.Count == 1, 300, "the sector 1 NPCs fall");
-            WalkTo(28);
-            EnemyController boss = Npcs.Single();
+            EnemyController boss = ToTheBoss();
             ActionController bossAction = boss.GetComponent<ActionController>();
 
             AttackUntil(() => bossAction.CurrentActionId == "Hit", 300, "the boss flinches");
@@ -484,13 +493,12 @@ namespace GameClient.Tests
         {
             EnterStage();
             PlayerController me = Player.Player.playerController;
-            WalkTo(11);
-            AttackUntil(() => Npcs.Count == 1, 300, "the sector 1 NPCs fall");
-            WalkTo(28);
+            ToTheBoss();
+            GameObject gate = GameObject.Find("Gate_Boss");
             Stick(new Vector2(0, -1));
-            RunUntil(() => Me.transform.position.z <= 23, 100, "back at the gate");
+            RunUntil(() => Me.transform.position.z <= gate.transform.position.z + 1, 100, "back at the gate");
             Stick(Vector2.zero);
-            float stop = GameObject.Find("Gate_Boss").transform.Find("Wall").GetComponent<Collider>().bounds.max.z + Me.GetComponent<CharacterController>().radius;
+            float stop = gate.transform.Find("Wall").GetComponent<Collider>().bounds.max.z + Me.GetComponent<CharacterController>().radius;
             for (int hit = 0; hit < 2; hit++)
             {
                 float hp = me.CurrentHealthPoint;
@@ -575,11 +583,7 @@ namespace GameClient.Tests
             GameObject striker = GameObject.Find(StaticdataConstants.LOADING_STAGE).transform.Find("Striker").gameObject;   // 부를 때까지 꺼져 있다
             Assert.False(striker.activeSelf);
             Assert.Equal(ClassData.ClassType.Ripper, striker.GetComponent<StrikerController>().ClassInfo.ClassTypeName);
-            WalkTo(11);
-            AttackUntil(() => Npcs.Count == 1, 300, "the sector 1 NPCs fall");
-
-            WalkTo(28);
-            EnemyController boss = Npcs.Single();
+            EnemyController boss = ToTheBoss();
             Assert.True(striker.activeSelf);
             Assert.Equal("CallStriker", striker.GetComponent<ActionController>().CurrentActionId);
             RunUntil(() => striker == null, 300, "the strike");
@@ -649,13 +653,13 @@ namespace GameClient.Tests
             PetController pet = Object.FindObjectOfType<PetController>();
             Assert.Equal("Work_Pet_Rare_1", pet.PetId);
             Assert.Equal(Me.transform, pet.PlayerTr);
-            // 섹터 1 의 NPC 둘과 섹터 2 의 보스: 스테이지의 몬스터 레벨과 쉬움의 배율로 능력치를 가진다
+            // 섹터 1 과 2 의 NPC 둘씩과 섹터 3 의 보스: 스테이지의 몬스터 레벨과 쉬움의 배율로 능력치를 가진다
             List<EnemyController> npcs = StageManager.Instance.CurrentStage.enemyList.Cast<EnemyController>().ToList();
-            Assert.Equal(new[] { "RG01_St01_Npc1", "RG01_St01_Npc1", "RG01_St01_Boss1" }, npcs.Select(npc => npc.npcData.Id));
-            Assert.Equal(new[] { 1, 1, 2 }, npcs.Select(npc => npc.SectorID));
+            Assert.Equal(new[] { "RG01_St01_Npc1", "RG01_St01_Npc1", "RG01_St01_Npc1", "RG01_St01_Npc1", "RG01_St01_Boss1" }, npcs.Select(npc => npc.npcData.Id));
+            Assert.Equal(new[] { 1, 1, 2, 2, 3 }, npcs.Select(npc => npc.SectorID));
             float rate = StaticDataManager.Instance.NpcDifficultyStatusRate.DifficultyStatusList.Find(o => o.Difficulty.ToString() == "EASY").NpcStatusRate.HealthPointRate;
             Assert.Equal(StaticDataManager.Instance.npcLevelStatusInfo["NORMAL"].StatusList[0].HealthPoint * rate, npcs[0].CurrentHealthPoint);
-            Assert.Equal(StaticDataManager.Instance.npcLevelStatusInfo["BOSS"].StatusList[0].HealthPoint * rate + npcs[2].npcData.AdditionalStatus.HealthPoint, npcs[2].CurrentHealthPoint);
+            Assert.Equal(StaticDataManager.Instance.npcLevelStatusInfo["BOSS"].StatusList[0].HealthPoint * rate + npcs[4].npcData.AdditionalStatus.HealthPoint, npcs[4].CurrentHealthPoint);
             // 싸움은 아직이다: 섹터에 들어가기 전의 NPC 는 맞지 않는다
             Assert.All(npcs, npc => Assert.Equal(1, npc.UnhitableFlag));
         }

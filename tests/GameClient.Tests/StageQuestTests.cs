@@ -88,8 +88,7 @@ namespace GameClient.Tests
             Assert.Equal(1, ServerQuest("2", "Daily_StageClear").count);
 
             StartFromTheLobby(Difficulty.NORMAL);
-            WalkTo(11);
-            AttackUntil(() => Npcs.Count == 1, 300, "the sector 1 NPCs fall");
+            ClearSector(1);
             LeaveTheStage();
             OpenMissions();
             Assert.Equal("ACCEPTED", Shown(StageQuest));
