@@ -27,50 +27,87 @@ namespace GameClient.Tests
             for (int i = 0; i < 5; i++) EngineHost.Frame(0.1f);
         }
 
-        // 오버레이의 다음 버튼 (TutorialPrefabController.OnNextClick)
-        void Next()
+        static TutorialPrefabController Overlay => Tutorials.currentPrefabController;
+
+        // 오버레이를 누른다: 말하는 단계는 다음 버튼, 가리키는 단계 (다음 버튼이 숨는다) 는 가리킨 것 위의 자리 (TouchCollider) 나
+        // 가리킨 것이 없으면 화면 전체 (DefaultCollider). 셋 다 누르면 TutorialPrefabController.OnNextClick.
+        static void Press(Component part)
         {
-            Tutorials.currentPrefabController.OnNextClick();
+            Assert.True(part.gameObject.activeInHierarchy, part.name + " is shown");
+            part.gameObject.SendMessage("OnClick");
             for (int i = 0; i < 3; i++) EngineHost.Frame(0.1f);
         }
 
+        static void Next() => Press(Overlay.NextButton);
+
+        // 가리키는 단계: 다음 버튼이 숨고 가리키는 것과 그림자가 보인다
+        static void AssertPointer()
+        {
+            Assert.False(Overlay.NextButton.gameObject.activeSelf);
+            Assert.True(Overlay.TouchPoint.activeSelf && Overlay.Shadow.gameObject.activeSelf);
+        }
+
+        // 이름으로 가리킨 것 (단계의 touchPrefabTargetName): 누르는 자리가 그 위에 있고 화면 전체 자리는 꺼진다
+        static void AssertTouchOn(string target)
+        {
+            AssertPointer();
+            Assert.False(Overlay.DefaultCollider.gameObject.activeSelf);
+            Assert.Equal(GameObject.Find(target).transform.position, Overlay.TouchCollider.transform.position);
+        }
+
+        // 마스터 레벨 튜토리얼 (TutoMasterLevel): 계정의 마스터 레벨은 최대 레벨 (70) 의 캐릭터가 쌓는 경험치로 오르므로 70 레벨에서.
+        // 출하된 계정의 Reaper (70 레벨) 가 로비에 들어오면 시작하고 (로비 목록에서 엘리트 스테이지 튜토리얼보다 앞), 가리키는 단계 (6, 13, 15, 18)
+        // 는 오버레이를 눌러 넘긴다: 13 은 스킬 버튼, 15 는 마스터 스킬 탭, 18 은 MT_ARMOR 칸 (찾기가 고른다) 을 누른다.
         [Fact]
         public void TheMasterLevelTutorialStartsInTheLobbyLeadsToTheMasterSkillsAndIsNotShownAgain()
         {
-            ServerCharacter("1").level = 60;
-            LogInAndSelect("1");
+            LogInAndSelect("7");
             OpenLobby();
 
-            // 로비에 들어오면 60 레벨의 튜토리얼: 서버가 계정에 적고, 오버레이가 첫 단계를 보인다
+            // 로비에 들어오면 튜토리얼: 서버가 계정에 적고, 오버레이가 첫 단계를 보인다
             Assert.True(Tutorials.IsCurrentTutorial(TutorialManager.MasterLevelTutorial));
             Assert.Contains(Position(TutorialManager.MasterLevelTutorial), Server.accountModel.tutorialList);
             Assert.Equal(0, Tutorials.currentStep);
-            Assert.Equal(Locale.Locale.Localize("Tutorial.TutoMasterLevel.Step0"), Tutorials.currentPrefabController.DialogueLabel.text);
+            Assert.Equal(Locale.Locale.Localize("Tutorial.TutoMasterLevel.Step0"), Overlay.DialogueLabel.text);
 
-            // 13 단계는 스킬 버튼을 가리키고, 다음을 누르면 그 버튼이 눌려 스킬 화면에서 이어진다
+            // 6 단계는 가리킨 것이 없다: 화면 전체를 누른다. 7 단계가 다시 말을 보인다
+            while (Tutorials.currentStep < 6) Next();
+            AssertPointer();
+            Press(Overlay.DefaultCollider);
+            Assert.True(Overlay.NextButton.gameObject.activeSelf);
+
+            // 13 단계는 스킬 버튼을 가리키고, 그 자리를 누르면 그 버튼이 눌려 스킬 화면에서 이어진다 (14 단계가 화면을 기다려 오버레이를 다시 놓는다)
             while (Tutorials.currentStep < 13) Next();
-            Assert.True(Tutorials.currentPrefabController.Shadow.gameObject.activeSelf);
-            Next();
-            RunUntil(() => Tutorials.currentStep == 15, 20, "the tutorial on the skill screen");   // 14 단계는 스킬 화면을 기다려 오버레이를 다시 놓는다
+            AssertTouchOn("Button_Skill");
+            Press(Overlay.TouchCollider);
+            RunUntil(() => Tutorials.currentStep == 15, 20, "the tutorial on the skill screen");
             Assert.Equal(StaticdataConstants.SCENE_SKILL, Application.loadedLevelName);
-            Assert.NotNull(Tutorials.currentPrefabController);
-            // 15 단계: 마스터 스킬 탭을 누르게 한다
-            Next();
-            Assert.True(UISkillManager.Instance.masterSkillModule.activeSelf);
-            // 18 단계는 MT_ARMOR 칸을 가리키고, 다음이 그 칸을 고른다
-            while (Tutorials.currentStep < 19) Next();
-            Assert.Equal("MT_ARMOR", UISkillManager.Instance.skillListController.selectSkillId);
-            while (Tutorials.CurrentTutorial != null) Next();
 
+            // 15 단계: 마스터 스킬 탭
+            AssertTouchOn("Tab_MasterSkill");
+            Press(Overlay.TouchCollider);
+            Assert.True(UISkillManager.Instance.masterSkillModule.activeSelf);
+
+            // 18 단계는 MT_ARMOR 칸을 찾아 가리킨다 (화면 전체 자리로 누른다). 19, 20 단계도 가리키는 모양이라 화면을 누르고, 21 단계가 말을 보인다
+            Next();
+            Next();
+            AssertPointer();
+            Press(Overlay.DefaultCollider);
+            Assert.Equal("MT_ARMOR", UISkillManager.Instance.skillListController.selectSkillId);
+            Press(Overlay.DefaultCollider);
+            Press(Overlay.DefaultCollider);
+            Assert.Equal(21, Tutorials.currentStep);
+            Next();
+
+            Assert.Null(Tutorials.CurrentTutorial);
             Assert.True(Tutorials.IsTutorialDone(TutorialManager.MasterLevelTutorial));
             Assert.Null(Object.FindObjectOfType<TutorialPrefabController>());
 
-            // 로비에 돌아와도 다시 시작하지 않는다 (다시 로그인해도: 서버의 목록)
-            LogInAndSelect("1");
+            // 로비에 돌아와도 다시 시작하지 않는다 (다시 로그인해도: 서버의 목록). 그 다음의 엘리트 스테이지 튜토리얼이 시작한다.
+            LogInAndSelect("7");
             OpenLobby();
-            Assert.Null(Tutorials.CurrentTutorial);
+            Assert.True(Tutorials.IsCurrentTutorial(TutorialManager.EliteStageTutorial));
             Assert.Null(Tutorials.GetComponent<TutoMasterLevel>());
-            Assert.Null(Object.FindObjectOfType<TutorialPrefabController>());
             Assert.Single(Server.accountModel.tutorialList, p => p == Position(TutorialManager.MasterLevelTutorial));
         }
 
