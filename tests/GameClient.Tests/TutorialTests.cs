@@ -7,7 +7,7 @@ namespace GameClient.Tests
 {
     // 튜토리얼 (TutorialManager 와 Tuto* 단계): 로비와 화면이 캐릭터 레벨에 맞는 것을 시작하고 (Player/Character/startTutorial, 서버가
     // 계정에 마친 것으로 적는다), 오버레이 (UI/Tutorial) 의 다음 버튼으로 단계를 넘기며, 마친 튜토리얼은 다시 보이지 않는다.
-    public class TutorialTests : OfflineGameTest
+    public class TutorialTests : StageTest
     {
         static TutorialManager Tutorials => TutorialManager.Instance;
 
@@ -109,6 +109,104 @@ namespace GameClient.Tests
             Assert.True(Tutorials.IsCurrentTutorial(TutorialManager.EliteStageTutorial));
             Assert.Null(Tutorials.GetComponent<TutoMasterLevel>());
             Assert.Single(Server.accountModel.tutorialList, p => p == Position(TutorialManager.MasterLevelTutorial));
+        }
+
+        // 첫 죽음 튜토리얼 (TutoFirstDeath): 스테이지에서 처음 죽으면 (UIStageManager.UI_ShowPlayerDie) 죽음 창 위에서 시작한다. 마지막 단계 (5) 는
+        // 가리키는 단계라 화면을 눌러 끝내고, 그 죽음의 부활은 캐시 없이 된다 (StageManager.firstDeathTutorial). 다음 죽음에는 보이지 않는다.
+        [Fact]
+        public void TheFirstDeathInAStageShowsItsTutorialOverTheDeathPopupAndThatReviveIsFree()
+        {
+            EnterStage();   // Gradi, 30 레벨
+            PlayerController me = Player.Player.playerController;
+            me.ChangeStatus(ObjectBase.StatusType.HP, true, -99.99f);   // HP 가 바닥인 채로 섹터 1 의 NPC 에게 간다
+            WalkTo(11);
+            PopupDie die = UIStageManager.Instance.popupDie;
+            RunUntil(() => die.gameObject.activeSelf && Overlay != null, 1800, "the death popup and the tutorial");
+            Assert.True(Tutorials.IsCurrentTutorial(TutorialManager.FirstDeathTutorial));
+            Assert.Contains(Position(TutorialManager.FirstDeathTutorial), Server.accountModel.tutorialList);
+            Assert.Equal(Locale.Locale.Localize("Tutorial.TutoFirstDeath.Step0"), Overlay.DialogueLabel.text);
+
+            while (Tutorials.currentStep < 5) Next();
+            AssertPointer();
+            Press(Overlay.DefaultCollider);
+            Assert.Null(Tutorials.CurrentTutorial);
+            Assert.True(Tutorials.IsTutorialDone(TutorialManager.FirstDeathTutorial));
+
+            int cash = Server.accountModel.cash;
+            die.transform.Find("Button_Yes").SendMessage("OnClick");
+            Frames();
+            Assert.False(me.isDead || die.gameObject.activeSelf);
+            Assert.Equal((cash, cash), (Server.accountModel.cash, AccountManager.Instance.Cash));
+
+            // 다시 죽으면 튜토리얼 없이 죽음 창만 뜬다
+            me.ChangeStatus(ObjectBase.StatusType.HP, true, -99.99f);
+            RunUntil(() => die.gameObject.activeSelf, 1800, "the second death popup");
+            Frames();
+            Assert.True(me.isDead);
+            Assert.Null(Tutorials.CurrentTutorial);
+            Assert.Null(Object.FindObjectOfType<TutorialPrefabController>());
+        }
+
+        static PopupFriendWindow OpenFriendWindow()
+        {
+            Click(GameObject.Find("Button_Friend"));
+            Frames(5);
+            Assert.True(UILobbyManager.Instance.PopupFriendWindow.gameObject.activeSelf);
+            return UILobbyManager.Instance.PopupFriendWindow;
+        }
+
+        static FriendListContents FriendRow(PopupFriendWindow window, string name) =>
+            window.friendList.GetComponentsInChildren<FriendListContents>().First(row => row.labelId.text == name);
+
+        // 친구 튜토리얼 (TutoFriend): 출하된 DemonBlade (8 레벨) 가 로비에 들어오면 시작한다. 친구와 추천 친구를 가리키는 단계는 가리킨 것이 없어
+        // 화면을 눌러 넘긴다. 스트라이커 튜토리얼 (TutoStriker) 은 친구 튜토리얼을 본 계정에서, 스트라이커를 둘 수 있는 레벨 (9) 의 캐릭터가
+        // 친구가 있어 스트라이커 창 (PopupSelectStriker) 을 열면 시작한다: DemonBlade 가 Gradi (30 레벨) 에게 보낸 친구 신청을 Gradi 가 받아들이고,
+        // 스테이지 선택에서 스테이지의 시작을 누른다.
+        [Fact]
+        public void TheFriendTutorialRunsInTheLobbyAndThenTheStrikerTutorialWhenAFriendCanBeChosenAsStriker()
+        {
+            LogInAndSelect("6");
+            OpenLobby();
+            Assert.True(Tutorials.IsCurrentTutorial(TutorialManager.FriendTutorial));
+            Assert.Contains(Position(TutorialManager.FriendTutorial), Server.accountModel.tutorialList);
+            Next();
+            AssertPointer();   // 1: ForceToSelectFriend
+            Press(Overlay.DefaultCollider);
+            AssertPointer();   // 2: ForceToSelectRecommendedFriend
+            Press(Overlay.DefaultCollider);
+            Next();            // 3: OnSelectFriend 가 말을 다시 보인다
+            Assert.Null(Tutorials.CurrentTutorial);
+            Assert.True(Tutorials.IsTutorialDone(TutorialManager.FriendTutorial));
+
+            // 친구 창의 추천 탭에서 Gradi 에게 신청한다. Gradi 는 받은 신청 탭에서 받아들인다.
+            PopupFriendWindow window = OpenFriendWindow();
+            FriendRow(window, "Gradi").buttonFriendListContents.SendMessage("OnClick");
+            Frames();
+            LogInAndSelect("1");
+            OpenLobby();
+            Assert.Null(Tutorials.CurrentTutorial);
+            window = OpenFriendWindow();
+            window.tabs[2].value = true;
+            Frames();
+            FriendRow(window, "DemonBlade").buttonFriendListContents.SendMessage("OnClick");
+            Frames();
+
+            // 스테이지 선택의 첫 스테이지 팝업에서 시작을 누르면 스트라이커 창에 DemonBlade 가 있고, 스트라이커 튜토리얼이 시작한다
+            UILobbyManager.Instance.UI_EnterModeType(ModeListController.StageModeType.STAGEMODE);
+            RunUntil(() => Application.loadedLevelName == StaticdataConstants.SELECT_STAGE && UISelectStageModeManager.IsInit, 10, "the stage select screen");
+            Frames();
+            UISelectStageModeManager select = UISelectStageModeManager.Instance;
+            Click(select.stageListRoot.GetComponentsInChildren<StageListIconContents>()[0].gameObject);
+            Click(select.PopupSelectStage.transform.Find("Button_GameStart").gameObject);
+            Assert.Equal("DemonBlade", select.PopupSelectStriker.GetComponentsInChildren<StrickerListContents>().Single().labelName.text);
+            RunUntil(() => Tutorials.IsCurrentTutorial(TutorialManager.StrikerTutorial) && Overlay != null, 10, "the striker tutorial");
+            Assert.Contains(Position(TutorialManager.StrikerTutorial), Server.accountModel.tutorialList);
+            Next();
+            AssertPointer();   // 1: ForceToSelectStriker
+            Press(Overlay.DefaultCollider);
+            Next();            // 2: OnSelectFriend
+            Assert.Null(Tutorials.CurrentTutorial);
+            Assert.True(Tutorials.IsTutorialDone(TutorialManager.StrikerTutorial));
         }
 
         void OpenEnhance()
