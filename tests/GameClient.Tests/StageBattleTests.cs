@@ -151,6 +151,41 @@ namespace GameClient.Tests
             Seconds(5);
         }
 
+        // 만들기 튜토리얼 (TutoCreateCharacter) 의 첫 스테이지를 끝까지 (단계마다 보는 것은 HallTests): 말은 다음 버튼, 가리키는 단계는 오버레이를
+        // 누르고, 오버레이가 없는 동안 싸운다. 섹터 1 을 깨거나 섹터 2, 3 에 들어서면 오버레이가 돌아온다. 보상 상자 하나를 고르고 넘기면 끝난다.
+        protected void PlayTheCreateTutorial()
+        {
+            TutorialManager tutorial = TutorialManager.Instance;
+            RunUntil(() => Player.Player?.PlayerGameObject != null && tutorial.currentPrefabController != null, 30, "the stage and the tutorial");
+            TutorialPrefabController overlay = tutorial.currentPrefabController;
+            void Tap(Component part) { part.SendMessage("OnClick"); Frames(); }
+            void EnterSector(int step)
+            {
+                Stick(new Vector2(0, 1));
+                RunUntil(() => tutorial.currentStep == step, 300, "the tutorial's step " + step);
+                Stick(Vector2.zero);
+            }
+            for (int step = 0; step < 3; step++) Tap(overlay.NextButton);
+            Tap(overlay.DefaultCollider);
+            Tap(overlay.DefaultCollider);
+            ClearSector(1);
+            Seconds(1);
+            for (int step = 6; step < 9; step++) Tap(overlay.NextButton);
+            EnterSector(10);
+            RunUntil(() => Time.timeScale == 0, 60, "the pause at the skill slot");
+            Tap(overlay.TouchCollider);
+            ClearSector(2);
+            EnterSector(12);
+            Tap(overlay.NextButton);
+            Tap(overlay.NextButton);
+            PlayToTheClear();
+            OpenTheRewardBoxes();
+            Press("Box1");
+            Seconds(3);
+            Press("Button_Pass");
+            Assert.True(tutorial.IsTutorialDone(TutorialManager.CreateTutorial));
+        }
+
         // 보상 화면에서 첫 상자를 고르고, 두 번째 상자는 넘기고 (Button_Pass) 로비로 간다
         protected void BackToTheLobby()
         {

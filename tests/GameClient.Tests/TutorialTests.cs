@@ -209,6 +209,68 @@ namespace GameClient.Tests
             Assert.True(Tutorials.IsTutorialDone(TutorialManager.StrikerTutorial));
         }
 
+        // 오버레이가 보이는 대로 누른다 (말은 다음 버튼, 가리키는 단계는 가리킨 것 위의 자리나 화면 전체). 오버레이가 숨은 동안 (화면을 기다리는
+        // 단계) 은 기다린다.
+        void PressThrough(string id)
+        {
+            for (int i = 0; i < 600 && Tutorials.IsCurrentTutorial(id); i++)
+            {
+                if (Overlay == null || !Overlay.gameObject.activeInHierarchy)
+                    EngineHost.Frame(0.1f);
+                else
+                    Press(Overlay.NextButton.gameObject.activeSelf ? Overlay.NextButton : Overlay.DefaultCollider.gameObject.activeSelf ? (Component)Overlay.DefaultCollider : Overlay.TouchCollider);
+            }
+            Assert.True(Tutorials.IsTutorialDone(id), id + " is done");
+        }
+
+        // 스테이지 선택 튜토리얼 (TutoSelectStage, 1 레벨): 로비 목록에서 만들기와 장비 튜토리얼 다음이다. 출하된 Ice (1 레벨) 가 로비에 들어오면 만들기
+        // 튜토리얼이 첫 스테이지로 데려가고, 돌아온 로비에서 장비 튜토리얼, 그 다음에 로비에 들어오면 스테이지 선택 튜토리얼이 시작해 스테이지 선택
+        // 화면을 기다린다 (그 씬에서 오버레이를 놓는다). 20 단계부터는 두 번째 스테이지 (RG01_St02) 안에서 이어지고 (StageController 가 다시 놓는다),
+        // 보상 상자를 고르면 (21) 과 버튼들이 뜨면 끝난다.
+        [Fact]
+        public void TheSelectStageTutorialFollowsTheCreateAndEquipmentTutorialsIntoTheSecondStage()
+        {
+            LogInAndSelect("10");
+            OpenLobby();
+            Assert.True(Tutorials.IsCurrentTutorial(TutorialManager.CreateTutorial));
+            RunUntil(() => Application.loadedLevelName == "RG01_St01", 10, "the first stage");
+            PlayTheCreateTutorial();
+            Press("Button_GotoLobby");
+            RunUntil(() => UILobbyManager.IsInit && Tutorials.IsCurrentTutorial(TutorialManager.EquipTutorial), 20, "the equipment tutorial in the lobby");
+            Assert.Equal(1, PlayerManager.Instance.level);
+            PressThrough(TutorialManager.EquipTutorial);
+
+            // 다시 로비에 들어오면 스테이지 선택 튜토리얼: 오버레이는 스테이지 선택 화면에서 뜬다
+            OpenLobby();
+            Assert.True(Tutorials.IsCurrentTutorial(TutorialManager.SelectStage));
+            Assert.Contains(Position(TutorialManager.SelectStage), Server.accountModel.tutorialList);
+            Assert.True(Overlay == null);   // 로비의 오버레이는 없다 (마지막 것은 지워졌다)
+            UILobbyManager.Instance.UI_EnterModeType(ModeListController.StageModeType.STAGEMODE);
+            RunUntil(() => Application.loadedLevelName == StaticdataConstants.SELECT_STAGE && Overlay != null, 20, "the tutorial on the stage select screen");
+            Assert.Equal(Locale.Locale.Localize("Tutorial.TutoSelectStage.Step0"), Overlay.DialogueLabel.text);
+            while (Tutorials.currentStep < 20) Next();
+
+            // 두 번째 스테이지를 고르고 시작한다: 스테이지 안에서 20 단계의 오버레이가 다시 뜬다
+            UISelectStageModeManager select = UISelectStageModeManager.Instance;
+            Click(select.stageListRoot.GetComponentsInChildren<StageListIconContents>()[1].gameObject);
+            Click(select.PopupSelectStage.transform.Find("Button_GameStart").gameObject);
+            Click(select.PopupSelectStriker.transform.Find("Button_GameStart").gameObject);
+            UntilTheStage("RG01_St02");
+            RunUntil(() => Overlay != null, 20, "the tutorial in the second stage");
+            Assert.Equal(20, Tutorials.currentStep);
+            Assert.Equal(Locale.Locale.Localize("Tutorial.TutoSelectStage.Step20"), Overlay.DialogueLabel.text);
+
+            // 깨고 보상 상자를 고르면 21 단계, 넘기면 (버튼들이 뜬다) 끝난다
+            PlayToTheClear();
+            OpenTheRewardBoxes();
+            Press("Box1");
+            Assert.Equal(21, Tutorials.currentStep);
+            Seconds(3);
+            Press("Button_Pass");
+            Assert.Null(Tutorials.CurrentTutorial);
+            Assert.True(Tutorials.IsTutorialDone(TutorialManager.SelectStage));
+        }
+
         void OpenEnhance()
         {
             Click(GameObject.Find("Button_Enhance"));
