@@ -6,7 +6,8 @@ using Xunit;
 namespace GameClient.Tests
 {
     // 튜토리얼 (TutorialManager 와 Tuto* 단계): 로비와 화면이 캐릭터 레벨에 맞는 것을 시작하고 (Player/Character/startTutorial, 서버가
-    // 계정에 마친 것으로 적는다), 오버레이 (UI/Tutorial) 의 다음 버튼으로 단계를 넘기며, 마친 튜토리얼은 다시 보이지 않는다.
+    // 계정에 마친 것으로 적는다), 오버레이 (UI/Tutorial) 를 눌러 단계를 넘기며 (다음 버튼, 가리키는 단계는 누르는 자리나 화면 전체),
+    // 마친 튜토리얼은 다시 보이지 않는다.
     public class TutorialTests : StageTest
     {
         static TutorialManager Tutorials => TutorialManager.Instance;
