@@ -197,7 +197,7 @@ public static partial class Scenes
 		// 재료를 고르는 창 (처음엔 꺼져 있다): 후보 목록, 칸 묶음 (이름 끝이 칸 수, 칸은 CombineItemSlot_i), 버튼들 (이름이 할 일, 안에 값 글)
 		PopupCombineSelectGrade select = combine.PopupCombineSelectGrade;
 		select.gameObject.SetActive(false);
-		select.combineItemList = Child<EnhancePageListController>(select.gameObject, "combineItemList");
+		select.combineItemList = Child<EnhancePageListController>(select.gameObject, "CombineItemList");
 		PageList(select.combineItemList, 4, 2);
 		select.slotBoxGroupList = new List<GameObject>();
 		foreach (int count in new[] { 2, 3, 4, 6, 8, 12 })

@@ -137,9 +137,11 @@ public static partial class Scenes
 		Give(Child<PlayerInfoCash>(info.gameObject, "Cash"), "labelCash");
 
 		// 모드 목록: 스테이지 모드, 도전 모드, 아레나 (ModeButton 프리팹, 누르면 그 모드로). 스테이지 모드 칸은 스태미나와 충전 시간을 보인다.
+		// 칸은 태그 UI_Button 이다 (튜토리얼이 모드의 칸을 찾는다).
 		GameObject modeList = Child<UIGrid>(root, "ModeList").gameObject;
 		lobby.ModeListController = modeList.AddComponent<ModeListController>();
 		GameObject modeButton = EngineHost.CreatePrefab("ModeButton");
+		modeButton.tag = TagManager.UIButton;
 		modeButton.AddComponent<BoxCollider>();
 		ModeListContents mode = modeButton.AddComponent<ModeListContents>();
 		GiveAll(mode);

@@ -476,6 +476,7 @@ public class AwakeningManager : SingletonMonoBehaviour<AwakeningManager>
         SingletonMonoBehaviour<LocalPushManager>.Instance.RegisterAwakeningMission(questCompleteModel.nextMissionStart);
 
         UpdateUIRequestAwakeningMissionCompleteAll(questCompleteModel);
+        SingletonMonoBehaviour<TutorialManager>.Instance.StartAwakenPointTutorial();
     }
 
     #region Awakening Function

@@ -5,7 +5,7 @@ public class TutoEliteStage : MonoBehaviour, ITutorial
 	private TutorialPrefabController tutorial;
 	
 	/// <summary>
-	/// The first UI button whose mode entry is MONSTERWAVE becomes the only valid touch target; if
+	/// The first UI button whose mode entry is STAGEMODE becomes the only valid touch target; if
 	/// none is found, no target is set.
 	/// </summary>
 	void searchCloneObject()
@@ -13,7 +13,7 @@ public class TutoEliteStage : MonoBehaviour, ITutorial
 		GameObject[] gObjs = GameObject.FindGameObjectsWithTag("UI_Button");
 		foreach(GameObject gObj in gObjs)
 		{
-			if(gObj.GetComponent<ModeListContents>() != null && gObj.GetComponent<ModeListContents>().type == ModeListController.StageModeType.MONSTERWAVE)
+			if(gObj.GetComponent<ModeListContents>() != null && gObj.GetComponent<ModeListContents>().type == ModeListController.StageModeType.STAGEMODE)
 			{
 				TutorialManager.Instance.SetCorrectTouchTarget(gObj);
 				break;

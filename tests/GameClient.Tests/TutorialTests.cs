@@ -96,7 +96,7 @@ namespace GameClient.Tests
             OpenEnhance();
             Assert.True(Tutorials.IsCurrentTutorial(TutorialManager.EnhanceRemindTutorial2));
             Assert.Contains(Position(TutorialManager.EnhanceRemindTutorial2), Server.accountModel.tutorialList);
-            Assert.Equal(Locale.Locale.Localize("Tutorial.TutoEnhanceRe2.Step1"), Tutorials.currentPrefabController.DialogueLabel.text);
+            Assert.Equal(Locale.Locale.Localize("Tutorial.TutoEnhanceRe2.Step0"), Tutorials.currentPrefabController.DialogueLabel.text);
             Next();
             Assert.Null(Tutorials.CurrentTutorial);
             Assert.True(Tutorials.IsTutorialDone(TutorialManager.EnhanceRemindTutorial2));
@@ -105,6 +105,116 @@ namespace GameClient.Tests
             OpenEnhance();
             Assert.Null(Tutorials.CurrentTutorial);
             Assert.Null(Object.FindObjectOfType<TutorialPrefabController>());
+        }
+
+        // 오버레이를 누른다: 다음 버튼이 보이면 그것, 아니면 켜진 화면 전체 자리 (DefaultCollider), 아니면 가리킨 자리 (TouchCollider)
+        void Touch()
+        {
+            TutorialPrefabController overlay = Tutorials.currentPrefabController;
+            Click(overlay.NextButton.gameObject.activeInHierarchy ? overlay.NextButton.gameObject
+                : overlay.DefaultCollider.gameObject.activeInHierarchy ? overlay.DefaultCollider.gameObject : overlay.TouchCollider.gameObject);
+            for (int i = 0; i < 3; i++) EngineHost.Frame(0.1f);
+        }
+
+        // 지금 튜토리얼을 step 까지 누르며 넘긴다
+        void TouchUntil(int step)
+        {
+            while (Tutorials.currentStep < step) Touch();
+        }
+
+        // 오버레이가 씬을 바꾸는 것을 누르고, 다음 씬에서 튜토리얼이 오버레이를 다시 놓을 때까지
+        void TouchInto(string scene, int step)
+        {
+            Touch();
+            RunUntil(() => Application.loadedLevelName == scene && Tutorials.currentStep == step && Tutorials.currentPrefabController != null, 30, scene);
+            for (int i = 0; i < 3; i++) EngineHost.Frame(0.1f);
+        }
+
+        // 가리킨 것이 오버레이 아래로 옮겨졌고, 가리키는 것 (TouchPoint) 과 그 아래의 누르는 자리 (TouchCollider) 가 그 위에 있다
+        static void AssertPointsAt(GameObject target)
+        {
+            TutorialPrefabController overlay = Tutorials.currentPrefabController;
+            Assert.Same(overlay.transform, target.transform.parent);
+            Assert.Same(overlay.TouchPoint.transform, overlay.TouchCollider.transform.parent);
+            Assert.Equal(target.transform.position, overlay.TouchPoint.transform.position);
+            Assert.False(overlay.NextButton.gameObject.activeSelf);
+        }
+
+        static ModeListContents Mode(ModeListController.StageModeType type) =>
+            Object.FindObjectsOfType<ModeListContents>().Single(mode => mode.type == type);
+
+        // Shadow (13 레벨) 의 로비 튜토리얼 TutoArena1 은 아레나 칸을 가리키고, 오버레이를 누르면 아레나 모드가 열리며 거기서 TutoArena2 가 이어진다
+        [Fact]
+        public void TheArenaTutorialPointsAtTheArenaEntryWhosePressOpensTheArenaModeWhereTheSecondArenaTutorialRuns()
+        {
+            LogInAndSelect("4");
+            OpenLobby();
+            Assert.True(Tutorials.IsCurrentTutorial(TutorialManager.ArenaTutorial1));
+            AssertPointsAt(Mode(ModeListController.StageModeType.ARENA).gameObject);
+
+            Touch();
+            RunUntil(() => UIArenaModeManager.IsInit && Tutorials.IsCurrentTutorial(TutorialManager.ArenaTutorial2) && Tutorials.currentPrefabController != null, 30, "the second arena tutorial");
+            Assert.Equal(StaticdataConstants.ARENA_MODE, Application.loadedLevelName);
+            Assert.True(Tutorials.IsTutorialDone(TutorialManager.ArenaTutorial1));
+            Assert.Equal(Locale.Locale.Localize("Tutorial.TutoArena2.Step0"), Tutorials.currentPrefabController.DialogueLabel.text);
+            Touch();
+            Assert.Null(Tutorials.CurrentTutorial);
+            Assert.Subset(new System.Collections.Generic.HashSet<int>(Server.accountModel.tutorialList),
+                new System.Collections.Generic.HashSet<int> { Position(TutorialManager.ArenaTutorial1), Position(TutorialManager.ArenaTutorial2) });
+        }
+
+        // Ripper (20 레벨): 로비의 목록 순서대로 강화 이월 안내 (강화 버튼 → 강화 화면) 를 마치고, 로비에 돌아오면 타워 트라이얼 안내가
+        // 도전 모드 칸 → 도전 모드 → 타워 트라이얼 버튼 → 타워 트라이얼 선택 화면으로 이끈다. 둘 다 서버에 마친 것으로 적힌다.
+        [Fact]
+        public void RippersLobbyTutorialsLeadThroughTheEnhanceScreenAndThenIntoTheTowerTrial()
+        {
+            LogInAndSelect("2");
+            OpenLobby();
+            Assert.True(Tutorials.IsCurrentTutorial(TutorialManager.EnhanceSuccessionTutorial));
+            TouchUntil(3);
+            AssertPointsAt(GameObject.Find("Button_Enhance"));
+            TouchInto(StaticdataConstants.SCENE_ENHANCE, 5);
+            while (Tutorials.CurrentTutorial != null) Touch();
+            Assert.True(Tutorials.IsTutorialDone(TutorialManager.EnhanceSuccessionTutorial));
+            Assert.Null(Object.FindObjectOfType<TutorialPrefabController>());
+
+            Click(GameObject.Find("Button_GoLobby"));
+            RunUntil(() => UILobbyManager.IsInit && Tutorials.currentPrefabController != null, 30, "the lobby's next tutorial");
+            Assert.True(Tutorials.IsCurrentTutorial(TutorialManager.TowerTrialTutorial));
+            TouchUntil(2);
+            AssertPointsAt(Mode(ModeListController.StageModeType.MONSTERWAVE).gameObject);
+            TouchInto(StaticdataConstants.CHANLLENGE_MODE, 4);
+            AssertPointsAt(GameObject.Find("Button_TowerTrial"));
+            TouchInto(StaticdataConstants.SCENE_TOWERTRIAL, 6);
+            Assert.True(Tutorials.currentPrefabController.NextButton.gameObject.activeSelf);
+            Touch();
+            Assert.Null(Tutorials.CurrentTutorial);
+            Assert.True(UISelectTowerTrialManager.IsInit);
+            Assert.Subset(new System.Collections.Generic.HashSet<int>(Server.accountModel.tutorialList),
+                new System.Collections.Generic.HashSet<int> { Position(TutorialManager.EnhanceSuccessionTutorial), Position(TutorialManager.TowerTrialTutorial) });
+        }
+
+        // Reaper (70 레벨, 지옥 RG10_St09 를 깼다): 로비의 튜토리얼을 (목록에서 먼저 오는 것은 끝까지 누르고 로비로 돌아와) 넘기면
+        // 엘리트 스테이지 안내가 스테이지 모드 칸을 가리키고, 누르면 스테이지 선택 화면에서 끝난다.
+        [Fact]
+        public void ReapersEliteStageTutorialPointsAtTheStageModeAndEndsOnTheStageSelect()
+        {
+            LogInAndSelect("7");
+            OpenLobby();
+            while (!Tutorials.IsCurrentTutorial(TutorialManager.EliteStageTutorial))
+            {
+                Assert.NotNull(Tutorials.CurrentTutorial);
+                while (Tutorials.CurrentTutorial != null) Touch();
+                OpenLobby();
+            }
+            TouchUntil(4);
+            AssertPointsAt(Mode(ModeListController.StageModeType.STAGEMODE).gameObject);
+            TouchInto(StaticdataConstants.SELECT_STAGE, 6);
+            while (Tutorials.CurrentTutorial != null) Touch();
+            Assert.True(UISelectStageModeManager.IsInit);
+            Assert.Equal(StaticdataConstants.SELECT_STAGE, Application.loadedLevelName);
+            Assert.Contains(Position(TutorialManager.EliteStageTutorial), Server.accountModel.tutorialList);
+            Assert.True(Tutorials.IsTutorialDone(TutorialManager.EliteStageTutorial));
         }
 
         // 홀의 만들기 화면으로 캐릭터를 만든다 (HallTests 처럼: 빈 자리, 직업, 이름 확인, 만들기)
