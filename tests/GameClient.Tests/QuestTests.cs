@@ -227,6 +227,7 @@ namespace GameClient.Tests
 
             SelectCharacter("8");   // Side 3 레벨
             OpenLobby();
+            RunUntil(() => TutorialManager.Instance.currentPrefabController != null, 10, "Side's lobby tutorial");   // 시작하며 일일 퀘스트 창을 닫는 트로피 안내를 기다린다
             Click(GameObject.Find("Button_DailyQuest"));
             Assert.True(Missions.gameObject.activeSelf);
             Assert.True(Missions.dailyQuestLock.activeSelf);

@@ -107,12 +107,18 @@ namespace GameClient.Tests
             Assert.Null(Object.FindObjectOfType<TutorialPrefabController>());
         }
 
-        // 오버레이를 누른다: 다음 버튼이 보이면 그것, 아니면 켜진 화면 전체 자리 (DefaultCollider), 아니면 가리킨 자리 (TouchCollider)
+        // 오버레이에서 누를 수 있는 것: 다음 버튼이 보이면 그것, 아니면 켜진 화면 전체 자리 (DefaultCollider), 아니면 가리킨 자리 (TouchCollider)
+        static GameObject Pressable(TutorialPrefabController overlay) =>
+            overlay.NextButton.gameObject.activeInHierarchy ? overlay.NextButton.gameObject
+            : overlay.DefaultCollider.gameObject.activeInHierarchy ? overlay.DefaultCollider.gameObject
+            : overlay.TouchCollider.gameObject.activeInHierarchy && overlay.TouchCollider.size != Vector3.zero ? overlay.TouchCollider.gameObject : null;
+
+        // 오버레이를 누른다. 오버레이가 잠시 비켜 화면을 만지게 두면 (몇 초) 다시 누를 것이 나올 때까지 기다린다.
         void Touch()
         {
             TutorialPrefabController overlay = Tutorials.currentPrefabController;
-            Click(overlay.NextButton.gameObject.activeInHierarchy ? overlay.NextButton.gameObject
-                : overlay.DefaultCollider.gameObject.activeInHierarchy ? overlay.DefaultCollider.gameObject : overlay.TouchCollider.gameObject);
+            for (int i = 0; i < 100 && Pressable(overlay) == null; i++) EngineHost.Frame(0.1f);
+            Click(Pressable(overlay));
             for (int i = 0; i < 3; i++) EngineHost.Frame(0.1f);
         }
 
@@ -192,6 +198,35 @@ namespace GameClient.Tests
             Assert.True(UISelectTowerTrialManager.IsInit);
             Assert.Subset(new System.Collections.Generic.HashSet<int>(Server.accountModel.tutorialList),
                 new System.Collections.Generic.HashSet<int> { Position(TutorialManager.EnhanceSuccessionTutorial), Position(TutorialManager.TowerTrialTutorial) });
+        }
+
+        // Side (3 레벨): 트로피 안내가 뽑기 버튼 → 뽑기 화면으로 이끌어 (화면을 만지게 비켜 주는 동안을 지나) 끝나고, 로비에 돌아오면
+        // 뽑기 다시 안내 (TutoGambleBoxRe1) 가 뽑기 버튼을 가리키며, 누르면 뽑기 화면에서 두 번째 안내가 이어진다.
+        [Fact]
+        public void SidesTrophyTutorialEndsOnTheGambleBoxAndTheGambleReminderThenLeadsThereAgain()
+        {
+            LogInAndSelect("8");
+            OpenLobby();
+            Assert.True(Tutorials.IsCurrentTutorial(TutorialManager.TrophyTutorial));
+            TouchUntil(3);
+            AssertPointsAt(GameObject.Find("Button_Gamble"));
+            TouchInto(StaticdataConstants.SCENE_GAMBLE, 5);
+            TouchUntil(14);
+            Assert.False(Tutorials.currentPrefabController.DefaultCollider.gameObject.activeSelf);   // 5 초 동안 화면을 만지게 둔다
+            while (Tutorials.CurrentTutorial != null) Touch();
+            Assert.True(Tutorials.IsTutorialDone(TutorialManager.TrophyTutorial));
+
+            Click(GameObject.Find("Button_GoLobby"));
+            RunUntil(() => UILobbyManager.IsInit && Tutorials.currentPrefabController != null, 30, "the gamble reminder");
+            Assert.True(Tutorials.IsCurrentTutorial(TutorialManager.GambleBoxRemindTutorial1));
+            AssertPointsAt(GameObject.Find("Button_Gamble"));
+            Touch();
+            RunUntil(() => Application.loadedLevelName == StaticdataConstants.SCENE_GAMBLE && Tutorials.IsCurrentTutorial(TutorialManager.GambleBoxRemindTutorial2)
+                && Tutorials.currentPrefabController != null, 30, "the second gamble reminder");
+            Touch();
+            Assert.Null(Tutorials.CurrentTutorial);
+            Assert.Subset(new System.Collections.Generic.HashSet<int>(Server.accountModel.tutorialList), new System.Collections.Generic.HashSet<int> {
+                Position(TutorialManager.TrophyTutorial), Position(TutorialManager.GambleBoxRemindTutorial1), Position(TutorialManager.GambleBoxRemindTutorial2) });
         }
 
         // Reaper (70 레벨, 지옥 RG10_St09 를 깼다): 로비의 튜토리얼을 (목록에서 먼저 오는 것은 끝까지 누르고 로비로 돌아와) 넘기면
