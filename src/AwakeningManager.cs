@@ -414,6 +414,7 @@ public class AwakeningManager : SingletonMonoBehaviour<AwakeningManager>
         else
         {
             PopupAwakenBase.GetAwakeningPopup().TabType = PopupAwakenBase.AwakenTabType.AwakenPoint;
+            SingletonMonoBehaviour<TutorialManager>.Instance.StartAwakenPointTutorial();
 
             // Same rule as the super branch: a negative count is logged without a suffix.
             if (questCompleteModel.missionCount < 0)
@@ -476,7 +477,6 @@ public class AwakeningManager : SingletonMonoBehaviour<AwakeningManager>
         SingletonMonoBehaviour<LocalPushManager>.Instance.RegisterAwakeningMission(questCompleteModel.nextMissionStart);
 
         UpdateUIRequestAwakeningMissionCompleteAll(questCompleteModel);
-        SingletonMonoBehaviour<TutorialManager>.Instance.StartAwakenPointTutorial();
     }
 
     #region Awakening Function

@@ -230,9 +230,9 @@ namespace GameClient.Tests
         }
 
         // Reaper (70 레벨, 지옥 RG10_St09 를 깼다): 로비의 튜토리얼을 (목록에서 먼저 오는 것은 끝까지 누르고 로비로 돌아와) 넘기면
-        // 엘리트 스테이지 안내가 스테이지 모드 칸을 가리키고, 누르면 스테이지 선택 화면에서 끝난다.
+        // 엘리트 스테이지 안내가 스테이지 모드 칸을 가리키고, 누르면 스테이지 선택 화면에서 끝난다. 그 뒤 각성하면 각성 포인트 안내가 시작한다.
         [Fact]
-        public void ReapersEliteStageTutorialPointsAtTheStageModeAndEndsOnTheStageSelect()
+        public void ReapersEliteStageTutorialEndsOnTheStageSelectAndAwakeningThenStartsTheAwakenPointTutorial()
         {
             LogInAndSelect("7");
             OpenLobby();
@@ -250,6 +250,27 @@ namespace GameClient.Tests
             Assert.Equal(StaticdataConstants.SELECT_STAGE, Application.loadedLevelName);
             Assert.Contains(Position(TutorialManager.EliteStageTutorial), Server.accountModel.tutorialList);
             Assert.True(Tutorials.IsTutorialDone(TutorialManager.EliteStageTutorial));
+
+            // 로비에서 각성하면 (각성 창의 미션을 캐시로 끝내고 모두 완료) 각성 포인트 안내가 시작해, 각성 창을 닫고 스킬 버튼 → 스킬 화면으로 이끈다
+            OpenLobby();
+            Assert.Null(Tutorials.CurrentTutorial);
+            Click(GameObject.Find("Button_Awaken"));
+            PopupAwakenBase awaken = PopupAwakenBase.GetAwakeningPopup();
+            foreach (AwakenQuestListContents row in awaken.awakenQuestListController.GetComponentsInChildren<AwakenQuestListContents>().Where(row => row.Button_CASH_COMPLETABLE.activeSelf).ToArray())
+            {
+                Click(row.Button_CASH_COMPLETABLE);
+                Click(Object.FindObjectOfType<Popup>().buttonYes.gameObject);
+            }
+            Click(awaken.awakenQuestListController.buttonComplete.gameObject);
+            Assert.True(PlayerManager.Instance.currentCharacterInfo.isAwakened);
+            RunUntil(() => Tutorials.IsCurrentTutorial(TutorialManager.AwakenPointTutorial) && Tutorials.currentPrefabController != null, 10, "the awaken point tutorial");
+            TouchUntil(13);
+            Assert.False(awaken.gameObject.activeInHierarchy);   // 12 단계가 각성 창을 닫았다
+            AssertPointsAt(GameObject.Find("Button_Skill"));
+            TouchInto(StaticdataConstants.SCENE_SKILL, 15);
+            Touch();
+            Assert.Null(Tutorials.CurrentTutorial);
+            Assert.Contains(Position(TutorialManager.AwakenPointTutorial), Server.accountModel.tutorialList);
         }
 
         // 홀의 만들기 화면으로 캐릭터를 만든다 (HallTests 처럼: 빈 자리, 직업, 이름 확인, 만들기)
