@@ -176,6 +176,7 @@ public static partial class Scenes
 		GambleManufactureGetPopup got = manufacture.PopupManufactureGetItem;
 		got.gameObject.SetActive(false);
 		GiveAll(got);
+		Button(got.gameObject, "Button_Close", got, "OnHide");   // 얻은 것 창을 닫는다 (제작 튜토리얼은 이때 넘어간다)
 		got.ManufactureIconEffect.AddComponent<UISprite>();
 		GetItemParts(got.item.AddComponent<GambleGetItemContents>());
 		for (int i = 0; i < 10; i++)

@@ -73,6 +73,10 @@ namespace GameClient.Tests
             Assert.Equal(0, InventoryManager.Instance.GetKeyCount("Making_Armor_Material"));
             Assert.Equal(made.itemId, screen.PopupManufactureGetItem.item.GetComponent<GambleGetItemContents>().itemSlot.itemSlotInfo.itemData.Id);
             Assert.Equal("0/999", screen.requiredItemInfoList[1].transform.Find("normalMaterialCountLabel").GetComponent<UILabel>().text);
+
+            screen.PopupManufactureGetItem.transform.Find("Button_Close").gameObject.SendMessage("OnClick");   // 얻은 것 창을 닫는다
+            Frames();
+            Assert.False(screen.PopupManufactureGetItem.gameObject.activeSelf);
         }
 
         // 무기 칸 (MAIN_WEAPON): 모자란 재료는 캐시를 묻고, 예를 누르면 그 캐시로 30 레벨 캐릭터의 무기를 만든다.
