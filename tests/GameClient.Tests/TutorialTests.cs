@@ -294,7 +294,7 @@ namespace GameClient.Tests
             OpenEnhance();
             Assert.True(Tutorials.IsCurrentTutorial(TutorialManager.EnhanceRemindTutorial2));
             Assert.Contains(Position(TutorialManager.EnhanceRemindTutorial2), Server.accountModel.tutorialList);
-            Assert.Equal(Locale.Locale.Localize("Tutorial.TutoEnhanceRe2.Step1"), Tutorials.currentPrefabController.DialogueLabel.text);
+            Assert.Equal(Locale.Locale.Localize("Tutorial.TutoEnhanceRe2.Step0"), Tutorials.currentPrefabController.DialogueLabel.text);
             Next();
             Assert.Null(Tutorials.CurrentTutorial);
             Assert.True(Tutorials.IsTutorialDone(TutorialManager.EnhanceRemindTutorial2));
@@ -303,6 +303,172 @@ namespace GameClient.Tests
             OpenEnhance();
             Assert.Null(Tutorials.CurrentTutorial);
             Assert.Null(Object.FindObjectOfType<TutorialPrefabController>());
+        }
+
+        // 오버레이에서 누를 수 있는 것: 다음 버튼이 보이면 그것, 아니면 켜진 화면 전체 자리 (DefaultCollider), 아니면 가리킨 자리 (TouchCollider)
+        static GameObject Pressable(TutorialPrefabController overlay) =>
+            overlay.NextButton.gameObject.activeInHierarchy ? overlay.NextButton.gameObject
+            : overlay.DefaultCollider.gameObject.activeInHierarchy ? overlay.DefaultCollider.gameObject
+            : overlay.TouchCollider.gameObject.activeInHierarchy && overlay.TouchCollider.size != Vector3.zero ? overlay.TouchCollider.gameObject : null;
+
+        // 오버레이를 누른다. 오버레이가 잠시 비켜 화면을 만지게 두면 (몇 초) 다시 누를 것이 나올 때까지 기다린다.
+        void Touch()
+        {
+            TutorialPrefabController overlay = Tutorials.currentPrefabController;
+            for (int i = 0; i < 100 && Pressable(overlay) == null; i++) EngineHost.Frame(0.1f);
+            Click(Pressable(overlay));
+            for (int i = 0; i < 3; i++) EngineHost.Frame(0.1f);
+        }
+
+        // 지금 튜토리얼을 step 까지 누르며 넘긴다
+        void TouchUntil(int step)
+        {
+            while (Tutorials.currentStep < step) Touch();
+        }
+
+        // 오버레이가 씬을 바꾸는 것을 누르고, 다음 씬에서 튜토리얼이 오버레이를 다시 놓을 때까지
+        void TouchInto(string scene, int step)
+        {
+            Touch();
+            RunUntil(() => Application.loadedLevelName == scene && Tutorials.currentStep == step && Tutorials.currentPrefabController != null, 30, scene);
+            for (int i = 0; i < 3; i++) EngineHost.Frame(0.1f);
+        }
+
+        // 가리킨 것이 오버레이 아래로 옮겨졌고, 가리키는 것 (TouchPoint) 과 그 아래의 누르는 자리 (TouchCollider) 가 그 위에 있다
+        static void AssertPointsAt(GameObject target)
+        {
+            TutorialPrefabController overlay = Tutorials.currentPrefabController;
+            Assert.Same(overlay.transform, target.transform.parent);
+            Assert.Same(overlay.TouchPoint.transform, overlay.TouchCollider.transform.parent);
+            Assert.Equal(target.transform.position, overlay.TouchPoint.transform.position);
+            Assert.False(overlay.NextButton.gameObject.activeSelf);
+        }
+
+        static ModeListContents Mode(ModeListController.StageModeType type) =>
+            Object.FindObjectsOfType<ModeListContents>().Single(mode => mode.type == type);
+
+        // Shadow (13 레벨) 의 로비 튜토리얼 TutoArena1 은 아레나 칸을 가리키고, 오버레이를 누르면 아레나 모드가 열리며 거기서 TutoArena2 가 이어진다
+        [Fact]
+        public void TheArenaTutorialPointsAtTheArenaEntryWhosePressOpensTheArenaModeWhereTheSecondArenaTutorialRuns()
+        {
+            LogInAndSelect("4");
+            OpenLobby();
+            Assert.True(Tutorials.IsCurrentTutorial(TutorialManager.ArenaTutorial1));
+            AssertPointsAt(Mode(ModeListController.StageModeType.ARENA).gameObject);
+
+            Touch();
+            RunUntil(() => UIArenaModeManager.IsInit && Tutorials.IsCurrentTutorial(TutorialManager.ArenaTutorial2) && Tutorials.currentPrefabController != null, 30, "the second arena tutorial");
+            Assert.Equal(StaticdataConstants.ARENA_MODE, Application.loadedLevelName);
+            Assert.True(Tutorials.IsTutorialDone(TutorialManager.ArenaTutorial1));
+            Assert.Equal(Locale.Locale.Localize("Tutorial.TutoArena2.Step0"), Tutorials.currentPrefabController.DialogueLabel.text);
+            Touch();
+            Assert.Null(Tutorials.CurrentTutorial);
+            Assert.Subset(new System.Collections.Generic.HashSet<int>(Server.accountModel.tutorialList),
+                new System.Collections.Generic.HashSet<int> { Position(TutorialManager.ArenaTutorial1), Position(TutorialManager.ArenaTutorial2) });
+        }
+
+        // Ripper (20 레벨): 로비의 목록 순서대로 강화 이월 안내 (강화 버튼 → 강화 화면) 를 마치고, 로비에 돌아오면 타워 트라이얼 안내가
+        // 도전 모드 칸 → 도전 모드 → 타워 트라이얼 버튼 → 타워 트라이얼 선택 화면으로 이끈다. 둘 다 서버에 마친 것으로 적힌다.
+        [Fact]
+        public void RippersLobbyTutorialsLeadThroughTheEnhanceScreenAndThenIntoTheTowerTrial()
+        {
+            LogInAndSelect("2");
+            OpenLobby();
+            Assert.True(Tutorials.IsCurrentTutorial(TutorialManager.EnhanceSuccessionTutorial));
+            TouchUntil(3);
+            AssertPointsAt(GameObject.Find("Button_Enhance"));
+            TouchInto(StaticdataConstants.SCENE_ENHANCE, 5);
+            while (Tutorials.CurrentTutorial != null) Touch();
+            Assert.True(Tutorials.IsTutorialDone(TutorialManager.EnhanceSuccessionTutorial));
+            Assert.Null(Object.FindObjectOfType<TutorialPrefabController>());
+
+            Click(GameObject.Find("Button_GoLobby"));
+            RunUntil(() => UILobbyManager.IsInit && Tutorials.currentPrefabController != null, 30, "the lobby's next tutorial");
+            Assert.True(Tutorials.IsCurrentTutorial(TutorialManager.TowerTrialTutorial));
+            TouchUntil(2);
+            AssertPointsAt(Mode(ModeListController.StageModeType.MONSTERWAVE).gameObject);
+            TouchInto(StaticdataConstants.CHANLLENGE_MODE, 4);
+            AssertPointsAt(GameObject.Find("Button_TowerTrial"));
+            TouchInto(StaticdataConstants.SCENE_TOWERTRIAL, 6);
+            Assert.True(Tutorials.currentPrefabController.NextButton.gameObject.activeSelf);
+            Touch();
+            Assert.Null(Tutorials.CurrentTutorial);
+            Assert.True(UISelectTowerTrialManager.IsInit);
+            Assert.Subset(new System.Collections.Generic.HashSet<int>(Server.accountModel.tutorialList),
+                new System.Collections.Generic.HashSet<int> { Position(TutorialManager.EnhanceSuccessionTutorial), Position(TutorialManager.TowerTrialTutorial) });
+        }
+
+        // Side (3 레벨): 트로피 안내가 뽑기 버튼 → 뽑기 화면으로 이끌어 (화면을 만지게 비켜 주는 동안을 지나) 끝나고, 로비에 돌아오면
+        // 뽑기 다시 안내 (TutoGambleBoxRe1) 가 뽑기 버튼을 가리키며, 누르면 뽑기 화면에서 두 번째 안내가 이어진다.
+        [Fact]
+        public void SidesTrophyTutorialEndsOnTheGambleBoxAndTheGambleReminderThenLeadsThereAgain()
+        {
+            LogInAndSelect("8");
+            OpenLobby();
+            Assert.True(Tutorials.IsCurrentTutorial(TutorialManager.TrophyTutorial));
+            TouchUntil(3);
+            AssertPointsAt(GameObject.Find("Button_Gamble"));
+            TouchInto(StaticdataConstants.SCENE_GAMBLE, 5);
+            TouchUntil(14);
+            Assert.False(Tutorials.currentPrefabController.DefaultCollider.gameObject.activeSelf);   // 5 초 동안 화면을 만지게 둔다
+            while (Tutorials.CurrentTutorial != null) Touch();
+            Assert.True(Tutorials.IsTutorialDone(TutorialManager.TrophyTutorial));
+
+            Click(GameObject.Find("Button_GoLobby"));
+            RunUntil(() => UILobbyManager.IsInit && Tutorials.currentPrefabController != null, 30, "the gamble reminder");
+            Assert.True(Tutorials.IsCurrentTutorial(TutorialManager.GambleBoxRemindTutorial1));
+            AssertPointsAt(GameObject.Find("Button_Gamble"));
+            Touch();
+            RunUntil(() => Application.loadedLevelName == StaticdataConstants.SCENE_GAMBLE && Tutorials.IsCurrentTutorial(TutorialManager.GambleBoxRemindTutorial2)
+                && Tutorials.currentPrefabController != null, 30, "the second gamble reminder");
+            Touch();
+            Assert.Null(Tutorials.CurrentTutorial);
+            Assert.Subset(new System.Collections.Generic.HashSet<int>(Server.accountModel.tutorialList), new System.Collections.Generic.HashSet<int> {
+                Position(TutorialManager.TrophyTutorial), Position(TutorialManager.GambleBoxRemindTutorial1), Position(TutorialManager.GambleBoxRemindTutorial2) });
+        }
+
+        // Reaper (70 레벨, 지옥 RG10_St09 를 깼다): 로비의 튜토리얼을 (목록에서 먼저 오는 것은 끝까지 누르고 로비로 돌아와) 넘기면
+        // 엘리트 스테이지 안내가 스테이지 모드 칸을 가리키고, 누르면 스테이지 선택 화면에서 끝난다. 그 뒤 각성하면 각성 포인트 안내가 시작한다.
+        [Fact]
+        public void ReapersEliteStageTutorialEndsOnTheStageSelectAndAwakeningThenStartsTheAwakenPointTutorial()
+        {
+            LogInAndSelect("7");
+            OpenLobby();
+            while (!Tutorials.IsCurrentTutorial(TutorialManager.EliteStageTutorial))
+            {
+                Assert.NotNull(Tutorials.CurrentTutorial);
+                while (Tutorials.CurrentTutorial != null) Touch();
+                OpenLobby();
+            }
+            TouchUntil(4);
+            AssertPointsAt(Mode(ModeListController.StageModeType.STAGEMODE).gameObject);
+            TouchInto(StaticdataConstants.SELECT_STAGE, 6);
+            while (Tutorials.CurrentTutorial != null) Touch();
+            Assert.True(UISelectStageModeManager.IsInit);
+            Assert.Equal(StaticdataConstants.SELECT_STAGE, Application.loadedLevelName);
+            Assert.Contains(Position(TutorialManager.EliteStageTutorial), Server.accountModel.tutorialList);
+            Assert.True(Tutorials.IsTutorialDone(TutorialManager.EliteStageTutorial));
+
+            // 로비에서 각성하면 (각성 창의 미션을 캐시로 끝내고 모두 완료) 각성 포인트 안내가 시작해, 각성 창을 닫고 스킬 버튼 → 스킬 화면으로 이끈다
+            OpenLobby();
+            Assert.Null(Tutorials.CurrentTutorial);
+            Click(GameObject.Find("Button_Awaken"));
+            PopupAwakenBase awaken = PopupAwakenBase.GetAwakeningPopup();
+            foreach (AwakenQuestListContents row in awaken.awakenQuestListController.GetComponentsInChildren<AwakenQuestListContents>().Where(row => row.Button_CASH_COMPLETABLE.activeSelf).ToArray())
+            {
+                Click(row.Button_CASH_COMPLETABLE);
+                Click(Object.FindObjectOfType<Popup>().buttonYes.gameObject);
+            }
+            Click(awaken.awakenQuestListController.buttonComplete.gameObject);
+            Assert.True(PlayerManager.Instance.currentCharacterInfo.isAwakened);
+            RunUntil(() => Tutorials.IsCurrentTutorial(TutorialManager.AwakenPointTutorial) && Tutorials.currentPrefabController != null, 10, "the awaken point tutorial");
+            TouchUntil(13);
+            Assert.False(awaken.gameObject.activeInHierarchy);   // 12 단계가 각성 창을 닫았다
+            AssertPointsAt(GameObject.Find("Button_Skill"));
+            TouchInto(StaticdataConstants.SCENE_SKILL, 15);
+            Touch();
+            Assert.Null(Tutorials.CurrentTutorial);
+            Assert.Contains(Position(TutorialManager.AwakenPointTutorial), Server.accountModel.tutorialList);
         }
 
         // 홀의 만들기 화면으로 캐릭터를 만든다 (HallTests 처럼: 빈 자리, 직업, 이름 확인, 만들기)
