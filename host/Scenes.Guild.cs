@@ -458,6 +458,7 @@ public static partial class Scenes
 			attackers.buttonSave = Button(go, "Button_Save", attackers, "OnClickSave");
 			GameObject row = attackers.objectAttackerContent = EngineHost.CreatePrefab("GuildWarSelectAttackerContents");
 			GuildWarSelectAttackerContents contents = row.AddComponent<GuildWarSelectAttackerContents>();
+			row.AddComponent<BoxCollider>();   // 줄을 누르면 (OnClick) 그 길드원의 상세 정보 (UI/PopupCharDetailInfo)
 			contents.buttonSelect = Button(row, "ButtonSelect", contents, "OnClickSelect").gameObject;
 			contents.buttonRelease = Button(row, "ButtonRelease", contents, "OnClickSelect").gameObject;
 			GiveAll(contents);

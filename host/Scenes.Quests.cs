@@ -42,7 +42,7 @@ public static partial class Scenes
 		{
 			UIToggle tab = Child<UIToggle>(popup.gameObject, i.ToString());
 			tab.group = 40;
-			tab.gameObject.AddComponent<BoxCollider>();
+			ClickTo(tab.gameObject, popup, "OnClickTabButton");   // 누르면 딸깍 소리
 			popup.tabs.Add(tab);
 			popup.newMarks.Add(Child<Transform>(tab.gameObject, "New").gameObject);
 		}

@@ -26,6 +26,9 @@ public static partial class Scenes
 		Button(window.gameObject, PopupFriendWindow.ButtonType.Button_FriendSearch.ToString(), window, "OnClickEvent");
 		Button(window.gameObject, PopupFriendWindow.ButtonType.Button_InviteFacebook.ToString(), window, "OnClickEvent");
 		Child<UIButton>(window.gameObject, "Button_AcceptAll").onClick.Add(new EventDelegate(lobby, "FriendAcceptAll"));
+		// 목록 옆의 위·아래 화살표: 누르면 목록을 맨 위 (ClickMoveUp) 와 맨 아래 (ClickMoveDown) 로 옮긴다
+		ClickTo(window.gameObject, "Button_MoveUp", window, "ClickMoveUp").gameObject.AddComponent<BoxCollider>();
+		ClickTo(window.gameObject, "Button_MoveDown", window, "ClickMoveDown").gameObject.AddComponent<BoxCollider>();
 		foreach (UIToggle tab in window.tabs)
 		{
 			tab.group = 32;   // 3 은 상세 정보 창의 탭

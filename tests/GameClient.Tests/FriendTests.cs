@@ -67,6 +67,12 @@ namespace GameClient.Tests
             List<string> others = Server.accountModel.characters.Where(c => c.id != "1").Select(c => c.name).ToList();
             Assert.Equal(others.OrderBy(n => n), Names(window).OrderBy(n => n));
 
+            // 목록 옆의 화살표: 아래는 다섯 줄 넘게 있는 줄들로 (줄 높이 105), 위는 처음 자리로 목록을 옮긴다
+            Click(window, "Button_MoveDown");
+            Assert.Equal(30f + (others.Count - 5) * 105, window.friendList.transform.localPosition.y);
+            Click(window, "Button_MoveUp");
+            Assert.Equal(-58f, window.friendList.transform.localPosition.y);
+
             Rows(window).Find(row => row.labelId.text == "Ripper").buttonFriendListContents.SendMessage("OnClick");   // 줄의 신청 버튼
             Frames();
 

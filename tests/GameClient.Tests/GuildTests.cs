@@ -230,8 +230,16 @@ namespace GameClient.Tests
             Click(autoJoin.gameObject);
             Assert.True(Server.modeRecords.guilds.Single(g => g.guildName == "Gradis").autoAccept);
 
-            AsCharacter("3", "Guild/Request", "guildId", Server.modeRecords.guilds.Single(g => g.guildName == "Gradis").guildId);
+            // 자동 가입 길드를 고른 Scythe 의 가입 버튼은 자동 가입 (Button_AutoJoin): 누르면 바로 길드원이 된다
+            SelectCharacter("3");
+            ReopenGuild();
+            Click("Button_Option");
+            Click("Option_0");
+            Assert.Equal("Button_AutoJoin", Screen.button_1.name);
+            Click(Screen.button_1);
+            Frames();
             Assert.Equal(GuildMember.StatusType.ACCEPT, ServerMember("3").status);
+            SelectCharacter("1");
             ReopenGuild();
             Assert.Equal(new[] { "Gradi", "Scythe" }, Shown<GuildMemberListContents>(Screen.GuildMemberListController).Select(row => row.labelName.text));
             Assert.True(Screen.GuildInfoWindow.button_AutoJoin.GetComponent<UIToggle>().value);
@@ -311,6 +319,14 @@ namespace GameClient.Tests
             Frames();
             Assert.Equal(GuildMember.GUILDMEMBER_GRADE_MANAGER, ServerMember("3").grade);
             Assert.True(MemberRow("Scythe").iconManager.activeSelf);
+
+            Manage("Scythe", admin => admin.button_1);   // 부길드장에게는 같은 버튼이 길드원으로 되돌리기 (Button_ChangeMember)
+            Assert.Equal("Button_ChangeMember", Screen.PopupGuildMemberAdmin.button_1.name);
+            Assert.Equal(string.Format(Localize("UI.Guild.RequestChangeMemeber"), "Scythe"), PopupMessage());
+            AnswerPopup("Button_Yes");
+            Frames();
+            Assert.Equal(GuildMember.GUILDMEMBER_GRADE_COMMON, ServerMember("3").grade);
+            Assert.False(MemberRow("Scythe").iconManager.activeSelf);
 
             Manage("Shadow", admin => admin.button_2);   // 추방
             AnswerPopup("Button_Yes");

@@ -243,6 +243,13 @@ namespace GameClient.Tests
             GuildWarSelectAttackerContents scythe = attackers.GetComponentsInChildren<GuildWarSelectAttackerContents>().Single(row => row.labelName.text == "Scythe");
             Assert.True(scythe.buttonRelease.activeSelf);
 
+            Click(scythe.gameObject);   // 줄을 누르면 그 길드원의 상세 정보 (Common/CharacterInfo)
+            PopupCharDetailInfo info = GameObject.Find("PopupCharDetailInfo").GetComponent<PopupCharDetailInfo>();
+            Assert.True(info.gameObject.activeSelf);
+            Assert.EndsWith(" / Scythe", info.labelCharName.text);
+            Click(info.gameObject);   // 창을 누르면 닫힌다
+            Assert.False(info.gameObject.activeSelf);
+
             Click(scythe.buttonRelease);
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.GuildWar.SelectAttacker.ListTitle"), 1, Constants.GUILD_WAR_ATTACKER_MAX), attackers.labelListTitle.text);
             Assert.True(scythe.buttonSelect.activeSelf);

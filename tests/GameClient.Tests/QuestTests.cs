@@ -147,7 +147,9 @@ namespace GameClient.Tests
             LogInAndSelect("1");
             OpenLobby();
             OpenMissions();
+            Assert.Null(Missions.GetComponent<UISoundController>());
             Click(Missions.tabs[1].gameObject);
+            Assert.Equal("Sound/Prefab/UI/Button_Click", Missions.GetComponent<UISoundController>().prefabName);   // 탭을 누르면 딸깍 소리 (OnClickTabButton)
 
             // 다섯 미션의 페이지: 첫 미션 (10 레벨) 은 받을 수 있고 뒤의 것은 잠겨 있다
             Assert.True(Missions.guideMission.activeSelf);

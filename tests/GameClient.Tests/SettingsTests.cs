@@ -64,8 +64,8 @@ namespace GameClient.Tests
             Assert.Equal("false", PlayerPrefsManager.Instance.GetStringAccount("LocalPushNoticeSetting"));
         }
 
-        // 손님은 설정 창의 로그인으로 플랫폼 계정에 로그인하고, 그 뒤의 설정 창은 로그아웃을 준다. 로그아웃하면 시작 화면으로 가고,
-        // 그 로그인 버튼으로 홀에 돌아온다. 손님 로그인의 경고에 아니오로 답하면 시작 화면에 남는다.
+        // 손님은 설정 창의 로그인으로 플랫폼 계정에 로그인하고, 그 뒤의 설정 창은 로그아웃을 준다. 로그아웃하면 시작 화면으로 가고
+        // (그 로그아웃 버튼은 시작 화면을 다시 읽는다), 그 로그인 버튼으로 홀에 돌아온다. 손님 로그인의 경고에 아니오로 답하면 시작 화면에 남는다.
         [Fact]
         public void TheSettingWindowSignsTheGuestInAndOutAndTheStartScreenSignsInAgain()
         {
@@ -93,6 +93,15 @@ namespace GameClient.Tests
             StartController start = Object.FindObjectOfType<StartController>();
             Assert.Null(RalratiaSdk.Account);
             Assert.False(SceneInitializationManager.Instance.isLogin);
+            Assert.True(start.loginBtn.gameObject.activeSelf && start.loginGuestBtn.gameObject.activeSelf);
+
+            // 시작 화면의 로그아웃 버튼 (ShowLogout): 플랫폼에서 로그아웃하고 시작 화면을 다시 읽는다.
+            Click(GameObject.Find("Button_Logout").transform);
+            Frames();
+            Assert.True(start == null);
+            start = Object.FindObjectOfType<StartController>();
+            Assert.Equal(StaticdataConstants.SCENE_START, Application.loadedLevelName);
+            Assert.False(RalratiaManager.Instance.isAutoLogin);
             Assert.True(start.loginBtn.gameObject.activeSelf && start.loginGuestBtn.gameObject.activeSelf);
 
             // 손님 로그인은 경고를 띄운다: 아니오면 로그인하지 않는다.
