@@ -166,6 +166,24 @@ public static partial class Scenes
 		}
 		foreach (EnhanceChangeAbillityInfo info in new[] { select.enhanceChangeAbillityInfo, select.enhanceChangeAbillityInfoNext })
 			Give(info, "titles*8", "nexts*8", "labelSocketCarvingResult");
+		// 강화 단계 표 (처음엔 꺼져 있다): 배경, 능력치 셋의 이름 글, 단계 열마다 단계 글과 능력치 값 글 셋 (표는 이름으로 찾는다)
+		GameObject table = select.ChangingAbillityEnhanceLevel;
+		Child<UISprite>(table, "Bg_EnhanceLevel");
+		for (int step = 0; step < 10; step++)
+		{
+			Child<UILabel>(table, "Label_EnhanceLevelStep_" + step);
+			for (int row = 0; row < 3; row++)
+				Child<UILabel>(table, "Label_EnhanceLevel_" + step + "_" + row);
+		}
+		for (int row = 0; row < 3; row++)
+			Child<UILabel>(table, "Label_EnhanceLevelStatus_" + row);
+		// 강화 묶음의 단계 표 버튼과 라피스 안내 버튼 (누르면 창의 OnShowEnhanceLevelInfo, OnShowLapisInfo), 표와 안내의 닫기
+		ClickTo(select.enhance, "Button_EnhanceLevelInfo", select, "OnShowEnhanceLevelInfo");
+		ClickTo(table, "Button_Close", select, "OnHideEnhanceLevelInfo");
+		ClickTo(select.enhance, "Button_LapisInfo", select, "OnShowLapisInfo");
+		ClickTo(select.lapisInfo, "Button_Close", select, "OnCloseLapisInfo");
+		table.SetActive(false);
+		select.lapisInfo.SetActive(false);
 		return select;
 	}
 

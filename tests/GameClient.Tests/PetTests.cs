@@ -10,7 +10,7 @@ using Tab = StaticData.ItemData.InventoryTabType;
 
 namespace GameClient.Tests
 {
-    // 로비의 펫 버튼이 여는 펫 화면 (씬 Pet, UIPetManager) 의 탭: 소환, 관리 (골드·장비 교육, 강화와 초월 강화, 부활과 부활 창, 스킬 창, 칸 열기, 잠금), 조합, 도감과 세트 목록.
+    // 로비의 펫 버튼이 여는 펫 화면 (씬 Pet, UIPetManager) 의 탭: 소환, 관리 (골드·장비 교육, 강화와 초월 강화, 강화 단계 표와 라피스 안내, 부활과 부활 창, 스킬 창, 칸 열기, 잠금), 조합, 도감과 세트 목록.
     public class PetTests : OfflineGameTest
     {
         UIPetManager screen;
@@ -281,6 +281,39 @@ namespace GameClient.Tests
             Assert.Equal(gold - (int)step.gold, ServerCharacter("1").gold);
             Assert.Equal(gold - (int)step.gold, PlayerManager.Instance.gold);
             Assert.True(screen.popupPetEnhanceResult.gameObject.activeSelf);
+        }
+
+        static string Label(string name) => GameObject.Find(name).GetComponent<UILabel>().text;
+
+        // 강화 창의 단계 표 버튼: 고른 대상 (Work_Pet_Middle_1: 감정 공격력 20, 체력 60) 의 다음 다섯 단계의 능력치를 보이고, 표의 닫기가 닫는다.
+        // 라피스 안내 버튼은 안내를 열고 그 닫기가 닫는다.
+        [Fact]
+        public void TheEnhanceLevelTableShowsTheTargetsNextFiveStepsAndTheLapisInfoOpens()
+        {
+            LogInAndSelect("1");
+            OpenPetScreen();
+            UIPetCombineSelectMaterialController select = Management.selectMaterialController;
+            Press("Button_PetEnhance");
+            ShownPet(1029).SendMessage("OnClick");
+            Frames();
+
+            Press("Button_EnhanceLevelInfo");
+            Assert.True(select.ChangingAbillityEnhanceLevel.activeSelf);
+            Assert.Equal((Locale.Locale.Localize("UI.Status.AttackPower"), Locale.Locale.Localize("UI.Status.HealthPoint"), ""),
+                (Label("Label_EnhanceLevelStatus_0"), Label("Label_EnhanceLevelStatus_1"), Label("Label_EnhanceLevelStatus_2")));
+            for (int step = 1; step <= 5; step++)   // 감정 줄은 강화 단계마다 5 % 씩
+                Assert.Equal(("+" + step, (20 + step).ToString(), (60 + 3 * step).ToString()),
+                    (Label("Label_EnhanceLevelStep_" + (step - 1)), Label("Label_EnhanceLevel_" + (step - 1) + "_0"), Label("Label_EnhanceLevel_" + (step - 1) + "_1")));
+            Assert.Equal("", Label("Label_EnhanceLevelStep_5"));
+            select.ChangingAbillityEnhanceLevel.transform.Find("Button_Close").SendMessage("OnClick");
+            Frames();
+            Assert.False(select.ChangingAbillityEnhanceLevel.activeSelf);
+
+            Press("Button_LapisInfo");
+            Assert.True(select.lapisInfo.activeSelf);
+            select.lapisInfo.transform.Find("Button_Close").SendMessage("OnClick");
+            Frames();
+            Assert.False(select.lapisInfo.activeSelf);
         }
 
         [Fact]
