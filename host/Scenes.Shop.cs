@@ -45,6 +45,8 @@ public static partial class Scenes
 			shop.AvatarHideToggles.Add(Child<UIToggle>(shop.avatarHidePopup, "Toggle_Hide" + part));
 			Child<UILabel>(Button(avatar, "Button_" + part + "Count", shop, "OnClickButtonEvent").gameObject, "Label_" + part + "Count");
 		}
+		// 각성 모습 숨기기 버튼 (누르면 OnClickButtonEvent 와 버튼의 AwakenHideButtonController: 배경, 직업 그림, 눈 그림, 각성 전의 흐린 글)
+		GiveAll(Button(avatar, "Button_HideAwaken", shop, "OnClickButtonEvent").gameObject.AddComponent<AwakenHideButtonController>());
 		shop.avatarHidePopup.SetActive(false);
 		AvatarCollectionParts(shop.avatarCollectionHelpPopup);
 		shop.avatarCollectionHelpPopup.SetActive(false);
@@ -113,8 +115,8 @@ public static partial class Scenes
 		// 추천 상품 (전체와 탭마다): 그리드, 줄 프리팹, 읽는 중 글
 		Give(shop, "mainRecommendedGrid", "categoryRecommendedGrid", "npcLabel", "mainRecommendedLoadingLabel", "categoryRecommendedLoadingLabel");
 		ShopRow(Give1(shop, "@shopContentGameObject:BoxCollider").AddComponent<ShopListContents>());
-		// 화면의 버튼 (로비로, 모두 사기, 되돌리기, VIP …): 누르면 OnClickButtonEvent
-		foreach (string name in new[] { "Button_GoLobby", "Button_BuyAll", "Button_BackAgain", "Button_Help", "Button_VIP", "Button_EventMonthly", "Button_AvatarStatus", "Button_Inven" })
+		// 화면의 버튼 (로비로, 모두 사기, 되돌리기, VIP, 한정 패키지와 월정액 …): 누르면 OnClickButtonEvent
+		foreach (string name in new[] { "Button_GoLobby", "Button_BuyAll", "Button_BackAgain", "Button_Help", "Button_VIP", "Button_EventLimit", "Button_EventMonthly", "Button_AvatarStatus", "Button_Inven" })
 			Button(root, name, shop, "OnClickButtonEvent");
 		PlayerInfo(root);
 		Activate(root);

@@ -105,6 +105,7 @@ namespace GameClient.Tests
         }
 
         // 아무것도 입어 보지 않은 모두 사기와 캐럿이 모자란 모두 사기는 보내지 않는다. 입고 있는 가방은 입어 본 것에 들지 않는다 (Gradi 의 몸 2).
+        // 각성하지 않은 Gradi 는 각성 모습을 숨길 수 없다.
         [Fact]
         public void BuyingAllWithNothingTriedOnOrTooLittleCashIsRefused()
         {
@@ -119,6 +120,12 @@ namespace GameClient.Tests
             Assert.Equal(Shown("UI.SelectStage.NotEnoughRequestCash"), TakePopup());
             Assert.Equal((119, 1), (Server.accountModel.cash, Server.accountModel.avatarBodyCount));
             Assert.Equal(0, ServerHeld("Test_Warrior_Avatar_Body2", "1"));
+
+            // 각성하지 않은 캐릭터의 각성 모습 숨기기 버튼은 흐린 글만 보이고, 누르면 아무것도 바꾸지 않는다.
+            AwakenHideButtonController hide = GameObject.Find("Button_HideAwaken").GetComponent<AwakenHideButtonController>();
+            Click(hide);
+            Assert.Equal((true, false, 0.5f, "icon_eye"), (hide.Label.gameObject.activeSelf, hide.Icon.gameObject.activeSelf, hide.bg.alpha, hide.Toggle.spriteName));
+            Assert.False(StaticFunctions.GetAwakeningLookHideSetting(PlayerManager.Instance.currentCharacterInfo.name));
         }
     }
 }

@@ -9,7 +9,7 @@ using ClassType = StaticData.ClassData.ClassType;
 namespace GameClient.Tests
 {
     // 로비의 각성 버튼과 초월 각성 버튼이 여는 각성 창 (PopupAwakenBase, UI/13.Panel_Awaken): 미션 목록, 미션 완료 (조건을 채웠거나
-    // 캐시로 바로), 모두 완료하면 직업이 각성한다. 미션의 진행은 오프라인 서버가 센다 (스테이지 클리어).
+    // 캐시로 바로), 모두 완료하면 직업이 각성한다 (상점의 아바타 탭에서 각성 모습을 숨길 수 있다). 미션의 진행은 오프라인 서버가 센다 (스테이지 클리어).
     public class AwakeningTests : OfflineGameTest
     {
         static void Click(GameObject button)
@@ -92,6 +92,19 @@ namespace GameClient.Tests
             Assert.Equal(ClassType.Scythe_01Awakening, PlayerManager.Instance.currentCharacterInfo.classType);
             Assert.True(PlayerManager.Instance.currentCharacterInfo.isAwakened);
             Assert.Equal(PopupAwakenBase.AwakenTabType.AwakenPoint, popup.TabType);   // 각성한 캐릭터는 포인트 미션 탭으로
+
+            // 각성한 캐릭터는 상점의 아바타 탭에서 각성 모습을 숨긴다 (Button_HideAwaken): 직업 그림이 보이고, 누를 때마다 눈 그림과 그 캐릭터의 설정이 바뀐다.
+            Click(GameObject.Find("Button_Shop"));
+            RunUntil(() => UIShopManager.IsInit, 10, "the shop");
+            Frames();
+            Click(GameObject.Find("Tab_Avatar"));
+            AwakenHideButtonController hide = GameObject.Find("Button_HideAwaken").GetComponent<AwakenHideButtonController>();
+            Assert.Equal((true, false, "icon_eye"), (hide.Icon.gameObject.activeSelf, hide.Label.gameObject.activeSelf, hide.Toggle.spriteName));
+            foreach ((string eye, bool hidden) in new[] { ("icon_eye_dim", true), ("icon_eye", false) })
+            {
+                Click(hide.gameObject);
+                Assert.Equal((eye, hidden), (hide.Toggle.spriteName, StaticFunctions.GetAwakeningLookHideSetting(PlayerManager.Instance.currentCharacterInfo.name)));
+            }
         }
 
         [Fact]

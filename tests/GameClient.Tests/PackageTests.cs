@@ -209,7 +209,7 @@ namespace GameClient.Tests
             Assert.All(package.listButtons, button => Assert.True(button.disable.activeSelf && !button.GetComponent<UIButton>().isEnabled));
         }
 
-        // 상점의 월정액 버튼 (Button_EventMonthly) 이 여는 기간 한정 창: 쓰는 중인 월정액은 남은 날만 알리고 다시 사지 않는다.
+        // 상점의 월정액 버튼 (Button_EventMonthly) 과 한정 패키지 버튼 (Button_EventLimit) 이 여는 기간 한정 창: 쓰는 중인 월정액은 남은 날만 알리고 다시 사지 않는다.
         [Fact]
         public void TheTimeLimitWindowRefusesASubscriptionStillRunning()
         {
@@ -227,6 +227,14 @@ namespace GameClient.Tests
                 string.Format(Locale.Locale.Localize("UI.Event.AttendDay"), AccountManager.Instance.dailyNormalKaratModule.remainDays - 1)), TakePopup());
             Assert.True(package.gameObject.activeSelf);
             Assert.False(TriedToBuy("store.daily_karat"));
+
+            // 닫기가 창을 닫고, 상점의 한정 패키지 버튼 (Button_EventLimit) 도 같은 창을 연다.
+            Click(package.transform.Find("Button_Close"));
+            Frames(1);
+            Assert.Empty(Object.FindObjectsOfType<PopupTimeLimitPackage>());
+            Click(GameObject.Find("Button_EventLimit"));
+            Frames(1);
+            Assert.Equal(Locale.Locale.Localize("UI.Event.TimeLimitPackage.Apply"), Opened<PopupTimeLimitPackage>().btnBuyKaratProduct.GetComponent<UILabel>().text);
         }
 
         // 로비의 월정액 버튼 (Button_Monthly) 이 여는 기간 한정 창: 사기 버튼은 이 기기 (안드로이드) 의 스토어 상품을 사고 창을 닫는다.
