@@ -32,6 +32,9 @@ public static partial class Scenes
 		Child<UILabel>(enhance.buttonClose, "Reidentify_CloseLabel");
 		Child<UILabel>(enhance.buttonClose, "Revaluation_CloseLabel");
 		Child<UILabel>(enhance.buttonEnhanceSuccessionClose, "EnhanceSuccession_CloseLabel");
+		// 잠금 위의 버튼: 누르면 화면의 OnClickButtonEvent 가 여는 레벨을 알린다 (재감정·재세공은 Button_Close, 강화 이월은 Button_UnlockEnhanceSuccession)
+		Button(enhance.buttonClose, "Button_Close", enhance, "OnClickButtonEvent");
+		Button(enhance.buttonEnhanceSuccessionClose, "Button_UnlockEnhanceSuccession", enhance, "OnClickButtonEvent");
 		// 장비 목록: 4열 4줄, 칸은 UI/ItemSlot 프리팹
 		PageList(enhance.itemList, 4, 4);
 
@@ -76,6 +79,7 @@ public static partial class Scenes
 
 		PlayerInfo(root);
 		Button(root, "Button_GoLobby", enhance, "OnClickButtonEvent");
+		Button(root, "Button_Help", enhance, "OnClickButtonEvent");
 		Activate(root);
 	}
 
@@ -176,12 +180,17 @@ public static partial class Scenes
 			SlotBox(box, "Label_ItemName");
 		Child<UILabel>(crafting.MaterialSlot, "Label_NotEnoughEnhMaterial");
 		Child<UILabel>(crafting.RateGold, "Label");
+		// 공예 도움말: 공예 창의 도움말 버튼이 열고, 도움말 창 (이름 PopupGemcraftingInfo) 을 누르면 닫힌다 (둘 다 화면의 OnClickButtonEvent)
+		Button(crafting.gameObject, "Button_Gemcrafting_Help", socket, "OnClickButtonEvent");
+		socket.GemcraftingHelpPopup.name = "PopupGemcraftingInfo";
+		AddMessage(socket.GemcraftingHelpPopup, socket, "OnClickButtonEvent");
 
 		EnhanceResult(socket.PopupEnhanceResult);
 		socket.PopupRequestSell.gameObject.SetActive(false);
 		GiveAll(socket.PopupRequestSell);
 		PlayerInfo(root);
 		Button(root, "Button_GoLobby", socket, "OnClickButtonEvent");
+		Button(root, "Button_Help", socket, "OnClickButtonEvent");
 		Activate(root);
 	}
 
@@ -208,6 +217,8 @@ public static partial class Scenes
 		}
 		combine.tabs[0].startsActive = true;
 		Child<UILabel>(combine.lockUpgradeLegendary, "Label_Lock_UPGRADE_Legendary");
+		// 레벨이 모자라 잠긴 전설 승급 버튼 위의 버튼: 누르면 화면의 OnClickButtonEvent 가 알린다
+		Button(combine.lockUpgradeLegendary, "Button_NotEnoughLevel", combine, "OnClickButtonEvent");
 		Child<UILabel>(combine.buttonExsuperiorLock, "Label");
 		combine.helpPopup.SetActive(false);
 		PageList(combine.itemList, 4, 4);
@@ -238,6 +249,7 @@ public static partial class Scenes
 		select.buttonGoldLapis = CombineButton(select, "Button_CombineLapis");
 		select.buttonCombineAll = CombineButton(select, "Button_CombineAll");
 		Give(select, "LapisCount/labelLapisCount");
+		Button(select.labelLapisCount.transform.parent.gameObject, "Button_LapisInfo", select, "OnClickEvent");   // 라피스 안내 (helpLapis) 를 연다
 		select.exPromoteInfoPage = new GameObject[2];
 		for (int i = 0; i < 2; i++)
 		{
@@ -247,6 +259,8 @@ public static partial class Scenes
 		}
 		GiveAll(select);
 		Child<UILabel>(select.panelNotEnoughTagetList.gameObject, "Label_NotEnoughTargetList");
+		select.helpLapis.SetActive(false);
+		ClickTo(select.helpLapis, select, "OnHideLapisInfo");   // 라피스 안내는 누르면 닫힌다
 		Child<UILabel>(select.iconAbsorbResultValue, "Label_Status");
 		Child<UILabel>(select.iconAbsorbResultValue, "Label_StatusValue");
 
@@ -294,6 +308,7 @@ public static partial class Scenes
 
 		PlayerInfo(root);
 		Button(root, "Button_GoLobby", combine, "OnClickButtonEvent");
+		Button(root, "Button_Help", combine, "OnClickButtonEvent");
 		Activate(root);
 	}
 
