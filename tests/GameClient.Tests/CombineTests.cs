@@ -263,7 +263,8 @@ namespace GameClient.Tests
             Assert.Equal(1106, screen.PopupCombineResult.itemSlot.itemSlotInfo.UniqueId);
         }
     
-        // 화면이 막는 것: 골드가 모자란 조합, 한 번 분량도 안 되는 한꺼번에 조합, 칸을 다 채우지 않은 부위 고르기 조합. 서버로는 아무것도 가지 않는다.
+        // 화면이 막는 것: 70 레벨에 여는 전설 승급 (잠금 위의 버튼이 알린다), 골드가 모자란 조합, 한 번 분량도 안 되는 한꺼번에 조합,
+        // 칸을 다 채우지 않은 부위 고르기 조합 (라피스 안내 버튼이 안내를 열고, 안내는 누르면 닫힌다). 서버로는 아무것도 가지 않는다.
         [Fact]
         public void TheCombineScreenRefusesShortGoldAndTooFewMaterials()
         {
@@ -273,6 +274,10 @@ namespace GameClient.Tests
             string before = LitJson.JsonMapper.ToJson(ServerInventory());
             List<string> refused = new List<string>();
 
+            Assert.True(screen.lockUpgradeLegendary.activeSelf);   // 30 레벨
+            Press("Button_NotEnoughLevel");
+            Assert.Equal(UICombineManager.PopupType.NotEnoughLevel, screen.popupType);
+            refused.Add(Answered());
             Press("Button_0");   // 하급
             Press("Button_FillSlot");
             Press("Button_CombineGold");
@@ -287,10 +292,14 @@ namespace GameClient.Tests
             Press("Button_4");   // 슈페리어
             Press("WEAPON");
             Press(Select.combineItemList, 1102);
+            Press("Button_LapisInfo");
+            Assert.True(Select.helpLapis.activeSelf);
+            Click(Select.helpLapis.transform);
+            Assert.False(Select.helpLapis.activeSelf);
             Press("Button_CombineLapis");
             refused.Add(Answered());
 
-            Assert.Equal(new[] { "UI.SelectStage.NotEnoughRequestGold", "UI.Combine.NotEnoughItemCountAll", "UI.Combine.NotEnoughItemCount" }, refused);
+            Assert.Equal(new[] { Locale.Locale.Localize("UI.Skill.ErrorMessage.NotEnoughCash"), "UI.SelectStage.NotEnoughRequestGold", "UI.Combine.NotEnoughItemCountAll", "UI.Combine.NotEnoughItemCount" }, refused);
             Assert.Equal(before, LitJson.JsonMapper.ToJson(ServerInventory()));
             Assert.Equal(10, ServerCharacter("1").gold);
             Assert.False(screen.PopupCombineResult.gameObject.activeSelf);

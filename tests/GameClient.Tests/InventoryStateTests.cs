@@ -79,7 +79,7 @@ namespace GameClient.Tests
         }
 
         // 로비의 인벤토리 버튼으로 연 화면 (UIInventoryManager): 장비 탭의 아이템을 보이고, 새 아이템 표시를 가져가고,
-        // 아이템 정보 팝업의 판매 버튼, 판매 확인 창, 희귀 등급을 묻는 메시지 상자의 예로 판다.
+        // 캐릭터 정보 버튼이 능력치 창 (세트 효과 표와 그 도움말) 을 열고, 아이템 정보 팝업의 판매 버튼, 판매 확인 창, 희귀 등급을 묻는 메시지 상자의 예로 판다.
         [Fact]
         public void TheInventoryScreenOpenedFromTheLobbyListsTakesTheNewMarksAndSells()
         {
@@ -109,6 +109,23 @@ namespace GameClient.Tests
             Assert.False(inven.HaveNewItem(Tab.EQUIPMENT_TAB));
             long made = inven.GetItems(Tab.EQUIPMENT_TAB, slot => slot.itemData.Id == "Work_HEAD_High")[0].UniqueId;
             Assert.Equal(new[] { made }, screen.itemList.itemList.Select(go => go.GetComponent<ItemSlot>()).Where(slot => slot.iconNew.activeSelf).Select(slot => slot.itemSlotInfo.UniqueId));
+
+            // 능력치 창: 전투력과 공격력 줄은 화면의 글과 같고 (전투력 글은 창이 떠 있는 동안 숨는다), 강화 세트 표는 세트마다 두 글이다.
+            // 창을 누르면 먼저 세트 효과 도움말이 닫히고, 다시 누르면 창이 닫힌다.
+            CharacterStatusInfo status = screen.PopupCharStatusInfo;
+            Press("Button_CharInfo");
+            Assert.True(status.gameObject.activeSelf);
+            Assert.False(screen.labelPower.gameObject.activeSelf);
+            Assert.Equal((screen.labelPower.text, screen.labelAttackPower.text), (status.statusLabels[0].GetComponent<UILabel>().text, status.statusLabels[1].GetComponent<UILabel>().text));
+            Assert.Equal(2 * StaticDataManager.Instance.itemSetEffectData.enhanceLevelSetEffect.enhanceLevelSetList.Count, status.enhanceSetInfo.GetComponentsInChildren<UILabel>().Select(label => label.gameObject).Distinct().Count());
+            Click(status.transform.Find("Button_SetEffect_Help"));
+            Assert.True(status.setEffectHelp.activeSelf);
+            Click(status.transform);
+            Assert.False(status.setEffectHelp.activeSelf);
+            Assert.True(status.gameObject.activeSelf);
+            Click(status.transform);
+            Assert.False(status.gameObject.activeSelf);
+            Assert.True(screen.labelPower.gameObject.activeSelf);
 
             SlotData sold = Item(1013);   // Work_WEAPON_Rare +2
             int gold = PlayerManager.Instance.gold;

@@ -224,6 +224,61 @@ namespace GameClient.Tests
             Assert.Equal((gold + 50000, gold + 50000), (ServerCharacter("1").gold, PlayerManager.Instance.gold));
         }
 
+        // 관리 탭의 목록은 다른 캐릭터가 장착한 메테오를 빼고 보인다: 모두 보기 버튼을 누르면 그것도 보이고, 거르기 버튼과 스페셜을 누르면
+        // 스페셜 메테오만 남는다. 로비 버튼은 로비로 돌아간다.
+        [Fact]
+        public void TheMeteorListShowsOtherCharactersMeteorsByItsButtonAndKeepsThePressedType()
+        {
+            LogInAndSelect("2");
+            OpenFromLobby("Button_Meteor", () => UIMeteorManager.IsInit);
+            MeteorListManagerController manager = UIMeteorManager.Instance.meteorListManager;
+            long[] Listed() => Shown(manager.listController).Select(slot => slot.itemSlotInfo.UniqueId).OrderBy(id => id).ToArray();
+            Assert.Equal(new long[] { 1032, 1033, 1034, 1035, 1036, 1037, 1301, 1302 }, Listed());   // 1042, 1043 은 1 번 캐릭터가 장착했다
+
+            Click(manager.labelShowAllButton.transform.parent);
+            Assert.Equal(Server.accountModel.meteorList.Select(m => m.id).OrderBy(id => id), Listed());
+            Assert.Equal(Locale.Locale.Localize("UI.Meteor.Button.ShowAll"), manager.labelShowAllButton.text);
+            Click(manager.labelChangeFilter.transform.parent);
+            Assert.True(manager.filterOption.activeSelf);
+            Click(manager.filterOption.transform.Find("Special"));
+
+            Assert.False(manager.filterOption.activeSelf);
+            Assert.Equal(new long[] { 1035, 1036, 1042 }, Listed());
+            Assert.Equal(Locale.Locale.Localize("UI.Meteor.Filter.Special"), manager.labelChangeFilter.text);
+            Press("Button_GoLobby");
+            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
+        }
+
+        // 세트 버튼: VIP 0 인 계정에게 세트 2 (VIP 2), 3 (VIP 6) 은 청하지 않고 VIP 안내를 띄우며 지금 세트 (1) 의 버튼을 다시 켠다. 안내는 누르면 닫힌다.
+        // 지금 세트의 버튼은 서버에 청해 그대로 둔다. 도움말 버튼은 도움말 창을 연다.
+        [Fact]
+        public void TheSetButtonsRefuseTheSetsAboveTheAccountsVipLevelWithTheirNotice()
+        {
+            LogInAndSelect("1");
+            OpenFromLobby("Button_Meteor", () => UIMeteorManager.IsInit);
+            UIMeteorManager screen = UIMeteorManager.Instance;
+            Press("Button_Help");
+            Assert.True(screen.helpPopup.activeSelf);
+            Assert.Equal(0, (int)AccountManager.Instance.vipLevel);
+
+            foreach (int set in new[] { 2, 3 })
+            {
+                Press("Button_Set" + set);
+                Assert.True(screen.meteorSetVipTooltip.activeSelf);
+                Assert.Equal(Locale.Locale.Localize("UI.Meteor.Vip.Set" + set), screen.meteorSetVipLabel.text);
+                Assert.Equal(new[] { true, false, false }, screen.meteorSetButtons.Select(button => button.value));
+                Click(screen.meteorSetVipTooltip.transform);
+                Assert.False(screen.meteorSetVipTooltip.activeSelf);
+                Assert.Equal(1, ServerCharacter("1").meteorSet);   // 서버는 VIP 를 보지 않는다: 청하지 않았다
+            }
+            Press("Button_Set1");
+
+            Assert.False(screen.meteorSetVipTooltip.activeSelf);
+            Assert.Equal((1, 1), (ServerCharacter("1").meteorSet, PlayerManager.Instance.currentCharacterInfo.meteorSet));
+            Assert.DoesNotContain(log, line => line.StartsWith("[Error]"));
+            Assert.Equal(new long[] { 1042, 1043 }, Inven.GetMeteorEquipments().ConvertAll(m => m.UniqueId).OrderBy(id => id));
+        }
+
         [Fact]
         public void TheServerRefusesWhatTheMeteorScreensRuleOutAndChangesNothing()
         {

@@ -156,6 +156,10 @@ namespace GameClient.Tests
             Frames();
             PopupSocketGemcrafting popup = screen.popupSocketGemcrafting;
             Assert.True(popup.gameObject.activeSelf);
+            Click(popup.transform.Find("Button_Gemcrafting_Help"));   // 도움말은 열고, 누르면 닫힌다
+            Assert.True(screen.GemcraftingHelpPopup.activeSelf);
+            Click(screen.GemcraftingHelpPopup.transform);
+            Assert.False(screen.GemcraftingHelpPopup.activeSelf);
             long material = popup.MaterialSlot.GetComponentInChildren<ItemSlot>().itemSlotInfo.UniqueId;
             Assert.Contains(material, new long[] { 1015, 1016 });
             SeedSoThat(draw => draw < step.probability);
@@ -373,20 +377,28 @@ namespace GameClient.Tests
             Assert.Equal(before, LitJson.JsonMapper.ToJson(ServerInventory()));
         }
 
-        // 소켓 세공 탭은 20 레벨에 연다: 15 레벨 캐릭터에게는 탭 위의 잠금이 보이고, 누르면 여는 레벨을 알린다.
+        // 재감정·재세공 탭은 12 레벨, 강화 이월과 소켓 세공 탭은 20 레벨에 연다: 10 레벨 캐릭터에게는 탭들의 잠금이 보이고, 누르면 여는 레벨을 알린다.
         [Fact]
-        public void TheCarveTabsLockTellsALowerLevelCharacterWhenItOpens()
+        public void TheEnhanceTabLocksTellALowerLevelCharacterWhenTheyOpen()
         {
-            LogInAndSelect("3");
+            LogInAndSelect("5");
             OpenFromLobby("Button_Enhance", () => UIEnhanceManager.IsInit);
-            Transform carvingLock = UIEnhanceManager.Instance.tabs[(int)UIEnhanceManager.TabMenuType.SocketCarve].transform.Find("socketCarvingTabLock");
+            UIEnhanceManager screen = UIEnhanceManager.Instance;
+            Transform carvingLock = screen.tabs[(int)UIEnhanceManager.TabMenuType.SocketCarve].transform.Find("socketCarvingTabLock");
             Assert.True(carvingLock.gameObject.activeSelf);
+            Assert.True(screen.buttonClose.activeSelf);
+            Assert.True(screen.buttonEnhanceSuccessionClose.activeSelf);
+            List<string> shown = new List<string>();
 
-            Click(carvingLock);
+            foreach (Transform locked in new[] { screen.buttonClose.transform.Find("Button_Close"), screen.buttonEnhanceSuccessionClose.transform.Find("Button_UnlockEnhanceSuccession"), carvingLock })
+            {
+                Click(locked);
+                Assert.Equal(UIEnhanceManager.PopupType.ClosetButton, screen.popupType);
+                shown.Add(Shown().name);
+                Answered();
+            }
 
-            Assert.Equal("PopupSocketCarving", Shown().name);
-            Assert.Equal(UIEnhanceManager.PopupType.ClosetButton, UIEnhanceManager.Instance.popupType);
-            Answered();
+            Assert.Equal(new[] { "PopupReidentify", "PopupEnhanceSuccession", "PopupSocketCarving" }, shown);
         }
     }
 }
