@@ -143,7 +143,7 @@ namespace GameClient.Tests
             // 로비: 각성 레벨 전에는 창을 열지 않고 열리는 레벨을 알린다
             Click(GameObject.Find("Button_Awaken"));
             Assert.False(PopupAwakenBase.IsInit());
-            Assert.Contains(Locale.Locale.Localize("UI.Tutorial.CloseButton.Awaken"), Shown.message);
+            Assert.EndsWith("Level" + StaticData.Constants.OPEN_AWAKEN_LEVEL + "[-].", Shown.message);   // 열리는 레벨을 알린다
             Yes();
 
             SelectCharacter("7");   // Reaper, 70 레벨

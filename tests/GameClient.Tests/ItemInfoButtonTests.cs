@@ -184,7 +184,7 @@ namespace GameClient.Tests
 
             Assert.Equal(StaticdataConstants.SCENE_INVENTORY, Application.loadedLevelName);
             Assert.Same(weapon, InventoryManager.Instance.invenSelectedItem);
-            Assert.Equal("UI.Tutorial.CloseButton.Enhance", PopupMessage());
+            Assert.EndsWith(" " + StaticData.Constants.OPEN_ENHANCE_LEVEL + "[-].", PopupMessage());   // 열리는 레벨을 알린다
         }
 
         [Fact]

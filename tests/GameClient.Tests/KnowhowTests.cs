@@ -75,7 +75,7 @@ namespace GameClient.Tests
             Assert.Equal("button_red", Color(popup, PopupKnowhow.KnowhowType.Skill));
 
             Click(Button(popup, PopupKnowhow.KnowhowType.GambleBox));
-            Assert.Equal(Locale.Locale.Localize("UI.Tutorial.CloseButton.Gamble"), Object.FindObjectOfType<Popup>().message);
+            Assert.EndsWith(" " + StaticData.Constants.OPEN_GAMBLE_LEVEL + "[-].", Object.FindObjectOfType<Popup>().message);
             Assert.False(popup.popupHelp.gameObject.activeSelf);
             Assert.True(popup.popupButtonList.activeSelf);
         }

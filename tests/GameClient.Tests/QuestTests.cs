@@ -225,7 +225,7 @@ namespace GameClient.Tests
             OpenLobby();
             Click(GameObject.Find("Button_DailyQuest"));
             Assert.False(Missions.gameObject.activeSelf);
-            Assert.Contains(Locale.Locale.Localize("UI.Tutorial.CloseButton.DailyQuest"), Object.FindObjectOfType<Popup>().message);
+            Assert.EndsWith("Level" + StaticData.Constants.OPEN_GUIDE_MISSION_LEVEL + "[-].", Object.FindObjectOfType<Popup>().message);
 
             SelectCharacter("8");   // Side 3 레벨
             OpenLobby();
