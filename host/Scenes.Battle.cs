@@ -293,7 +293,7 @@ public static partial class Scenes
 
 		Give(stage, "GaugeField:GaugeHpController", "expField", "goldField", "clearController", "EliteStageClearController", "selectRewardController", "popupPause", "popupDie",
 			"bossGauge", "ingameUIController", "lowHpWarningController", "exButtonReady", "evadeButtonEffect", "TempTimer", "Label_Timer", "bossPhaseTitleLabel", "bossPhaseDescriptionLabel",
-			"petBuffController", "AutoStart", "buttonEvadeSkill", "superAwakenSlotEffect");
+			"petBuffController", "AutoStart", "superAwakenSlotEffect");
 		DamageTexts(stage.GaugeField.GetComponent<GaugeHpController>());
 		Gauge(stage.bossGauge);
 		stage.bossGauge.gameObject.SetActive(false);
@@ -301,6 +301,14 @@ public static partial class Scenes
 			popup.gameObject.SetActive(false);
 		GiveAll(stage.AutoStart);
 		GiveAll(stage.petBuffController);
+		// EX 스킬 버튼 (누르면 UIInGameManager.UI_OnUseExSkill: 캐릭터의 필살기), 긴급 회피 버튼 (SpecialButtonController, 칸 번호 80:
+		// 넘어졌을 때만 콜라이더가 켜지고, 누르면 UI_OnUseEvadeSkill 이 회피 스킬을 쓰고 쿨타임을 건다)
+		ClickTo(Child<UIButton>(panel, "Button_ExSkill").gameObject, inGame, "UI_OnUseExSkill");
+		SpecialButtonController evade = Give1(stage, "buttonEvadeSkill").GetComponent<SpecialButtonController>();
+		evade.name = "Button_EvadeSkill";
+		evade.index = Constants.EMERGENCYESCAPE_SKILL_INDEX;
+		Give(evade, "spriteCooldown", "labelCooldown");
+		ClickTo(evade.gameObject, inGame, "UI_OnUseEvadeSkill");
 
 		// 클리어 화면: 점수 글들, 별 다섯, 얻은 아이템 목록. 누르면 (OnTouchScreen) 다음 단계로
 		ClearController clear = stage.clearController;

@@ -339,6 +339,47 @@ namespace GameClient.Tests
             Assert.False(ServerCharacter().stageLicense.Exists(l => l.stageId == "RG01_St01" && l.clearEasy));
         }
 
+        // 긴급 회피 (배운 EmergencyEscape): HP 가 30% 아래로 떨어지면 회피 버튼 (Button_EvadeSkill) 이 켜지고, 누르면 회피 동작을 하고
+        // 쿨타임 (10 초) 동안 다시 눌리지 않는다. 켜지기 전에도 눌리지 않는다.
+        [Fact]
+        public void TheEscapeButtonLitWhenHpRunsLowFiresTheEscapeAndWaitsOutItsCooldown()
+        {
+            ServerCharacter().skillList.Add(new CharInfo.Skill { skillId = "EmergencyEscape", skillLevel = 1 });
+            EnterStage();
+            SpecialButtonController evade = GameObject.Find("Button_EvadeSkill").GetComponent<SpecialButtonController>();
+            ActionController action = Me.GetComponent<ActionController>();
+            Press("Button_EvadeSkill");
+            Frames(2);
+            Assert.NotEqual("EmergencyEscape", action.CurrentActionId);
+
+            Player.Player.playerController.ChangeStatus(ObjectBase.StatusType.HP, true, -80f);
+            RunUntil(() => evade.IsActiveButton, 60, "the escape button");
+            Press("Button_EvadeSkill");
+            Frames(2);
+            Assert.Equal("EmergencyEscape", action.CurrentActionId);
+            Assert.Equal("10", evade.labelCooldown.text);
+            Assert.False(evade.GetComponent<BoxCollider>().enabled);
+        }
+
+        // EX 스킬 버튼 (Button_ExSkill): Ripper 가 배운 필살기 (Ripper_ExSkill01) 는 EX 게이지가 차야 나가고, 쓰면 게이지가 빈다.
+        [Fact]
+        public void TheExButtonFiresTheLearnedExSkillOnlyOnAFullGauge()
+        {
+            ServerCharacter("2").skillList.Add(new CharInfo.Skill { skillId = "Ripper_ExSkill01", skillLevel = 1 });
+            EnterStage("2");
+            PlayerController me = Player.Player.playerController;
+            ActionController action = Me.GetComponent<ActionController>();
+            Press("Button_ExSkill");
+            Frames(2);
+            Assert.NotEqual("ExSkill01", action.CurrentActionId);
+
+            me.exGauge = 100f;   // 싸우다 EX 게이지가 찼다
+            Press("Button_ExSkill");
+            Frames(2);
+            Assert.Equal("ExSkill01", action.CurrentActionId);
+            Assert.Equal(0f, me.exGauge);
+        }
+
         // 그 튜토리얼들을 이미 본 계정 (계정은 본 튜토리얼을 순서 + 1 로 가진다)
         void TutorialsDone(params string[] tutorials)
         {
