@@ -71,6 +71,7 @@ public static partial class Scenes
 		// 복수전 목록: 줄마다 ArenaRevengeListContents 프리팹 (복수 버튼), 남은 횟수와 횟수 초기화 버튼
 		PopupSelectArenaRevengeList revenge = arena.PopupSelectArenaRevengeList;
 		GiveAll(revenge);
+		ClickTo(revenge.buttonRefreshRevengeCount.gameObject, revenge, "OnPressButtonRefreshRevengePoint");   // 횟수가 남으면 꺼진다
 		revenge.ArenaRevengeListController.gameObject.AddComponent<UIScrollViewExternal>();
 		GameObject row = EngineHost.CreatePrefab("RevengeListButton");
 		ArenaRevengeListContents contents = row.AddComponent<ArenaRevengeListContents>();
@@ -177,6 +178,7 @@ public static partial class Scenes
 				continue;
 			StageBuffListContents slot = Child<StageBuffListContents>(buffs.gameObject, "Buff" + buffs.buffList.Count);
 			GiveAll(slot);
+			BuffSlotButtons(slot);
 			slot.iconBuff.spriteName = "STAGEBUFF_" + data.buffShop[shopId].BuffId.ToUpper();   // 칸마다 그 버프의 그림
 			slot.index = buffs.buffList.Count;
 			buffs.buffList.Add(slot.gameObject);
@@ -188,7 +190,7 @@ public static partial class Scenes
 	}
 
 	// 로비의 모드 목록의 도전 모드가 여는 화면 (씬 ChallengeMode): 몬스터 웨이브, 타워 트라이얼, 월드 레이드, 원정.
-	// 잠긴 모드의 덮개는 켜질 때 그 레벨 글을 이름으로 찾는다. 월드 레이드의 보스 고르기 창은 보스마다 한 칸 (이름이 월드 레이드 id).
+	// 잠긴 모드의 덮개는 켜질 때 그 레벨 글을 이름으로 찾는다. 월드 레이드의 보스 고르기 창은 보스마다 한 칸 (이름이 월드 레이드 id) 과 닫기 (Button_WorldRaidHide).
 	static void BuildChallengeMode()
 	{
 		GameObject root;
@@ -207,13 +209,14 @@ public static partial class Scenes
 			GiveAll(contents);
 			challenge.PopupWorldRaidBossSelect.bossList.Add(contents);
 		}
+		Buttons(challenge.PopupWorldRaidBossSelect.gameObject, typeof(PopupWorldRaidBossSelect.ButtonType), challenge.PopupWorldRaidBossSelect, "OnClickButtonEvent");
 		Buttons(challenge.gameObject, typeof(UIChallengeModeManager.ButtonType), challenge, "OnClickButtonEvent");
 		PlayerInfo(root);
 		Activate(root);
 	}
 
 	// 몬스터 웨이브 선택 화면 (씬 SelectMonsterWave): 웨이브 목록 (그룹마다 한 줄), 입장권 배율 토글 넷 (1, 2, 3, 소탕 중의 max), 소탕권, 정보·보상·시즌 팝업,
-	// 소탕 결과 창 (보상 칸 셋), 시작과 소탕 버튼. 시작 요청은 "GameController" 태그 오브젝트의 SelectMonsterWaveController 가 보낸다.
+	// 소탕 결과 창 (보상 칸 셋, 닫기), 시작과 소탕 버튼. 시작 요청은 "GameController" 태그 오브젝트의 SelectMonsterWaveController 가 보낸다.
 	static void BuildSelectMonsterWave()
 	{
 		GameObject controller = new GameObject("GameController");
@@ -247,9 +250,10 @@ public static partial class Scenes
 		sweep.stateObject = new List<GameObject>();
 		foreach (string state in Enum.GetNames(typeof(SweepTicketController.State)))
 			sweep.stateObject.Add(Child<Transform>(sweep.gameObject, state).gameObject);
-		// 소탕 결과: 보상 칸마다 아이템 칸과 이름 글 ("Label")
+		// 소탕 결과: 보상 칸마다 아이템 칸과 이름 글 ("Label"), 닫기 버튼
 		PopupMonsterWaveSweep result = wave.popupSweepResult;
 		GiveAll(result);
+		ClickTo(result.gameObject, "Button_Close", wave, "OnClickClosePopupSweepResult");
 		for (int i = 0; i < 3; i++)
 		{
 			GameObject slot = Child<Transform>(result.gameObject, "Reward" + i).gameObject;

@@ -302,6 +302,8 @@ public static partial class Scenes
 		fields["superAwakenSkillSlots"] = super;
 		fields["superAwakenSkillLock"] = Child<Transform>(super, "Lock").gameObject;
 		fields["superAwakenBuffHelp"] = Child<Transform>(super, "BuffHelp").gameObject;
+		((GameObject)fields["superAwakenBuffHelp"]).SetActive(false);
+		ClickTo(Child<Transform>(super, "Button_BuffHelp").gameObject, editor, "ClickSuperAwakenHelpButton");   // 초월 각성 버프 도움말을 띄운다
 		fields["superAwakenBuffLabel"] = Child<UILabel>(super, "BuffLabel");
 		foreach ((string field, GameObject parent, int count) in new[] { ("normalSkillButtonList", normal, 4), ("superAwakenSkillButtonList", super, 5) })
 		{

@@ -72,18 +72,20 @@ public static partial class Scenes
 		staminaEvent.buttonReward = reward.gameObject;
 	}
 
-	// 스태미나 배수 토글 넷 (ToggleUseStamina_1..4, 한 묶음): 켜진 그림과 배수의 스태미나 글
+	// 스태미나 배수 토글 넷 (ToggleUseStamina_1..4, 한 묶음, 누르면 OnClickButtonEvent 가 그 배수의 도움말을 띄운다): 켜진 그림과 배수의 스태미나 글.
+	// 도움말은 누르면 닫힌다 (OnCloseUseStaminaTooltip).
 	static void UseStamina(UseStaminaController useStamina)
 	{
 		Give(useStamina, "useStaminaTooltip");
 		Child<UILabel>(useStamina.useStaminaTooltip, "Label");
 		useStamina.useStaminaTooltip.SetActive(false);
+		ClickTo(useStamina.useStaminaTooltip, useStamina, "OnCloseUseStaminaTooltip");
 		for (int i = 1; i <= 4; i++)
 		{
 			UIToggle toggle = Child<UIToggle>(useStamina.gameObject, "ToggleUseStamina_" + i);
 			toggle.group = 2;
 			toggle.gameObject.AddComponent<UISprite>();
-			toggle.gameObject.AddComponent<UIButton>();
+			AddMessage(toggle.gameObject, useStamina, "OnClickButtonEvent");
 			toggle.activeSprite = Child<UISprite>(toggle.gameObject, "Active");
 			useStamina.useStaminaList.Add(toggle);
 			useStamina.labelStaminaCntList.Add(Child<UILabel>(toggle.gameObject, "Label"));
@@ -190,10 +192,20 @@ public static partial class Scenes
 		{
 			StageBuffListContents slot = Child<StageBuffListContents>(buffs.gameObject, "StageBuff_" + i);
 			slot.index = i;
-			slot.checkBuff = Child<UIToggle>(slot.gameObject, "Check_Buff");
 			GiveAll(slot);
+			BuffSlotButtons(slot);
 			buffs.buffList.Add(slot.gameObject);
 		}
+	}
+
+	// 버프 칸의 버튼 (StageBuffListContents.ButtonType): 체크 토글 Check_Buff 와 가진 것이 없을 때의 Button_Plus. 누르면 칸의 OnClickButtonEvent
+	// (아레나 버프 화면에서는 고른 것을 기억한다; 토글은 그 전에 바뀐다)
+	static void BuffSlotButtons(StageBuffListContents slot)
+	{
+		slot.checkBuff.name = StageBuffListContents.ButtonType.Check_Buff.ToString();
+		slot.buttonPlus.name = StageBuffListContents.ButtonType.Button_Plus.ToString();
+		ClickTo(slot.checkBuff.gameObject, slot, "OnClickButtonEvent");
+		ClickTo(slot.buttonPlus.gameObject, slot, "OnClickButtonEvent");
 	}
 
 	// 보상 목록: 스크롤 뷰 안의 표, 줄마다 첫 클리어 표시와 아이템 칸 (RewardItemSlot 프리팹)
@@ -214,8 +226,14 @@ public static partial class Scenes
 		mao.buttonActivate = Child<UIButton>(mao.stateObject[1], "Button_Activate");
 		mao.buttonActivate.onClick.Add(new EventDelegate(mao, "OnClickActivate"));
 		GiveAll(mao);
-		mao.deactivatedTooltip.SetActive(false);
-		mao.activatedTooltip.SetActive(false);
+		// 꺼짐과 켜짐의 도움말 버튼 (Button_Help): 그 상태의 도움말을 띄우고, 도움말은 누르면 닫힌다 (OnCloseTooltip)
+		ClickTo(Child<Transform>(mao.stateObject[0], "Button_Help").gameObject, mao, "OnClickDeactivatedHelpTooltip");
+		ClickTo(Child<Transform>(mao.stateObject[2], "Button_Help").gameObject, mao, "OnClickActivatedHelpTooltip");
+		foreach (GameObject tooltip in new[] { mao.deactivatedTooltip, mao.activatedTooltip })
+		{
+			ClickTo(tooltip, mao, "OnCloseTooltip");
+			tooltip.SetActive(false);
+		}
 		PopupBuyMaoSupport popup = mao.GetComponentInChildren<PopupBuyMaoSupport>(true);
 		popup.gameObject.SetActive(false);
 		typeof(PopupBuyMaoSupport).GetField("parent", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(popup, mao);

@@ -115,8 +115,8 @@ namespace GameClient.Tests
             Assert.Equal(2, StageManager.Instance.lastArenaKeyFactor);
         }
 
-        // 버프 화면의 PvP 버프: 고르면 시작할 때 서버가 버프 상점 값 (캐시 20) 으로 사서 쓰고, 싸움에 가져갈 버프로 돌려준다.
-        // 캐시가 그 값보다 적으면 고르지 못한다.
+        // 버프 화면의 PvP 버프: 고른 것은 기억되어 다음에 버프 화면을 열면 골라져 있다. 시작할 때 서버가 버프 상점 값 (캐시 20) 으로
+        // 사서 쓰고, 싸움에 가져갈 버프로 돌려준다. 캐시가 그 값보다 적으면 고르지 못한다.
         [Fact]
         public void APvPBuffChosenOnTheBuffScreenIsBoughtAtTheStartAndGoesIntoTheFight()
         {
@@ -128,6 +128,13 @@ namespace GameClient.Tests
             Assert.Equal("ArenaBuff_PointUp", slot.uniqueId);
 
             slot.checkBuff.gameObject.SendMessage("OnClick");
+            Assert.Equal(new[] { "ArenaBuff_PointUp" }, screen.GetSelectedBuffList());
+            Press("Button_GoArenaOpponent");
+            RunUntil(() => UIArenaOpponentManager.IsInit, 10, "the arena opponents");
+            Frames();
+            Challenge(UIArenaOpponentManager.Instance, 2);
+            screen = UIArenaBuffManager.Instance;
+            Assert.True(screen.ArenaBuffListController.buffList[0].GetComponent<StageBuffListContents>().checkBuff.value);
             Assert.Equal(new[] { "ArenaBuff_PointUp" }, screen.GetSelectedBuffList());
             Press("Button_GameStart");
 
@@ -280,8 +287,8 @@ namespace GameClient.Tests
             Assert.True(LeaveTheResult(ui.PopupArenaResult).iconNewRevenge.activeSelf);
         }
 
-        // 복수전: 목록의 복수 버튼은 복수전 입장권이 없으면 횟수 초기화 (캐시 140) 를 묻고, 산 뒤에는 그 상대와 버프 화면으로 간다.
-        // 시작하면 입장권 하나를 쓰고 상대의 등급으로 싸운다.
+        // 복수전: 목록의 복수 버튼은 복수전 입장권이 없으면 횟수 초기화 (캐시 140) 를 묻고 (아니오면 그대로), 목록의 초기화 버튼도 같은 것을
+        // 묻는다. 산 뒤에는 초기화 버튼이 꺼지고, 복수 버튼이 그 상대와 버프 화면으로 간다. 시작하면 입장권 하나를 쓰고 상대의 등급으로 싸운다.
         [Fact]
         public void ARevengeBuysItsTicketsThenStartsAgainstTheOpponentWhoWon()
         {
@@ -300,10 +307,15 @@ namespace GameClient.Tests
 
             Press(row, "Button_Revenge");
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.Arena.RefreshRevengePointPopup"), "140"), ShownPopup.message);
+            AnswerPopup(false);
+            Assert.Equal(1000, Server.accountModel.cash);
+            popup.buttonRefreshRevengeCount.SendMessage("OnClick");
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Arena.RefreshRevengePointPopup"), "140"), ShownPopup.message);
             AnswerPopup(true);
             Assert.Equal(1000 - 140, Server.accountModel.cash);
             Assert.Equal(1000 - 140, AccountManager.Instance.Cash);
             Assert.Contains("5/5", popup.labelRevengeCount.text);
+            Assert.False(popup.buttonRefreshRevengeCount.isEnabled);
 
             Press(row, "Button_Revenge");
             RunUntil(() => UIArenaBuffManager.IsInit, 10, "the arena buff screen");

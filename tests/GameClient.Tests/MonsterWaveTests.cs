@@ -169,7 +169,7 @@ namespace GameClient.Tests
             Assert.Equal(StaticdataConstants.SCENE_MONSTERWAVE, scenes[scenes.Count - 1]);
         }
 
-        // 소탕 (입장권 하나): MonsterWave/Start 의 Sweep 뒤 결과 요청 (Sweep) 을 보내고 그 판의 기록만큼 받는다.
+        // 소탕 (입장권 하나): MonsterWave/Start 의 Sweep 뒤 결과 요청 (Sweep) 을 보내고 그 판의 기록만큼 받는다. 결과 창은 닫기로 닫는다.
         [Fact]
         public void ASweepOfOneTicketPaysTheRecordOnceWithoutLoadingTheStage()
         {
@@ -185,6 +185,8 @@ namespace GameClient.Tests
             Assert.Equal("1", screen.popupSweepResult.Label_ClearCount.text);
             Assert.Equal("300", screen.popupSweepResult.Label_Subdue_Score.text);
             Assert.Equal(StaticdataConstants.SCENE_MONSTERWAVE, scenes[scenes.Count - 1]);
+            Press(screen.popupSweepResult, "Button_Close");
+            Assert.False(screen.popupSweepResult.gameObject.activeSelf);
         }
 
         // 순위가 바뀌면 (소탕이나 판이 끝난 뒤 다시 연 화면이 지난번에 본 순위와 다르면) 순위 변동 팝업이 지난 순위와 지금 순위를 보인다.

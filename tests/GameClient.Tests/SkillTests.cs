@@ -197,6 +197,11 @@ namespace GameClient.Tests
             Assert.Equal(new[] { "Gradiberserker_Skill01" }, gradi.skillList.Select(s => s.skillId));
             Assert.Equal(3, PlayerManager.Instance.currentCharacterInfo.skillContainer.skillList.Single().skillLevel);
             Assert.NotNull(Slot("Gradiberserker_Skill01"));
+
+            // 각성한 캐릭터의 슬롯 편집은 초월 각성 칸 묶음이다: 그 버프 도움말 버튼이 도움말을 띄운다
+            Click(GameObject.Find("Button_SetSlot"));
+            Click(GameObject.Find("Button_BuffHelp"));
+            Assert.True(Screen.skillSlotController.transform.Find("SuperAwakenSkillSlots/BuffHelp").gameObject.activeSelf);
         }
 
         [Fact]

@@ -84,8 +84,12 @@ namespace GameClient.Tests
             Assert.True(StagePopup.buttonHard.value);
             Assert.False(StagePopup.iconLockHard.activeSelf);
             Assert.True(StagePopup.StartButton.activeSelf);
-            Click(Screen.UseStaminaController.useStaminaList[2]);   // 3 배
+            Click(Screen.UseStaminaController.useStaminaList[2]);   // 3 배: 그 배수의 도움말이 뜨고, 누르면 닫힌다
             Assert.Equal("3", StagePopup.labelStaminaCnt.text);
+            GameObject tooltip = Screen.UseStaminaController.useStaminaTooltip;
+            Assert.Equal(Locale.Locale.Localize("UI.SelectStage.UseStamina_3"), tooltip.GetComponentInChildren<UILabel>().text);
+            Click(tooltip.transform);
+            Assert.False(tooltip.activeSelf);
             Click(Buff("StageBuff_Guard").checkBuff);               // 가지지 않은 캐시 버프: 시작할 때 산다
             Press(StagePopup, "Button_GameStart");
             Frames();
@@ -200,6 +204,11 @@ namespace GameClient.Tests
             Click(Icons[0]);
             Frames();
 
+            // 부스터가 없으면 2 배는 잠겨 있다: 도움말만 뜨고 배수는 그대로
+            Click(Screen.UseStaminaController.useStaminaList[1]);
+            Assert.Equal(Locale.Locale.Localize("UI.SelectStage.CloseUseStamina_2"), Screen.UseStaminaController.useStaminaTooltip.GetComponentInChildren<UILabel>().text);
+            Assert.Equal(1, Screen.selectedUseStaminaIndex);
+
             Click(Buff("StageBuff_Test").checkBuff);    // 골드 1000
             Assert.Equal(Shown("UI.SelectStage.NotEnoughGold"), TakePopup());
             Click(Buff("StageBuff_Guard").checkBuff);   // 캐시 20
@@ -230,6 +239,10 @@ namespace GameClient.Tests
             int full = StaticDataManager.Instance.itemInfo[Constants.ITEM_MAO_SUPPORT_TICKET].MaxStackCount;
             int price = StaticDataManager.Instance.constants.MaoSupportGoldPrice;
             Assert.Equal("(0/" + full + ")", mao.labelItemCount.text);
+            Press(mao.stateObject[0].transform, "Button_Help");   // 도움말: 누르면 닫힌다
+            Assert.Equal((true, string.Format(Locale.Locale.Localize("UI.SelectStage.MaoSupportTooltipDeactivated"), full)), (mao.deactivatedTooltip.activeSelf, mao.deactivatedTooltipLabel.text));
+            Click(mao.deactivatedTooltip.transform);
+            Assert.False(mao.deactivatedTooltip.activeSelf);
 
             Click(mao.stateObject[0].transform.Find("Button_BuyMaoSupport"));
             PopupBuyMaoSupport buy = mao.GetComponentInChildren<PopupBuyMaoSupport>();
@@ -244,6 +257,8 @@ namespace GameClient.Tests
             Click(mao.buttonActivate);
             Frames();
             Assert.True(mao.stateObject[2].activeSelf);   // 켜짐
+            Press(mao.stateObject[2].transform, "Button_Help");
+            Assert.True(mao.activatedTooltip.activeSelf);
             Assert.True(AccountManager.Instance.isUsingMaoSupport);
             Assert.Equal(0, InventoryManager.Instance.GetAccountKeyOrTicketCount(Constants.ITEM_MAO_SUPPORT_TICKET));
 

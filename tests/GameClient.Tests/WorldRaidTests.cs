@@ -107,6 +107,9 @@ namespace GameClient.Tests
             popup.bossList.Find(b => b.name == "WR_St07").SendMessage("OnClick");
             Frames();
             Assert.Equal(StaticdataConstants.CHANLLENGE_MODE, scenes[scenes.Count - 1]);
+            Press("Button_WorldRaidHide");   // 잠긴 보스는 열리지 않으니 창을 닫는다
+            Assert.False(popup.gameObject.activeSelf);
+            Press("Button_WorldRaid");
 
             UISelectWorldRaidManager screen = Enter(popup, "WR_St02");   // 지난 주의 보스: 아무도 싸우지 않았다
             Assert.Equal(("-", "0(0)", "-"), (screen.myRank.labelRank.text, screen.myRank.labelPower.text, screen.ranks[0].labelRank.text));
