@@ -67,6 +67,9 @@ public static partial class Scenes
 		GiveAll(mao);
 		GiveAll(selected);
 		IdentifyRows(selected);
+		// 강화 탭의 단계 표 버튼 (누르면 창의 OnShowEnhanceLevelInfo) 과 그 표 (장비는 여섯 열)
+		ClickTo(selected.buttonEnhanceLevelInfo, selected, "OnShowEnhanceLevelInfo");
+		EnhanceLevelTable(selected.ChangingAbillityEnhanceLevel, 6, selected);
 		Button(selected.gameObject, "Button_Cancel", enhance, "OnClickButtonEvent");
 
 		// 결과 창 (처음엔 꺼져 있다): 장비 칸, 바뀐 능력치, 성공·실패 표시와 연출 효과

@@ -81,9 +81,11 @@ public static partial class Scenes
 		ClickTo(book.gameObject, "Button_PetSet", book, "ShowPetSetPopup");
 		ClickTo(book.popupPetSet, "Button_Help", sets, "ShowHelp");
 
-		// 익스 슈페리어: 펫 목록은 화면의 것, 제작 팝업과 결과 창 (처음엔 꺼져 있다)
+		// 익스 슈페리어: 펫 목록은 화면의 것, 익스 슈페리어 펫 칸과 그 이름 글 아홉 (슈페리어 펫 아홉마다 하나, 칸을 누르면 목록으로 간다),
+		// 제작 팝업과 결과 창 (처음엔 꺼져 있다)
 		ExSuperiorPetController exSuperior = pages[3].GetComponent<ExSuperiorPetController>();
 		exSuperior.petListController = list;
+		Give(exSuperior, "petList*9", "petNameList*9");
 		GiveAll(exSuperior);
 		exSuperior.manufactureController.gameObject.SetActive(false);
 		exSuperior.summonsResult.gameObject.SetActive(false);
@@ -166,10 +168,20 @@ public static partial class Scenes
 		}
 		foreach (EnhanceChangeAbillityInfo info in new[] { select.enhanceChangeAbillityInfo, select.enhanceChangeAbillityInfoNext })
 			Give(info, "titles*8", "nexts*8", "labelSocketCarvingResult");
-		// 강화 단계 표 (처음엔 꺼져 있다): 배경, 능력치 셋의 이름 글, 단계 열마다 단계 글과 능력치 값 글 셋 (표는 이름으로 찾는다)
-		GameObject table = select.ChangingAbillityEnhanceLevel;
-		Child<UISprite>(table, "Bg_EnhanceLevel");
-		for (int step = 0; step < 10; step++)
+		// 강화 단계 표 (펫은 열 열, 배경이 단계 수만큼 늘어난다). 강화 묶음의 단계 표 버튼과 라피스 안내 버튼 (누르면 창의 OnShowEnhanceLevelInfo, OnShowLapisInfo), 안내의 닫기
+		Child<UISprite>(select.ChangingAbillityEnhanceLevel, "Bg_EnhanceLevel");
+		EnhanceLevelTable(select.ChangingAbillityEnhanceLevel, 10, select);
+		ClickTo(select.enhance, "Button_EnhanceLevelInfo", select, "OnShowEnhanceLevelInfo");
+		ClickTo(select.enhance, "Button_LapisInfo", select, "OnShowLapisInfo");
+		ClickTo(select.lapisInfo, "Button_Close", select, "OnCloseLapisInfo");
+		select.lapisInfo.SetActive(false);
+		return select;
+	}
+
+	// 강화 단계 표 (처음엔 꺼져 있다): 능력치 셋의 이름 글, 단계 열마다 단계 글과 능력치 값 글 셋 (표는 이름으로 찾는다), 닫기 (누르면 target 의 OnHideEnhanceLevelInfo)
+	static void EnhanceLevelTable(GameObject table, int steps, MonoBehaviour target)
+	{
+		for (int step = 0; step < steps; step++)
 		{
 			Child<UILabel>(table, "Label_EnhanceLevelStep_" + step);
 			for (int row = 0; row < 3; row++)
@@ -177,14 +189,8 @@ public static partial class Scenes
 		}
 		for (int row = 0; row < 3; row++)
 			Child<UILabel>(table, "Label_EnhanceLevelStatus_" + row);
-		// 강화 묶음의 단계 표 버튼과 라피스 안내 버튼 (누르면 창의 OnShowEnhanceLevelInfo, OnShowLapisInfo), 표와 안내의 닫기
-		ClickTo(select.enhance, "Button_EnhanceLevelInfo", select, "OnShowEnhanceLevelInfo");
-		ClickTo(table, "Button_Close", select, "OnHideEnhanceLevelInfo");
-		ClickTo(select.enhance, "Button_LapisInfo", select, "OnShowLapisInfo");
-		ClickTo(select.lapisInfo, "Button_Close", select, "OnCloseLapisInfo");
+		ClickTo(table, "Button_Close", target, "OnHideEnhanceLevelInfo");
 		table.SetActive(false);
-		select.lapisInfo.SetActive(false);
-		return select;
 	}
 
 	// 로비의 유물 제작 버튼이 여는 화면 (씬 Manufacture, UIManufactureManager)

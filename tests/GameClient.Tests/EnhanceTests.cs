@@ -21,6 +21,8 @@ namespace GameClient.Tests
             screen = UIEnhanceManager.Instance;
         }
 
+        static string Label(string name) => GameObject.Find(name).GetComponent<UILabel>().text;
+
         [Fact]
         public void EnhancingWithGoldPaysTheMaterialsPriceSpendsItAndRaisesTheLevel()
         {
@@ -36,6 +38,15 @@ namespace GameClient.Tests
             Assert.Contains(Mathf.FloorToInt(cost.Probability * 100f) + "%", selected.GoldButton2.labelProbability.text);
             StaticData.ClassData.Status now = Item(1013).TotalItemStatus, next = default;
             InventoryManager.Instance.GetEnhanceItemData(Tab.EQUIPMENT_TAB, 1013, (original, current, shown) => next = shown);   // 창이 보이는 다음 능력치
+            // 단계 표 버튼: 다음 다섯 단계 (+3 … +7) 의 공격력, 첫 열은 창이 보이는 다음 능력치. 표의 닫기가 닫는다.
+            selected.buttonEnhanceLevelInfo.SendMessage("OnClick");
+            Frames();
+            Assert.Equal(Locale.Locale.Localize("UI.Status.AttackPower"), Label("Label_EnhanceLevelStatus_0"));
+            Assert.Equal(("+3", next.AttackPower.ToString()), (Label("Label_EnhanceLevelStep_0"), Label("Label_EnhanceLevel_0_0")));
+            Assert.Equal(new[] { "+4", "+5", "+6", "+7", "" }, Enumerable.Range(1, 5).Select(step => Label("Label_EnhanceLevelStep_" + step)));
+            selected.ChangingAbillityEnhanceLevel.transform.Find("Button_Close").SendMessage("OnClick");
+            Frames();
+            Assert.False(selected.ChangingAbillityEnhanceLevel.activeSelf);
             SeedSoThat(draw => draw < cost.Probability);
             Press("Button_Gold2");
             Seconds(4);

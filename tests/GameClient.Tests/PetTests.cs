@@ -10,7 +10,7 @@ using Tab = StaticData.ItemData.InventoryTabType;
 
 namespace GameClient.Tests
 {
-    // 로비의 펫 버튼이 여는 펫 화면 (씬 Pet, UIPetManager) 의 탭: 소환, 관리 (골드·장비 교육, 강화와 초월 강화, 강화 단계 표와 라피스 안내, 부활과 부활 창, 스킬 창, 칸 열기, 잠금), 조합, 도감과 세트 목록.
+    // 로비의 펫 버튼이 여는 펫 화면 (씬 Pet, UIPetManager) 의 탭: 소환, 관리 (골드·장비 교육, 강화와 초월 강화, 강화 단계 표와 라피스 안내, 부활과 부활 창, 스킬 창, 칸 열기, 잠금), 조합, 익스 슈페리어 펫 목록, 도감과 세트 목록.
     public class PetTests : OfflineGameTest
     {
         UIPetManager screen;
@@ -712,6 +712,24 @@ namespace GameClient.Tests
             Press("Button_PetSet");
             PetSetContents[] rows = book.popupPetSet.GetComponentsInChildren<PetSetContents>();
             Assert.Equal(StaticDataManager.Instance.petSetData.PetSetDataList.Count, rows.Length);
+        }
+
+        // 익스 슈페리어 탭: 위 칸들은 표의 익스 슈페리어 펫 (1 레벨, 이름은 등급 색), 목록은 가진 펫과 그 수
+        [Fact]
+        public void TheExSuperiorTabListsTheExSuperiorPetsAboveThePlayersPets()
+        {
+            LogInAndSelect("1");
+            OpenPetScreen();
+            ExSuperiorPetController page = OpenTab<ExSuperiorPetController>(UIPetManager.TabMenuType.ExSuperior);
+
+            Assert.True(page.gameObject.activeSelf);
+            SlotData shown = page.petList[0].itemSlotInfo;
+            Assert.Equal(("Work_Pet_ExSuperior_1", 1, 1L), (shown.itemData.Id, shown.level, shown.UniqueId));
+            Assert.Equal(StaticFunctions.GetColorItemGrade(ItemData.ItemGrade.ExSuperior) + Locale.Locale.Localize("Item.Work_Pet_ExSuperior_1.Name"), page.petNameList[0].text);
+            Assert.All(page.petList.Skip(1), slot => Assert.Null(slot.itemSlotInfo));
+            int owned = Server.accountModel.petList.Count;
+            Assert.Equal(Locale.Locale.Localize("UI.Inven.ItemCount") + " : " + owned, page.petCountLabel.text);
+            Assert.Equal(owned, screen.petList.GetComponentsInChildren<ItemSlot>().Count(slot => slot.itemSlotInfo != null));
         }
 
         [Fact]
