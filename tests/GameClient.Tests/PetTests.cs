@@ -413,7 +413,7 @@ namespace GameClient.Tests
         void PickUltraTarget()
         {
             Press("Button_PetEnhance");
-            ShownPet(1026).SendMessage("OnClick");   // 대상: Work_Pet_Low_1 +15
+            ShownPet(1049).SendMessage("OnClick");   // 대상: Work_Pet_Low_1 +15 (출하된 계정의 것)
             Frames();
             ShownPet(1028).SendMessage("OnClick");   // 재료: Work_Pet_Low_1
             Frames();
@@ -423,7 +423,6 @@ namespace GameClient.Tests
         [Fact]
         public void UltraEnhanceAtPlusFifteenPaysTheStepsLapisAndTakesTheMaterial()
         {
-            ServerPet(1026).enhanceLevel = 15;
             LogInAndSelect("1");
             OpenPetScreen();
             int lapis = LapisOnServer();
@@ -441,15 +440,14 @@ namespace GameClient.Tests
             Assert.Equal(lapis - price, InventoryManager.Instance.GetKeyCount(StaticdataConstants.LAPIS));
             Assert.Null(ServerPet(1028));
             Assert.Null(Pet(1028));
-            Assert.InRange(ServerPet(1026).enhanceLevel, 15, 16);   // 확률 0.55 × 1.1
-            Assert.Equal(ServerPet(1026).enhanceLevel, (int)Pet(1026).enhanceLevel);
+            Assert.InRange(ServerPet(1049).enhanceLevel, 15, 16);   // 확률 0.55 × 1.1
+            Assert.Equal(ServerPet(1049).enhanceLevel, (int)Pet(1049).enhanceLevel);
             Assert.True(screen.popupPetEnhanceResult.gameObject.activeSelf);
         }
 
         [Fact]
         public void UltraEnhanceIsRefusedWithoutTheStepsLapis()
         {
-            ServerPet(1026).enhanceLevel = 15;
             ServerCharacter("1").inventory.Find(m => m.itemId == StaticdataConstants.LAPIS).count = 3;   // 15 단계는 4
             LogInAndSelect("1");
             OpenPetScreen();
@@ -459,7 +457,7 @@ namespace GameClient.Tests
 
             Assert.Equal(Locale.Locale.Localize("UI.Pet.Management.Enhance.NotEnoughLapis"), ShownPopup().message);
             Assert.Equal(3, LapisOnServer());
-            Assert.Equal(15, ServerPet(1026).enhanceLevel);
+            Assert.Equal(15, ServerPet(1049).enhanceLevel);
             Assert.NotNull(ServerPet(1028));
         }
 
@@ -597,9 +595,10 @@ namespace GameClient.Tests
             PressYes();
             Frames(5);
 
-            // 하급 셋 (1026, 1027, 1028) 중 앞의 둘이 한 쌍: 재료 1027 은 없어지고 1028 은 남는다
+            // 하급 넷 (1026, 1027, 1028, 1049) 은 두 쌍: 재료 1027 과 1049 는 없어지고 1028 은 남는다
             Assert.Null(ServerPet(1027));
             Assert.Null(Pet(1027));
+            Assert.Null(ServerPet(1049));
             Assert.NotNull(ServerPet(1028));
             Assert.Equal(Server.accountModel.petList.ConvertAll(m => m.id).OrderBy(id => id), InventoryManager.Instance.GetAllPetList().ConvertAll(p => p.UniqueId).OrderBy(id => id));
             Assert.True(screen.popupPetEnhanceResult.gameObject.activeSelf);
@@ -707,7 +706,7 @@ namespace GameClient.Tests
             Assert.Equal(Math.Min(16, allPets.Count), shown.Count);
             foreach (SlotData entry in shown)
                 Assert.Equal(Server.accountModel.petList.Count(m => m.itemId == entry.itemData.Id), (int)entry.StackCount);
-            Assert.Equal(2, (int)shown.Find(entry => entry.itemData.Id == "Work_Pet_Low_1").StackCount);
+            Assert.Equal(3, (int)shown.Find(entry => entry.itemData.Id == "Work_Pet_Low_1").StackCount);
 
             Press("Button_PetSet");
             PetSetContents[] rows = book.popupPetSet.GetComponentsInChildren<PetSetContents>();

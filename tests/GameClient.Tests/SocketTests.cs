@@ -177,8 +177,9 @@ namespace GameClient.Tests
         }
 
         // 장비 탭: 보석을 누르고 장착 버튼을 누르면 보석을 받을 수 있는 새긴 장비들이 뜨고, 하나를 누르고 확인하면 보석이 그 소켓에 박힌다.
+        // 장비 고르기는 그 가림막을 누르면 닫히고, 보석의 버튼들이 돌아오고, 보석은 박히지 않는다.
         [Fact]
-        public void EquippingAGemSetsItIntoTheChosenCarvedSocket()
+        public void EquippingAGemSetsItIntoTheChosenCarvedSocketAndTheChoicesCoverCancelsIt()
         {
             Served(1013).gemSocketType = SocketType.Ruby;   // Work_WEAPON_Rare
             Served(1012).gemSocketType = SocketType.Opal;   // 오팔 소켓은 오팔만 받는다
@@ -190,6 +191,16 @@ namespace GameClient.Tests
             Press(screen.itemSlotList, 1015);   // Work_Socket_RUBY_Low
             Press("Button_Equip");
             Assert.True(screen.SelectionScreen.activeSelf);
+            Assert.False(screen.selectItemInfo.Button_Equip.activeSelf);
+            Click(screen.SelectionScreen.transform.Find("SocketCarveCancel"));
+            Assert.False(screen.SelectionScreen.activeSelf);
+            Assert.True(screen.selectItemInfo.Button_Equip.activeSelf);
+            Assert.False(Gem(1015).IsEquipped);
+            Assert.Equal(-1, Served(1015).equipPart);
+
+            Press(screen.itemSlotList, 1015);
+            Press("Button_Equip");
+            Assert.True(screen.SelectionScreen.activeSelf);
             Assert.Equal(new long[] { 1013 }, Shown(screen.CarvedEquipmentSlotList).Select(slot => slot.UniqueId));
             Press(screen.CarvedEquipmentSlotList, 1013);
             Yes();
@@ -199,27 +210,6 @@ namespace GameClient.Tests
             Assert.Equal(1015, Item(1013).gemSocketItemId);
             Assert.Equal(ItemData.Equip.PartType.SOCKET_CARVING, Gem(1015).Part);
             Assert.False(screen.SelectionScreen.activeSelf);
-        }
-
-        // 장비 탭: 보석의 장착 버튼이 연 장비 고르기는 그 가림막을 누르면 닫히고, 보석의 버튼들이 돌아오고, 보석은 박히지 않는다.
-        [Fact]
-        public void PressingTheCarvedEquipmentChoicesCoverCancelsTheChoice()
-        {
-            LogInAndSelect("1");
-            UISocketManager screen = OpenSocketScreen();
-            screen.tabs[(int)UISocketManager.TabMenuType.EQUIPMENT].SendMessage("OnClick");
-            Frames();
-
-            Press(screen.itemSlotList, 1015);   // Work_Socket_RUBY_Low
-            Press("Button_Equip");
-            Assert.True(screen.SelectionScreen.activeSelf);
-            Assert.False(screen.selectItemInfo.Button_Equip.activeSelf);
-            Click(screen.SelectionScreen.transform.Find("SocketCarveCancel"));
-
-            Assert.False(screen.SelectionScreen.activeSelf);
-            Assert.True(screen.selectItemInfo.Button_Equip.activeSelf);
-            Assert.False(Gem(1015).IsEquipped);
-            Assert.Equal(-1, Served(1015).equipPart);
         }
 
         // 보석 목록의 등급 거르기: 거르기 버튼이 고르기 창을 열고, 거르기를 누르면 창이 닫히고 화면의 거르기와 그 글이 그것이 된다.
