@@ -595,11 +595,11 @@ namespace GameClient.Tests
             PressYes();
             Frames(5);
 
-            // 하급 넷 (1026, 1027, 1028, 1049) 은 두 쌍: 재료 1027 과 1049 는 없어지고 1028 은 남는다
+            // 하급 셋 (1026, 1027, 1028) 중 앞의 둘이 한 쌍: 재료 1027 은 없어지고 1028 은 남는다 (잠근 1049 는 들지 않는다)
             Assert.Null(ServerPet(1027));
             Assert.Null(Pet(1027));
-            Assert.Null(ServerPet(1049));
             Assert.NotNull(ServerPet(1028));
+            Assert.NotNull(ServerPet(1049));
             Assert.Equal(Server.accountModel.petList.ConvertAll(m => m.id).OrderBy(id => id), InventoryManager.Instance.GetAllPetList().ConvertAll(p => p.UniqueId).OrderBy(id => id));
             Assert.True(screen.popupPetEnhanceResult.gameObject.activeSelf);
         }
