@@ -156,7 +156,7 @@ public partial class InventoryManager
 	/// </summary>
 	public void GetEnhanceMaterialItemList(ItemData.InventoryTabType invenType, long uniqueId, int level)
 	{
-		List<SlotData> list = EnhanceMaterials(invenType, uniqueId, false);
+		List<SlotData> list = EnhanceMaterials(invenType, uniqueId);
 		if (invenType == ItemData.InventoryTabType.PET_TAB)
 		{
 			if (SingletonMonoBehaviour<UIPetManager>.IsInit)
@@ -169,17 +169,17 @@ public partial class InventoryManager
 		}
 	}
 
-	// 필터: 같은 부위의 재료만
+	// 필터: 같은 재료 목록 (등급은 UIEnhanceManager 가 거른다)
 	public void GetEnhanceMaterialItemListByFilter(ItemData.InventoryTabType invenType, long uniqueId, int level)
 	{
-		List<SlotData> list = EnhanceMaterials(invenType, uniqueId, true);
+		List<SlotData> list = EnhanceMaterials(invenType, uniqueId);
 		if (SingletonMonoBehaviour<UIEnhanceManager>.IsInit)
 		{
 			SingletonMonoBehaviour<UIEnhanceManager>.Instance.UI_OnResultEnhanceMaterialsByFilter(list);
 		}
 	}
 
-	private List<SlotData> EnhanceMaterials(ItemData.InventoryTabType invenType, long uniqueId, bool samePartOnly)
+	private List<SlotData> EnhanceMaterials(ItemData.InventoryTabType invenType, long uniqueId)
 	{
 		SlotData target = GetItemData(invenType, uniqueId);
 		List<SlotData> result = new List<SlotData>();
@@ -193,8 +193,6 @@ public partial class InventoryManager
 			if (slot.UniqueId == uniqueId || !IsFreeMaterial(slot) || slot.itemData.EquipInfo == null)
 				continue;
 			if (invenType != ItemData.InventoryTabType.PET_TAB && !IsEquipment(slot))
-				continue;
-			if (samePartOnly && slot.itemData.EquipInfo.Part != target.itemData.EquipInfo.Part)
 				continue;
 			SlotData material = slot.Clone();
 			material.EnhanceTargetItemData = SlotData.GetEnhanceCost(target, material.itemData);

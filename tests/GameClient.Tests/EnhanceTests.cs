@@ -126,8 +126,8 @@ namespace GameClient.Tests
             Assert.EndsWith(" +6", screen.PopupEnhanceResult.labelItemNameNext.text);
         }
     
-        // 재료 등급 거르기: 장비를 누르고 창의 거르기 버튼, 등급을 누르면 그 등급의 재료만 남고 (거르기는 같은 부위의 재료를 다시 청한다)
-        // 거르기 글이 그 등급이 된다. 고르기 창은 닫기 버튼으로도 닫힌다.
+        // 재료 등급 거르기: 장비를 누르고 창의 거르기 버튼, 등급을 누르면 그 등급의 재료만 남고 (거르기는 같은 재료를 다시 청한다: 부위를 가리지 않는다)
+        // 거르기 글이 그 등급이 된다. 전체는 처음의 19 개 그대로다. 고르기 창은 닫기 버튼으로도 닫힌다.
         [Fact]
         public void TheMaterialGradeFilterLeavesOnlyMaterialsOfThePressedGrade()
         {
@@ -135,7 +135,8 @@ namespace GameClient.Tests
             OpenEnhance();
             EnhanceMaterialPageListController materials = screen.enhanceMaterialPageList;
             Press(screen.itemList, 1013);   // Work_WEAPON_Rare +2
-            Assert.Contains(screen.PopupEnhanceSelectedItem.MaterialDataList, material => material.itemData.Grade != ItemData.ItemGrade.Low);
+            List<SlotData> offered = screen.PopupEnhanceSelectedItem.MaterialDataList.ToList();
+            Assert.Equal(19, offered.Count);   // 장착하지 않은 다른 장비 모두
             Click(screen.PopupEnhanceSelectedItem.buttonChangeFilter.transform);
             Click(materials.filterOption.transform.Find("Button_CloseFilter"));
             Assert.False(materials.filterOption.activeSelf);
@@ -145,9 +146,13 @@ namespace GameClient.Tests
             Click(materials.filterOption.transform.Find("Low"));
 
             Assert.False(materials.filterOption.activeSelf);
-            Assert.Equal(new long[] { 1001 }, Shown(materials).Select(slot => slot.UniqueId));   // Work_WEAPON_Low
+            Assert.Equal(new long[] { 1001, 1002, 1003, 1004, 1005, 1006 }, Shown(materials).Select(slot => slot.UniqueId).OrderBy(id => id));   // Work_*_Low, 부위마다
             Assert.Equal(EnhanceMaterialPageListController.FilterType.Low, screen.materialFilterType);
             Assert.Equal(Locale.Locale.Localize("UI.ItemGrade.Low"), materials.labelChangeFilter.text);
+
+            Click(screen.PopupEnhanceSelectedItem.buttonChangeFilter.transform);
+            Click(materials.filterOption.transform.Find("All"));
+            Assert.Equal(offered.Select(slot => slot.UniqueId), screen.PopupEnhanceSelectedItem.MaterialDataList.Select(slot => slot.UniqueId));
         }
 
         // 화면이 막는 것: 강화 한계에 이른 장비, 재료 없는 골드 강화, 모자란 골드와 캐시, 모자란 이월 재료. 서버로는 아무것도 가지 않는다.
