@@ -638,6 +638,12 @@ public partial class InventoryManager
 	public void GetPage(ItemData.InventoryTabType invenType, int page)
 	{
 		List<SlotData> all = GetAll(invenType);
+		// 보석 화면의 거르기: 오팔은 전설, 다른 보석은 보통 (게임이 보석에 보이는 등급)
+		if (invenType == ItemData.InventoryTabType.SOCKET_TAB && SingletonMonoBehaviour<UISocketManager>.IsInit && SingletonMonoBehaviour<UISocketManager>.Instance.itemFilterType != SocketPageListController.FilterType.All)
+		{
+			bool opal = SingletonMonoBehaviour<UISocketManager>.Instance.itemFilterType == SocketPageListController.FilterType.Legendary;
+			all = all.FindAll(slot => (slot.itemData.EquipInfo.Category == ItemData.Equip.CategoryType.SOCKET_OPAL) == opal);
+		}
 		int size = PageSize(invenType);
 		int start = size == int.MaxValue ? 0 : (Math.Max(1, page) - 1) * size;
 		List<SlotData> list = start >= all.Count ? new List<SlotData>() : all.GetRange(start, Math.Min(size, all.Count - start));

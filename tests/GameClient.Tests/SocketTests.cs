@@ -212,13 +212,16 @@ namespace GameClient.Tests
             Assert.False(screen.SelectionScreen.activeSelf);
         }
 
-        // 보석 목록의 등급 거르기: 거르기 버튼이 고르기 창을 열고, 거르기를 누르면 창이 닫히고 화면의 거르기와 그 글이 그것이 된다.
+        // 보석 목록의 등급 거르기: 거르기 버튼이 고르기 창을 열고, 거르기를 누르면 창이 닫히고 화면의 거르기와 그 글이 그것이 되며
+        // 목록에는 그 등급의 보석만 남는다 (게임이 보이는 보석 등급: 오팔은 전설, 다른 보석은 보통).
         [Fact]
         public void TheGemListsFilterButtonTakesThePressedFilter()
         {
             LogInAndSelect("1");
             UISocketManager screen = OpenSocketScreen();
             SocketPageListController gems = screen.itemSlotList;
+            long[] Listed() => Shown(gems).Select(slot => slot.UniqueId).OrderBy(id => id).ToArray();
+            Assert.Equal(new long[] { 1015, 1016, 1017, 1018 }, Listed());
 
             Click(gems.transform.Find("Button_ChangeFilter"));
             Assert.True(gems.filterOption.activeSelf);
@@ -227,6 +230,14 @@ namespace GameClient.Tests
             Assert.False(gems.filterOption.activeSelf);
             Assert.Equal(SocketPageListController.FilterType.Legendary, screen.itemFilterType);
             Assert.Equal(Locale.Locale.Localize("UI.Socket.Filter.Legendary"), gems.labelChangeFilter.text);
+            Assert.Equal(new long[] { 1017 }, Listed());   // Work_Socket_OPAL_Low
+
+            Click(gems.transform.Find("Button_ChangeFilter"));
+            Click(gems.filterOption.transform.Find("Normal"));
+            Assert.Equal(new long[] { 1015, 1016, 1018 }, Listed());   // 루비 둘, 에메랄드
+            Click(gems.transform.Find("Button_ChangeFilter"));
+            Click(gems.filterOption.transform.Find("All"));
+            Assert.Equal(new long[] { 1015, 1016, 1017, 1018 }, Listed());
         }
 
         // 장비 탭: 보석이 박힌 장비를 누르고 해제 버튼을 누르면 GemSocketUnequipPrice 의 값을 묻고, 확인하면 그 골드를 내고 보석이 빠진다.
