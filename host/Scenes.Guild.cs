@@ -77,6 +77,7 @@ public static partial class Scenes
 		GuildPopups(guild);
 		GuildShop(guild.shop.GetComponent<GuildShopManager>());
 		guild.shop.SetActive(false);   // 상점은 상점 버튼을 누르면 켜진다
+		PlayerInfo(root);
 		Activate(root);
 	}
 
@@ -444,6 +445,9 @@ public static partial class Scenes
 			// 보급: 길드 보급품과 내 보급품, 길드원 순위 (줄은 GuildSuppliesRankListContents), 1·10·100·전부 내기 버튼과 그 잠금, 보급품 사기 버튼 (교환 창의 보급 탭)
 			PopupGuildSupplies supplies = go.AddComponent<PopupGuildSupplies>();
 			Give(supplies, "labelGuildTotalSupplies", "labelMySupplies", "rankListControl", "supplyButtonLockList*4");
+			// 두 글은 게임의 UIUpdateLabel (플레이어 정보에 등록해 길드의 보급품과 가진 보급품을 쓴다)
+			supplies.labelGuildTotalSupplies.gameObject.AddComponent<UIUpdateLabel>().type = UIUpdateLabel.Type.GuildSupplies;
+			supplies.labelMySupplies.gameObject.AddComponent<UIUpdateLabel>().type = UIUpdateLabel.Type.MyGuildSupplies;
 			supplies.objectSuppliesRankListContent = EngineHost.CreatePrefab("GuildSuppliesRankListContents");
 			GiveAll(supplies.objectSuppliesRankListContent.AddComponent<GuildSuppliesRankListContents>());
 			foreach (string name in new[] { "1Up", "10Up", "100Up", "MaxUp" })

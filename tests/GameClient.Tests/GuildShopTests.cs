@@ -86,42 +86,62 @@ namespace GameClient.Tests
             Assert.True(Shop.guildShopItemInfo.lockObject.activeSelf);
         }
 
+        // 보급: 길드원이 교환 창의 보급 탭에서 K 코인 (초월 귀걸이를 팔아 받는다) 으로 보급품과 길드 상점 포인트를 사고, 보급 창이 가진 보급품과
+        // 길드의 보급품을 보이며, 1 개 내기와 전부 내기가 그만큼 길드에 준다. 가진 것보다 많이 내는 버튼은 잠긴다.
         [Fact]
-        public void SuppliesGoFromTheMemberToTheGuild()
+        public void SuppliesBoughtWithKCoinsGoFromTheMemberToTheGuild()
         {
-            MockModeRecords.AddItem(ServerCharacter("1"), Constants.ITEM_GUILD_SUPPLIES, 25);
             MakeGuild("2", "Rippers", "1");
-            OpenGuild("1");
+            LogInAndSelect("1");
+            UIInventoryManager inventory = OpenInventory();
+            Click(Button<PopupItemInfoButton_Sell>(Tap(inventory, 1103).rightItem));   // Work_EAR_Superior: K 코인 60 개
+            Click(inventory.popupRequestSell.transform.Find("Button_Sell"));
+            Yes();
+            ReopenGuild();
 
             Click("Button_Supply");
             PopupGuildSupplies supplies = Object.FindObjectOfType<PopupGuildSupplies>();
-            Assert.True(supplies.gameObject.activeSelf);
-            // 가진 것보다 많이 내는 버튼은 잠긴다: 100 개 (25 개 가졌다)
-            Assert.Equal(new[] { false, false, true, false }, supplies.supplyButtonLockList.Select(l => l.activeSelf));
-
-            Click(GameObject.Find("10Up"));
-            Assert.Equal(10, Server.modeRecords.guilds.Single().guildSupplies);
-            Assert.Equal(10, ServerMember("1").supplies);
-            Assert.Equal(15, MockModeRecords.ItemCount(ServerCharacter("1"), Constants.ITEM_GUILD_SUPPLIES));
-            Assert.Equal(15, InventoryManager.Instance.GetKeyCount(Constants.ITEM_GUILD_SUPPLIES));
-            Assert.Equal(10, PlayerManager.Instance.currentCharacterInfo.guildController.myGuild.guildSupplies);
-            Assert.Equal(new[] { false, false, true, false }, supplies.supplyButtonLockList.Select(l => l.activeSelf));
-
-            Click(GameObject.Find("MaxUp"));   // 가진 것 모두
-            Assert.Equal(25, Server.modeRecords.guilds.Single().guildSupplies);
-            Assert.Equal(0, InventoryManager.Instance.GetKeyCount(Constants.ITEM_GUILD_SUPPLIES));
-            GuildSuppliesRankListContents row = supplies.GetComponentsInChildren<GuildSuppliesRankListContents>().Single();
-            Assert.Equal(("1", "Gradi", "25"), (row.labelRank.text, row.labelName.text, row.labelSupplies.text));
+            Seconds(1);   // 두 글은 플레이어 정보가 1 초마다 고친다
+            Assert.Equal(("0", "0"), (supplies.labelMySupplies.text, supplies.labelGuildTotalSupplies.text));
             Assert.True(supplies.supplyButtonLockList.All(l => l.activeSelf));
 
-            // 보급품 사기 버튼: 보급 창을 닫고 교환 창을 그 보급 탭 (둘째 탭) 으로 연다. 오프라인 서버의 교환 목록 (Shop/ExchangeItemList) 은
-            // 첫 탭의 K 코인 장비뿐이라 (보급품 교환의 값을 주는 표가 없다) 이 탭은 비어 있다.
+            // 보급품 사기 버튼: 보급 창을 닫고 교환 창을 그 보급 탭 (둘째 탭) 으로 연다. 길드 아이템 (보급품, 길드원에게는 길드 상점 포인트) 이
+            // 다른 교환처럼 등급으로 값을 매긴 K 코인 (Low: 10 개) 에 있다.
             Click("Button_BuySupply");
             Assert.False(supplies.gameObject.activeSelf);
             PopupTradeWindow trade = PopupTradeWindow.GetTradePopup();
             Assert.True(trade.gameObject.activeSelf);
             Assert.Equal(new[] { false, true, false, false }, trade.tabs.Select(tab => tab.value));
-            Assert.Empty(trade.tradeItemListController.GetComponentsInChildren<TradeContent>());
+            TradeContent Offer(string itemId) => trade.tradeItemListController.GetComponentsInChildren<TradeContent>().Single(row => row.productInfo.itemId == itemId);
+            Assert.Equal(new[] { Constants.ITEM_GUILD_SUPPLIES, Constants.ITEM_GSP }, trade.tradeItemListController.GetComponentsInChildren<TradeContent>().Select(row => row.productInfo.itemId));
+            Assert.Equal(("KCOIN", 10), (Offer(Constants.ITEM_GUILD_SUPPLIES).productInfo.materialList.Single().itemId, Offer(Constants.ITEM_GUILD_SUPPLIES).productInfo.materialList.Single().amount));
+            foreach (string bought in new[] { Constants.ITEM_GUILD_SUPPLIES, Constants.ITEM_GUILD_SUPPLIES, Constants.ITEM_GSP })
+            {
+                Click(Offer(bought).transform.Find("Button_Trade"));
+                Click(trade.popupConfirm.transform.Find("Button_Confirm"));
+            }
+            Assert.Equal((30, 2, 1), (Held("KCOIN"), Held(Constants.ITEM_GUILD_SUPPLIES), Held(Constants.ITEM_GSP)));
+            Assert.Equal(1, ServerMember("1").guildStorePoint);
+            Assert.Equal("30", trade.kCoinCount.text);
+
+            Click("Button_Supply");
+            Seconds(1);
+            Assert.Equal(("2", "0"), (supplies.labelMySupplies.text, supplies.labelGuildTotalSupplies.text));
+            Assert.Equal(new[] { false, true, true, false }, supplies.supplyButtonLockList.Select(l => l.activeSelf));
+            Assert.Equal(0, Server.modeRecords.guilds.Single().guildSupplies);
+            Click(GameObject.Find("1Up"));
+            Assert.Equal((1, 1, 1), (Server.modeRecords.guilds.Single().guildSupplies, ServerMember("1").supplies, Held(Constants.ITEM_GUILD_SUPPLIES)));
+            Seconds(1);
+            Assert.Equal(("1", "1"), (supplies.labelMySupplies.text, supplies.labelGuildTotalSupplies.text));
+
+            Click(GameObject.Find("MaxUp"));   // 가진 것 모두
+            Assert.Equal(2, Server.modeRecords.guilds.Single().guildSupplies);
+            Assert.Equal(0, InventoryManager.Instance.GetKeyCount(Constants.ITEM_GUILD_SUPPLIES));
+            Seconds(1);
+            Assert.Equal(("0", "2"), (supplies.labelMySupplies.text, supplies.labelGuildTotalSupplies.text));
+            GuildSuppliesRankListContents row = supplies.GetComponentsInChildren<GuildSuppliesRankListContents>().Single();
+            Assert.Equal(("1", "Gradi", "2"), (row.labelRank.text, row.labelName.text, row.labelSupplies.text));
+            Assert.True(supplies.supplyButtonLockList.All(l => l.activeSelf));
         }
     }
 }

@@ -10,8 +10,8 @@ using Xunit;
 
 namespace GameClient.Tests
 {
-    // 길드 화면들을 여는 길과 다른 플레이어 (오프라인 서버가 가진 계정의 다른 캐릭터) 의 길드 요청
-    public abstract class GuildTestBase : OfflineGameTest
+    // 길드 화면들을 여는 길과 다른 플레이어 (오프라인 서버가 가진 계정의 다른 캐릭터) 의 길드 요청 (다른 화면은 ItemScreenTest 의 것으로 누른다)
+    public abstract class GuildTestBase : ItemScreenTest
     {
         // 다른 플레이어가 보낸 요청: 오프라인 서버가 그 캐릭터로 답한다. 답 (오류면 그 코드) 을 돌려준다.
         protected string AsCharacter(string characterId, string route, params object[] data)

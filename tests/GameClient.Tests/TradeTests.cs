@@ -53,6 +53,7 @@ namespace GameClient.Tests
         }
 
         // K 코인이 모자란 줄 (출하된 계정에는 K 코인이 없다) 의 교환 버튼은 할 수 없다는 창만 띄우고 확인 창도 교환도 없다.
+        // 길드가 없으면 보급 탭 (Tab_1) 에는 보급품뿐이다: 길드 상점 포인트는 길드원에게만 있다.
         [Fact]
         public void AnOfferWithoutEnoughKCoinsIsRefusedBeforeTheConfirmation()
         {
@@ -66,6 +67,10 @@ namespace GameClient.Tests
             Popup popup = Object.FindObjectsOfType<Popup>().Single();
             Assert.Equal("[322314]" + Locale.Locale.Localize("UI.Trade.UnableToBuy") + "[-]", popup.labelMessage.text);
             Assert.Equal(0, Held("Work_NECK_Rare"));
+
+            Answered();
+            Click(trade.tabs[1]);
+            Assert.Equal(new[] { Constants.ITEM_GUILD_SUPPLIES }, trade.tradeItemListController.GetComponentsInChildren<TradeContent>().Select(row => row.productInfo.itemId));
         }
     }
 }

@@ -414,8 +414,9 @@ namespace KritikaMobile.Network.Mock
 
         /// <summary>
         /// The trade shop's offers for the character: every Rare-or-better equipment it may wear at
-        /// its level, for K-coins by grade (Rare 40, Legendary 50, ...). Ids are the offers' places in
-        /// item id order.
+        /// its level (tab 0), then the guild items (tab 1: guild supplies, and guild shop points for a
+        /// guild member, as TradeContent checks), for K-coins by grade (Low 10, Rare 40, Legendary 50,
+        /// ...). Ids are the offers' places in that order.
         /// </summary>
         private static List<ItemExchangeModeModel> GetExchanges(CharacterModel character)
         {
@@ -429,6 +430,9 @@ namespace KritikaMobile.Network.Mock
                 items.Add(item);
             }
             items.Sort((a, b) => string.CompareOrdinal(a.Id, b.Id));
+            int equipments = items.Count;
+            items.Add(StaticDataManager.Instance.itemInfo[Constants.ITEM_GUILD_SUPPLIES]);
+            if (MockGuildHandler.MyGuild(character) != null) items.Add(StaticDataManager.Instance.itemInfo[Constants.ITEM_GSP]);
 
             List<ItemExchangeModeModel> list = new List<ItemExchangeModeModel>();
             for (int i = 0; i < items.Count; ++i)
@@ -440,7 +444,7 @@ namespace KritikaMobile.Network.Mock
                 exchange.enable = true;
                 exchange.startDate = string.Empty;
                 exchange.endDate = string.Empty;
-                exchange.tabIndex = 0;
+                exchange.tabIndex = i < equipments ? 0 : 1;
                 var material = new ItemExchangeMeterialModel();
                 material.itemId = MockMeteorNetworkHandler.KCOIN;
                 material.amount = ((int)items[i].Grade + 1) * 10;
@@ -477,9 +481,8 @@ namespace KritikaMobile.Network.Mock
                 MockItemNetworkHandler.SpendItem(character, material.itemId, material.amount);
                 result.buyItemList.Add(character.inventory.Find(obj => obj.itemId == material.itemId));
             }
-            InventoryModel added = MockItemNetworkHandler.NewItem(exchange.itemId, exchange.amount);
-            added.gainCount = exchange.amount;
-            character.inventory.Add(added);
+            InventoryModel added = MockItemNetworkHandler.Gain(character, exchange.itemId, exchange.amount, exchange.enhanceLevel);
+            if (exchange.itemId == Constants.ITEM_GSP) character.guildMember.guildStorePoint = added.count;
             result.buyItemList.Add(added);
 
             result.resultItem = new ItemModel();
