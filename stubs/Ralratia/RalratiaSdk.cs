@@ -1,4 +1,4 @@
-// Stand-in for the Ralratia platform SDK (sign-in, in-app purchases, push and local push, notices and web pages). No platform service here: sign-in gives the offline user, every purchase answers unpaid (only a test's own call to SetPurchasesPaid may change that), the store lists the products a test's own call gives (none otherwise), the push/notice flags and local pushes are kept in memory, and a web page or notice is only recorded, the Facebook friends are the ones a test's own call gives (none otherwise) and an invite to them is only recorded.
+// Stand-in for the Ralratia platform SDK (sign-in, in-app purchases, push and local push, notices and web pages). No platform service here: sign-in gives the offline user, every purchase answers unpaid (only a test's own call to SetPurchasesPaid may change that), the store lists the products it is given (the host gives it the game's in-app products at start), the push/notice flags and local pushes are kept in memory, and a web page or notice is only recorded, the Facebook friends are the ones a test's own call gives (none otherwise) and an invite to them is only recorded.
 using System;
 using System.Collections.Generic;
 
@@ -90,13 +90,13 @@ namespace Ralratia
             if (onLogout != null) onLogout(true);
         }
 
-        // 상점이 파는 상품 목록: 오프라인 스토어에는 상품이 없다 (테스트가 SetProducts로 준 때만 있다)
+        // 상점이 파는 상품 목록: 이 기기의 스토어가 가진 상품 (SetProducts로 받은 것)
         public static void GetProducts(Action<bool, List<RalratiaProduct>> onProducts)
         {
             if (onProducts != null) onProducts(initialized, new List<RalratiaProduct>(products));
         }
 
-        // 스토어의 상품은 테스트가 SetProducts로 준 것뿐이다.
+        // 스토어의 상품: 호스트가 시작할 때 게임의 인앱 상품 표로 준다.
         public static void SetProducts(params RalratiaProduct[] list)
         {
             products.Clear();

@@ -88,8 +88,6 @@ namespace GameClient.Tests
         {
             ServerCharacter("1").gold = 9999;
             Server.accountModel.cash = 3;
-            RalratiaSdk.SetProducts(new RalratiaProduct { pid = "store.karat_100", title = "100 Karat", price = "$0.99" },
-                new RalratiaProduct { pid = "store.karat_500", title = "500 Karat", price = "$4.99" });
             PopupFunctionallyList list = AnswerYesToTheStaminaRefusal();
             List<FunctionallySaleListContents> rows = Rows(list);
 
@@ -107,13 +105,13 @@ namespace GameClient.Tests
             Click(refused.buttonYes);
             Frames();
 
-            // 캐시 목록: VIP 정보와 스토어의 캐럿 상품 (값은 스토어의 것, 캐럿이 많은 것부터), 그 뒤에 오퍼월 버튼
+            // 캐시 목록: VIP 정보와 이 기기의 스토어가 가진 인앱 표의 캐럿 상품 (값은 스토어의 것, 이름은 주지 않는다, 캐럿이 많은 것부터), 그 뒤에 오퍼월 버튼
             PopupFunctionallyList karat = Shown;
             Assert.Equal(UIShopManager.ShopListType.Cash, karat.shopType);
             Assert.True(karat.vipInfo.activeSelf);
             rows = Rows(karat);
             Assert.Equal(new[] { "FunctionallySaleList0", "FunctionallySaleList1", "Button_OfferWall" }, rows.Select(row => row.name));
-            Assert.Equal(new[] { ("[000000]500 Karat", "$4.99"), ("[000000]100 Karat", "$0.99") }, rows.Take(2).Select(row => (row.labelName.text, row.labelPrice.text)));
+            Assert.Equal(new[] { ("[000000]", "4.99"), ("[000000]", "0.99") }, rows.Take(2).Select(row => (row.labelName.text, row.labelPrice.text)));
             Click(rows[1].buttonBuying);
             Frames();
 

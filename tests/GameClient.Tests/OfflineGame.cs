@@ -54,6 +54,9 @@ namespace GameClient.Tests
             RunUntil(() => data.isInitData, 500, "static data");
 
             Scenes.FillMockDatabase();
+            // 부트 씬처럼: 새 기기의 스토어가 게임의 인앱 상품을 가진다
+            Ralratia.RalratiaSdk.Reset();
+            Scenes.FillStore();
             NetworkManager network = NetworkManager.Instance;
             network.Server = NetworkManager.ServerType.OFFLINE;
             network.StartCoroutine(network.InitData());

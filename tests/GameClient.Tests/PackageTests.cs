@@ -55,7 +55,7 @@ namespace GameClient.Tests
             Frames();
             PopupLevelupPackage package = Opened<PopupLevelupPackage>();
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.EventPackage.Title"), level), package.titleLabel.text);
-            Assert.Equal("Not Available", package.priceLabel.text);
+            Assert.Equal("9.99", package.priceLabel.text);   // 스토어가 가진 값 (인앱 표의 ProductPrice)
             Assert.Equal(new[] { weapon, "GOLD_PACK_1K", "AWAKENING_POINT" }, Items(package.itemListController));
             return package;
         }
@@ -104,7 +104,7 @@ namespace GameClient.Tests
             List<ItemSlot> items = package.GetComponentsInChildren<ItemSlot>().Where(slot => slot.name.StartsWith("itemList")).ToList();
             Assert.Equal(new[] { ("LAPIS", 100), ("GOLD_PACK_1K", 100), ("Pet_Summon_Rare_Ticket", 1), ("SOCKET_ENHANCEMENT_STONE", 10) }, items.Select(slot => (slot.itemInfo.Id, slot.itemSlotInfo.StackCount)));
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.Package.SuperSale.Remain"), 2), package.transform.Find("remainCountList0").GetComponent<UILabel>().text);
-            Assert.Equal("Not Available", package.transform.Find("priceList1").GetComponent<UILabel>().text);
+            Assert.Equal("9.99", package.transform.Find("priceList1").GetComponent<UILabel>().text);
 
             int mails = Server.accountMailList.Count;
             Click(package.transform.Find("Buy_1"));
@@ -187,7 +187,7 @@ namespace GameClient.Tests
             OpenPackage("Package_PetSummons");
             PopupPetSummonsPackage package = Opened<PopupPetSummonsPackage>();
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.EventPetSummons.RemainCount"), 5), package.LabelRemainCount.text);
-            Assert.Equal("Not Available", package.listButtons[0].labelPrice.text);
+            Assert.Equal("4.99", package.listButtons[0].labelPrice.text);
 
             int mails = Server.accountMailList.Count;
             Click(package.listButtons[0]);
@@ -220,7 +220,7 @@ namespace GameClient.Tests
             Frames(1);
             PopupTimeLimitPackage package = Opened<PopupTimeLimitPackage>();
             Assert.Equal(Locale.Locale.Localize("UI.Event.TimeLimitPackage.Apply"), package.btnBuyKaratProduct.GetComponent<UILabel>().text);
-            Assert.Equal("Not Available", package.btnBuyPremiumProduct.GetComponent<UILabel>().text);
+            Assert.Equal("9.99", package.btnBuyPremiumProduct.GetComponent<UILabel>().text);
 
             Click(package.btnBuyKaratProduct);
             Assert.Equal(Shown("UI.Event.TimeLimitPackage.CaratPackage.RemainDays",
@@ -262,7 +262,7 @@ namespace GameClient.Tests
             OpenShop(throughPlatform: true);
             OpenPackage("Package_Monthly");
             PopupMonthlyPackage package = Opened<PopupMonthlyPackage>();
-            Assert.Equal("Not Available", package.priceLabel.text);
+            Assert.Equal("4.99", package.priceLabel.text);
 
             Click(package.transform.Find("Button_Buy"));
             Frames();
@@ -297,7 +297,7 @@ namespace GameClient.Tests
             PopupEvent10Time package = EnterLobby();
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.EventDefault.RemainCount"), 10), package.RemainCountLabel.text);
             Event10TimeButton first = (Event10TimeButton)package.listButtons[0];
-            Assert.Equal(("limited_package_1", "Not Available"), (first.ProductId, first.labelPrice.text));
+            Assert.Equal(("limited_package_1", "19.99"), (first.ProductId, first.labelPrice.text));
             Assert.Equal(new[] { ("CASH", 300), ("GOLD_PACK_1K", 100000), ("LAPIS", 50) },
                 first.itemList.Where(slot => slot.gameObject.activeSelf).Select(slot => (slot.itemInfo.Id, slot.itemSlotInfo.StackCount)));
             Assert.Equal("Pet_Summon_Legendary_Ticket", ((Event10TimeButton)package.listButtons[1]).itemList[1].itemInfo.Id);

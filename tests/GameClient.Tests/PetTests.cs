@@ -172,7 +172,7 @@ namespace GameClient.Tests
 
         static PopupExSuperiorPetSelection Offer() => UnityEngine.Object.FindObjectsOfType<PopupExSuperiorPetSelection>().Single();
 
-        // 펫 화면에 들어오면 슈페리어 펫 선택 창 (Panel_Superior_Selection) 이 뜬다: 값 셋 (스토어가 값을 주지 않았다) 과 소환권 칸. +20 고르기는
+        // 로비의 펫 버튼으로 펫 화면에 들어오면 슈페리어 펫 선택 창 (Panel_Superior_Selection) 이 뜬다: 값 셋 (로비가 받은 스토어의 값) 과 소환권 칸. +20 고르기는
         // 슈페리어 펫마다 +20 칸을 보이고, 고른 펫을 사면 그 펫의 스토어 상품을 산다. 결제되지 않으면 창이 닫히고 아무것도 오지 않는다.
         [Fact]
         public void TheSuperiorPetOfferListsTheSuperiorPetsAndAnUnpaidBuyGivesNothing()
@@ -182,10 +182,17 @@ namespace GameClient.Tests
             RalratiaManager.Instance.Login(true);
             RunUntil(() => SceneInitializationManager.Instance.isLogin, 50, "the platform login");
             SelectCharacter("1");
-            OpenPetScreen();
+            Scenes.BuildScenes(null);
+            SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
+            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
+            Frames();
+            GameObject.Find("Button_Pet").SendMessage("OnClick");
+            RunUntil(() => UIPetManager.IsInit, 10, "the pet screen");
+            Frames();
+            screen = UIPetManager.Instance;
             PopupExSuperiorPetSelection offer = Offer();
             Assert.Equal("Panel_Superior_Selection", offer.name);
-            Assert.Equal(new[] { "Not Available", "Not Available" }, new[] { offer.priceLabelSuperior20.text, offer.priceLabelSuperior.text });
+            Assert.Equal(new[] { "49.99", "29.99", "9.99" }, new[] { offer.priceLabelSuperior20.text, offer.priceLabelSuperior.text, offer.priceLabelSuperiorTicket.text });
             Assert.Equal("PetSummonBox_Superior_Ticket", offer.superiorTicket.itemInfo.Id);
 
             offer.transform.Find("parent/Button_SelectPet20").SendMessage("OnClick");

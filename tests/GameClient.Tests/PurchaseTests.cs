@@ -15,8 +15,8 @@ namespace GameClient.Tests
             OpenShop(throughPlatform: true);
             ChooseTab(UIShopManager.TabMenuType.SpecialOffers);
             SinglePackageButtonContents button = Object.FindObjectsOfType<SinglePackageButtonContents>().Single(b => b.InAppId == "karat_100");
-            // 오프라인 스토어는 상품 설명을 주지 않는다
-            Assert.Equal("Not Available", button.priceLabel.text);
+            // 이 기기의 스토어가 가진 값 (인앱 표의 ProductPrice)
+            Assert.Equal("0.99", button.priceLabel.text);
             return button;
         }
 
