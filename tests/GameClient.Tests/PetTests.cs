@@ -218,8 +218,9 @@ namespace GameClient.Tests
         }
 
         // 슈페리어 펫 선택 창을 닫으면 펫 캐럿 패키지 (UI/Panel_Package_Pet, KARAT_PET) 가 뜬다: 값과 구성품. 사기는 값을 묻고, 예를 누르면 캐럿으로 산다.
+        // 소환권은 계정의 것이라 다른 캐릭터가 희귀 소환에 쓴다.
         [Fact]
-        public void ClosingTheOfferShowsThePetKaratPackageBoughtWithKarat()
+        public void ClosingTheOfferShowsThePetKaratPackageBoughtWithKaratWhoseTicketsAnotherCharacterSummonsWith()
         {
             LogInAndSelect("1");
             OpenPetScreen();
@@ -236,7 +237,20 @@ namespace GameClient.Tests
             PressYes();
             Assert.Equal((700, 700), (Server.accountModel.cash, (int)AccountManager.Instance.Cash));
             Assert.Equal(lapis + 50, LapisOnServer());
-            Assert.Equal(3, InventoryManager.Instance.GetAccountTicketCount("Pet_Summon_Rare_Ticket"));
+            Assert.Equal((3, 3), Stones("Pet_Summon_Rare_Ticket"));
+            Assert.DoesNotContain(ServerCharacter("1").inventory, m => m.itemId == "Pet_Summon_Rare_Ticket");
+
+            Press("Button_GoLobby");
+            SelectCharacter("2");
+            OpenPetScreen();
+            OpenTab<PetSummonsController>(UIPetManager.TabMenuType.Summons);
+            Assert.Equal("3/1", Price("Button_Rare"));
+            int pets = Server.accountModel.petList.Count;
+            Press("Button_Rare");
+            PressYes();
+            Assert.Equal(pets + 1, Server.accountModel.petList.Count);
+            Assert.Equal((2, 2), Stones("Pet_Summon_Rare_Ticket"));
+            Assert.Equal("2/1", Price("Button_Rare"));
         }
 
         PetManagementController Management => (PetManagementController)screen.pageList[(int)UIPetManager.TabMenuType.Management];

@@ -249,11 +249,21 @@ namespace KritikaMobile.Network.Mock
 
 		public static InventoryModel AddItem(CharacterModel character, string itemId, int count)
 		{
-			return Add(character.inventory, itemId, count);
+			return Add(Holder(character, itemId), itemId, count);
 		}
 
 		/// <summary>
-		/// Puts count of the item into the character's inventory as a new item, counted as gained.
+		/// The list a given item goes to: an account ticket (pet summon tickets, transfer tickets …)
+		/// is the account's, in petTicketList for every character; anything else the character's.
+		/// </summary>
+		public static List<InventoryModel> Holder(CharacterModel character, string itemId)
+		{
+			ItemData data = StaticDataManager.Instance.itemInfo.ContainKey(itemId) ? StaticDataManager.Instance.itemInfo[itemId] : null;
+			return data != null && data.InventoryTab == ItemData.InventoryTabType.ACCOUNT_TICKET_TAB ? MockDatabase.Instance.accountModel.petTicketList : character.inventory;
+		}
+
+		/// <summary>
+		/// Puts count of the item into the character's inventory (an account ticket into the account's) as a new item, counted as gained.
 		/// </summary>
 		public static InventoryModel GainNew(CharacterModel character, string itemId, int count, int enhanceLevel)
 		{
@@ -264,7 +274,7 @@ namespace KritikaMobile.Network.Mock
 			added.gainCount = count;
 			added.enhanceLevel = enhanceLevel;
 			added.equipPart = -1;
-			character.inventory.Add(added);
+			Holder(character, itemId).Add(added);
 			return added;
 		}
 
@@ -275,7 +285,7 @@ namespace KritikaMobile.Network.Mock
 		public static InventoryModel Gain(CharacterModel character, string itemId, int count, int enhanceLevel)
 		{
 			bool stackable = StaticDataManager.Instance.itemInfo.ContainKey(itemId) && StaticDataManager.Instance.itemInfo[itemId].MaxStackCount > 1;
-			InventoryModel held = stackable ? character.inventory.Find(obj => obj.itemId == itemId && obj.equipPart < 0) : null;
+			InventoryModel held = stackable ? Holder(character, itemId).Find(obj => obj.itemId == itemId && obj.equipPart < 0) : null;
 			if (held == null)
 			{
 				return GainNew(character, itemId, count, enhanceLevel);

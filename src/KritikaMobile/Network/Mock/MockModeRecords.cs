@@ -289,18 +289,19 @@ namespace KritikaMobile.Network.Mock
 		}
 
 		/// <summary>
-		/// Adds count of the item to the character (stacking on what it has) and returns the stack.
+		/// Adds count of the item to the character, an account ticket to the account (stacking on what it has) and returns the stack.
 		/// </summary>
 		public static InventoryModel AddItem(CharacterModel character, string itemId, int count)
 		{
-			InventoryModel item = character.inventory.Find(obj => obj.itemId == itemId);
+			List<InventoryModel> holder = MockItemNetworkHandler.Holder(character, itemId);
+			InventoryModel item = holder.Find(obj => obj.itemId == itemId);
 			if (item == null)
 			{
 				item = new InventoryModel();
 				item.id = MockItemNetworkHandler.NextUniqueId();
 				item.itemId = itemId;
 				item.equipPart = -1;
-				character.inventory.Add(item);
+				holder.Add(item);
 			}
 			item.count += count;
 			item.gainCount = count;
