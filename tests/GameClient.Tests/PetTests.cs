@@ -159,7 +159,7 @@ namespace GameClient.Tests
             {
                 Press(button);
                 Assert.True(page.deactivatedTooltip.activeSelf);
-                Assert.Equal(string.Format(Locale.Locale.Localize("UI.Pet.Summons.Tooltip"), "0", "1"), page.deactivatedTooltipLabel.text);
+                Assert.Equal("Summon stones held: 0, needed: 1", page.deactivatedTooltipLabel.text);
             }
             Assert.Null(ShownPopup());
 
