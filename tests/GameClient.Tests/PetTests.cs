@@ -159,7 +159,7 @@ namespace GameClient.Tests
             {
                 Press(button);
                 Assert.True(page.deactivatedTooltip.activeSelf);
-                Assert.Equal(string.Format(Locale.Locale.Localize("UI.Pet.Summons.Tooltip"), "0", "1"), page.deactivatedTooltipLabel.text);
+                Assert.Equal("Summon stones held: 0, needed: 1", page.deactivatedTooltipLabel.text);
             }
             Assert.Null(ShownPopup());
 
@@ -172,7 +172,7 @@ namespace GameClient.Tests
 
         static PopupExSuperiorPetSelection Offer() => UnityEngine.Object.FindObjectsOfType<PopupExSuperiorPetSelection>().Single();
 
-        // 펫 화면에 들어오면 슈페리어 펫 선택 창 (Panel_Superior_Selection) 이 뜬다: 값 셋 (스토어가 값을 주지 않았다) 과 소환권 칸. +20 고르기는
+        // 로비의 펫 버튼으로 펫 화면에 들어오면 슈페리어 펫 선택 창 (Panel_Superior_Selection) 이 뜬다: 값 셋 (로비가 받은 스토어의 값) 과 소환권 칸. +20 고르기는
         // 슈페리어 펫마다 +20 칸을 보이고, 고른 펫을 사면 그 펫의 스토어 상품을 산다. 결제되지 않으면 창이 닫히고 아무것도 오지 않는다.
         [Fact]
         public void TheSuperiorPetOfferListsTheSuperiorPetsAndAnUnpaidBuyGivesNothing()
@@ -182,10 +182,17 @@ namespace GameClient.Tests
             RalratiaManager.Instance.Login(true);
             RunUntil(() => SceneInitializationManager.Instance.isLogin, 50, "the platform login");
             SelectCharacter("1");
-            OpenPetScreen();
+            Scenes.BuildScenes(null);
+            SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
+            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
+            Frames();
+            GameObject.Find("Button_Pet").SendMessage("OnClick");
+            RunUntil(() => UIPetManager.IsInit, 10, "the pet screen");
+            Frames();
+            screen = UIPetManager.Instance;
             PopupExSuperiorPetSelection offer = Offer();
             Assert.Equal("Panel_Superior_Selection", offer.name);
-            Assert.Equal(new[] { "Not Available", "Not Available" }, new[] { offer.priceLabelSuperior20.text, offer.priceLabelSuperior.text });
+            Assert.Equal(new[] { "49.99", "29.99", "9.99" }, new[] { offer.priceLabelSuperior20.text, offer.priceLabelSuperior.text, offer.priceLabelSuperiorTicket.text });
             Assert.Equal("PetSummonBox_Superior_Ticket", offer.superiorTicket.itemInfo.Id);
 
             offer.transform.Find("parent/Button_SelectPet20").SendMessage("OnClick");
@@ -211,8 +218,9 @@ namespace GameClient.Tests
         }
 
         // 슈페리어 펫 선택 창을 닫으면 펫 캐럿 패키지 (UI/Panel_Package_Pet, KARAT_PET) 가 뜬다: 값과 구성품. 사기는 값을 묻고, 예를 누르면 캐럿으로 산다.
+        // 소환권은 계정의 것이라 다른 캐릭터가 희귀 소환에 쓴다.
         [Fact]
-        public void ClosingTheOfferShowsThePetKaratPackageBoughtWithKarat()
+        public void ClosingTheOfferShowsThePetKaratPackageBoughtWithKaratWhoseTicketsAnotherCharacterSummonsWith()
         {
             LogInAndSelect("1");
             OpenPetScreen();
@@ -229,7 +237,20 @@ namespace GameClient.Tests
             PressYes();
             Assert.Equal((700, 700), (Server.accountModel.cash, (int)AccountManager.Instance.Cash));
             Assert.Equal(lapis + 50, LapisOnServer());
-            Assert.Equal(3, InventoryManager.Instance.GetAccountTicketCount("Pet_Summon_Rare_Ticket"));
+            Assert.Equal((3, 3), Stones("Pet_Summon_Rare_Ticket"));
+            Assert.DoesNotContain(ServerCharacter("1").inventory, m => m.itemId == "Pet_Summon_Rare_Ticket");
+
+            Press("Button_GoLobby");
+            SelectCharacter("2");
+            OpenPetScreen();
+            OpenTab<PetSummonsController>(UIPetManager.TabMenuType.Summons);
+            Assert.Equal("3/1", Price("Button_Rare"));
+            int pets = Server.accountModel.petList.Count;
+            Press("Button_Rare");
+            PressYes();
+            Assert.Equal(pets + 1, Server.accountModel.petList.Count);
+            Assert.Equal((2, 2), Stones("Pet_Summon_Rare_Ticket"));
+            Assert.Equal("2/1", Price("Button_Rare"));
         }
 
         PetManagementController Management => (PetManagementController)screen.pageList[(int)UIPetManager.TabMenuType.Management];
