@@ -140,7 +140,7 @@ namespace GameClient.Tests
             Assert.True(tutorial.IsCurrentTutorial(TutorialManager.CreateTutorial));
 
             // 보상 화면: 상자 하나를 고르고 캐시로 하나 더 고르면 버튼들이 뜨는 자리에서 튜토리얼의 마지막 단계 (15) 가 다시 하기와 다음
-            // 스테이지를 숨기고 끝난다. 마지막에는 로비 버튼만 남는다.
+            // 스테이지를 숨기고 끝난다. 마지막에는 로비 버튼만 눌린다 (로비에서 장비 튜토리얼이 기다려 다른 버튼은 꺼진다).
             OpenTheRewardBoxes();
             Press("Box1");
             Seconds(3);
@@ -154,7 +154,7 @@ namespace GameClient.Tests
             Seconds(3);
             Press("Box2");
             Seconds(2);
-            Assert.Equal(new[] { "Button_GotoLobby" }, buttons.Where(b => b.gameObject.activeSelf).Select(b => b.name));
+            Assert.Equal(new[] { "Button_GotoLobby" }, buttons.Where(b => b.gameObject.activeSelf && b.isEnabled).Select(b => b.name));
         }
 
         [Fact]
