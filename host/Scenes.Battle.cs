@@ -326,6 +326,7 @@ public static partial class Scenes
 		Button(elite.gameObject, "TouchArea", elite, "OnTuchScreen");
 
 		// 보상 고르기: 상자 셋 (Box1~3, 누르면 OnSelectReward, 안에 열린 상자 그림), 보상 아이템 셋 (ItemSlot 과 Label_Name), 버튼들
+		// (여섯째가 자동 시작이 누르는 빠른 시작: 그림, 잠금, 누르면 닫히는 도움말)
 		SelectRewardController reward = stage.selectRewardController;
 		GiveAll(reward);
 		for (int i = 0; i < 3; i++)
@@ -339,8 +340,12 @@ public static partial class Scenes
 			reward.Items.Add(item);
 		}
 		reward.buttons = new List<UIButton>();
-		foreach (string name in new[] { "Button_SelectStage", "Button_NextStage", "Button_TryAgain", "Button_GotoLobby", "Button_OneMore", "Button_Pass", "Button_FastStart" })
+		foreach (string name in new[] { "Button_SelectStage", "Button_NextStage", "Button_TryAgain", "Button_GotoLobby", "Button_OneMore", "Button_FastStart", "Button_Pass" })
 			reward.buttons.Add(Button(reward.gameObject, name, reward, "OnClickButtonEvent"));
+		FastStartButtonController fastStart = reward.buttons[5].gameObject.AddComponent<FastStartButtonController>();
+		GiveAll(fastStart);
+		fastStart.ToolTip.SetActive(false);
+		ClickTo(fastStart.ToolTip, fastStart, "OnCloseFastStartToolTip");
 
 		// 죽음 창: 부활 (Button_Yes) 과 포기 (Button_No) 는 창 바로 아래 (누르면 PopupWindow.OnClickButtonEvent 가 창에 알린다)
 		PopupDie die = stage.popupDie;

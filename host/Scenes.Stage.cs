@@ -55,6 +55,8 @@ public static partial class Scenes
 		SelectStrikerPopup(select.PopupSelectStriker);
 		// 요일 던전 버튼: 오늘의 던전으로 팝업을 연다
 		Child<UIButton>(panel, "Button_DayDungeon").onClick.Add(new EventDelegate(select, "OnShowDayDungeonPopup"));
+		// 로비 버튼: 씬의 SelectStageController 가 로비로 간다
+		ClickTo(Child<UIButton>(panel, "Button_GoLobby").gameObject, root.transform.Find("GameController").GetComponent<SelectStageController>(), "OnGoLobby");
 		// 화면 위의 플레이어 정보 (스태미나를 산 뒤에 구매 목록 창이 갱신한다)
 		PlayerInfo(root);
 		NormalStaminaEvent(Child<NormalStaminaEventController>(panel, "NormalStaminaEvent"));

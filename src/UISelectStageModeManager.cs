@@ -130,6 +130,12 @@ public class UISelectStageModeManager : SingletonMonoBehaviour<UISelectStageMode
 		// Reward and system messages from the finished run are shown first.
 		yield return StartCoroutine(SingletonMonoBehaviour<SystemManager>.Instance.ShowSystemMessage());
 
+		// What the reward screen (SelectRewardController) asked for, once: fast start starts the stored stage again at once,
+		// try again and next stage open the stored stage's popup.
+		Dictionary<string, string> values = SingletonMonoBehaviour<PlayerManager>.Instance.temporarySceneInitValues;
+		bool fastStart = values.Remove("StageFastStart");
+		bool openPopup = values.Remove("StageTryAgain") | values.Remove("NextStage");
+
 		// Coming back with auto start on: the same stage starts again.
 		if (SingletonMonoBehaviour<InventoryOverflowManager>.Instance.AutoStart && !string.IsNullOrEmpty(stageId))
 		{
@@ -137,6 +143,14 @@ public class UISelectStageModeManager : SingletonMonoBehaviour<UISelectStageMode
 				SingletonMonoBehaviour<InventoryOverflowManager>.Instance.AutoStart = false;
 			else
 				OnGameStart();
+		}
+		else if (fastStart)
+		{
+			OnGameStart();
+		}
+		else if (openPopup && UI_OnGetSelectedStageIndex() != -1)
+		{
+			OnShowStagePopup(UI_OnGetSelectedStageIndex(), stageId, (string)SingletonMonoBehaviour<StaticDataManager>.Instance.stageInfo[stageId].Name);
 		}
 	}
 

@@ -186,13 +186,25 @@ namespace GameClient.Tests
             Assert.True(tutorial.IsTutorialDone(TutorialManager.CreateTutorial));
         }
 
-        // 보상 화면에서 첫 상자를 고르고, 두 번째 상자는 넘기고 (Button_Pass) 로비로 간다
-        protected void BackToTheLobby()
+        // 보상 화면에서 첫 상자를 고르고, 두 번째 상자는 넘긴다 (Button_Pass): 마지막 단계의 버튼들이 뜬다
+        protected void PassTheSecondBox()
         {
             OpenTheRewardBoxes();
             Press("Box1");
             Seconds(3);
             Press("Button_Pass");
+        }
+
+        // 보상 화면의 마지막 단계에서 보이고 눌리는 버튼들
+        protected static IEnumerable<string> RewardButtons =>
+            UIStageManager.Instance.selectRewardController.buttons.Where(b => b.gameObject.activeSelf && b.isEnabled).Select(b => b.name);
+
+        protected static readonly string[] LastStepButtons = { "Button_SelectStage", "Button_NextStage", "Button_TryAgain", "Button_GotoLobby", "Button_FastStart" };
+
+        // 보상 화면에서 첫 상자를 고르고, 두 번째 상자는 넘기고 (Button_Pass) 로비로 간다
+        protected void BackToTheLobby()
+        {
+            PassTheSecondBox();
             Press("Button_GotoLobby");
             RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
             Frames();
@@ -203,7 +215,8 @@ namespace GameClient.Tests
     public class StageBattleTests : StageTest
     {
         // 첫 스테이지를 로비에서 끝까지: NPC 들과 보스가 플레이어의 공격에 쓰러져 스테이지가 깨지면, 클리어 화면과 Player/Character/Update 가
-        // 클리어가 주는 경험치와 골드, 라이센스를 클라이언트와 서버에 준다. 보상 상자 (하나는 그냥, 하나는 캐시로) 를 고르고 로비로 간다.
+        // 클리어가 주는 경험치와 골드, 라이센스를 클라이언트와 서버에 준다. 보상 상자 (하나는 그냥, 하나는 캐시로) 를 고르면 마지막 단계의
+        // 버튼들이 뜨고, 로비로 간다.
         [Fact]
         public void TheFirstStagePlayedFromTheLobbyClearsAndPaysWhatTheClearGives()
         {
@@ -244,6 +257,7 @@ namespace GameClient.Tests
             Assert.Equal(cash - KritikaMobile.Network.Mock.MockStageNetworkHandler.SELECT_REWARD_CASH, Server.accountModel.cash);
             Assert.Equal(Server.accountModel.cash, AccountManager.Instance.Cash);
             Assert.Equal(mpPotions + 2, InventoryManager.Instance.GetItemData(ItemData.InventoryTabType.EQUIPMENT_TAB, 2).StackCount);
+            Assert.Equal(LastStepButtons, RewardButtons);   // 마지막 단계: 스테이지 선택, 다음 스테이지, 다시 하기, 로비, 빠른 시작
 
             Press("Button_GotoLobby");
             RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
@@ -280,13 +294,12 @@ namespace GameClient.Tests
             Assert.Equal(hpPotions + potions + 1, ServerCharacter().inventory.Find(m => m.itemId == "HPPotion").count);
         }
 
-        // 두 번째 보상 상자는 캐시 (7) 가 있어야 산다: 모자라면 상점에 갈지 묻고 서버에는 아무것도 보내지 않는다. 넘기면 (Button_Pass)
-        // 스테이지 선택으로 돌아갈 수 있다 (보통 난이도 튜토리얼을 본 뒤에).
+        // 두 번째 보상 상자는 캐시 (7) 가 있어야 산다: 모자라면 상점에 갈지 묻고 서버에는 아무것도 보내지 않으며, 예를 누르면 캐시 (캐럿) 목록이
+        // 열린다. 넘기면 (Button_Pass) 마지막 단계의 버튼들이 뜨고, 스테이지 선택으로 돌아가면 그 화면의 로비 버튼이 로비로 간다.
         [Fact]
-        public void WithoutTheCashTheSecondRewardBoxOffersTheShopAndTheRewardScreenLeadsToTheStageSelect()
+        public void WithoutTheCashTheSecondRewardBoxOpensTheKaratListAndSelectStageLeadsToAStageSelectWithALobbyButton()
         {
             Server.accountModel.cash = KritikaMobile.Network.Mock.MockStageNetworkHandler.SELECT_REWARD_CASH - 1;
-            TutorialsDone(TutorialManager.NormalDifficultyTutorial);
             EnterStage();
             int mpPotions = ServerCharacter().inventory.Find(m => m.itemId == "MPPotion").count;
             PlayToTheClear();
@@ -297,13 +310,66 @@ namespace GameClient.Tests
             Press("Button_OneMore");
             Popup shop = Object.FindObjectOfType<Popup>();
             Assert.Contains("UI.SelectStage.NotEnoughRequestCash", shop.labelMessage.text);
-            shop.buttonNo.SendMessage("OnClick");
+            shop.buttonYes.SendMessage("OnClick");
+            Frames();
+            PopupFunctionallyList karat = GameObject.Find("PopupFunctionallyList").GetComponent<PopupFunctionallyList>();
+            Assert.Equal(UIShopManager.ShopListType.Cash, karat.shopType);
+            karat.transform.Find("Button_Close").SendMessage("OnClick");
             Assert.Equal(mpPotions, ServerCharacter().inventory.Find(m => m.itemId == "MPPotion").count);
             Assert.Equal(KritikaMobile.Network.Mock.MockStageNetworkHandler.SELECT_REWARD_CASH - 1, Server.accountModel.cash);
 
             Press("Button_Pass");
+            Assert.Equal(LastStepButtons, RewardButtons);
             Press("Button_SelectStage");
+            RunUntil(() => Application.loadedLevelName == StaticdataConstants.SELECT_STAGE && UISelectStageModeManager.IsInit, 10, "the stage select");
+            Frames();
+            Press("Button_GoLobby");
+            RunUntil(() => Application.loadedLevelName == StaticdataConstants.SCENE_LOBBY && UILobbyManager.IsInit, 10, "the lobby");
+        }
+
+        // 다음 스테이지와 다시 하기: 스테이지 선택으로 돌아가 그 스테이지 (다음 것, 같은 것) 의 팝업을 연다. 시작하면 그 스테이지를 읽는다.
+        [Theory]
+        [InlineData("Button_NextStage", "RG01_St02")]
+        [InlineData("Button_TryAgain", "RG01_St01")]
+        public void NextStageAndTryAgainOpenTheirStagesPopupOnTheStageSelectAndStartIt(string button, string stageId)
+        {
+            EnterStage();
+            PlayToTheClear();
+            PassTheSecondBox();
+
+            Press(button);
+            PopupSelectStage popup = null;
+            RunUntil(() => UISelectStageModeManager.IsInit && (popup = UISelectStageModeManager.Instance.PopupSelectStage).gameObject.activeSelf, 10, "the stage popup");
+            Assert.StartsWith((string)StaticDataManager.Instance.stageInfo[stageId].Name, popup.labelStageName.text);
+            popup.transform.Find("Button_GameStart").SendMessage("OnClick");
+            Frames();
+            UISelectStageModeManager.Instance.PopupSelectStriker.transform.Find("Button_GameStart").SendMessage("OnClick");
+            UntilTheStage(stageId);
+            Assert.Equal((48, 48), (ServerCharacter().stamina, Player.currentCharacterInfo.stamina));   // 두 판의 스태미나 (Fatigue 1 씩)
+        }
+
+        // 빠른 시작: 처음 누르면 도움말만 뜨고 (누르면 닫힌다), 다시 누르면 스테이지 선택의 팝업 없이 같은 스테이지를 곧바로 시작해 스태미나를 쓴다.
+        [Fact]
+        public void FastStartShowsItsTooltipOnTheFirstPressAndThenStartsTheSameStageAgainAtOnce()
+        {
+            EnterStage();
+            PlayToTheClear();
+            PassTheSecondBox();
+            FastStartButtonController fastStart = GameObject.Find("Button_FastStart").GetComponent<FastStartButtonController>();
+
+            Press("Button_FastStart");
+            Frames();
+            Assert.True(fastStart.ToolTip.activeSelf);
+            Assert.Equal(Locale.Locale.Localize("UI.Result.Reward.FastStart.ToolTip2"), fastStart.ToolTipLabel.text);
+            Assert.Equal("RG01_St01", Application.loadedLevelName);
+            Assert.Equal(LastStepButtons, RewardButtons);
+            fastStart.ToolTip.SendMessage("OnClick");
+            Assert.False(fastStart.ToolTip.activeSelf);
+
+            Press("Button_FastStart");
             RunUntil(() => Application.loadedLevelName == StaticdataConstants.SELECT_STAGE, 10, "the stage select");
+            UntilTheStage("RG01_St01");
+            Assert.Equal((48, 48), (ServerCharacter().stamina, Player.currentCharacterInfo.stamina));   // 두 판의 스태미나 (Fatigue 1 씩)
         }
 
         // 스테이지 안의 물약: HP 물약 칸 (ItemSlot_0) 을 누르면 (UIInGameManager.OnUseItem → InventoryManager.Use → ItemManager.UseItem →

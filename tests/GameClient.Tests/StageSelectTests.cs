@@ -167,28 +167,46 @@ namespace GameClient.Tests
             Assert.DoesNotContain(log, line => line.Contains("Stage/Start"));
         }
 
-        // 자동 시작 (도우미 창의 자동 시작 → 설정의 시작): 스테이지에서 돌아오면 같은 스테이지를 다시 시작하고 (화면의 스태미나 확인 없이),
-        // 스태미나가 모자라면 서버가 거절해 자동 시작이 멈춘다.
-        [Fact]
-        public void AutoStartRestartsTheStageOnReturnAndStopsWhenTheServerRefusesItForStamina()
+        // 자동 시작 (도우미 창의 자동 시작 → 설정의 시작) 으로 첫 스테이지를 시작해 깨고, 보상 화면에서 첫 상자를 고르고 두 번째는 넘긴다
+        void AutoStartAndClearTheFirstStage(string characterId)
         {
-            ServerCharacter("3").stamina = 1;
-            OpenStageSelect("3");   // Scythe, 15 레벨: 첫 스테이지의 쉬움
+            OpenStageSelect(characterId);
             Click(Icons[0]);
             Frames();
             Press(StagePopup, "Button_GameStart");
             Frames();
             Press(Screen.PopupSelectStriker, "Button_AutoStart");
             Press(Screen.PopupSelectStriker.autoStartController, "Button_Start");
-            Frames();
-            Assert.Equal("RG01_St01", Application.loadedLevelName);
+            UntilTheStage("RG01_St01");
+            Assert.True(InventoryOverflowManager.Instance.AutoStart);
+            PlayToTheClear();
+            PassTheSecondBox();
+        }
+
+        // 자동 시작: 깬 뒤 보상 화면의 마지막 단계에서 (빠른 시작을 누르고) 스테이지 선택을 거쳐 같은 스테이지를 스스로 다시 시작한다 (스태미나를 쓴다).
+        [Fact]
+        public void AutoStartStartsTheSameStageAgainByItselfAfterItsClear()
+        {
+            AutoStartAndClearTheFirstStage("3");   // Scythe, 15 레벨: 첫 스테이지의 쉬움
+
+            RunUntil(() => scenes.Count(scene => scene == "RG01_St01") == 2, 100, "the stage started again");
+            UntilTheStage("RG01_St01");
+            Assert.Equal(new[] { StaticdataConstants.SCENE_LOBBY, StaticdataConstants.SELECT_STAGE, "RG01_St01", StaticdataConstants.LOADING_STAGE,
+                StaticdataConstants.SELECT_STAGE, "RG01_St01", StaticdataConstants.LOADING_STAGE }, scenes);
+            Assert.True(InventoryOverflowManager.Instance.AutoStart);
+            Assert.Equal((48, 48), (ServerCharacter("3").stamina, PlayerManager.Instance.currentCharacterInfo.stamina));   // 두 판의 스태미나 (Fatigue 1 씩)
+        }
+
+        // 스태미나가 모자라면 서버가 자동 시작을 거절해 (화면의 스태미나 확인 없이 보낸다) 자동 시작이 멈추고 스테이지 선택에 머문다.
+        [Fact]
+        public void AutoStartStopsOnTheStageSelectWhenTheServerRefusesItForStamina()
+        {
+            ServerCharacter("3").stamina = 1;
+            AutoStartAndClearTheFirstStage("3");
             Assert.Equal(0, ServerCharacter("3").stamina);
 
-            // 보상 화면 (SelectRewardController) 이 스테이지 선택으로 돌아온다
-            SceneLoader.Load(StaticdataConstants.SELECT_STAGE, "RG01_St01");
-            RunUntil(() => UISelectStageModeManager.IsInit, 10, "the stage select screen");
+            RunUntil(() => log.Exists(line => line.StartsWith("[Error] Request Stage/Start failed: " + KritikaMobile.Network.Mock.MockStageNetworkHandler.ERROR_NOT_ENOUGH_STAMINA)), 100, "the refused start");
             Frames(5);
-            Assert.Contains(log, line => line.StartsWith("[Error] Request Stage/Start failed: " + KritikaMobile.Network.Mock.MockStageNetworkHandler.ERROR_NOT_ENOUGH_STAMINA));
             Assert.False(InventoryOverflowManager.Instance.AutoStart);
             Assert.Equal(StaticdataConstants.SELECT_STAGE, scenes.Last());
             Assert.Equal(0, ServerCharacter("3").stamina);
