@@ -190,8 +190,7 @@ namespace GameClient.Tests
         void PressDelete(string name)
         {
             Click(Row(name).gameObject);
-            Row(name).SendMessage("OnButtonClickDelete");
-            Frames();
+            Click(Row(name).selectContent.transform.Find("Button_Delete").gameObject);
         }
 
         // 이름을 적는 창에 적고 확인을 누른다.
@@ -221,6 +220,10 @@ namespace GameClient.Tests
         public void DeletingIsRefusedForAGuildMemberAndForAWronglyTypedName()
         {
             OpenHall();
+
+            // 고르지 않은 줄의 삭제 버튼은 아무것도 묻지 않는다.
+            Click(Row("Ice").selectContent.transform.Find("Button_Delete").gameObject);
+            Assert.Null(Shown);
 
             // 길드에 든 캐릭터 (홀을 연 뒤 길드에 들었다) 는 서버의 삭제 확인이 거절한다.
             ServerCharacter("11").guildMember = new GuildMember { guildId = 7, guildName = "Knights" };
