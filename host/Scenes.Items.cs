@@ -287,6 +287,8 @@ public static partial class Scenes
 		GiveAll(result);
 		GiveAll(result.AbsorbSocketTooltip);
 		Button(result.maoCoinGroup, "Button_ReCombine", result, "OnClickRecombine");
+		// 결과 창을 누르면 (SkipEffect1) 연출을 건너뛰어 결과를 보이고, 보인 뒤 (1 초) 에 누르면 닫는다 (OnHide)
+		ClickTo(result.gameObject, result, "SkipEffect1");
 
 		// 여럿을 한꺼번에 조합한 결과 상자 (처음엔 꺼져 있다): 상자, 빛 효과들, 나온 아이템 열 자리
 		GambleRandomBoxAniController box = combine.PopupCombineAllResult;

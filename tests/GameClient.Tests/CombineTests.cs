@@ -45,14 +45,18 @@ namespace GameClient.Tests
             && ItemData.IsEnhanceable(StaticDataManager.Instance.itemInfo[m.itemId].EquipInfo.Part)).Select(m => m.id).ToList();
 
         // 승급 탭의 하급 버튼: 채우기 버튼이 하급 장비 여섯으로 칸을 채우고, 조합 버튼을 누르면 그 골드를 내고 여섯이 중급 하나가 된다.
+        // 결과 창은 누르면 닫힌다 (보인 지 1 초 뒤). 같은 화면의 다음 조합도 결과를 보이고, 연출 도중에 누르면 결과를 곧 보이며 다시 누르면 닫힌다.
         [Fact]
         public void CombiningSixLowItemsMakesOneMiddleItemForTheShownGold()
         {
+            string[] low = { "Work_WEAPON_Low", "Work_HEAD_Low", "Work_UPPER_Low", "Work_LOWER_Low", "Work_HAND_Low", "Work_FOOT_Low" };
+            for (int i = 0; i < low.Length; i++) GiveServerItem(2001 + i, low[i]);
             LogInAndSelect("1");
             OpenCombine();
             int gold = PlayerManager.Instance.gold;
             List<long> materials = Ids(Grade.Low);
             List<long> before = ServerInventory().Select(m => m.id).ToList();
+            PopupCombineResult result = screen.PopupCombineResult;
 
             Press("Button_0");   // 하급
             Assert.True(Select.gameObject.activeSelf);
@@ -64,13 +68,31 @@ namespace GameClient.Tests
 
             InventoryModel made = ServerInventory().Single(m => !before.Contains(m.id));
             Assert.Equal(Grade.Middle, StaticDataManager.Instance.itemInfo[made.itemId].Grade);
-            Assert.Equal(6, materials.Count);
-            Assert.All(materials, id => Assert.Null(Served(id)));
-            Assert.All(materials, id => Assert.Null(Item(id)));
+            Assert.Equal(12, materials.Count);
+            Assert.Equal(6, materials.Count(id => Served(id) == null && Item(id) == null));
             Assert.Equal(made.itemId, Item(made.id).itemData.Id);
             Assert.Equal((gold - price, gold - price), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
-            Assert.True(screen.PopupCombineResult.gameObject.activeSelf);
-            Assert.Equal(made.id, screen.PopupCombineResult.itemSlot.itemSlotInfo.UniqueId);
+            Assert.True(result.gameObject.activeSelf);
+            Assert.Equal(made.id, result.itemSlot.itemSlotInfo.UniqueId);
+            Seconds(1);
+            Click(result);
+            Assert.False(result.gameObject.activeSelf);
+            Assert.False(screen.isCombineResultOpen);
+
+            before = ServerInventory().Select(m => m.id).ToList();
+            Press("Button_0");
+            Press("Button_FillSlot");
+            Press("Button_CombineGold");
+            Assert.False(result.resultItemPanel.activeSelf);
+            Click(result);   // 연출 도중
+            made = ServerInventory().Single(m => !before.Contains(m.id));
+            Assert.True(result.resultItemPanel.activeSelf);
+            Assert.Equal(made.id, result.itemSlot.itemSlotInfo.UniqueId);
+            Assert.All(materials, id => Assert.Null(Served(id)));
+            Assert.Equal((gold - 2 * price, gold - 2 * price), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
+            Seconds(1);
+            Click(result);
+            Assert.False(result.gameObject.activeSelf);
         }
     
         // 캐시 조합: 채우기 버튼이 상급 재료 하나를 넣고 남은 칸을 캐시로 채운다. 캐시 버튼을 누르고 확인하면 보인 골드와 캐시를 내고 희귀 하나가 나온다.
