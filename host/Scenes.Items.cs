@@ -356,6 +356,9 @@ public static partial class Scenes
 		Give(result.enhanceeSocketInfo, "statusList*8", "statusTitleList*8");
 		GiveAll(result.enhanceeSocketInfo);
 		GiveAll(result);
+		// 결과 창을 누르면 연출을 건너뛰어 결과를 보이고 (SkipEffect1), 결과가 보인 지 1 초 뒤에 누르면 닫는다 (SkipEffect2)
+		ClickTo(result.gameObject, result, "SkipEffect1");
+		result.GetComponent<UIButton>().onClick.Add(new EventDelegate(result, "SkipEffect2"));
 		foreach (Component popup in new Component[] { result.resultPetCombineSuccess, result.resultPetCombineFail, result.resultPetCombineAll })
 			popup.gameObject.SetActive(false);
 	}

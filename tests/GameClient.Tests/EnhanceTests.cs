@@ -49,7 +49,10 @@ namespace GameClient.Tests
             Assert.False(selected.ChangingAbillityEnhanceLevel.activeSelf);
             SeedSoThat(draw => draw < cost.Probability);
             Press("Button_Gold2");
-            Seconds(4);
+            // 연출 도중에 결과 창을 누르면 결과를 곧 보인다 (그 누름으로는 닫히지 않는다)
+            PopupEnhanceResult result = screen.PopupEnhanceResult;
+            Assert.True(result.ing.activeSelf);
+            Click(result);
 
             Assert.Equal(3, Served(1013).enhanceLevel);
             Assert.Equal(3, Item(1013).enhanceLevel);
@@ -58,8 +61,15 @@ namespace GameClient.Tests
             Assert.Null(Served(1002));
             Assert.Null(Item(1002));
             Assert.Equal((gold - cost.EnhanceGold, gold - cost.EnhanceGold), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
-            Assert.True(screen.PopupEnhanceResult.success.activeSelf);
-            Assert.EndsWith(" +3", screen.PopupEnhanceResult.labelItemNameNext.text);
+            Assert.True(result.success.activeSelf);
+            Assert.EndsWith(" +3", result.labelItemNameNext.text);
+            Assert.True(result.gameObject.activeSelf);
+            // 보인 지 1 초 안의 누름은 닫지 않고, 그 뒤의 누름이 닫는다
+            Click(result);
+            Assert.True(result.gameObject.activeSelf);
+            Seconds(1);
+            Click(result);
+            Assert.False(result.gameObject.activeSelf);
         }
     
         // 캐시 강화는 재료 없이, 실패 횟수만큼 깎인 값을 내고, 캐시 버튼이 보이는 대로 100% 성공한다 (표의 확률이라면 실패할 수가 나와도).

@@ -280,7 +280,17 @@ namespace GameClient.Tests
             Assert.Null(Pet(1028));
             Assert.Equal(gold - (int)step.gold, ServerCharacter("1").gold);
             Assert.Equal(gold - (int)step.gold, PlayerManager.Instance.gold);
-            Assert.True(screen.popupPetEnhanceResult.gameObject.activeSelf);
+            PopupEnhanceResult result = screen.popupPetEnhanceResult;
+            Assert.True(result.gameObject.activeSelf && result.success.activeSelf);
+
+            // 결과 창: 보인 지 1 초 안의 누름은 닫지 않고, 그 뒤에 누르면 1 초 뒤에 닫힌다
+            result.SendMessage("OnClick");
+            Frames();
+            for (int i = 0; i < 11; i++) EngineHost.Frame(0.1f);
+            Assert.True(result.gameObject.activeSelf);
+            result.SendMessage("OnClick");
+            for (int i = 0; i < 11; i++) EngineHost.Frame(0.1f);
+            Assert.False(result.gameObject.activeSelf);
         }
 
         static string Label(string name) => GameObject.Find(name).GetComponent<UILabel>().text;
