@@ -21,7 +21,8 @@ namespace GameClient.Tests
 
         static new InventoryModel Served(long id) => Server.accountModel.meteorList.Find(m => m.id == id);
 
-        // 관리 탭: 메테오를 누르고 정보 창의 강화 버튼, 재료를 누르면 확인 창이 뜬다. 모두 강화를 누르면 미리 보기 창이 오를 레벨을 보이고,
+        // 관리 탭: 메테오를 누르면 정보 창이 뜬다. 잠금 버튼은 서버에서 잠그고 다시 누르면 풀며, 창을 누르면 닫힌다. 정보 창의 강화 버튼을 누른 뒤
+        // 창 (강화 대상 자리) 을 누르면 강화를 그만둔다. 강화 버튼, 재료를 누르면 확인 창이 뜬다. 모두 강화를 누르면 미리 보기 창이 오를 레벨을 보이고,
         // 그 강화 버튼을 누르면 재료를 쓰고 미리 보인 레벨이 된다.
         [Fact]
         public void EnhancingThroughTheConfirmAndPreviewSpendsEveryMatchingMaterialAndReachesThePreviewedLevel()
@@ -29,12 +30,32 @@ namespace GameClient.Tests
             LogInAndSelect("1");
             OpenFromLobby("Button_Meteor", () => UIMeteorManager.IsInit);
             MeteorSlotController slots = UIMeteorManager.Instance.meteorSlot;
-            MeteorItemListController list = UIMeteorManager.Instance.meteorListManager.listController;
+            MeteorListManagerController manager = UIMeteorManager.Instance.meteorListManager;
+            MeteorItemListController list = manager.listController;
+            PopupMeteorInfo info = slots.popupMeteorInfo;
             PopupConfirmMeteorEnhance confirm = slots.popupConfirmEnhanceMeteor;
             PopupMeteorEnhancePreview preview = confirm.popupMeteorEnhancePreview;
 
             Press(list, 1033);   // Work_Meteor_Normal_Low 0 레벨
-            Click(slots.popupMeteorInfo.buttonArr[2].transform);   // 강화
+            Assert.True(info.gameObject.activeSelf);
+            GameObject locked = info.buttonLock.transform.Find("sprOn").gameObject;   // 잠긴 메테오의 버튼 모양
+            Assert.False(locked.activeSelf);
+            Click(info.buttonLock.transform);
+            Assert.Equal((true, true, true), (Served(1033).isLock, Meteor(1033).isLock, locked.activeSelf));
+            Click(info.buttonLock.transform);
+            Assert.Equal((false, false, false), (Served(1033).isLock, Meteor(1033).isLock, locked.activeSelf));
+            Click(info.transform);
+            Assert.False(info.gameObject.activeSelf);
+
+            Press(list, 1033);
+            Click(info.buttonArr[2].transform);   // 강화
+            Assert.Equal(MeteorListManagerController.InvenMode.EnhanceSelectMaterial, manager.mode);
+            Click(info.transform);
+            Assert.False(info.gameObject.activeSelf);
+            Assert.Equal(MeteorListManagerController.InvenMode.Manage, manager.mode);
+
+            Press(list, 1033);
+            Click(info.buttonArr[2].transform);
             Press(list, 1032);   // 같은 것
             Assert.True(confirm.gameObject.activeSelf);
             Assert.NotEmpty(confirm.message.text);
