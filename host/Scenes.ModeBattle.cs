@@ -227,6 +227,7 @@ public static partial class Scenes
 		}
 		Child<UILabel>(result.popupRoundReward, "Label_RoundReward");
 		result.popupRoundReward.SetActive(false);
+		ClickTo(result.popupRoundReward, result, "HideRoundReward");   // 라운드 보상 알림은 누르면 닫힌다
 		Button(result.gameObject, "ButtonBlack", result, "OnHide");
 		result.gameObject.SetActive(false);
 	}

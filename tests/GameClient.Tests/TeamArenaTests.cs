@@ -91,6 +91,7 @@ namespace GameClient.Tests
         }
 
         // 카드의 고르기 버튼은 팀원을 빼고 넣는다: 넣은 카드는 팀의 차례 (순서 표시) 를 받고, 빠진 카드는 빨간 버튼을 보인다.
+        // 카드의 펫 가방은 그 팀원의 펫 고르기 창을 열고, 창의 닫기 버튼이 닫는다.
         [Fact]
         public void PressingTheCardsTakesScytheOutOfTheTeamAndPutsReaperIn()
         {
@@ -104,6 +105,15 @@ namespace GameClient.Tests
             Assert.Equal(new[] { "1", "2", "7" }, screen.selectedList.ConvertAll(c => c.id));
             Assert.Equal("3", reaper.labelRound.text);
             Assert.False(reaper.buttonRed.activeSelf);
+
+            TeamArenaPetEquipPop pets = screen.petEquipPop;
+            reaper.petCover.SendMessage("OnClick");
+            Frames();
+            Assert.True(pets.gameObject.activeSelf);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.ArenaMode.TeamArena.Popup.SelectPet"), "Reaper"), pets.titleLabel.text);
+            pets.transform.Find("Button_Close").SendMessage("OnClick");
+            Frames();
+            Assert.False(pets.gameObject.activeSelf);
         }
 
         static TeamArenaStageController Stage => ArenaManager.Instance.CurrentTeamArenaController;
@@ -120,7 +130,7 @@ namespace GameClient.Tests
 
         // 팀 아레나 싸움 (TeamArenaStageController): 라운드마다 같은 자리의 팀원과 상대가 자동 전투 AI 로 맞서고 (제한 30 초), 라운드의 이김이 팀
         // 아이콘에 남는다. 두 라운드를 먼저 이긴 팀이 이기고, ArenaManager 가 TeamArena/Finish 를 보낸다: 서버는 승점과 라운드 수를 주고 전적에
-        // 남긴다. 결과 창이 라운드 점수와 승점을 보이고, 검은 바탕을 누르면 팀 아레나 화면의 전적 버튼이 그 싸움을 보인다.
+        // 남긴다. 결과 창이 라운드 점수와 승점, 첫 라운드 보상의 알림 (누르면 닫힌다) 을 보이고, 검은 바탕을 누르면 팀 아레나 화면의 전적 버튼이 그 싸움을 보인다.
         [Fact]
         public void ATeamArenaFightWonInTwoRoundsScoresTheWinPointAndTheRecordButtonListsTheFight()
         {
@@ -155,6 +165,14 @@ namespace GameClient.Tests
             Assert.EndsWith(string.Format(Locale.Locale.Localize("UI.Arena.RewardPoint"), winPoint), result.rewardLabel.text);
             Assert.Equal(winPoint, Server.modeRecords.Point("7", "TeamArena").point);
             Assert.True(Assert.Single(Server.modeRecords.Get("7").warLogList).isWin);
+            // 첫 싸움으로 라운드 보상의 첫 단계 (1 번) 에 닿았다: 그 알림은 누르면 닫힌다
+            ExstageRewardItem reward = StaticDataManager.Instance.TeamArenaRoundRewardInfo.RewardList[0].ItemList[0];
+            Assert.True(result.popupRoundReward.activeSelf);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Arena.RoundRewardInfo"), 1, "[E8D73BFF][" + Locale.Locale.Localize(StaticDataManager.Instance.itemDropRuleInfo[reward.DropRuleId].ItemDescription) + "][-]"),
+                result.popupRoundReward.transform.Find("Label_RoundReward").GetComponent<UILabel>().text);
+            result.popupRoundReward.SendMessage("OnClick");
+            Assert.False(result.popupRoundReward.activeSelf);
+            Assert.True(result.gameObject.activeSelf);
 
             result.transform.Find("ButtonBlack").SendMessage("OnClick");
             RunUntil(() => UITeamArenaStart.IsInit, 20, "the team arena screen");
