@@ -62,6 +62,10 @@ public static partial class Scenes
 			arena.SeasonRewardInfoList, arena.popupDailyQuest);
 		foreach (GameObject hidden in new[] { arena.PopupArenaFinishPreBattle, arena.tooltipPreBattle, arena.iconNewRevenge })
 			hidden.SetActive(false);
+		// 배치전이 끝난 팝업 (알림 글 Label_ArenaPreBattleFinishInfo, 닫기 버튼) 과 배치전 툴팁 (누르면 닫힌다)
+		Child<UILabel>(arena.PopupArenaFinishPreBattle, "Label_ArenaPreBattleFinishInfo");
+		ClickTo(arena.PopupArenaFinishPreBattle, "Button_Close", arena, "OnCloseArenaFinishPreBattle");
+		ClickTo(arena.tooltipPreBattle, arena, "OnCloseTooltipPreBattle");
 		ArenaInfoParts(arena.ArenaInfo);
 		SelectTeamMemberParts(arena.PopupSelectTeamMemeber);
 		PlayerInfo(root);
@@ -160,6 +164,7 @@ public static partial class Scenes
 		buff.iconRewardCash.AddComponent<UISprite>();
 		Child<UILabel>(buff.useTicketTooltip, "Label");
 		buff.useTicketTooltip.SetActive(false);
+		ClickTo(buff.useTicketTooltip, buff, "OnCloseUseTicketTooltip");   // 토글이 띄운 툴팁은 누르면 닫힌다
 		foreach (string name in new[] { "ToggleSelectTicket_2", "ToggleSelectTicket_3", "ToggleSelectTicket_5", "ToggleSelectTicket_8" })
 		{
 			UIToggle toggle = Button(buff.useTicketInfo, name, buff, "OnClickButtonEvent").gameObject.AddComponent<UIToggle>();
@@ -229,6 +234,7 @@ public static partial class Scenes
 		Hidden(wave.PopupMonsterWaveStartSeason, wave.PopupMonsterWaveChangeRank, wave.SeasonRewardInfoList, wave.popupSweepResult, wave.popupScoreRewardInfo, wave.RewardInfoList);
 		Child<UILabel>(wave.useTicketTooltip, "Label");
 		wave.useTicketTooltip.SetActive(false);
+		ClickTo(wave.useTicketTooltip, wave, "OnCloseUseTicketTooltip");   // 토글이 띄운 툴팁은 누르면 닫힌다
 		foreach (string name in new[] { "ToggleSelectTicket_1", "ToggleSelectTicket_2", "ToggleSelectTicket_3", "ToggleSelectTicket_max" })
 		{
 			UIToggle toggle = Button(wave.gameObject, name, wave, "OnClickButtonEvent").gameObject.AddComponent<UIToggle>();

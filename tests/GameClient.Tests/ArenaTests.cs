@@ -100,11 +100,22 @@ namespace GameClient.Tests
             Assert.Equal(new[] { "Shadow", "Scythe", "Ripper" }, screen.opponents.ConvertAll(o => o.labelName.text));
             Assert.Equal("5", screen.ArenaInfo.labelTicket.text);
             Assert.Equal("10:00", screen.labelTimer.text);
+            // 배치전 (10 판) 중: 남은 판 수와 배치전 안내 툴팁 (누르면 닫힌다)
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Arena.TestInfo"), "10"), screen.ArenaInfo.labelPreBattleCount.text);
+            Press("Button_PreBattleInfo");
+            Assert.True(screen.tooltipPreBattle.activeSelf);
+            screen.tooltipPreBattle.SendMessage("OnClick");
+            Assert.False(screen.tooltipPreBattle.activeSelf);
 
             Challenge(screen, 2);
             UIArenaBuffManager buff = UIArenaBuffManager.Instance;
             Assert.Equal("Ripper", buff.ArenaOpponentContents.labelName.text);
             Assert.Equal(2, buff.selectedUseTicketCount);   // 기본 배율 x2
+            // 배율 토글은 그 배율의 툴팁을 띄운다 (누르면 닫힌다)
+            Press("ToggleSelectTicket_2");
+            Assert.Equal((true, Locale.Locale.Localize("UI.Arena.UseTicket_2")), (buff.useTicketTooltip.activeSelf, buff.useTicketTooltip.GetComponentInChildren<UILabel>().text));
+            buff.useTicketTooltip.SendMessage("OnClick");
+            Assert.False(buff.useTicketTooltip.activeSelf);
 
             Press("Button_GameStart");
 
@@ -199,18 +210,20 @@ namespace GameClient.Tests
 
         // 아레나 싸움 (ArenaStageController): 플레이어와 상대 (Ripper) 가 자동 전투 AI 로 서로 치고, HP 게이지가 준다. 상대가 쓰러지면
         // 스테이지가 이기고 ArenaManager 가 Exstage/Arena/Finish 를 보낸다: 서버는 상대의 승점을 입장권 배율 (x2) 만큼, 입장권마다 캐시 1 을 준다.
-        // 화면을 누르면 결과 창 (이김, 보상, 대미지 비교) 이 뜨고, 검은 바탕을 누르면 상대 고르기 화면이 새 점수와 순위 변동 (2 위 → 1 위) 을 보인다.
+        // 화면을 누르면 결과 창 (이김, 보상, 대미지 비교) 이 뜨고, 검은 바탕을 누르면 상대 고르기 화면이 새 점수와 순위 변동 (2 위 → 1 위),
+        // 배치전 (열 판) 이 끝난 팝업을 보인다.
         [Fact]
         public void AnArenaFightWonByKnockoutPaysTheWinPointTimesTheTicketsAndShowsTheResultAndTheRankChange()
         {
             KritikaMobile.Network.Mock.MockModeRecords.SeasonPoint mine = Server.modeRecords.Point("1", "Arena");
             mine.point = 5;
-            mine.count = 10;   // 배치 10 판을 마쳤다
+            mine.count = 9;   // 배치 아홉 판을 마쳤다: 이번이 열째 판
             Server.modeRecords.Point("2", "Arena").point = 12;   // Ripper 가 1 위
             GiveServerItem("1", 3001, Constants.ITEM_ARENA_TICKET_STRING, 5);
             LogInAndSelect("1");
             UIArenaOpponentManager opponents = OpenArena();
             Assert.Equal(new[] { "0", "0", "1" }, opponents.opponents.ConvertAll(o => o.labelRank.text));   // 점수가 없는 Shadow, Scythe 는 순위 없음
+            Assert.False(opponents.PopupArenaFinishPreBattle.activeSelf);
             Challenge(opponents, 2);   // Ripper, 입장권 x2
             Press("Button_GameStart");
             UIArenaManager ui = FightStarted();
@@ -251,6 +264,19 @@ namespace GameClient.Tests
             int count = Server.accountModel.characters.Count;
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), "2", (2f / count * 100f).ToString("f2")), rank.labelLastRank.text);
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), "1", (1f / count * 100f).ToString("f2")), rank.labelCurrentRank.text);
+
+            // 열째 판으로 배치전이 끝났다: 전투력의 배치 점수를 알리는 팝업 (전투력별 점수 표 ArenaPowerReward 는 비어 있어 0 점), 닫기 버튼이 닫는다.
+            // 시즌에 한 번만 뜬다.
+            GameObject finish = screen.PopupArenaFinishPreBattle;
+            Assert.True(finish.activeSelf);
+            Assert.Empty(StaticDataManager.Instance.arenaPowerRewardInfo.ArenaPointList);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Arena.TestEnd"), 0), finish.transform.Find("Label_ArenaPreBattleFinishInfo").GetComponent<UILabel>().text);
+            finish.transform.Find("Button_Close").SendMessage("OnClick");
+            Assert.False(finish.activeSelf);
+            SceneLoader.Load(StaticdataConstants.ARENA_OPPONENT);
+            RunUntil(() => UIArenaOpponentManager.IsInit, 10, "the arena opponents");
+            Frames();
+            Assert.False(UIArenaOpponentManager.Instance.PopupArenaFinishPreBattle.activeSelf);
         }
 
         // 시간이 다 되면 (45 초) HP 가 적게 남은 쪽이 쓰러진다: 반을 잃고 시작한 약한 플레이어가 지면 진 연출 뒤 결과 창이 지고, Exstage/Arena/Finish 가

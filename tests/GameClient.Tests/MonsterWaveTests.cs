@@ -155,6 +155,10 @@ namespace GameClient.Tests
 
             GameObject.Find("ToggleSelectTicket_max").SendMessage("OnClick");
             Assert.Equal(4, screen.selectedUseTicketIndex);
+            // 토글은 그 배율의 툴팁을 띄운다 (누르면 닫힌다)
+            Assert.Equal((true, Locale.Locale.Localize("UI.SelectMonsterWave.UseTicket_max")), (screen.useTicketTooltip.activeSelf, screen.useTicketTooltip.GetComponentInChildren<UILabel>().text));
+            screen.useTicketTooltip.SendMessage("OnClick");
+            Assert.False(screen.useTicketTooltip.activeSelf);
             Press("Button_Sweep");
 
             Assert.Equal(0, ServerCharacter("1").monsterWaveCount);
