@@ -39,6 +39,7 @@ public static partial class Scenes
 		pet.summonsPetModel = Child<Transform>(summons.gameObject, "SummonsPet").gameObject;
 		summons.popupSummonTooltipPanel.SetActive(false);
 		summons.deactivatedTooltip.SetActive(false);
+		ClickTo(summons.popupSummonTooltipPanel, summons, "OnCloseTooltip");   // 툴팁과 함께 켜지는 바탕: 누르면 툴팁을 닫는다
 		foreach (PopupPetSummonsResult summoned in new[] { summons.popupPetSummonsResult, summons.popupShowRareGradeOverPetAni })
 		{
 			summoned.gameObject.SetActive(false);

@@ -146,7 +146,7 @@ namespace GameClient.Tests
             Assert.True(page.popupPetSummonsResult.gameObject.activeSelf);
         }
 
-        // 소환석이 없는 슈페리어 능력·방어 소환 버튼은 꺼져 있어, 누르면 묻지 않고 가진 수와 값을 알리는 툴팁을 띄운다.
+        // 소환석이 없는 슈페리어 능력·방어 소환 버튼은 꺼져 있어, 누르면 묻지 않고 가진 수와 값을 알리는 툴팁을 띄운다 (누르면 닫힌다).
         // 슈페리어 펫 선택 창은 펫을 고르기 전의 사기를 알림으로 거절하고 스토어에 가지 않는다.
         [Fact]
         public void SuperiorSummonsWithoutTheirStoneAndAnOfferBuyBeforeAPetIsPickedAreRefused()
@@ -160,6 +160,8 @@ namespace GameClient.Tests
                 Press(button);
                 Assert.True(page.deactivatedTooltip.activeSelf);
                 Assert.Equal(string.Format(Locale.Locale.Localize("UI.Pet.Summons.Tooltip"), "0", "1"), page.deactivatedTooltipLabel.text);
+                page.popupSummonTooltipPanel.SendMessage("OnClick");   // 툴팁의 바탕을 누르면 닫힌다
+                Assert.False(page.deactivatedTooltip.activeSelf || page.popupSummonTooltipPanel.activeSelf);
             }
             Assert.Null(ShownPopup());
 
