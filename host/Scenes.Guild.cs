@@ -314,11 +314,12 @@ public static partial class Scenes
 		GuildTowerRankList(ranks.GuildTowerRankListController);
 		Button(ranks.gameObject, "Button_Close", ranks, "OnClickEvent");
 
-		// 건설 연출과 결과
+		// 건설 연출과 결과 (닫기 버튼)
 		PopupBuildGuildTowerStart build = tower.PopupBuildGuildTowerStart;
 		Give(build, "towerIcon", "resultInfo", "scaleUp", "ing", "success", "successTxt:UILabel");
 		GuildTowerIcon(build.towerIcon);
 		build.towerIcon.IsActive = false;
+		Button(build.gameObject, "Button_Close", build, "OnHide");
 		GiveAll(tower.PopupGuildTowerResult);
 		Button(tower.PopupGuildTowerResult.gameObject, "Button_Close", tower.PopupGuildTowerResult, "OnHide");
 	}

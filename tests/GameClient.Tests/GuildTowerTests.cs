@@ -84,6 +84,13 @@ namespace GameClient.Tests
             Click(Tower.pushPopup.transform.Find("Button_SendPush").gameObject);
             AnswerPopup("Button_Yes");
             Assert.False(GuildTowerInfo.EnablePush(built.pushFlag, Guild.PushType.BATTLE_START));
+
+            // 건설 연출 창: 2.6 초 뒤에 결과 (지은 층) 를 보이고, 닫기 버튼이 닫는다
+            PopupBuildGuildTowerStart build = Tower.PopupBuildGuildTowerStart;
+            RunUntil(() => build.resultInfo.activeSelf, 120, "the build result");
+            Assert.Equal(1, build.towerIcon.info.finishFloor);
+            Click(build.transform.Find("Button_Close").gameObject);
+            Assert.False(build.gameObject.activeSelf);
         }
 
         // 보스전: 시작 팝업의 남은 HP 와 순위, 보스 씬에서 남은 HP 로 깨어난 보스, 전투 중 순위 (나는 이번 전투의 피해로 맨 아래에서),
