@@ -108,13 +108,15 @@ public static partial class Scenes
 		day.selected.gameObject.SetActive(false);
 	}
 
-	// 복귀 출석 창 (UI/PopupReturnAccountReward): 이레의 보상 줄 (UI/ItemSlot 같은 칸) 과 날마다 받은 표시, 출석 글
+	// 복귀 출석 창 (UI/PopupReturnAccountReward): 이레의 보상 줄 (UI/ItemSlot 같은 칸) 과 날마다 받은 표시, 출석 글, 닫기와 도움말 버튼
 	static GameObject ReturnAccountRewardPrefab()
 	{
 		GameObject prefab = EngineHost.CreatePrefab("PopupReturnAccountReward");
 		PopupReturnAccountReward popup = prefab.AddComponent<PopupReturnAccountReward>();
 		Give(popup, "@rewardPrefab:ItemSlot", "helpPopup", "attendLabel", "weekRewardList*7", "rewardList*7");
 		popup.helpPopup.SetActive(false);
+		ClickTo(prefab, "Button_Close", popup, "Hide");
+		ClickTo(prefab, "Button_Help", popup, "ClickHelp");
 		foreach (ReturnAccountRewardContents day in popup.rewardList)
 			AttendDay(day);
 		return prefab;

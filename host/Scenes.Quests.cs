@@ -31,7 +31,7 @@ public static partial class Scenes
 	}
 
 	// 미션 창 (PopupDailyQuest: 로비의 것과 바로 가기 메뉴가 여는 UI/7.Panel_DailyQuest): 일일 퀘스트 목록 (줄은 DailyQuestListContents 프리팹),
-	// 탭 둘 (이름 "0" 일일 퀘스트, "1" 가이드 미션), 탭의 새 표시, 잠금, 진행률, 일일 퀘스트 줄의 버튼, 마지막 일일 퀘스트 버튼, 가이드 미션 목록.
+	// 탭 둘 (이름 "0" 일일 퀘스트, "1" 가이드 미션), 탭의 새 표시, 잠금, 진행률, 일일 퀘스트 줄의 버튼, 마지막 일일 퀘스트 버튼, 가이드 미션 목록, 닫기 버튼.
 	static void DailyQuestWindow(PopupDailyQuest popup)
 	{
 		Give(popup, "dailyQuestListController:UIGrid", "addedExp", "labelAddedExp");
@@ -48,6 +48,7 @@ public static partial class Scenes
 		}
 		GiveAll(popup);
 		popup.dailyQuestLock.SetActive(false);
+		ClickTo(Child<Transform>(popup.gameObject, "Button_Close").gameObject, popup, "OnPressedButtonClosed");   // 창을 닫는다
 		GiveAll(popup.missionCompleteGauge.AddComponent<IncreaseprogressBar>());
 
 		// 일일 퀘스트: 줄의 상태 버튼은 누르면 그 줄의 OnButtonClickEvent, 마지막 퀘스트 버튼 (글 "Title_Button") 은 OnCompleteFinalDailyQuest

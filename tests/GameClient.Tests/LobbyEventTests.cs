@@ -117,6 +117,12 @@ namespace GameClient.Tests
             Assert.True(popup.rewardList[0].selected.gameObject.activeSelf);
             Assert.False(popup.rewardList[1].received.gameObject.activeSelf);
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.Popup.Return.Reward.Attend"), 1, 6), popup.attendLabel.text);
+
+            // 창의 도움말 버튼이 도움말을 열고, 닫기 버튼이 창을 닫는다
+            Click(popup.transform.Find("Button_Help").gameObject);
+            Assert.True(popup.helpPopup.activeSelf);
+            Click(popup.transform.Find("Button_Close").gameObject);
+            Assert.Null(Found<PopupReturnAccountReward>());
         }
 
         PopupEventGrowupLevel growup;

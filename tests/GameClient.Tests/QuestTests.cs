@@ -94,6 +94,9 @@ namespace GameClient.Tests
             Assert.Equal("COMPLETED", Shown(DailyRow("Daily_StageClear")));
             Assert.Equal("33%", Missions.dailyQuestListController.labelcompleteRate.text);   // 셋 가운데 하나
             Assert.Equal((int)QuestState.COMPLETED, Server.modeRecords.questStates["1"]["Daily_StageClear"].questStatus);
+
+            Click(Missions.transform.Find("Button_Close").gameObject);   // 창의 닫기 버튼
+            Assert.False(Missions.gameObject.activeSelf);
         }
 
         [Fact]
