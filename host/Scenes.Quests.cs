@@ -221,6 +221,7 @@ public static partial class Scenes
 			"currentLabelPanel:UIScrollView", "normalNextLabelPanel:UIScrollView", "awakeningNextLabelPanel:UIScrollView");
 		skill.helpPopup.SetActive(false);
 		skill.selectSetTooltip.SetActive(false);
+		ClickTo(skill.selectSetTooltip, skill, "HideSelectSetVipTooltip");   // 잠긴 슬롯 묶음의 VIP 툴팁은 누르면 닫힌다
 
 		// 스킬 목록: 스크롤 안의 테이블, 칸은 눌러 고른다 (태그 UI_Button: 튜토리얼이 칸을 찾는다)
 		skill.skillListController = Child<SkillListController>(Child<UIScrollView>(root, "SkillScroll").gameObject, "SkillList");
@@ -231,12 +232,13 @@ public static partial class Scenes
 		ClickTo(slot, slotParts, "OnSelectSkillSlot");
 		skill.skillListController.SkillSlot = slot;
 
-		// 마스터 스킬: 다음 레벨 버튼, 레벨업 묶음 (1, 10, 100, 최대; 처음엔 꺼져 있다), 포인트 하나일 때의 잠금, 초기화 버튼
+		// 마스터 스킬: 다음 레벨 버튼, 레벨업 묶음 (1, 10, 100, 최대, 닫기; 처음엔 꺼져 있다), 포인트 하나일 때의 잠금, 초기화 버튼
 		skill.buttonMasterLevelup = SkillStateButton(Child<SkillStateButtonController>(skill.masterSkillModule, "MasterLevelup"));
 		skill.masterSkillLevelUpButtonGroup = Child<Transform>(skill.masterSkillModule, "MasterLevelUpGroup").gameObject;
 		foreach (string count in new[] { "1", "10", "100", "Max" })
 			ClickTo(Child<Transform>(skill.masterSkillLevelUpButtonGroup, "Button_LevelUp" + count).gameObject, skill, "UI_AccountSkillLevelUp" + count);
 		skill.masterSkillLevelUpButtonLock = Child<Transform>(skill.masterSkillLevelUpButtonGroup, "Lock").gameObject;
+		ClickTo(Child<Transform>(skill.masterSkillLevelUpButtonGroup, "Button_Close").gameObject, skill, "UI_AccountSkillGroupHide");   // 묶음을 닫는다
 		skill.masterSkillLevelUpButtonGroup.SetActive(false);
 		skill.buttonMasterSkillReset = Button(skill.masterSkillModule, "Button_MasterSkillReset", skill, "OnClickButtonEvent").gameObject;
 
@@ -292,7 +294,8 @@ public static partial class Scenes
 	}
 
 	// 슬롯 편집 (Button_SetSlot 이 연다): 일반 네 칸과 초월 각성 다섯 칸 (칸 이름 Button_Skill_N, 초월 각성 칸은 Button_Skill_SuperAwaken:
-	// 누르면 화면의 OnClickButtonEvent 가 고른 스킬을 그 칸에), 확인 (ConfirmChange), 슬롯 묶음 버튼 셋과 VIP 잠금 둘 (ButtonSlotN: 누르면 SelectSkillSet)
+	// 누르면 화면의 OnClickButtonEvent 가 고른 스킬을 그 칸에), 확인 (ConfirmChange), 슬롯 묶음 버튼 셋 (ButtonSlotN: 누르면 SelectSkillSet) 과
+	// VIP 잠금 둘 (ButtonSlotNDisable: 누르면 화면의 ShowSelectSetVipTooltip)
 	static void SkillSlotEditor(UISkillManager skill)
 	{
 		SkillSlotController editor = skill.skillSlotController = Child<SkillSlotController>(skill.characterSkillModule, "SkillSlotEditor");
@@ -326,7 +329,7 @@ public static partial class Scenes
 		sets.selectSetButtonList = new List<UIButton>();
 		sets.selectSetCheckIconList = new List<GameObject>();
 		foreach (string name in new[] { "ButtonSlot0", "ButtonSlot1", "ButtonSlot2", "ButtonSlot1Disable", "ButtonSlot2Disable" })
-			sets.selectSetButtonList.Add(Button(sets.gameObject, name, sets, name.EndsWith("Disable") ? "" : "SelectSkillSet"));
+			sets.selectSetButtonList.Add(name.EndsWith("Disable") ? Button(sets.gameObject, name, skill, "ShowSelectSetVipTooltip") : Button(sets.gameObject, name, sets, "SelectSkillSet"));
 		for (int i = 0; i < 3; i++)
 			sets.selectSetCheckIconList.Add(Child<Transform>(sets.selectSetButtonList[i].gameObject, "Check").gameObject);
 	}

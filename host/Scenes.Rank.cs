@@ -158,8 +158,14 @@ public static partial class Scenes
 		Child<UIButton>(popup.gameObject, "Button_Expand").onClick.Add(new EventDelegate(popup, "OnClickExpandButton"));
 		SkillListController skills = popup.skillListController;
 		skills.SkillSlot = EngineHost.CreatePrefab("SkillSlot");
-		GiveAll(skills.SkillSlot.AddComponent<SkillSlot>());
+		SkillSlot skillSlot = skills.SkillSlot.AddComponent<SkillSlot>();
+		GiveAll(skillSlot);
+		ClickTo(skills.SkillSlot, skillSlot, "OnSelectSkillSlot");   // 누르면 목록의 OnSelectSkillSlot 이 그 스킬의 정보 상자를 연다
+		// 스킬 정보 상자: 이름과 설명 글, 닫기 버튼 (CloseSelectedSkillInfoBox)
 		Give(skills, "selectedSkillInfoBox");
+		Child<UILabel>(skills.selectedSkillInfoBox, "Label_SkillName");
+		Child<UILabel>(skills.selectedSkillInfoBox, "Label_SkillInfo");
+		ClickTo(skills.selectedSkillInfoBox, "Button_Close", skills, "CloseSelectedSkillInfoBox");
 		skills.selectedSkillInfoBox.SetActive(false);
 	}
 }

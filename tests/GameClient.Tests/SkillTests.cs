@@ -145,6 +145,16 @@ namespace GameClient.Tests
             Assert.Equal(new[] { "", "", "Gradiberserker_Skill01", "" }, PlayerManager.Instance.currentCharacterInfo.skillContainer.skillSlotList);
             Assert.True(Slot("Gradiberserker_Skill01").slotCurNum.activeSelf);
             Assert.Equal("3", Slot("Gradiberserker_Skill01").labelSkillCurNum.text);
+
+            // VIP 0: 둘째, 셋째 묶음 대신 잠긴 버튼이 있고, 누르면 그 묶음의 VIP 툴팁이 뜬다. 툴팁을 누르면 닫힌다.
+            Assert.False(GameObject.Find("ButtonSlot1") || GameObject.Find("ButtonSlot2"));
+            foreach ((string button, string tooltip) in new[] { ("ButtonSlot1Disable", "UI.Skill.Set.Set2Tooltip"), ("ButtonSlot2Disable", "UI.Skill.Set.Set3Tooltip") })
+            {
+                Click(GameObject.Find(button));
+                Assert.Equal((true, Localize(tooltip)), (Screen.selectSetTooltip.activeSelf, Screen.labelSelectSetTooltip.text));
+                Click(Screen.selectSetTooltip);
+                Assert.False(Screen.selectSetTooltip.activeSelf);
+            }
         }
 
         static int Points() => InventoryManager.Instance.GetKeyCount(Constants.ITEM_AWAKENING_POINT);
@@ -252,8 +262,11 @@ namespace GameClient.Tests
             Assert.Equal("3", PointLabel);
             Assert.Equal(new[] { "MT_ARMOR", "MT_HP_UP" }, Screen.skillListController.GetComponentsInChildren<SkillSlot>().Select(s => s.skillId).OrderBy(id => id));
             Click(Slot("MT_HP_UP").gameObject);
-            Click(Screen.buttonMasterLevelup.gameObject);   // 레벨업 묶음을 연다
+            Click(Screen.buttonMasterLevelup.gameObject);   // 레벨업 묶음을 연다, 닫기 버튼이 닫는다
             Assert.True(Screen.masterSkillLevelUpButtonGroup.activeSelf);
+            Click(Screen.masterSkillLevelUpButtonGroup.transform.Find("Button_Close").gameObject);
+            Assert.False(Screen.masterSkillLevelUpButtonGroup.activeSelf);
+            Click(Screen.buttonMasterLevelup.gameObject);
 
             // 열 번은 포인트가 모자라다 (보내지 않는다), 하나, 그리고 남은 만큼
             Click(Screen.masterSkillLevelUpButtonGroup.transform.Find("Button_LevelUp10").gameObject);

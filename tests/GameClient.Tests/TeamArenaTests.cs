@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using KritikaMobile.Network;
 using KritikaMobile.Network.Model;
 using StaticData;
@@ -173,6 +174,18 @@ namespace GameClient.Tests
             Assert.True(info.gameObject.activeSelf);
             Assert.EndsWith(" / DemonBlade", info.labelCharName.text);
             Assert.Equal("Demon Blade", info.labelClassType.text);
+
+            // 마스터 스킬 탭의 스킬 칸을 누르면 그 스킬의 정보 상자 (이름과 레벨) 가 뜨고, 상자의 닫기 버튼이 닫는다.
+            Assert.Empty(info.skillListController.GetComponentsInChildren<SkillSlot>());   // 캐릭터 스킬 탭: DemonBlade 는 배운 스킬이 없다
+            info.tabs[1].SendMessage("OnClick");
+            SkillSlot slot = info.skillListController.GetComponentsInChildren<SkillSlot>().Single(s => s.skillId == "MT_HP_UP");
+            slot.SendMessage("OnClick");
+            GameObject box = info.skillListController.selectedSkillInfoBox;
+            Assert.True(box.activeSelf);
+            Assert.Equal(StaticDataManager.Instance.masterSkill["MT_HP_UP"].nameId + " " + string.Format(Locale.Locale.Localize("UI.Common.Level"), 0),
+                box.transform.Find("Label_SkillName").GetComponent<UILabel>().text);
+            box.transform.Find("Button_Close").SendMessage("OnClick");
+            Assert.False(box.activeSelf);
         }
 
         // 싸움 도중의 일시정지는 포기를 묻는다 (잃을 점수와 함께): 포기하면 (ArenaManager.OnGiveUpTeamArena) 진 것으로 끝나 TeamArena/Finish 가
