@@ -219,11 +219,17 @@ public static partial class Scenes
 		Give(lobby, "PopupEnvironmentSetting");
 		PopupEnvironmentSettingWindow window = lobby.PopupEnvironmentSetting;
 		window.gameObject.SetActive(false);
-		Give(window, "tabs*3:TabButtonController", "Setting", "Info", "InfoCN", "Maker", "firstLogInReward", "ContactUsButton", "ProvisionButton",
-			"CommunityButton", "AllNotice", "ServerPushGameObj", "LocalPushGameObj", "BottomPushDescription", "cscodeLabel", "versionLabel");
-		// 로그인·로그아웃 버튼: 누르면 OnClickButton 이 그 버튼과 함께 불린다 (버튼 이름으로 할 일을 고른다).
+		Give(window, "tabs*3:TabButtonController", "Setting", "Info", "InfoCN", "Maker", "firstLogInReward", "AllNotice", "ServerPushGameObj", "LocalPushGameObj",
+			"BottomPushDescription", "cscodeLabel", "versionLabel");
+		// Buttons 의 버튼들 (로그인·로그아웃, 캐릭터 선택, 계정 정보, 도움말, 문의, 약관, 커뮤니티; 뒤의 셋은 창이 보이거나 숨기는 것):
+		// 누르면 OnClickButton 이 그 버튼과 함께 불린다 (버튼 이름으로 할 일을 고른다).
 		window.LoginButton = Button(window.gameObject, "Button_LogIn", window, "OnClickButton").gameObject;
 		window.LogOutButton = Button(window.gameObject, "Button_LogOut", window, "OnClickButton").gameObject;
+		foreach (string name in new[] { "Button_GoCharacterSelect", "Button_GoHIVE", "Button_Help" })
+			Button(window.gameObject, name, window, "OnClickButton");
+		window.ContactUsButton = Button(window.gameObject, "Button_ContactUs", window, "OnClickButton").gameObject;
+		window.ProvisionButton = Button(window.gameObject, "Button_Provision", window, "OnClickButton").gameObject;
+		window.CommunityButton = Button(window.gameObject, "Button_Community", window, "OnClickButton").gameObject;
 		foreach (UIToggle tab in window.tabs)
 		{
 			tab.group = 30;

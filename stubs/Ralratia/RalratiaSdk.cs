@@ -158,6 +158,9 @@ namespace Ralratia
             shownPages.Add(page);
         }
 
+        // 보여 달라고 한 화면 모두
+        public static List<string> ShownPages { get { return new List<string>(shownPages); } }
+
         // 페이스북 친구 목록: 연결된 계정이 없어 비어 있다 (테스트가 SetFacebookFriends로 준 때만 있다). 친구가 없으면 실패로 답한다.
         public static void GetFacebookFriends(Action<bool, List<string>> onFriends)
         {

@@ -20,11 +20,11 @@ namespace GameClient.Tests
         static Box Choice(List<Box> boxes, Box.CheckBoxValue value) => boxes.Single(box => box.value == value);
 
         // 부트 씬이 하는 것 (플랫폼의 알림 설정을 읽는다) 뒤에 Gradi 로 로비에 들어가 설정 버튼을 누른다.
-        PopupEnvironmentSettingWindow OpenSettingWindow()
+        PopupEnvironmentSettingWindow OpenSettingWindow(string characterId = "1")
         {
             RalratiaSdk.Reset();
             RalratiaManager.Instance.Initialize();
-            LogInAndSelect("1");
+            LogInAndSelect(characterId);
             Scenes.BuildScenes(null);
             SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
             RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
@@ -62,6 +62,27 @@ namespace GameClient.Tests
             Assert.Equal((false, false), (push, notice));
             Assert.True(Choice(window.AllPush, Box.CheckBoxValue.Off).GetComponent<UIToggle>().value);
             Assert.Equal("false", PlayerPrefsManager.Instance.GetStringAccount("LocalPushNoticeSetting"));
+        }
+
+        // 정보 탭의 버튼들: 도움말, 약관, 문의 (링크가 "Ralratia" 라 플랫폼의 문의 화면) 는 플랫폼에 그 화면을 보여 달라고 하고, 커뮤니티는 그 링크를 연다.
+        // 계정 정보는 손님이면 플랫폼 로그인을, 로그인했으면 플랫폼의 서비스 화면을 연다. 캐릭터 선택은 지금 캐릭터를 앞에 두고 홀로 간다.
+        [Fact]
+        public void TheSettingWindowsInfoButtonsShowThePlatformsPagesAndCharacterSelectReturnsToTheHall()
+        {
+            PopupEnvironmentSettingWindow window = OpenSettingWindow("7");
+            Assert.True(window.ContactUsButton.activeSelf && window.ProvisionButton.activeSelf && window.CommunityButton.activeSelf);
+            foreach (string button in new[] { "Button_Help", "Button_Provision", "Button_ContactUs", "Button_Community", "Button_GoHIVE" })
+                Click(window.transform.Find(button));
+            Assert.Equal(new[] { "webview:300001", "terms", "inquire" }, RalratiaSdk.ShownPages.Skip(RalratiaSdk.ShownPages.Count - 3));
+            Assert.Contains("Application.OpenURL: http://community.example/", log);
+            Assert.Equal(LoginType.PLATFORM, RalratiaSdk.Account.loginType);
+            Click(window.transform.Find("Button_GoHIVE"));
+            Assert.Equal("service", RalratiaSdk.ShownPages.Last());
+
+            Click(window.transform.Find("Button_GoCharacterSelect"));
+            RunUntil(() => UICharacterManager.IsInit, 10, "the hall");
+            Assert.Equal(StaticdataConstants.SCENE_HALL, Application.loadedLevelName);
+            Assert.Equal("Reaper", AccountManager.Instance.characterInfoList[0].name);
         }
 
         // 손님은 설정 창의 로그인으로 플랫폼 계정에 로그인하고, 그 뒤의 설정 창은 로그아웃을 준다. 로그아웃하면 시작 화면으로 가고
