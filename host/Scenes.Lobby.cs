@@ -18,6 +18,7 @@ public static partial class Scenes
 			case "UI/PopupReturnAccountReward": return ReturnAccountRewardPrefab();
 			case "UI/Panel_EventGrowupLevel": return GrowupLevelPrefab();
 			case "UI/Panel_EventGrowupATKPower": return GrowupPowerPrefab();
+			case "UI/Panel_EventCustomized2": return EventCustomizedPrefab();
 			case "UI/ShortCut": return ShortCutPrefab();
 			case "UI/UIPowerChangeDisplay": return PowerChangeDisplayPrefab();
 		}
@@ -67,6 +68,32 @@ public static partial class Scenes
 		row.ButtonGet.AddComponent<BoxCollider>();
 		row.ButtonGet.AddComponent<UIButton>().onClick.Add(new EventDelegate(row, "OnClickReceiveBtn"));
 		row.BgBlack.SetActive(false);
+		return prefab;
+	}
+
+	// 이달의 이벤트 창 (UI/Panel_EventCustomized2, PopupEventCustomized): 제목과 기간, 설명 글, 마오 그림, 종류 그림과 종류마다의 그림 넷 (처음엔 꺼져 있다,
+	// 이번 기간의 것이 켜진다), 오른쪽 글 자리와 버튼 바탕, 구매 버튼 (EventLimitedButtons: 제목·부제·값 글과 잠금, 누르면 그 상품을 사고 창을 닫는다), 닫기 (ConfirmHide)
+	static GameObject EventCustomizedPrefab()
+	{
+		GameObject prefab = EngineHost.CreatePrefab("Panel_EventCustomized2");
+		prefab.AddComponent<UIPanel>();
+		PopupEventCustomized popup = prefab.AddComponent<PopupEventCustomized>();
+		popup.popupState = LimitedPackageManager.LimitedPackageType.EventCustomized;
+		Give(popup, "NoticeLabel", "TitleLabel", "instructor", "iconType", "rightBtnBg2", "rightLabel1", "packageDescLabel", "listButtons*1");
+		popup.iconTypes = new GameObject[4];
+		for (int i = 0; i < popup.iconTypes.Length; i++)
+		{
+			popup.iconTypes[i] = Child<UISprite>(prefab, "IconType_" + i).gameObject;
+			popup.iconTypes[i].SetActive(false);
+		}
+		EventLimitedButtons buy = popup.listButtons[0];
+		buy.name = "Button_Buy";
+		buy.gameObject.AddComponent<UIButton>();
+		buy.gameObject.AddComponent<BoxCollider>();
+		buy.parent = popup;
+		Give(buy, "labelTitle", "labelSubTitle", "labelPrice", "disabled");
+		buy.disabled.SetActive(false);
+		ClickTo(prefab, "Button_Close", popup, "ConfirmHide");
 		return prefab;
 	}
 
@@ -181,6 +208,13 @@ public static partial class Scenes
 		lobby.ModeListController.ModeButton = modeButton;
 
 		SettingWindow(lobby);
+
+		// 이달의 이벤트 버튼 (살 수 있는 동안 보인다): 이름과 남은 시간 글, 새 표시 (처음엔 꺼져 있다), 기간 그림 넷. 누르면 (OnClick) 이달의 이벤트 창을 연다.
+		lobby.eventCustomizedButton.AddComponent<BoxCollider>();
+		EventCustomizedLobbyButton customized = lobby.eventCustomizedButton.AddComponent<EventCustomizedLobbyButton>();
+		Give(customized, "iconList*4");
+		GiveAll(customized);
+		customized.newIcon.SetActive(false);
 
 		// 숨긴 메뉴 (처음엔 꺼져 있다, Button_HideMenu 가 켜고 끈다) 와 첫 구매 창 (처음엔 꺼져 있다): 그 구매·닫기 버튼은 창 안에 있다.
 		Give(lobby, "hideMenu", "PopupFirstPurchase");

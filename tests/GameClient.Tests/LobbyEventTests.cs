@@ -261,6 +261,33 @@ namespace GameClient.Tests
             Assert.Equal(0, PlayerManager.Instance.currentCharacterInfo.powerUpPackageInfoModel1.product);
         }
 
+        // 로비의 이달의 이벤트 버튼: 한 달의 여덟 기간이 네 상품 종류를 돈다 (1~3 일, 4~7 일 … 28 일부터). 처음엔 새 표시가 있고, 누르면 지워지고 이번 기간의
+        // 이벤트 창이 그 종류의 상품 하나로 뜬다. 구매 버튼은 스토어에 그 상품을 사러 가고 창을 닫는다: 결제하지 않았다고 답하면 아무것도 오지 않는다.
+        [Fact]
+        public void TheMonthlyEventButtonOpensThisPeriodsWindowAndAnUnpaidBuyGivesNothing()
+        {
+            EnterLobby(throughPlatform: true);
+            int day = TimeUtil.GetServerTime(Server.accountModel.timezoneRawOffset).Day, period = Array.FindIndex(new[] { 3, 7, 11, 15, 19, 23, 27, 31 }, end => day <= end);
+            string type = new[] { "AWAKENING_POINT", "EQUIPMENT", "GOLD", "LAPIS" }[period % 4];
+            EventCustomizedLobbyButton button = UILobbyManager.Instance.eventCustomizedButton.GetComponent<EventCustomizedLobbyButton>();
+            Assert.True(button.gameObject.activeSelf && button.newIcon.activeSelf && button.iconList[period % 4].activeSelf);
+            Assert.Equal("UI.EventCustomized.CUSTOMIZED_" + type + ".ButtonLabel", button.name.text);
+
+            Click(button.gameObject);
+            Assert.False(button.newIcon.activeSelf);
+            PopupEventCustomized popup = Found<PopupEventCustomized>();
+            Assert.True(popup.gameObject.activeSelf && popup.iconTypes[period % 4].activeSelf);
+            Assert.Equal("UI.EventCustomized.CUSTOMIZED_" + type + ".Title", popup.TitleLabel.text);
+            Assert.Equal(("customized_" + type.ToLower(), "Not Available"), (popup.listButtons[0].ProductId, popup.listButtons[0].labelPrice.text));
+
+            int mails = Server.accountMailList.Count;
+            Click(popup.listButtons[0].gameObject);
+            Assert.Contains("Ralratia: purchase of store.customized_" + type.ToLower() + " not done: purchase not paid", log);
+            Assert.False(popup.gameObject.activeSelf);
+            Assert.Equal((1000, mails), (Server.accountModel.cash, Server.accountMailList.Count));
+            Assert.True(PopupEventCustomized.IsAbleToPurchase(TimeUtil.GetServerTime(Server.accountModel.timezoneRawOffset), AccountManager.Instance.lastPurchaseWeeklyPackage));
+        }
+
         [Fact]
         public void SpentStaminaEarnsTheStepRewardOnceAndMovesToTheNextStep()
         {
