@@ -19,10 +19,13 @@ public static partial class Scenes
 		GiveAll(select.staminaController.staminaGauge);
 		UseStamina(select.UseStaminaController);
 
-		// 에피소드 지도의 스테이지 아이콘: 선 (UIWidget), 보스 그림, 잠금, 난이도마다 별과 별 자리
+		// 에피소드 지도의 스테이지 아이콘: 선 (UIWidget), 보스 그림, 잠금, 난이도마다 별과 별 자리. 보스 스테이지의 팁 버튼은 누르고 있는 동안
+		// 팁 (처음엔 꺼져 있다) 을 보인다 (누르면 OnClickTipInfo, 떼면 OnHideTipInfo).
 		StageListIconContents icon = select.stageIconPrefab.GetComponent<StageListIconContents>();
 		Give(icon, "iconBoss:UISprite", "starIcons*4", "starBgs*4");
 		GiveAll(icon);
+		icon.tipInfo.SetActive(false);
+		PressTo(icon.buttonTip, icon, "OnClickTipInfo", "OnHideTipInfo");
 
 		// 에피소드 목록 (눌러서 에피소드를 바꾼다): 에피소드마다 아이콘 하나
 		WorldListIconController worldList = Child<WorldListIconController>(panel, "WorldList");
@@ -61,11 +64,14 @@ public static partial class Scenes
 		Activate(root);
 	}
 
-	// 보통 스테이지의 스태미나 소비 이벤트: 단계 글, 쓴 스태미나 글과 게이지, 단계 보상 칸, 보상 받기 버튼 (OnButtonRewardEvent), 도움말 (처음엔 꺼져 있다)
+	// 보통 스테이지의 스태미나 소비 이벤트: 단계 글, 쓴 스태미나 글과 게이지, 단계 보상 칸, 보상 받기 버튼 (OnButtonRewardEvent),
+	// 도움말 (처음엔 꺼져 있다: 도움말 버튼 Button_Help 가 띄우고 (OnShowStaminaEventTooltip), 누르면 닫힌다 (OnCloseStaminaEventTooltip))
 	static void NormalStaminaEvent(NormalStaminaEventController staminaEvent)
 	{
 		Give(staminaEvent, "staminaEventTooltip", "slider", "level", "comsumption", "itemSlot");
 		staminaEvent.staminaEventTooltip.SetActive(false);
+		ClickTo(Child<Transform>(staminaEvent.gameObject, "Button_Help").gameObject, staminaEvent, "OnShowStaminaEventTooltip");
+		ClickTo(staminaEvent.staminaEventTooltip, staminaEvent, "OnCloseStaminaEventTooltip");
 		UIButton reward = Child<UIButton>(staminaEvent.gameObject, "Button_Reward");
 		reward.gameObject.AddComponent<BoxCollider>();
 		reward.onClick.Add(new EventDelegate(staminaEvent, "OnButtonRewardEvent"));

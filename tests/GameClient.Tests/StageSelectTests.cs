@@ -280,8 +280,9 @@ namespace GameClient.Tests
         }
 
         // 월드맵 (WorldMap): 에피소드마다 진행 (깬 스테이지 / 스테이지) 을 보이고, 가운데의 열린 에피소드를 누르면 그 첫 스테이지로 스테이지 선택 화면을 연다.
+        // 그 화면: 보스 스테이지 아이콘의 팁 버튼은 누르고 있는 동안 팁을 보이고, 스태미나 소비 이벤트의 도움말 버튼은 도움말을 띄운다 (누르면 닫힌다).
         [Fact]
-        public void TheWorldMapShowsEachEpisodesProgressAndOpensAnOpenOneOnItsFirstStage()
+        public void TheWorldMapOpensAnOpenEpisodeOnItsFirstStageWhoseBossTipAndStaminaEventHelpOpenAndClose()
         {
             LogInAndSelect("7");   // Reaper: 두 에피소드를 다 깼다
             Scenes.BuildScenes(scenes.Add);
@@ -302,6 +303,18 @@ namespace GameClient.Tests
 
             Assert.Equal("UI.Episode.RG02.Name", Screen.labelEpisodeName.text);
             Assert.Equal("RG02_St01", Screen.stageId);
+
+            StageListIconContents boss = Icons[0];   // RG02_St01: 보스 스테이지
+            Assert.True(boss.buttonTip.activeSelf && !boss.tipInfo.activeSelf);
+            boss.buttonTip.SendMessage("OnPress", true);
+            Assert.True(boss.tipInfo.activeSelf);
+            boss.buttonTip.SendMessage("OnPress", false);
+            Assert.False(boss.tipInfo.activeSelf);
+            NormalStaminaEventController staminaEvent = Screen.GetComponentInChildren<NormalStaminaEventController>();
+            Click(staminaEvent.transform.Find("Button_Help"));
+            Assert.True(staminaEvent.staminaEventTooltip.activeSelf);
+            Click(staminaEvent.staminaEventTooltip.transform);
+            Assert.False(staminaEvent.staminaEventTooltip.activeSelf);
         }
 
         [Fact]
