@@ -187,6 +187,11 @@ public static partial class Scenes
 		Button(crafting.gameObject, "Button_Gemcrafting_Help", socket, "OnClickButtonEvent");
 		socket.GemcraftingHelpPopup.name = "PopupGemcraftingInfo";
 		AddMessage(socket.GemcraftingHelpPopup, socket, "OnClickButtonEvent");
+		// 정수 정보 (처음엔 꺼져 있다): 정수 정보 버튼이 그 정수의 설명과 함께 띄우고 (OnShowEssenceInfo), 누르면 닫힌다 (OnCloseEssenceInfo)
+		crafting.essenceInfo.SetActive(false);
+		crafting.essenceDesc.transform.parent = crafting.essenceInfo.transform;
+		ClickTo(Child<Transform>(crafting.gameObject, "Button_EssenceInfo").gameObject, crafting, "OnShowEssenceInfo");
+		ClickTo(crafting.essenceInfo, crafting, "OnCloseEssenceInfo");
 
 		EnhanceResult(socket.PopupEnhanceResult);
 		socket.PopupRequestSell.gameObject.SetActive(false);

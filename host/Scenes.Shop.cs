@@ -385,7 +385,7 @@ public static partial class Scenes
 	}
 
 	// VIP 창 (UI/PopupVIPWindow): 내 단계 글과 경험치 게이지, 단계 정보 둘 (단계, 혜택, 보상 글은 스크롤 패널 안, 보상 칸 넷, 깬 표시 …),
-	// 앞뒤 버튼 (누르면 OnChangeVipLevelInfo), 캐럿 충전 버튼 (OnClickEvent), 닫기
+	// 앞뒤 버튼 (누르면 OnChangeVipLevelInfo), 내 단계 버튼 (누르고 있는 동안 내 단계의 정보: OnShowMyVipLevelInfo, 떼면 OnHideMyVipLevelInfo), 캐럿 충전 버튼 (OnClickEvent), 닫기
 	static void VipWindowPrefab(GameObject go)
 	{
 		go.AddComponent<UIPanel>();
@@ -406,6 +406,7 @@ public static partial class Scenes
 		}
 		vip.buttonPrev = Button(go, "Button_Prev", vip, "OnChangeVipLevelInfo").gameObject;
 		vip.buttonNext = Button(go, "Button_Next", vip, "OnChangeVipLevelInfo").gameObject;
+		PressTo(Child<Transform>(go, "Button_MyVipLevel").gameObject, vip, "OnShowMyVipLevelInfo", "OnHideMyVipLevelInfo");
 		Button(go, "Button_ChargeCash", vip, "OnClickEvent");
 		ClickTo(go, "Button_Close", vip, "OnPressedButtonClosed");
 	}
@@ -520,7 +521,7 @@ public static partial class Scenes
 		ClickTo(go, "Button_Close", package, "ConfirmHide");
 	}
 
-	// 교환 창 (UI/Panel_Trade, 로비의 Button_Trade): 탭 넷 (Tab_0..3, 누르면 OnClickTab) 과 새 표시, 가진 K 코인 글과 도움말,
+	// 교환 창 (UI/Panel_Trade, 로비의 Button_Trade): 탭 넷 (Tab_0..3, 누르면 OnClickTab) 과 새 표시, 가진 K 코인 글과 도움말 (K 코인 정보 버튼이 띄우고 누르면 닫힌다),
 	// 교환 목록 (스크롤 뷰 안의 그리드, 줄은 TradeContent 프리팹: 받을 아이템 칸과 이름, 남은 시간, 재료 칸 둘과 그 수, 새 표시,
 	// 교환 버튼은 Buy), 교환 확인 창 (처음엔 꺼져 있다: 받을 아이템과 재료 두 줄, 확인은 창의 ConfirmBuy, 취소는 Hide)
 	static void TradePrefab(GameObject go)
@@ -536,6 +537,8 @@ public static partial class Scenes
 		}
 		Give(trade, "kCoinCount", "helpKCoin", "popupConfirm");
 		trade.helpKCoin.SetActive(false);
+		ClickTo(go, "Button_KCoinInfo", trade, "OnShowKCoinInfo");
+		ClickTo(trade.helpKCoin, trade, "OnCloseKCoinInfo");
 		GameObject scroll = Child<UIPanel>(go, "TradeScroll").gameObject;
 		scroll.AddComponent<UIScrollView>();
 		trade.tradeItemListController = Child<UIGrid>(scroll, "TradeList").gameObject.AddComponent<TradeItemListController>();
@@ -552,7 +555,7 @@ public static partial class Scenes
 		confirm.gameObject.SetActive(false);
 	}
 
-	// 블랙마켓 창 (UI/PopupBlackMarket): 남은 시간, 캐시로 새로 고치기 (값 글과 버튼), 칸마다 한 줄 (처음 셋은 열려 있고 나머지는 값을 치러 연다),
+	// 블랙마켓 창 (UI/PopupBlackMarket): 남은 시간, 캐시로 새로 고치기 (값 글과 버튼), 도움말 (도움말 버튼이 띄우고 누르면 닫힌다), 칸마다 한 줄 (처음 셋은 열려 있고 나머지는 값을 치러 연다),
 	// 줄은 아이템 칸, 이름, 값 (그림과 글), 사기 버튼 (Button_Buying → OnClickButtonEvent) 과 잠금 버튼 (OnClickLock)
 	static void BlackMarketPrefab(GameObject go)
 	{
@@ -561,6 +564,8 @@ public static partial class Scenes
 		Give(market, "PopupHelp", "labelRemainTime", "labelUpdateCashValue", "resultSuccess", "labelSuccess", "gridScrollView", "saleEvent");
 		GiveAll(market.saleEvent);
 		market.PopupHelp.SetActive(false);
+		ClickTo(go, "Button_Help", market, "OnShowHelp");
+		ClickTo(market.PopupHelp, market, "OnHideHelp");
 		market.resultSuccess.SetActive(false);
 		Child<UIButton>(go, "Button_UpdateList").onClick.Add(new EventDelegate(market, "UpdateBlackMarketListWithCash"));
 		for (int i = 0; i < 3 + StaticData.StaticDataManager.Instance.constants.BlackMarketSlotPriceList.Count; i++)

@@ -162,7 +162,10 @@ public class PopupVIPWindow : MonoBehaviour, IBackKeyResponse
     {
 		if (myVipLevel == 0)
         {
-			UILobbyManager.Instance.popupType = UILobbyManager.PopupType.OpenVip;
+			// The shop opens this window too; there is no lobby to note the popup in, and Instance
+			// would make an empty lobby manager.
+			if (UILobbyManager.IsInit)
+				UILobbyManager.Instance.popupType = UILobbyManager.PopupType.OpenVip;
 
             builder.Length = 0;
             builder.Append("[7c0000]");

@@ -58,6 +58,10 @@ namespace GameClient.Tests
         {
             Stock();
             OpenBlackMarket();
+            Click(market.transform.Find("Button_Help"));   // 도움말: 열고, 누르면 닫힌다
+            Assert.True(market.PopupHelp.activeSelf);
+            Click(market.PopupHelp);
+            Assert.False(market.PopupHelp.activeSelf);
             List<BlackMarketListContents> rows = market.bmList;
             Assert.Equal(("1,000", "icon_GOLD"), (rows[0].labelPrice.text, rows[0].iconPrice.spriteName));
             Assert.Equal(("10", "icon_CASH"), (rows[1].labelPrice.text, rows[1].iconPrice.spriteName));

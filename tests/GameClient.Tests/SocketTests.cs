@@ -139,7 +139,7 @@ namespace GameClient.Tests
             Assert.Equal(1015, screen.PopupEnhanceResult.SelectedItemData.UniqueId);
         }
 
-        // 10 단계 이상의 보석은 공예 버튼이 공예 창을 연다: 같은 종류의 다른 보석이 재료, Gemcrafting 의 첫 단계가 골드와 정수를 정한다.
+        // 10 단계 이상의 보석은 공예 버튼이 공예 창을 연다 (도움말과 정수 정보를 열고 닫는다): 같은 종류의 다른 보석이 재료, Gemcrafting 의 첫 단계가 골드와 정수를 정한다.
         // 확률을 넘지 않는 수가 나오면 공예 단계 (reidentifyCount) 가 오른다.
         [Fact]
         public void GemcraftingRaisesTheGemsCraftLevelForTheStepsGoldEssenceAndAGemOfItsKind()
@@ -160,6 +160,11 @@ namespace GameClient.Tests
             Assert.True(screen.GemcraftingHelpPopup.activeSelf);
             Click(screen.GemcraftingHelpPopup.transform);
             Assert.False(screen.GemcraftingHelpPopup.activeSelf);
+            Click(popup.transform.Find("Button_EssenceInfo"));   // 정수 정보도 그 정수의 설명으로 열고, 누르면 닫힌다
+            Assert.True(popup.essenceInfo.activeSelf);
+            Assert.Equal(Locale.Locale.Localize("UI.Pet.Essence." + step.essence.type.Replace("Essence", "") + ".Help"), popup.essenceDesc.text);
+            Click(popup.essenceInfo.transform);
+            Assert.False(popup.essenceInfo.activeSelf);
             long material = popup.MaterialSlot.GetComponentInChildren<ItemSlot>().itemSlotInfo.UniqueId;
             Assert.Contains(material, new long[] { 1015, 1016 });
             SeedSoThat(draw => draw < step.probability);

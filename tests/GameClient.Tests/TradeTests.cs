@@ -34,6 +34,10 @@ namespace GameClient.Tests
 
             PopupTradeWindow trade = OpenTrade();
             Assert.Equal("60", trade.kCoinCount.text);
+            Click(trade.transform.Find("Button_KCoinInfo"));   // K 코인 도움말: 열고, 누르면 닫힌다
+            Assert.True(trade.helpKCoin.activeSelf);
+            Click(trade.helpKCoin.transform);
+            Assert.False(trade.helpKCoin.activeSelf);
             TradeContent necklace = Necklace(trade);
             Assert.Equal(("KCOIN", 40), (necklace.productInfo.materialList.Single().itemId, necklace.productInfo.materialList.Single().amount));
             Assert.Equal("[FCFEFA]60/40[-]", necklace.counts[0].text);

@@ -35,6 +35,14 @@ namespace GameClient.Tests
             Assert.Equal((Level(1), Level(2)), (vip.VipLevelInfo_0.labelVipLevel.text, vip.VipLevelInfo_1.labelVipLevel.text));
             Assert.Equal(new[] { "AWAKENING_POINT", "Pet_Summon_Rare_Ticket" }, Rewards(vip.VipLevelInfo_1));
             Assert.True(vip.buttonPrev.activeSelf);
+
+            // 0 단계의 내 단계 버튼: 누르고 있는 동안 VIP 가 되는 길을 알린다
+            GameObject myLevel = vip.transform.Find("Button_MyVipLevel").gameObject;
+            myLevel.SendMessage("OnPress", true);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Event.OpenVipInfo"), "[7c0000]100") + "[-]", Object.FindObjectOfType<Popup>().message);
+            myLevel.SendMessage("OnPress", false);
+            Assert.Null(Object.FindObjectOfType<Popup>());
+            Assert.Equal(Level(1), vip.VipLevelInfo_0.labelVipLevel.text);
         }
 
         [Fact]
@@ -61,6 +69,14 @@ namespace GameClient.Tests
             Assert.Equal((Level(1), "100 / 500"), (vip.labelMyVipLevel.text, vip.labelMyVipGauge.text));
             Assert.True(vip.VipLevelInfo_0.iconClear.activeSelf);
             Assert.Equal(new[] { "LAPIS", "GOLD" }, Rewards(vip.VipLevelInfo_0));
+
+            // 다른 단계를 보다가 내 단계 버튼을 누르고 있으면 내 단계를 보이고, 떼면 보던 단계로 돌아간다.
+            Click(vip.buttonNext);
+            GameObject myLevel = vip.transform.Find("Button_MyVipLevel").gameObject;
+            myLevel.SendMessage("OnPress", true);
+            Assert.Equal((Level(1), Level(2)), (vip.VipLevelInfo_0.labelVipLevel.text, vip.VipLevelInfo_1.labelVipLevel.text));
+            myLevel.SendMessage("OnPress", false);
+            Assert.Equal((Level(2), Level(3)), (vip.VipLevelInfo_0.labelVipLevel.text, vip.VipLevelInfo_1.labelVipLevel.text));
         }
     }
 }
