@@ -116,13 +116,16 @@ public static partial class Scenes
 		return prefab;
 	}
 
-	// 이번 달 출석 화면 (UI/UIEventAttend): 보상 칸 프리팹 (EventAttendRewardList) 과 칸들이 놓이는 곳, 남은 날 글, 도움말
+	// 이번 달 출석 화면 (UI/UIEventAttend): 보상 칸 프리팹 (EventAttendRewardList) 과 칸들이 놓이는 곳, 남은 날 글, 도움말 (처음엔 꺼져 있다:
+	// 도움말 버튼이 띄우고 (OnShowHelpPopup), 누르면 닫힌다 (OnHideHelpPopup))
 	static GameObject EventAttendPrefab()
 	{
 		GameObject prefab = EngineHost.CreatePrefab("UIEventAttend");
 		UIEventAttend attend = prefab.AddComponent<UIEventAttend>();
 		Give(attend, "helpPopup", "@AttendList:EventAttendRewardList", "AttendListParent", "labelAttendCount");
 		attend.helpPopup.SetActive(false);
+		ClickTo(prefab, "Button_Help", attend, "OnShowHelpPopup");
+		ClickTo(attend.helpPopup, attend, "OnHideHelpPopup");
 		GiveAll(attend.AttendList.GetComponent<EventAttendRewardList>());
 		return prefab;
 	}

@@ -190,7 +190,8 @@ public static partial class Scenes
 	}
 
 	// 로비의 모드 목록의 도전 모드가 여는 화면 (씬 ChallengeMode): 몬스터 웨이브, 타워 트라이얼, 월드 레이드, 원정.
-	// 잠긴 모드의 덮개는 켜질 때 그 레벨 글을 이름으로 찾는다. 월드 레이드의 보스 고르기 창은 보스마다 한 칸 (이름이 월드 레이드 id) 과 닫기 (Button_WorldRaidHide).
+	// 잠긴 모드의 덮개는 켜질 때 그 레벨 글을 이름으로 찾는다. 월드 레이드의 보스 고르기 창은 보스마다 한 칸 (이름이 월드 레이드 id, 그 잠금을 누르면 열리는 레벨을 알린다)
+	// 과 닫기 (Button_WorldRaidHide).
 	static void BuildChallengeMode()
 	{
 		GameObject root;
@@ -207,6 +208,7 @@ public static partial class Scenes
 		{
 			WorldRaidBossListContents contents = Child<WorldRaidBossListContents>(challenge.PopupWorldRaidBossSelect.gameObject, boss);
 			GiveAll(contents);
+			ClickTo(contents.iconLock, contents, "OnShowClosePopup");   // 잠금 (레벨이 모자라면 켜진다): 누르면 열리는 레벨을 알린다
 			challenge.PopupWorldRaidBossSelect.bossList.Add(contents);
 		}
 		Buttons(challenge.PopupWorldRaidBossSelect.gameObject, typeof(PopupWorldRaidBossSelect.ButtonType), challenge.PopupWorldRaidBossSelect, "OnClickButtonEvent");

@@ -92,6 +92,11 @@ namespace GameClient.Tests
             Assert.Equal(StaticDataManager.Instance.loginRewardData[Constants.DEFAULT_REWARD_MONTH].LoginRewardList.Count, days.Length);
             Assert.True(days.Single(day => day.name == "AttendRewardList_0").iconLine.activeSelf);
             Assert.False(days.Single(day => day.name == "AttendRewardList_1").iconLine.activeSelf);
+            UIEventAttend attend = Found<UIEventAttend>();   // 출석 화면의 도움말: 열고, 누르면 닫힌다
+            Click(attend.transform.Find("Button_Help").gameObject);
+            Assert.True(attend.helpPopup.activeSelf);
+            Click(attend.helpPopup);
+            Assert.False(attend.helpPopup.activeSelf);
 
             // 같은 날 다시 로그인하면 출석이 아니고 보상도 없다.
             LogIn();

@@ -96,7 +96,7 @@ namespace GameClient.Tests
             Assert.Equal(Mathf.FloorToInt((3000000f - damage) / 3000000f * 100f) + "%", screen.labelBossHpPer.text);
         }
 
-        // 거절: 잠긴 보스는 열리지 않고, 지난 시즌의 보스는 볼 수만 있고, 입장권이 입장료보다 적으면 입장권을 묻는다.
+        // 거절: 잠긴 보스는 열리지 않고 (그 잠금은 열리는 레벨을 알린다), 지난 시즌의 보스는 볼 수만 있고, 입장권이 입장료보다 적으면 입장권을 묻는다.
         [Fact]
         public void TheWorldRaidRefusesALockedBossAPastSeasonAndTooFewTickets()
         {
@@ -104,9 +104,15 @@ namespace GameClient.Tests
             LogInAndSelect("1");
             PopupWorldRaidBossSelect popup = OpenBossSelect();
 
-            popup.bossList.Find(b => b.name == "WR_St07").SendMessage("OnClick");
+            WorldRaidBossListContents locked = popup.bossList.Find(b => b.name == "WR_St07");
+            locked.SendMessage("OnClick");
             Frames();
             Assert.Equal(StaticdataConstants.CHANLLENGE_MODE, scenes[scenes.Count - 1]);
+            locked.iconLock.SendMessage("OnClick");   // 잠금을 누르면 열리는 레벨을 알린다
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.SelectWorldRaid.CloseWorldRaid"), "[ff0000]" + StaticDataManager.Instance.worldRaidData["WR_St07"].Name + "[-]",
+                "[ff0000]" + string.Format(Locale.Locale.Localize("UI.Common.Level"), 60) + "[-]"), ShownPopup.message);
+            AnswerPopup(true);
+            Assert.Null(ShownPopup);
             Press("Button_WorldRaidHide");   // 잠긴 보스는 열리지 않으니 창을 닫는다
             Assert.False(popup.gameObject.activeSelf);
             Press("Button_WorldRaid");
