@@ -259,8 +259,10 @@ namespace GameClient.Tests
 
         CharacterSupportContents Support(int order) => hall.characterSupportContents.Find(s => s.index == order);
 
+        // 서브 자리에 넣은 캐릭터: 서버의 순서가 바뀌고, 시즌 직업 도움말 (시즌 직업은 Gradiberserker 와 Ripper) 의 레벨 구간 표가
+        // 메인 (Gradi, 30 레벨: 25~34) 과 서브 (Ripper, 20 레벨: 15~24) 의 구간을 표시한다. 특화 탭은 특화 스킬의 구간이다. 닫기로 닫는다.
         [Fact]
-        public void PuttingACharacterInASupportSlotUpdatesTheOrderOnTheServer()
+        public void PuttingACharacterInASupportSlotUpdatesTheOrderOnTheServerAndTheSeasonClassHelpMarksIt()
         {
             OpenHall();
             Click(Support(2).gameObject);
@@ -272,6 +274,22 @@ namespace GameClient.Tests
             Assert.Equal(ripper.classData.iconSpriteName, Support(2).Icon.spriteName);
             Assert.True(Row("Ripper").supportMark.activeSelf);
             Assert.Null(UIToggle.GetActiveToggle(2));
+
+            Click(hall.transform.Find("Button_SeasonClassHelp").gameObject);
+            PopupSeasonClassInfo help = hall.PopupSeasonClassInfo;
+            Assert.True(help.gameObject.activeSelf);
+            Assert.Equal(Localize("UI.Hall.SeasonClass.MainSub"), help.labelTabInfo.text);
+            SeasonClassListContents[] rows = help.SeasonClassListController.GetComponentsInChildren<SeasonClassListContents>();
+            Assert.Equal(7, rows.Length);
+            Assert.Equal((string.Format(Localize("UI.Hall.SeasonClass.Level"), 25, 34), "Attack power +30", "Max HP +150"), (rows[2].label_0.text, rows[2].label_1.text, rows[2].label_2.text));
+            Assert.Equal(new[] { (false, false), (false, true), (true, false), (false, false) }, rows.Take(4).Select(row => (row.selectedList[0].activeSelf, row.selectedList[1].activeSelf)));
+
+            Click(help.tabs[1].gameObject);
+            rows = help.SeasonClassListController.GetComponentsInChildren<SeasonClassListContents>();
+            Assert.Equal(Localize("UI.Hall.SeasonClass.Individual"), help.labelTabInfo.text);
+            Assert.Equal(new[] { string.Format(Localize("UI.Hall.SeasonClass.Level"), 5, 34), string.Format(Localize("UI.Hall.SeasonClass.Level"), 35, 70) }, rows.Select(row => row.label_0.text));
+            Click(help.transform.Find("Button_Close").gameObject);
+            Assert.False(help.gameObject.activeSelf);
         }
 
         [Fact]
