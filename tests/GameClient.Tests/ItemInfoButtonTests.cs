@@ -41,13 +41,29 @@ namespace GameClient.Tests
             Server.accountModel.characters.Find(c => c.id == characterId).inventory.Add(new InventoryModel { id = id, itemId = itemId, count = count, equipPart = -1 });
         }
 
-        // 로비의 인벤토리 버튼이 여는 화면에서 장착 안 한 무기를 누르면, 팝업이 그것과 장착한 무기를 나란히 보이고, 장착 버튼이 그것을 장착한다.
+        // 로비의 인벤토리 버튼이 여는 화면: 칸을 누르고 있으면 1 초 뒤에 그 아이템의 툴팁이 뜨고 떼도 남는다 (툴팁을 누르면 닫힌다, 그 전에 떼면 뜨지 않는다).
+        // 장착 안 한 무기를 누르면, 팝업이 그것과 장착한 무기를 나란히 보이고, 장착 버튼이 그것을 장착한다.
         [Fact]
-        public void TheInventorysPopupShowsATappedWeaponBesideTheWornOneAndItsEquipButtonEquipsIt()
+        public void TheInventoryShowsAHeldSlotsTooltipAndATappedWeaponBesideTheWornOneWhoseEquipButtonEquipsIt()
         {
             LogInAndSelect("1");
             UIInventoryManager screen = OpenInventory();
             string power = screen.labelPower.text;
+
+            ItemSlot worn = screen.equips[0];   // Equip-weapon: 1011 Work_WEAPON_High
+            worn.SendMessage("OnPress", true);
+            EngineHost.Frame(0.5f);
+            worn.SendMessage("OnPress", false);
+            EngineHost.Frame(1f);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<Tooltip>());
+            worn.SendMessage("OnPress", true);
+            EngineHost.Frame(0.6f);
+            EngineHost.Frame(0.6f);
+            worn.SendMessage("OnPress", false);
+            Tooltip tooltip = UnityEngine.Object.FindObjectOfType<Tooltip>();
+            Assert.Contains((string)Slot(Tab.EQUIPMENT_TAB, 1011).itemData.Name, tooltip.GetComponentInChildren<TooltipEquipment>().labelName.text);
+            Click(tooltip);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<Tooltip>());
 
             PopupItemInfoManager popup = Tap(screen, 1012);   // Work_WEAPON_Rare, 장착한 것은 1011 Work_WEAPON_High
 
