@@ -18,6 +18,7 @@ public static partial class Scenes
 			case "UI/PopupReturnAccountReward": return ReturnAccountRewardPrefab();
 			case "UI/Panel_EventGrowupLevel": return GrowupLevelPrefab();
 			case "UI/Panel_EventGrowupATKPower": return GrowupPowerPrefab();
+			case "UI/Panel_EventCustomized2": return EventCustomizedPrefab();
 			case "UI/ShortCut": return ShortCutPrefab();
 			case "UI/UIPowerChangeDisplay": return PowerChangeDisplayPrefab();
 		}
@@ -70,6 +71,32 @@ public static partial class Scenes
 		return prefab;
 	}
 
+	// 이달의 이벤트 창 (UI/Panel_EventCustomized2, PopupEventCustomized): 제목과 기간, 설명 글, 마오 그림, 종류 그림과 종류마다의 그림 넷 (처음엔 꺼져 있다,
+	// 이번 기간의 것이 켜진다), 오른쪽 글 자리와 버튼 바탕, 구매 버튼 (EventLimitedButtons: 제목·부제·값 글과 잠금, 누르면 그 상품을 사고 창을 닫는다), 닫기 (ConfirmHide)
+	static GameObject EventCustomizedPrefab()
+	{
+		GameObject prefab = EngineHost.CreatePrefab("Panel_EventCustomized2");
+		prefab.AddComponent<UIPanel>();
+		PopupEventCustomized popup = prefab.AddComponent<PopupEventCustomized>();
+		popup.popupState = LimitedPackageManager.LimitedPackageType.EventCustomized;
+		Give(popup, "NoticeLabel", "TitleLabel", "instructor", "iconType", "rightBtnBg2", "rightLabel1", "packageDescLabel", "listButtons*1");
+		popup.iconTypes = new GameObject[4];
+		for (int i = 0; i < popup.iconTypes.Length; i++)
+		{
+			popup.iconTypes[i] = Child<UISprite>(prefab, "IconType_" + i).gameObject;
+			popup.iconTypes[i].SetActive(false);
+		}
+		EventLimitedButtons buy = popup.listButtons[0];
+		buy.name = "Button_Buy";
+		buy.gameObject.AddComponent<UIButton>();
+		buy.gameObject.AddComponent<BoxCollider>();
+		buy.parent = popup;
+		Give(buy, "labelTitle", "labelSubTitle", "labelPrice", "disabled");
+		buy.disabled.SetActive(false);
+		ClickTo(prefab, "Button_Close", popup, "ConfirmHide");
+		return prefab;
+	}
+
 	// 레벨업 성장 패키지 창 (UI/Panel_EventGrowupLevel): 구매 버튼, 왼쪽 (일반) 과 오른쪽 (특별) 보상 줄 프리팹과 그 목록. 줄의 받기 버튼은 OnClickReceiveBtn.
 	static GameObject GrowupLevelPrefab()
 	{
@@ -89,13 +116,16 @@ public static partial class Scenes
 		return prefab;
 	}
 
-	// 이번 달 출석 화면 (UI/UIEventAttend): 보상 칸 프리팹 (EventAttendRewardList) 과 칸들이 놓이는 곳, 남은 날 글, 도움말
+	// 이번 달 출석 화면 (UI/UIEventAttend): 보상 칸 프리팹 (EventAttendRewardList) 과 칸들이 놓이는 곳, 남은 날 글, 도움말 (처음엔 꺼져 있다:
+	// 도움말 버튼이 띄우고 (OnShowHelpPopup), 누르면 닫힌다 (OnHideHelpPopup))
 	static GameObject EventAttendPrefab()
 	{
 		GameObject prefab = EngineHost.CreatePrefab("UIEventAttend");
 		UIEventAttend attend = prefab.AddComponent<UIEventAttend>();
 		Give(attend, "helpPopup", "@AttendList:EventAttendRewardList", "AttendListParent", "labelAttendCount");
 		attend.helpPopup.SetActive(false);
+		ClickTo(prefab, "Button_Help", attend, "OnShowHelpPopup");
+		ClickTo(attend.helpPopup, attend, "OnHideHelpPopup");
 		GiveAll(attend.AttendList.GetComponent<EventAttendRewardList>());
 		return prefab;
 	}
@@ -184,6 +214,13 @@ public static partial class Scenes
 
 		SettingWindow(lobby);
 
+		// 이달의 이벤트 버튼 (살 수 있는 동안 보인다): 이름과 남은 시간 글, 새 표시 (처음엔 꺼져 있다), 기간 그림 넷. 누르면 (OnClick) 이달의 이벤트 창을 연다.
+		lobby.eventCustomizedButton.AddComponent<BoxCollider>();
+		EventCustomizedLobbyButton customized = lobby.eventCustomizedButton.AddComponent<EventCustomizedLobbyButton>();
+		Give(customized, "iconList*4");
+		GiveAll(customized);
+		customized.newIcon.SetActive(false);
+
 		// 숨긴 메뉴 (처음엔 꺼져 있다, Button_HideMenu 가 켜고 끈다) 와 첫 구매 창 (처음엔 꺼져 있다): 그 구매·닫기 버튼은 창 안에 있다.
 		Give(lobby, "hideMenu", "PopupFirstPurchase");
 		lobby.hideMenu.SetActive(false);
@@ -221,11 +258,17 @@ public static partial class Scenes
 		Give(lobby, "PopupEnvironmentSetting");
 		PopupEnvironmentSettingWindow window = lobby.PopupEnvironmentSetting;
 		window.gameObject.SetActive(false);
-		Give(window, "tabs*3:TabButtonController", "Setting", "Info", "InfoCN", "Maker", "firstLogInReward", "ContactUsButton", "ProvisionButton",
-			"CommunityButton", "AllNotice", "ServerPushGameObj", "LocalPushGameObj", "BottomPushDescription", "cscodeLabel", "versionLabel");
-		// 로그인·로그아웃 버튼: 누르면 OnClickButton 이 그 버튼과 함께 불린다 (버튼 이름으로 할 일을 고른다).
+		Give(window, "tabs*3:TabButtonController", "Setting", "Info", "InfoCN", "Maker", "firstLogInReward", "AllNotice", "ServerPushGameObj", "LocalPushGameObj",
+			"BottomPushDescription", "cscodeLabel", "versionLabel");
+		// Buttons 의 버튼들 (로그인·로그아웃, 캐릭터 선택, 계정 정보, 도움말, 문의, 약관, 커뮤니티; 뒤의 셋은 창이 보이거나 숨기는 것):
+		// 누르면 OnClickButton 이 그 버튼과 함께 불린다 (버튼 이름으로 할 일을 고른다).
 		window.LoginButton = Button(window.gameObject, "Button_LogIn", window, "OnClickButton").gameObject;
 		window.LogOutButton = Button(window.gameObject, "Button_LogOut", window, "OnClickButton").gameObject;
+		foreach (string name in new[] { "Button_GoCharacterSelect", "Button_GoHIVE", "Button_Help" })
+			Button(window.gameObject, name, window, "OnClickButton");
+		window.ContactUsButton = Button(window.gameObject, "Button_ContactUs", window, "OnClickButton").gameObject;
+		window.ProvisionButton = Button(window.gameObject, "Button_Provision", window, "OnClickButton").gameObject;
+		window.CommunityButton = Button(window.gameObject, "Button_Community", window, "OnClickButton").gameObject;
 		foreach (UIToggle tab in window.tabs)
 		{
 			tab.group = 30;
