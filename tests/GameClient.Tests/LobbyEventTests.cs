@@ -289,7 +289,7 @@ namespace GameClient.Tests
             PopupEventCustomized popup = Found<PopupEventCustomized>();
             Assert.True(popup.gameObject.activeSelf && popup.iconTypes[period % 4].activeSelf);
             Assert.Equal("UI.EventCustomized.CUSTOMIZED_" + type + ".Title", popup.TitleLabel.text);
-            Assert.Equal(("customized_" + type.ToLower(), "Not Available"), (popup.listButtons[0].ProductId, popup.listButtons[0].labelPrice.text));
+            Assert.Equal(("customized_" + type.ToLower(), "9.99"), (popup.listButtons[0].ProductId, popup.listButtons[0].labelPrice.text));
 
             int mails = Server.accountMailList.Count;
             Click(popup.listButtons[0].gameObject);
