@@ -315,7 +315,7 @@ public static partial class Scenes
 		Give(clear, "rankSprite*5");
 		GiveAll(clear);
 		ItemList(clear.itemSlotList);
-		Button(clear.gameObject, "TouchArea", clear, "OnTouchScreen");
+		ForceLabel(clear.forceLabel, clear, ForceSelectLabelController.ForceStep.STEP1, Button(clear.gameObject, "TouchArea", clear, "OnTouchScreen").gameObject);
 
 		// 엘리트 클리어 화면: 성공 (글 하나) 과 실패, 점수 글, 드롭 칸 다섯, 보상 상자 칸, 조이스틱. 누르면 (OnTuchScreen) 스테이지 선택으로
 		EliteStageClearController elite = stage.EliteStageClearController;
@@ -346,6 +346,9 @@ public static partial class Scenes
 		GiveAll(fastStart);
 		fastStart.ToolTip.SetActive(false);
 		ClickTo(fastStart.ToolTip, fastStart, "OnCloseFastStartToolTip");
+		// 대신 고르는 글: 상자는 스스로 Box1~3 중 하나를 찾고, 둘째 상자는 넘긴다 (Button_Pass)
+		ForceLabel(reward.forceLabel2, reward, ForceSelectLabelController.ForceStep.STEP2, null);
+		ForceLabel(reward.forceLabel3, reward, ForceSelectLabelController.ForceStep.STEP3, reward.transform.Find("Button_Pass").gameObject);
 
 		// 죽음 창: 부활 (Button_Yes) 과 포기 (Button_No) 는 창 바로 아래 (누르면 PopupWindow.OnClickButtonEvent 가 창에 알린다)
 		PopupDie die = stage.popupDie;
@@ -366,5 +369,17 @@ public static partial class Scenes
 		Button(pause.gameObject, "Button_Ok", pause, "OnClickButtonEvent");
 		Button(pause.gameObject, "Button_Close", pause, "OnClickButtonEvent");
 		GuildBattleUi(panel);
+	}
+
+	// 클리어와 보상 화면의 강제 터치 글 (ForceSelectLabelController): 화면이 켜기 전에는 꺼져 있고, 켜지면 초를 센 뒤 (자동 시작이면 1 초, 아니면 3 초)
+	// 그 단계를 대신 한다 (messageTarget 의 화면에 senderGameObject 를 누른 것으로 보낸다)
+	static void ForceLabel(GameObject label, MonoBehaviour screen, ForceSelectLabelController.ForceStep step, GameObject sender)
+	{
+		label.AddComponent<UILabel>();
+		ForceSelectLabelController force = label.AddComponent<ForceSelectLabelController>();
+		force.stepType = step;
+		force.messageTarget = screen.gameObject;
+		force.senderGameObject = sender;
+		label.SetActive(false);
 	}
 }

@@ -167,7 +167,7 @@ namespace GameClient.Tests
             Assert.DoesNotContain(log, line => line.Contains("Stage/Start"));
         }
 
-        // 자동 시작 (도우미 창의 자동 시작 → 설정의 시작) 으로 첫 스테이지를 시작해 깨고, 보상 화면에서 첫 상자를 고르고 두 번째는 넘긴다
+        // 자동 시작 (도우미 창의 자동 시작 → 설정의 시작) 으로 첫 스테이지를 시작해 깨고 클리어 화면을 연다 (그 뒤로는 아무것도 누르지 않는다)
         void AutoStartAndClearTheFirstStage(string characterId)
         {
             OpenStageSelect(characterId);
@@ -180,16 +180,20 @@ namespace GameClient.Tests
             UntilTheStage("RG01_St01");
             Assert.True(InventoryOverflowManager.Instance.AutoStart);
             PlayToTheClear();
-            PassTheSecondBox();
         }
 
-        // 자동 시작: 깬 뒤 보상 화면의 마지막 단계에서 (빠른 시작을 누르고) 스테이지 선택을 거쳐 같은 스테이지를 스스로 다시 시작한다 (스태미나를 쓴다).
+        // 자동 시작: 깬 뒤 아무것도 누르지 않아도 클리어 화면과 보상 화면의 강제 터치 글이 1 초를 세고 화면을 넘기고, 상자 하나를 고르고, 두 번째는
+        // 넘긴다. 마지막 단계에서 (빠른 시작을 누르고) 스테이지 선택을 거쳐 같은 스테이지를 스스로 다시 시작한다 (스태미나를 쓴다).
         [Fact]
         public void AutoStartStartsTheSameStageAgainByItselfAfterItsClear()
         {
             AutoStartAndClearTheFirstStage("3");   // Scythe, 15 레벨: 첫 스테이지의 쉬움
+            GameObject force = UIStageManager.Instance.clearController.forceLabel;
+            RunUntil(() => force.activeSelf, 300, "the clear screen's countdown");
+            Frames(1);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Stage.ForceSelect"), "[ffff00]1[-]"), force.GetComponent<UILabel>().text);
 
-            RunUntil(() => scenes.Count(scene => scene == "RG01_St01") == 2, 100, "the stage started again");
+            RunUntil(() => scenes.Count(scene => scene == "RG01_St01") == 2, 600, "the stage started again");
             UntilTheStage("RG01_St01");
             Assert.Equal(new[] { StaticdataConstants.SCENE_LOBBY, StaticdataConstants.SELECT_STAGE, "RG01_St01", StaticdataConstants.LOADING_STAGE,
                 StaticdataConstants.SELECT_STAGE, "RG01_St01", StaticdataConstants.LOADING_STAGE }, scenes);
@@ -205,7 +209,7 @@ namespace GameClient.Tests
             AutoStartAndClearTheFirstStage("3");
             Assert.Equal(0, ServerCharacter("3").stamina);
 
-            RunUntil(() => log.Exists(line => line.StartsWith("[Error] Request Stage/Start failed: " + KritikaMobile.Network.Mock.MockStageNetworkHandler.ERROR_NOT_ENOUGH_STAMINA)), 100, "the refused start");
+            RunUntil(() => log.Exists(line => line.StartsWith("[Error] Request Stage/Start failed: " + KritikaMobile.Network.Mock.MockStageNetworkHandler.ERROR_NOT_ENOUGH_STAMINA)), 600, "the refused start");
             Frames(5);
             Assert.False(InventoryOverflowManager.Instance.AutoStart);
             Assert.Equal(StaticdataConstants.SELECT_STAGE, scenes.Last());
