@@ -33,14 +33,7 @@ namespace GameClient.Tests
         PopupFunctionallyList AnswerYesToTheStaminaRefusal()
         {
             ServerCharacter("1").stamina = 0;
-            RalratiaManager.Instance.Initialize();
-            RalratiaManager.Instance.Login(true);
-            RunUntil(() => SceneInitializationManager.Instance.isLogin, 50, "the platform login");
-            SelectCharacter("1");
-            Scenes.BuildScenes(null);
-            SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
-            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
-            Frames();
+            EnterLobby("1", true);
             UILobbyManager.Instance.UI_EnterModeType(ModeListController.StageModeType.STAGEMODE);
             RunUntil(() => UISelectStageModeManager.IsInit, 10, "the stage select screen");
             Frames();

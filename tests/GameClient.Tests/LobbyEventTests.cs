@@ -16,24 +16,6 @@ namespace GameClient.Tests
             Frames();
         }
 
-        // throughPlatform: 부트 씬과 시작 화면이 하는 것처럼 플랫폼 (결제하는 곳) 에 손님으로 로그인한 뒤 게임 서버에 로그인한다.
-        void EnterLobby(string characterId = "1", bool throughPlatform = false)
-        {
-            if (throughPlatform)
-            {
-                RalratiaManager.Instance.Initialize();
-                RalratiaManager.Instance.Login(true);
-                RunUntil(() => SceneInitializationManager.Instance.isLogin, 50, "the platform login");
-                SelectCharacter(characterId);
-            }
-            else
-                LogInAndSelect(characterId);
-            Scenes.BuildScenes(null);
-            SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
-            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
-            Frames();
-        }
-
         static string Today => TimeUtil.GetServerTime(Server.accountModel.timezoneRawOffset).ToString("yyyyMMdd");
 
         [Fact]

@@ -280,14 +280,7 @@ namespace GameClient.Tests
         // (남은 한정 패키지가 있으면) 스스로 띄우고, 이벤트 버튼 (Button_Event) 으로도 연다.
         PopupEvent10Time EnterLobby(string characterId = "1")
         {
-            RalratiaManager.Instance.Initialize();
-            RalratiaManager.Instance.Login(true);
-            RunUntil(() => SceneInitializationManager.Instance.isLogin, 50, "the platform login");
-            SelectCharacter(characterId);
-            Scenes.BuildScenes(null);
-            SceneLoader.Load(StaticData.StaticdataConstants.SCENE_LOBBY);
-            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
-            Frames();
+            EnterLobby(characterId, true);
             return Object.FindObjectsOfType<PopupEvent10Time>().SingleOrDefault();
         }
 

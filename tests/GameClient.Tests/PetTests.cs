@@ -179,15 +179,7 @@ namespace GameClient.Tests
         [Fact]
         public void TheSuperiorPetOfferListsTheSuperiorPetsAndAnUnpaidBuyGivesNothing()
         {
-            // 부트 씬과 시작 화면이 하는 것: 플랫폼 초기화와 손님 로그인, 그 뒤에 게임 서버 로그인
-            RalratiaManager.Instance.Initialize();
-            RalratiaManager.Instance.Login(true);
-            RunUntil(() => SceneInitializationManager.Instance.isLogin, 50, "the platform login");
-            SelectCharacter("1");
-            Scenes.BuildScenes(null);
-            SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
-            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
-            Frames();
+            EnterLobby("1", true);
             GameObject.Find("Button_Pet").SendMessage("OnClick");
             RunUntil(() => UIPetManager.IsInit, 10, "the pet screen");
             Frames();

@@ -16,20 +16,7 @@ namespace GameClient.Tests
         // 로비의 상점 버튼 (UILobbyManager.OnClickButtonEvent) 으로 상점에 간다.
         protected void OpenShop(string characterId = "1", bool throughPlatform = false)
         {
-            if (throughPlatform)
-            {
-                // 부트 씬과 시작 화면이 하는 것: 플랫폼 초기화와 손님 로그인, 그 뒤에 게임 서버 로그인
-                RalratiaManager.Instance.Initialize();
-                RalratiaManager.Instance.Login(true);
-                RunUntil(() => SceneInitializationManager.Instance.isLogin, 50, "the platform login");
-                SelectCharacter(characterId);
-            }
-            else
-                LogInAndSelect(characterId);
-            Scenes.BuildScenes(null);
-            SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
-            RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
-            Frames();
+            EnterLobby(characterId, throughPlatform);
             UILobbyManager.Instance.OnClickButtonEvent(GameObject.Find("Button_Shop"));
             RunUntil(() => UIShopManager.IsInit, 10, "the shop");
             Frames();
