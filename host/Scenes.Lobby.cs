@@ -55,7 +55,7 @@ public static partial class Scenes
 		return prefab;
 	}
 
-	// 공격력 성장 패키지 창 (UI/Panel_EventGrowupATKPower): 구매 버튼, 제목과 설명, 보상 줄 프리팹과 그 목록. 줄의 받기 버튼은 OnClickReceiveBtn.
+	// 공격력 성장 패키지 창 (UI/Panel_EventGrowupATKPower): 구매 버튼, 제목과 설명, 보상 줄 프리팹과 그 목록, 닫기 (ConfirmHide). 줄의 받기 버튼은 OnClickReceiveBtn.
 	static GameObject GrowupPowerPrefab()
 	{
 		GameObject prefab = EngineHost.CreatePrefab("Panel_EventGrowupATKPower");
@@ -68,36 +68,37 @@ public static partial class Scenes
 		row.ButtonGet.AddComponent<BoxCollider>();
 		row.ButtonGet.AddComponent<UIButton>().onClick.Add(new EventDelegate(row, "OnClickReceiveBtn"));
 		row.BgBlack.SetActive(false);
+		ClickTo(prefab, "Button_Close", popup, "ConfirmHide");
 		return prefab;
 	}
 
 	// 이달의 이벤트 창 (UI/Panel_EventCustomized2, PopupEventCustomized): 제목과 기간, 설명 글, 마오 그림, 종류 그림과 종류마다의 그림 넷 (처음엔 꺼져 있다,
-	// 이번 기간의 것이 켜진다), 오른쪽 글 자리와 버튼 바탕, 구매 버튼 (EventLimitedButtons: 제목·부제·값 글과 잠금, 누르면 그 상품을 사고 창을 닫는다), 닫기 (ConfirmHide)
+	// 이번 기간의 것이 켜진다), 오른쪽 글 자리와 버튼 바탕, 구매 버튼 (EventCustomizedbutton: 제목·부제·값 글과 잠금, 종류 글과 그림 둘, 누르면 그 상품을 사고 창을 닫는다), 닫기 (ConfirmHide)
 	static GameObject EventCustomizedPrefab()
 	{
 		GameObject prefab = EngineHost.CreatePrefab("Panel_EventCustomized2");
 		prefab.AddComponent<UIPanel>();
 		PopupEventCustomized popup = prefab.AddComponent<PopupEventCustomized>();
 		popup.popupState = LimitedPackageManager.LimitedPackageType.EventCustomized;
-		Give(popup, "NoticeLabel", "TitleLabel", "instructor", "iconType", "rightBtnBg2", "rightLabel1", "packageDescLabel", "listButtons*1");
+		Give(popup, "NoticeLabel", "TitleLabel", "instructor", "iconType", "rightBtnBg2", "rightLabel1", "packageDescLabel");
 		popup.iconTypes = new GameObject[4];
 		for (int i = 0; i < popup.iconTypes.Length; i++)
 		{
 			popup.iconTypes[i] = Child<UISprite>(prefab, "IconType_" + i).gameObject;
 			popup.iconTypes[i].SetActive(false);
 		}
-		EventLimitedButtons buy = popup.listButtons[0];
-		buy.name = "Button_Buy";
+		EventCustomizedbutton buy = Child<EventCustomizedbutton>(prefab, "Button_Buy");
+		popup.listButtons = new List<EventLimitedButtons> { buy };
 		buy.gameObject.AddComponent<UIButton>();
 		buy.gameObject.AddComponent<BoxCollider>();
 		buy.parent = popup;
-		Give(buy, "labelTitle", "labelSubTitle", "labelPrice", "disabled");
+		Give(buy, "labelTitle", "labelSubTitle", "labelPrice", "disabled", "labelTypes*2", "iconTypes*2", "LabelType_1_2");
 		buy.disabled.SetActive(false);
 		ClickTo(prefab, "Button_Close", popup, "ConfirmHide");
 		return prefab;
 	}
 
-	// 레벨업 성장 패키지 창 (UI/Panel_EventGrowupLevel): 구매 버튼, 왼쪽 (일반) 과 오른쪽 (특별) 보상 줄 프리팹과 그 목록. 줄의 받기 버튼은 OnClickReceiveBtn.
+	// 레벨업 성장 패키지 창 (UI/Panel_EventGrowupLevel): 구매 버튼, 왼쪽 (일반) 과 오른쪽 (특별) 보상 줄 프리팹과 그 목록, 닫기 (ConfirmHide). 줄의 받기 버튼은 OnClickReceiveBtn.
 	static GameObject GrowupLevelPrefab()
 	{
 		GameObject prefab = EngineHost.CreatePrefab("Panel_EventGrowupLevel");
@@ -113,11 +114,12 @@ public static partial class Scenes
 			get.AddComponent<UIButton>().onClick.Add(new EventDelegate(row, "OnClickReceiveBtn"));
 			((GameObject)row.GetType().GetField("BgBlack").GetValue(row)).SetActive(false);
 		}
+		ClickTo(prefab, "Button_Close", popup, "ConfirmHide");
 		return prefab;
 	}
 
 	// 이번 달 출석 화면 (UI/UIEventAttend): 보상 칸 프리팹 (EventAttendRewardList) 과 칸들이 놓이는 곳, 남은 날 글, 도움말 (처음엔 꺼져 있다:
-	// 도움말 버튼이 띄우고 (OnShowHelpPopup), 누르면 닫힌다 (OnHideHelpPopup))
+	// 도움말 버튼이 띄우고 (OnShowHelpPopup), 누르면 닫힌다 (OnHideHelpPopup)), 닫기 (Hide: 복귀 출석 창을 띄우고 화면을 지운다)
 	static GameObject EventAttendPrefab()
 	{
 		GameObject prefab = EngineHost.CreatePrefab("UIEventAttend");
@@ -126,6 +128,7 @@ public static partial class Scenes
 		attend.helpPopup.SetActive(false);
 		ClickTo(prefab, "Button_Help", attend, "OnShowHelpPopup");
 		ClickTo(attend.helpPopup, attend, "OnHideHelpPopup");
+		ClickTo(prefab, "Button_Close", attend, "Hide");
 		GiveAll(attend.AttendList.GetComponent<EventAttendRewardList>());
 		return prefab;
 	}
@@ -228,19 +231,21 @@ public static partial class Scenes
 			root.transform.Find(name).parent = lobby.PopupFirstPurchase.transform;
 		lobby.PopupFirstPurchase.SetActive(false);
 
-		// 이벤트 출석 창 (처음엔 꺼져 있다, 출석 버튼이 연다): 이레의 보상 줄과 날마다 받은 표시. 닫으면 이번 달 출석 화면이 열린다.
+		// 이벤트 출석 창 (처음엔 꺼져 있다, 출석 버튼이 연다): 이레의 보상 줄과 날마다 받은 표시. 닫으면 (Button_Close: Hide) 이번 달 출석 화면이 열린다.
 		Give(lobby, "popupUpdateAttendReward");
 		PopupUpdateAttendReward update = (PopupUpdateAttendReward)typeof(UILobbyManager).GetField("popupUpdateAttendReward", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(lobby);
 		update.gameObject.SetActive(false);
 		Give(update, "helpPanel", "weekRewardList*7", "@rewardPrefab:ItemSlot", "rewardList*7");
 		foreach (ReturnAccountRewardContents day in (List<ReturnAccountRewardContents>)typeof(PopupUpdateAttendReward).GetField("rewardList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(update))
 			AttendDay(day);
+		ClickTo(update.gameObject, "Button_Close", update, "Hide");
 
-		// 접속 시간 보상 창 (처음엔 꺼져 있다): 보상마다 한 줄 (시간, 아이템 칸, 이름, 받기 버튼). 버튼은 상태마다 색 그림 (Blue, Red, Gray) 하나를 켠다.
+		// 접속 시간 보상 창 (처음엔 꺼져 있다): 보상마다 한 줄 (시간, 아이템 칸, 이름, 받기 버튼), 닫기 (OnClose). 버튼은 상태마다 색 그림 (Blue, Red, Gray) 하나를 켠다.
 		Give(lobby, "PopupConnectingReward");
 		PopupConnectingReward connecting = lobby.PopupConnectingReward;
 		connecting.gameObject.SetActive(false);
 		Give(connecting, "lbNextRewardTime", "rewardInfoList*3");
+		ClickTo(connecting.gameObject, "Button_Close", connecting, "OnClose");
 		foreach (ConnectingRewardInfo row in connecting.rewardInfoList)
 		{
 			GiveAll(row);

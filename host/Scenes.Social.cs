@@ -50,12 +50,13 @@ public static partial class Scenes
 		Give(search.inputId, "label");
 		Button(search.gameObject, PopupFriendSearch.ButtonSearchType.Button_Search.ToString(), search, "OnClickButtonEvent");
 		Button(search.gameObject, PopupFriendSearch.ButtonSearchType.Button_Friend.ToString(), search, "OnClickButtonEvent");
+		Button(search.gameObject, "Button_Close", search, "OnClickButtonEvent");   // 창의 OnClickButtonEvent 가 OnPressedButtonClosed 로
 		GiveAll(search.FriendListContents);
 		CharDetailInfoParts(window.popupCharDetailInfo);
 	}
 
 	// 메일 창: 계정·캐릭터·스트라이커·스태미나 탭, 메일 목록 (행은 MailBotton 프리팹: 보낸 이, 날짜, 글, 받기·삭제·보내기 버튼, 보상 칸 둘),
-	// 모두 받기·모두 지우기 버튼, 탭마다 새 메일 표시, 받은 아이템 창.
+	// 모두 받기·모두 지우기 버튼, 탭마다 새 메일 표시, 받은 아이템 창, 닫기 (창의 OnClickButtonEvent 가 OnPressedButtonClosed 로).
 	static void MailWindow(PopupMailWindow window)
 	{
 		Give(window, "mailListController:UIScrollViewExternal", "tabs*4:TabButtonController", "PopupItemWindow", "gainAll", "deleteAll", "accountNew", "characterNew", "strikerNew", "staminaNew");
@@ -83,6 +84,7 @@ public static partial class Scenes
 		window.deleteAll.AddComponent<UIButton>().onClick.Add(new EventDelegate(window, "OnPressedButtonAllRemove"));
 		window.PopupItemWindow.gameObject.SetActive(false);
 		GiveAll(window.PopupItemWindow);
+		Button(window.gameObject, "Button_Close", window, "OnClickButtonEvent");
 	}
 
 	// 채팅: 로비 아래의 채팅 버튼과 마지막 메시지 한 줄, 누르면 여는 채팅 창 (처음엔 꺼져 있다): 전체·귓속말·길드 탭, 메시지 글,

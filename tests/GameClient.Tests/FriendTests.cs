@@ -116,6 +116,8 @@ namespace GameClient.Tests
             Frames();
             Assert.Contains(Server.modeRecords.applies, a => a.fromCharacterId == "1" && a.toCharacterId == ServerCharacterNamed("Scythe").id);
             Assert.False(search.friendInfo.activeSelf);
+            Click(search, "Button_Close");
+            Assert.False(search.gameObject.activeSelf);
         }
 
         // 받은 신청 탭: 고른 신청을 수락하면 친구가 되고 (양쪽 모두), 다른 신청은 거절하면 지워진다.

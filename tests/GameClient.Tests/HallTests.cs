@@ -184,6 +184,10 @@ namespace GameClient.Tests
 
             Assert.Equal(count, Server.accountModel.characters.Count);
             Assert.True(hall.create.gameObject.activeSelf);
+            // 뒤로 버튼: 선택 화면으로 돌아간다
+            Click(hall.create.transform.Find("Button_Back").gameObject);
+            Assert.False(hall.create.gameObject.activeSelf);
+            Assert.True(hall.select.activeSelf);
         }
 
         // 목록에서 캐릭터를 고르고 그 줄의 삭제 버튼을 누른다.
@@ -268,6 +272,12 @@ namespace GameClient.Tests
         public void PuttingACharacterInASupportSlotUpdatesTheOrderOnTheServerAndTheSeasonClassHelpMarksIt()
         {
             OpenHall();
+            // 그날 첫 로그인의 홀에 뜬 이벤트 출석 창: 닫으면 이번 달 출석 화면이 열리고, 그 화면도 닫기로 닫힌다.
+            Assert.True(hall.popupUpdateAttendReward.gameObject.activeSelf);
+            Click(hall.popupUpdateAttendReward.transform.Find("Button_Close").gameObject);
+            Assert.False(hall.popupUpdateAttendReward.gameObject.activeSelf);
+            Click(UnityEngine.Object.FindObjectOfType<UIEventAttend>().transform.Find("Button_Close").gameObject);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<UIEventAttend>());
             Click(Support(2).gameObject);
             Click(Row("Ripper").gameObject);
 

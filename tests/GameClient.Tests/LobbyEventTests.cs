@@ -49,6 +49,8 @@ namespace GameClient.Tests
             Frames();
             Assert.Equal(mails + 1, ServerCharacter("1").mailList.Count);
             Assert.Equal(1, Server.timeReward);
+            Click(popup.transform.Find("Button_Close").gameObject);   // 창의 닫기
+            Assert.False(popup.gameObject.activeSelf);
         }
 
         static T Found<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
@@ -68,8 +70,8 @@ namespace GameClient.Tests
             PopupUpdateAttendReward update = Found<PopupUpdateAttendReward>();
             Assert.True(update.gameObject.activeSelf);
             Assert.True(update.GetComponentsInChildren<ReturnAccountRewardContents>()[0].selected.gameObject.activeSelf);
-            update.Hide();
-            Frames();
+            Click(update.transform.Find("Button_Close").gameObject);
+            Assert.False(update.gameObject.activeSelf);
             EventAttendRewardList[] days = Found<UIEventAttend>().AttendListParent.GetComponentsInChildren<EventAttendRewardList>();
             Assert.Equal(StaticDataManager.Instance.loginRewardData[Constants.DEFAULT_REWARD_MONTH].LoginRewardList.Count, days.Length);
             Assert.True(days.Single(day => day.name == "AttendRewardList_0").iconLine.activeSelf);
@@ -79,6 +81,9 @@ namespace GameClient.Tests
             Assert.True(attend.helpPopup.activeSelf);
             Click(attend.helpPopup);
             Assert.False(attend.helpPopup.activeSelf);
+            Click(attend.transform.Find("Button_Close").gameObject);   // 출석 화면의 닫기: 복귀한 플레이어가 아니면 다음 창은 없다
+            Assert.Null(Found<UIEventAttend>());
+            Assert.Null(Found<PopupReturnAccountReward>());
 
             // 같은 날 다시 로그인하면 출석이 아니고 보상도 없다.
             LogIn();
@@ -96,10 +101,8 @@ namespace GameClient.Tests
 
             // 이번 달 출석 화면을 닫으면 복귀 출석 창: 첫날에 받은 표시
             Click(GameObject.Find("Button_Attend"));
-            Found<PopupUpdateAttendReward>().Hide();
-            Frames();
-            Found<UIEventAttend>().Hide();
-            Frames();
+            Click(Found<PopupUpdateAttendReward>().transform.Find("Button_Close").gameObject);
+            Click(Found<UIEventAttend>().transform.Find("Button_Close").gameObject);
             PopupReturnAccountReward popup = Found<PopupReturnAccountReward>();
             Assert.True(popup.rewardList[0].selected.gameObject.activeSelf);
             Assert.False(popup.rewardList[1].received.gameObject.activeSelf);
@@ -189,6 +192,16 @@ namespace GameClient.Tests
             }
         }
 
+        // 패키지 창의 닫기 (ConfirmHide): 창이 지워지고, 남은 기본 복지 상품이 있으면 (packageCnt) 그 창이 뜬다. 그 창도 닫기로 닫는다.
+        void Close(PopupEventLimited popup)
+        {
+            Click(popup.transform.Find("Button_Close").gameObject);
+            RunUntil(() => popup == null, 20, "the package window's close");
+            PopupEvent10Time next = Found<PopupEvent10Time>();
+            Click(next.transform.Find("Button_Close").gameObject);
+            RunUntil(() => next == null, 20, "the default package window's close");
+        }
+
         // 산 패키지: 구매 버튼 → 스토어의 결제 → 서버의 영수증 확인이 캐릭터의 패키지를 산 것으로 한다. 다시 연 창에는 구매 버튼이 없고,
         // 줄의 받기 버튼으로 보상이 메일로 온다 (한 번만). 공격력 패키지의 바로 받는 줄, 레벨업 패키지의 특별 보상 줄.
         [Fact]
@@ -212,6 +225,7 @@ namespace GameClient.Tests
             Assert.True(PowerRow(power, 0).BgBlack.activeSelf);
             Assert.False(PowerRow(power, 0).ButtonGet.activeSelf);
             Assert.Equal(Locale.Locale.Localize("UI.EventCustomized.CUSTOMIZED_GROWUPPOWER.RewardSend"), UnityEngine.Object.FindObjectsOfType<Popup>().Last().message);
+            Close(power);
 
             OpenLevelUpPackage();
             BuyPaid(growup);
@@ -223,6 +237,7 @@ namespace GameClient.Tests
             Assert.Equal(("Level-up package Lv.15", 100), (mail.message, mail.value2));
             Assert.Equal((0x40, 0x40), (Server.levelUpPackages["7"].specialRewardInfo, character.levelUpPackageInfoModel.specialRewardInfo));
             Assert.False(Special(15).ButtonGet.activeSelf);   // 받은 줄은 다시 받을 버튼이 없다
+            Close(growup);
             Assert.Equal(mails + 2, ServerCharacter("7").mailList.Count);
             Assert.Equal((100000000, 0x40), (Server.powerUpPackages["7/powerup1"].powerUpPackageInfo, Server.levelUpPackages["7"].specialRewardInfo));
             Assert.Equal(1000, Server.accountModel.cash);   // 패키지는 캐럿을 주지 않는다 (보상의 캐럿은 메일로)
@@ -272,6 +287,10 @@ namespace GameClient.Tests
             Assert.True(popup.gameObject.activeSelf && popup.iconTypes[period % 4].activeSelf);
             Assert.Equal("UI.EventCustomized.CUSTOMIZED_" + type + ".Title", popup.TitleLabel.text);
             Assert.Equal(("customized_" + type.ToLower(), "9.99"), (popup.listButtons[0].ProductId, popup.listButtons[0].labelPrice.text));
+            // 구매 버튼 (EventCustomizedbutton): 그 종류의 제목 글과 종류 그림 둘
+            EventCustomizedbutton buy = (EventCustomizedbutton)popup.listButtons[0];
+            Assert.Equal("UI.EventCustomized.CUSTOMIZED_" + type + ".0_Title", buy.labelTitle.text);
+            Assert.Equal(new[] { "icon_CUSTOMIZED_" + type + "_01", "icon_CUSTOMIZED_" + type + "_02" }, buy.iconTypes.Select(icon => icon.spriteName));
 
             int mails = Server.accountMailList.Count;
             Click(popup.listButtons[0].gameObject);

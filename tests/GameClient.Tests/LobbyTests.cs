@@ -151,6 +151,8 @@ namespace GameClient.Tests
             Assert.Equal(PlayerManager.Instance.currentCharacterInfo.mailContainer.accountMailList.Select(m => m.mailId),
                 mail.mailListController.GetComponentsInChildren<UIMaillistContents>().Select(row => row.mailId));
             Assert.NotEmpty(PlayerManager.Instance.currentCharacterInfo.mailContainer.accountMailList);
+            Click(mail.transform.Find("Button_Close").gameObject);
+            Assert.False(menu.isMailOpen);
         }
 
         // 로비의 숨긴 메뉴 버튼: 누르면 숨긴 메뉴가 열리고, 한 번 더 누르면 닫힌다.

@@ -90,6 +90,8 @@ namespace GameClient.Tests
             Assert.True(gift.read);
             Assert.Equal(gold + 500, ServerCharacter("1").gold);
             Assert.Equal(cash + 20, Server.accountModel.cash);
+            Press(window.transform.Find("Button_Close").gameObject);   // 창의 닫기
+            Assert.False(window.gameObject.activeSelf);
         }
 
         // 스태미나 탭의 모두 받기: 안 읽은 스태미나 메일을 모두 읽어 스태미나가 오른다.
