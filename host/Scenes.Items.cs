@@ -29,6 +29,7 @@ public static partial class Scenes
 		// 잠금 표시 (레벨이 모자라면 켜진다) 와 꺼진 채 시작하는 것들
 		foreach (GameObject hidden in new[] { enhance.buttonClose, enhance.buttonEnhanceSuccessionClose, enhance.helpPopup, enhance.iconEnhanceUpEvent, enhance.helpReidentify })
 			hidden.SetActive(false);
+		ClickTo(enhance.helpPopup, "Button_Close", enhance.helpPopup.GetComponent<PopupWindow>(), "Hide");   // 도움말 (Button_Help 가 연다) 의 닫기
 		Child<UILabel>(enhance.buttonClose, "Reidentify_CloseLabel");
 		Child<UILabel>(enhance.buttonClose, "Revaluation_CloseLabel");
 		Child<UILabel>(enhance.buttonEnhanceSuccessionClose, "EnhanceSuccession_CloseLabel");
@@ -118,6 +119,7 @@ public static partial class Scenes
 		GameObject root = Root("UISocketManager");
 		UISocketManager socket = OnRootPanel<UISocketManager>(root);
 		Give(socket, "tabs*3:TabButtonController", "helpPopup:PopupWindow", "EquipmentList", "EquipmentList/CarvedEquipments/CarvedEquipmentSlotList:UITable");
+		RequestSellPopup(socket, "PopupRequestSell");   // 보석의 판매 버튼이 여는 판매 확인 창
 		socket.CarvedEquipmentSlotList.transform.parent.gameObject.AddComponent<UIScrollView>();
 		GiveAll(socket);
 		foreach (UIToggle tab in socket.tabs)
@@ -127,6 +129,7 @@ public static partial class Scenes
 		}
 		foreach (GameObject hidden in new[] { socket.SelectionScreen, socket.DescriptionAboutOpal, socket.helpPopup, socket.GemcraftingHelpPopup, socket.iconEnhanceUpEvent, socket.BlindPanel })
 			hidden.SetActive(false);
+		ClickTo(socket.helpPopup, "Button_Close", socket.helpPopup.GetComponent<PopupWindow>(), "Hide");   // 도움말 (Button_Help 가 연다) 의 닫기
 		// 보석 칸: UI/SocketSlot 프리팹 여섯 (SocketInvenData 의 줄마다), 3 열 2 줄
 		SocketSlotController slots = socket.SocketSlotList;
 		slots.ColumnCount = 3;
@@ -163,6 +166,7 @@ public static partial class Scenes
 		enhance.buttonGold = Button(enhance.gameObject, "Button_EnhanceGold", enhance, "OnClickEvent").gameObject;
 		enhance.buttonCash = Button(enhance.gameObject, "Button_EnhanceCash", enhance, "OnClickEvent").gameObject;
 		enhance.lockEnhanceAll = Button(enhance.gameObject, "Lock_EnhanceAll", enhance, "OnClickEvent").gameObject;
+		Button(enhance.gameObject, "Button_Close", enhance, "OnClickButtonEvent");   // 닫기: PopupWindow 가 창의 OnPressedButtonClosed 를 부른다
 		GiveAll(enhance);
 		foreach (GameObject box in new[] { enhance.TargetSlot, enhance.ResultSlot, enhance.LapisSlot, enhance.MaterialSlot })
 			SlotBox(box, "Label_ItemName", "Label_LapisCount");
@@ -177,6 +181,7 @@ public static partial class Scenes
 		UIButton craft = Button(crafting.gameObject, "Button_Gemcrafting", crafting, "OnClickEvent");
 		craft.onClick.Add(new EventDelegate(socket, "ShowPopupGemcraftingResult"));
 		crafting.buttonGold = craft.gameObject;
+		Button(crafting.gameObject, "Button_Close", crafting, "OnClickButtonEvent");   // 닫기: PopupWindow 가 창의 OnPressedButtonClosed 를 부른다
 		Give(crafting, "selectedSocket*7", "iconEssence:UISprite", "LabelRow1*6", "LabelRow2*6", "LabelRow3*6", "LabelRow4*6", "LabelRow5*6", "LabelRow6*6", "LabelRow7*6");
 		GiveAll(crafting);
 		foreach (GameObject box in new[] { crafting.TargetSlot, crafting.ResultSlot, crafting.essenceSlot, crafting.MaterialSlot })
@@ -194,8 +199,6 @@ public static partial class Scenes
 		ClickTo(crafting.essenceInfo, crafting, "OnCloseEssenceInfo");
 
 		EnhanceResult(socket.PopupEnhanceResult);
-		socket.PopupRequestSell.gameObject.SetActive(false);
-		GiveAll(socket.PopupRequestSell);
 		PlayerInfo(root);
 		Button(root, "Button_GoLobby", socket, "OnClickButtonEvent");
 		Button(root, "Button_Help", socket, "OnClickButtonEvent");
@@ -229,6 +232,7 @@ public static partial class Scenes
 		Button(combine.lockUpgradeLegendary, "Button_NotEnoughLevel", combine, "OnClickButtonEvent");
 		Child<UILabel>(combine.buttonExsuperiorLock, "Label");
 		combine.helpPopup.SetActive(false);
+		ClickTo(combine.helpPopup, "Button_Close", combine.helpPopup.GetComponent<PopupWindow>(), "Hide");   // 도움말 (Button_Help 가 연다) 의 닫기
 		PageList(combine.itemList, 4, 4);
 		// 슈페리어 부위 변경에서 부위를 고르는 창 (처음엔 꺼져 있다): 무작위, 최고 레벨, 부위마다 버튼 (이름이 할 일)
 		GameObject parts = combine.PopupCombineSelectSuperiorPart;
@@ -298,6 +302,7 @@ public static partial class Scenes
 		// 여럿을 한꺼번에 조합한 결과 상자 (처음엔 꺼져 있다): 상자, 빛 효과들, 나온 아이템 열 자리
 		GambleRandomBoxAniController box = combine.PopupCombineAllResult;
 		box.gameObject.SetActive(false);
+		ClickTo(box.gameObject, "Button_Close", box, "OnHide");   // 결과 상자의 닫기 버튼
 		Give(box, "anibox:UISprite", "iconBoxLight:UIWidget", "iconBackLight:UIWidget", "item:UIWidget:GambleGetItemContents", "getItems*10:UIWidget:GambleGetItemContents");
 		GiveAll(box);
 		foreach (GameObject light in new[] { box.effectLight1, box.effectLight2, box.effectLight3 })
@@ -314,6 +319,7 @@ public static partial class Scenes
 		maxLevel.gameObject.SetActive(false);
 		foreach (string button in new[] { "Button_SuccessionGold", "Button_SuccessionCash", "Button_Combine" })
 			Button(maxLevel.gameObject, button, maxLevel, "OnClickButtonEvent");
+		ClickTo(maxLevel.gameObject, "Button_Close", maxLevel, "Hide");   // 닫기 버튼
 		GiveAll(maxLevel);
 
 		PlayerInfo(root);

@@ -91,6 +91,9 @@ public static partial class Scenes
 		TransferPopupParts(shop.transferItemController);
 		foreach (Component popup in new Component[] { shop.PopupCharacterNameChange, shop.PopupCharDetailInfo, shop.helpPopup.transform, shop.avatarHelpPopup.transform, shop.transferItemController })
 			popup.gameObject.SetActive(false);
+		// 도움말 둘 (Button_Help 가 탭에 따라 연다): 닫기 버튼은 창의 Hide
+		foreach (GameObject help in new[] { shop.helpPopup, shop.avatarHelpPopup })
+			ClickTo(help, "Button_Close", help.GetComponent<PopupWindow>(), "Hide");
 		// 레벨업 패키지 버튼 (누르면 OnClickButtonEvent, 안의 제목은 제안이 없으면 버튼째 끈다) 과 특가 패키지 목록
 		shop.LevelupPackageTimer = Child<LevelupPackageTitle>(Button(root, "Button_EventPackage", shop, "OnClickButtonEvent").gameObject, "Label_Title");
 		shop.LevelupPackageTimer.gameObject.AddComponent<UILabel>();
@@ -123,10 +126,11 @@ public static partial class Scenes
 	}
 
 	// 아바타 수집 창 (Button_AvatarStatus 가 연다): 최고 단계의 능력치 글 여섯, 수집 단계마다 한 줄의 목록 (스크롤 뷰 안의 그리드,
-	// 줄 프리팹은 배경 그림과 단계·부위마다 능력치 둘의 글 일곱, 덮개, 부위마다 지금 단계 표시)
+	// 줄 프리팹은 배경 그림과 단계·부위마다 능력치 둘의 글 일곱, 덮개, 부위마다 지금 단계 표시), 닫기 버튼 (Hide)
 	static void AvatarCollectionParts(GameObject popup)
 	{
 		Give(popup.AddComponent<PopupAvatarCollectionHelp>(), "labels*6");
+		ClickTo(popup, "Button_Close", popup.GetComponent<PopupAvatarCollectionHelp>(), "Hide");   // 닫기 버튼
 		GameObject scroll = Child<UIPanel>(popup, "CollectionScroll").gameObject;
 		scroll.AddComponent<UIScrollView>();
 		AvatarCollectionListController list = Child<UIGrid>(scroll, "CollectionList").gameObject.AddComponent<AvatarCollectionListController>();
@@ -227,6 +231,7 @@ public static partial class Scenes
 			Child<UI3DEffectController>(light, "Effect");
 		foreach (GameObject item in new List<GameObject>(get.getItems) { get.item })
 			Give(item.AddComponent<GambleGetItemContents>(), "itemName", "itemSlot", "itemLight:UIWidget", "RareSummonEffect");
+		ClickTo(get.gameObject, "Button_Close", get, "OnHide");   // 결과 창의 닫기 버튼
 		// 상자 레벨: 경험치 막대, 경험치 올리기와 레벨 올리기 버튼 (누르면 OnClickEvent)
 		GambleBoxUpGrade upgrade = gamble.gambleBoxUpGrade;
 		Give(upgrade, "labelTitle", "labelDesc", "labelUpgrade", "labelLevelup", "labelLevel", "gaugeExp");
@@ -234,6 +239,7 @@ public static partial class Scenes
 		upgrade.button_upgrade = Button(upgrade.gameObject, "Button_Upgrade", upgrade, "OnClickEvent");
 		gamble.PopupSpecialBox.SetActive(false);
 		gamble.helpPopup.SetActive(false);
+		ClickTo(gamble.helpPopup, "Button_Close", gamble.helpPopup.GetComponent<PopupWindow>(), "Hide");   // 도움말 (Button_Help 가 연다) 의 닫기
 		foreach (string name in Enum.GetNames(typeof(UIGambleBoxManager.ButtonType)))
 			Button(root, name, gamble, "OnClickButtonEvent");
 		PlayerInfo(root);
@@ -539,6 +545,7 @@ public static partial class Scenes
 		trade.helpKCoin.SetActive(false);
 		ClickTo(go, "Button_KCoinInfo", trade, "OnShowKCoinInfo");
 		ClickTo(trade.helpKCoin, trade, "OnCloseKCoinInfo");
+		ClickTo(go, "Button_Close", trade, "Hide");   // 창의 닫기 버튼
 		GameObject scroll = Child<UIPanel>(go, "TradeScroll").gameObject;
 		scroll.AddComponent<UIScrollView>();
 		trade.tradeItemListController = Child<UIGrid>(scroll, "TradeList").gameObject.AddComponent<TradeItemListController>();
@@ -566,6 +573,7 @@ public static partial class Scenes
 		market.PopupHelp.SetActive(false);
 		ClickTo(go, "Button_Help", market, "OnShowHelp");
 		ClickTo(market.PopupHelp, market, "OnHideHelp");
+		ClickTo(go, "Button_Close", market, "Hide");   // 창의 닫기 버튼 (창을 없앤다)
 		market.resultSuccess.SetActive(false);
 		Child<UIButton>(go, "Button_UpdateList").onClick.Add(new EventDelegate(market, "UpdateBlackMarketListWithCash"));
 		for (int i = 0; i < 3 + StaticData.StaticDataManager.Instance.constants.BlackMarketSlotPriceList.Count; i++)

@@ -65,6 +65,8 @@ namespace GameClient.Tests
             Assert.Equal(3, steps.Length);
             Assert.Equal((true, true, false), (steps[1].selectedIcons[0].activeSelf, steps[1].selectedIcons[1].activeSelf, steps[1].selectedIcons[2].activeSelf));
             Assert.True(steps[0].selectedIcons[2].activeSelf);
+            Click(Screen.avatarCollectionHelpPopup.transform.Find("Button_Close"));
+            Assert.False(Screen.avatarCollectionHelpPopup.activeSelf);
         }
 
         // 줄을 누르면 뜨는 상품 정보 창 (PopupShopTooltip): 파는 아바타에는 사기 버튼 (사기 확인 창을 거쳐 Shop/BuyByCash), 가진 아바타에는 입기 버튼

@@ -91,6 +91,9 @@ namespace GameClient.Tests
             Assert.Equal((920, 920), (Server.accountModel.cash, (int)AccountManager.Instance.Cash));
             Assert.True(rows[0].buttonBuying.activeSelf);   // 산 칸에 새 물건
             Assert.Equal(new[] { false, false, false, false, true, true }, rows.Select(row => row.buttonLock.activeSelf));
+            Click(market.transform.Find("Button_Close"));   // 창을 닫는다
+            Frames();
+            Assert.Null(GameObject.Find("PopupBlackMarket"));
         }
 
         // 창이 보내기 전에 거절하는 것: 값보다 적은 골드, 칸 여는 값보다 적은 캐시.

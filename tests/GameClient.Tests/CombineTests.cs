@@ -151,6 +151,8 @@ namespace GameClient.Tests
             GambleRandomBoxAniController box = screen.PopupCombineAllResult;
             Assert.True(box.gameObject.activeSelf);
             Assert.Equal(made.Select(m => m.itemId).OrderBy(id => id), box.getItems.Take(2).Select(got => got.GetComponent<GambleGetItemContents>().itemSlot.itemSlotInfo.itemData.Id).OrderBy(id => id));
+            Click(box.transform.Find("Button_Close"));   // 결과 상자를 닫는다
+            Assert.False(box.gameObject.activeSelf);
         }
     
         // 부위 변경 탭의 슈페리어 무작위 조합: 슈페리어 여섯을 골라 조합하면 다른 슈페리어가 나오고, 결과 창의 재조합 버튼을 누르고
@@ -349,6 +351,9 @@ namespace GameClient.Tests
                 Press(Select.combineItemList, id);
             Press("Button_CombineLapis");
             PopupCombineMaxLevel maxLevel = screen.PopupCombineMaxLevel;
+            Click(maxLevel.transform.Find("Button_Close"));   // 닫고 다시 연다
+            Assert.False(maxLevel.gameObject.activeSelf);
+            Press("Button_CombineLapis");
             Assert.True(maxLevel.gameObject.activeSelf);
             int price = int.Parse(maxLevel.labelSuccessionGoldValue.text);
             Assert.Equal(row.gold + cost.Gold, price);

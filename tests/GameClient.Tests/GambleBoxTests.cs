@@ -78,6 +78,8 @@ namespace GameClient.Tests
                 Assert.Equal(potions + 3, ServerHeld("HPPotion") + ServerHeld("MPPotion"));
                 Assert.Contains(shown, new[] { "Item.HPPotion.Name", "Item.MPPotion.Name" });
             }
+            Click(result.transform.Find("Button_Close"));   // 결과 창을 닫는다
+            Assert.False(result.gameObject.activeSelf);
         }
 
         // 열쇠가 없으면 캐시로 열고 (청동 상자 10 캐시), 캐시도 모자라면 고르기 창이 거절하고 보내지 않는다.

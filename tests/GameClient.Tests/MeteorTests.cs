@@ -101,6 +101,9 @@ namespace GameClient.Tests
 
             screen.tabs[1].SendMessage("OnClick");   // 조합 탭: 장착 안 한 마지막 레벨의 메테오만
             Assert.Equal(new long[] { 1033, 1034 }, Shown(list).Select(slot => slot.itemSlotInfo.UniqueId).OrderBy(id => id));
+            Shown(list).Find(slot => slot.itemSlotInfo.UniqueId == 1033).SendMessage("OnClick");   // 대상을 고른 창은 취소하면 닫힌다
+            select.transform.Find("Button_Cancel").SendMessage("OnClick");
+            Assert.False(select.gameObject.activeSelf);
             foreach (long id in new long[] { 1033, 1034 })   // 대상, 재료
                 Shown(list).Find(slot => slot.itemSlotInfo.UniqueId == id).SendMessage("OnClick");
             List<string> expected = Shown(select.resultListController).ConvertAll(slot => slot.itemSlotInfo.itemData.Id);
@@ -280,6 +283,8 @@ namespace GameClient.Tests
             UIMeteorManager screen = UIMeteorManager.Instance;
             Press("Button_Help");
             Assert.True(screen.helpPopup.activeSelf);
+            Click(screen.helpPopup.transform.Find("Button_Close"));
+            Assert.False(screen.helpPopup.activeSelf);
             Assert.Equal(0, (int)AccountManager.Instance.vipLevel);
 
             foreach (int set in new[] { 2, 3 })

@@ -137,6 +137,8 @@ namespace GameClient.Tests
             Assert.Equal(lapis - step.lapis, Held(StaticdataConstants.LAPIS));
             Assert.True(screen.PopupEnhanceResult.success.activeSelf);
             Assert.Equal(1015, screen.PopupEnhanceResult.SelectedItemData.UniqueId);
+            Click(popup.transform.Find("Button_Close"));   // 강화 창을 닫는다
+            Assert.False(popup.gameObject.activeSelf);
         }
 
         // 10 단계 이상의 보석은 공예 버튼이 공예 창을 연다 (도움말과 정수 정보를 열고 닫는다): 같은 종류의 다른 보석이 재료, Gemcrafting 의 첫 단계가 골드와 정수를 정한다.
@@ -179,6 +181,8 @@ namespace GameClient.Tests
             Assert.Equal(essence - step.essence.value, Held(step.essence.type));
             Assert.Equal((gold - step.gold, gold - step.gold), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
             Assert.True(screen.PopupEnhanceResult.success.activeSelf);
+            Click(popup.transform.Find("Button_Close"));   // 공예 창을 닫는다
+            Assert.False(popup.gameObject.activeSelf);
         }
 
         // 장비 탭: 보석을 누르고 장착 버튼을 누르면 보석을 받을 수 있는 새긴 장비들이 뜨고, 하나를 누르고 확인하면 보석이 그 소켓에 박힌다.

@@ -54,6 +54,8 @@ namespace GameClient.Tests
             Assert.Contains(InventoryManager.Instance.GetAll(ItemData.InventoryTabType.EQUIPMENT_TAB), slot => slot.itemData.Id == "Work_NECK_Rare");
             Assert.Equal("20", trade.kCoinCount.text);
             Assert.Equal("[FF3318]20/40[-]", Necklace(trade).counts[0].text);
+            Click(trade.transform.Find("Button_Close"));   // 창을 닫는다
+            Assert.False(trade.gameObject.activeSelf);
         }
 
         // K 코인이 모자란 줄 (출하된 계정에는 K 코인이 없다) 의 교환 버튼은 할 수 없다는 창만 띄우고 확인 창도 교환도 없다.
