@@ -35,10 +35,10 @@ public static partial class Scenes
 		GameObject root;
 		UIArenaModeManager mode = ModeScreen<UIArenaModeManager>(out root);
 		GiveAll(mode);
-		// 팀 아레나 잠금 (레벨 글은 켜질 때 이름으로 찾는다), 도움말, 보상 표시
+		// 팀 아레나 잠금 (레벨 글은 켜질 때 이름으로 찾는다), 도움말 (닫기 버튼은 창의 Hide), 보상 표시
 		Child<UILabel>(mode.TeamArenaClose, "Label_Closelevel");
 		mode.TeamArenaClose.SetActive(false);
-		mode.helpPopup.AddComponent<PopupWindow>();
+		ClickTo(mode.helpPopup, "Button_Close", mode.helpPopup.AddComponent<PopupWindow>(), "Hide");
 		foreach (GameObject hidden in new[] { mode.helpPopup, mode.arenaRankingReward, mode.teamArenaRankingReward, mode.PopupSelectTeamMemeber.gameObject })
 			hidden.SetActive(false);
 		SelectTeamMemberParts(mode.PopupSelectTeamMemeber);
@@ -72,9 +72,11 @@ public static partial class Scenes
 		GiveAll(arena.ArenaOpponentRefreshButtonController);
 		arena.ArenaOpponentRefreshButtonController.gameObject.AddComponent<UIButton>();
 		ArenaRewardParts(arena.PopupArenaRewardInfo, arena.PopupArenaStartSeason, arena.PopupArenaChangeRank);
-		// 복수전 목록: 줄마다 ArenaRevengeListContents 프리팹 (복수 버튼), 남은 횟수와 횟수 초기화 버튼
+		Button(arena.SeasonRewardInfoList.gameObject, "Button_Close", arena.SeasonRewardInfoList, "OnClickButtonEvent");   // 시즌 보상표의 닫기 (OnPressedButtonClosed)
+		// 복수전 목록: 줄마다 ArenaRevengeListContents 프리팹 (복수 버튼), 남은 횟수와 횟수 초기화 버튼, 닫기 버튼 (창의 OnClickButtonEvent → OnPressedButtonClosed)
 		PopupSelectArenaRevengeList revenge = arena.PopupSelectArenaRevengeList;
 		GiveAll(revenge);
+		Button(revenge.gameObject, "Button_Close", revenge, "OnClickButtonEvent");
 		ClickTo(revenge.buttonRefreshRevengeCount.gameObject, revenge, "OnPressButtonRefreshRevengePoint");   // 횟수가 남으면 꺼진다
 		revenge.ArenaRevengeListController.gameObject.AddComponent<UIScrollViewExternal>();
 		GameObject row = EngineHost.CreatePrefab("RevengeListButton");
@@ -108,7 +110,7 @@ public static partial class Scenes
 		GameObject root;
 		UIRivalBattleOpponentManager rival = ModeScreen<UIRivalBattleOpponentManager>(out root);
 		GiveAll(rival);
-		rival.helpPopup.AddComponent<PopupWindow>();
+		ClickTo(rival.helpPopup, "Button_Close", rival.helpPopup.AddComponent<PopupWindow>(), "Hide");   // 도움말: 닫기 버튼이 닫는다
 		rival.helpPopup.SetActive(false);
 		GiveAll(rival.ArenaOpponentRefreshButtonController);
 		PlayerInfo(root);
@@ -144,12 +146,16 @@ public static partial class Scenes
 		info.iconTicket.transform.parent.gameObject.AddComponent<UIButton>();
 	}
 
-	// 점수 보상 안내 (여섯 줄), 새 시즌과 순위 변동 팝업
+	// 점수 보상 안내 (여섯 줄), 새 시즌과 순위 변동 팝업 (아레나와 팀 아레나).
+	// 보상 안내의 닫기는 창의 OnClickButtonEvent (OnPressedButtonClosed), 새 시즌의 확인은 Confirm (지난 시즌 보상을 받고 닫는다), 순위 변동의 닫기는 Hide
 	static void ArenaRewardParts(PopupArenaRewardInfo reward, PopupArenaStartSeason season, PopupArenaChangeRank rank)
 	{
 		Give(reward, "labelHelp", "rankList*6", "scoreList*6", "scoreRewardList*6", "scoreReceiveList*6");
 		Give(season, "labelStartSeason", "labelLastSeason", "labelLastSeasonLeagueReward", "labelLastSeasonTotalReward", "labelLastSeasonScore", "labelCurrentScore", "scoreBox");
 		Give(rank, "labelSeason", "labelLeagueInfo", "labelLastLeagueRank", "labelCurrentLeagueRank", "labelLastRank", "labelCurrentRank");
+		Button(reward.gameObject, "Button_Close", reward, "OnClickButtonEvent");
+		ClickTo(season.gameObject, "Button_Confirm", season, "Confirm");
+		ClickTo(rank.gameObject, "Button_Close", rank, "Hide");
 	}
 
 	// 아레나 버프 화면 (씬 ArenaBuff): 고른 상대, 아레나 정보, 버프 목록 (PvP 버프 칸), 입장권 배율 토글 넷 (x2, x3, x5, x8), 시작 컨트롤러들
@@ -205,7 +211,7 @@ public static partial class Scenes
 		Child<UILabel>(challenge.TowerTrialClose, "Label_Closelevel");
 		Child<UILabel>(challenge.WorldRaidClose, "Label_WorldRaidCloselevel");
 		Child<UILabel>(challenge.ExpeditionClose, "Label_ExpeditionCloselevel");
-		challenge.helpPopup.AddComponent<PopupWindow>();
+		ClickTo(challenge.helpPopup, "Button_Close", challenge.helpPopup.AddComponent<PopupWindow>(), "Hide");   // 도움말: 닫기 버튼이 닫는다
 		foreach (GameObject hidden in new[] { challenge.TowerTrialClose, challenge.WorldRaidClose, challenge.ExpeditionClose, challenge.helpPopup, challenge.monsterWaveRankingReward,
 			challenge.worldRaidRankingReward, challenge.PopupWorldRaidBossSelect.gameObject })
 			hidden.SetActive(false);
@@ -252,6 +258,12 @@ public static partial class Scenes
 		Give(wave.PopupMonsterWaveStartSeason, "labelStartSeason", "labelLastSeason", "labelLastSeasonReward", "labelLastSeasonScore", "labelCurrentScore", "scoreBox");
 		GiveAll(wave.PopupMonsterWaveChangeRank);
 		GiveAll(wave.popupScoreRewardInfo);
+		// 닫기: 순위 변동, 시즌 보상표, 점수 보상표는 창의 OnClickButtonEvent (OnPressedButtonClosed), 새 시즌의 확인은 Confirm (지난 시즌 보상을 받는다),
+		// 소탕 뒤의 점수 보상 알림은 Hide
+		foreach (PopupWindow popup in new PopupWindow[] { wave.PopupMonsterWaveChangeRank, wave.SeasonRewardInfoList, wave.RewardInfoList })
+			Button(popup.gameObject, "Button_Close", popup, "OnClickButtonEvent");
+		ClickTo(wave.PopupMonsterWaveStartSeason.gameObject, "Button_Confirm", wave.PopupMonsterWaveStartSeason, "Confirm");
+		ClickTo(wave.popupScoreRewardInfo.gameObject, "Button_Close", wave.popupScoreRewardInfo, "Hide");
 		// 소탕권: 상태마다 한 묶음 (꺼짐, 준비, 켜짐)
 		SweepTicketController sweep = wave.sweepTicketController;
 		GiveAll(sweep);
@@ -285,7 +297,7 @@ public static partial class Scenes
 		Activate(root);
 	}
 
-	// 팀 아레나 화면의 버튼 (매치, 시작, 갱신, 전적: 화면은 이름으로 가른다) 과 전적 창 (줄마다 TeamArenaRecordItem 프리팹, 상대 셋의 직업·레벨).
+	// 팀 아레나 화면의 버튼 (매치, 시작, 갱신, 전적: 화면은 이름으로 가른다) 과 전적 창 (줄마다 TeamArenaRecordItem 프리팹, 상대 셋의 직업·레벨, 닫기 OnClose).
 	// 줄의 직업 그림 c1~c3 은 누르면 그 사람의 상세 정보 창을 연다 (OnClickShowInfo: 이름 뒤의 수가 몇째 사람인지).
 	static void TeamArenaParts(UITeamArenaStart arena)
 	{
@@ -300,6 +312,7 @@ public static partial class Scenes
 		}
 		PopupTeamArenaRecord record = arena.teamArenaRecord;
 		Give(record, "ScrollView/grid", "labelNoData");
+		ClickTo(record.gameObject, "Button_Close", record, "OnClose");
 		record.grid.transform.parent.gameObject.AddComponent<UIScrollView>();
 		record.prefab = EngineHost.CreatePrefab("TeamArenaRecordItem");
 		TeamArenaRecordItem item = record.prefab.AddComponent<TeamArenaRecordItem>();
@@ -372,6 +385,12 @@ public static partial class Scenes
 		GiveAll(raid.gaugeBosshp);
 		Hidden(raid.PopupCharDetailInfo, raid.PopupWorldRaidBossKillSuccess, raid.PopupWorldRaidBossKillFail, raid.SeasonRewardInfoList);
 		raid.PopupHelp.SetActive(false);
+		// 처치 결과 (성공, 실패) 의 확인은 Confirm (지난 시즌 보상을 받고 닫는다), 시즌 보상표의 닫기는 창의 OnClickButtonEvent (OnPressedButtonClosed),
+		// 도움말 (Button_Info 가 켜는 창, 스크립트가 없다) 의 닫기는 PopupWindow 의 Hide
+		foreach (PopupWorldRaidBossKillResult result in new[] { raid.PopupWorldRaidBossKillSuccess, raid.PopupWorldRaidBossKillFail })
+			ClickTo(result.gameObject, "Button_Confirm", result, "Confirm");
+		Button(raid.SeasonRewardInfoList.gameObject, "Button_Close", raid.SeasonRewardInfoList, "OnClickButtonEvent");
+		ClickTo(raid.PopupHelp, "Button_Close", raid.PopupHelp.AddComponent<PopupWindow>(), "Hide");
 		Buttons(raid.gameObject, typeof(UISelectWorldRaidManager.ButtonType), raid, "OnClickButtonEvent");
 		PlayerInfo(root);
 		Activate(root);
@@ -385,7 +404,7 @@ public static partial class Scenes
 		UIExpeditionManager expedition = ModeScreen<UIExpeditionManager>(out root);
 		Give(expedition, "ExpeditionEndMemberList*4", "SelectMember/ExpeditionSelectMemberController", "mapIconMe:UISprite", "buttonPause");
 		GiveAll(expedition);
-		expedition.helpPopup.AddComponent<PopupWindow>();
+		ClickTo(expedition.helpPopup, "Button_Close", expedition.helpPopup.AddComponent<PopupWindow>(), "Hide");   // 도움말: 닫기 버튼이 닫는다
 		expedition.helpPopup.SetActive(false);
 		Child<UILabel>(expedition.iconStart, "Label");
 		foreach (ExpeditionSelectMemberContents member in expedition.ExpeditionEndMemberList)

@@ -49,6 +49,15 @@ namespace GameClient.Tests
             Frames();
         }
 
+        // 화면의 버튼이 연 창을 창의 닫기 버튼이 닫는다
+        protected static void OpenAndClose(string button, Component window, string close = "Button_Close")
+        {
+            Press(button);
+            Assert.True(window.gameObject.activeSelf);
+            Press(window, close);
+            Assert.False(window.gameObject.activeSelf);
+        }
+
         protected static Popup ShownPopup => Object.FindObjectOfType<Popup>();
 
         protected static void AnswerPopup(bool yes)
@@ -106,6 +115,8 @@ namespace GameClient.Tests
             Assert.True(screen.tooltipPreBattle.activeSelf);
             screen.tooltipPreBattle.SendMessage("OnClick");
             Assert.False(screen.tooltipPreBattle.activeSelf);
+            OpenAndClose("Button_Reward", screen.PopupArenaRewardInfo);   // 점수 보상 안내
+            OpenAndClose("Button_SeasonRank", screen.SeasonRewardInfoList);   // 시즌 보상표
 
             Challenge(screen, 2);
             UIArenaBuffManager buff = UIArenaBuffManager.Instance;
@@ -264,6 +275,8 @@ namespace GameClient.Tests
             int count = Server.accountModel.characters.Count;
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), "2", (2f / count * 100f).ToString("f2")), rank.labelLastRank.text);
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), "1", (1f / count * 100f).ToString("f2")), rank.labelCurrentRank.text);
+            Press(rank, "Button_Close");
+            Assert.False(rank.gameObject.activeSelf);
 
             // 열째 판으로 배치전이 끝났다: 전투력의 배치 점수를 알리는 팝업 (전투력별 점수 표 ArenaPowerReward 는 비어 있어 0 점), 닫기 버튼이 닫는다.
             // 시즌에 한 번만 뜬다.
@@ -327,6 +340,9 @@ namespace GameClient.Tests
             Press("Button_Revenge");
             PopupSelectArenaRevengeList popup = screen.PopupSelectArenaRevengeList;
             Assert.True(popup.gameObject.activeSelf);
+            Press(popup, "Button_Close");   // 닫기 버튼이 닫고, 복수 버튼이 다시 연다
+            Assert.False(popup.gameObject.activeSelf);
+            Press("Button_Revenge");
             ArenaRevengeListContents row = popup.GetComponentInChildren<ArenaRevengeListContents>();
             Assert.Equal("Scythe", row.labelName.text);
             Assert.Contains("0/5", popup.labelRevengeCount.text);
@@ -383,7 +399,7 @@ namespace GameClient.Tests
         }
 
         // 지난 시즌에 점수가 있으면 로비가 받은 보상 정보 (Reward/Info) 가 아레나 보상을 받을 것으로 두고, 상대 화면이 시즌 팝업을 연다.
-        // 팝업의 확인 (Confirm) 은 지난 시즌 순위의 보상 (Reward/Get/Arena, 1 위: 캐시 100, 골드 10000) 을 받고 한 번만 연다.
+        // 팝업의 확인 버튼 (Confirm) 은 지난 시즌 순위의 보상 (Reward/Get/Arena, 1 위: 캐시 100, 골드 10000) 을 받고 한 번만 연다.
         [Fact]
         public void LastSeasonsRankPaysItsRewardThroughTheSeasonPopupOnce()
         {
@@ -396,8 +412,7 @@ namespace GameClient.Tests
 
             PopupArenaStartSeason popup = screen.PopupArenaStartSeason;
             Assert.True(popup.gameObject.activeSelf);
-            popup.Confirm();
-            Frames();
+            Press(popup, "Button_Confirm");
 
             Assert.False(popup.gameObject.activeSelf);
             Assert.Equal(1000 + 100, Server.accountModel.cash);
@@ -418,8 +433,10 @@ namespace GameClient.Tests
             LogInAndSelect("1");
             EnterMode(Mode.ARENA, () => UIArenaModeManager.IsInit);
             Assert.Equal("5", UIArenaModeManager.Instance.labelRivalBattleCount.text);
+            OpenAndClose("Button_Help", UIArenaModeManager.Instance.helpPopup.transform);
             Press("Button_RivalBattle");
             UIRivalBattleOpponentManager screen = RivalScreen();
+            OpenAndClose("Button_Help", screen.helpPopup.transform);
             Assert.Equal("5", screen.labelTicket.text);
             RivalBattleListContents rival = screen.battleList[0];
             Assert.Equal(("Shadow", "+0%", "5"), (rival.labelCharName.text, rival.labelBonus.text, rival.labelReward.text));

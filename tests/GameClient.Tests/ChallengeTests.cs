@@ -28,6 +28,7 @@ namespace GameClient.Tests
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), "--", "--"), screen.labelWorldRaidRank.text);   // 월드 레이드 대미지 0: 순위 없음
             Assert.Equal("5", screen.labelMonsetWaveTicket.text);
             Assert.False(screen.TowerTrialClose.activeSelf);
+            OpenAndClose("Button_Help", screen.helpPopup.transform);
 
             Press("Button_TowerTrial");
             Assert.Equal(StaticdataConstants.SCENE_TOWERTRIAL, scenes[scenes.Count - 1]);

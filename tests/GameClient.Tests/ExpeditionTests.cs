@@ -39,6 +39,7 @@ namespace GameClient.Tests
             LogInAndSelect("1");   // 계정에 40 레벨 캐릭터 (Reaper, 70 레벨) 가 있어야 열린다
             UIExpeditionManager screen = OpenExpedition();
             Assert.True(screen.SelectMember.activeSelf);
+            OpenAndClose("Button_Help", screen.helpPopup.transform);
             Assert.Equal(new[] { 0, 1, 2, 3 }, screen.ExpeditionSelectMemberController.selectedExpeditionMembers);
             Assert.True(Row(screen, "Gradi").IsSelected);
             Press(Row(screen, "Shadow"), "Button_Select");   // 40 레벨 대원으로 바꾼다

@@ -174,6 +174,7 @@ namespace GameClient.Tests
         }
 
         // 소탕 (입장권 하나): MonsterWave/Start 의 Sweep 뒤 결과 요청 (Sweep) 을 보내고 그 판의 기록만큼 받는다. 결과 창은 닫기로 닫는다.
+        // 점수가 보상 단계 (500) 를 넘어 점수 보상 알림도 뜬다 (닫기로 닫는다). 점수 보상표와 시즌 보상표는 버튼이 열고 닫기가 닫는다.
         [Fact]
         public void ASweepOfOneTicketPaysTheRecordOnceWithoutLoadingTheStage()
         {
@@ -191,6 +192,11 @@ namespace GameClient.Tests
             Assert.Equal(StaticdataConstants.SCENE_MONSTERWAVE, scenes[scenes.Count - 1]);
             Press(screen.popupSweepResult, "Button_Close");
             Assert.False(screen.popupSweepResult.gameObject.activeSelf);
+            Assert.True(screen.popupScoreRewardInfo.gameObject.activeSelf);
+            Press(screen.popupScoreRewardInfo, "Button_Close");
+            Assert.False(screen.popupScoreRewardInfo.gameObject.activeSelf);
+            OpenAndClose("Button_Info", screen.RewardInfoList);
+            OpenAndClose("Button_SeasonRank", screen.SeasonRewardInfoList);
         }
 
         // 순위가 바뀌면 (소탕이나 판이 끝난 뒤 다시 연 화면이 지난번에 본 순위와 다르면) 순위 변동 팝업이 지난 순위와 지금 순위를 보인다.
@@ -224,9 +230,11 @@ namespace GameClient.Tests
             int count = Server.accountModel.characters.Count;
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), "2", (2f / count * 100f).ToString("f2")), popup.labelLastRank.text);
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), "1", (1f / count * 100f).ToString("f2")), popup.labelCurrentRank.text);
+            Press(popup, "Button_Close");
+            Assert.False(popup.gameObject.activeSelf);
         }
 
-        // 지난 시즌에 점수가 있으면 화면이 시즌 시작 팝업을 열고, 그 확인이 지난 시즌 순위의 보상 (Reward/Get/MonsterWave) 을 받는다.
+        // 지난 시즌에 점수가 있으면 화면이 시즌 시작 팝업을 열고, 그 확인 버튼이 지난 시즌 순위의 보상 (Reward/Get/MonsterWave) 을 받는다.
         [Fact]
         public void LastSeasonsMonsterWaveRankPaysItsRewardThroughTheSeasonPopup()
         {
@@ -238,9 +246,9 @@ namespace GameClient.Tests
 
             PopupMonsterWaveStartSeason popup = screen.PopupMonsterWaveStartSeason;
             Assert.True(popup.gameObject.activeSelf);
-            popup.Confirm();
-            Frames();
+            Press(popup, "Button_Confirm");
 
+            Assert.False(popup.gameObject.activeSelf);
             Assert.Equal(1000 + 100, Server.accountModel.cash);   // 지난 시즌 1 위의 보상
             Assert.Equal((int)RewardStatusData.Status.Received, PlayerManager.Instance.RewardInfo.stageRewardInfo["MonsterWave"].status);
         }

@@ -204,6 +204,8 @@ namespace GameClient.Tests
                 box.transform.Find("Label_SkillName").GetComponent<UILabel>().text);
             box.transform.Find("Button_Close").SendMessage("OnClick");
             Assert.False(box.activeSelf);
+            Press(record, "Button_Close");
+            Assert.False(record.gameObject.activeSelf);
         }
 
         // 싸움 도중의 일시정지는 포기를 묻는다 (잃을 점수와 함께): 포기하면 (ArenaManager.OnGiveUpTeamArena) 진 것으로 끝나 TeamArena/Finish 가

@@ -50,6 +50,8 @@ namespace GameClient.Tests
             Assert.Equal(Locale.Locale.Localize("UI.WorldRaid.WR_St01.Name"), screen.labelBossName.text);
             Assert.Equal("100%", screen.labelBossHpPer.text);
             Assert.Equal("Gradi", screen.ranks[0].labelCharName.text);
+            OpenAndClose("Button_Info", screen.PopupHelp.transform);   // 도움말
+            OpenAndClose("Button_SeasonRank", screen.SeasonRewardInfoList);   // 시즌 보상표
 
             Press("Button_GameStart");
             Assert.Equal("WR_St01", Application.loadedLevelName);
