@@ -36,6 +36,7 @@ public static partial class Scenes
 		foreach (GameObject hidden in new[] { guild.helpPopup, guild.PopupGuildCreate.gameObject, guild.PopupGuildMsgChange.gameObject, guild.PopupGuildMemberAdmin.gameObject,
 			guild.PopupCharDetailInfo.gameObject, guild.optionPanel, guild.button_0_New, guild.guildManageNew, guild.newSeasonMark })
 			hidden.SetActive(false);
+		ClickTo(guild.helpPopup, "Button_Close", guild.helpPopup.GetComponent<PopupWindow>(), "Hide");   // 도움말의 닫기 버튼
 		// 탭: 내 길드, 추천, 관리 (TabMenuType 순서), 메시지: 길드 메시지, 홍보 메시지. 한 묶음씩 켜진다.
 		foreach (UIToggle tab in guild.tabs)
 		{
@@ -222,6 +223,7 @@ public static partial class Scenes
 		foreach (GameObject hidden in new[] { tower.PopupGuildTowerResult.gameObject, tower.PopupBuildGuildTowerStart.gameObject, tower.PopupSelectGuildTower.gameObject,
 			tower.PopupStartGuildTower.gameObject, tower.PopupDamageRankList.gameObject, tower.pushPopup, tower.pushGuildWarPopup, tower.helpPopup })
 			hidden.SetActive(false);
+		ClickTo(tower.helpPopup, "Button_Close", tower.helpPopup.GetComponent<PopupWindow>(), "Hide");   // 도움말의 닫기 버튼
 		// 인벤토리, 스킬, 강화할 장비, 메테오의 새 표시 (화면이 이름으로 찾는다)
 		foreach (string mark in new[] { "Inventory_NEW", "Skill_NEW", "UpgradeItem_NEW", "Meteor_NEW" })
 			Child<Transform>(panel, mark);
@@ -354,6 +356,10 @@ public static partial class Scenes
 			hidden.gameObject.SetActive(false);
 		foreach (string name in new[] { "Button_Enter_GuildWar", "Button_ShowRankingReward", "Button_GoLobby", "Button_Help" })
 			Button(panel, name, war, "OnClickButtonEvent");
+		// 닫기 버튼: 도움말과 지난 대전 결과는 Hide, 보상표는 PopupWindow.OnClickButtonEvent 가 OnPressedButtonClosed 로 보낸다
+		foreach (PopupWindow popup in new[] { war.helpPopup, war.guildWarResult })
+			ClickTo(popup.gameObject, "Button_Close", popup, "Hide");
+		Button(war.rewardInfo.gameObject, "Button_Close", war.rewardInfo, "OnClickButtonEvent");
 
 		// 길드전 정보: 시즌, 남은 시간, 오늘의 보상, 공격·방어 표시, 두 길드의 점수판
 		GuildWarDetailInfo info = war.guildWarInfo;
@@ -425,6 +431,7 @@ public static partial class Scenes
 			Button(panel, name, entrance, "OnClickButtonEvent");
 		Give(entrance, "helpPopup:PopupWindow", "masterLevelController", "skillSlotList*4", "skillListController");
 		entrance.helpPopup.SetActive(false);
+		ClickTo(entrance.helpPopup, "Button_Close", entrance.helpPopup.GetComponent<PopupWindow>(), "Hide");   // 도움말의 닫기 버튼
 		Give(entrance.masterLevelController, "gradeIconSprite*3", "gradeBGSpriteList*2", "gradeIconSpriteSecond*3", "objectWing", "Label_Level", "Label_Title", "bgGameObject");
 		GiveAll(entrance);
 		foreach (SkillSlot slot in entrance.skillSlotList)
@@ -454,6 +461,7 @@ public static partial class Scenes
 			foreach (string name in new[] { "1Up", "10Up", "100Up", "MaxUp" })
 				Button(go, name, supplies, "OnClickSupply");
 			ClickTo(Child<Transform>(go, "Button_BuySupply").gameObject, supplies, "OnClickBuySupply");
+			ClickTo(go, "Button_Close", supplies, "Hide");
 		}
 		else if (path == "UI/Panel_GuildWar_SelectAttacker")
 		{
@@ -480,6 +488,7 @@ public static partial class Scenes
 			}
 			logs.objectBattleLog = EngineHost.CreatePrefab("GuildWarBattleLogContent");
 			GiveAll(logs.objectBattleLog.AddComponent<GuildWarBattleLogContent>());
+			ClickTo(go, "Button_Close", logs, "Hide");
 		}
 		else if (path == "UI/Panel_GuildWar_StartSeason")
 		{

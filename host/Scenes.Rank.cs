@@ -17,6 +17,7 @@ public static partial class Scenes
 		Give(rank, "helpPopup:PopupWindow", "selectRanking:SelectRankingController", "lastSeason:LastSeasonController", "detailRanking:DetailRankingController", "tabSeason",
 			"tabSeason/seasonTabs*2:TabButtonController", "labelRankTitle", "popupCharDetailInfo", "popupEquipItemTooltip");
 		rank.helpPopup.SetActive(false);
+		ClickTo(rank.helpPopup, "Button_Close", rank.helpPopup.GetComponent<PopupWindow>(), "Hide");   // 도움말의 닫기 버튼
 		// 시즌 탭: 이번 시즌 (켜진 채 시작) 과 지난 시즌
 		foreach (UIToggle tab in rank.seasonTabs)
 		{

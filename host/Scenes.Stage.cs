@@ -226,7 +226,7 @@ public static partial class Scenes
 		ItemSlotParts(row.slot.AddComponent<ItemSlot>());
 	}
 
-	// 마오 지원: 상태마다 한 묶음 (꺼짐: 티켓 사기 버튼, 준비: 시작 버튼, 켜짐), 티켓 게이지, 티켓 사기 팝업 (하나, 다 채우기)
+	// 마오 지원: 상태마다 한 묶음 (꺼짐: 티켓 사기 버튼, 준비: 시작 버튼, 켜짐), 티켓 게이지, 티켓 사기 팝업 (하나, 다 채우기, 닫기)
 	static void MaoSupport(MaoSupportController mao)
 	{
 		Give(mao, "stateObject*3", "popupBuyMaoSupport");
@@ -249,6 +249,7 @@ public static partial class Scenes
 		GiveAll(popup);
 		popup.GetComponentsInChildren<UIButton>(true)[0].onClick.Add(new EventDelegate(popup, "BuyOne"));
 		popup.GetComponentsInChildren<UIButton>(true)[1].onClick.Add(new EventDelegate(popup, "BuyAll"));
+		ClickTo(popup.gameObject, "Button_Close", popup, "Hide");
 	}
 
 	// 월드맵 (UISelectStageManager 의 Button_WorldMap 이 연다): 에피소드 카드를 밀어 고르는 목록과 에피소드마다 토글 버튼 한 줄, 로비와 도움말 버튼

@@ -142,6 +142,8 @@ namespace GameClient.Tests
             GuildSuppliesRankListContents row = supplies.GetComponentsInChildren<GuildSuppliesRankListContents>().Single();
             Assert.Equal(("1", "Gradi", "2"), (row.labelRank.text, row.labelName.text, row.labelSupplies.text));
             Assert.True(supplies.supplyButtonLockList.All(l => l.activeSelf));
+            Click(supplies.transform.Find("Button_Close").gameObject);
+            Assert.False(supplies.gameObject.activeSelf);
         }
     }
 }

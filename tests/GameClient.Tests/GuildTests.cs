@@ -90,6 +90,15 @@ namespace GameClient.Tests
             Click(shown.GetComponentsInChildren<UIButton>().First(b => b.name == button).gameObject);
         }
 
+        // 화면의 도움말 버튼이 도움말 창을 띄우고, 그 닫기 버튼이 닫는다.
+        protected static void OpenAndCloseHelp(GameObject help)
+        {
+            Click("Button_Help");
+            Assert.True(help.activeSelf);
+            Click(help.transform.Find("Button_Close").gameObject);
+            Assert.False(help.activeSelf);
+        }
+
         protected static GuildMember ServerMember(string characterId)
         {
             return Server.accountModel.characters.Find(c => c.id == characterId).guildMember;
@@ -112,6 +121,7 @@ namespace GameClient.Tests
             MakeGuild("2", "Rippers", "3");
             MakeGuild("4", "Shadows");
             OpenGuild("1");
+            OpenAndCloseHelp(Screen.helpPopup);
             Assert.Equal(UIGuildManager.TabMenuType.Recommand, Screen.selectedType);
             Assert.False(Screen.tabs[0].GetComponent<UIButton>().isEnabled);   // 길드가 없으면 내 길드 탭은 잠긴다
 

@@ -62,6 +62,7 @@ namespace GameClient.Tests
             Guild guild = MakeGuild("1", "Gradis", "3");
             guild.activityPoint = 1000;
             OpenTower("1");
+            OpenAndCloseHelp(Tower.helpPopup);
             Assert.False(Tower.towerIconList[0].iconLock.activeSelf);
             Assert.True(Tower.towerIconList[2].iconLock.activeSelf);   // 길드 2 레벨부터
             Assert.Contains(Locale.Locale.GetFormattedNumber(1000) + "/", Tower.labelGuildActivityPoints.text);

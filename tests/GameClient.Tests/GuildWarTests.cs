@@ -95,6 +95,7 @@ namespace GameClient.Tests
         {
             TwoGuilds();
             OpenWar();
+            OpenAndCloseHelp(War.helpPopup.gameObject);
 
             GuildWarDetailInfo info = War.guildWarInfo;
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.GuildWar.Season"), MockModeRecords.CurrentSeason + 1), info.seasonCountLabel.text);
@@ -112,6 +113,15 @@ namespace GameClient.Tests
             Click("Button_ShowRankingReward");   // 시즌 순위 보상표
             Assert.True(War.rewardInfo.gameObject.activeSelf);
             Assert.Equal(4, War.rewardInfo.rewardContents.Count(row => row.gameObject.activeSelf));
+            Click(War.rewardInfo.transform.Find("Button_Close").gameObject);
+            Assert.False(War.rewardInfo.gameObject.activeSelf);
+
+            // 다음 날: 어제의 대전 (0 대 0) 의 결과 창이 뜨고, 닫기 버튼이 닫는다
+            Server.modeRecords.guildWarDays[ours.guildId] = TimeUtil.GetServerTime(Server.accountModel.timezoneRawOffset).AddDays(-1).ToString("yyyyMMdd");
+            ReopenWar();
+            Assert.True(War.guildWarResult.gameObject.activeSelf);
+            Click(War.guildWarResult.transform.Find("Button_Close").gameObject);
+            Assert.False(War.guildWarResult.gameObject.activeSelf);
         }
 
         // 진영과 결투: 상대 진영의 방어자 (Ripper) 에게 결투를 걸면 그 탑의 결투 씬에서 Ripper 가 방어자 체력으로 선다. 플레이어가 쓰러뜨리면
@@ -134,6 +144,7 @@ namespace GameClient.Tests
 
             OpenDefender(0);   // Ripper 에게 결투를 건다
             UIGuildWarEntranceManager entrance = UIGuildWarEntranceManager.Instance;
+            OpenAndCloseHelp(entrance.helpPopup);
             Assert.Equal("Ripper", entrance.labelName.text);
             Assert.Equal("100%", entrance.labelHp.text);
             Assert.Equal((string)StaticDataManager.Instance.guildTowerData["Raid_TW_Health"].Name, entrance.labelCampName.text);
@@ -219,7 +230,8 @@ namespace GameClient.Tests
             GuildWarBattleLogContent[] rows = log.GetComponentsInChildren<GuildWarBattleLogContent>();
             Assert.Equal(new[] { ("Ripper", "Gradi"), ("Shadow", "Scythe") }, rows.Select(row => (row.labelName.text, row.labelOpponentName.text)));
             Assert.Equal(Locale.Locale.Localize("UI.GuildWar.BattleLog.ResultWin"), rows[0].labelResult.text);
-            log.Hide();
+            Click(log.transform.Find("Button_Close").gameObject);
+            Assert.False(log.gameObject.activeSelf);
 
             Assert.False(Field.buttonLockPushGuildWar.activeSelf);
             Click("Button_PushGuildWarOpenPopup");

@@ -63,6 +63,10 @@ namespace GameClient.Tests
             Frames();
             SelectCharacter("2");
             UIRankManager screen = OpenRank();
+            Press("Button_Help");   // 도움말: 닫기 버튼으로 닫힌다
+            Assert.True(screen.helpPopup.activeSelf);
+            Press(screen.helpPopup.transform, "Button_Close");
+            Assert.False(screen.helpPopup.activeSelf);
 
             Assert.Equal(StaticdataConstants.SCENE_RANK, scenes.Last());
             Assert.Equal(new[] { "Gradi", "Ripper", "Scythe" }, Top3(0));   // 전투력 3000, 2000, 1500

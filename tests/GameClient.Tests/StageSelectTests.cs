@@ -245,6 +245,8 @@ namespace GameClient.Tests
             PopupBuyMaoSupport buy = mao.GetComponentInChildren<PopupBuyMaoSupport>();
             Click(buy.GetComponentsInChildren<UIButton>()[0]);
             Assert.Equal(Shown("UI.SelectStage.NotEnoughRequestGold"), TakePopup());
+            Click(buy.transform.Find("Button_Close"));
+            Assert.False(buy.gameObject.activeSelf);
 
             Assert.Equal((500, 10), (ServerCharacter("2").gold, Server.accountModel.cash));
             Assert.DoesNotContain(log, line => line.Contains("Shop/Stage/Buff/Purchase"));
