@@ -65,6 +65,9 @@ public static partial class Scenes
 		combine.selectMaterialController.gameObject.SetActive(false);
 		Button(combine.selectMaterialController.combine, "Button_Combine", combine, "Combine");
 		Button(combine.selectMaterialController.combineAll, "Button_CombineAll", combine, "CombineAll");
+		// 조합과 강화의 대상·재료 고르기 창의 취소: 누르면 화면의 OnCancel (지금 페이지가 고르기를 물린다)
+		foreach (UIPetCombineSelectMaterialController select in new[] { combine.selectMaterialController, pages[1].GetComponent<PetManagementController>().selectMaterialController })
+			ClickTo(select.gameObject, "Button_Cancel", pet, "OnCancel");
 
 		// 도감: 펫 목록은 화면의 것, 고른 펫의 정보, 세트 목록 창 (처음엔 꺼져 있다: 세트마다 PetSetContents 한 줄, 펫 칸 넷과 그 그늘)
 		PetBookController book = pages[4].GetComponent<PetBookController>();
@@ -77,18 +80,22 @@ public static partial class Scenes
 		PetSetContents setRow = Give1(sets, "@petSetPrefab:PetSetContents").GetComponent<PetSetContents>();
 		Give(setRow, "petList*4", "shadowList*4");
 		GiveAll(setRow);
-		Give1(sets, "help").SetActive(false);
-		// 세트 목록을 여는 버튼 (도감 페이지) 과 목록의 도움말 버튼
+		GameObject help = Give1(sets, "help");
+		help.SetActive(false);
+		// 세트 목록을 여는 버튼 (도감 페이지), 목록의 도움말 버튼과 닫기, 도움말은 누르면 닫힌다
 		ClickTo(book.gameObject, "Button_PetSet", book, "ShowPetSetPopup");
 		ClickTo(book.popupPetSet, "Button_Help", sets, "ShowHelp");
+		ClickHides(Child<Transform>(book.popupPetSet, "Button_Close").gameObject, book.popupPetSet);
+		ClickHides(help, help);
 
 		// 익스 슈페리어: 펫 목록은 화면의 것, 익스 슈페리어 펫 칸과 그 이름 글 아홉 (슈페리어 펫 아홉마다 하나, 칸을 누르면 목록으로 간다),
-		// 제작 팝업과 결과 창 (처음엔 꺼져 있다)
+		// 제작 팝업 (닫기는 그 Hide) 과 결과 창 (처음엔 꺼져 있다)
 		ExSuperiorPetController exSuperior = pages[3].GetComponent<ExSuperiorPetController>();
 		exSuperior.petListController = list;
 		Give(exSuperior, "petList*9", "petNameList*9");
 		GiveAll(exSuperior);
 		exSuperior.manufactureController.gameObject.SetActive(false);
+		ClickTo(exSuperior.manufactureController.gameObject, "Button_Close", exSuperior.manufactureController, "Hide");
 		exSuperior.summonsResult.gameObject.SetActive(false);
 		pet.pupupExSuperiorPetManufacture = exSuperior.manufactureController;
 	}

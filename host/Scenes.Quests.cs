@@ -91,6 +91,12 @@ public static partial class Scenes
 		(button.GetComponent<UIButton>() ?? button.AddComponent<UIButton>()).onClick.Add(new EventDelegate(target, function));
 	}
 
+	// 닫는 메서드가 없는 창: 누르면 (OnClick) 창의 PopupWindow (없으면 붙인다) 의 Hide 가 창을 끈다 (프리팹이면 복제본의 것)
+	static void ClickHides(GameObject button, GameObject window)
+	{
+		ClickTo(button, window.GetComponent<PopupWindow>() ?? window.AddComponent<PopupWindow>(), "Hide");
+	}
+
 	// 각성 창 (UI/13.Panel_Awaken): 창 (PopupAwakenBase, 각성 미션 목록) 과 같은 오브젝트의 초월 각성 페이지 둘 (초월 각성 미션,
 	// 초월 각성 포인트 미션; 각자의 페이지 오브젝트는 그 탭에서 켜진다). 탭 넷 (AwakenTabType 순서), 준비 중 안내 (처음엔 꺼져 있다).
 	static GameObject AwakenPrefab()
@@ -106,6 +112,7 @@ public static partial class Scenes
 		}
 		Give(window, "toBeUpdated", "toBeUpdatedLabel");
 		window.toBeUpdated.SetActive(false);
+		ClickTo(Child<Transform>(prefab, "Button_Close").gameObject, window, "Hide");   // 창을 닫는다
 		window.awakenQuestListController = AwakenList<AwakenQuestListController>(window, prefab, AwakenMissionData.MissionType.Awakening);
 
 		// 초월 각성 미션 페이지: 캐릭터 아이콘과 초월 각성 직업 이름, 미션 목록, 초월 각성 버튼 (SuperAwakenCharacter)
@@ -160,11 +167,12 @@ public static partial class Scenes
 		return list;
 	}
 
-	// 각성 성공 창 (UI/13.Panel_AwakenSuccess): 캐릭터 아이콘과 각성 직업 이름
+	// 각성 성공 창 (UI/13.Panel_AwakenSuccess): 캐릭터 아이콘과 각성 직업 이름, 창을 누르면 닫힌다
 	static GameObject AwakenSuccessPrefab()
 	{
 		GameObject prefab = EngineHost.CreatePrefab("13.Panel_AwakenSuccess");
 		GiveAll(prefab.AddComponent<AwakenSuccessController>());
+		ClickHides(prefab, prefab);
 		return prefab;
 	}
 
@@ -220,6 +228,7 @@ public static partial class Scenes
 			"labelNextSkillNameList*4", "labelNextSkillSpecList*2", "labelNextTitle", "selectSetTooltip", "labelSelectSetTooltip", "helpPopup:PopupWindow",
 			"currentLabelPanel:UIScrollView", "normalNextLabelPanel:UIScrollView", "awakeningNextLabelPanel:UIScrollView");
 		skill.helpPopup.SetActive(false);
+		ClickHides(Child<Transform>(skill.helpPopup, "Button_Close").gameObject, skill.helpPopup);   // 도움말을 닫는다
 		skill.selectSetTooltip.SetActive(false);
 		ClickTo(skill.selectSetTooltip, skill, "HideSelectSetVipTooltip");   // 잠긴 슬롯 묶음의 VIP 툴팁은 누르면 닫힌다
 
@@ -232,13 +241,17 @@ public static partial class Scenes
 		ClickTo(slot, slotParts, "OnSelectSkillSlot");
 		skill.skillListController.SkillSlot = slot;
 
-		// 마스터 스킬: 다음 레벨 버튼, 레벨업 묶음 (1, 10, 100, 최대, 닫기; 처음엔 꺼져 있다), 포인트 하나일 때의 잠금, 초기화 버튼
+		// 마스터 스킬: 다음 레벨 버튼, 레벨업 묶음 (1, 10, 100, 최대, 닫기; 처음엔 꺼져 있다), 포인트 하나일 때의 잠금, 초기화 버튼.
+		// 닫기는 UIButton 없는 버튼 메시지라 레벨업을 보낼 때 묶음의 UIButton 을 끄는 잠금이 닿지 않는다 (거절된 뒤에도 닫힌다)
 		skill.buttonMasterLevelup = SkillStateButton(Child<SkillStateButtonController>(skill.masterSkillModule, "MasterLevelup"));
 		skill.masterSkillLevelUpButtonGroup = Child<Transform>(skill.masterSkillModule, "MasterLevelUpGroup").gameObject;
 		foreach (string count in new[] { "1", "10", "100", "Max" })
 			ClickTo(Child<Transform>(skill.masterSkillLevelUpButtonGroup, "Button_LevelUp" + count).gameObject, skill, "UI_AccountSkillLevelUp" + count);
 		skill.masterSkillLevelUpButtonLock = Child<Transform>(skill.masterSkillLevelUpButtonGroup, "Lock").gameObject;
-		ClickTo(Child<Transform>(skill.masterSkillLevelUpButtonGroup, "Button_Close").gameObject, skill, "UI_AccountSkillGroupHide");   // 묶음을 닫는다
+		GameObject close = Child<BoxCollider>(skill.masterSkillLevelUpButtonGroup, "Button_Close").gameObject;
+		UIButtonMessage closeMessage = close.AddComponent<UIButtonMessage>();
+		closeMessage.target = skill.gameObject;
+		closeMessage.functionName = "UI_AccountSkillGroupHide";   // 묶음을 닫는다
 		skill.masterSkillLevelUpButtonGroup.SetActive(false);
 		skill.buttonMasterSkillReset = Button(skill.masterSkillModule, "Button_MasterSkillReset", skill, "OnClickButtonEvent").gameObject;
 
@@ -263,7 +276,8 @@ public static partial class Scenes
 		return button;
 	}
 
-	// 각성 창 (배우기 버튼), 가지 고르기 창 (가지 TreeNode0, TreeNode1: 누르면 OnClickLevelUp 이 그 가지와 함께), 각성 초기화 창 (초기화 버튼): 처음엔 꺼져 있다
+	// 각성 창 (배우기 버튼), 가지 고르기 창 (가지 TreeNode0, TreeNode1: 누르면 OnClickLevelUp 이 그 가지와 함께), 각성 초기화 창 (초기화 버튼): 처음엔 꺼져 있다.
+	// 창마다 취소 버튼 (OnCancel)
 	static void SkillAwakeningPopups(UISkillManager skill)
 	{
 		GameObject popups = Child<Transform>(skill.gameObject, "AwakeningPopups").gameObject;
@@ -285,10 +299,12 @@ public static partial class Scenes
 			message.functionName = "OnClickLevelUp";
 		}
 		GiveAll(tree);
+		ClickTo(Child<Transform>(tree.gameObject, "Button_Cancel").gameObject, tree, "OnCancel");
 
 		PopupSkillAwakeningReset reset = skill.popupSkillAwakeningReset = Child<PopupSkillAwakeningReset>(popups, "PopupSkillAwakeningReset");
 		GiveAll(reset);
 		ClickTo(Child<Transform>(reset.gameObject, "Button_Reset").gameObject, reset, "OnReset");
+		ClickTo(Child<Transform>(reset.gameObject, "Button_Cancel").gameObject, reset, "OnCancel");
 		foreach (Component popup in new Component[] { awakening, tree, reset })
 			popup.gameObject.SetActive(false);
 	}
@@ -307,7 +323,8 @@ public static partial class Scenes
 		fields["superAwakenSkillLock"] = Child<Transform>(super, "Lock").gameObject;
 		fields["superAwakenBuffHelp"] = Child<Transform>(super, "BuffHelp").gameObject;
 		((GameObject)fields["superAwakenBuffHelp"]).SetActive(false);
-		ClickTo(Child<Transform>(super, "Button_BuffHelp").gameObject, editor, "ClickSuperAwakenHelpButton");   // 초월 각성 버프 도움말을 띄운다
+		ClickTo(Child<Transform>(super, "Button_BuffHelp").gameObject, editor, "ClickSuperAwakenHelpButton");   // 초월 각성 버프 도움말을 띄운다, 누르면 닫힌다
+		ClickHides((GameObject)fields["superAwakenBuffHelp"], (GameObject)fields["superAwakenBuffHelp"]);
 		fields["superAwakenBuffLabel"] = Child<UILabel>(super, "BuffLabel");
 		foreach ((string field, GameObject parent, int count) in new[] { ("normalSkillButtonList", normal, 4), ("superAwakenSkillButtonList", super, 5) })
 		{

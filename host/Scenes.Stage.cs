@@ -163,7 +163,7 @@ public static partial class Scenes
 		BuffList(popup.StageBuffListController);
 	}
 
-	// 도우미 (스트라이커) 고르기 팝업 (처음엔 꺼져 있다): 친구 목록 (줄마다 Button_Select), 자동 시작 설정 (멈출 조건 토글과 시작 버튼), 시작, 자동 시작, 닫기
+	// 도우미 (스트라이커) 고르기 팝업 (처음엔 꺼져 있다): 친구 목록 (줄마다 Button_Select), 자동 시작 설정 (멈출 조건 토글과 시작·닫기 버튼), 시작, 자동 시작, 닫기
 	static void SelectStrikerPopup(PopupSelectStriker popup)
 	{
 		popup.gameObject.SetActive(false);
@@ -177,6 +177,7 @@ public static partial class Scenes
 		popup.autoStartController.gameObject.SetActive(false);
 		GiveAll(popup.autoStartController);
 		Child<UIButton>(popup.autoStartController.gameObject, "Button_Start").onClick.Add(new EventDelegate(popup.autoStartController, "AutoStartStage"));
+		Child<UIButton>(popup.autoStartController.gameObject, "Button_Close").onClick.Add(new EventDelegate(popup.autoStartController, "Hide"));
 		popup.StageStartButton = Button(popup.gameObject, "Button_GameStart", popup, "OnClickEvent");
 		Button(popup.gameObject, "Button_AutoStart", popup, "OnClickEvent");
 		Button(popup.gameObject, "Button_Close", popup, "OnClickEvent");

@@ -131,6 +131,8 @@ namespace GameClient.Tests
             Assert.True(success.gameObject.activeSelf);
             Assert.Equal(Locale.Locale.Localize("UI.Class.Super.Awaken.Scythe_01"), success.characterClassLabel.text);
             Assert.False(PopupAwakenBase.IsInit());   // 각성 창은 닫혔다
+            Click(success.gameObject);   // 성공 창은 누르면 닫힌다
+            Assert.False(success.gameObject.activeSelf);
         }
 
         [Fact]
@@ -168,6 +170,11 @@ namespace GameClient.Tests
             Assert.Contains(log, line => line.StartsWith("[Error] Request Quest/Complete failed: " + MockQuestNetworkHandler.ErrorNotEnoughCash));
             Assert.Equal(ClassType.Scythe_01, ServerCharacter("7").classType);
             Assert.NotEqual((int)QuestState.COMPLETED, Server.modeRecords.questStates["7"]["Awaken_EliteStageClear"].questStatus);
+
+            // 창의 닫기가 창을 닫는다
+            PopupAwakenBase popup = PopupAwakenBase.GetAwakeningPopup();
+            Click(popup.transform.Find("Button_Close").gameObject);
+            Assert.False(popup.gameObject.activeSelf);
         }
     }
 }

@@ -339,6 +339,10 @@ namespace GameClient.Tests
             select.lapisInfo.transform.Find("Button_Close").SendMessage("OnClick");
             Frames();
             Assert.False(select.lapisInfo.activeSelf);
+
+            select.transform.Find("Button_Cancel").SendMessage("OnClick");   // 취소: 대상 고르기로 돌아간다
+            Frames();
+            Assert.False(select.gameObject.activeSelf);
         }
 
         [Fact]
@@ -649,6 +653,10 @@ namespace GameClient.Tests
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.Pet.CombineAll.Error.VIPRequired"), Locale.Locale.Localize("UI.Pet.Middle"), 2), ShownPopup().message);
             Assert.NotNull(ServerPet(1029));
             Assert.NotNull(ServerPet(1030));
+            CloseNotice();
+            page.selectMaterialController.transform.Find("Button_Cancel").SendMessage("OnClick");   // 취소가 고르기 창을 닫는다
+            Frames();
+            Assert.False(page.selectMaterialController.gameObject.activeSelf);
         }
 
         // 목록의 그 줄 잠금 버튼
@@ -736,6 +744,16 @@ namespace GameClient.Tests
             Press("Button_PetSet");
             PetSetContents[] rows = book.popupPetSet.GetComponentsInChildren<PetSetContents>();
             Assert.Equal(StaticDataManager.Instance.petSetData.PetSetDataList.Count, rows.Length);
+
+            // 목록의 도움말 버튼이 도움말을 열고 도움말은 누르면 닫힌다, 목록의 닫기가 목록을 닫는다
+            void PressOnTheList(string button) { book.popupPetSet.transform.Find(button).SendMessage("OnClick"); Frames(); }
+            PressOnTheList("Button_Help");
+            GameObject help = book.popupPetSet.transform.Find("help").gameObject;
+            Assert.True(help.activeSelf);
+            PressOnTheList("help");
+            Assert.False(help.activeSelf);
+            PressOnTheList("Button_Close");
+            Assert.False(book.popupPetSet.activeSelf);
         }
 
         // 익스 슈페리어 탭: 위 칸들은 표의 익스 슈페리어 펫 (1 레벨, 이름은 등급 색), 목록은 가진 펫과 그 수

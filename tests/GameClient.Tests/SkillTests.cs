@@ -46,6 +46,14 @@ namespace GameClient.Tests
             Click(popup.oneButton.activeSelf ? popup.labelConfirmButton.transform.parent.gameObject : (yes ? popup.buttonYes : popup.buttonNo).gameObject);
         }
 
+        // 창의 취소가 창을 닫고, 여는 버튼이 다시 연다
+        static void CancelAndReopen(Component popup, GameObject opener)
+        {
+            Click(popup.transform.Find("Button_Cancel").gameObject);
+            Assert.False(popup.gameObject.activeSelf);
+            Click(opener);
+        }
+
         static int ServerLevel(CharacterModel character, string skillId) => character.skillList.Where(s => s.skillId == skillId).Select(s => s.skillLevel).FirstOrDefault();
 
         [Fact]
@@ -78,6 +86,12 @@ namespace GameClient.Tests
             Assert.Equal((2, 1), (ServerLevel(ServerCharacter("1"), "Gradiberserker_Skill01"), ServerLevel(ServerCharacter("1"), "Gradiberserker_Passive01")));
             Assert.Equal(gold - 100 - 100 - 500, ServerCharacter("1").gold);
             Assert.Equal(2, PlayerManager.Instance.currentCharacterInfo.skillContainer.skillList.Find(s => s.skillId == "Gradiberserker_Skill01").skillLevel);
+
+            // 도움말 버튼이 도움말을 열고, 그 닫기가 닫는다
+            Click(GameObject.Find("Button_Help"));
+            Assert.True(Screen.helpPopup.activeSelf);
+            Click(Screen.helpPopup.transform.Find("Button_Close").gameObject);
+            Assert.False(Screen.helpPopup.activeSelf);
         }
 
         [Fact]
@@ -177,6 +191,7 @@ namespace GameClient.Tests
             Click(LevelUpButton.gameObject);
             Assert.True(Screen.popupSkillAwakening.gameObject.activeSelf);
             Assert.Equal("3", Screen.popupSkillAwakening.labelCost.text);
+            CancelAndReopen(Screen.popupSkillAwakening, LevelUpButton.gameObject);
             Click(Screen.popupSkillAwakening.transform.Find("Button_Awaken").gameObject);
             Assert.Equal(1, ServerLevel(gradi, "Gradiberserker_Skill01_Awaken"));
             Assert.Equal((17, 17), (ServerPoints(), Points()));
@@ -190,6 +205,7 @@ namespace GameClient.Tests
             PopupSkillAwakeningSelectTree tree = Screen.popupSkillAwakeningSelectTree;
             Assert.True(tree.gameObject.activeSelf);
             Assert.True(tree.rightNode.gameObject.activeSelf);
+            CancelAndReopen(tree, LevelUpButton.gameObject);
             Click(tree.leftNode.gameObject);
             Assert.Equal(1, ServerLevel(gradi, "Gradiberserker_Skill01_Awaken_A"));
             Assert.Equal(0, ServerLevel(gradi, "Gradiberserker_Skill01_Awaken_B"));
@@ -199,6 +215,7 @@ namespace GameClient.Tests
             Assert.True(Screen.buttonAwakeningSkillReset.activeSelf);
             Click(Screen.buttonAwakeningSkillReset);
             PopupSkillAwakeningReset reset = Screen.popupSkillAwakeningReset;
+            CancelAndReopen(reset, Screen.buttonAwakeningSkillReset);
             Assert.Equal(StaticDataManager.Instance.resetCostTable.awakeningCost.ToString(), reset.labelCash.text);
             int cash = Server.accountModel.cash;
             Click(reset.transform.Find("Button_Reset").gameObject);
@@ -208,10 +225,13 @@ namespace GameClient.Tests
             Assert.Equal(3, PlayerManager.Instance.currentCharacterInfo.skillContainer.skillList.Single().skillLevel);
             Assert.NotNull(Slot("Gradiberserker_Skill01"));
 
-            // 각성한 캐릭터의 슬롯 편집은 초월 각성 칸 묶음이다: 그 버프 도움말 버튼이 도움말을 띄운다
+            // 각성한 캐릭터의 슬롯 편집은 초월 각성 칸 묶음이다: 그 버프 도움말 버튼이 도움말을 띄우고, 누르면 닫힌다
             Click(GameObject.Find("Button_SetSlot"));
             Click(GameObject.Find("Button_BuffHelp"));
-            Assert.True(Screen.skillSlotController.transform.Find("SuperAwakenSkillSlots/BuffHelp").gameObject.activeSelf);
+            GameObject buffHelp = Screen.skillSlotController.transform.Find("SuperAwakenSkillSlots/BuffHelp").gameObject;
+            Assert.True(buffHelp.activeSelf);
+            Click(buffHelp);
+            Assert.False(buffHelp.activeSelf);
         }
 
         [Fact]
@@ -287,6 +307,9 @@ namespace GameClient.Tests
             Assert.Equal(Localize("UI.Skill.ErrorMessage.LowLevel"), Shown.message);
             Answer();
             Assert.Equal(2, Server.accountModel.skillList.Single().skillLevel);
+            Assert.True(Screen.masterSkillLevelUpButtonGroup.activeSelf);   // 거절된 뒤에도 묶음의 닫기가 닫는다
+            Click(Screen.masterSkillLevelUpButtonGroup.transform.Find("Button_Close").gameObject);
+            Assert.False(Screen.masterSkillLevelUpButtonGroup.activeSelf);
 
             // 초기화: 묻고, 골드를 내고, 포인트가 돌아온다
             int gold = ServerCharacter("1").gold;

@@ -176,6 +176,11 @@ namespace GameClient.Tests
             Press(StagePopup, "Button_GameStart");
             Frames();
             Press(Screen.PopupSelectStriker, "Button_AutoStart");
+            Press(Screen.PopupSelectStriker.autoStartController, "Button_Close");   // 설정의 닫기: 자동 시작 없이 닫힌다, 다시 연다
+            Assert.False(Screen.PopupSelectStriker.autoStartController.gameObject.activeSelf || InventoryOverflowManager.Instance.AutoStart);
+            Press(StagePopup, "Button_GameStart");
+            Frames();
+            Press(Screen.PopupSelectStriker, "Button_AutoStart");
             Press(Screen.PopupSelectStriker.autoStartController, "Button_Start");
             UntilTheStage("RG01_St01");
             Assert.True(InventoryOverflowManager.Instance.AutoStart);
