@@ -19,7 +19,7 @@ namespace GameClient.Tests
             SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
             RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
             Frames();
-            UILobbyManager.Instance.OnClickButtonEvent(GameObject.Find("Button_Friend"));
+            GameObject.Find("Button_Friend").SendMessage("OnClick");
             Frames(5);
             PopupFriendWindow window = UILobbyManager.Instance.PopupFriendWindow;
             Assert.True(window.gameObject.activeSelf);
@@ -165,8 +165,8 @@ namespace GameClient.Tests
             ApplyTo("2", "1");
             ApplyTo("3", "1");
             Click(OpenFriendWindow("1"), "Button_AcceptAll");
-            UILobbyManager.Instance.OnClickButtonEvent(GameObject.Find("Button_Friend"));   // 닫고 다시 연다
-            UILobbyManager.Instance.OnClickButtonEvent(GameObject.Find("Button_Friend"));
+            GameObject.Find("Button_Friend").SendMessage("OnClick");   // 닫고 다시 연다
+            GameObject.Find("Button_Friend").SendMessage("OnClick");
             Frames(5);
             PopupFriendWindow window = UILobbyManager.Instance.PopupFriendWindow;
             Assert.True(window.tabs[0].value);

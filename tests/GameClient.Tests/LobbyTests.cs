@@ -143,7 +143,8 @@ namespace GameClient.Tests
             PopupDailyQuest missions = Object.FindObjectsOfType<PopupDailyQuest>().Single(popup => popup != UILobbyManager.Instance.PopupDailyQuest);
             Assert.Equal(new[] { "Daily_GambleBox", "Daily_SendStamina", "Daily_StageClear" },
                 missions.dailyQuestListController.GetComponentsInChildren<DailyQuestListContents>().Select(row => row.questId).OrderBy(id => id));
-            missions.Hide();
+            Click(missions.transform.Find("Button_Close").gameObject);
+            Assert.False(menu.isDailyQuestOpen);
 
             Click(OpenShortCut().transform.Find("Mail").gameObject);
             Assert.True(menu.isMailOpen);

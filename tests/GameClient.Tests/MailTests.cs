@@ -38,7 +38,7 @@ namespace GameClient.Tests
             SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
             RunUntil(() => UILobbyManager.IsInit, 10, "the lobby");
             Frames();
-            UILobbyManager.Instance.OnClickButtonEvent(GameObject.Find("Button_Mail"));
+            GameObject.Find("Button_Mail").SendMessage("OnClick");
             Frames(5);
             PopupMailWindow window = UILobbyManager.Instance.PopupMailWindow;
             Assert.True(window.gameObject.activeSelf);
@@ -146,7 +146,7 @@ namespace GameClient.Tests
             Server.modeRecords.friends["1"] = new List<string> { "2" };
             Server.modeRecords.friends["2"] = new List<string> { "1" };
             OpenMailWindow();
-            UILobbyManager.Instance.OnClickButtonEvent(GameObject.Find("Button_Friend"));
+            GameObject.Find("Button_Friend").SendMessage("OnClick");
             Frames(5);
             FriendListContents ripper = UILobbyManager.Instance.PopupFriendWindow.friendList.GetComponentInChildren<FriendListContents>();
             Assert.Equal("Ripper", ripper.labelId.text);
