@@ -21,7 +21,7 @@ namespace KritikaMobile.Network
 
         public delegate void OnResponse(string json);
 
-        // true: 호출한 쪽에서 처리함, false: 기본 에러 처리(로그)
+        // true: 호출한 쪽에서 처리함, false: 기본 에러 처리(로그와 에러 코드 팝업)
         public delegate bool OnError(GeneralErrorModel error);
 
         // 서버 종류 (부트 씬이 InitData 전에 정한다)
@@ -262,10 +262,11 @@ namespace KritikaMobile.Network
             return error;
         }
 
-        // 호출한 쪽이 처리하지 않은 에러
+        // 호출한 쪽이 처리하지 않은 에러: 로그를 남기고 에러 코드를 한 버튼 팝업으로 보인다.
         private void OnDefaultError(string name, GeneralErrorModel error)
         {
             Debug.LogError(string.Format("Request {0} failed: {1} {2}", name, error.ErrorCode, error.Message));
+            Popup.ShowPopup(Popup.PopupSetType.OneButton, "Root Panel", 500, 300, string.Format(Locale.Locale.Localize("UI.Error.ErrorWithCode").ToString(), error.ErrorCode), 100);
         }
     }
 }

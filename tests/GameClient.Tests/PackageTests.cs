@@ -165,6 +165,7 @@ namespace GameClient.Tests
 
             BuyKaratPackage();
             Confirm();
+            Assert.Equal(Shown("UI.Error.ErrorWithCode", 20403), TakePopup());   // 창의 거절 처리는 false 를 돌려주어 네트워크의 기본 처리도 코드를 보인다
             Assert.Equal(Shown("UI.Shop.Error.CountLimit"), TakePopup());
             Assert.Equal((700, 40), (Server.accountModel.cash, ServerHeld("AWAKENING_POINT")));
         }

@@ -106,6 +106,7 @@ namespace GameClient.Tests
             Transfer(transfer, "2", offered[0]);
             Assert.False(transfer.gameObject.activeSelf);
             Assert.Equal(UIShopManager.PopupType.NotEnoughCash, Screen.popupType);
+            Assert.Equal(Shown("UI.Error.ErrorWithCode", 20011), TakePopup());   // 이전의 거절 처리는 false 를 돌려주어 네트워크의 기본 처리도 코드를 보인다
             Assert.Equal(Shown("UI.SelectStage.NotEnoughRequestCash"), TakePopup());
             Assert.Equal(100, Server.accountModel.cash);
             Assert.Contains(ServerCharacter().inventory, item => item.id == kept);

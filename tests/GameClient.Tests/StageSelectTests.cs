@@ -216,6 +216,32 @@ namespace GameClient.Tests
             Assert.Equal(0, ServerCharacter("3").stamina);
         }
 
+        // 마지막 스태미나로 깬 뒤의 빠른 시작: 스테이지 선택 화면이 확인 없이 보내고, 서버의 거절 (20023) 은 화면이 맡기지 않으니
+        // 네트워크의 기본 처리가 그 코드를 메시지 상자 하나로 보인다.
+        [Fact]
+        public void FastStartWithNoStaminaLeftShowsTheServersRefusalWithItsCode()
+        {
+            ServerCharacter("3").stamina = 1;
+            OpenStageSelect("3");
+            Click(Icons[0]);
+            Frames();
+            Press(StagePopup, "Button_GameStart");
+            Frames();
+            Press(Screen.PopupSelectStriker, "Button_GameStart");
+            UntilTheStage("RG01_St01");
+            PlayToTheClear();
+            PassTheSecondBox();
+            Press("Button_FastStart");   // 처음 누름은 도움말
+            Press("Button_FastStart");
+            RunUntil(() => UISelectStageModeManager.IsInit && Screen.GetComponentInChildren<Popup>() != null, 10, "the refused fast start");
+
+            Assert.Equal(0, ServerCharacter("3").stamina);
+            Assert.Single(Screen.GetComponentsInChildren<Popup>());
+            Assert.Equal(Shown("UI.Error.ErrorWithCode", KritikaMobile.Network.Mock.MockStageNetworkHandler.ERROR_NOT_ENOUGH_STAMINA), TakePopup());
+            Assert.Empty(Screen.GetComponentsInChildren<Popup>());   // 확인이 상자를 닫는다
+            Assert.Equal(StaticdataConstants.SELECT_STAGE, scenes.Last());
+        }
+
         // 가진 것이 없는 버프와 마오 지원 티켓은 값을 치를 골드·캐시가 있어야 고를 수 있다.
         [Fact]
         public void ABuffOrSupportTicketBeyondTheGoldOrCashHeldIsRefused()
