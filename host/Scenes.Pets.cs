@@ -93,11 +93,19 @@ public static partial class Scenes
 		ExSuperiorPetController exSuperior = pages[3].GetComponent<ExSuperiorPetController>();
 		exSuperior.petListController = list;
 		Give(exSuperior, "petList*9", "petNameList*9");
+		// 제작 팝업은 페이지 밖 (화면 아래: 열면 페이지가 꺼진다). 화면의 펫 목록에서 고르고, 제작 버튼 (고르기 전엔 꺼져 있다) 은 그 Manufacture
+		ExSuperiorPetManufacture manufacture = Child<ExSuperiorPetManufacture>(pages[3].transform.parent.gameObject, "ExSuperiorPetManufacture");
+		exSuperior.manufactureController = pet.pupupExSuperiorPetManufacture = manufacture;
+		manufacture.parentPage = exSuperior;
+		manufacture.petListController = list;
+		manufacture.manufactureButton = ClickTo(manufacture.gameObject, "Button_Manufacture", manufacture, "Manufacture");
+		manufacture.manufactureButton.gameObject.AddComponent<BoxCollider>();
+		GiveAll(manufacture);
 		GiveAll(exSuperior);
-		exSuperior.manufactureController.gameObject.SetActive(false);
-		ClickTo(exSuperior.manufactureController.gameObject, "Button_Close", exSuperior.manufactureController, "Hide");
+		manufacture.gameObject.SetActive(false);
+		manufacture.petTablePopup.SetActive(false);
+		ClickTo(manufacture.gameObject, "Button_Close", manufacture, "Hide");
 		exSuperior.summonsResult.gameObject.SetActive(false);
-		pet.pupupExSuperiorPetManufacture = exSuperior.manufactureController;
 	}
 
 	// BuildPet 이 관리 페이지의 나머지를 채우기 전에 부른다: 버튼 (이름은 ButtonType, 누르면 페이지의 OnClickButtonEvent),

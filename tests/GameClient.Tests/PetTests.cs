@@ -756,12 +756,16 @@ namespace GameClient.Tests
             Assert.False(book.popupPetSet.activeSelf);
         }
 
-        // 익스 슈페리어 탭: 위 칸들은 표의 익스 슈페리어 펫 (1 레벨, 이름은 등급 색), 목록은 가진 펫과 그 수
+        // 익스 슈페리어 탭: 위 칸들은 표의 익스 슈페리어 펫 (1 레벨, 이름은 등급 색), 목록은 가진 펫과 그 수.
+        // 그 펫을 누르면 제작 창이 조합법을 보이고 (페이지는 꺼진다), 창의 닫기가 창을 닫고 페이지로 돌아간다
         [Fact]
         public void TheExSuperiorTabListsTheExSuperiorPetsAboveThePlayersPets()
         {
-            LogInAndSelect("1");
-            OpenPetScreen();
+            EnterLobby("1");
+            Press("Button_Pet");
+            RunUntil(() => UIPetManager.IsInit, 10, "the pet screen");
+            Frames();
+            screen = UIPetManager.Instance;
             ExSuperiorPetController page = OpenTab<ExSuperiorPetController>(UIPetManager.TabMenuType.ExSuperior);
 
             Assert.True(page.gameObject.activeSelf);
@@ -772,6 +776,20 @@ namespace GameClient.Tests
             int owned = Server.accountModel.petList.Count;
             Assert.Equal(Locale.Locale.Localize("UI.Inven.ItemCount") + " : " + owned, page.petCountLabel.text);
             Assert.Equal(owned, screen.petList.GetComponentsInChildren<ItemSlot>().Count(slot => slot.itemSlotInfo != null));
+
+            page.petList[0].SendMessage("OnClick");
+            Frames();
+            ExSuperiorPetManufacture window = screen.pupupExSuperiorPetManufacture;
+            GambleBox recipe = StaticDataManager.Instance.gambleBoxData.GambleBoxList.Single(box => box.GambleType == GambleBox.GambleBoxType.MAKING_EXSUPERIOR_PET);
+            Assert.True(window.gameObject.activeInHierarchy);
+            Assert.False(page.gameObject.activeSelf);
+            Assert.Equal(("Work_Pet_ExSuperior_1", "Pet_001_Superior"), (window.expectedPet.itemSlotInfo.itemData.Id, window.mainPet.itemSlotInfo.itemData.Id));
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Pet.Essence.Dark"), recipe.RequiredItemCount), window.essenceLabel.text);
+            Assert.Equal(Locale.Locale.GetFormattedNumber(recipe.RequiredGold), window.manufactureGoldLabel.text);
+            window.transform.Find("Button_Close").SendMessage("OnClick");
+            Frames();
+            Assert.False(window.gameObject.activeSelf);
+            Assert.True(page.gameObject.activeSelf);
         }
 
         [Fact]
