@@ -141,6 +141,16 @@ public static partial class Scenes
 		day.selected.gameObject.SetActive(false);
 	}
 
+	// 이벤트 출석 창 (홀과 로비의 것, 처음엔 꺼져 있다): 이레의 보상 줄과 날마다 받은 표시. 닫으면 (Button_Close: Hide) 이번 달 출석 화면이 열린다.
+	static void UpdateAttendParts(PopupUpdateAttendReward update)
+	{
+		update.gameObject.SetActive(false);
+		Give(update, "helpPanel", "weekRewardList*7", "@rewardPrefab:ItemSlot", "rewardList*7");
+		foreach (ReturnAccountRewardContents day in (List<ReturnAccountRewardContents>)typeof(PopupUpdateAttendReward).GetField("rewardList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(update))
+			AttendDay(day);
+		ClickTo(update.gameObject, "Button_Close", update, "Hide");
+	}
+
 	// 복귀 출석 창 (UI/PopupReturnAccountReward): 이레의 보상 줄 (UI/ItemSlot 같은 칸) 과 날마다 받은 표시, 출석 글, 닫기와 도움말 버튼
 	static GameObject ReturnAccountRewardPrefab()
 	{
@@ -231,14 +241,10 @@ public static partial class Scenes
 			root.transform.Find(name).parent = lobby.PopupFirstPurchase.transform;
 		lobby.PopupFirstPurchase.SetActive(false);
 
-		// 이벤트 출석 창 (처음엔 꺼져 있다, 출석 버튼이 연다): 이레의 보상 줄과 날마다 받은 표시. 닫으면 (Button_Close: Hide) 이번 달 출석 화면이 열린다.
+		// 이벤트 출석 창 (출석 버튼이 연다)
 		Give(lobby, "popupUpdateAttendReward");
 		PopupUpdateAttendReward update = (PopupUpdateAttendReward)typeof(UILobbyManager).GetField("popupUpdateAttendReward", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(lobby);
-		update.gameObject.SetActive(false);
-		Give(update, "helpPanel", "weekRewardList*7", "@rewardPrefab:ItemSlot", "rewardList*7");
-		foreach (ReturnAccountRewardContents day in (List<ReturnAccountRewardContents>)typeof(PopupUpdateAttendReward).GetField("rewardList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(update))
-			AttendDay(day);
-		ClickTo(update.gameObject, "Button_Close", update, "Hide");
+		UpdateAttendParts(update);
 
 		// 접속 시간 보상 창 (처음엔 꺼져 있다): 보상마다 한 줄 (시간, 아이템 칸, 이름, 받기 버튼), 닫기 (OnClose). 버튼은 상태마다 색 그림 (Blue, Red, Gray) 하나를 켠다.
 		Give(lobby, "PopupConnectingReward");

@@ -274,6 +274,7 @@ namespace GameClient.Tests
             OpenHall();
             // 그날 첫 로그인의 홀에 뜬 이벤트 출석 창: 닫으면 이번 달 출석 화면이 열리고, 그 화면도 닫기로 닫힌다.
             Assert.True(hall.popupUpdateAttendReward.gameObject.activeSelf);
+            Assert.True(hall.popupUpdateAttendReward.GetComponentsInChildren<ReturnAccountRewardContents>()[0].selected.gameObject.activeSelf);   // 첫날에 받은 표시
             Click(hall.popupUpdateAttendReward.transform.Find("Button_Close").gameObject);
             Assert.False(hall.popupUpdateAttendReward.gameObject.activeSelf);
             Click(UnityEngine.Object.FindObjectOfType<UIEventAttend>().transform.Find("Button_Close").gameObject);
