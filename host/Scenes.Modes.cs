@@ -387,8 +387,16 @@ public static partial class Scenes
 		raid.PopupHelp.SetActive(false);
 		// 처치 결과 (성공, 실패) 의 확인은 Confirm (지난 시즌 보상을 받고 닫는다), 시즌 보상표의 닫기는 창의 OnClickButtonEvent (OnPressedButtonClosed),
 		// 도움말 (Button_Info 가 켜는 창, 스크립트가 없다) 의 닫기는 PopupWindow 의 Hide
+		// 처치 결과의 글 (시즌, 리그·전체 순위 보상, 처치 보상) 과 성공 창의 영웅 셋 (대미지 순위, 이름, 대미지 글)
 		foreach (PopupWorldRaidBossKillResult result in new[] { raid.PopupWorldRaidBossKillSuccess, raid.PopupWorldRaidBossKillFail })
+		{
+			GiveAll(result);
 			ClickTo(result.gameObject, "Button_Confirm", result, "Confirm");
+		}
+		Give(raid.PopupWorldRaidBossKillSuccess, "heroes*3");
+		foreach (GameObject hero in raid.PopupWorldRaidBossKillSuccess.heroes)
+			foreach (string label in new[] { "Label_Rank", "Label_CharName", "Label_Damge" })
+				Child<UILabel>(hero, label);
 		Button(raid.SeasonRewardInfoList.gameObject, "Button_Close", raid.SeasonRewardInfoList, "OnClickButtonEvent");
 		ClickTo(raid.PopupHelp, "Button_Close", raid.PopupHelp.AddComponent<PopupWindow>(), "Hide");
 		Buttons(raid.gameObject, typeof(UISelectWorldRaidManager.ButtonType), raid, "OnClickButtonEvent");

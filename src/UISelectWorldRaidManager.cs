@@ -442,7 +442,7 @@ public class UISelectWorldRaidManager : SingletonMonoBehaviour<UISelectWorldRaid
                 RankingController.SetInfo(RankingController.RankType.WorldRaid, RankingController.InfoType.TotalRank, model.rankingInfo.rank);
                 RankingController.SetInfo(RankingController.RankType.WorldRaid, RankingController.InfoType.TotalCount, model.rankingInfo.cntRank);
             }
-            PlayerManager.Instance.showMWRankChange = false;
+            PlayerManager.Instance.showBRRankChange = false;
         }
     }
 

@@ -32,6 +32,7 @@ public class WorldRaidController
         SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType = StageData.StageType.WORLD_RAID;
         SingletonMonoBehaviour<StageManager>.Instance.CurrentDifficulty = StageData.StageDifficultyType.EASY;
         SingletonMonoBehaviour<StageManager>.Instance.CurrentStageID = stageId;
+        SingletonMonoBehaviour<PlayerManager>.Instance.showBRRankChange = true;
 
 	    // The stage's admission cost is subtracted from monsterWaveCount on the client once the
 	    // server accepts the start.

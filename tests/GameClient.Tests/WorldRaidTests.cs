@@ -36,10 +36,14 @@ namespace GameClient.Tests
         // 이번 주의 보스 (WR_St01, WorldRaidDoppelGangerStageController): 입장료 (몬스터 웨이브 입장권 다섯) 로 시작하면 가장 강한 캐릭터 (Gradi)
         // 의 도플갱어가 서버의 남은 HP 로 서고, 카운트다운 뒤에 플레이어와 싸운다. 자동 전투의 플레이어가 준 대미지가 화면의 이번 점수에 오르고,
         // 제한 시간 (3 분) 이 다 되면 스테이지가 깨져 결과 화면이 WorldRaid/Finish 로 그 대미지를 시즌 점수에, 대미지 단계의 골드를 캐릭터에 준다.
-        // 결과를 닫으면 월드 레이드 화면이 내 순위와 대미지, 줄어든 보스 HP 를 보인다.
+        // 결과를 닫으면 월드 레이드 화면이 내 순위와 대미지, 줄어든 보스 HP 를 보이고, 지난 시즌에 쓰러뜨린 보스의 처치 결과가 스스로 열린다.
+        // 그 확인 (Button_Confirm) 이 지난 시즌 보상 (Reward/Get/WorldRaid: 1 위의 캐시 100 과 처치 보상 캐시 50) 을 받고 창을 닫는다.
         [Fact]
         public void ThisWeeksBossFoughtToTheTimeLimitPutsTheDamageOnTheRanking()
         {
+            KritikaMobile.Network.Mock.MockModeRecords.SeasonPoint last = Server.modeRecords.Point("1", "WorldRaid");
+            last.season = KritikaMobile.Network.Mock.MockModeRecords.CurrentSeason - 1;   // 지난 시즌에 보스의 HP 만큼 때렸다
+            last.point = 3000L * 1000;
             LogInAndSelect("1");   // 30 레벨, 몬스터 웨이브 입장권 5 장
             PopupWorldRaidBossSelect popup = OpenBossSelect();
             WorldRaidBossListContents current = popup.bossList.Find(b => b.name == "WR_St01");   // 이번 시즌의 보스 (서버의 sequence 1)
@@ -96,6 +100,14 @@ namespace GameClient.Tests
             Assert.Equal("1", screen.myRank.labelRank.text);
             Assert.Equal(string.Format("{0}({1})", Locale.Locale.GetFormattedNumber(damage), 1), screen.myRank.labelPower.text);
             Assert.Equal(Mathf.FloorToInt((3000000f - damage) / 3000000f * 100f) + "%", screen.labelBossHpPer.text);
+
+            PopupWorldRaidBossKillResult kill = screen.PopupWorldRaidBossKillSuccess;
+            Assert.True(kill.gameObject.activeSelf);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.SelectWorldRaid.BossKillSuccess"), StageManager.Instance.CurrentWorldRaidSeason, screen.labelBossName.text), kill.labelSesonInfo.text);
+            Assert.Equal("Gradi", kill.heroes[0].transform.Find("Label_CharName").GetComponent<UILabel>().text);   // 지난 시즌 대미지 1 위
+            Press(kill, "Button_Confirm");
+            Assert.False(kill.gameObject.activeSelf);
+            Assert.Equal(1000 + 100 + 50, Server.accountModel.cash);
         }
 
         // 거절: 잠긴 보스는 열리지 않고 (그 잠금은 열리는 레벨을 알린다), 지난 시즌의 보스는 볼 수만 있고, 입장권이 입장료보다 적으면 입장권을 묻는다.

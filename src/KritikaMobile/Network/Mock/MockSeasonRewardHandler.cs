@@ -110,7 +110,11 @@ namespace KritikaMobile.Network.Mock
 			RankingRewardItem band = Band(mode, rank, count);
 			if (band != null)
 			{
-				foreach (RankingReward reward in band.RankingRewardList)
+				List<RankingReward> rewards = new List<RankingReward>(band.RankingRewardList);
+				// 지난 시즌의 월드 레이드 보스를 쓰러뜨렸으면 처치 보상 (WorldRaidKill 의 모든 줄) 도 준다
+				if (mode == "WorldRaid" && MockWorldRaidHandler.LastBossKilled())
+					StaticDataManager.Instance.WorldRaidRankRewardInfo["WorldRaidKill"].RewardItemList.ForEach(obj => rewards.AddRange(obj.RankingRewardList));
+				foreach (RankingReward reward in rewards)
 				{
 					switch (reward.Type)
 					{

@@ -54,7 +54,11 @@ namespace KritikaMobile.Network.Mock
 						onResponse(JsonMapper.ToJson(RankingList(param, false)));
 						break;
 					case "worldraid/ranking/list/prev/total":
-						onResponse(JsonMapper.ToJson(RankingList(param, true)));
+						// last season's top three damage dealers (the boss kill result's hero seats)
+						RankingInfoListModel top = RankingList(param, true);
+						top.rankingInfoList.RemoveAll(obj => obj.point <= 0);
+						top.rankingInfoList = top.rankingInfoList.GetRange(0, Math.Min(3, top.rankingInfoList.Count));
+						onResponse(JsonMapper.ToJson(top));
 						break;
 					case "worldraid/start":
 						Start(me, param, onResponse, onError);
@@ -158,6 +162,15 @@ namespace KritikaMobile.Network.Mock
 		private static long BossMaxHp(CharacterModel boss)
 		{
 			return boss == null ? long.MaxValue : Math.Max(1, boss.power) * 1000L;
+		}
+
+		/// <summary>
+		/// Whether last season's damage of all the characters reached the boss's health.
+		/// </summary>
+		public static bool LastBossKilled()
+		{
+			RankingInfoListModel last = RankingList(new Hashtable(), true);
+			return last.damage >= last.bossMaxHp;
 		}
 
 		private static RankingInfoListModel RankingList(Hashtable param, bool lastSeason)
