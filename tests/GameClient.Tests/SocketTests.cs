@@ -139,6 +139,21 @@ namespace GameClient.Tests
             Assert.Equal(1015, screen.PopupEnhanceResult.SelectedItemData.UniqueId);
             Click(popup.transform.Find("Button_Close"));   // 강화 창을 닫는다
             Assert.False(popup.gameObject.activeSelf);
+
+            // 판매 버튼은 판매 확인 창을 연다: 취소는 창을 닫고, 판매는 보석을 팔아 보석 판매가 표의 +1 값을 받는다
+            PopupRequestSell sell = screen.PopupRequestSell;
+            int price = StaticDataManager.Instance.socketSellingPriceInfo.priceInfos[0].price[1];
+            Press(screen.itemSlotList, 1015);
+            Click(screen.selectItemInfo.Button_Sell.transform);
+            Assert.True(sell.gameObject.activeSelf);
+            Click(sell.transform.Find("Button_Cancel"));
+            Assert.False(sell.gameObject.activeSelf);
+            Click(screen.selectItemInfo.Button_Sell.transform);
+            Click(sell.transform.Find("Button_Sell"));
+            Assert.False(sell.gameObject.activeSelf);
+            Assert.Null(Served(1015));
+            Assert.Null(Gem(1015));
+            Assert.Equal((gold - step.gold + price, gold - step.gold + price), (PlayerManager.Instance.gold, ServerCharacter("1").gold));
         }
 
         // 10 단계 이상의 보석은 공예 버튼이 공예 창을 연다 (도움말과 정수 정보를 열고 닫는다): 같은 종류의 다른 보석이 재료, Gemcrafting 의 첫 단계가 골드와 정수를 정한다.
