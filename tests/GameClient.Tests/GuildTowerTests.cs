@@ -191,7 +191,8 @@ namespace GameClient.Tests
             GuildTowerRankListContents[] rows = ranking.GuildTowerRankListController.GetComponentsInChildren<GuildTowerRankListContents>();
             Assert.Equal(new[] { "Scythe", "Gradi" }, rows.Select(row => row.labelGuildMemberName.text.Split(' ').Last()));
             Assert.Equal(string.Format(Locale.Locale.Localize("UI.GuildTower.MyRank"), "2", Locale.Locale.GetFormattedNumber(damage)), ranking.labelMyRank.text);
-            ranking.Hide();
+            Click(ranking.transform.Find("Button_Close").gameObject);
+            Assert.False(ranking.gameObject.activeSelf);
 
             // 지은 층의 보스를 다시 부른다 (소환): 그 층의 RepeatClearAP 를 낸다
             int points = guild.activityPoint;
@@ -245,7 +246,7 @@ namespace GameClient.Tests
             Assert.Equal("UI.GuildTower.Error.NotEnoughActivityPoints", PopupMessage());
             AnswerPopup("Button_Confirm");
             Assert.Equal(-1, ServerTower(guild, Health).floor);
-            Tower.PopupSelectGuildTower.Hide();
+            Click(Tower.PopupSelectGuildTower.transform.Find("Button_Close").gameObject);
 
             Click(Tower.towerIconList[2].gameObject);   // 길드 레벨이 모자라 잠긴 타워는 열리지 않는다
             Assert.False(Tower.PopupSelectGuildTower.gameObject.activeSelf);
