@@ -291,6 +291,7 @@ public static partial class Scenes
 		foreach (string name in Enum.GetNames(typeof(UIMonsterWaveManager.ButtonType)))
 			Button(reward.gameObject, name, wave, "OnClickButtonEvent");
 		GiveAll(wave.popupScoreRewardInfo);
+		ClickTo(wave.popupScoreRewardInfo.gameObject, "Button_Close", wave.popupScoreRewardInfo, "Hide");   // 점수 보상 알림은 Hide 로 닫는다
 		foreach (GameObject hidden in new[] { reward.iconScorex, reward.iconGoldx, reward.addedGold, reward.gameObject, wave.popupScoreRewardInfo.gameObject })
 			hidden.SetActive(false);
 	}

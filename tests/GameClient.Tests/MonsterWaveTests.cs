@@ -60,7 +60,8 @@ namespace GameClient.Tests
         // 몬스터 웨이브 한 판 (MonsterWaveController): 입장권 하나로 시작하면 웨이브 씬이 서고, 웨이브의 NPC 들이 살아 있는 수 만큼씩 나와
         // 플레이어에게 달려온다. 자동 전투를 켠 플레이어가 90 초 동안 쓰러뜨린 수와 점수가 화면에 오르고, 시간이 다 되면 판이 깨진다.
         // 화면을 누르면 결과 (MonsterWave/CharacterUpdate) 가 점수와 골드, 클리어 보너스를 보이고, 서버는 그 합계를 시즌 점수에, 처치 수와
-        // 점수를 그 웨이브의 기록에 남긴다. 로비 버튼은 웨이브 선택 화면으로 돌아가 새 점수를 보이고, 거기서 뒤로 가면 도전 모드다.
+        // 점수를 그 웨이브의 기록에 남긴다. 시즌 점수가 보상 단계를 넘으면 점수 보상 알림이 뜬다 (닫기로 닫는다).
+        // 로비 버튼은 웨이브 선택 화면으로 돌아가 새 점수를 보이고, 거기서 뒤로 가면 도전 모드다.
         [Fact]
         public void AMonsterWaveRunFoughtToTheEndOfItsTimeScoresTheKillsAndKeepsTheRecord()
         {
@@ -105,6 +106,11 @@ namespace GameClient.Tests
             Assert.Equal(ServerCharacter("1").gold, PlayerManager.Instance.gold);
             MwLicenseModel record = Assert.Single(ServerCharacter("1").mwLicense);
             Assert.Equal(("MW_St01", killed, point), (record.mwId, record.maxKill, record.maxPoint));
+            // 시즌 점수가 0 에서 첫 보상 단계 (100) 를 넘었다: 점수 보상 알림이 뜨고 닫기로 닫는다
+            Assert.True(ui.popupScoreRewardInfo.gameObject.activeSelf);
+            Assert.StartsWith(string.Format(Locale.Locale.Localize("UI.MonsterWave.ScoreRewardInfo"), 100, ""), ui.popupScoreRewardInfo.label.text);
+            Press(ui.popupScoreRewardInfo, "Button_Close");
+            Assert.False(ui.popupScoreRewardInfo.gameObject.activeSelf);
 
             Press(result, "Button_GoLobby");
             RunUntil(() => UISelectMonsterWaveManager.IsInit, 20, "the monster wave screen");
