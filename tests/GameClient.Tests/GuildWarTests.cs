@@ -94,7 +94,16 @@ namespace GameClient.Tests
         public void TheWarScreenShowsTodaysWarTheMembersContributionsAndTheSeasonRanking()
         {
             TwoGuilds();
+            int cash = Server.accountModel.cash;
             OpenWar();
+            // 새 길드의 첫 방문: 새 시즌 창이 뜬다. 받을 보상이 없어도 확인은 창을 닫고 오류 상자를 띄우지 않는다
+            PopupGuildWarStartSeason season = UnityEngine.Object.FindObjectOfType<PopupGuildWarStartSeason>();
+            Assert.True(season.gameObject.activeSelf);
+            Click(season.transform.Find("Button_Confirm").gameObject);
+            Assert.False(season.gameObject.activeSelf);
+            string[] boxes = UnityEngine.Object.FindObjectsOfType<Popup>().Where(p => p.gameObject.activeInHierarchy).Select(p => p.message).ToArray();
+            Assert.Equal(new[] { Locale.Locale.Localize("UI.Guild.GuildWarAttacker") }, boxes);   // 공격자 알림뿐: 오류 상자는 없다
+            Assert.Equal((cash, 1), (Server.accountModel.cash, PlayerManager.Instance.RewardInfo.stageRewardInfo["GuildWar"].status));
             OpenAndCloseHelp(War.helpPopup.gameObject);
 
             GuildWarDetailInfo info = War.guildWarInfo;
@@ -299,7 +308,7 @@ namespace GameClient.Tests
             Assert.Equal(5000, MockModeRecords.ItemCount(ServerCharacter("1"), Constants.ITEM_GSP));
             Assert.Equal(1, MockModeRecords.ItemCount(ServerCharacter("1"), "Bronze_GambleBox_Key") - 0);
             Assert.Equal(1, PlayerManager.Instance.RewardInfo.stageRewardInfo["GuildWar"].status);
-            Assert.Equal("error " + MockSeasonRewardHandler.ERROR_NO_REWARD, AsCharacter("1", "Reward/Get/GuildWar"));   // 한 번만
+            Assert.Contains("\"rewardItemIdList\":[]", AsCharacter("1", "Reward/Get/GuildWar"));   // 한 번만: 다시 받으면 아무것도 없다
 
             Click(War.rankingListController.transform.Find("Tab_LastSeason").gameObject);   // 지난 시즌 길드 순위
             GuildWarRankingButtonContents[] rows = War.rankingListController.GetComponentsInChildren<GuildWarRankingButtonContents>().Where(row => row.name != "MyRanking").ToArray();

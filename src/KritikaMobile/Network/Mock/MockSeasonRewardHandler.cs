@@ -51,12 +51,14 @@ namespace KritikaMobile.Network.Mock
 					continue;
 				}
 				CharacterModel me = MockModeRecords.FindCharacter(pattern, url);
-				if (me == null || !HasReward(me, route[1]))
+				if (me == null)
 				{
-					onError(MockModeRecords.Error(ERROR_NO_REWARD, "no season reward to take"));
+					onError(MockModeRecords.Error(ERROR_NO_REWARD, "no character"));
 					return true;
 				}
-				onResponse(JsonMapper.ToJson(Give(me, route[1])));
+				// 받을 것이 없으면 (순위가 없던 새 길드, 이미 받은 보상) 아무것도 주지 않고 받은 것으로 답한다
+				onResponse(JsonMapper.ToJson(HasReward(me, route[1]) ? Give(me, route[1])
+					: new StageResultModel { rewardItemIdList = new List<ItemModel>(), updatedCharacterInfo = me, accountModel = MockDatabase.Instance.accountModel }));
 				return true;
 			}
 			return false;
