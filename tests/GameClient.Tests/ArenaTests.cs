@@ -68,6 +68,25 @@ namespace GameClient.Tests
             Frames();
         }
 
+        // 로비로 돌아가 메일 버튼 → 메일 창의 캐릭터 탭 (시즌 보상 메일) 에서 그 메일의 받기를 누른다. 메일 줄의 글을 돌려준다.
+        protected string TakeMail(Mail mail)
+        {
+            SceneLoader.Load(StaticdataConstants.SCENE_LOBBY);
+            RunUntil(() => Application.loadedLevelName == StaticdataConstants.SCENE_LOBBY && UILobbyManager.IsInit, 10, "the lobby");
+            Frames();
+            Press("Button_Mail");
+            PopupMailWindow window = UILobbyManager.Instance.PopupMailWindow;
+            Assert.True(window.gameObject.activeSelf);
+            window.tabs[1].SendMessage("OnClick");
+            Frames();
+            UIMaillistContents row = System.Array.Find(window.mailListController.GetComponentsInChildren<UIMaillistContents>(), r => r.mailId == mail.mailId);
+            Assert.True(row.okButton.activeSelf);
+            row.okButton.SendMessage("OnClick");
+            Frames();
+            Assert.True(row.deleteButton.activeSelf);
+            return row.labelMessage.text;
+        }
+
         // 클라이언트가 보내는 그 요청의 답
         protected static T Send<T>(string route, MessageData data)
         {
@@ -399,7 +418,8 @@ namespace GameClient.Tests
         }
 
         // 지난 시즌에 점수가 있으면 로비가 받은 보상 정보 (Reward/Info) 가 아레나 보상을 받을 것으로 두고, 상대 화면이 시즌 팝업을 연다.
-        // 팝업의 확인 버튼 (Confirm) 은 지난 시즌 순위의 보상 (Reward/Get/Arena, 1 위: 캐시 100, 골드 10000) 을 받고 한 번만 연다.
+        // 팝업의 확인 버튼 (Confirm) 은 지난 시즌 순위의 보상 (Reward/Get/Arena, 1 위: 캐시 100, 골드 10000) 을 메일함에 받고 한 번만 연다.
+        // 그 메일을 로비의 메일 창에서 받으면 클라이언트와 서버의 캐시와 골드가 오른다.
         [Fact]
         public void LastSeasonsRankPaysItsRewardThroughTheSeasonPopupOnce()
         {
@@ -415,13 +435,19 @@ namespace GameClient.Tests
             Press(popup, "Button_Confirm");
 
             Assert.False(popup.gameObject.activeSelf);
-            Assert.Equal(1000 + 100, Server.accountModel.cash);
-            Assert.Equal(gold + 10000, ServerCharacter("1").gold);
+            Assert.Equal((1000, 1000), (Server.accountModel.cash, AccountManager.Instance.Cash));   // 아직 메일함에
+            Assert.Equal(gold, ServerCharacter("1").gold);
+            Mail mail = Assert.Single(ServerCharacter("1").mailList);
+            Assert.Equal((10000, 100), (mail.value1, mail.value2));
             Assert.Equal(1, PlayerManager.Instance.RewardInfo.stageRewardInfo["Arena"].status);
             SceneLoader.Load(StaticdataConstants.ARENA_OPPONENT);
             RunUntil(() => UIArenaOpponentManager.IsInit, 10, "the arena opponents");
             Frames();
             Assert.False(UIArenaOpponentManager.Instance.PopupArenaStartSeason.gameObject.activeSelf);
+
+            Assert.Equal(Locale.Locale.Localize("UI.Rank.LastSeason"), TakeMail(mail));
+            Assert.Equal((1000 + 100, 1000 + 100), (Server.accountModel.cash, AccountManager.Instance.Cash));
+            Assert.Equal((gold + 10000, gold + 10000), ((long)ServerCharacter("1").gold, (long)PlayerManager.Instance.gold));
         }
 
         // 라이벌전: 아레나 모드 화면의 라이벌전 버튼 (캐릭터의 라이벌전 입장권) → 라이벌 상대 화면 → 도전 → 버프 화면 → 시작 (Exstage/RivalBattle/Start 가

@@ -295,9 +295,9 @@ namespace GameClient.Tests
             Assert.True(season.rewardItemList.All(slot => slot.gameObject.activeSelf));   // 1 위: 캐시와 GSP
 
             Click(season.transform.Find("Button_Confirm").gameObject);
-            Assert.Equal(cash + 500, Server.accountModel.cash);
-            Assert.Equal(5000, MockModeRecords.ItemCount(ServerCharacter("1"), Constants.ITEM_GSP));
-            Assert.Equal(1, MockModeRecords.ItemCount(ServerCharacter("1"), "Bronze_GambleBox_Key") - 0);
+            Mail mail = Assert.Single(ServerCharacter("1").mailList);   // 보상은 메일함에: 캐시, GSP 와 개인 보상
+            Assert.Equal((cash, 500), (Server.accountModel.cash, mail.value2));
+            Assert.Equal(new[] { (Constants.ITEM_GSP, 5000), ("Bronze_GambleBox_Key", 1) }, mail.mailItemList.Select(item => (item.itemId, item.count)));
             Assert.Equal(1, PlayerManager.Instance.RewardInfo.stageRewardInfo["GuildWar"].status);
             Assert.Equal("error " + MockSeasonRewardHandler.ERROR_NO_REWARD, AsCharacter("1", "Reward/Get/GuildWar"));   // 한 번만
 

@@ -234,7 +234,7 @@ namespace GameClient.Tests
             Assert.False(popup.gameObject.activeSelf);
         }
 
-        // 지난 시즌에 점수가 있으면 화면이 시즌 시작 팝업을 열고, 그 확인 버튼이 지난 시즌 순위의 보상 (Reward/Get/MonsterWave) 을 받는다.
+        // 지난 시즌에 점수가 있으면 화면이 시즌 시작 팝업을 열고, 그 확인 버튼이 지난 시즌 순위의 보상 (Reward/Get/MonsterWave) 을 메일함에 받는다.
         [Fact]
         public void LastSeasonsMonsterWaveRankPaysItsRewardThroughTheSeasonPopup()
         {
@@ -249,7 +249,7 @@ namespace GameClient.Tests
             Press(popup, "Button_Confirm");
 
             Assert.False(popup.gameObject.activeSelf);
-            Assert.Equal(1000 + 100, Server.accountModel.cash);   // 지난 시즌 1 위의 보상
+            Assert.Equal((1000, 100), (Server.accountModel.cash, Assert.Single(ServerCharacter("1").mailList).value2));   // 지난 시즌 1 위의 보상은 메일함에
             Assert.Equal((int)RewardStatusData.Status.Received, PlayerManager.Instance.RewardInfo.stageRewardInfo["MonsterWave"].status);
         }
 

@@ -37,7 +37,8 @@ namespace GameClient.Tests
         // 의 도플갱어가 서버의 남은 HP 로 서고, 카운트다운 뒤에 플레이어와 싸운다. 자동 전투의 플레이어가 준 대미지가 화면의 이번 점수에 오르고,
         // 제한 시간 (3 분) 이 다 되면 스테이지가 깨져 결과 화면이 WorldRaid/Finish 로 그 대미지를 시즌 점수에, 대미지 단계의 골드를 캐릭터에 준다.
         // 결과를 닫으면 월드 레이드 화면이 내 순위와 대미지, 줄어든 보스 HP 를 보이고, 지난 시즌에 쓰러뜨린 보스의 처치 결과가 스스로 열린다.
-        // 그 확인 (Button_Confirm) 이 지난 시즌 보상 (Reward/Get/WorldRaid: 1 위의 캐시 100 과 처치 보상 캐시 50) 을 받고 창을 닫는다.
+        // 그 확인 (Button_Confirm) 이 지난 시즌 보상 (Reward/Get/WorldRaid: 1 위의 캐시 100 과 처치 보상 캐시 50) 을 메일함에 받고 창을 닫는다.
+        // 로비의 메일 창에서 그 메일을 받으면 클라이언트와 서버의 캐시가 오른다.
         [Fact]
         public void ThisWeeksBossFoughtToTheTimeLimitPutsTheDamageOnTheRanking()
         {
@@ -107,7 +108,12 @@ namespace GameClient.Tests
             Assert.Equal("Gradi", kill.heroes[0].transform.Find("Label_CharName").GetComponent<UILabel>().text);   // 지난 시즌 대미지 1 위
             Press(kill, "Button_Confirm");
             Assert.False(kill.gameObject.activeSelf);
-            Assert.Equal(1000 + 100 + 50, Server.accountModel.cash);
+            Assert.Equal((1000, 1000), (Server.accountModel.cash, AccountManager.Instance.Cash));   // 아직 메일함에
+            Mail mail = Assert.Single(ServerCharacter("1").mailList);
+            Assert.Equal(100 + 50, mail.value2);
+
+            TakeMail(mail);
+            Assert.Equal((1000 + 100 + 50, 1000 + 100 + 50), (Server.accountModel.cash, AccountManager.Instance.Cash));
         }
 
         // 거절: 잠긴 보스는 열리지 않고 (그 잠금은 열리는 레벨을 알린다), 지난 시즌의 보스는 볼 수만 있고, 입장권이 입장료보다 적으면 입장권을 묻는다.

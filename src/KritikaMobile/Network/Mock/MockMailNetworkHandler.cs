@@ -332,6 +332,8 @@ namespace KritikaMobile.Network.Mock
 			Model.InventoryModel stack = MockItemNetworkHandler.Gain(character, itemId, count, enhanceLevel);
 			model.updatedInventory.Add(stack);
 			gain.id = stack.id;
+			// GSP 는 길드 상점 포인트로도 센다
+			if (itemId == StaticData.Constants.ITEM_GSP && character.guildMember != null) character.guildMember.guildStorePoint = stack.count;
 		}
 
 		private void GetList(string url, System.Collections.Hashtable param, NetworkManager.OnResponse onResponse)

@@ -10,8 +10,8 @@ namespace KritikaMobile.Network.Mock
 	/// <summary>
 	/// Answers the season rewards offline: Reward/Info (each mode's season and whether last season's
 	/// ranking reward is still to take: status 0) and Reward/Get/{Arena, TeamArena, MonsterWave,
-	/// WorldRaid, GuildWar}, which pays the ranking reward band of last season's place (cash, gold,
-	/// a drop rule roll, GSP, lapis) once per season.
+	/// WorldRaid, GuildWar}, which sends the ranking reward band of last season's place (cash, gold,
+	/// a drop rule roll, GSP, lapis) once per season to the character's mailbox as one system mail.
 	/// </summary>
 	public class MockSeasonRewardHandler
 	{
@@ -98,15 +98,14 @@ namespace KritikaMobile.Network.Mock
 			return index < 0 ? null : bands[index];
 		}
 
-		private static StageResultModel Give(CharacterModel me, string mode)
+		private static StageInfo Give(CharacterModel me, string mode)
 		{
 			int rank, count;
 			LastRank(me, mode, out rank, out count);
 			MockDatabase.Instance.modeRecords.Point(me.id, mode).rewardSeason = MockModeRecords.CurrentSeason - 1;
 
-			StageResultModel model = new StageResultModel();
-			model.rewardItemIdList = new List<ItemModel>();
-			AccountModel account = MockDatabase.Instance.accountModel;
+			// 보상은 캐릭터의 메일함에 시스템 메일 하나로 간다: 플레이어가 메일 창에서 받는다
+			Mail mail = MockMailNetworkHandler.SendSystemMail(me, Mail.Type.EVENT, "UI.Rank.LastSeason");
 			RankingRewardItem band = Band(mode, rank, count);
 			if (band != null)
 			{
@@ -118,16 +117,16 @@ namespace KritikaMobile.Network.Mock
 				{
 					switch (reward.Type)
 					{
-						case RankingReward.RewardType.CASH: account.cash += reward.Count; break;
-						case RankingReward.RewardType.GOLD: me.gold += reward.Count; break;
-						case RankingReward.RewardType.GSP:
-							MockModeRecords.AddItem(me, Constants.ITEM_GSP, reward.Count);
-							if (me.guildMember != null) me.guildMember.guildStorePoint += reward.Count;
-							break;
-						case RankingReward.RewardType.LAPIS: MockModeRecords.AddItem(me, "LAPIS", reward.Count); break;
+						case RankingReward.RewardType.CASH: MockMailNetworkHandler.Attach(mail, StaticdataConstants.CASH, reward.Count, 0); break;
+						case RankingReward.RewardType.GOLD: MockMailNetworkHandler.Attach(mail, StaticdataConstants.GOLD, reward.Count, 0); break;
+						case RankingReward.RewardType.GSP: MockMailNetworkHandler.Attach(mail, Constants.ITEM_GSP, reward.Count, 0); break;
+						case RankingReward.RewardType.LAPIS: MockMailNetworkHandler.Attach(mail, "LAPIS", reward.Count, 0); break;
 						case RankingReward.RewardType.DROP_RULE:
+							// 드롭 룰은 빈 캐릭터로 굴리고, 나온 아이템과 골드를 붙인다
 							int gold;
-							model.rewardItemIdList.AddRange(MockModeRecords.RollDrop(me, reward.DropRuleId, out gold));
+							foreach (ItemModel item in MockModeRecords.RollDrop(new CharacterModel(), reward.DropRuleId, out gold))
+								MockMailNetworkHandler.Attach(mail, item.itemId, item.count, item.enhanceLevel);
+							MockMailNetworkHandler.Attach(mail, StaticdataConstants.GOLD, gold, 0);
 							break;
 					}
 				}
@@ -137,16 +136,12 @@ namespace KritikaMobile.Network.Mock
 				// 지난 시즌에 쓰러뜨린 방어자 수로 받는 개인 보상 (가장 높은 것 하나, PopupGuildWarStartSeason 이 보이는 것)
 				long kills = Math.Max(0, MockDatabase.Instance.modeRecords.Point(me.id, mode).lastPoint) / Constants.GUILD_WAR_WINP0INT;
 				PersonalGuildWarKillItem personal = StaticDataManager.Instance.guildWarRewardData.PersonalRewardItemList.Find(obj => kills >= obj.MinimumKillCount);
-				if (personal != null)
-				{
-					MockModeRecords.AddItem(me, personal.ItemId, personal.Count);
-					model.rewardItemIdList.Add(new ItemModel { itemId = personal.ItemId, count = personal.Count });
-				}
+				if (personal != null) MockMailNetworkHandler.Attach(mail, personal.ItemId, personal.Count, 0);
 			}
-			me.cash = account.cash;
-			model.updatedCharacterInfo = me;
-			model.accountModel = account;
-			return model;
+			StageInfo info = new StageInfo();
+			info.season = MockModeRecords.CurrentSeason;
+			info.status = (int)RewardStatusData.Status.Received;
+			return info;
 		}
 	}
 }
