@@ -98,7 +98,8 @@ public static partial class Scenes
 	}
 
 	// 각성 창 (UI/13.Panel_Awaken): 창 (PopupAwakenBase, 각성 미션 목록) 과 같은 오브젝트의 초월 각성 페이지 둘 (초월 각성 미션,
-	// 초월 각성 포인트 미션; 각자의 페이지 오브젝트는 그 탭에서 켜진다). 탭 넷 (AwakenTabType 순서), 준비 중 안내 (처음엔 꺼져 있다).
+	// 초월 각성 포인트 미션; 각자의 페이지 오브젝트는 그 탭에서 켜진다). 탭 넷 (AwakenTabType 순서, 누르면 그 탭), 준비 중 안내 (처음엔 꺼져 있다),
+	// 각성 버튼 (각성 미션 페이지의 것, 초월 각성 페이지의 초월 각성 버튼처럼).
 	static GameObject AwakenPrefab()
 	{
 		GameObject prefab = EngineHost.CreatePrefab("13.Panel_Awaken");
@@ -108,12 +109,15 @@ public static partial class Scenes
 		{
 			UIToggle tab = Child<UIToggle>(prefab, "Tab_" + (PopupAwakenBase.AwakenTabType)i);
 			tab.group = 41;
+			tab.gameObject.AddComponent<BoxCollider>();
+			tab.onChange.Add(new EventDelegate(window, "OnChangeTab"));   // 누르면 그 탭을 보인다
 			window.tabs.Add(tab);
 		}
 		Give(window, "toBeUpdated", "toBeUpdatedLabel");
 		window.toBeUpdated.SetActive(false);
 		ClickTo(Child<Transform>(prefab, "Button_Close").gameObject, window, "Hide");   // 창을 닫는다
 		window.awakenQuestListController = AwakenList<AwakenQuestListController>(window, prefab, AwakenMissionData.MissionType.Awakening);
+		ClickTo(Child<Transform>(prefab, "Button_AwakenCharacter").gameObject, SingletonMonoBehaviour<AwakeningManager>.Instance, "RequestAwakenCharacter");   // 각성 버튼 (미션을 모두 마치면 각성하고 성공 창을 연다)
 
 		// 초월 각성 미션 페이지: 캐릭터 아이콘과 초월 각성 직업 이름, 미션 목록, 초월 각성 버튼 (SuperAwakenCharacter)
 		PopupSuperAwakenMission super = prefab.AddComponent<PopupSuperAwakenMission>();

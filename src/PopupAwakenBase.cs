@@ -103,6 +103,19 @@ public class PopupAwakenBase : PopupWindow
 		}
 	}
 
+	/// <summary>
+	/// A tab's toggle (its onChange): the toggle turned on shows its tab, unless that tab is
+	/// already shown (setting TabType turns its toggle on).
+	/// </summary>
+	public void OnChangeTab()
+	{
+		int index = tabs.IndexOf(UIToggle.current);
+		if (UIToggle.current.value && index != (int)tabType)
+		{
+			TabType = (AwakenTabType)index;
+		}
+	}
+
 	public virtual void OnSetData(List<AwakenQuest> list)
 	{
 		awakenQuestListController.OnSetListData(list);

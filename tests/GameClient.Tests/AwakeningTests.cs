@@ -61,7 +61,7 @@ namespace GameClient.Tests
         }
 
         [Fact]
-        public void ClearedAndKaratPaidMissionsOpenTheCompleteAllButtonThatAwakensTheCharacter()
+        public void ClearedAndKaratPaidMissionsLetTheAwakenButtonAwakenTheCharacterAndEachTabShowsItsPage()
         {
             LogInAndSelect("7");   // Reaper, 70 레벨
             OpenLobby();
@@ -86,12 +86,34 @@ namespace GameClient.Tests
 
             CompleteByCash(list);
             Assert.True(list.buttonComplete.isEnabled);
-            Click(list.buttonComplete.gameObject);
+            Click(popup.transform.Find("Button_AwakenCharacter").gameObject);   // 각성 미션 페이지의 각성 버튼
 
             Assert.Equal(ClassType.Scythe_01Awakening, ServerCharacter("7").classType);
             Assert.Equal(ClassType.Scythe_01Awakening, PlayerManager.Instance.currentCharacterInfo.classType);
             Assert.True(PlayerManager.Instance.currentCharacterInfo.isAwakened);
-            Assert.Equal(PopupAwakenBase.AwakenTabType.AwakenPoint, popup.TabType);   // 각성한 캐릭터는 포인트 미션 탭으로
+            AwakenSuccessController success = Object.FindObjectOfType<AwakenSuccessController>();   // 각성 성공 창이 열리고 각성 창은 닫혔다
+            Assert.Equal((true, false), (success.gameObject.activeSelf, PopupAwakenBase.IsInit()));
+            Assert.Equal(Locale.Locale.Localize("UI.Class.Awaken.Scythe_01"), success.characterClassLabel.text);
+            Click(success.gameObject);   // 누르면 닫힌다
+            Assert.False(success.gameObject.activeSelf);
+
+            // 다시 온 로비의 초월 각성 버튼 (각성 버튼 대신 보인다) 은 저장된 탭 (각성) 을 연다: 탭을 누르면 그 페이지를 보이고 저장한다
+            OpenLobby();
+            Click(GameObject.Find("Button_SuperAwaken"));
+            popup = PopupAwakenBase.GetAwakeningPopup();
+            Assert.Equal(PopupAwakenBase.AwakenTabType.Awaken, popup.TabType);
+            GameObject superPage = popup.transform.Find("SuperAwaken").gameObject, pointPage = popup.transform.Find("SuperAwakenPoint").gameObject;
+            foreach ((PopupAwakenBase.AwakenTabType tab, bool super, bool point, bool notice) in new[] {
+                (PopupAwakenBase.AwakenTabType.SuperAwaken, true, false, false), (PopupAwakenBase.AwakenTabType.SuperAwakenPoint, false, false, true),
+                (PopupAwakenBase.AwakenTabType.Awaken, false, false, false), (PopupAwakenBase.AwakenTabType.AwakenPoint, false, false, false) })
+            {
+                Click(popup.tabs[(int)tab].gameObject);
+                Assert.Equal((tab, (int)tab, super, point, notice), (popup.TabType, PlayerPrefsManager.Instance.GetInt(PlayerPrefsManager.AwakenTab, -1),
+                    superPage.activeSelf, pointPage.activeSelf, popup.toBeUpdated.activeSelf));
+                Assert.Equal(Enumerable.Range(0, 4).Select(i => i == (int)tab), popup.tabs.Select(toggle => toggle.value));   // 그 탭만 켜졌다
+                if (tab == PopupAwakenBase.AwakenTabType.SuperAwaken)   // 초월 각성 미션 페이지
+                    Assert.Equal(new[] { "SuperAwaken_AchievePower", "SuperAwaken_StageClear_St02" }, Rows(popup.GetComponent<PopupSuperAwakenMission>().awakenQuestListController).Select(row => row.questId).OrderBy(id => id));
+            }
 
             // 각성한 캐릭터는 상점의 아바타 탭에서 각성 모습을 숨긴다 (Button_HideAwaken): 직업 그림이 보이고, 누를 때마다 눈 그림과 그 캐릭터의 설정이 바뀐다.
             Click(GameObject.Find("Button_Shop"));
