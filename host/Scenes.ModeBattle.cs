@@ -370,6 +370,7 @@ public static partial class Scenes
 			Child<UILabel>(member, "LabelLevel");
 		}
 		GiveAll(result.PopupArenaScoreRewardInfo);
+		ClickTo(result.PopupArenaScoreRewardInfo.gameObject, "Button_Close", result.PopupArenaScoreRewardInfo, "Hide");
 		foreach (GameObject hidden in new[] { result.labelCashx, result.labelScorex, result.PopupArenaScoreRewardInfo.gameObject, result.gameObject })
 			hidden.SetActive(false);
 		foreach (List<GameObject> marks in new[] { result.playerMembersAwakenEffect, result.playerDies, result.opponentMembersAwakenEffect, result.opponentDies })

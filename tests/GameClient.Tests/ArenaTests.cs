@@ -246,9 +246,9 @@ namespace GameClient.Tests
         public void AnArenaFightWonByKnockoutPaysTheWinPointTimesTheTicketsAndShowsTheResultAndTheRankChange()
         {
             KritikaMobile.Network.Mock.MockModeRecords.SeasonPoint mine = Server.modeRecords.Point("1", "Arena");
-            mine.point = 5;
+            mine.point = 90;
             mine.count = 9;   // 배치 아홉 판을 마쳤다: 이번이 열째 판
-            Server.modeRecords.Point("2", "Arena").point = 12;   // Ripper 가 1 위
+            Server.modeRecords.Point("2", "Arena").point = 95;   // Ripper 가 1 위
             GiveServerItem("1", 3001, Constants.ITEM_ARENA_TICKET_STRING, 5);
             LogInAndSelect("1");
             UIArenaOpponentManager opponents = OpenArena();
@@ -271,7 +271,7 @@ namespace GameClient.Tests
             Assert.True(ArenaManager.Instance.isWin);
             Assert.True(StageManager.Instance.IsCleared());
             int winPoint = System.Math.Max(5, 10 + (2000 - 3000) / 100);
-            Assert.Equal(5 + winPoint * 2, Server.modeRecords.Point("1", "Arena").point);
+            Assert.Equal(90 + winPoint * 2, Server.modeRecords.Point("1", "Arena").point);
             Assert.Equal(1000 + 2, Server.accountModel.cash);
             Assert.Equal(1000 + 2, AccountManager.Instance.Cash);
 
@@ -286,9 +286,14 @@ namespace GameClient.Tests
             ArenaResultDamageList normal = result.damageList[0];   // 기본 공격 대미지의 나눔 (%)
             Assert.True(int.Parse(normal.labelPlayerDamage.text) > int.Parse(normal.labelOpponentDamage.text));
             Assert.True(normal.IconPlayerDamage.activeSelf);
+            // 100 점을 넘었다: 점수 보상 알림이 뜨고, 닫기 버튼이 닫는다
+            Assert.True(result.PopupArenaScoreRewardInfo.gameObject.activeSelf);
+            Assert.StartsWith(string.Format(Locale.Locale.Localize("UI.Arena.ScoreRewardInfo"), 100, ""), result.PopupArenaScoreRewardInfo.label.text);
+            Press(result.PopupArenaScoreRewardInfo, "Button_Close");
+            Assert.False(result.PopupArenaScoreRewardInfo.gameObject.activeSelf);
 
             UIArenaOpponentManager screen = LeaveTheResult(result);
-            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Arena.RewardPoint"), 5 + winPoint * 2), screen.ArenaInfo.labelScore.text);
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Arena.RewardPoint"), 90 + winPoint * 2), screen.ArenaInfo.labelScore.text);
             PopupArenaChangeRank rank = screen.PopupArenaChangeRank;
             Assert.True(rank.gameObject.activeSelf);
             int count = Server.accountModel.characters.Count;
