@@ -308,7 +308,8 @@ namespace GameClient.Tests
             Assert.Equal((cash, 500), (Server.accountModel.cash, mail.value2));
             Assert.Equal(new[] { (Constants.ITEM_GSP, 5000), ("Bronze_GambleBox_Key", 1) }, mail.mailItemList.Select(item => (item.itemId, item.count)));
             Assert.Equal(1, PlayerManager.Instance.RewardInfo.stageRewardInfo["GuildWar"].status);
-            Assert.Contains("\"rewardItemIdList\":[]", AsCharacter("1", "Reward/Get/GuildWar"));   // 한 번만: 다시 받으면 아무것도 없다
+            Assert.Contains("\"status\":1", AsCharacter("1", "Reward/Get/GuildWar"));   // 한 번만: 다시 받으면 아무것도 없다
+            Assert.Single(ServerCharacter("1").mailList);
 
             Click(War.rankingListController.transform.Find("Tab_LastSeason").gameObject);   // 지난 시즌 길드 순위
             GuildWarRankingButtonContents[] rows = War.rankingListController.GetComponentsInChildren<GuildWarRankingButtonContents>().Where(row => row.name != "MyRanking").ToArray();

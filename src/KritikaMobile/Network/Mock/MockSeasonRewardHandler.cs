@@ -57,8 +57,14 @@ namespace KritikaMobile.Network.Mock
 					return true;
 				}
 				// 받을 것이 없으면 (순위가 없던 새 길드, 이미 받은 보상) 아무것도 주지 않고 받은 것으로 답한다
-				onResponse(JsonMapper.ToJson(HasReward(me, route[1]) ? Give(me, route[1])
-					: new StageResultModel { rewardItemIdList = new List<ItemModel>(), updatedCharacterInfo = me, accountModel = MockDatabase.Instance.accountModel }));
+				if (HasReward(me, route[1]))
+				{
+					Give(me, route[1]);
+				}
+				StageInfo taken = new StageInfo();
+				taken.season = MockModeRecords.CurrentSeason;
+				taken.status = (int)RewardStatusData.Status.Received;
+				onResponse(JsonMapper.ToJson(taken));
 				return true;
 			}
 			return false;
@@ -100,7 +106,7 @@ namespace KritikaMobile.Network.Mock
 			return index < 0 ? null : bands[index];
 		}
 
-		private static StageInfo Give(CharacterModel me, string mode)
+		private static void Give(CharacterModel me, string mode)
 		{
 			int rank, count;
 			LastRank(me, mode, out rank, out count);
@@ -140,10 +146,6 @@ namespace KritikaMobile.Network.Mock
 				PersonalGuildWarKillItem personal = StaticDataManager.Instance.guildWarRewardData.PersonalRewardItemList.Find(obj => kills >= obj.MinimumKillCount);
 				if (personal != null) MockMailNetworkHandler.Attach(mail, personal.ItemId, personal.Count, 0);
 			}
-			StageInfo info = new StageInfo();
-			info.season = MockModeRecords.CurrentSeason;
-			info.status = (int)RewardStatusData.Status.Received;
-			return info;
 		}
 	}
 }
