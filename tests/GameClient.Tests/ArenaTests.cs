@@ -450,7 +450,7 @@ namespace GameClient.Tests
             Frames();
             Assert.False(UIArenaOpponentManager.Instance.PopupArenaStartSeason.gameObject.activeSelf);
 
-            Assert.Equal(Locale.Locale.Localize("UI.Rank.LastSeason"), TakeMail(mail));
+            Assert.Equal(string.Format(Locale.Locale.Localize("UI.Mail.Arena.Message.Rank"), KritikaMobile.Network.Mock.MockModeRecords.CurrentSeason - 1, 1), TakeMail(mail));   // 몇 시즌의 몇 위 보상
             Assert.Equal((1000 + 100, 1000 + 100), (Server.accountModel.cash, AccountManager.Instance.Cash));
             Assert.Equal((gold + 10000, gold + 10000), ((long)ServerCharacter("1").gold, (long)PlayerManager.Instance.gold));
         }

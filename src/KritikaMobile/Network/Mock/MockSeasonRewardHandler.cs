@@ -112,8 +112,11 @@ namespace KritikaMobile.Network.Mock
 			LastRank(me, mode, out rank, out count);
 			MockDatabase.Instance.modeRecords.Point(me.id, mode).rewardSeason = MockModeRecords.CurrentSeason - 1;
 
-			// 보상은 캐릭터의 메일함에 시스템 메일 하나로 간다: 플레이어가 메일 창에서 받는다
-			Mail mail = MockMailNetworkHandler.SendSystemMail(me, Mail.Type.EVENT, "UI.Rank.LastSeason");
+			// 보상은 캐릭터의 메일함에 시스템 메일 하나로 간다: 플레이어가 메일 창에서 받는다. 글은 메일 목록이 "키#시즌#순위" 로 읽는
+			// 모드의 키 (UIMaillistContents), 그 꼴이 없는 몬스터 웨이브는 "지난 시즌".
+			string key = mode == "GuildWar" ? "UI.Mail.GuildWar.Message.Season" : "UI.Mail." + mode + ".Message.Rank";
+			string message = mode == "MonsterWave" ? "UI.Rank.LastSeason" : key + "#" + (MockModeRecords.CurrentSeason - 1) + "#" + rank;
+			Mail mail = MockMailNetworkHandler.SendSystemMail(me, Mail.Type.EVENT, message);
 			RankingRewardItem band = Band(mode, rank, count);
 			if (band != null)
 			{
