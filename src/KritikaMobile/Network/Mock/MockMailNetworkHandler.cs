@@ -333,7 +333,7 @@ namespace KritikaMobile.Network.Mock
 			model.updatedInventory.Add(stack);
 			gain.id = stack.id;
 			// GSP 는 길드 상점 포인트로도 센다
-			if (itemId == StaticData.Constants.ITEM_GSP && character.guildMember != null) character.guildMember.guildStorePoint = stack.count;
+			if (itemId == StaticData.Constants.ITEM_GSP && character.guildMember != null) character.guildMember.guildStorePoint = MockModeRecords.ItemCount(character, StaticData.Constants.ITEM_GSP);
 		}
 
 		private void GetList(string url, System.Collections.Hashtable param, NetworkManager.OnResponse onResponse)
