@@ -316,6 +316,7 @@ public class ActionCommandController : MonoBehaviour {
 				}
 
 				actionController.StartAction( nextCommand.nextAction , nextCommand.direction);
+				currentCommand.direction = nextCommand.direction;
 
 			}
 
