@@ -23,6 +23,7 @@ public class ActionController : MonoBehaviour {
     
     void Awake() {
         ObjectBase ob = GetComponent<ObjectBase>();
+        projectileController = GetComponent<ProjectileController>();
 
         if (ob) {
             isPlayer = ob.IsPlayer();
