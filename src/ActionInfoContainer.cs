@@ -413,9 +413,6 @@ public class ActionReplacer {
             return;
         }
 
-        // 스턴 해제
-        isStun = false;
-
         if (!actionIdCnt.ContainsKey(actionId)) {
             map.Remove(actionId);
         } else {
@@ -425,5 +422,8 @@ public class ActionReplacer {
                 map.Remove(actionId);
             }
         }
+
+        // 스턴 해제
+        isStun = map.ContainsValue(Constants.ACTION_ID_STUN);
     }
 }
