@@ -150,7 +150,7 @@ public class AnimationController : MonoBehaviour {
 	}
 	
 	void Update() {
-		if (anim && anim.GetClip(currentAnim)) {
+		if (anim && anim.GetClip(currentAnim) && condition != AnimationCondition.Pause) {
 
 			// The clip speed is recomputed every frame from the base speed times the stage time
 			// scale, so prevSpeed holds the speed without the scale.
@@ -379,8 +379,7 @@ public class AnimationController : MonoBehaviour {
 	public bool PauseAnim() {
 		bool success = false;
 		if(condition == AnimationCondition.Play && currentAnim != null) {
-			// The current speed is kept so ResumeAnim can put it back.
-			prevSpeed = anim[currentAnim].speed;
+			// prevSpeed already holds the unscaled speed, so ResumeAnim can put it back.
 			anim[currentAnim].speed = 0;
 			condition = AnimationCondition.Pause;
 			success = true;
