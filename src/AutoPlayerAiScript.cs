@@ -877,6 +877,13 @@ public class AutoPlayerAiScript : MonoBehaviour
 
 	void KeepDistance()
 	{
+		if (targetEnemyTransform == null)
+		{
+			triggerDuration = 0f;
+			_state = AiState.IDLE;
+			return;
+		}
+
 		float pathLength = GetPathLength(targetEnemyTransform.position);
 		Vector3 direction = NavMeshUtil.GetDirection(transform.position, targetEnemyTransform.position);
 
