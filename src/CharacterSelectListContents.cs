@@ -68,10 +68,9 @@ public class CharacterSelectListContents : MonoBehaviour
                 label.text = Locale.Locale.Localize("UI.Hall.CharacterSupportContents.Type." + _data.order);
             }
         }
-        else
+        else if (supportMark != null)
         {
-            // supportMark is null-checked above but not here, so a row with order 0 needs
-            // supportMark assigned.
+            // A row with order 0 hides the support mark when one is assigned.
             supportMark.SetActive(false);
         }
 
