@@ -90,6 +90,7 @@ public class CharacterSelectListController : MonoBehaviour
     private IEnumerator FirstSelect(string _id)
     {
         yield return new WaitForSeconds(0.1f);
+        selectCharacterId = string.Empty;
         OnSelectCharacterListContents(_id);
     }
 
