@@ -225,11 +225,11 @@ public class DetailRankingController : MonoBehaviour
                 teamArenaRanks[i].gameObject.SetActive(true);
                 teamArenaRanks[i].OnSetRank(list[i]);
 
-                // A team entry matching the viewer's first character selects ranks[i], the
-                // single-player row, not teamArenaRanks[i].
+                // A team entry matching the viewer's first character selects teamArenaRanks[i],
+                // the team row.
                 if(list[i].character1.name == info.name && selectedType == TabMenuType.LeagueRank)
                 {
-					OnSeletedRankList(ranks[i]);
+					OnSeletedRankList(teamArenaRanks[i]);
                 }
             }
         }
