@@ -81,9 +81,12 @@ public class EditorAnimationController : MonoBehaviour
 
 		// Moves the root under the bone's ground position before each clip, so chained clips
 		// continue from where the previous one ended.
-		Vector3 pos = bipTr.position;
-		pos.y = 0f;
-		transform.position = pos;
+		if (bipTr != null)
+		{
+			Vector3 pos = bipTr.position;
+			pos.y = 0f;
+			transform.position = pos;
+		}
 
 		animationComponent.clip = animationComponent.GetClip(group[currentIndexInGroup]);
 		animationComponent.Play(group[currentIndexInGroup]);
@@ -111,6 +114,13 @@ public class EditorAnimationController : MonoBehaviour
 				}
 			}
 
+			if (index >= group.Count)
+			{
+				index = group.Count - 1;
+				t = animationComponent.GetClip(group[index]).length;
+			}
+
+			currentIndexInGroup = index;
 			animationComponent.clip = animationComponent.GetClip(group[index]);
 			animationComponent.Play(group[index]);
 			currentAnimationState = animationComponent[group[index]];
@@ -137,6 +147,7 @@ public class EditorAnimationController : MonoBehaviour
 
 		currentAnimationState.enabled = false;
 		animationComponent.Stop();
+		play = false;
 
 		loopAnimation = false;
 	}
@@ -176,12 +187,14 @@ public class EditorAnimationController : MonoBehaviour
 
 	public void Pause()
 	{
-		animationComponent.Stop();
+		currentAnimationState.speed = 0f;
 	}
 
 	public void Resume()
 	{
+		currentAnimationState.speed = 1f;
 		animationComponent.Play();
+		play = true;
 	}
 
 	public void Stop()
