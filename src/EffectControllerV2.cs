@@ -145,10 +145,11 @@ public class EffectControllerV2 : MonoBehaviour, IActionChanged
         {
             // Keeps the running effects only when this is the same action and the first effect is
             // set to LoopOnSameAnimation. Any other case finishes them and creates new ones.
-            if (currentActionId != actionId || ((actionEffect.Count > 0) && 
+            if (currentActionId != actionId || ((actionEffect.Count == 0) || 
                 (actionEffect[0].GetComponent<FenberixEffectSystem>().LoopOnSameAnimation == false)))
             {
                 RemoveActionRelatedEffect();
+                currentActionId = actionId;
                 
                 // 현재 Effect가 LoopOnSameAnimation이면 Effect를 넣어주지 않는다. 
                 
@@ -225,9 +226,9 @@ public class EffectControllerV2 : MonoBehaviour, IActionChanged
             }
 
             Shader hitMaterial = Shader.Find(projectileData.materialInfo.shaderName);
-            // Shader.Find gives back the error shader when the name is not found. In that case the
+            // Shader.Find gives back null or the error shader when the name is not found. In that case the
             // material is left unchanged.
-            if(hitMaterial.name != "Hidden/InternalErrorShader")
+            if(hitMaterial != null && hitMaterial.name != "Hidden/InternalErrorShader")
             {
                 Material newMat = new Material(mat);
                 newMat.shader = hitMaterial;
