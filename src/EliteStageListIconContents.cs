@@ -86,7 +86,7 @@ public class EliteStageListIconContents : MonoBehaviour
             string curStageId = SingletonMonoBehaviour<PlayerPrefsManager>.Instance.GetString("SelectedEliteStageId", string.Empty);
             // With nothing saved, episode 1 (index 0) is the default selection. The && binds
             // tighter than ||, so the saved id comparison stands on its own.
-            iconSelected.SetActive(string.IsNullOrEmpty(curStageId) && this.index == 0 || curStageId == eliteStageData.Id);            
+            iconSelected.SetActive(string.IsNullOrEmpty(curStageId) && this.index == 0 || (eliteStageData != null && curStageId == eliteStageData.Id));            
         }
         iconLock.SetActive(SingletonMonoBehaviour<PlayerManager>.Instance.HasEliteStageLicense() == false);
     }
