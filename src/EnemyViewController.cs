@@ -37,7 +37,7 @@ public class EnemyViewController : MonoBehaviour
     public int layer { get; set; }
     public float radius = 8f;
 
-    private int lastFrame;
+    private int lastFrame = -1;
     private Transform trSelf;
     private Queue<ObjectBase> hitEnemyQueue;
     private readonly int HIT_ENEMY_CHECK_COUNT = 5;
