@@ -463,8 +463,8 @@ public class EnhanceChangeAbillityInfo : MonoBehaviour
                         
 
                         // In CURRENT mode the base is current minus the value; without an
-                        // enhancement only that base is shown, with no bracket.
-                        string _builder = ((dictCurrent[k1.Key] - k1.Value) * 100f).ToString("f2") + "%" +
+                        // enhancement only the current value is shown, with no bracket.
+                        string _builder = ((isEnhanced ? dictCurrent[k1.Key] - k1.Value : dictCurrent[k1.Key]) * 100f).ToString("f2") + "%" +
                                            (isEnhanced ?
 
                                            nextValueColor + " (" + (Mathf.FloorToInt(k1.Value) >= 0 ? "+" : "") +
