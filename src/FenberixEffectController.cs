@@ -230,9 +230,10 @@ public class FenberixEffectController : IFenberixEffectController
 
             for (int i = 0; i < particles.Length; i++)
             {
-                // Each live particle keeps its direction, and its velocity magnitude becomes
-                // speed.
-                particles[i].velocity = particles[i].velocity.normalized * speed;
+                // Each live particle keeps its direction, and its velocity is scaled by the change
+                // in speed.
+                if (originalSpeed > 0f && speed > 0f)
+                    particles[i].velocity *= speed / originalSpeed;
                 particles[i].angularVelocity *= speed;
 
                 // 파티클이 빠르게 돌기 때문에 수명은 / 반비례로 돌림
