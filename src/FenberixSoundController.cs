@@ -69,10 +69,10 @@ public class FenberixSoundController : IFenberixEffectController {
         {
             source = GetComponent<AudioSource> ();
         }
-        float maxTime = source.clip != null ? source.clip.length : 0;
+        float maxTime = source != null && source.clip != null ? source.clip.length : 0;
         foreach (AudioClip clip in soundList)
         {
-            if (clip.length > maxTime)
+            if (clip != null && clip.length > maxTime)
             {
                 maxTime = clip.length;
             }
