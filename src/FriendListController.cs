@@ -34,7 +34,7 @@ public class FriendListController : MonoBehaviour
 
 	public void ShowSendFriend ()
 	{
-		friendList = null;
+		friendList = new List<FriendModel> ();
 		Init ();
 	}
 
@@ -73,7 +73,7 @@ public class FriendListController : MonoBehaviour
 
 	/// <summary>
 	/// Rebuilds the whole list; friendList must be set first, since Sort on null throws
-	/// (ShowSendFriend sets it to null).
+	/// (ShowSendFriend sets it to an empty list).
 	/// </summary>
 	public void Init ()
 	{
