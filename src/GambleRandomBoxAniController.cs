@@ -531,7 +531,7 @@ public class GambleRandomBoxAniController : PopupWindow, IBackKeyResponse
 	}
 
 	/// <summary>
-	/// A skip before Complete forces the step back to Open and replays it. Every other state hides
+	/// A skip before Open forces the step to Open and advances from it. Every other state hides
 	/// the popup.
 	/// </summary>
 	private void OnHide ()
@@ -540,7 +540,7 @@ public class GambleRandomBoxAniController : PopupWindow, IBackKeyResponse
 		{
 			Hide();
 		}
-		else if ( isSkip == true && currentStep < StepIndex.Complete )
+		else if ( isSkip == true && currentStep < StepIndex.Open )
 		{
 			currentStep = StepIndex.Open;
 			GoNextStep();
@@ -580,7 +580,7 @@ public class GambleRandomBoxAniController : PopupWindow, IBackKeyResponse
 		// The first click during the animation cancels all pending steps and jumps to Shine with
 		// isSkip set. If the result is already present, Shine still waits for OnSetData to
 		// advance.
-		if ( isSkip == false && currentStep <= StepIndex.Open )
+		if ( isSkip == false && currentStep < StepIndex.Shine )
 		{
 			StopAllCoroutines();
 			isSkip = true;
