@@ -65,6 +65,8 @@ public class GuideMissionListController : MonoBehaviour {
 		// Rounds down to the page start, e.g. i = 7 gives pageBegin 5 and the description shows
 		// 10.
 		int pageBegin = i - i%5;
+		if( pageBegin >= PlayerManager.Instance.currentCharacterInfo.guideMissionModelList.Count )
+			pageBegin -= 5;
 		missionDescLabel.text = string.Format(Locale.Locale.Localize("UI.GuideMission.Desc"), pageBegin + 5);
 		missionDescLabel.width = 460;
 
