@@ -79,14 +79,15 @@ public class GuildInfoWindow : MonoBehaviour {
 			labelGuildLevel.text = info.level == 0 ? "1" : info.level.ToString();
 			labelGuildName.text	= info.guildName.ToString();
 
-			// Level table rows are zero-based, so level n reads row n - 1; a level of 0 would
-			// index -1 and throw.
-			OnSetExpBar(info.exp, SingletonMonoBehaviour<StaticDataManager>.Instance.guildLevelTable.guildLevelDataList[info.level-1].MaxExp);
+			// Level table rows are zero-based, so level n reads row n - 1; a level of 0 reads
+			// row 0, as it is displayed as 1.
+			int levelIndex = info.level == 0 ? 0 : info.level - 1;
+			OnSetExpBar(info.exp, SingletonMonoBehaviour<StaticDataManager>.Instance.guildLevelTable.guildLevelDataList[levelIndex].MaxExp);
 
 			builder.Length = 0;
 			builder.AppendFormat("[ecc278]{0} :[-] {1}\n", Locale.Locale.Localize("UI.Guild.Master"), info.masterName);
-			builder.AppendFormat("[ecc278]{0} :[-] {1}/{2}\n", Locale.Locale.Localize("UI.Guild.Member"), info.memberCount, SingletonMonoBehaviour<StaticDataManager>.Instance.guildLevelTable.guildLevelDataList[_info.level-1].MaxMemberCount.ToString());
-			builder.AppendFormat("[1fa8f6]{0} :[-]\n{1}/{2}\n", Locale.Locale.Localize("UI.Guild.GuildPoint"), Locale.Locale.GetFormattedNumber(info.activityPoint), Locale.Locale.GetFormattedNumber(SingletonMonoBehaviour<StaticDataManager>.Instance.guildLevelTable.guildLevelDataList[info.level-1].GuildMaxAP));
+			builder.AppendFormat("[ecc278]{0} :[-] {1}/{2}\n", Locale.Locale.Localize("UI.Guild.Member"), info.memberCount, SingletonMonoBehaviour<StaticDataManager>.Instance.guildLevelTable.guildLevelDataList[levelIndex].MaxMemberCount.ToString());
+			builder.AppendFormat("[1fa8f6]{0} :[-]\n{1}/{2}\n", Locale.Locale.Localize("UI.Guild.GuildPoint"), Locale.Locale.GetFormattedNumber(info.activityPoint), Locale.Locale.GetFormattedNumber(SingletonMonoBehaviour<StaticDataManager>.Instance.guildLevelTable.guildLevelDataList[levelIndex].GuildMaxAP));
 
 			// The player's own daily points are added only outside the recommend tab.
 			if (SingletonMonoBehaviour<UIGuildManager>.Instance.selectedType != UIGuildManager.TabMenuType.Recommand) {
@@ -287,7 +288,8 @@ public class GuildInfoWindow : MonoBehaviour {
 			initTowerFloorLabels();
 		
 			foreach(GuildTowerModel item in mlist) {
-				UILabel towerLabel = GameObject.Find("Label_" + item.strTowerId).GetComponent<UILabel>();
+				GameObject towerObject = GameObject.Find("Label_" + item.strTowerId);
+				UILabel towerLabel = towerObject != null ? towerObject.GetComponent<UILabel>() : null;
 				
 				if(towerLabel != null) {
 					// Floors below 1 show "-".
