@@ -41,9 +41,12 @@ public class GuildListController : UIScrollViewController<Guild> {
 	public void OnSetListData() {
 		// Resetting to -1 prevents a reused row from showing a selection from the previous list.
 		SelectedIndex = -1;
-		// An empty list leaves existing rows untouched.
+		// An empty list clears the existing rows.
 		if(GuildListData != null && GuildListData.Count > 0) {
 			SetData(GuildListData);
+		}
+		else {
+			Clear();
 		}
 	}
 
