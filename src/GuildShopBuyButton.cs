@@ -21,7 +21,7 @@ public class GuildShopBuyButton : MonoBehaviour
 	public void SetData(int index, UIStruct.Product productInfo)
 	{
 		StaticData.GuildShopProduct guildShopProduct = SingletonMonoBehaviour<StaticData.StaticDataManager>.Instance.guildShopInfo.ProductList.Find((StaticData.GuildShopProduct obj) => obj.Id == productInfo.ProductId);
-		StaticData.ItemData itemData = SingletonMonoBehaviour<StaticData.StaticDataManager>.Instance.itemInfo[guildShopProduct.ItemId];
+		StaticData.ItemData itemData = guildShopProduct == null ? null : SingletonMonoBehaviour<StaticData.StaticDataManager>.Instance.itemInfo[guildShopProduct.ItemId];
 		if (!(guildShopProduct == null) && !(itemData == null))
 		{
 			// An avatar part, or an extra cash of 9999 at this position, allows only the first
