@@ -196,8 +196,11 @@ public class GuildShopContent : MonoBehaviour
 				iconItem.spriteName = product.IconPath;
 			}
 		}
-		// Runs even when shopData was not found, in which case SetPrice receives null.
-		SetPrice(shopData);
+		// The price is only set when shopData was found.
+		if (shopData != null)
+		{
+			SetPrice(shopData);
+		}
 		notPurchased = true;
 		List<string> list = SingletonMonoBehaviour<PlayerPrefsManager>.Instance.Get<List<string>>("GuildShopList");
 		// Unlocked items count as new when neither the in-memory new list nor the saved
