@@ -110,12 +110,15 @@ public class GuildShopListController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// grid is assigned only in SetList, so enabling before the first SetList would hit a null
-	/// grid.
+	/// grid is assigned only in SetList, so enabling before the first SetList skips the
+	/// reposition.
 	/// </summary>
 	private void OnEnable()
 	{
-		grid.Reposition();
+		if (grid != null)
+		{
+			grid.Reposition();
+		}
 	}
 
 	private void OnResetGrid()
