@@ -113,6 +113,8 @@ public class GuildTowerInfo
             {
                 return 25;
             }
+
+            return 0;
         }
 
         foreach (var item in StaticDataManager.Instance.GuildTowerBattleRankingRewardInfo[type.ToString()].RewardItemList)
@@ -276,6 +278,10 @@ public class GuildTowerInfo
             // Overflow ids are kept until the finish result is shown, and they are passed to it
             // from both the success path and the closed-battle path.
             overflowItemIdList = startGuildTower.overflowItemIdList;
+        }
+        else
+        {
+            overflowItemIdList = new List<string>();
         }
 
         GoogleAnalytics.Instance.SetPlayerCustomDimension ();
