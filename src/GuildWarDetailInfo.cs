@@ -55,9 +55,9 @@ public class GuildWarDetailInfo : MonoBehaviour, ITimeUpdate
 		// SetInfo on the other guild's board decides whether a countdown is shown at all.
 		bool reward = otherGuild.SetInfo(guildWarInfo.errorCode, guildWarInfo.warStatus);
 
-		// Stopping by name only affects coroutines started with the string form, so the
-		// StartCoroutine(IEnumerator) below is not stopped by it.
-		StopCoroutine("UpdateTimeLabel");
+		// Stops any countdown chain still running from a previous call; the countdown is
+		// the only coroutine this component runs.
+		StopAllCoroutines();
 		if (reward == true)
 		{
 			// During status 1 the countdown shows calculation time instead of war time.
