@@ -86,9 +86,8 @@ public class GuildWarGroupController : MonoBehaviour
 
         labelGuildWarTimer.text = StaticFunctions.GetFormattedHMTimer(timeSpan);
 
-        // As in GuildWarDetailInfo, stopping by name does not stop the coroutine started below
-        // with an IEnumerator, so calling OnSet again can leave several timers running.
-        StopCoroutine("UpdateTimeLabel");
+        // Stops any timer chain left by an earlier OnSet before a new one is started below.
+        StopAllCoroutines();
         if (global::GuildWarManager.Instance.guildWarInfo.warStatus == 0)
         {
             StartCoroutine(UpdateTimeLabel(labelGuildWarTimer, timeSpan));
