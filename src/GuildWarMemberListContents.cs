@@ -50,12 +50,15 @@ public class GuildWarMemberListContents : MonoBehaviour
         { 
             labelPowerIndex.text = string.Empty;
             labelHpPercent.text = string.Empty;
+            labelLevel.text = string.Empty;
             labelName.text = string.Empty;
             labelPowerValue.text = string.Empty;
             labelAttackedCount.gameObject.SetActive(false);
             iconClassType.gameObject.SetActive(false);
             iconHpGauge.SetActive(false);
             iconDie.SetActive(false);
+            awakeningEffect.SetActive(false);
+            superAwakeningEffect.SetActive(false);
         }
         else 
         {
@@ -77,6 +80,7 @@ public class GuildWarMemberListContents : MonoBehaviour
             labelHpPercent.text = hp.ToString();
             // remainHpRate is a 0..1 fraction and is used directly as the gauge's horizontal
             // scale.
+            iconHpGauge.SetActive(true);
             iconHpGauge.transform.localScale = new Vector3(info.remainHpRate, 1, 1);
 
             // 이긴 횟수
