@@ -393,6 +393,7 @@ public class HitActionController {
   public void Init(GameObject owner, GameObject self, string baseActionId, StaticData.Projectile projectileData, bool isPlayer, bool _isFriend) {
     // Clears cached skill info so FindSkill resolves again for the new projectile.
     _skillInfo = null;
+    _skillData = null;
     this.isPlayer = isPlayer;
     this.isFriend = _isFriend;
     if (projectileData == null) {
@@ -490,6 +491,7 @@ public class HitActionController {
     }
 
     var findSkill = default(StaticData.Skill);
+    if (projectileData.skillIdList != null)
     foreach (var item in projectileData.skillIdList) {
       if (SingletonMonoBehaviour<StaticData.StaticDataManager>.Instance.skill[actionListId].IsContain(item)) {
         var skillData = SingletonMonoBehaviour<StaticData.StaticDataManager>.Instance.skill[actionListId][item];
