@@ -123,9 +123,14 @@ public class ItemSlotController : MonoBehaviour {
 		}
 
 		currentPage =0;
-		// This page count is not reduced when the count fills pages exactly. For 8 items on a
-		// 4-slot grid it gives 2, so paging forward can reach an empty third page.
+		totalItemCount = itemDataList.Count;
+		// When the count fills pages exactly, the floor lands one past the last page, so it is
+		// pulled back. For 8 items on a 4-slot grid this gives 1.
 		totalPage = Mathf.FloorToInt(itemDataList.Count/(ColumnCount * RowCount));
+		if(totalItemCount != 0 && totalItemCount % (int)(ColumnCount * RowCount) == 0){
+			totalPage --;
+			totalPage = totalPage <= 0 ? 0 : totalPage;
+		}
 		SetPageText();
 	}
 
