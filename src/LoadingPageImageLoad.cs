@@ -29,7 +29,7 @@ public class LoadingPageImageLoad : MonoBehaviour {
     OnResetImage();
     float rate = 0f;
     for( int i = 0; i < prefabs.GetLength(0); i++ ) {
-      rate += float.Parse(prefabs[i][1]);
+      rate += float.Parse(prefabs[i][1], System.Globalization.CultureInfo.InvariantCulture);
       if (rand <= rate) {
         SetImage(prefabs[i][0]);
         return;
