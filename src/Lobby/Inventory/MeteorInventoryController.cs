@@ -33,9 +33,9 @@ namespace Lobby.Inventory
 
         public MeteorInventoryController() : base(InventoryTabType.METEOR_TAB) { }
 
-        public SlotData SelectedMeteor { get; set; }
+        public SlotData SelectedMeteor { get { return selectedMeteor; } set { selectedMeteor = value; } }
 
-        public SlotData SelectedMaterialMeteor { get; set; }
+        public SlotData SelectedMaterialMeteor { get { return selectedMaterialMeteor; } set { selectedMaterialMeteor = value; } }
 
 
         /// <summary>
