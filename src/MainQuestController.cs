@@ -118,8 +118,8 @@ public class MainQuestController : IQuestController
         // LV Limit
         int characterLv = (int)SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.level;
 
-        if ((nextQuest.CommonCondition.AcceptMinLevel < characterLv)
-            || (characterLv < nextQuest.CommonCondition.AcceptMaxLevel))
+        if ((nextQuest.CommonCondition.AcceptMinLevel <= characterLv)
+            && (characterLv <= nextQuest.CommonCondition.AcceptMaxLevel))
         {
             // The old quest is removed before the next is added, so the container still holds one
             // quest.
