@@ -20,7 +20,7 @@ public static class MessageConstants
     public static readonly string START_SKILL = "StartSkill";
     public static readonly string SET_ACTIONGROUP_MESSAGE = "SetActionGroupMessage";
 
-    public static readonly string CLEAR_STATE = "SetActionGroupMessage";
+    public static readonly string CLEAR_STATE = "ClearState";
     public static readonly string ADD_STATE = "AddState";
     public static readonly string ACTION_CHANGED = "ActionChanged";
 
