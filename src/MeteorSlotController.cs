@@ -79,11 +79,11 @@ public class MeteorSlotController : MonoBehaviour
                 meteorListManager.SetFilter((item) =>
                 {
                     // A material may not exceed the target's grade, must be a different gem and
-                    // must be unequipped. Unlike RequestEnhanceStart, locked gems are not excluded
+                    // must be unequipped. As in RequestEnhanceStart, locked gems are excluded
                     // here.
                     return item.itemData.Grade <= popupMeteorInfo.slotData.itemData.Grade &&
                     item.UniqueId != popupMeteorInfo.slotData.UniqueId &&
-                    item.IsEquipped == false;
+                    item.IsEquipped == false && item.isLock == false;
                 });
                 break;
 
@@ -172,6 +172,7 @@ public class MeteorSlotController : MonoBehaviour
             // Slots are 1-based, so slot N goes to list index N-1; out-of-range slots and other
             // characters' gems are skipped.
             if (equip.IsMeteorCurrentSet &&
+                equip.MeteorSlotCalculated > 0 &&
                 equippedMeteorites.Count > equip.MeteorSlotCalculated - 1 &&
                 equip.MeteorEquippedCharacterId == PlayerManager.Instance.currentCharacterInfo.id)
             {
