@@ -25,11 +25,11 @@ public class MissionNavigationIconController : MonoBehaviour {
   };
 
   /// <summary>
-  /// SuperAwakenIcon is not reset here, so once it is shown it stays visible until something else
-  /// hides it.
+  /// Hides every icon, SuperAwakenIcon included, and clears the type.
   /// </summary>
   public void Init() {
     AwakenIcon.SetActive(false);
+    SuperAwakenIcon.SetActive(false);
     DailyIcon.SetActive(false);
     DailyAwakenIcon.SetActive(false);
     DailySuperAwakenIcon.SetActive(false);
