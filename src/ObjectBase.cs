@@ -366,7 +366,7 @@ public abstract class ObjectBase : MonoBehaviour
 				
                 // The first hit on an object adds its gauge and starts the two-second display
                 // timer.
-                StartCoroutine(DisplayGauge());
+                StartCoroutine("DisplayGauge");
             }
         }
 
