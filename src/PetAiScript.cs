@@ -112,7 +112,8 @@ public class PetAiScript : MonoBehaviour
             parentTr = GetComponent<PetController>().PlayerTr;
 
             // アリーナまたはライバル戦の場合は既に転送済みなので、ここでは転送しない
-            if (SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType != StageData.StageType.ARENA
+            if (parentTr != null
+                && SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType != StageData.StageType.ARENA
                 && SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType != StageData.StageType.RIVAL_BATTLE)
             {
                 transform.localPosition = parentTr.localPosition - parentTr.forward * 2;
