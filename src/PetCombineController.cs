@@ -196,8 +196,8 @@ public class PetCombineController : MonoBehaviour, IPetPage {
         }
         #endregion popup check
 
-        // materialId stays 0 until a material is picked, and is set back to 0 after a failed
-        // merge.
+        // materialId stays 0 until a material is picked, and is set back to 0 after each merge
+        // or cancel.
         SingletonMonoBehaviour<UIPetManager>.Instance.UI_RequestPetCombine(targetId, materialId);
     }
 
@@ -254,6 +254,7 @@ public class PetCombineController : MonoBehaviour, IPetPage {
             petListController.Reset(null);
             SingletonMonoBehaviour<UIPetManager>.Instance.UI_PetEquiped();
             normalEnhanceController.Canceled();
+            materialId = 0;
         }
         else
         {
@@ -272,6 +273,7 @@ public class PetCombineController : MonoBehaviour, IPetPage {
                 selectMaterialController.gameObject.SetActive(false);
             }
             petListController.ChangeDisplay(4, 4);
+            materialId = 0;
         }
         else
         {
