@@ -99,7 +99,7 @@ public class PetListController : UIListController<SlotData> {
         trainingItemSelect = true;
 
         if (!SingletonMonoBehaviour<UIPetManager>.Instance.isFristEquipmentItem) {
-			int totalIndex = Mathf.CeilToInt(trainingItemList.Count / (ColumnCount * RowCount));
+			int totalIndex = Mathf.CeilToInt((float)trainingItemList.Count / (ColumnCount * RowCount)) - 1;
 			totalIndex = (totalIndex < 0) ? 0 : totalIndex;
 
 			trainingItemSet = true;
