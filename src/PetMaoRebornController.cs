@@ -70,6 +70,9 @@ public class PetMaoRebornController : PopupWindow
             }
         }
 
+        for (; i < statusNameList.Count; i++)
+            statusNameList[i].text = string.Empty;
+
         this.maoCoinCountLabel.text = SingletonMonoBehaviour<InventoryManager>.Instance.GetAccountTicketCount(StaticData.StaticdataConstants.MAO_COIN).ToString();
         // Find returns the first section that matches both the reborn type and the pet's grade; if
         // none matches, reading Count fails.
@@ -81,7 +84,8 @@ public class PetMaoRebornController : PopupWindow
         // The toggle object's name must begin with its index followed by a dot, for example
         // "2.Something" picks statusList[2].
         var nameWords = go.name.Split('.');
-        this.currentStatus = this.statusList[int.Parse(nameWords[0])];
+        int index = int.Parse(nameWords[0]);
+        this.currentStatus = index < this.statusList.Count ? this.statusList[index] : string.Empty;
     }
 
     public void ClickReborn()
