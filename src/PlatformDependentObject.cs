@@ -15,12 +15,12 @@ public class PlatformDependentObject : MonoBehaviour {
 	private void Start()
 	{
 		bool available = false;
-		if( UNITY_EDITOR && Application.platform.ToString() == "UNITY_EDITOR" )
+		if( UNITY_EDITOR && Application.isEditor )
 		{
 			available = true;
 		}
 		
-		if( UNITY_EDITOR_WIN && Application.platform.ToString() == "UNITY_EDITOR_WIN" )
+		if( UNITY_EDITOR_WIN && Application.platform.ToString() == "WindowsEditor" )
 		{
 			available = true;
 		}
@@ -30,8 +30,14 @@ public class PlatformDependentObject : MonoBehaviour {
 			available = true;
 		}
 		
-		// The Android flag alone turns the object on; the running platform is not checked.
-		if( UNITY_ANDROID )
+		if( UNITY_IOS && Application.platform == RuntimePlatform.IPhonePlayer )
+		{
+			available = true;
+		}
+		
+		// The Android flag turns the object on when running on Android or in the Windows editor,
+		// which the game treats as Android.
+		if( UNITY_ANDROID && (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.WindowsEditor) )
 		{
 			available = true;
 		}

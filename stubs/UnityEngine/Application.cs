@@ -11,6 +11,7 @@ namespace UnityEngine
         public static bool isPlaying => true;
         // 호스트/테스트가 바꿀 수 있는 기본값.
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsEditor;
+        public static bool isEditor => platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor;
         // 엔진의 Assets 폴더: Resources 폴더가 그 안에 있다.
         public static string dataPath => System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(EngineHost.ResourcesFolder).TrimEnd('/', '\\'));
         public static string persistentDataPath => Folder("persistent");
