@@ -299,6 +299,7 @@ public class PlayerInfoController : SingletonMonoBehaviour<PlayerInfoController>
         }
         // power
 
+        infoComponents.RemoveAll(i => i is UnityEngine.Object && (UnityEngine.Object)i == null);
         foreach (var info in infoComponents)
         {
             // Widgets registered through Regist are refreshed in registration order, on the same
