@@ -52,6 +52,11 @@ namespace PlayerWeapon
       }
 
       var source = weaponGame.GetComponentInChildren<SkinnedMeshRenderer>();
+      if( source == null )
+      {
+        UnityEngine.GameObject.Destroy( weaponGame );
+        return new PlayerMeshController.WeaponMeshInfo();
+      }
       if( source && !UserSettingManager.Instance.highQualShader )
       {
         // Reading source.material makes a per-renderer instance whose name ends in " (Instance)".
