@@ -260,7 +260,7 @@ public class PopupArenaResult : PopupWindow, IBackKeyResponse {
         {
             if (StaticFunctions.IsAwakenedClassType(this.opponentTeamMemberDataList[i].classType))
             {
-                this.opponentMembersAwakenEffect[i].SetActive(true);
+                this.opponentMembersAwakenEffect[this.opponentTeamMemberDataList.Count - i - 1].SetActive(true);
             }
         }
 
