@@ -32,8 +32,8 @@ public class PopupArenaRewardInfo : PopupWindow {
             this.labelHelp.text = Locale.Locale.Localize("UI.Help.TeamArenaOpponent.Desc");
 
             // Team arena uses the round count given to OnSetArenaPointRewardInfo, so that must be
-            // called first. This loop also assumes six reward items.
-            for (int i = 0; i < maxNum; ++i) {
+            // called first. This loop stops at the number of reward items.
+            for (int i = 0; i < maxNum && i < this.pointRewardList[0].ItemList.Count; ++i) {
                 this.scoreReceiveList[i].value = this.pointRewardList[0].ItemList[i].MinPoint <= this.myPoint;
             }
         }
