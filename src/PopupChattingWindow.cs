@@ -165,7 +165,8 @@ public class PopupChattingWindow : PopupWindow
                 // target before the field is replaced by the tab title.
                 if (messageTargetField.text != Locale.Locale.Localize("UI.Chatting.All"))
                 {
-                    strWhisperTarget = messageTargetField.text;
+                    if (messageTarget.enabled)
+                        strWhisperTarget = messageTarget.value;
                     messageTarget.value = string.Empty;
                     messageTargetField.text = Locale.Locale.Localize("UI.Chatting.All");
                 }
@@ -203,7 +204,8 @@ public class PopupChattingWindow : PopupWindow
 
                 if (messageTargetField.text != Locale.Locale.Localize("UI.Chatting.Guild"))
                 {
-                    strWhisperTarget = messageTargetField.text;
+                    if (messageTarget.enabled)
+                        strWhisperTarget = messageTarget.value;
                     messageTarget.value = string.Empty;
                     messageTargetField.text = Locale.Locale.Localize("UI.Chatting.Guild");
                 }
