@@ -500,10 +500,8 @@ public class PopupCombineSelectGrade : PopupWindow
 					isMatched = false;
 				}else{
 					
-					// Gold is checked against every try before the cap of 10 below is applied.
-					// This means a large stock can be refused even though the capped batch would
-					// be affordable.
-					if(SingletonMonoBehaviour<PlayerManager>.Instance.gold < (goldValue * combineTryCount))
+					// Gold is checked against the tries after the cap of 10 below is applied.
+					if(SingletonMonoBehaviour<PlayerManager>.Instance.gold < (goldValue * Mathf.Min(combineTryCount, 10)))
 					{
 						Popup.ShowPopup (Popup.PopupSetType.TwoButton, 
 						                 "Root Panel", 450, 300, Locale.Locale.Localize ("UI.SelectStage.NotEnoughRequestGold"), 20, 
@@ -1032,7 +1030,7 @@ public class PopupCombineSelectGrade : PopupWindow
 
 			Transform infoPage = null;
 			// The one-line page is used for a single stat. Otherwise the page shows stats 0 to 2,
-			// which requires at least three entries.
+			// leaving a label empty when there is no entry for it.
 			if(infoList.Count == 1)
 			{
 				exPromoteInfoPage[0].SetActive(true);
@@ -1046,13 +1044,13 @@ public class PopupCombineSelectGrade : PopupWindow
 				exPromoteInfoPage[1].SetActive(true);
 				
 				infoPage = exPromoteInfoPage[1].transform;
-				infoPage.FindChild("l3").GetComponent<UILabel>().text = infoList[1].ToString();
-				infoPage.FindChild("l4").GetComponent<UILabel>().text = infoList[2].ToString();
+				infoPage.FindChild("l3").GetComponent<UILabel>().text = infoList.Count > 1 ? infoList[1].ToString() : string.Empty;
+				infoPage.FindChild("l4").GetComponent<UILabel>().text = infoList.Count > 2 ? infoList[2].ToString() : string.Empty;
 			}
 			
 			infoPage.FindChild("l0").GetComponent<UILabel>().text = sb1.ToString();
 			infoPage.FindChild("l1").GetComponent<UILabel>().text = sb2.ToString();
-			infoPage.FindChild("l2").GetComponent<UILabel>().text = infoList[0].ToString();
+			infoPage.FindChild("l2").GetComponent<UILabel>().text = infoList.Count > 0 ? infoList[0].ToString() : string.Empty;
 		}
 		else
 		{
