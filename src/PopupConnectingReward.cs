@@ -72,7 +72,12 @@ public class ConnectingRewardInfo : MonoBehaviour
 
         // Every init starts the row as waiting, even if it was claimed before; updateRewardState
         // runs afterwards to restore claimed rows.
+        RewardState previousState = rewardState;
         setState(RewardState.TimeNotYet);
+        if (previousState != RewardState.TimeNotYet && isActiveAndEnabled)
+        {
+            StartCoroutine(UpdateRewardTime(1.0f));
+        }
     }
 
     void OnEnable()
