@@ -46,7 +46,7 @@ public class PopupDie : PopupWindow, IDiscountRatio
 			diePopup.SetActive(true);
 
 		if(itemSlotList != null && !itemSlotList.gameObject.activeSelf)
-			itemSlotList.gameObject.SetActive(false);
+			itemSlotList.gameObject.SetActive(true);
 
 		Transform trans = transform.FindChild(ButtonType.Button_Yes.ToString());
 
