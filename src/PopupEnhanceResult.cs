@@ -403,9 +403,9 @@ public class PopupEnhanceResult : PopupWindow, IBackKeyResponse
 				case UIEnhanceManager.TabMenuType.EnhanceSuccession:
 				{
 					RemainNumber 	= selectedItemData.enhanceCountMax 		- 	selectedItemData.enhanceCount;
-					// In EnhanceSuccession the remaining count comes from the enhance counters
-					// while the maximum comes from revaluationCountMax.
-					RemainMaxNumber = selectedItemData.revaluationCountMax;
+					// In EnhanceSuccession both the remaining count and the maximum come from the
+					// enhance counters.
+					RemainMaxNumber = selectedItemData.enhanceCountMax;
 
 					builder.Length = 0;
 					builder.Append( StaticFunctions.GetColorItemGrade(selectedItemData.itemData.Grade) );
@@ -497,8 +497,7 @@ public class PopupEnhanceResult : PopupWindow, IBackKeyResponse
 						{
 							builder.Length = 0;
 							builder.Append( "[980606]" );
-							// Unlike the branch below, this nameId is shown without going through
-							// Localize.
+							// nameId is a Locale, which turns into its localized text when appended.
 							builder.Append( SingletonMonoBehaviour<StaticDataManager>.Instance.skill[ "Item" ][ split[ 0 ] ].nameId );
 							builder.Append( "[-]" );
 							specialAbilityLabel[ i ].text = builder.ToString();
