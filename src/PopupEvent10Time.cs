@@ -87,14 +87,14 @@ public class PopupEvent10Time : PopupEventLimited
         LimitedProductInfoModel oldModel = SingletonMonoBehaviour<PlayerPrefsManager>.Instance.GetAccount<LimitedProductInfoModel>("OldLimitedPackageProductModel");
         if (oldModel != null)
         {
-            // Index i is used on the old list too, so the saved model must have at least as many
-            // products as the new one.
+            // Index i is used on the old list too; a slot the saved model did not have counts as
+            // updated.
             for (int i = 0; i < newModel.productList.Count; ++i)
             {
                 bool isUpdated = false;
                 foreach (var newItem in newModel.productList[i].GetCombinedProductList(newModel.productList[i].productPackChildList))
                 {
-                    if (oldModel.productList[i].GetCombinedProductList(oldModel.productList[i].productPackChildList).Find(obj => obj.itemId == newItem.itemId) == null)
+                    if (i >= oldModel.productList.Count || oldModel.productList[i].GetCombinedProductList(oldModel.productList[i].productPackChildList).Find(obj => obj.itemId == newItem.itemId) == null)
                     {
                         isUpdated = true;
                     }
