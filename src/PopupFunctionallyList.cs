@@ -370,8 +370,7 @@ public class PopupFunctionallyList : MonoBehaviour, IBackKeyResponse
 	}
 	
 	/// <summary>
-	/// Destroy receives the component, not its GameObject, so the button objects themselves are
-	/// left in the grid.
+	/// Destroys the GameObject of each row, so the button objects are removed from the grid.
 	/// </summary>
 	private void clearProductList()
 	{
@@ -379,7 +378,7 @@ public class PopupFunctionallyList : MonoBehaviour, IBackKeyResponse
 		{
 			for(int i = 0; i < products.Count ; i++)
 			{
-				Destroy(products[i]);
+				Destroy(products[i].gameObject);
 			}
 		}
 		products.Clear();
