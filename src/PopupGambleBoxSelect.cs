@@ -223,7 +223,7 @@ public class PopupGambleBoxSelect : PopupWindow
                 OnSetButtonCount(buttonOne, 1, 1, 1);
                 OnSetButtonCount(buttonMany, 10, 10, 1);
             }
-            else if (info.KeyOrTicketCount < 10 && info.KeyOrTicketCount > 1)
+            else if (info.KeyOrTicketCount < 10 && info.KeyOrTicketCount > 1 && info.KeyOrTicketId != StaticdataConstants.GOLD)
             {
                 maxOpenCount = info.KeyOrTicketCount;
                 OnSetButtonCount(buttonOne, 1, 1, info.KeyOrTicketCount);
