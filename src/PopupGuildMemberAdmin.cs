@@ -17,8 +17,6 @@ public class PopupGuildMemberAdmin : PopupWindow {
 	
 	public int authority;
 	
-	private bool IsInit = true;
-	
 	public enum ButtonType {
 		Button_ChangeMaster,
 		Button_ChangeManager,
@@ -127,16 +125,17 @@ public class PopupGuildMemberAdmin : PopupWindow {
 	private void OnSelectAdmin() {
 		if(UIToggle.current.value == true)
 		{
-			if(UIToggle.current.name == "Check_AdminAll") {authority = 0;}
-			if(UIToggle.current.name == "Check_AdminGuildTower") {authority = 1;}
+			int selected = authority;
+			if(UIToggle.current.name == "Check_AdminAll") {selected = 0;}
+			if(UIToggle.current.name == "Check_AdminGuildTower") {selected = 1;}
 			
-			// The first true change, raised while Init sets the starting toggle, is skipped so
-			// opening the popup sends no authority change.
-			if(IsInit) {
-				IsInit = false;
+			// Init sets the member's own authority, and toggles that start only after it report it
+			// then, so only a different choice is sent and opening the popup sends no change.
+			if(selected == authority) {
 				return;
 			}
 			
+			authority = selected;
 			UIGuildManager.Instance.OnChangeGuildManagerAuthority(authority);
 		}
 	}
