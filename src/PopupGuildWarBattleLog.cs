@@ -17,6 +17,7 @@ public class PopupGuildWarBattleLog : PopupWindow {
 	
 	private List<GuildWarLogModel> logListMyGuild;
 	private List<GuildWarLogModel> logListEnemy;
+	private TabMenuType logResponseType;
 	
 	public List<UIToggle> tabs = new List<UIToggle>();
 	
@@ -93,7 +94,11 @@ public class PopupGuildWarBattleLog : PopupWindow {
 	
 	private void RequestLogList(bool isAlly)
 	{
-		NetworkManager.Instance.RequestAuto("GuildWar/Lobby/WarLog", MessageData.Data("IsAlly", isAlly), OnGuildWarLogList, OnGuildWarError);	
+		TabMenuType requestType = isAlly ? TabMenuType.Ally : TabMenuType.Enemy;
+		NetworkManager.Instance.RequestAuto("GuildWar/Lobby/WarLog", MessageData.Data("IsAlly", isAlly), (response) => {
+			logResponseType = requestType;
+			OnGuildWarLogList(response);
+		}, OnGuildWarError);	
 	}
 	
 	public void Set()
@@ -104,9 +109,9 @@ public class PopupGuildWarBattleLog : PopupWindow {
 	public void OnGuildWarLogList(string response) {
 		GuildWarLogListModel model = LitJson.JsonMapper.ToObject<GuildWarLogListModel>(response);
 				
-		// The response is stored under the tab selected when it arrives, so switching tabs before
-		// it answers files it under the other tab.
-		switch(selectedType)
+		// The response is stored under the tab it was requested for, and shown only while that
+		// tab is selected.
+		switch(logResponseType)
 		{
 			case TabMenuType.Ally:
 				logListMyGuild = model.logs;
@@ -117,7 +122,8 @@ public class PopupGuildWarBattleLog : PopupWindow {
 					logListMyGuild.Reverse();
 				}
 				
-				SetLogList(logListMyGuild);
+				if(TabMenuType.Ally == selectedType)
+					SetLogList(logListMyGuild);
 				break;
 			case TabMenuType.Enemy:
 				logListEnemy = model.logs;
@@ -126,7 +132,8 @@ public class PopupGuildWarBattleLog : PopupWindow {
 					logListEnemy.Reverse();
 				}
 				
-				SetLogList(logListEnemy);
+				if(TabMenuType.Enemy == selectedType)
+					SetLogList(logListEnemy);
 				break;
 		}
 				
