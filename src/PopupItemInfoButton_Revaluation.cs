@@ -48,7 +48,7 @@ public class PopupItemInfoButton_Revaluation : PopupItemInfo.IPopupItemInfoModul
         {
             SingletonMonoBehaviour<InventoryManager>.Instance.invenSelectedItem = itemSlot;
             // Opens the enhance scene on the revaluation tab.
-            SingletonMonoBehaviour<PlayerManager>.Instance.temporarySceneInitValues.Add("EnhanceTab", "Revaluation");
+            SingletonMonoBehaviour<PlayerManager>.Instance.temporarySceneInitValues["EnhanceTab"] = "Revaluation";
             SceneLoader.Load(StaticData.StaticdataConstants.SCENE_ENHANCE);
         }
     }
