@@ -63,8 +63,9 @@ public class PopupMeteorEnhancePreview : PopupWindow
 		labelLevel.text = level;
 
 		// 퍼센테이지
-		labelPercent.text = string.Format("{0}%", resultExp == 0 ? "0" : ((int)(resultExp * 100.0f / meteorLevelData.NextLevelExp)).ToString());
-		slider.value = resultExp == 0 ? 0 : (float)resultExp / meteorLevelData.NextLevelExp;
+		MeteorLevelData resultLevelData = (meteorStatusData != null && resultLevel >= 0 && resultLevel < meteorStatusData.MeteorLevelDataList.Count) ? meteorStatusData.MeteorLevelDataList[resultLevel] : meteorLevelData;
+		labelPercent.text = string.Format("{0}%", resultExp == 0 ? "0" : ((int)(resultExp * 100.0f / resultLevelData.NextLevelExp)).ToString());
+		slider.value = resultExp == 0 ? 0 : (float)resultExp / resultLevelData.NextLevelExp;
 
 		// Message
 		if(_all)
