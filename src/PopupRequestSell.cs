@@ -260,11 +260,14 @@ public class PopupRequestSell : PopupWindow
 		}
 		else
 		{
-			// With K coins, only sockets get a message; other parts leave the label as bare color
-			// tags.
+			// With K coins, sockets and other parts each get their own K coin message.
 			if (_item.itemData.EquipInfo.Part == StaticData.ItemData.Equip.PartType.SOCKET)
 			{
 				str.Append(string.Format(Locale.Locale.Localize("UI.Inven.KCoin.RequestSell.Socket"), sellItemName, equipKcoinNum));
+			}
+			else
+			{
+				str.Append(string.Format(Locale.Locale.Localize("UI.Inven.KCoin.RequestSell.Info"), sellItemName, equipKcoinNum, itemPart));
 			}
 		}	
 		
