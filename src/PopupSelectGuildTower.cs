@@ -115,6 +115,7 @@ public class PopupSelectGuildTower : PopupWindow {
         }
 
         //next Skill status
+        buttonSummons.isEnabled = true;
         if (guildTowerData.FloorList.Count - 1 < floor)
         {
             nextSkillInfo.SetActive(false);
