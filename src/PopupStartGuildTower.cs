@@ -160,9 +160,9 @@ public class PopupStartGuildTower : PopupWindow
 
         iconBoss.spriteName = info.towerInfo.finishFloor == info.towerInfo.floor ? "icon_guard01" : "icon_guard";
 
-        // Boss HP with no battle members is shown as 0 out of max.
+        // Boss HP with no battle members is shown as full.
         long max = GuildTowerInfo.GetTotalBossHP(strTowerId, info.towerInfo.floor);
-        long current = info.battleMemberList == null ? 0 : GuildTowerInfo.RemainBossHP(max, info.battleMemberList);
+        long current = info.battleMemberList == null ? max : GuildTowerInfo.RemainBossHP(max, info.battleMemberList);
         bossHpGauge.OnSetGauege(current, max, true);
         
         bool bTimeUp = false;        
