@@ -113,6 +113,7 @@ abstract public class ProjectileController : MonoBehaviour
 			gameObject.layer = LayerMask.NameToLayer("PlayerProjectile");
 		}
 		else if (owner.layer == LayerMask.NameToLayer("Enemy")) {
+			this.isPlayer = false;
 			gameObject.layer = LayerMask.NameToLayer("EnemyProjectile");
 		}
 
