@@ -4,6 +4,8 @@ using System.Collections.Generic;
 
 public class RandomUtil  {
 	
+	private static readonly Random sharedRandom = new Random();
+	
 	
 	public static List<int> PickRandomNumberInLinear(int from, int to, int count)
 	{
@@ -29,7 +31,7 @@ public class RandomUtil  {
 	{
 		if (copy == null) return null;
 		int index = 0;
-		Random random = new Random();
+		Random random = sharedRandom;
 		List<T> ret = new List<T>();
 		for (int i=0; i<count; i++) {
 			if (copy.Count == 0) break;
