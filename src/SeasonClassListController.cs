@@ -101,8 +101,8 @@ public class SeasonClassListController : MonoBehaviour
 	
 	private void OnSetIndividual ()
 	{
-		// The row count is the larger of the two pros lists, so a shorter list throws when it is
-		// indexed here.
+		// The row count is the larger of the two pros lists; a shorter list leaves its column empty
+		// past its end.
 		int proSkillCount = seasonClassInfo_0.prosList.Count > seasonClassInfo_1.prosList.Count ? seasonClassInfo_0.prosList.Count : seasonClassInfo_1.prosList.Count;
 
 		for (int i = 0, max = proSkillCount; i < max; i++)
@@ -112,11 +112,13 @@ public class SeasonClassListController : MonoBehaviour
 			temp.transform.parent = transform;
 			temp.transform.localScale = Vector3.one;
 
-			string desc_0 = GetSeaseonClassSkillDesc (i, seasonClassInfo_0.prosList [i].skillIdList);
-			string desc_1 = GetSeaseonClassSkillDesc (i, seasonClassInfo_1.prosList [i].skillIdList);
+			string desc_0 = i < seasonClassInfo_0.prosList.Count ? GetSeaseonClassSkillDesc (i, seasonClassInfo_0.prosList [i].skillIdList) : string.Empty;
+			string desc_1 = i < seasonClassInfo_1.prosList.Count ? GetSeaseonClassSkillDesc (i, seasonClassInfo_1.prosList [i].skillIdList) : string.Empty;
 
-			// The level range shown comes only from the first class's pros entry.
-			temp.GetComponent<SeasonClassListContents>().SetData(i, seasonClassInfo_0.prosList[i].minLevel, seasonClassInfo_0.prosList[i].maxLevel, desc_0, desc_1);
+			// The level range shown comes from the first class's pros entry, or the second's when the
+			// first has none.
+			var levelPros = i < seasonClassInfo_0.prosList.Count ? seasonClassInfo_0.prosList[i] : seasonClassInfo_1.prosList[i];
+			temp.GetComponent<SeasonClassListContents>().SetData(i, levelPros.minLevel, levelPros.maxLevel, desc_0, desc_1);
 			contentsList.Add(temp);
 		}
 	}
