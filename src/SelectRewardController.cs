@@ -128,7 +128,7 @@ public class SelectRewardController : MonoBehaviour
 		
 		OnSetBoxScale(true);
 		
-		StartCoroutine(WaitAndGoNextStep(2.3f));
+		StartCoroutine("WaitAndGoNextStep", 2.3f);
 	}
 	
 	/// <summary>
@@ -968,7 +968,7 @@ public class SelectRewardController : MonoBehaviour
 		{
 		case Step.ShowItem:
 			StopCoroutine("WaitAndGoNextStep");
-			StartCoroutine(WaitAndGoNextStep(2.3f));
+			StartCoroutine("WaitAndGoNextStep", 2.3f);
 			break;
 		case Step.MoveItem:
 		case Step.MoveBox:
