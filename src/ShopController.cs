@@ -183,10 +183,9 @@ public class ShopController
 		{			
 			if (isRquestPopupFunctionallyProduct)
 			{
-				// This branch reads productsDataByCategory[category], which OnProductList has
-				// already filled for every category except 0; a category 0 request reaching here
-				// would throw KeyNotFoundException.
-				PopupFunctionallyList.UI_ResultProductList(UIShopManager.ErrorType.Succeess, productsDataByCategory[category]);
+				// This branch passes the list just built, which is also the list cached in
+				// productsDataByCategory for every category except 0.
+				PopupFunctionallyList.UI_ResultProductList(UIShopManager.ErrorType.Succeess, productListCUI);
 				isRquestPopupFunctionallyProduct = false;
 			}
 			else if(UIShopManager.IsInit)
