@@ -91,6 +91,7 @@ public class ShopListContents : MonoBehaviour
     {
         set
         {
+            shopListProductId = value;
             info.ProductId = shopListProductId;
         }
 
