@@ -86,9 +86,8 @@ public class ShopListController : MonoBehaviour
             GameObject list = Instantiate(ShopButton) as GameObject;
             list.transform.parent = transform;
             list.transform.localScale = Vector3.one;
-            // Index is the position within this batch, so after an append indices repeat and
-            // selecting by index can mark more than one row.
-            list.GetComponent<ShopListContents>().Index = i;
+            // Index is the position within the whole list, so it stays unique across appends.
+            list.GetComponent<ShopListContents>().Index = shopList.Count;
             list.GetComponent<ShopListContents>().OnSetData(_shopDataList[i], currentPower);
 
             shopList.Add(list);
@@ -100,7 +99,7 @@ public class ShopListController : MonoBehaviour
 
             // An equipped product starts selected; a later equipped one takes the selection over.
             if (_shopDataList[i].avataState == UIStruct.AvataStateType.Equipped)
-                OnSelecShopList(i);
+                OnSelecShopList(list.GetComponent<ShopListContents>().Index);
 
             // 상점 아이템 리스트 갱신
             allList.Add(_shopDataList[i]);
