@@ -42,7 +42,7 @@ public abstract class SingletonMonoBehaviour<T> : MonoBehaviour
 	
 	public virtual void Awake()
 	{
-		if (instance == null) {
+		if (instance == null || instance == this) {
 			instance = this as T;
             Init();
 		} else {
