@@ -154,7 +154,7 @@ public class SkillContainer
         // Pads with empty ids so index is valid; e.g. Count 2 and index 4 adds three entries.
         if (skillSlotList.Count <= index)
         {
-            for (int i = 0; i < index - skillSlotList.Count + 1; i++)
+            while (skillSlotList.Count <= index)
             {
                 skillSlotList.Add(string.Empty);
             }
