@@ -113,9 +113,8 @@ public class SkillListController : MonoBehaviour
             {
                 if (_list[i].level > 0)
                 {
-                    // Here modSkillDic is used without a null check, so callers that can reach
-                    // this branch pass a non-null dictionary.
-                    baseSkillObject.GetComponent<SkillSlot>().OnUpdateData(i, _list[i], this.modSkillDic.ContainsKey(_list[i].id) ? this.modSkillDic[_list[i].id].skillModInfo.additionalLevel : Constants.INITIAL_ADDITIONAL_LEVEL_0);
+                    // A null mod dictionary gives the initial additional level here as well.
+                    baseSkillObject.GetComponent<SkillSlot>().OnUpdateData(i, _list[i], this.modSkillDic != null && this.modSkillDic.ContainsKey(_list[i].id) ? this.modSkillDic[_list[i].id].skillModInfo.additionalLevel : Constants.INITIAL_ADDITIONAL_LEVEL_0);
                 }
             }
         }
@@ -266,7 +265,7 @@ public class SkillListController : MonoBehaviour
             GameObject go = this.GetBaseSkillObject(_info.id);
             if (go != null)
             {
-                go.GetComponent<SkillSlot>().OnUpdateData(index, _info, this.modSkillDic.ContainsKey(_info.id) ? this.modSkillDic[_info.id].skillModInfo.additionalLevel : Constants.INITIAL_ADDITIONAL_LEVEL_0);
+                go.GetComponent<SkillSlot>().OnUpdateData(index, _info, this.modSkillDic != null && this.modSkillDic.ContainsKey(_info.id) ? this.modSkillDic[_info.id].skillModInfo.additionalLevel : Constants.INITIAL_ADDITIONAL_LEVEL_0);
             }
         }
         else
@@ -276,7 +275,7 @@ public class SkillListController : MonoBehaviour
                 SkillSlot skillSlot = this.skillSlotList[i].GetComponent<SkillSlot>();
                 if (skillSlot.skillId == _info.id)
                 {
-                    skillSlot.OnUpdateData(index, _info, this.modSkillDic.ContainsKey(_info.id) ? this.modSkillDic[_info.id].skillModInfo.additionalLevel : Constants.INITIAL_ADDITIONAL_LEVEL_0);
+                    skillSlot.OnUpdateData(index, _info, this.modSkillDic != null && this.modSkillDic.ContainsKey(_info.id) ? this.modSkillDic[_info.id].skillModInfo.additionalLevel : Constants.INITIAL_ADDITIONAL_LEVEL_0);
                 }
             }
         }
@@ -375,7 +374,7 @@ public class SkillListController : MonoBehaviour
                     skillName.Append(" ");
                     // The level text reads as base level, then " + ", then the bonus level when
                     // the skill has a mod entry. For example, 5 with a bonus of 2 gives "5 + 2".
-                    skillName.Append(string.Format(Locale.Locale.Localize("UI.Common.Level"), skillInfo.level.ToString() + (this.modSkillDic.ContainsKey(skillInfo.id) ? " + " + this.modSkillDic[skillInfo.id].skillModInfo.additionalLevel.ToString() : string.Empty) ));
+                    skillName.Append(string.Format(Locale.Locale.Localize("UI.Common.Level"), skillInfo.level.ToString() + (this.modSkillDic != null && this.modSkillDic.ContainsKey(skillInfo.id) ? " + " + this.modSkillDic[skillInfo.id].skillModInfo.additionalLevel.ToString() : string.Empty) ));
                     label.text = skillName.ToString();
                 }
                 else if (label.name == "Label_SkillInfo")
@@ -410,7 +409,7 @@ public class SkillListController : MonoBehaviour
         {
             if (skillInfo.level > Constants.SKILL_LEVEL_0)
             {
-                descStr += StaticFunctions.GetSkillDesc(StaticFunctions.GetSkillSpec(classType, skillInfo.id, skillInfo.level + (this.modSkillDic.ContainsKey(skillInfo.id) ? this.modSkillDic[skillInfo.id].skillModInfo.additionalLevel : Constants.INITIAL_ADDITIONAL_LEVEL_0)), skillInfo.type);
+                descStr += StaticFunctions.GetSkillDesc(StaticFunctions.GetSkillSpec(classType, skillInfo.id, skillInfo.level + (this.modSkillDic != null && this.modSkillDic.ContainsKey(skillInfo.id) ? this.modSkillDic[skillInfo.id].skillModInfo.additionalLevel : Constants.INITIAL_ADDITIONAL_LEVEL_0)), skillInfo.type);
             }
         }
         else
@@ -429,7 +428,7 @@ public class SkillListController : MonoBehaviour
                     StringBuilder skillName = new StringBuilder();
                     skillName.Append(skillInfo.nameId);
                     skillName.Append(" ");
-                    skillName.Append(string.Format(Locale.Locale.Localize("UI.Common.Level"), skillInfo.level.ToString() + (this.modSkillDic.ContainsKey(skillInfo.id) ? " + " + this.modSkillDic[skillInfo.id].skillModInfo.additionalLevel.ToString() : string.Empty) ));
+                    skillName.Append(string.Format(Locale.Locale.Localize("UI.Common.Level"), skillInfo.level.ToString() + (this.modSkillDic != null && this.modSkillDic.ContainsKey(skillInfo.id) ? " + " + this.modSkillDic[skillInfo.id].skillModInfo.additionalLevel.ToString() : string.Empty) ));
                     label.text = skillName.ToString();
                 }
                 else if (label.name == "Label_SkillInfo")
