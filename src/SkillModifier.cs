@@ -65,7 +65,7 @@ public class SkillModifier{
                     continue;
                 }
 
-                StaticData.ItemData data = SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo[opal.itemId];
+                var data = SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo[opal.itemId];
                 // Only SOCKET_OPAL items contribute.
                 if (data.EquipInfo == null || data.EquipInfo.Category != CategoryType.SOCKET_OPAL) {
                     continue;
