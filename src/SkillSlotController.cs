@@ -35,6 +35,8 @@ public class SkillSlotController : MonoBehaviour
 
 	private bool isSuperAwakenSlot;
 
+	private bool ownSuperAwakenSlot;
+
 	/// <summary>
 	/// Every slot read or write goes through this, so the layout chosen by isSuperAwakenSlot
 	/// decides which button list is touched.
@@ -77,6 +79,7 @@ public class SkillSlotController : MonoBehaviour
 		{
 			isSuperAwakenSlot = false;
 		}
+		ownSuperAwakenSlot = isSuperAwakenSlot;
 		skillSlots.SetActive(false);
 		superAwakenSkillSlots.SetActive(false);
 		// The lock overlay stays up until the character is super-awakened, even when the
@@ -192,6 +195,7 @@ public class SkillSlotController : MonoBehaviour
 	public void Show()
 	{
 		targetCharInfo = null;
+		isSuperAwakenSlot = ownSuperAwakenSlot;
 		SetSlotSkills(SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.skillContainer.skillSlotLists, SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.skillContainer.lastSkillSlot);
 	}
 
@@ -222,9 +226,9 @@ public class SkillSlotController : MonoBehaviour
 	private void SetSlotSkills(List<List<string>> _skillSlotList, int _lastSkillSlot)
 	{
 		lastSkillSlot = _lastSkillSlot;
-		// An incomplete set is filled with active skills outside expedition; this writes into the
-		// caller's list itself, not the copy.
-		if (!isSkillSlotFull(_skillSlotList[_lastSkillSlot]) && Application.loadedLevelName != StaticdataConstants.SCENE_EXPEDITION)
+		// An incomplete set of the own character is filled with active skills outside expedition;
+		// this writes into the caller's list itself, not the copy.
+		if (targetCharInfo == null && !isSkillSlotFull(_skillSlotList[_lastSkillSlot]) && Application.loadedLevelName != StaticdataConstants.SCENE_EXPEDITION)
 		{
 			_skillSlotList[_lastSkillSlot] = getFullSlotSkills(_skillSlotList[_lastSkillSlot]);
 		}
@@ -317,8 +321,8 @@ public class SkillSlotController : MonoBehaviour
 			SkillData skillData = SingletonMonoBehaviour<StaticDataManager>.Instance.skill[SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.classTypeString];
 			global::StaticData.Skill skill = skillData[item.skillId];
 			string baseSkillId = skill.BaseSkillId;
-			// Compares against the base id but stores the skill's own id.
-			if (!skillList.Contains(baseSkillId) && skillList.Contains(string.Empty))
+			// Compares against the base id of each slotted skill but stores the skill's own id.
+			if (!skillList.Exists((string id) => !string.IsNullOrEmpty(id) && skillData.IsContain(id) && skillData[id].BaseSkillId == baseSkillId) && skillList.Contains(string.Empty))
 			{
 				skillList[skillList.FindIndex((string obj) => obj.ToString() == string.Empty)] = item.skillId;
 			}
