@@ -39,7 +39,7 @@ public class SkinnedMeshBoneModule
       }
     }
 
-    if( from.bones.Length < to.bones.Length )
+    if( toDic.Count > 0 )
     {
       foreach( var remain in toDic )
       {
