@@ -11,7 +11,7 @@ namespace Stage.NPC
     {
         /// <summary>
         /// The FSM only advances every other frame, so each state handler runs at half the frame
-        /// rate; delays counted with Time.deltaTime in Idle therefore drain at half speed.
+        /// rate; delays counted with Time.deltaTime in Idle therefore count two frames per run.
         /// </summary>
         private enum AiState { INIT, ACTIVATED, IDLE, CHASE, ATTACK, FLEE };
 
@@ -120,9 +120,8 @@ namespace Stage.NPC
             // Global Cooltime
             if (globalDelay > 0)
             {
-                // Runs only on every second frame, so a delay of 1.0 lasts about 2 seconds of real
-                // time.
-                globalDelay -= Time.deltaTime;
+                // Runs only on every second frame, so each run drains two frames' worth of time.
+                globalDelay -= Time.deltaTime * 2.0f;
                 return;
             }
             
