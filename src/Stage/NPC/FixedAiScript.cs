@@ -102,8 +102,8 @@ namespace Stage.NPC
             // Global Cooltime
             if (globalDelay > 0)
             {
-                // Advanced every other frame, so the cooldown lasts about twice its value.
-                globalDelay -= Time.deltaTime;
+                // Advanced every other frame, so two frames' worth of time is subtracted.
+                globalDelay -= Time.deltaTime * 2.0f;
                 return;
             }
 
