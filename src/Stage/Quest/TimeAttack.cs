@@ -102,12 +102,13 @@ namespace Stage.Quest
         }
 
         /// <summary>
-        /// Only the cleared flag is saved. clearSeconds is not part of the save data.
+        /// Only the cleared flag is saved, and it is saved true only for a clear within the limit.
+        /// clearSeconds is not part of the save data.
         /// </summary>
         protected override List<string> GetValues()
         {
             List<string> values = new List<string>();
-            values.Add(isCleared.ToString());
+            values.Add(IsSatisfied().ToString());
             return values;
         }
 
