@@ -32,16 +32,18 @@ namespace Stage.State
 		{
 			if(defenderObj != null)
 			{
+				var baseDamage = damage.damage;
 				for(int i=0; i<count; i++)
 				{
 					if(MathUtil.RandomSuccess(0, 1.0f, probability))
 					{
-						// The rate multiplies the same DamageInfo cumulatively, e.g. rate 0.5 with
-						// two hits gives 0.5x then 0.25x, and the caller's damage is left scaled.
-						damage.damage *= attackDamageRate;
+						// Each hit applies the rate to the original damage, and the caller's
+						// damage is restored after the loop.
+						damage.damage = baseDamage * attackDamageRate;
 						defenderObj.SetDamage(damage, false, false, defType);						
 					}
 				}
+				damage.damage = baseDamage;
 			}
 		}
 	}
