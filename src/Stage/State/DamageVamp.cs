@@ -11,6 +11,7 @@ namespace Stage.State
 		private StaticData.DamageVamp.VampType vampType;
 		private float probability;
 		private float vampRatio;
+		private float addedChance;
 
 		private ObjectBase ownerObjectBase;
 
@@ -38,15 +39,14 @@ namespace Stage.State
 			switch (vampType)
 			{
 				case StaticData.DamageVamp.VampType.HP:
-					// Chance is raised only when lower, yet Remove always subtracts it, so the
-					// stored chance is not restored to its prior value.
-					if (ownerObjectBase.hpVampChance < probability)
-						ownerObjectBase.hpVampChance = probability;
+					// Chance is raised only when lower; Remove subtracts only what was raised here.
+					addedChance = Mathf.Max(0f, probability - ownerObjectBase.hpVampChance);
+					ownerObjectBase.hpVampChance += addedChance;
 					ownerObjectBase.hpVampAmount += vampRatio;
 					break;
 				case StaticData.DamageVamp.VampType.MP:
-					if (ownerObjectBase.mpVampChance < probability)
-						ownerObjectBase.mpVampChance = probability;
+					addedChance = Mathf.Max(0f, probability - ownerObjectBase.mpVampChance);
+					ownerObjectBase.mpVampChance += addedChance;
 					ownerObjectBase.mpVampAmount += vampRatio;
 					break;
 				default:
@@ -55,17 +55,19 @@ namespace Stage.State
 		}
 
 		/// <summary>
-		/// Only the chance is reduced here; the amount added in Add stays on the owner.
+		/// Reverts the chance raise and the amount added in Add.
 		/// </summary>
 		public override void Remove(float dt)
 		{
 			switch (vampType)
 			{
 				case StaticData.DamageVamp.VampType.HP:
-					ownerObjectBase.hpVampChance -= probability;
+					ownerObjectBase.hpVampChance -= addedChance;
+					ownerObjectBase.hpVampAmount -= vampRatio;
 					break;
 				case StaticData.DamageVamp.VampType.MP:
-					ownerObjectBase.mpVampChance -= probability;
+					ownerObjectBase.mpVampChance -= addedChance;
+					ownerObjectBase.mpVampAmount -= vampRatio;
 					break;
 				default:
 					break;
