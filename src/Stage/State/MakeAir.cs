@@ -41,6 +41,13 @@ namespace Stage.State
 			{
 				this.height = 0.08f + param.height;
 			}
+			else if(StageManager.Instance.CurrentStage == null)
+			{
+				// Without a current stage there is no ground height, so the state ends itself, as
+				// MakeGround does.
+				IsDestory = true;
+				return;
+			}
 			else
 			{
 				this.height = StageManager.Instance.CurrentStage.groundHeight + param.height;
@@ -71,7 +78,7 @@ namespace Stage.State
 			if(gravity == 0 && diffTime != 0) gravity = 9.8f;
 			// Launch speed from h = v·t − ½·g·t², chosen so the owner reaches height when the
 			// window ends. For example, rising 1 in 0.5 s with g = 9.8 gives v = 2 + 2.45 = 4.45.
-			vel = (height - targetTr.position.y) / diffTime + 0.5f * gravity * diffTime;
+			if(diffTime != 0) vel = (height - targetTr.position.y) / diffTime + 0.5f * gravity * diffTime;
 		}
 		
 				
