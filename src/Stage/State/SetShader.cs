@@ -1,5 +1,6 @@
 using StaticData;
 using UnityEngine;
+using System.Collections.Generic;
 
 namespace Stage.State
 {
@@ -7,6 +8,7 @@ namespace Stage.State
 	{
 		private GameObject	owner;
 		private Shader		originalShader;
+		private Dictionary<SkinnedMeshRenderer, Shader> originalShaders = new Dictionary<SkinnedMeshRenderer, Shader>();
 		private string		shaderPath;
 		private string		buffEndActionId;
 
@@ -24,9 +26,9 @@ namespace Stage.State
 
 			if(sMeshs.Length > 0){
 				foreach(SkinnedMeshRenderer mesh in sMeshs){
-					// Only the last mesh's shader is remembered, and Remove applies it to every
-					// mesh.
+					// Each mesh's shader is remembered so that Remove can restore it.
 					originalShader	= mesh.material.shader;
+					originalShaders[mesh] = originalShader;
 					mesh.material.shader = Shader.Find(shaderPath);
 				}
 			}
@@ -49,7 +51,8 @@ namespace Stage.State
 			
 			if(sMeshs.Length > 0){
 				foreach(SkinnedMeshRenderer mesh in sMeshs){
-					mesh.material.shader = originalShader;
+					Shader shader;
+					mesh.material.shader = originalShaders.TryGetValue(mesh, out shader) ? shader : originalShader;
 				}
 			}
 		}
