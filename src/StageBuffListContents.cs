@@ -120,8 +120,12 @@ public class StageBuffListContents : MonoBehaviour {
 			// nothing has been saved.
 			if(checkValue.Length > 0)
 			{
-				isChecked = false;
 				checkBuff.value = bool.Parse(checkValue);
+				// Applies the saved state when the toggle already held it but the buff was not applied.
+				if(isChecked != checkBuff.value)
+				{
+					OnCheckState();
+				}
 			}
 		}
 	}
