@@ -199,8 +199,7 @@ public class StageListIconContents : MonoBehaviour
 			starIcons[i].SetActive(array[i]);
 			if (array[i])
 			{
-				// currentStarCount is only ever incremented, so it keeps growing if this icon is
-				// set up again.
+				// currentStarCount is cleared in OnResetStars each time this icon is set up.
 				currentStarCount++;
 			}
 		}
@@ -241,6 +240,7 @@ public class StageListIconContents : MonoBehaviour
 
 	private void OnResetStars()
 	{
+		currentStarCount = 0;
 		// starBgs must hold at least as many entries as starIcons.
 		for (int i = 0; i < starIcons.Count; i++)
 		{
