@@ -229,6 +229,11 @@ public class StageManager : SingletonMonoBehaviour<StageManager>
 			strikerObject = GameObject.FindGameObjectWithTag( "Striker" );
 		}
 
+		if ( strikerObject == null )
+		{
+			return;
+		}
+
 		if( currentStriker != null && string.IsNullOrEmpty( currentStriker.Name ) == false )
 		{
 			// The striker is activated just long enough for the init message to reach it, then
@@ -245,8 +250,9 @@ public class StageManager : SingletonMonoBehaviour<StageManager>
 
 	public GameObject CallStriker()
 	{
-		// A striker without a name counts as no striker, and null is returned.
-		if( currentStriker != null && string.IsNullOrEmpty( currentStriker.Name ) == false )
+		// A striker without a name, or a scene without the striker object, counts as no striker,
+		// and null is returned.
+		if( strikerObject != null && currentStriker != null && string.IsNullOrEmpty( currentStriker.Name ) == false )
 		{
 			var controller = strikerObject.GetComponent<StrikerController>();
 			if ( controller != null )
