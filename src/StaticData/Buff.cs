@@ -69,6 +69,7 @@ namespace StaticData
                 ShowUi        = this.ShowUi,
                 LevelList     = this.LevelList,
                 EffectPath    = this.EffectPath,
+                Instant       = this.Instant,
             };
         }
 
