@@ -75,6 +75,11 @@ namespace StaticData {
 		}
 
 		public static bool StringListEquals(object o1, object o2) {
+			if (o1 == null && o2 == null)
+				return true;
+			if (o1 == null || o2 == null)
+				return false;
+
 			IList<string> s1 = (IList<string>)o1, s2 = (IList<string>)o2;
 
 			if (s1.Count != s2.Count) {
@@ -158,7 +163,13 @@ namespace StaticData {
 						throw new UnityException(String.Format("[DataComparer] different value. {0} / {1} != {2}", field.Name, v1, v2));
 					}
 				} else if (type.BaseType.Equals(typeof(ValueType))) {
-					DataComparer.DeepCompare(v1, v2);
+					if (type.IsPrimitive) {
+						if (!v1.Equals(v2)) {
+							throw new UnityException(String.Format("[DataComparer] different value. {0} / {1} != {2}", field.Name, v1, v2));
+						}
+					} else {
+						DataComparer.DeepCompare(v1, v2);
+					}
 				} else if (type.BaseType.Equals(typeof(Array))) {
 					try {
 						DataComparer.DeepCompareArray(v1, v2);
