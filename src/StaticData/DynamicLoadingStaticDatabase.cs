@@ -143,6 +143,10 @@ namespace StaticData {
 		}
 
 		public void LoadAll() {
+			if (_body == null) {
+				return;
+			}
+
 			dic.Clear();
 
 			foreach (var key in _header.Keys) {
