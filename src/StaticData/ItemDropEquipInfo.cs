@@ -83,12 +83,17 @@ namespace StaticData
                 // items the index is 0 to 4.
                 return data[rewardLevel][part][grade][group][UnityEngine.Random.Range(0, data[rewardLevel][part][grade][group].Count)];
             }
-            // When no item in the bucket has a listed category, itemList is empty and the index
-            // below is out of range.
+            // When no item in the bucket has a listed category, itemList is empty and null is
+            // returned.
             List<ItemData> itemList = data[rewardLevel][part][grade][group].FindAll(obj =>
             {
                 return categoryList.Contains(obj.EquipInfo.Category);
             });
+
+            if (itemList.Count == 0)
+            {
+                return null;
+            }
 
             return itemList[UnityEngine.Random.Range(0, itemList.Count)];
         }
