@@ -7,6 +7,6 @@ namespace StaticData.Quest.Condition
     public class Combo : Base
     {
         public int DesiredCombo;
-        public int Count;
+        public new int Count { get { return base.Count; } set { base.Count = value; } }
     }
 }
