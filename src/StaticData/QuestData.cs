@@ -65,6 +65,7 @@ namespace StaticData
         [XmlArrayItem("LevelupMeteor",       typeof(LevelupMeteor))]
         [XmlArrayItem("SummonPet",           typeof(SummonPet))]
         [XmlArrayItem("PlayWorldRaid",       typeof(PlayWorldRaid))]
+        [XmlArrayItem("KillNpc",             typeof(KillNpc))]
         public Base[] CompleteCondition;
     }
 }
