@@ -6,6 +6,9 @@ namespace StaticData
     [Serializable]
     public class SkillDataStaticDatabase : OverridableStaticDatabase<SkillData>
     {
+        [NonSerialized]
+        private List<KeyValuePair<string, SkillData>> replacedSkills;
+
         /// <summary>
         /// A child skill has a non-empty ParentId that is also a key in this table; a ParentId
         /// naming no entry leaves the skill treated as standalone.
@@ -31,22 +34,48 @@ namespace StaticData
         [System.Runtime.Serialization.OnSerializing]
         internal override void OnSerializing(System.Runtime.Serialization.StreamingContext context)
         {
+            // The attribute on the base method calls this override once more; the entries are
+            // already swapped then.
+            if (replacedSkills != null) return;
             var childSkillList = GetChildSkillBase();
-            // The child list is built first; entries are removed and added only after that, so the
-            // dictionary is not changed while it is being enumerated.
+            replacedSkills = new List<KeyValuePair<string, SkillData>>();
+            foreach (var pair in dic)
+            {
+                if (pair.Key != pair.Value.Id)
+                {
+                    replacedSkills.Add(pair);
+                }
+            }
             foreach (var childSkillData in childSkillList)
             {
-                dic.Remove(childSkillData.Id);
+                replacedSkills.Add(new KeyValuePair<string, SkillData>(childSkillData.Id, childSkillData));
+            }
+            // The child list is built first; entries are removed and added only after that, so the
+            // dictionary is not changed while it is being enumerated.
+            foreach (var pair in replacedSkills)
+            {
+                dic.Remove(pair.Key);
                 
                 var skeleton = new SkillData();
-                skeleton.Id = childSkillData.Id;
-                skeleton.ParentId = childSkillData.ParentId;
+                skeleton.Id = pair.Key;
+                skeleton.ParentId = pair.Key != pair.Value.Id ? pair.Value.Id : pair.Value.ParentId;
                 skeleton.skillList = new SkillBase[]{};
 
                 dic.Add(skeleton.Id, skeleton);
             }
             
             base.OnSerializing(context);
+        }
+
+        [System.Runtime.Serialization.OnSerialized]
+        private void RestoreReplacedSkills(System.Runtime.Serialization.StreamingContext context)
+        {
+            if (replacedSkills == null) return;
+            foreach (var pair in replacedSkills)
+            {
+                dic[pair.Key] = pair.Value;
+            }
+            replacedSkills = null;
         }
 
         /// <summary>
