@@ -330,7 +330,7 @@ namespace StaticData
             // 치명타
             if (BonusCriticalChance != 0)
             {
-                originalStatus.AttackPower *= (1.0f + BonusCriticalChance);
+                originalStatus.CriticalChance += BonusCriticalChance;
             }
 
             // 체력
