@@ -1817,7 +1817,7 @@ public class StaticFunctions
             return string.Empty;
         }
 
-        float auxiliaryValue = float.Parse(skillMeteorData.skillInfoPerLevelList[itemSlotInfo.enhanceLevel].descParamList[0].value);
+        float auxiliaryValue = float.Parse(skillMeteorData.skillInfoPerLevelList[itemSlotInfo.level].descParamList[0].value);
 
         return string.Format(Locale.Locale.Localize(itemSlotInfo.itemData.Desc), Locale.Locale.GetFormattedNumber(auxiliaryValue, "N"));
     }
