@@ -106,6 +106,7 @@ public class StrickerListContents : MonoBehaviour
 	public void OnSetData(Hall.Friend.UIStruct.Striker _stricker, int _index)
 	{
 		index = _index;
+		buttonBlocker.SetActive(false);
 		// Rows are reused by the scroll view, so selection is rebuilt from the stored helper id.
 		if (SingletonMonoBehaviour<UISelectStageModeManager>.Instance.stricker != null && SingletonMonoBehaviour<UISelectStageModeManager>.Instance.stricker.Id == _stricker.Id)
 		{
