@@ -63,7 +63,7 @@ public class TextFieldController : MonoBehaviour
 		builder.Append(prefix);
 		builder.Append(_value);
 
-		go.GetComponent<TextFieldHeader>().SetValue(this, index, builder.ToString(), 1.0f);
+		go.GetComponent<TextFieldHeader>().SetValue(this, index, builder.ToString(), duration);
 
 		// Returns the key for UpdatePosition or Remove, then advances it.
 		return index++;
