@@ -37,6 +37,7 @@ public class TextFieldHeader : MonoBehaviour
 		// A duration of zero or less leaves the label in place and never returns it to the pool.
 		if(duration > 0f)
 		{
+			if(tweenTarget == null) tweenTarget = transform;
 			Vector3 pos = tweenTarget.localPosition;
 
 			TweenPosition.Begin(tweenTarget.gameObject, duration, pos + damaged).method = UITweener.Method.EaseInOut;
