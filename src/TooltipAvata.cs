@@ -95,6 +95,12 @@ public class TooltipAvata : TooltipWindow {
 		
 		labelMainEnhancedStatus.text = string.Empty;
 		int statusCount = 0;
+		foreach (UILabel statusLabel in statusList) {
+			statusLabel.text = string.Empty;
+		}
+		foreach (UILabel statusTitleLabel in statusTitleList) {
+			statusTitleLabel.text = string.Empty;
+		}
 		StringBuilder buff1 = new StringBuilder ();
 
 		// Walks every field of ClassData.Status by reflection. field.ToString() gives "Type Name",
@@ -156,7 +162,12 @@ public class TooltipAvata : TooltipWindow {
 
 					buff.Append("[f17919]");
 					buff.Append(" (+");
-					buff.Append(Locale.Locale.GetFormattedNumber((long)Mathf.FloorToInt (totalValue - value)));
+					if (args [1] == "AttackDamage" || args [1] == "ReceivingDamageReduction" ) {
+						buff.Append(Locale.Locale.GetFormattedNumber((double)((totalValue - value) * 100f), "N"));
+						buff.Append("%");
+					} else {
+						buff.Append(Locale.Locale.GetFormattedNumber((long)Mathf.FloorToInt (totalValue - value)));
+					}
 					buff.Append(")");
 					buff.Append("[-]");
 					buff.Append(" [cccc66]");
