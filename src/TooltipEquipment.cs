@@ -86,7 +86,7 @@ public class TooltipEquipment : TooltipWindow {
 
 			foreach (string className in classNameList) {
 				
-				if (currentChar.classType.ToString () == className) {
+				if (currentChar != null && currentChar.classType.ToString () == className) {
 					isEquipable = true;
 				}
 				
@@ -248,7 +248,7 @@ public class TooltipEquipment : TooltipWindow {
 					buff.Length = 0;
 					buff.Append("[f17919]");
 					buff.Append(" (+");
-					buff.Append(Locale.Locale.GetFormattedNumber((long)Mathf.FloorToInt (totalValue - value)));
+					buff.Append(args[1] == "AttackDamage" || args[1] == "ReceivingDamageReduction" ? Locale.Locale.GetFormattedNumber((double)((totalValue - value) * 100f), "N") + "%" : Locale.Locale.GetFormattedNumber((long)Mathf.FloorToInt (totalValue - value)));
 					buff.Append(")");
 					buff.Append("[-]\n");
 					buff.Append(buff1.ToString ());
