@@ -428,6 +428,10 @@ public class TooltipMeteor : TooltipWindow
 		{
 			desc1.text = itemSlotInfo.itemData.Desc1;
 		}
+		else if (desc1 != null)
+		{
+			desc1.text = string.Empty;
+		}
 		return true;
 	}
 }
