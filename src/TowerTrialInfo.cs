@@ -21,6 +21,7 @@ public class TowerTrialInfo : MonoBehaviour
 		int rank = _model.rank;
 		// A rank of 0 or lower is shown as "--" for both rank and percentage.
 		string rankInfo = string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), rank > 0 ? rank.ToString() : "--", topRate > 0 ? topRate.ToString("f2") : "--");
+		this.LabelRank.text = rankInfo;
 
 		System.Text.StringBuilder rankScore = new System.Text.StringBuilder();
 		rankScore.Append(string.Format(Locale.Locale.Localize("UI.TowerTrial.Reward.ResultFloor"), _model.floor.ToString()));
