@@ -203,6 +203,11 @@ public class TradeContent : MonoBehaviour
         available = true;
         foreach (var material in productInfo.materialList)
         {
+            if (string.IsNullOrEmpty(material.itemId))
+            {
+                i++;
+                continue;
+            }
             var item = SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo[material.itemId];
 
             //--------------------------------------------------------------------
