@@ -459,12 +459,13 @@ public class TutorialManager : SingletonMonoBehaviour<TutorialManager> {
 			}
 			if (touchTarget.GetComponent<UIButton>() != null && !touchTarget.GetComponent<UIButton>().onClick.IsNullOrEmpty()) {
 				
-				// Only the first onClick delegate is invoked. The OnClick message is still sent
-				// afterwards, so a target may react to both.
+				// Only the first onClick delegate is invoked. The OnClick message is sent only
+				// when no delegate was invoked here.
 				touchTarget.GetComponent<UIButton>().onClick[0].Execute();
 			}
-			
-			touchTarget.QuietSendMessage("OnClick");
+			else {
+				touchTarget.QuietSendMessage("OnClick");
+			}
 			
 		}
 		currentStep ++;
