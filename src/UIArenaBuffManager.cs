@@ -366,7 +366,7 @@ public class UIArenaBuffManager : SingletonMonoBehaviour<UIArenaBuffManager>, IB
 			buffModel.Count = item.Count;
             buffModel.UsedBefore = item.UsedBefore;
 
-            if (buffModel.UsedBefore) {
+            if (buffModel.UsedBefore && !selectedBuffList.Contains(buffModel.UniqueId)) {
                 selectedBuffList.Add(buffModel.UniqueId);
             }
 
