@@ -310,11 +310,11 @@ public class UIArenaModeManager : SingletonMonoBehaviour<UIArenaModeManager>, IB
     }
 
     /// <summary>
-    /// This overload ignores _members and loads the solo arena opponent scene, not the team one.
+    /// This overload loads the team arena opponent scene; _members is not stored here.
     /// </summary>
     public void GoTeamArenaOpponent(List<CharInfo> _members)
     {
-        LoadScene(StaticdataConstants.ARENA_OPPONENT);
+        LoadScene(StaticdataConstants.ARENA_TEAMOPPONENT);
     }
 
     public void GoTeamArenaOpponent()
