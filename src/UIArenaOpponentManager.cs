@@ -165,9 +165,9 @@ public class UIArenaOpponentManager : SingletonMonoBehaviour<UIArenaOpponentMana
 				if (SeasonRewardInfoList != null && !SeasonRewardInfoList.gameObject.activeSelf) {
 					SeasonRewardInfoList.Show();
 
-					if (SingletonMonoBehaviour<ArenaManager>.Instance.arenaType == ArenaManager.ArenaType.Arena) {
-						// Only the solo arena passes character ranking data; the revenge type
-						// opens the list without calling Init.
+					if ((SingletonMonoBehaviour<ArenaManager>.Instance.arenaType == ArenaManager.ArenaType.Arena) ||
+						SingletonMonoBehaviour<ArenaManager>.Instance.arenaType == ArenaManager.ArenaType.Revenge) {
+						// The solo arena and the revenge type pass character ranking data.
 						SeasonRewardInfoList.OnSetCharacterData(ArenaInfo.rankingInfo);
 						SeasonRewardInfoList.Init(RankingController.RankType.Arena);
 					} else if (SingletonMonoBehaviour<ArenaManager>.Instance.arenaType == ArenaManager.ArenaType.TeamArena) {
