@@ -901,10 +901,10 @@ public class UICombineManager : SingletonMonoBehaviour<UICombineManager>, IBackK
 
                     maxSlotNum = getMaxSlotNum(selectedType, selectedGrade);
 
-                    // The cost type is swapped against the tab: the CHANGE_PART tab asks for the
-                    // UPGRADE cost and the UPGRADE tab for CHANGE_PART; as written, both still
+                    // The cost type follows the tab: the CHANGE_PART tab asks for the
+                    // CHANGE_PART cost and the UPGRADE tab for UPGRADE; as written, both still
                     // pass through here.
-                    goldValue = SingletonMonoBehaviour<InventoryManager>.Instance.GetCombinationGoldCost(selectedGrade, maxSlotNum, selectedType == TabMenuType.CHANGE_PART ? InventoryManager.CombineType.UPGRADE : InventoryManager.CombineType.CHANGE_PART);
+                    goldValue = SingletonMonoBehaviour<InventoryManager>.Instance.GetCombinationGoldCost(selectedGrade, maxSlotNum, selectedType == TabMenuType.CHANGE_PART ? InventoryManager.CombineType.CHANGE_PART : InventoryManager.CombineType.UPGRADE);
                     this.PopupCombineSelectGrade.Init(maxSlotNum, selectedType, selectedGrade, goldValue);
                 }
             }
@@ -1028,8 +1028,8 @@ public class UICombineManager : SingletonMonoBehaviour<UICombineManager>, IBackK
 
     public void UI_RequestCombineUpgrade(List<SlotData> _combineList, InventoryController.UpgradeType _upgradeType)
     {
-        // This also sends a combine request and may open the result popup before the upgrade
-        // request below goes out.
+        // In the max-level path this sends no combine request: it only hides the open max-level
+        // popup and shows the result popup that the upgrade result below fills.
         UI_RequestCombineGold(_combineList);
         List<long> idList = new List<long>();
         foreach (SlotData item in _combineList)
