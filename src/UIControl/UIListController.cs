@@ -201,9 +201,14 @@ public abstract class UIListController<T> : UIControl.IListControllerListener<T>
         }
     }
     protected virtual void SetPageItem() {
-        // Each page starts at its raw index in dataList, counting items the filter rejects, so
-        // pages after the first can be offset when a filter is set.
-        int dataIndex = System.Convert.ToInt32(currentPage * ColumnCount * RowCount);
+        // Each page starts after the items the filter accepted on earlier pages, so items the
+        // filter rejects do not offset later pages.
+        int dataIndex = 0;
+        for (int skipped = 0, toSkip = currentPage * ColumnCount * RowCount; dataIndex < dataList.Count && skipped < toSkip; dataIndex++) {
+            if (compareFunc == null || compareFunc.Invoke(dataList[dataIndex])) {
+                skipped++;
+            }
+        }
         int slotIndex = 0;
         int slotCount = ColumnCount * RowCount;
         while (slotIndex < slotCount) {
