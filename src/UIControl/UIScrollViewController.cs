@@ -156,6 +156,7 @@ namespace UIControl
 							break;
 						}
 					}
+					this.selectedItemList.Clear();
 				}
 				//선택해준다.
 				thisItem.selected = true;
@@ -176,8 +177,8 @@ namespace UIControl
 			instanceList.Clear();
 			selectedItemList.Clear();
 
-			itemList = null;
-			filteredList = null;
+			itemList = new List<T>();
+			filteredList = new List<T>();
 		}
 
 		//UIWrapContent의 콜백
@@ -428,6 +429,7 @@ namespace UIControl
 						break;
 					}
 				}
+				this.selectedItemList.Clear();
 			}
 
 			//선택시켜줄 슬롯을 찾아서 선택시켜준다.
