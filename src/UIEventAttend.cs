@@ -101,10 +101,10 @@ public class UIEventAttend : MonoBehaviour, IBackKeyResponse
         }
 
         var now = TimeUtil.Now();
-        // The reset is 06:00 on the 2nd. Before 06:00 on the 1st the target is still this month;
+        // The reset is 06:00 on the 2nd. Before 06:00 on the 2nd the target is still this month;
         // after that, December moves to January of the next year.
-        var year = (now.Month == 12 && !(now.Day == 1 && now.Hour < 6)) ? now.Year + 1 : now.Year;
-        var month = (now.Day == 1 && now.Hour < 6) ? now.Month 
+        var year = (now.Month == 12 && !(now.Day == 1 || (now.Day == 2 && now.Hour < 6))) ? now.Year + 1 : now.Year;
+        var month = (now.Day == 1 || (now.Day == 2 && now.Hour < 6)) ? now.Month 
                   : (now.Month == 12) ? 1
                   : (now.Month + 1);
         var nextMonth1stDate = new DateTime(year, month, 2);
