@@ -425,8 +425,9 @@ public class UIExpeditionManager : SingletonMonoBehaviour<UIExpeditionManager>, 
     /// </summary>
     private void OnInitMapIconList()
     {
-        // Icons are created on every call with no clearing, and OnSetStart calls this each time
-        // the screen resets.
+        // Icons are created on the first call only, although OnSetStart calls this each time the
+        // screen resets.
+        if (mapIconList.Count > 0) { return; }
         this.totalMapLength = SingletonMonoBehaviour<StaticDataManager>.Instance.expeditionStageTable.StageList.Count;
         
         for (int i = 0, imax = totalMapLength; i < imax; i++)
@@ -790,9 +791,9 @@ public class UIExpeditionManager : SingletonMonoBehaviour<UIExpeditionManager>, 
         else
         {
             npcs[_battleInfo.attackerIndex - maxExpeditionPlayerCount - 1].Attack();
-            // The damage is passed negated on the player side, unlike the enemy side in the branch
+            // The damage is passed as given on the player side, like the enemy side in the branch
             // above. Hit receives the sign as given.
-            members[_battleInfo.defenderIndex].Hit(battleMemberListData[_battleInfo.defenderIndex], string.Empty, -_battleInfo.damage, _battleInfo.critical);
+            members[_battleInfo.defenderIndex].Hit(battleMemberListData[_battleInfo.defenderIndex], string.Empty, _battleInfo.damage, _battleInfo.critical);
 
             OnPlaySound("Sound/Prefab/UI/Expedition_Hit");
         }
