@@ -212,12 +212,11 @@ public partial class UIGambleManager : MonoBehaviour
 		if (popupGambleItemGet != null) popupGambleItemGet.Manager = this;
 		if (gambleBoxOpenMotion != null) gambleBoxOpenMotion.Manager = this;
 		if (manufactureBoxPopup != null) manufactureBoxPopup.Manager = this;
-		// A null entry stops the whole of Awake. Items after it get no manager, and the controller
-		// and the rest of setup are skipped.
+		// A null entry is skipped. The other items still get their manager, and setup goes on.
 		foreach (GambleBoxItem item in BoxList)
 		{
 			if (item == null)
-				return;
+				continue;
 			item.Manager = this;
 		}
 
@@ -1148,10 +1147,10 @@ public partial class UIGambleManager : MonoBehaviour
 	{
 		foreach (var item in invenInfo)
 		{
-			// Inventory type 0 is checked against its size. It counts as full only when ItemCount
-			// is greater than Size, not equal to it.
+			// Inventory type 0 is checked against its size. It counts as full once ItemCount
+			// reaches Size.
 			if ((int)item.InvenType == 0)
-				isInvenFull = item.ItemCount > item.Size;
+				isInvenFull = item.ItemCount >= item.Size;
 		}
 	}
 
