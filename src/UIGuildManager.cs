@@ -575,9 +575,9 @@ public class UIGuildManager : SingletonMonoBehaviour<UIGuildManager>, IBackKeyRe
 			break;
 		case ButtonType.Button_GuildJoin:
 		case ButtonType.Button_AutoJoin:
-			// guildId.ToString() is never null or empty here, so this check does not guard against
+			// guildId.ToString() is never null or empty here, so only the null check guards against
 			// a missing selection.
-			if( !string.IsNullOrEmpty( selectedGuildInfo.guildId.ToString() ) )
+			if( selectedGuildInfo != null && !string.IsNullOrEmpty( selectedGuildInfo.guildId.ToString() ) )
 			{
 				PlayerManager.Instance.currentCharacterInfo.guildController.RequestMember( selectedGuildInfo.guildId );					
 			}
@@ -822,6 +822,7 @@ public class UIGuildManager : SingletonMonoBehaviour<UIGuildManager>, IBackKeyRe
 			// selected.
 			myGuildInfo = null;
 			isMaster = false;
+			isManager = false;
 			tabs[1].value = true;
 			tabs[0].gameObject.GetComponent<UIButton>().isEnabled = false;	
 			// UNKNOWN is a pending request. The guild applied to is shown in its own slot with a
@@ -933,6 +934,12 @@ public class UIGuildManager : SingletonMonoBehaviour<UIGuildManager>, IBackKeyRe
 				GuildMemberListController.gameObject.SetActive( ( guildMemberList.Count > 0 ) ? true : false );
 				GuildMemberListController.GuildMemberListData = currentGuildMemberList;
                 notExistRequest.SetActive((guildMemberList.Count < 1));
+				if( guildManageNew.activeSelf )
+				{
+					UINewListManager.Instance.ClearNewList( UINewListManager.GuildMember );
+					UINewListManager.Instance.AddItem<GuildMember>( UINewListManager.GuildMember, currentGuildMemberList, m => m.name );
+				}
+				guildManageNew.SetActive(false);
 			}
 		}
 	}
@@ -1006,11 +1013,6 @@ public class UIGuildManager : SingletonMonoBehaviour<UIGuildManager>, IBackKeyRe
 			{
 				currentGuildMemberList = null;
 				PlayerManager.Instance.currentCharacterInfo.guildController.GetRequestList();
-				if( guildManageNew.activeSelf )
-				{
-					UINewListManager.Instance.ClearNewList( UINewListManager.GuildMember );
-					UINewListManager.Instance.AddItem<GuildMember>( UINewListManager.GuildMember, currentGuildMemberList, m => m.name );
-				}
 				guildManageNew.SetActive(false);
 			}
 			buttonGuildWar.SetActive(true);
@@ -1220,10 +1222,17 @@ public class UIGuildManager : SingletonMonoBehaviour<UIGuildManager>, IBackKeyRe
 			OnSelectedGuildListContents( GuildListContents.GuildListStatusType.Search, guild );
 			isStartSearchGuild = false;
 		}else{
-			// The error's name is parsed as a PopupType member, so this relies on that name
-			// existing in PopupType as well.
-			popupType = (PopupType)System.Enum.Parse( typeof( PopupType ), errorType.ToString() );
+			// The error's name is parsed as a PopupType member when PopupType has it; other
+			// errors use Error.
+			popupType = System.Enum.IsDefined( typeof( PopupType ), errorType.ToString() ) ? (PopupType)System.Enum.Parse( typeof( PopupType ), errorType.ToString() ) : PopupType.Error;
 			Popup.ShowPopup( Popup.PopupSetType.OneButton, "Root Panel", 500, 300, Locale.Locale.Localize( "UI.Guild.Error."+errorType.ToString() ), 20 );
+			if( isStartSearchGuild )
+			{
+				isStartSearchGuild = false;
+				GuildListController.gameObject.SetActive( true );
+				if( selectedType == TabMenuType.Recommand )
+					OnSetPage( selectedType.ToString() );
+			}
 		}
 		// The search input is cleared after both success and failure.
 		inputSearchGuild.defaultText = Locale.Locale.Localize( "UI.Guild.InputSearchGuild" );
@@ -1243,7 +1252,7 @@ public class UIGuildManager : SingletonMonoBehaviour<UIGuildManager>, IBackKeyRe
 		{
 			RequestMyGuildInfo();
 		}else{
-			popupType = (PopupType)System.Enum.Parse( typeof( PopupType ), errorType.ToString() );
+			popupType = System.Enum.IsDefined( typeof( PopupType ), errorType.ToString() ) ? (PopupType)System.Enum.Parse( typeof( PopupType ), errorType.ToString() ) : PopupType.Error;
 			Popup.ShowPopup( Popup.PopupSetType.OneButton, "Root Panel", 500, 300, Locale.Locale.Localize( "UI.Guild.Error."+errorType.ToString() ), 20 );
 		}
 	}
@@ -1317,7 +1326,7 @@ public class UIGuildManager : SingletonMonoBehaviour<UIGuildManager>, IBackKeyRe
 			Popup.ShowPopup( Popup.PopupSetType.OneButton, "Root Panel", 500, 300, content, 20 );
 			PopupGuildCreate.OnDuplicateCheckOk();
 		}else{
-			popupType = (PopupType)System.Enum.Parse( typeof( PopupType ), errorType.ToString() );
+			popupType = System.Enum.IsDefined( typeof( PopupType ), errorType.ToString() ) ? (PopupType)System.Enum.Parse( typeof( PopupType ), errorType.ToString() ) : PopupType.Error;
 			Popup.ShowPopup( Popup.PopupSetType.OneButton, "Root Panel", 500, 300, Locale.Locale.Localize( "UI.Guild.Error."+errorType.ToString() ), 20 );
 			PopupGuildCreate.OnClear();
 		}
@@ -1365,7 +1374,7 @@ public class UIGuildManager : SingletonMonoBehaviour<UIGuildManager>, IBackKeyRe
 			Popup.ShowPopup( Popup.PopupSetType.OneButton, "Root Panel", 500, 300, content, 20 );
 			RequestMyGuildInfo();
 		}else{
-			popupType = (PopupType)System.Enum.Parse( typeof( PopupType ), errorType.ToString() );
+			popupType = System.Enum.IsDefined( typeof( PopupType ), errorType.ToString() ) ? (PopupType)System.Enum.Parse( typeof( PopupType ), errorType.ToString() ) : PopupType.Error;
 			Popup.ShowPopup( Popup.PopupSetType.OneButton, "Root Panel", 500, 300, Locale.Locale.Localize( "UI.Guild.Error."+errorType.ToString() ), 20 );
 			PopupGuildCreate.OnClear();
 		}
@@ -1580,7 +1589,7 @@ public class UIGuildManager : SingletonMonoBehaviour<UIGuildManager>, IBackKeyRe
 		{
 			RequestMyGuildInfo();
 		}else{
-			popupType = (PopupType)System.Enum.Parse( typeof( PopupType ), errorType.ToString() );
+			popupType = System.Enum.IsDefined( typeof( PopupType ), errorType.ToString() ) ? (PopupType)System.Enum.Parse( typeof( PopupType ), errorType.ToString() ) : PopupType.Error;
 			Popup.ShowPopup( Popup.PopupSetType.OneButton, "Root Panel", 500, 300, Locale.Locale.Localize( "UI.Guild.Error."+errorType.ToString() ), 20 );
 		}
 	}
@@ -1605,7 +1614,7 @@ public class UIGuildManager : SingletonMonoBehaviour<UIGuildManager>, IBackKeyRe
 		{
 			RequestMyGuildInfo();
 		}else{
-			popupType = (PopupType)System.Enum.Parse( typeof( PopupType ), errorType.ToString() );
+			popupType = System.Enum.IsDefined( typeof( PopupType ), errorType.ToString() ) ? (PopupType)System.Enum.Parse( typeof( PopupType ), errorType.ToString() ) : PopupType.Error;
 			Popup.ShowPopup( Popup.PopupSetType.OneButton, "Root Panel", 500, 300, Locale.Locale.Localize( "UI.Guild.Error."+errorType.ToString() ), 20 );
 		}
 	}
@@ -1643,7 +1652,7 @@ public class UIGuildManager : SingletonMonoBehaviour<UIGuildManager>, IBackKeyRe
 		{
 			RequestMyGuildInfo();
 		}else{
-			popupType = (PopupType)System.Enum.Parse( typeof( PopupType ), errorType.ToString() );
+			popupType = System.Enum.IsDefined( typeof( PopupType ), errorType.ToString() ) ? (PopupType)System.Enum.Parse( typeof( PopupType ), errorType.ToString() ) : PopupType.Error;
 			Popup.ShowPopup( Popup.PopupSetType.OneButton, "Root Panel", 500, 300, Locale.Locale.Localize( "UI.Guild.Error."+errorType.ToString() ), 20 );
 		}
 	}
