@@ -661,8 +661,8 @@ public class UIInventoryManager : SingletonMonoBehaviour<UIInventoryManager>, IB
 		OnSetSlotLock(maxSlot, currentPage, _list.Count);
 		// An empty page after page 1 (for example after selling its last item) steps back one page
 		// and requests again; the result arrives through this same method, so it repeats until a
-		// non-empty page or page 0.
-		if (_list.Count >= 1 || currentPage <= 0)
+		// non-empty page or page 1.
+		if (_list.Count >= 1 || currentPage <= 1)
 		{
 			return;
 		}
