@@ -568,7 +568,7 @@ public class UIMonsterWaveManager : SingletonMonoBehaviour<UIMonsterWaveManager>
 		resultInfo.ConquerPointTotal = resultInfo.ConquerPoint + resultInfo.ConquerPointBonus;
 		
 		// 골드
-		resultInfo.Gold = SingletonMonoBehaviour<ScoreManager>.Instance.gold;
+		resultInfo.Gold = gold;
 
 		// SAC-1635 몬스터 웨이브 결과화면 보상 정보 수정
 		if (resultInfo.Gold > monsterWaveGroup.MaxRewardGold * SingletonMonoBehaviour<ScoreManager>.Instance.keyFactor)
