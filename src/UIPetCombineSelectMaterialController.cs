@@ -141,7 +141,7 @@ public class UIPetCombineSelectMaterialController : MonoBehaviour
 
         // The event rate is a percentage where 100 means no bonus. The label shows only the
         // excess, so 150 shows as 50.
-        iconEnhanceUpEvent.SetActive(SingletonMonoBehaviour<UIPetManager>.Instance.petEnhanceEventRate > 0.0f);
+        iconEnhanceUpEvent.SetActive(SingletonMonoBehaviour<UIPetManager>.Instance.petEnhanceEventRate > 100.0f);
         if (iconEnhanceUpEvent.activeSelf)
         {
             
