@@ -90,9 +90,9 @@ public class UIPowerChangeDisplay : UnityEngine.MonoBehaviour {
         if ((UnityEngine.Object)UnityEngine.GameObject.Find("UIPowerChangeDisplay") == (UnityEngine.Object)null) {
             return;
         }
-        // Stopping by name only affects coroutines started by name; these were started through
-        // IEnumerator.
-        base.StopCoroutine("OnChangeValue");
+        // These were started through IEnumerator, which stopping by name does not reach, so all
+        // are stopped.
+        base.StopAllCoroutines();
         base.StopCoroutine("OnHidePowerChangeDisplay");
         base.StopCoroutine("OnClearPowerChangeDisplay");
         if ((UnityEngine.Object)icon.GetComponent<TweenAlpha>() != (UnityEngine.Object)null) {
