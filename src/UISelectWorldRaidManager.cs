@@ -106,6 +106,7 @@ public class UISelectWorldRaidManager : SingletonMonoBehaviour<UISelectWorldRaid
     private long remainTime;
     private bool isDamageCalculation;
     private bool isCurrnetSeason;
+    private Coroutine timerRoutine;
  
 
     public override void Init()
@@ -354,7 +355,7 @@ public class UISelectWorldRaidManager : SingletonMonoBehaviour<UISelectWorldRaid
         {
             remainTime = model.seasonFinishTime;
         }
-        StartCoroutine(ActivatedTimer(labelRemainTime, isDamageCalculation));
+        StartTimer(labelRemainTime, isDamageCalculation);
         labelFinishRemainTime.gameObject.SetActive(false);
         labelGameStart.gameObject.SetActive(true);
 
@@ -488,7 +489,7 @@ public class UISelectWorldRaidManager : SingletonMonoBehaviour<UISelectWorldRaid
             labelFinishRemainTime.gameObject.SetActive(true);
             System.TimeSpan remain = System.TimeSpan.FromMilliseconds(remainTime);
             labelFinishRemainTime.text = GetTimerStr(remain);
-            StartCoroutine(ActivatedTimer(labelFinishRemainTime, false));
+            StartTimer(labelFinishRemainTime, false);
             labelGameStart.gameObject.SetActive(false);
         }
     }
@@ -728,6 +729,15 @@ public class UISelectWorldRaidManager : SingletonMonoBehaviour<UISelectWorldRaid
         WorldRaidInfo.UpdateMonsterWaveTicket();
     }
 
+    private void StartTimer(UILabel _label, bool _isDamageCalculation)
+    {
+        if (timerRoutine != null)
+        {
+            StopCoroutine(timerRoutine);
+        }
+        timerRoutine = StartCoroutine(ActivatedTimer(_label, _isDamageCalculation));
+    }
+
     IEnumerator ActivatedTimer(UILabel _label, bool _isDamageCalculation)
     {
         isDamageCalculation = _isDamageCalculation;
@@ -755,9 +765,9 @@ public class UISelectWorldRaidManager : SingletonMonoBehaviour<UISelectWorldRaid
             _label.text = isDamageCalculation ? GetDamageCalculationTimerStr(remain) : GetTimerStr(remain);
             yield return new WaitForSeconds(1f);
             // The timer runs by each tick starting a fresh coroutine after a one-second wait.
-            // Calling it again from outside starts a second, parallel chain, and both chains
-            // decrement the shared remainTime.
-            StartCoroutine(ActivatedTimer(_label, isDamageCalculation));
+            // Outside callers go through StartTimer, which stops the running chain first, so
+            // only one chain decrements the shared remainTime.
+            timerRoutine = StartCoroutine(ActivatedTimer(_label, isDamageCalculation));
         }          
     }
 
