@@ -1597,6 +1597,7 @@ public partial class UIShopManager : SingletonMonoBehaviour<UIShopManager>, IBac
         this.modelMeshController.LoadPlayerMesh(this.model3D, SingletonMonoBehaviour<InventoryManager>.Instance.GetCurrentBodyMeshPath(), SingletonMonoBehaviour<InventoryManager>.Instance.GetCurrentWeaponMeshPath());
         this.modelMeshController.LoadCurrentPlayerEffect(this.model3D);
         this.modelMeshController.LoadEquipmentEffect(this.model3D, SingletonMonoBehaviour<InventoryManager>.Instance.GetCurrentAvatarAccessoryPath(), StaticData.ItemData.Equip.PartType.AVATAR_ACCESSORY.ToString());
+        this.modelPan.GetComponent<MouseDragWheelController>().AddTarget(this.modelMeshController.PlayerMesh.PlayerMesh.transform);
     }
 
     public void OnHideAwakening()
