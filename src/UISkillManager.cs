@@ -770,12 +770,17 @@ public class UISkillManager : SingletonMonoBehaviour<UISkillManager>, IBackKeyRe
 
     public void UI_ResultLearnSkill(SkillContainer.SkillInfo _skillInfo)
     {
-        // FindIndex returns -1 when the learned skill is not in the current list; that -1 is still
-        // passed on below, so the updated skill is expected to be present.
+        // FindIndex returns -1 when the learned skill is not in the current list; the list is then
+        // left as shown and only the player status is marked for update.
         int _index = skillInfos.FindIndex(obj => { return obj.id == _skillInfo.id; });
         if (_index >= 0)
         {
             skillInfos[_index] = _skillInfo;
+        }
+        else
+        {
+            SingletonMonoBehaviour<PlayerManager>.Instance.updatePlayerStatus = true;
+            return;
         }
 
         skillListController.OnUpdateSkillInfo(_index, _skillInfo);
