@@ -1023,8 +1023,8 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 		if (currentTab != TabMenuType.ENHANCE) {
 			SingletonMonoBehaviour<InventoryManager>.Instance.GetEnhanceItemData (StaticData.ItemData.InventoryTabType.SOCKET_TAB, uniqueId, UI_OnEnhanceData);
 			
-			// GetItemData is assumed to return an item for this id. On the ENHANCE tab the check
-			// reads the equipment tab, but the info is then taken from the socket tab.
+			// GetItemData is assumed to return an item for this id. On the ENHANCE tab both the
+			// check and the info read the equipment tab.
 			if (SingletonMonoBehaviour<InventoryManager>.Instance.GetItemData (StaticData.ItemData.InventoryTabType.SOCKET_TAB, uniqueId).reidentifyCount > 0) {
 				selectItemInfo.OnSetGemcraftingInfo(SingletonMonoBehaviour<InventoryManager>.Instance.GetItemData (StaticData.ItemData.InventoryTabType.SOCKET_TAB, uniqueId));
 			}
@@ -1032,7 +1032,7 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 			SingletonMonoBehaviour<InventoryManager>.Instance.GetEnhanceItemData (StaticData.ItemData.InventoryTabType.EQUIPMENT_TAB, uniqueId, UI_OnEnhanceData);
 			
 			if (SingletonMonoBehaviour<InventoryManager>.Instance.GetItemData (StaticData.ItemData.InventoryTabType.EQUIPMENT_TAB, uniqueId).reidentifyCount > 0) {
-				selectItemInfo.OnSetGemcraftingInfo(SingletonMonoBehaviour<InventoryManager>.Instance.GetItemData (StaticData.ItemData.InventoryTabType.SOCKET_TAB, uniqueId));
+				selectItemInfo.OnSetGemcraftingInfo(SingletonMonoBehaviour<InventoryManager>.Instance.GetItemData (StaticData.ItemData.InventoryTabType.EQUIPMENT_TAB, uniqueId));
 			}
 		}
 	}
@@ -1337,6 +1337,8 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 		if (result) {
 			enhanceResultSlotData = slotData;
 			UI_GetEnhanceData(slotData.UniqueId);
+		} else {
+			enhanceResultSlotData = null;
 		}
 		
 		SingletonMonoBehaviour<PlayerInfoController>.Instance.UpdateAll();
