@@ -905,7 +905,7 @@ public class UIStageManager : SingletonMonoBehaviour<UIStageManager>
 			playerInfo.GetComponent<InGamePlayerInfoController>().OnUpdateHpGauge(_max, _current);
 			GaugeField.GetComponent<GaugeHpController>().OnAddHpGauge(_index, _type, _max, _current);
 		}
-		if(_type == "ArenaMate")
+		else if(_type == "ArenaMate")
 		{
 			GaugeField.GetComponent<GaugeHpController>().OnAddHpGauge(_index, _type, _max, _current);
 		}
