@@ -407,7 +407,7 @@ public class UITowerTrialManager : SingletonMonoBehaviour<UITowerTrialManager>
 
         StaticData.OrdealTowerFloorData floorData = SingletonMonoBehaviour<TowerStageManager>.Instance.currentFloorData;
 
-        // The reward list passed here may be null. SetResult iterates over it without a check.
+        // The reward list passed here may be null. SetResult treats a null list as empty.
         this.SetResult(state, SingletonMonoBehaviour<StageManager>.Instance.IsCleared(), floorData.Id, floorData.FloorIndex, Mathf.FloorToInt(SingletonMonoBehaviour<TowerStageManager>.Instance.clearTimeInSeconds), model.rewardItemIdList);
     }
 
@@ -431,7 +431,7 @@ public class UITowerTrialManager : SingletonMonoBehaviour<UITowerTrialManager>
 
         this.RewardController.OnSetData(state, resultModel, rewardItemList);
 
-        foreach (ItemModel item in rewardItemList)
+        foreach (ItemModel item in rewardItemList ?? new List<ItemModel>())
         {
             SingletonMonoBehaviour<SystemManager>.Instance.AddSystemMessage(item);
 
