@@ -32,6 +32,8 @@ public class VipLevelInfoController : MonoBehaviour
 		// Level 0 hides the reward items but still loads row 0 of both tables below.
 		if (_level == 0)
 		{
+			update.SetActive(false);
+			vipLevelInfo.SetActive(true);
             rewardItems.SetActive(false);
 		}
 		else if (_level >= SingletonMonoBehaviour<StaticDataManager>.Instance.vipStaticData.VipDataList.Count)
