@@ -63,6 +63,9 @@ public class VisualEffect : SingleEffect
 
         effectObject.SetActive(false);
 
+        tr = effectObject.transform;
+        inFirstPlace = false;
+
         FindBone(owner);
 
         base.ResetAndPlay(owner, spdFactor);
