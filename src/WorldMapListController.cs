@@ -69,6 +69,7 @@ public class WorldMapListController : MonoBehaviour
 			// GetComponentsInChildren.
 			DestroyImmediate (list.gameObject);
 		}
+		WoldMapListData.Clear();
 	}
 
 	private void Update()
