@@ -31,7 +31,7 @@ public class WorldRaidClearController : MonoBehaviour
 		labelGold.text = gold.ToString();
 		labelTime.text = string.Format( Locale.Locale.Localize("UI.Raid.InGame.Result.PlayTime"), playTime );
 
-		if (result.rewardList != null && result.rewardList[0].count > 0)
+		if (result.rewardList != null && result.rewardList.Count > 0 && result.rewardList[0].count > 0)
 		{
 			SlotData item = new SlotData(result.rewardList[0].itemId);
 			item.enhanceLevel = result.rewardList[0].enhanceLevel;
