@@ -150,6 +150,9 @@ public class Skill
         if (activationCooltime > 0f)
             activationCooltime -= dt;
 
+        if (Level == 0)
+            return;
+
         if (isEventType(owner))
         {
             PreUpdateEvent(owner);
