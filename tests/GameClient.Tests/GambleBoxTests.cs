@@ -82,6 +82,21 @@ namespace GameClient.Tests
             Assert.False(result.gameObject.activeSelf);
         }
 
+        // 여는 연출 중에 결과 창을 누르면 연출을 건너뛰고 아이템을 보인다: 한 번 더 누르면 창이 닫힌다.
+        [Fact]
+        public void ASkippedOpenClosesOnTheNextClickOnTheResult()
+        {
+            ServerCharacter().inventory.Add(MockItemNetworkHandler.NewItem("Bronze_GambleBox_Key", 1));
+            OpenGambleBox();
+            OpenOnce(GambleBoxController.BoxId.BronzeBox);
+            GambleRandomBoxAniController result = Screen.PopupGambleItemGet;
+            Click(result);
+            RunUntil(() => result.currentStep == GambleRandomBoxAniController.StepIndex.Open, 300, "the skipped open");
+            Click(result);
+            Frames();
+            Assert.False(result.gameObject.activeSelf);
+        }
+
         // 열쇠가 없으면 캐시로 열고 (청동 상자 10 캐시), 캐시도 모자라면 고르기 창이 거절하고 보내지 않는다.
         [Fact]
         public void WithoutAKeyTheBoxOpensForCashAndWithoutEnoughCashItIsRefused()
