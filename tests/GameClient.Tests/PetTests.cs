@@ -572,6 +572,33 @@ namespace GameClient.Tests
             Assert.Equal(5, MockItemCount(Server.accountModel.petTicketList, StaticdataConstants.MAO_COIN));
         }
 
+        // 부활 창을 능력치가 적은 펫에 다시 열면 남는 줄은 비고, 그 토글을 눌러도 고른 능력치가 없다
+        [Fact]
+        public void TheRebornWindowBlanksTheLinesTheNextPetLacksAndTheirTogglesPickNothing()
+        {
+            Server.accountModel.petList.Add(new InventoryModel { id = 3001, itemId = "Pet_001_Superior", count = 1, level = 1, equipPart = -1, tabIndex = 6 });
+            LogInAndSelect("1");
+            OpenPetScreen();
+            ShownPet(1031).SendMessage("OnClick");
+            Press("Button_Revive");
+            Reborn.transform.Find("Button_Reborn").SendMessage("OnClick");
+            Frames();
+            PressYes();
+            Press("Button_Revive");
+            int lines = Reborn.statusNameList.Count(label => label.text != string.Empty);
+            Reborn.transform.Find("Button_Close").SendMessage("OnClick");
+            Frames();
+
+            ShownPet(3001).SendMessage("OnClick");
+            Press("Button_Revive");
+            Assert.Equal(string.Empty, Reborn.statusNameList[lines - 1].text);
+            Reborn.statusToggleList[lines - 1].SendMessage("OnClick");
+            Frames();
+            Reborn.transform.Find("Button_MaoReborn").SendMessage("OnClick");
+            Frames();
+            Assert.Equal(Locale.Locale.Localize("UI.Pet.MaoCoin.Reborn.Status.NotSelected"), ShownPopup().message);
+        }
+
         int LapisOnServer()
         {
             return ServerCharacter("1").inventory.FindAll(m => m.itemId == StaticdataConstants.LAPIS).ConvertAll(m => m.count).Sum();
