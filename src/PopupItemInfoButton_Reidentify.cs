@@ -49,7 +49,7 @@ public class PopupItemInfoButton_Reidentify : PopupItemInfo.IPopupItemInfoModule
             // The selected item is stored before the scene load so the enhance scene can read it.
             SingletonMonoBehaviour<InventoryManager>.Instance.invenSelectedItem = itemSlot;
             // The enhance scene reads this key to choose which tab to open.
-            SingletonMonoBehaviour<PlayerManager>.Instance.temporarySceneInitValues.Add("EnhanceTab", "ReIdentify");
+            SingletonMonoBehaviour<PlayerManager>.Instance.temporarySceneInitValues["EnhanceTab"] = "ReIdentify";
             SceneLoader.Load(StaticData.StaticdataConstants.SCENE_ENHANCE);
         }
     }
