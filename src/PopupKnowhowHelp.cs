@@ -120,9 +120,9 @@ public class PopupKnowhowHelp : MonoBehaviour
                 SceneLoader.Load(StaticdataConstants.SCENE_SHOP, UIShopManager.TabMenuType.Avatar.ToString());
                 break;
             case PopupKnowhow.KnowhowType.Reidentify:
-                // Add throws if EnhanceTab is already set, for example when this runs twice before
-                // the enhance scene reads it.
-                PlayerManager.Instance.temporarySceneInitValues.Add("EnhanceTab", "ReIdentify");
+                // Set rather than added, so an EnhanceTab still set, for example when this runs
+                // twice before the enhance scene reads it, is replaced.
+                PlayerManager.Instance.temporarySceneInitValues["EnhanceTab"] = "ReIdentify";
                 SceneLoader.Load(StaticdataConstants.SCENE_ENHANCE);
                 break;
         }
@@ -189,8 +189,8 @@ public class PopupKnowhowHelp : MonoBehaviour
                 StageManager.Instance.ExitStage(StaticdataConstants.SCENE_SHOP);
                 break;
             case PopupKnowhow.KnowhowType.Reidentify:
-                // Same Add as in the lobby, so a leftover EnhanceTab key throws here too.
-                PlayerManager.Instance.temporarySceneInitValues.Add("EnhanceTab", "ReIdentify");
+                // Set as in the lobby, so a leftover EnhanceTab key is replaced here too.
+                PlayerManager.Instance.temporarySceneInitValues["EnhanceTab"] = "ReIdentify";
                 StageManager.Instance.ExitStage(StaticdataConstants.SCENE_ENHANCE);
                 break;
         }
