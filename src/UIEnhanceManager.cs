@@ -1804,7 +1804,7 @@ public class UIEnhanceManager : SingletonMonoBehaviour<UIEnhanceManager>, IBackK
 	{
 		// Start reads this key after returning to this scene, so SocketCarve opens with the
 		// inventory item preselected.
-		SingletonMonoBehaviour<PlayerManager>.Instance.temporarySceneInitValues.Add("EnhanceTab", "SocketCarving");
+		SingletonMonoBehaviour<PlayerManager>.Instance.temporarySceneInitValues["EnhanceTab"] = "SocketCarving";
 
 		SingletonMonoBehaviour<DontDestroyOnLoadManager>.Instance.socketTabType = UISocketManager.TabMenuType.EQUIPMENT;
 		SceneLoader.Load(StaticdataConstants.SCENE_SOCKET, TabMenuType.SocketCarve.ToString(), true, false, StaticdataConstants.SCENE_ENHANCE);
