@@ -89,6 +89,20 @@ namespace GameClient.Tests
             Assert.Equal(tickets - price, InventoryManager.Instance.GetAccountKeyOrTicketCount(Constants.ITEM_REIDENTIFY_REVALUATION_TICKET));
         }
 
+        // 장면이 바뀌기 전에 재세공 버튼을 두 번 눌러도 강화 화면이 재세공 탭으로 열린다 (EnhanceTab 이 이미 있다).
+        [Fact]
+        public void TappingTheRevaluationButtonTwiceBeforeTheSceneChangesStillOpensTheRevaluationTab()
+        {
+            LogInAndSelect("1");
+            PopupItemInfoButton_Revaluation button = Button<PopupItemInfoButton_Revaluation>(Tap(OpenInventory(), 1014).rightItem);
+            button.gameObject.SendMessage("OnClick");
+            button.gameObject.SendMessage("OnClick");
+            RunUntil(() => UIEnhanceManager.IsInit, 10, "the enhance screen");
+            Frames();
+            Assert.Equal(UIEnhanceManager.TabMenuType.Revaluation, UIEnhanceManager.Instance.selectedType);
+            Assert.Equal(1014, UIEnhanceManager.Instance.PopupEnhanceSelectedItem.SelectedItemData.UniqueId);
+        }
+
         // 슈페리어 이상의 재세공은 마오 코인으로: 그 등급의 ItemReEvaluate 마오 코인을 낸다.
         [Fact]
         public void MaoRevaluationOfASuperiorPaysTheGradesMaoCoins()
