@@ -109,6 +109,19 @@ namespace GameClient.Tests
             }
         }
 
+        // 받는 이를 쓰지 않고 귓속말 탭에서 전체 탭으로 갔다가 돌아오면 받는 이 칸은 비어 있다: 안내 글이 받는 이가 되지 않는다.
+        [Fact]
+        public void LeavingTheWhisperTabWithoutATargetLeavesTheTargetEmptyOnReturn()
+        {
+            LogInAndSelect("1");
+            PopupChattingWindow window = OpenLobbyChat();
+            window.tabs[1].value = true;
+            window.tabs[0].value = true;
+            window.tabs[1].value = true;
+            Assert.Equal(string.Empty, window.messageTarget.value);
+            Assert.Equal(Locale.Locale.Localize("UI.Chatting.Target"), window.messageTargetField.text);
+        }
+
         [Fact]
         public void AGuildMembersMessageGoesToTheGuildRoomAndShowsOnTheGuildTab()
         {
