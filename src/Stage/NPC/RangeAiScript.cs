@@ -125,7 +125,7 @@ namespace Stage.NPC
             // Global Cooltime
             if (globalDelay > 0)
             {
-                globalDelay -= Time.deltaTime;
+                globalDelay -= Time.deltaTime * 2.0f;
                 return;
             }
 
