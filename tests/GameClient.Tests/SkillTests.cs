@@ -234,6 +234,23 @@ namespace GameClient.Tests
             Assert.False(buffHelp.activeSelf);
         }
 
+        // 각성 스킬이 든 세트를 열면 빈 칸을 그 기본 스킬로 채우지 않는다 (같은 스킬이 두 칸에 든다)
+        [Fact]
+        public void TheSlotEditorDoesNotFillAnEmptySlotWithTheBaseOfAnAwakenedSkillAlreadySlotted()
+        {
+            CharacterModel gradi = ServerCharacter("1");
+            gradi.level = Constants.OPEN_AWAKEN_LEVEL;
+            gradi.classType = ClassData.ClassType.GradiberserkerAwakening;
+            gradi.skillList.Add(new CharInfo.Skill { skillId = "Gradiberserker_Skill01", skillLevel = 3 });
+            gradi.skillList.Add(new CharInfo.Skill { skillId = "Gradiberserker_Skill01_Awaken", skillLevel = 1 });
+            gradi.skillSlotLists[0] = new List<string> { "Gradiberserker_Skill01_Awaken", "", "", "" };
+            LogInAndSelect("1");
+            OpenSkills();
+
+            Click(GameObject.Find("Button_SetSlot"));
+            Assert.Equal(new[] { "Gradiberserker_Skill01_Awaken", "", "", "" }, new[] { 0, 1, 2, 3 }.Select(i => GameObject.Find("Button_Skill_" + i).GetComponent<SkillButtonController>().skillname));
+        }
+
         [Fact]
         public void AwakeningASkillIsRefusedBeforeTheCharacterAwakensAndShortOfPointsOrKarat()
         {
