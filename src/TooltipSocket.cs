@@ -124,6 +124,10 @@ public class TooltipSocket : TooltipWindow
 		{
 			desc1.text = itemSlotInfo.itemData.Desc1;
 		}
+		else if (desc1 != null)
+		{
+			desc1.text = string.Empty;
+		}
 		return true;
 	}
 
