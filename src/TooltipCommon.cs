@@ -47,6 +47,8 @@ public class TooltipCommon : TooltipWindow {
 
 		if (itemSlotInfo.itemData.Desc1 != string.Empty && desc1 != null) {
 			desc1.text = itemSlotInfo.itemData.Desc1;
+		} else if (desc1 != null) {
+			desc1.text = string.Empty;
 		}
 		
 		if(itemSlotInfo.itemData.Id == "SOCKET_ENHANCEMENT_STONE") {
