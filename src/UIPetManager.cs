@@ -1579,9 +1579,8 @@ public class UIPetManager : SingletonMonoBehaviour<UIPetManager>, IBackKeyRespon
         {
             if (controller.InvenType == ItemData.InventoryTabType.PET_TAB)
             {
-                // The inventory counts as full only when the item count exceeds the size, not when
-                // it equals it.
-                isInvenFull = controller.ItemCount > controller.Size;
+                // The inventory counts as full once the item count reaches the size.
+                isInvenFull = controller.ItemCount >= controller.Size;
                 break;
             }
         }
