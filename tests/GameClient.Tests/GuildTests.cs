@@ -412,6 +412,21 @@ namespace GameClient.Tests
             Assert.Equal(UIGuildManager.TabMenuType.Recommand, Screen.selectedType);
         }
 
+        // 부길드장이 탈퇴하면 길드가 없으니 관리 탭도 사라진다.
+        [Fact]
+        public void AManagerWhoLeavesLosesTheAdminTab()
+        {
+            MakeGuild("2", "Rippers", "1");
+            ServerMember("1").grade = GuildMember.GUILDMEMBER_GRADE_MANAGER;
+            OpenGuild("1");
+            Assert.True(Screen.tabs[2].gameObject.activeSelf);
+            Click(Screen.GuildInfoWindow.button_Leave);
+            AnswerPopup("Button_Yes");
+            Frames();
+            Assert.Null(ServerMember("1"));
+            Assert.False(Screen.tabs[2].gameObject.activeSelf);
+        }
+
         [Fact]
         public void AMasterWithMembersCannotLeave()
         {
