@@ -1,3 +1,4 @@
+using System.Linq;
 using KritikaMobile.Network;
 using KritikaMobile.Network.Model;
 using StaticData;
@@ -114,6 +115,31 @@ namespace GameClient.Tests
 
             TakeMail(mail);
             Assert.Equal((1000 + 100 + 50, 1000 + 100 + 50), (Server.accountModel.cash, AccountManager.Instance.Cash));
+        }
+
+        // 순위 탭을 오가면 (그때마다 순위를 다시 받는다) 남은 시간이 다시 선다. 그래도 시간은 1 초에 1 초씩만 준다.
+        [Fact]
+        public void SwitchingTheRankTabsKeepsTheCountdownAtItsPace()
+        {
+            LogInAndSelect("1");
+            UISelectWorldRaidManager screen = Enter(OpenBossSelect(), "WR_St01");
+            for (int i = 0; i < 10; i++)
+            {
+                screen.tabs[1].SendMessage("OnClick");
+                Frames();
+                screen.tabs[0].SendMessage("OnClick");
+                Frames();
+            }
+            int before = Minutes(screen.labelRemainTime.text);
+            Seconds(60);
+            Assert.InRange(before - Minutes(screen.labelRemainTime.text), 0, 2);
+        }
+
+        // "{0}d {1}h {2}m" 를 분으로
+        static int Minutes(string text)
+        {
+            int[] n = System.Text.RegularExpressions.Regex.Matches(text, @"\d+").Select(m => int.Parse(m.Value)).ToArray();
+            return (n[0] * 24 + n[1]) * 60 + n[2];
         }
 
         // 거절: 잠긴 보스는 열리지 않고 (그 잠금은 열리는 레벨을 알린다), 지난 시즌의 보스는 볼 수만 있고, 입장권이 입장료보다 적으면 입장권을 묻는다.
