@@ -263,8 +263,8 @@ public class ExSuperiorPetManufacture: PopupWindow
     {
         builder.Length = 0;
         builder.Append("[F9FB8DFF]");
-        // This shows the raw nameId without Locale.Localize. It also assumes a skill exists for
-        // ItemSubSkill.
+        // nameId is a Locale, which turns into its localized text when appended. This assumes a
+        // skill exists for ItemSubSkill.
         builder.Append(StaticData.StaticDataManager.Instance.skill["Item"][materialPet.itemData.ItemSubSkill].nameId);
         skillLabel3.text = builder.ToString();
     }

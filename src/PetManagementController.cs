@@ -120,7 +120,7 @@ public class PetManagementController : MonoBehaviour, IPetPage
         System.Text.StringBuilder sb = new System.Text.StringBuilder();
         // ExSuperior pets list skills from the slot's own itemSkillId strings, not from the item
         // data. Only entries that split on '#' into exactly two parts are used, and the first part
-        // is the skill key. The nameId is appended without localizing.
+        // is the skill key. The nameId is a Locale, which turns into its localized text when appended.
         if (itemSlotInfo.itemData.Grade == ItemGrade.ExSuperior)
         {
             if (!itemSlotInfo.itemSkillId.IsNullOrEmpty())
