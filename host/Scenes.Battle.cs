@@ -279,7 +279,7 @@ public static partial class Scenes
 		for (int i = 0; i < 2; i++)
 			ItemSlotParts(Child<ItemSlot>(panel, "ItemSlot_" + i));
 		Child<UIJoystick>(panel, "Joystick").tag = "joystick";
-		InGameChat(panel);   // 채팅 (Scenes.Social2.cs)
+		InGameChat(panel);   // 채팅 (Scenes.StageChatAndInvite.cs)
 
 		// 스킬 버튼: 0 은 기본 공격, 1~4 는 스킬 슬롯, 5 는 초각성 슬롯
 		string[] skillButtons = { "Button_DefaultAttack", "Button_Skill_1", "Button_Skill_2", "Button_Skill_3", "Button_Skill_4", "Button_Skill_SuperAwaken" };
