@@ -1,4 +1,0 @@
-public interface DamageScatter
-{
-	float Scatter(float damage);
-}
