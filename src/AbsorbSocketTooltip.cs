@@ -49,12 +49,12 @@ public class AbsorbSocketTooltip : MonoBehaviour
         string key = Locale.Locale.Localize("UI.Status." + StaticData.ItemExAbsorbData.GetStatusType(type));
 
         float value;
-        int i1, i2;
+        int gold, lapis;
 
 
         SingletonMonoBehaviour<StaticData.StaticDataManager>.Instance.itemAbsorbInfo.GetAbsorbInfo(
             _slotData.absorbInfo[0].value, type,
-            out value, out i1, out i2);
+            out value, out gold, out lapis);
 
         if (labelValue != null)
         {

@@ -220,10 +220,10 @@ public class AwakenQuestListController : UnityEngine.MonoBehaviour
 	/// </summary>
 	public int MyCustomSort(UnityEngine.Transform a, UnityEngine.Transform b)
 	{
-		AwakenQuestContentBase component = a.GetComponent<AwakenQuestContentBase>();
-		AwakenQuestContentBase component2 = b.GetComponent<AwakenQuestContentBase>();
-		int num = (component.getState() != StaticData.QuestState.COMPLETABLE) ? ((int)component.getState()) : -2;
-		int value = (component2.getState() != StaticData.QuestState.COMPLETABLE) ? ((int)component2.getState()) : -2;
-		return num.CompareTo(value);
+		AwakenQuestContentBase contentA = a.GetComponent<AwakenQuestContentBase>();
+		AwakenQuestContentBase contentB = b.GetComponent<AwakenQuestContentBase>();
+		int orderA = (contentA.getState() != StaticData.QuestState.COMPLETABLE) ? ((int)contentA.getState()) : -2;
+		int orderB = (contentB.getState() != StaticData.QuestState.COMPLETABLE) ? ((int)contentB.getState()) : -2;
+		return orderA.CompareTo(orderB);
 	}
 }

@@ -71,24 +71,24 @@ public class CarvedEquipmentSlotController : MonoBehaviour
 		for (int i = 0; i < _list.Count; i++)
 		{
 			Vector3 vector = default(Vector3);
-			GameObject gameObject = (GameObject)Object.Instantiate(EquipmentSlot);
-			GameObject gameObject2 = (GameObject)Object.Instantiate(Resources.Load(ItemSlotPrefab));
-			gameObject2.AddComponent<UIDragScrollView>();
-			gameObject.transform.parent = base.transform;
-			gameObject2.transform.parent = gameObject.transform;
-			gameObject.transform.localScale = Vector3.one;
+			GameObject slot = (GameObject)Object.Instantiate(EquipmentSlot);
+			GameObject itemSlot = (GameObject)Object.Instantiate(Resources.Load(ItemSlotPrefab));
+			itemSlot.AddComponent<UIDragScrollView>();
+			slot.transform.parent = base.transform;
+			itemSlot.transform.parent = slot.transform;
+			slot.transform.localScale = Vector3.one;
 			// Rows fill left to right. With ColumnCount 4, entry 5 goes to column 1, row 1: x =
 			// startPos.x + Width, y = startPos.y - Height.
 			vector.x = startPos.x + (float)(i % ColumnCount * Width);
 			vector.y = startPos.y - (float)(Mathf.FloorToInt((float)(i / ColumnCount)) * Height);
 			vector.z = 0f;
-			gameObject.transform.localPosition = vector;
+			slot.transform.localPosition = vector;
 			vector.x = 0f;
 			vector.y = 0f;
 			vector.z = 0f;
-			gameObject2.transform.localPosition = vector;
-			gameObject.SetActive(true);
-			equipmentSlotList.Add(gameObject2);
+			itemSlot.transform.localPosition = vector;
+			slot.SetActive(true);
+			equipmentSlotList.Add(itemSlot);
 		}
 		slotData = new List<SlotData>();
 		foreach (SlotData item in _list)

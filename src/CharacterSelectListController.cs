@@ -62,13 +62,13 @@ public class CharacterSelectListController : MonoBehaviour
         }
 
         //疙废 困摹 焊沥 蔼. 檬扁 某腐磐 积己扔 救父甸绢龙霸
-        var i2 = showListCount - _listData.Count;
-        if (i2 <= 0)
+        var createRowCount = showListCount - _listData.Count;
+        if (createRowCount <= 0)
         {
-            i2 = 1;
+            createRowCount = 1;
         }
 
-        for (var i = 0; i < i2; i++)
+        for (var i = 0; i < createRowCount; i++)
         {
             var contents = Instantiate(ListButton);
             contents.transform.parent = transform;

@@ -59,7 +59,7 @@ public class EventAttendRewardList : MonoBehaviour
         this.setIconData(_id, _enhanceLevel);
         ItemData data = SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo[_id];
         StringBuilder builder = new StringBuilder();
-        string str2 = (string)data.Name;
+        string itemName = (string)data.Name;
         builder.Length = 0;
         builder.Append("x");
         builder.Append(_count);
@@ -142,12 +142,12 @@ public class EventAttendRewardList : MonoBehaviour
             {
                 // The tooltip is placed under "Root Panel" if it exists, otherwise under this
                 // cell.
-                GameObject obj2 = GameObject.Find("Root Panel");
-                if (obj2 == null)
+                GameObject tooltipParent = GameObject.Find("Root Panel");
+                if (tooltipParent == null)
                 {
-                    obj2 = base.gameObject;
+                    tooltipParent = base.gameObject;
                 }
-                component.Show(this.itemSlotInfo, null, obj2.transform);
+                component.Show(this.itemSlotInfo, null, tooltipParent.transform);
             }
         }
     }

@@ -87,15 +87,15 @@ public class GambleBoxContents : MonoBehaviour, IDiscountRatio, ITicketAvailable
 		}
 		// Special-level boxes other than SpecialBox show the owned key or ticket count; all others
 		// show the required count.
-		int num = ((boxLevel == StaticData.GambleBox.GambleBoxLevel.Special && boxId != GambleBoxController.BoxId.SpecialBox) ? info.KeyOrTicketCount : info.RequiredItemCount);
-		string text = string.Empty;
-		float num2 = 0.7f;
-		float num3 = 0.8f;
+		int shownCount = ((boxLevel == StaticData.GambleBox.GambleBoxLevel.Special && boxId != GambleBoxController.BoxId.SpecialBox) ? info.KeyOrTicketCount : info.RequiredItemCount);
+		string iconSpriteName = string.Empty;
+		float iconScale = 0.7f;
+		float shopIconScale = 0.8f;
 		// With no keys or tickets and a cash price set (-1 means none), the cash price is shown
 		// instead, floored after discount: 150 × 0.7 = 105.
 		if (info.KeyOrTicketCount == 0 && info.PriceForCash != -1)
 		{
-			num = Mathf.FloorToInt((float)info.PriceForCash * discountRatio);
+			shownCount = Mathf.FloorToInt((float)info.PriceForCash * discountRatio);
 			if (iconCash != null)
 			{
 				iconCash.gameObject.SetActive(true);
@@ -103,7 +103,7 @@ public class GambleBoxContents : MonoBehaviour, IDiscountRatio, ITicketAvailable
 		}
 		else
 		{
-			string text2 = boxKeyId.ToString();
+			string keyIdName = boxKeyId.ToString();
 			switch (boxKeyId)
 			{
 			case GambleBoxController.BoxKeyId.Weapon_GambleBox_Ticket:
@@ -119,29 +119,29 @@ public class GambleBoxContents : MonoBehaviour, IDiscountRatio, ITicketAvailable
 				// The sprite name comes from the enum name's first segment, e.g.
 				// Ring_GambleBox_Ticket gives "icon_gamble_ring"; glove and shoes map to hand and
 				// foot.
-				string[] array = text2.Split('_');
-				string text3 = array[0];
+				string[] array = keyIdName.Split('_');
+				string part = array[0];
 				if (boxKeyId == GambleBoxController.BoxKeyId.Glove_GambleBox_Ticket)
 				{
-					text3 = "hand";
+					part = "hand";
 				}
 				else if (boxKeyId == GambleBoxController.BoxKeyId.Shoes_GambleBox_Ticket)
 				{
-					text3 = "foot";
+					part = "foot";
 				}
 				builder.Length = 0;
 				builder.Append("icon_gamble_");
-				builder.Append(text3.ToLower());
-				text = builder.ToString();
+				builder.Append(part.ToLower());
+				iconSpriteName = builder.ToString();
 				if (Application.loadedLevelName == StaticData.StaticdataConstants.SCENE_SHOP)
 				{
 					// Ticket icons are scaled to 0.8 in the shop scene and 0.7 elsewhere.
-					num2 = num3;
+					iconScale = shopIconScale;
 				}
 				break;
 			}
 			case GambleBoxController.BoxKeyId.Special_GambleBox_Key:
-				text = _info.imgPath;
+				iconSpriteName = _info.imgPath;
 				break;
 			}
 			if (iconKey != null)
@@ -151,14 +151,14 @@ public class GambleBoxContents : MonoBehaviour, IDiscountRatio, ITicketAvailable
 				builder.Append("icon_");
 				builder.Append(info.KeyOrTicketId);
 				// An empty chosen sprite falls back to "icon_" followed by the key or ticket id.
-				iconKey.spriteName = ((text == string.Empty) ? builder.ToString() : text);
+				iconKey.spriteName = ((iconSpriteName == string.Empty) ? builder.ToString() : iconSpriteName);
 				iconKey.MakePixelPerfect();
-				iconKey.transform.localScale = new Vector3(num2, num2, 1f);
+				iconKey.transform.localScale = new Vector3(iconScale, iconScale, 1f);
 			}
 		}
 		// The special key has no possession limit and shows max 0; any other key id must exist in
 		// itemInfo.
-		int num4 = ((info.KeyOrTicketId == GambleBoxController.BoxKeyId.Special_GambleBox_Key.ToString()) ? 0 : SingletonMonoBehaviour<StaticData.StaticDataManager>.Instance.itemInfo[boxKeyId.ToString()].MaxPossessionLimit);
+		int maxPossession = ((info.KeyOrTicketId == GambleBoxController.BoxKeyId.Special_GambleBox_Key.ToString()) ? 0 : SingletonMonoBehaviour<StaticData.StaticDataManager>.Instance.itemInfo[boxKeyId.ToString()].MaxPossessionLimit);
 		if (labelOwnMaxCount != null)
 		{
 			if (Application.loadedLevelName == StaticData.StaticdataConstants.SCENE_SHOP)
@@ -166,10 +166,10 @@ public class GambleBoxContents : MonoBehaviour, IDiscountRatio, ITicketAvailable
 				builder.Length = 0;
 				builder.Append(_info.KeyOrTicketCount);
 				builder.Append("/");
-				builder.Append(num4);
+				builder.Append(maxPossession);
 				if (info.KeyOrTicketCount == 0 && info.PriceForCash != -1)
 				{
-					labelOwnMaxCount.text = num.ToString();
+					labelOwnMaxCount.text = shownCount.ToString();
 				}
 				else
 				{
@@ -181,13 +181,13 @@ public class GambleBoxContents : MonoBehaviour, IDiscountRatio, ITicketAvailable
 				builder.Length = 0;
 				builder.Append(_info.KeyOrTicketCount);
 				builder.Append("/");
-				builder.Append(num4);
+				builder.Append(maxPossession);
 				labelOwnMaxCount.text = builder.ToString();
 			}
 		}
 		if (labelKeyCount != null)
 		{
-			labelKeyCount.text = num.ToString();
+			labelKeyCount.text = shownCount.ToString();
 		}
 	}
 

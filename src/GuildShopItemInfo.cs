@@ -51,10 +51,10 @@ public class GuildShopItemInfo : MonoBehaviour
 		// the text empty.
 		if (content.notPurchased || content.nextAvailableTime < TimeUtil.NowUtc())
 		{
-			string text = string.Empty;
+			string cooldownText = string.Empty;
 			if (content.shopData.CoolTimeHour != 9999)
 			{
-				text = string.Format(Locale.Locale.Localize("UI.Guild.Shop.TimeInterval"), content.shopData.CoolTimeHour);
+				cooldownText = string.Format(Locale.Locale.Localize("UI.Guild.Shop.TimeInterval"), content.shopData.CoolTimeHour);
 			}
 			// The label chosen depends on the slot group: equipment parts, avatar parts, then
 			// everything else.
@@ -68,28 +68,28 @@ public class GuildShopItemInfo : MonoBehaviour
 			    slotData.itemData.EquipInfo.Part == StaticData.ItemData.Equip.PartType.NECK || 
 			    slotData.itemData.EquipInfo.Part == StaticData.ItemData.Equip.PartType.FINGER)
 			{
-				labelRepurchase[0].text = text;
+				labelRepurchase[0].text = cooldownText;
 			}
 			else if (StaticData.ItemData.IsAvatar(slotData.itemData.EquipInfo.Part))
 			{
-				labelRepurchase[1].text = text;
+				labelRepurchase[1].text = cooldownText;
 			}
 			else
 			{
-				labelRepurchase[2].text = text;
+				labelRepurchase[2].text = cooldownText;
 			}
 		}
 		else
 		{
-			string text2;
+			string timeLeftText;
 			DateTime dateTime = TimeUtil.NowUtc();
 			TimeSpan timeSpan = content.nextAvailableTime.Subtract(dateTime);
-			string arg = Mathf.Abs(timeSpan.Days * 24 + timeSpan.Hours).ToString();
-			string arg2 = Mathf.Abs(timeSpan.Minutes).ToString();
-			string arg3 = Mathf.Abs(timeSpan.Seconds).ToString();
+			string hours = Mathf.Abs(timeSpan.Days * 24 + timeSpan.Hours).ToString();
+			string minutes = Mathf.Abs(timeSpan.Minutes).ToString();
+			string seconds = Mathf.Abs(timeSpan.Seconds).ToString();
 			// A 9999 cooldown on a bought item shows the no-repurchase text instead of a
 			// countdown.
-			text2 = ((content.shopData.CoolTimeHour != 9999 || content.notPurchased) ? string.Format(Locale.Locale.Localize("UI.Guild.Shop.TimeLeft"), arg, arg2, arg3) : Locale.Locale.Localize("UI.Guild.Shop.Purchase.DisableRepurchase"));
+			timeLeftText = ((content.shopData.CoolTimeHour != 9999 || content.notPurchased) ? string.Format(Locale.Locale.Localize("UI.Guild.Shop.TimeLeft"), hours, minutes, seconds) : Locale.Locale.Localize("UI.Guild.Shop.Purchase.DisableRepurchase"));
 			if (slotData.itemData.EquipInfo.Part == StaticData.ItemData.Equip.PartType.WEAPON || 
 			    slotData.itemData.EquipInfo.Part == StaticData.ItemData.Equip.PartType.HEAD || 
 			    slotData.itemData.EquipInfo.Part == StaticData.ItemData.Equip.PartType.UPPER || 
@@ -100,15 +100,15 @@ public class GuildShopItemInfo : MonoBehaviour
 			    slotData.itemData.EquipInfo.Part == StaticData.ItemData.Equip.PartType.NECK || 
 			    slotData.itemData.EquipInfo.Part == StaticData.ItemData.Equip.PartType.FINGER)
 			{
-				labelRepurchase[0].text = text2;
+				labelRepurchase[0].text = timeLeftText;
 			}
 			else if (StaticData.ItemData.IsAvatar(slotData.itemData.EquipInfo.Part))
 			{
-				labelRepurchase[1].text = text2;
+				labelRepurchase[1].text = timeLeftText;
 			}
 			else
 			{
-				labelRepurchase[2].text = text2;
+				labelRepurchase[2].text = timeLeftText;
 			}
 		}
 	}

@@ -216,10 +216,10 @@ public class GuildShopManager : MonoBehaviour
 				{
 					if( StaticFunctions.Overflow( def.Id, def.Count * buyCount ) )
 					{
-						var item1 = SingletonMonoBehaviour<StaticData.StaticDataManager>.Instance.itemInfo[def.Id];
+						var overflowItem = SingletonMonoBehaviour<StaticData.StaticDataManager>.Instance.itemInfo[def.Id];
 						
 						Popup.ShowPopup( Popup.PopupSetType.OneButton, "Root Panel", 500, 300, string.Format( Locale.Locale.Localize("UI.UISystemMessage.OverFlow")
-						        , item1.Name.Localize() ), 100 );
+						        , overflowItem.Name.Localize() ), 100 );
 						return;
 					}
 				}
@@ -325,12 +325,12 @@ public class GuildShopManager : MonoBehaviour
 			{
 				foreach( var def in info.buyItemList )
 				{
-					var item1 = SingletonMonoBehaviour<StaticData.StaticDataManager>.Instance.itemInfo[def.itemId];
+					var acquiredItem = SingletonMonoBehaviour<StaticData.StaticDataManager>.Instance.itemInfo[def.itemId];
 					
-					if( item1 != null )
+					if( acquiredItem != null )
 					{
 						SingletonMonoBehaviour<SystemManager>.Instance.AddSystemMessage( string.Format( Locale.Locale.Localize("UI.UISystemMessage.AcquiredItem")
-						                                                                               , item1.Name.Localize(), def.count ) );
+						                                                                               , acquiredItem.Name.Localize(), def.count ) );
 					}			
 				}
 			}

@@ -301,21 +301,21 @@ public class MeteorDetailInfo : MonoBehaviour
                         {
                             SkillData special = SingletonMonoBehaviour<StaticDataManager>.Instance.skill["Meteor"];
                             string key = Locale.Locale.Localize("UI.Meteor.IdentifySkill." + _data.itemSkillId[0]);
-                            string value2 = special.Get(_data.itemSkillId[0])
+                            string skillValue = special.Get(_data.itemSkillId[0])
                                 .AsSkillMeteor().skillInfoPerLevelList[_data.level].descParamList[0].value + "%";
 
                             LabelSkillName.UpdateNGUIText();
                             // When name and value do not fit in the label width less a 30 pixel
                             // margin, they are split over two labels.
-                            if (NGUIText.CalculatePrintedSize(key + " " + value2).x
+                            if (NGUIText.CalculatePrintedSize(key + " " + skillValue).x
                                 > LabelSkillName.width - 30)
                             {
                                 LabelSkillName.text = key;
-                                LabelSkillValue.text = value2;
+                                LabelSkillValue.text = skillValue;
                             }
                             else
                             {
-                                LabelSkillName.text = key + " " + value2;
+                                LabelSkillName.text = key + " " + skillValue;
                             }
                         }
                     }

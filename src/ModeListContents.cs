@@ -142,7 +142,7 @@ public class ModeListContents : MonoBehaviour
             builder.Append(currentColor);
             builder.Append("/");
             builder.Append(SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.arenaMax);
-            string str1 = builder.ToString();
+            string arenaTickets = builder.ToString();
 
             current = SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.teamArenaCount;
             builder.Length = 0;
@@ -154,16 +154,16 @@ public class ModeListContents : MonoBehaviour
             builder.Append(currentColor);
             builder.Append("/");
             builder.Append(SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.teamArenaMax);
-            string str2 = builder.ToString();
+            string teamArenaTickets = builder.ToString();
             foreach (UILabel label in labels)
             {
                 if (label.name == "Label_Ticket")
                 {
-                    label.text = str1;
+                    label.text = arenaTickets;
                 }
                 else if (label.name == "Label_Ticket2")
                 {
-                    label.text = str2;
+                    label.text = teamArenaTickets;
                 }
             }
         }
@@ -261,7 +261,7 @@ public class ModeListContents : MonoBehaviour
             builder.Append(currentColor);
             builder.Append("/");
             builder.Append(SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.arenaMax);
-            string str1 = builder.ToString();
+            string arenaTickets = builder.ToString();
 
             current = SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.teamArenaCount;
             builder.Length = 0;
@@ -273,16 +273,16 @@ public class ModeListContents : MonoBehaviour
             builder.Append(currentColor);
             builder.Append("/");
             builder.Append(SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.teamArenaMax);
-            string str2 = builder.ToString();
+            string teamArenaTickets = builder.ToString();
             foreach (UILabel label in labels)
             {
                 if (label.name == "Label_Ticket")
                 {
-                    label.text = str1;
+                    label.text = arenaTickets;
                 }
                 else if (label.name == "Label_Ticket2")
                 {
-                    label.text = str2;
+                    label.text = teamArenaTickets;
                 }
             }
 

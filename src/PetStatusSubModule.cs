@@ -160,20 +160,20 @@ public class PetStatusSubModule
 
 	public string GetPetStatusDesc2(SlotData itemSlotInfo)
 	{  
-		List<string> list1;
-		List<string> list2;
-		GetPetStatusDesc(itemSlotInfo, null, "[03ca0d]", "[f17919]", out list1, out list2);
+		List<string> statusList;
+		List<string> statusTitleList;
+		GetPetStatusDesc(itemSlotInfo, null, "[03ca0d]", "[f17919]", out statusList, out statusTitleList);
 
 		StringBuilder returnValue = new StringBuilder();
 
 		// Titles drive the loop, so the random-stat fallback line prints with no value under it.
-		for(int i = 0; i < list2.Count; i++)
+		for(int i = 0; i < statusTitleList.Count; i++)
 		{
-			returnValue.Append(list2[i]).Append("\n");
+			returnValue.Append(statusTitleList[i]).Append("\n");
 			
-			if(i < list1.Count)
+			if(i < statusList.Count)
 			{
-				returnValue.Append(list1[i]).Append("\n");
+				returnValue.Append(statusList[i]).Append("\n");
 			}
 		}
 		return returnValue.ToString();

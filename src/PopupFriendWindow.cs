@@ -325,16 +325,16 @@ public class PopupFriendWindow : PopupWindow
 			// Abs is used so that a period with a negative sign still reads as elapsed time.
 			// Example: -2 days 3 h is shown as "2 … 3 … ".
 			TimeSpan period = TimeUtil.GetPeriod(_friend.lastAccessTime);
-			string text = Mathf.Abs(period.Days) + Locale.Locale.Localize("UI.Common.Day");
-			string text2 = Mathf.Abs(period.Hours) + Locale.Locale.Localize("UI.Common.Hour");
-			string text3 = Mathf.Abs(period.Minutes) + Locale.Locale.Localize("UI.Common.Minute");
+			string days = Mathf.Abs(period.Days) + Locale.Locale.Localize("UI.Common.Day");
+			string hours = Mathf.Abs(period.Hours) + Locale.Locale.Localize("UI.Common.Hour");
+			string minutes = Mathf.Abs(period.Minutes) + Locale.Locale.Localize("UI.Common.Minute");
 			this.builder.Length = 0;
-			this.builder.Append(text);
+			this.builder.Append(days);
 			this.builder.Append(" ");
-			this.builder.Append(text2);
+			this.builder.Append(hours);
 			this.builder.Append(" ");
-			this.builder.Append(text3);
-			string text4 = string.Format(Locale.Locale.Localize("UI.Friend.Before"), this.builder.ToString());
+			this.builder.Append(minutes);
+			string lastAccessAgo = string.Format(Locale.Locale.Localize("UI.Friend.Before"), this.builder.ToString());
 			this.labelCharacterName.text = _friend.name;
 			this.builder.Length = 0;
 			this.builder.Append(Locale.Locale.Localize("UI.Class." + _friend.classType.ToString()));
@@ -343,7 +343,7 @@ public class PopupFriendWindow : PopupWindow
 			this.labelCharacterClass.text = this.builder.ToString();
 			// Each stat line is added only when it is positive, so a zero rank or power hides that
 			// row completely.
-			this.labelCharacterInfo.text = ((_friend.arenaRanking <= 0) ? string.Empty : ("[d47a5f]" + Locale.Locale.Localize("UI.Friend.ArenaRank") + " : [-][f0d8b4]" + _friend.arenaRanking + "[-]\n")) + ((_friend.waveRanking <= 0) ? string.Empty : ("[d47a5f]" + Locale.Locale.Localize("UI.Friend.MonsterWaveRank") + " : [-][f0d8b4]" + _friend.waveRanking + "[-]\n")) + ((_friend.power <= 0) ? string.Empty : ("[d47a5f]" + Locale.Locale.Localize("UI.Friend.Power") + " : [-][f0d8b4]" + _friend.power + "[-]\n")) + ((_friend.lastAccessTime <= 0L) ? string.Empty : ("[d47a5f]" + Locale.Locale.Localize("UI.Friend.LastAccessTime") + " : [-][f0d8b4]" + text4 + "[-]\n"));
+			this.labelCharacterInfo.text = ((_friend.arenaRanking <= 0) ? string.Empty : ("[d47a5f]" + Locale.Locale.Localize("UI.Friend.ArenaRank") + " : [-][f0d8b4]" + _friend.arenaRanking + "[-]\n")) + ((_friend.waveRanking <= 0) ? string.Empty : ("[d47a5f]" + Locale.Locale.Localize("UI.Friend.MonsterWaveRank") + " : [-][f0d8b4]" + _friend.waveRanking + "[-]\n")) + ((_friend.power <= 0) ? string.Empty : ("[d47a5f]" + Locale.Locale.Localize("UI.Friend.Power") + " : [-][f0d8b4]" + _friend.power + "[-]\n")) + ((_friend.lastAccessTime <= 0L) ? string.Empty : ("[d47a5f]" + Locale.Locale.Localize("UI.Friend.LastAccessTime") + " : [-][f0d8b4]" + lastAccessAgo + "[-]\n"));
 		}
 	}
 
@@ -370,17 +370,17 @@ public class PopupFriendWindow : PopupWindow
 			this.builder.Append(_friendApply.characterLevel);
 			this.labelCharacterClass.text = this.builder.ToString();
 			TimeSpan period = TimeUtil.GetPeriod(_friendApply.lastAccessTime);
-			string text = Mathf.Abs(period.Days) + Locale.Locale.Localize("UI.Common.Day");
-			string text2 = Mathf.Abs(period.Hours) + Locale.Locale.Localize("UI.Common.Hour");
-			string text3 = Mathf.Abs(period.Minutes) + Locale.Locale.Localize("UI.Common.Minute");
+			string days = Mathf.Abs(period.Days) + Locale.Locale.Localize("UI.Common.Day");
+			string hours = Mathf.Abs(period.Hours) + Locale.Locale.Localize("UI.Common.Hour");
+			string minutes = Mathf.Abs(period.Minutes) + Locale.Locale.Localize("UI.Common.Minute");
 			this.builder.Length = 0;
-			this.builder.Append(text);
+			this.builder.Append(days);
 			this.builder.Append(" ");
-			this.builder.Append(text2);
+			this.builder.Append(hours);
 			this.builder.Append(" ");
-			this.builder.Append(text3);
-			string text4 = string.Format(Locale.Locale.Localize("UI.Friend.Before"), this.builder.ToString());
-			this.labelCharacterInfo.text = ((_friendApply.power <= 0) ? string.Empty : ("[d47a5f]" + Locale.Locale.Localize("UI.Friend.Power") + " : [-][f0d8b4]" + _friendApply.power + "[-]\n")) + "[d47a5f]" + Locale.Locale.Localize("UI.Friend.LastAccessTime") + " : [-][f0d8b4]" + text4 + "[-]\n";
+			this.builder.Append(minutes);
+			string lastAccessAgo = string.Format(Locale.Locale.Localize("UI.Friend.Before"), this.builder.ToString());
+			this.labelCharacterInfo.text = ((_friendApply.power <= 0) ? string.Empty : ("[d47a5f]" + Locale.Locale.Localize("UI.Friend.Power") + " : [-][f0d8b4]" + _friendApply.power + "[-]\n")) + "[d47a5f]" + Locale.Locale.Localize("UI.Friend.LastAccessTime") + " : [-][f0d8b4]" + lastAccessAgo + "[-]\n";
 		}
 	}
 
@@ -394,8 +394,8 @@ public class PopupFriendWindow : PopupWindow
 		{
 			return;
 		}
-		string text = data.Get("Type").ToString();
-		if (text == PopupFriendWindow.CurrentFriendButtonType.FriendDelete.ToString())
+		string buttonType = data.Get("Type").ToString();
+		if (buttonType == PopupFriendWindow.CurrentFriendButtonType.FriendDelete.ToString())
 		{
 			if (!this.CheckSelectFriend())
 			{
@@ -410,7 +410,7 @@ public class PopupFriendWindow : PopupWindow
 			Popup.ShowPopup(Popup.PopupSetType.TwoButton, "6. Panel_Friend", 450, 300, this.builder.ToString(), 15);
 			return;
 		}
-		if (text == PopupFriendWindow.CurrentFriendButtonType.SendGift.ToString())
+		if (buttonType == PopupFriendWindow.CurrentFriendButtonType.SendGift.ToString())
 		{
 			if (!this.CheckSelectFriend())
 			{
@@ -422,11 +422,11 @@ public class PopupFriendWindow : PopupWindow
 			this.friendList.selectedFriendListContent.IsEnable = false;
 			return;
 		}
-		if (text == PopupFriendWindow.RecommendedFriendButtonType.ListRefresh.ToString())
+		if (buttonType == PopupFriendWindow.RecommendedFriendButtonType.ListRefresh.ToString())
 		{
 			return;
 		}
-		if (text == PopupFriendWindow.RecommendedFriendButtonType.RequestFriend.ToString())
+		if (buttonType == PopupFriendWindow.RecommendedFriendButtonType.RequestFriend.ToString())
 		{
 			if (!this.CheckSelectFriend())
 			{
@@ -435,7 +435,7 @@ public class PopupFriendWindow : PopupWindow
 			SingletonMonoBehaviour<UILobbyManager>.Instance.FriendRequest(this.selectFriend.id);
 			return;
 		}
-		if (text == PopupFriendWindow.ReceivedFriendButtonType.RefuseAccept.ToString())
+		if (buttonType == PopupFriendWindow.ReceivedFriendButtonType.RefuseAccept.ToString())
 		{
 			if (!this.CheckSelectFriendApply())
 			{
@@ -444,7 +444,7 @@ public class PopupFriendWindow : PopupWindow
 			SingletonMonoBehaviour<UILobbyManager>.Instance.FriendApplyDelete(this.selectFriendApply.id);
 			return;
 		}
-		if (text == PopupFriendWindow.ReceivedFriendButtonType.Accept.ToString())
+		if (buttonType == PopupFriendWindow.ReceivedFriendButtonType.Accept.ToString())
 		{
 			if (!this.CheckSelectFriendApply())
 			{
@@ -453,7 +453,7 @@ public class PopupFriendWindow : PopupWindow
 			SingletonMonoBehaviour<UILobbyManager>.Instance.FriendAccept(this.selectFriendApply.id);
 			return;
 		}
-		if (text == PopupFriendWindow.CurrentFriendButtonType.FriendInfo.ToString())
+		if (buttonType == PopupFriendWindow.CurrentFriendButtonType.FriendInfo.ToString())
 		{
 			if (!this.CheckSelectFriend())
 			{
@@ -462,7 +462,7 @@ public class PopupFriendWindow : PopupWindow
 			SingletonMonoBehaviour<UILobbyManager>.Instance.CharacterDetailInfo(this.selectFriend.name);
 			return;
 		}
-		if (text == PopupFriendWindow.ReceivedFriendButtonType.ReceivedFriendInfo.ToString())
+		if (buttonType == PopupFriendWindow.ReceivedFriendButtonType.ReceivedFriendInfo.ToString())
 		{
 			if (!this.CheckSelectFriendApply())
 			{
@@ -485,16 +485,16 @@ public class PopupFriendWindow : PopupWindow
 	/// </summary>
 	public void ClickMoveDown()
 	{
-		int num = this.getCurrentTabMenuCount();
-		if (num > 4)
+		int overflowRows = this.getCurrentTabMenuCount();
+		if (overflowRows > 4)
 		{
-			num -= 5;
-			int num2 = 30;
-			int num3 = -78;
-			num2 += num * 105;
-			num3 -= num * 105;
-			this.friendList.transform.localPosition = new Vector3(-255f, (float)num2);
-			this.friendList.GetComponent<UIPanel>().clipOffset = new Vector2(0f, (float)num3);
+			overflowRows -= 5;
+			int listY = 30;
+			int clipOffsetY = -78;
+			listY += overflowRows * 105;
+			clipOffsetY -= overflowRows * 105;
+			this.friendList.transform.localPosition = new Vector3(-255f, (float)listY);
+			this.friendList.GetComponent<UIPanel>().clipOffset = new Vector2(0f, (float)clipOffsetY);
 			this.friendList.GetComponent<UIScrollViewExternal>().Scroll(-0.01f);
 		}
 	}
@@ -566,12 +566,12 @@ public class PopupFriendWindow : PopupWindow
 			{
 				if (current.id == _friendId)
 				{
-					int num = this.currentFriendList.FindIndex((FriendModel obj) => obj.id == _friendId);
-					if (num >= 0)
+					int friendIndex = this.currentFriendList.FindIndex((FriendModel obj) => obj.id == _friendId);
+					if (friendIndex >= 0)
 					{
 						this.currentFriendList.Remove(current);
 						this.friendList.FriendListData = this.currentFriendList;
-						this.friendList.OnRemoveFriend(num);
+						this.friendList.OnRemoveFriend(friendIndex);
 					}
 					this.builder.Length = 0;
 					this.builder.Append(Locale.Locale.Localize("UI.Friend.Title"));
@@ -591,12 +591,12 @@ public class PopupFriendWindow : PopupWindow
 			{
 				if (current2.id == _friendId)
 				{
-					int num2 = this.receivedFriendList.FindIndex((FriendApplyModel obj) => obj.id == _friendId);
-					if (num2 >= 0)
+					int applyIndex = this.receivedFriendList.FindIndex((FriendApplyModel obj) => obj.id == _friendId);
+					if (applyIndex >= 0)
 					{
 						this.receivedFriendList.Remove(current2);
 						this.friendList.FriendApplyListData = this.receivedFriendList;
-						this.friendList.OnRemoveFriend(num2);
+						this.friendList.OnRemoveFriend(applyIndex);
 					}
 					break;
 				}
@@ -631,12 +631,12 @@ public class PopupFriendWindow : PopupWindow
 	{
 		if (this.receivedFriendList != null)
 		{
-			int num = this.receivedFriendList.FindIndex((FriendApplyModel obj) => obj.id == _friendApplyId);
-			if (num >= 0)
+			int applyIndex = this.receivedFriendList.FindIndex((FriendApplyModel obj) => obj.id == _friendApplyId);
+			if (applyIndex >= 0)
 			{
-				this.receivedFriendList.RemoveAt(num);
+				this.receivedFriendList.RemoveAt(applyIndex);
 				this.friendList.FriendApplyListData = this.receivedFriendList;
-				this.friendList.OnRemoveFriend(num);
+				this.friendList.OnRemoveFriend(applyIndex);
 				if (friend != null)
 				{
 					this.currentFriendList.Add(friend);
@@ -683,11 +683,11 @@ public class PopupFriendWindow : PopupWindow
 	public void UpdateRemainGift()
 	{
 		this.staminaCnt = this.currentFriendList.Count;
-		int num = this.staminaCnt - (SingletonMonoBehaviour<UILobbyManager>.Instance.GetFriendGiftMaxCount() - SingletonMonoBehaviour<UILobbyManager>.Instance.GetFriendGiftLeftCount());
+		int remainGift = this.staminaCnt - (SingletonMonoBehaviour<UILobbyManager>.Instance.GetFriendGiftMaxCount() - SingletonMonoBehaviour<UILobbyManager>.Instance.GetFriendGiftLeftCount());
 		this.builder.Length = 0;
 		this.builder.Append(Locale.Locale.Localize("UI.Friend.RemainGift"));
 		this.builder.Append(" : ");
-		this.builder.Append(num);
+		this.builder.Append(remainGift);
 		this.builder.Append("/");
 		this.builder.Append(this.staminaCnt);
 		this.labelRemainGiftNum.text = this.builder.ToString();

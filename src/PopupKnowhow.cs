@@ -55,7 +55,7 @@ public class PopupKnowhow : PopupWindow, IBackKeyResponse
 	private Dictionary<string, int> dicOpenLevel = new Dictionary<string, int>();
 
 	StringBuilder builder = new StringBuilder();
-	StringBuilder b1 = new StringBuilder();
+	StringBuilder levelBuilder = new StringBuilder();
 	#region //// Init
 
 	/// <summary>
@@ -187,15 +187,15 @@ public class PopupKnowhow : PopupWindow, IBackKeyResponse
 			builder.Append(Locale.Locale.Localize("UI.Lobby.Pet"));
 			builder.Append("][-]");
 
-			b1.Length = 0;
-			b1.Append("[e10702]");
-			b1.Append(Locale.Locale.Localize("UI.Status.Level"));
-			b1.Append(" ");
-			b1.Append(Constants.OPEN_PET_LEVEL);
-			b1.Append("[-]");
+			levelBuilder.Length = 0;
+			levelBuilder.Append("[e10702]");
+			levelBuilder.Append(Locale.Locale.Localize("UI.Status.Level"));
+			levelBuilder.Append(" ");
+			levelBuilder.Append(Constants.OPEN_PET_LEVEL);
+			levelBuilder.Append("[-]");
 
 
-			string desText = string.Format(Locale.Locale.Localize("UI.Tutorial.CloseButton.Pet"), builder.ToString(), b1.ToString());
+			string desText = string.Format(Locale.Locale.Localize("UI.Tutorial.CloseButton.Pet"), builder.ToString(), levelBuilder.ToString());
 			
 			Popup.ShowPopup(Popup.PopupSetType.OneButton, "Root Panel", 600, 300, desText, 20, "Pet");
 
@@ -211,14 +211,14 @@ public class PopupKnowhow : PopupWindow, IBackKeyResponse
 			builder.Append(Locale.Locale.Localize("UI.Lobby."+ windowName));
 			builder.Append("][-]");
 
-			b1.Length = 0;
-			b1.Append("[e10702]");
-			b1.Append(Locale.Locale.Localize("UI.Status.Level"));
-			b1.Append(" ");
-			b1.Append(dicOpenLevel[_go.name]);
-			b1.Append("[-]");
+			levelBuilder.Length = 0;
+			levelBuilder.Append("[e10702]");
+			levelBuilder.Append(Locale.Locale.Localize("UI.Status.Level"));
+			levelBuilder.Append(" ");
+			levelBuilder.Append(dicOpenLevel[_go.name]);
+			levelBuilder.Append("[-]");
 
-			string desText = string.Format(Locale.Locale.Localize("UI.Tutorial.CloseButton."+ windowName), builder.ToString(), b1.ToString());
+			string desText = string.Format(Locale.Locale.Localize("UI.Tutorial.CloseButton."+ windowName), builder.ToString(), levelBuilder.ToString());
 			
 			Popup.ShowPopup(Popup.PopupSetType.OneButton, "Root Panel", 600, 300, desText, 20, windowName);
 
@@ -261,14 +261,14 @@ public class PopupKnowhow : PopupWindow, IBackKeyResponse
 					builder.Append(Locale.Locale.Localize("UI.Lobby." + windowName));
 					builder.Append("][-]");
 
-					b1.Length = 0;
-					b1.Append("[e10702]");
-					b1.Append(Locale.Locale.Localize("UI.Status.Level"));
-					b1.Append(" ");
-					b1.Append(pair.Value);
-					b1.Append("[-]");
+					levelBuilder.Length = 0;
+					levelBuilder.Append("[e10702]");
+					levelBuilder.Append(Locale.Locale.Localize("UI.Status.Level"));
+					levelBuilder.Append(" ");
+					levelBuilder.Append(pair.Value);
+					levelBuilder.Append("[-]");
 
-					string desText = string.Format(Locale.Locale.Localize("UI.Tutorial.CloseButton." + windowName), builder.ToString(), b1.ToString());
+					string desText = string.Format(Locale.Locale.Localize("UI.Tutorial.CloseButton." + windowName), builder.ToString(), levelBuilder.ToString());
 
 					Popup.ShowPopup(Popup.PopupSetType.OneButton, "Root Panel", 600, 300, desText, 20, windowName);
 

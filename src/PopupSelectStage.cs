@@ -107,8 +107,8 @@ public class PopupSelectStage : PopupWindow
                     Popup.ShowPopup(Popup.PopupSetType.OneButton, "Root Panel", 500, 300, message, 100);
                     break;
                 }
-                string str4 = string.Format(Locale.Locale.Localize("UI.SelectStage.NotHaveStageLicense.AfterClearEasy"), this.stageName);
-                Popup.ShowPopup(Popup.PopupSetType.OneButton, "Root Panel", 500, 300, str4, 100);
+                string licenseMessage = string.Format(Locale.Locale.Localize("UI.SelectStage.NotHaveStageLicense.AfterClearEasy"), this.stageName);
+                Popup.ShowPopup(Popup.PopupSetType.OneButton, "Root Panel", 500, 300, licenseMessage, 100);
                 break;
 
             case ButtonType.Button_GameStart:
@@ -163,8 +163,8 @@ public class PopupSelectStage : PopupWindow
                             if ((this.selectedDifficulty == StageData.StageDifficultyType.HELL) && (SingletonMonoBehaviour<PlayerManager>.Instance.level < StageManager.HELl_NECESSARY_LEVEL))
                             {
                                 SingletonMonoBehaviour<UISelectStageModeManager>.Instance.popupType = UISelectStageModeManager.PopupType.NotHaveStageLicense;
-                                string str5 = string.Format(Locale.Locale.Localize("UI.SelectStage.HELL.RG01_St06.NotNecessaryLv"), StageManager.HELl_NECESSARY_LEVEL);
-                                Popup.ShowPopup(Popup.PopupSetType.OneButton, "Root Panel", 500, 300, str5, 100);
+                                string levelMessage = string.Format(Locale.Locale.Localize("UI.SelectStage.HELL.RG01_St06.NotNecessaryLv"), StageManager.HELl_NECESSARY_LEVEL);
+                                Popup.ShowPopup(Popup.PopupSetType.OneButton, "Root Panel", 500, 300, levelMessage, 100);
                             }
                             else if (this.IsNotHaveStageLicense())
                             {
@@ -177,8 +177,8 @@ public class PopupSelectStage : PopupWindow
                                 }
                                 else
                                 {
-                                    string str7 = string.Format("[{0}] 쉬움 스테이지를 클리어 한 후 진입할 수 있습니다.", this.stageName);
-                                    Popup.ShowPopup(Popup.PopupSetType.OneButton, "Root Panel", 500, 300, str7, 100);
+                                    string clearEasyMessage = string.Format("[{0}] 쉬움 스테이지를 클리어 한 후 진입할 수 있습니다.", this.stageName);
+                                    Popup.ShowPopup(Popup.PopupSetType.OneButton, "Root Panel", 500, 300, clearEasyMessage, 100);
                                 }
                             }
                             else
@@ -192,10 +192,10 @@ public class PopupSelectStage : PopupWindow
                                 SingletonMonoBehaviour<UISelectStageModeManager>.Instance.OnShowPopupSelectStricker();
                                 // A result of -1 means no stage index was found, and then the
                                 // BuffTab entry is left unwritten.
-                                int num = SingletonMonoBehaviour<UISelectStageModeManager>.Instance.UI_OnGetSelectedStageIndex();
-                                if (num != -1)
+                                int stageIndex = SingletonMonoBehaviour<UISelectStageModeManager>.Instance.UI_OnGetSelectedStageIndex();
+                                if (stageIndex != -1)
                                 {
-                                    string str8 = (string) SingletonMonoBehaviour<StaticDataManager>.Instance.stageInfo[this.stageId].Name;
+                                    string selectedStageName = (string) SingletonMonoBehaviour<StaticDataManager>.Instance.stageInfo[this.stageId].Name;
                                     // Remove comes before Add because Add on a dictionary throws
                                     // when the key already exists.
                                     SingletonMonoBehaviour<PlayerManager>.Instance.temporarySceneInitValues.Remove("BuffTab");
@@ -204,11 +204,11 @@ public class PopupSelectStage : PopupWindow
                                     // "3,S01,Forest,HARD". A comma inside the stage name would
                                     // shift the fields for whoever splits this value.
                                     this.builder.Length = 0;
-                                    this.builder.Append(num);
+                                    this.builder.Append(stageIndex);
                                     this.builder.Append(",");
                                     this.builder.Append(this.stageId);
                                     this.builder.Append(",");
-                                    this.builder.Append(str8);
+                                    this.builder.Append(selectedStageName);
                                     this.builder.Append(",");
                                     this.builder.Append(this.selectedDifficulty);
                                     SingletonMonoBehaviour<PlayerManager>.Instance.temporarySceneInitValues.Add("BuffTab", this.builder.ToString());
@@ -229,8 +229,8 @@ public class PopupSelectStage : PopupWindow
                 this.builder.Append("[7c0000][");
                 this.builder.Append(Locale.Locale.Localize("UI.Common.STAMINA"));
                 this.builder.Append("][-]");
-                string str9 = string.Format(Locale.Locale.Localize("UI.Shop.RequestTicket"), Locale.Locale.Localize("UI.Common.STAMINA"), this.builder.ToString());
-                Popup.ShowPopup(Popup.PopupSetType.TwoButton, "Root Panel", 500, 300, str9, 0x10);
+                string staminaMessage = string.Format(Locale.Locale.Localize("UI.Shop.RequestTicket"), Locale.Locale.Localize("UI.Common.STAMINA"), this.builder.ToString());
+                Popup.ShowPopup(Popup.PopupSetType.TwoButton, "Root Panel", 500, 300, staminaMessage, 0x10);
                 break;
             }
         }
@@ -261,18 +261,18 @@ public class PopupSelectStage : PopupWindow
         this.iconStarNormal.gameObject.SetActive(false);
         this.iconStarHard.gameObject.SetActive(false);
         this.iconStarHell.gameObject.SetActive(false);
-        bool flag = false;
-        bool flag2 = false;
-        bool flag3 = false;
-        bool flag4 = false;
+        bool hasEasy = false;
+        bool hasNormal = false;
+        bool hasHard = false;
+        bool hasHell = false;
         StageStaticData data = SingletonMonoBehaviour<StaticDataManager>.Instance.stageInfo[this.stageId];
-        List<StageData.StageDifficultyType>.Enumerator enumerator2 = data.stageDifficultyList.GetEnumerator();
-        while (enumerator2.MoveNext())
+        List<StageData.StageDifficultyType>.Enumerator difficultyEnumerator = data.stageDifficultyList.GetEnumerator();
+        while (difficultyEnumerator.MoveNext())
         {
-            StageData.StageDifficultyType diff = enumerator2.Current;
+            StageData.StageDifficultyType diff = difficultyEnumerator.Current;
             if (diff == StageData.StageDifficultyType.EASY)
             {
-                flag = true;
+                hasEasy = true;
                 if (this.stageLicense != null)
                 {
                     this.iconStarEasy.SetActive(this.stageLicense.clearEasy);
@@ -281,7 +281,7 @@ public class PopupSelectStage : PopupWindow
             }
             if (diff == StageData.StageDifficultyType.NORMAL)
             {
-                flag2 = true;
+                hasNormal = true;
                 if (this.stageLicense != null)
                 {
                     this.iconStarNormal.SetActive(this.stageLicense.clearNormal);
@@ -290,7 +290,7 @@ public class PopupSelectStage : PopupWindow
             }
             if (diff == StageData.StageDifficultyType.HARD)
             {
-                flag3 = true;
+                hasHard = true;
                 if (this.stageLicense != null)
                 {
                     this.iconStarHard.SetActive(this.stageLicense.clearHard);
@@ -299,7 +299,7 @@ public class PopupSelectStage : PopupWindow
             }
             if (diff == StageData.StageDifficultyType.HELL)
             {
-                flag4 = true;
+                hasHell = true;
                 if (this.stageLicense != null)
                 {
                     this.iconStarHell.SetActive(this.stageLicense.clearHell);
@@ -347,20 +347,20 @@ public class PopupSelectStage : PopupWindow
                 }
                 else
                 {
-                    this.OnSetDifficultyButton(flag2, flag3, flag4);
+                    this.OnSetDifficultyButton(hasNormal, hasHard, hasHell);
                 }
             }
             else
             {
-                this.OnSetDifficultyButton(flag2, flag3, flag4);
+                this.OnSetDifficultyButton(hasNormal, hasHard, hasHell);
             }
         }
         // Buttons are shown or hidden only after the selection above, so the NORMAL, HARD and HELL
         // fallbacks in OnSetDifficulty see the active state left by the previous stage.
-        this.buttonEasy.gameObject.SetActive(flag);
-        this.buttonNormal.gameObject.SetActive(flag2);
-        this.buttonHard.gameObject.SetActive(flag3);
-        this.buttonHell.gameObject.SetActive(flag4);
+        this.buttonEasy.gameObject.SetActive(hasEasy);
+        this.buttonNormal.gameObject.SetActive(hasNormal);
+        this.buttonHard.gameObject.SetActive(hasHard);
+        this.buttonHell.gameObject.SetActive(hasHell);
     }
 
     /// <summary>
@@ -523,22 +523,22 @@ public class PopupSelectStage : PopupWindow
         this.iconClear.SetActive(false);
         // The cleared flag is computed but only the reward label and the reward request below
         // depend on this method's result.
-        bool flag = false;
+        bool cleared = false;
         if (_diff == StageData.StageDifficultyType.EASY)
         {
-            flag = this.stageLicense.clearEasy;
+            cleared = this.stageLicense.clearEasy;
         }
         else if (_diff == StageData.StageDifficultyType.NORMAL)
         {
-            flag = this.stageLicense.clearNormal;
+            cleared = this.stageLicense.clearNormal;
         }
         else if (_diff == StageData.StageDifficultyType.HARD)
         {
-            flag = this.stageLicense.clearHard;
+            cleared = this.stageLicense.clearHard;
         }
         else if (_diff == StageData.StageDifficultyType.HELL)
         {
-            flag = this.stageLicense.clearHell;
+            cleared = this.stageLicense.clearHell;
         }
         this.builder.Length = 0;
         this.builder.Append("[");
@@ -560,8 +560,8 @@ public class PopupSelectStage : PopupWindow
         this.addedExp.SetActive(SingletonMonoBehaviour<PlayerManager>.Instance.StageExpBonus(this.stageId) > 1f);
         if (this.addedExp.activeSelf)
         {
-            float num = (SingletonMonoBehaviour<PlayerManager>.Instance.StageExpBonus(this.stageId) * 100f) - 100f;
-            this.labelAddedExp.text = string.Format(Locale.Locale.Localize("UI.Hall.SubAddedExp"), num.ToString("f2"));
+            float expBonusPercent = (SingletonMonoBehaviour<PlayerManager>.Instance.StageExpBonus(this.stageId) * 100f) - 100f;
+            this.labelAddedExp.text = string.Format(Locale.Locale.Localize("UI.Hall.SubAddedExp"), expBonusPercent.ToString("f2"));
         }
         // The displayed experience is floored after the bonus: 101 base experience times 1.25
         // shows 126.
@@ -654,12 +654,12 @@ public class PopupSelectStage : PopupWindow
         this.builder.Append(this.stageId);
         this.builder.Append(".RecommendLv.");
         this.builder.Append(strArray[1].ToUpper());
-        string str = Locale.Locale.Localize(this.builder.ToString());
-        string str2 = string.Format(Locale.Locale.Localize("UI.SelectStage.RecommendedLevel"), str);
+        string recommendedLevel = Locale.Locale.Localize(this.builder.ToString());
+        string recommendedText = string.Format(Locale.Locale.Localize("UI.SelectStage.RecommendedLevel"), recommendedLevel);
         this.builder.Length = 0;
         this.builder.Append(this.stageName);
         this.builder.Append(" ");
-        this.builder.Append(str2);
+        this.builder.Append(recommendedText);
         this.labelStageName.text = this.builder.ToString();
     }
 
@@ -700,26 +700,26 @@ public class PopupSelectStage : PopupWindow
     /// </summary>
     private bool IsNotHaveStageLicense()
     {
-        bool flag = false;
+        bool notHave = false;
         switch (this.stageLicense.diffcult)
         {
             case StageData.StageDifficultyType.NULL:
-                flag = true;
+                notHave = true;
                 break;
 
             case StageData.StageDifficultyType.EASY:
-                flag = ((this.selectedDifficulty == StageData.StageDifficultyType.NORMAL) || (this.selectedDifficulty == StageData.StageDifficultyType.HARD)) || (this.selectedDifficulty == StageData.StageDifficultyType.HELL);
+                notHave = ((this.selectedDifficulty == StageData.StageDifficultyType.NORMAL) || (this.selectedDifficulty == StageData.StageDifficultyType.HARD)) || (this.selectedDifficulty == StageData.StageDifficultyType.HELL);
                 break;
 
             case StageData.StageDifficultyType.NORMAL:
-                flag = (this.selectedDifficulty == StageData.StageDifficultyType.HARD) || (this.selectedDifficulty == StageData.StageDifficultyType.HELL);
+                notHave = (this.selectedDifficulty == StageData.StageDifficultyType.HARD) || (this.selectedDifficulty == StageData.StageDifficultyType.HELL);
                 break;
 
             case StageData.StageDifficultyType.HARD:
-                flag = this.selectedDifficulty == StageData.StageDifficultyType.HELL;
+                notHave = this.selectedDifficulty == StageData.StageDifficultyType.HELL;
                 break;
         }
-        return flag;
+        return notHave;
     }
 
     /// <summary>
@@ -791,29 +791,29 @@ public class PopupSelectStage : PopupWindow
         if (SingletonMonoBehaviour<PlayerManager>.Instance.IsQuestStage)
         {
             // The saved value 3 has no case and falls back to "Easy", the same as 0.
-            int num = SingletonMonoBehaviour<PlayerPrefsManager>.Instance.GetInt("SelectedStageDifficulty", 0);
-            string str = "Easy";
-            if (num == 1)
+            int savedDifficulty = SingletonMonoBehaviour<PlayerPrefsManager>.Instance.GetInt("SelectedStageDifficulty", 0);
+            string difficultyName = "Easy";
+            if (savedDifficulty == 1)
             {
-                str = "Normal";
+                difficultyName = "Normal";
             }
-            else if (num == 2)
+            else if (savedDifficulty == 2)
             {
-                str = "Hard";
+                difficultyName = "Hard";
             }
-            else if (num == 4)
+            else if (savedDifficulty == 4)
             {
-                str = "Hell";
+                difficultyName = "Hell";
             }
             // The button is found by name anywhere in the scene. If the saved one is missing, a
             // "Button_Easy" object must exist, or GetComponent is called on null.
-            if (GameObject.Find("Button_" + str) == null)
+            if (GameObject.Find("Button_" + difficultyName) == null)
             {
                 this.OnCheckDifficultyButton(GameObject.Find("Button_Easy").GetComponent<UIToggle>());
             }
             else
             {
-                this.OnCheckDifficultyButton(GameObject.Find("Button_" + str).GetComponent<UIToggle>());
+                this.OnCheckDifficultyButton(GameObject.Find("Button_" + difficultyName).GetComponent<UIToggle>());
             }
         }
         this.StageBuffListController.OnCheckStageBuffData(SingletonMonoBehaviour<UISelectStageModeManager>.Instance.GetSelectedBuffList());
@@ -835,8 +835,8 @@ public class PopupSelectStage : PopupWindow
         this.addedExp.SetActive(SingletonMonoBehaviour<PlayerManager>.Instance.StageExpBonus(this.stageId) > 1f);
         if (this.addedExp.activeSelf)
         {
-            float num = (SingletonMonoBehaviour<PlayerManager>.Instance.StageExpBonus(this.stageId) * 100f) - 100f;
-            this.labelAddedExp.text = string.Format(Locale.Locale.Localize("UI.Hall.SubAddedExp"), num.ToString("f2"));
+            float expBonusPercent = (SingletonMonoBehaviour<PlayerManager>.Instance.StageExpBonus(this.stageId) * 100f) - 100f;
+            this.labelAddedExp.text = string.Format(Locale.Locale.Localize("UI.Hall.SubAddedExp"), expBonusPercent.ToString("f2"));
         }
     }
 

@@ -195,7 +195,7 @@ public class UILobbyManager : SingletonMonoBehaviour<UILobbyManager>, IBackKeyRe
 
 	private StringBuilder builder = new StringBuilder();
 
-	private StringBuilder b1 = new StringBuilder();
+	private StringBuilder levelBuilder = new StringBuilder();
 
 	[HideInInspector]
 	public GameObject MonsterWaveNewSeasonMark;
@@ -1855,13 +1855,13 @@ public class UILobbyManager : SingletonMonoBehaviour<UILobbyManager>, IBackKeyRe
 						builder.Append("[e10702][");
 						builder.Append(Locale.Locale.Localize("UI.Lobby." + tut.Key));
 						builder.Append("][-]");
-						b1.Length = 0;
-						b1.Append("[e10702]");
-						b1.Append(Locale.Locale.Localize("UI.Status.Level"));
-						b1.Append(" ");
-						b1.Append(tut.Value);
-						b1.Append("[-]");
-						string message = string.Format(Locale.Locale.Localize("UI.Tutorial.CloseButton." + tut.Key), builder.ToString(), b1.ToString());
+						levelBuilder.Length = 0;
+						levelBuilder.Append("[e10702]");
+						levelBuilder.Append(Locale.Locale.Localize("UI.Status.Level"));
+						levelBuilder.Append(" ");
+						levelBuilder.Append(tut.Value);
+						levelBuilder.Append("[-]");
+						string message = string.Format(Locale.Locale.Localize("UI.Tutorial.CloseButton." + tut.Key), builder.ToString(), levelBuilder.ToString());
 						UI_OnShowPopup(Popup.PopupSetType.OneButton, message, 20, tut.Key);
 						return true;
 					}
@@ -1885,12 +1885,12 @@ public class UILobbyManager : SingletonMonoBehaviour<UILobbyManager>, IBackKeyRe
 						builder.Append("[e10702][");
 						builder.Append(Locale.Locale.Localize("UI.Lobby." + tut.Key));
 						builder.Append("][-]");
-						b1.Length = 0;
-						b1.Append("[e10702]");
-						b1.Append(Locale.Locale.Localize("UI.Status.Level"));
-						b1.Append(tut.Value);
-						b1.Append("[-]");
-						string message = string.Format(Locale.Locale.Localize("UI.Tutorial.CloseButton." + tut.Key), builder.ToString(), b1.ToString());
+						levelBuilder.Length = 0;
+						levelBuilder.Append("[e10702]");
+						levelBuilder.Append(Locale.Locale.Localize("UI.Status.Level"));
+						levelBuilder.Append(tut.Value);
+						levelBuilder.Append("[-]");
+						string message = string.Format(Locale.Locale.Localize("UI.Tutorial.CloseButton." + tut.Key), builder.ToString(), levelBuilder.ToString());
 						UI_OnShowPopup(Popup.PopupSetType.OneButton, message, 20, tut.Key);
 						return true;
 					}
@@ -1907,12 +1907,12 @@ public class UILobbyManager : SingletonMonoBehaviour<UILobbyManager>, IBackKeyRe
 					builder.Append("[e10702][");
 					builder.Append(Locale.Locale.Localize("UI.Lobby." + tut.Key));
 					builder.Append("][-]");
-					b1.Length = 0;
-					b1.Append("[e10702]");
-					b1.Append(Locale.Locale.Localize("UI.Status.Level"));
-					b1.Append(tut.Value);
-					b1.Append("[-]");
-					string message = string.Format(Locale.Locale.Localize("UI.Tutorial.CloseButton." + tut.Key), builder.ToString(), b1.ToString());
+					levelBuilder.Length = 0;
+					levelBuilder.Append("[e10702]");
+					levelBuilder.Append(Locale.Locale.Localize("UI.Status.Level"));
+					levelBuilder.Append(tut.Value);
+					levelBuilder.Append("[-]");
+					string message = string.Format(Locale.Locale.Localize("UI.Tutorial.CloseButton." + tut.Key), builder.ToString(), levelBuilder.ToString());
 					UI_OnShowPopup(Popup.PopupSetType.OneButton, message, 20, tut.Key);
 					return true;
 				}
