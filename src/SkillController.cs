@@ -115,14 +115,14 @@ public class SkillController : MonoBehaviour
 		PlayerController component = base.gameObject.GetComponent<PlayerController>();
 		_classType = component.ClassInfo.ClassTypeName;
 		SkillData skillData = SingletonMonoBehaviour<StaticDataManager>.Instance.skill[_classType.ToString()];
-		SkillData skillData2 = SingletonMonoBehaviour<StaticDataManager>.Instance.skill["Item"];
+		SkillData itemSkillData = SingletonMonoBehaviour<StaticDataManager>.Instance.skill["Item"];
 		List<CharInfo.Skill> skillList = new List<CharInfo.Skill>();
 		List<string> skillSlotList = new List<string>();
 		List<ItemData.ItemSkill> itemSkillList = new List<ItemData.ItemSkill>();
 		skillList = component.GetSkillList();
 		skillSlotList = component.GetSkillSlotList();
 		itemSkillList = component.GetItemSkillList();
-		List<KritikaMobile.Network.Model.SeasonClassInfoModel> list = component.GetSeasonClassList();
+		List<KritikaMobile.Network.Model.SeasonClassInfoModel> seasonClassList = component.GetSeasonClassList();
 		Dictionary<string, SkillInfoPerLevel> dictionary = new Dictionary<string, SkillInfoPerLevel>();
 		SkillModifier skillModifier = component.GetSkillModifier();
 		SeasonSkillModifier ssm = component.ssm;
@@ -130,118 +130,118 @@ public class SkillController : MonoBehaviour
 		delayedSkillList = new List<Skill>();
 		foreach (ItemData.ItemSkill item in itemSkillList)
 		{
-			if (string.IsNullOrEmpty(item.skillId) || !skillData2.IsContain(item.skillId))
+			if (string.IsNullOrEmpty(item.skillId) || !itemSkillData.IsContain(item.skillId))
 			{
 				continue;
 			}
-			StaticData.Skill skill = skillData2[item.skillId];
+			StaticData.Skill skill = itemSkillData[item.skillId];
 			// PVP stages swap in a mode-specific variant of the item skill when one exists under
 			// the suffixed id. Otherwise the base skill is kept.
 			if (SingletonMonoBehaviour<StageManager>.Instance.isPvpMode && skill.hasPvpAltSkill)
 			{
-				string text = string.Empty;
+				string pvpSkillId = string.Empty;
 				if (SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.RIVAL_BATTLE)
 				{
-					text = item.skillId + "_Rival";
+					pvpSkillId = item.skillId + "_Rival";
 				}
 				else if (SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.TEAM_ARENA)
 				{
-					text = item.skillId + "_TeamArena";
+					pvpSkillId = item.skillId + "_TeamArena";
 				}
 				else if (component is ArenaOpponentController)
 				{
 					switch (SingletonMonoBehaviour<ArenaManager>.Instance.OpponentRank)
 					{
 					case ArenaManager.OpponentRankType.EASY:
-						text = item.skillId + "_Arena_Easy";
+						pvpSkillId = item.skillId + "_Arena_Easy";
 						break;
 					case ArenaManager.OpponentRankType.NORMAL:
-						text = item.skillId + "_Arena_Normal";
+						pvpSkillId = item.skillId + "_Arena_Normal";
 						break;
 					default:
-						text = item.skillId + "_Arena_Hard";
+						pvpSkillId = item.skillId + "_Arena_Hard";
 						break;
 					}
 				}
-				if (skillData2.IsContain(text))
+				if (itemSkillData.IsContain(pvpSkillId))
 				{
-					skill = skillData2[text];
+					skill = itemSkillData[pvpSkillId];
 				}
 			}
 			else if (SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.GUILD_WAR && skill.hasPvpAltSkill)
 			{
-				string text2 = item.skillId + "_GuildWar";
-				if (skillData2.IsContain(text2))
+				string guildWarSkillId = item.skillId + "_GuildWar";
+				if (itemSkillData.IsContain(guildWarSkillId))
 				{
-					skill = skillData2[text2];
+					skill = itemSkillData[guildWarSkillId];
 				}
 			}
-			Skill skill2 = new Skill(skill, item.skillLevel);
-			if (skill2.SkillData.skillType == StaticData.SkillBase.SkillType.INSTANT)
+			Skill itemSkill = new Skill(skill, item.skillLevel);
+			if (itemSkill.SkillData.skillType == StaticData.SkillBase.SkillType.INSTANT)
 			{
-				instanceSkillList.Add(skill2);
+				instanceSkillList.Add(itemSkill);
 			}
 			else
 			{
 				// In guild war these two pet skills are held back and only join skillList when
 				// UseDelayedSkillList runs.
-				if (SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.GUILD_WAR && (skill2.SkillData.id.StartsWith("Pet_004_Superior_Skill01") || skill2.SkillData.id.StartsWith("Pet_003_Superior_Skill01")))
+				if (SingletonMonoBehaviour<StageManager>.Instance.CurrentStageType == StageData.StageType.GUILD_WAR && (itemSkill.SkillData.id.StartsWith("Pet_004_Superior_Skill01") || itemSkill.SkillData.id.StartsWith("Pet_003_Superior_Skill01")))
 				{
-					delayedSkillList.Add(skill2);
+					delayedSkillList.Add(itemSkill);
 					continue;
 				}
-				this.skillList.Add(skill2);
+				this.skillList.Add(itemSkill);
 				// Mod skills from items and season classes are recorded before the class skills
 				// are built, because CreateSkill reads the dictionary for extra levels. Moving
 				// this loop after the class loop would drop those levels.
 				AddModSkill(dictionary, skill, item.skillLevel);
 			}
 		}
-		foreach (CharInfo.Skill item2 in skillList)
+		foreach (CharInfo.Skill classSkillInfo in skillList)
 		{
-			if (string.IsNullOrEmpty(item2.skillId) || !skillData.IsContain(item2.skillId))
+			if (string.IsNullOrEmpty(classSkillInfo.skillId) || !skillData.IsContain(classSkillInfo.skillId))
 			{
 				continue;
 			}
 			// A base EmergencyEscape is skipped when an awakened version is also owned, so only
 			// one escape skill exists.
-			if (item2.skillId.StartsWith("EmergencyEscape") && SingletonMonoBehaviour<GameUtilManager>.Instance.statusModule.IsAwakenVersionExist(item2.skillId, _classType.ToString(), skillList))
+			if (classSkillInfo.skillId.StartsWith("EmergencyEscape") && SingletonMonoBehaviour<GameUtilManager>.Instance.statusModule.IsAwakenVersionExist(classSkillInfo.skillId, _classType.ToString(), skillList))
 			{
 				continue;
 			}
-			Skill skill3 = CreateSkill(skillData[item2.skillId], item2.skillLevel, dictionary, skillModifier, ssm);
-			this.skillList.Add(skill3);
-			if (skillData[item2.skillId].isDeadlySkill)
+			Skill classSkill = CreateSkill(skillData[classSkillInfo.skillId], classSkillInfo.skillLevel, dictionary, skillModifier, ssm);
+			this.skillList.Add(classSkill);
+			if (skillData[classSkillInfo.skillId].isDeadlySkill)
 			{
 				if (_exSkill == null)
 				{
 					// The special skill is set only from the newest owned awaken version, and the
 					// first match wins.
-					string currentSkillVersionId = GetCurrentSkillVersionId(item2.skillId, skillData, skillList);
-					if (currentSkillVersionId == item2.skillId)
+					string currentSkillVersionId = GetCurrentSkillVersionId(classSkillInfo.skillId, skillData, skillList);
+					if (currentSkillVersionId == classSkillInfo.skillId)
 					{
-						_exSkill = skill3;
+						_exSkill = classSkill;
 					}
 				}
 			}
-			else if (item2.skillId.StartsWith("Dash_SuperAwaken"))
+			else if (classSkillInfo.skillId.StartsWith("Dash_SuperAwaken"))
 			{
-				_dashSkill = skill3;
+				_dashSkill = classSkill;
 			}
-			else if (item2.skillId.StartsWith(Constants.DASH_SKILL_AWAKEN_ID))
+			else if (classSkillInfo.skillId.StartsWith(Constants.DASH_SKILL_AWAKEN_ID))
 			{
 				if (_dashSkill == null)
 				{
-					_dashSkill = skill3;
+					_dashSkill = classSkill;
 				}
-				else if (_dashSkill.SkillData.id.Length < item2.skillId.Length)
+				else if (_dashSkill.SkillData.id.Length < classSkillInfo.skillId.Length)
 				{
-					_dashSkill = skill3;
+					_dashSkill = classSkill;
 				}
 			}
-			else if (item2.skillId == Constants.DASH_SKILL_ID && _dashSkill == null)
+			else if (classSkillInfo.skillId == Constants.DASH_SKILL_ID && _dashSkill == null)
 			{
-				_dashSkill = skill3;
+				_dashSkill = classSkill;
 			}
 		}
 		foreach (string item3 in skillSlotList)
@@ -261,41 +261,41 @@ public class SkillController : MonoBehaviour
 		// replaced by every season class at level 70, so all season skills load at level 7.
 		if (SingletonMonoBehaviour<AccountManager>.Instance.dailyPremiumKaratModule.remainDays > -1 && (SingletonMonoBehaviour<GameUtilManager>.Instance.IsMainCharacter(SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.order) || SingletonMonoBehaviour<GameUtilManager>.Instance.IsSubCharacter(SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.order)))
 		{
-			if (list == null)
+			if (seasonClassList == null)
 			{
-				list = new List<KritikaMobile.Network.Model.SeasonClassInfoModel>();
+				seasonClassList = new List<KritikaMobile.Network.Model.SeasonClassInfoModel>();
 			}
-			list.Clear();
-			foreach (SeasonClassInfo item4 in SingletonMonoBehaviour<StaticDataManager>.Instance.seasonClassData.seasonClassList)
+			seasonClassList.Clear();
+			foreach (SeasonClassInfo seasonClass in SingletonMonoBehaviour<StaticDataManager>.Instance.seasonClassData.seasonClassList)
 			{
 				KritikaMobile.Network.Model.SeasonClassInfoModel seasonClassInfoModel = new KritikaMobile.Network.Model.SeasonClassInfoModel();
-				seasonClassInfoModel.className = item4.className.ToString();
+				seasonClassInfoModel.className = seasonClass.className.ToString();
 				seasonClassInfoModel.level = 70;
-				list.Add(seasonClassInfoModel);
+				seasonClassList.Add(seasonClassInfoModel);
 			}
 		}
-		if (list != null)
+		if (seasonClassList != null)
 		{
-			foreach (KritikaMobile.Network.Model.SeasonClassInfoModel item5 in list)
+			foreach (KritikaMobile.Network.Model.SeasonClassInfoModel seasonClassModel in seasonClassList)
 			{
-				SeasonClassInfo seasonClassInfoByLevel = StaticFunctions.GetSeasonClassInfoByLevel(item5);
+				SeasonClassInfo seasonClassInfoByLevel = StaticFunctions.GetSeasonClassInfoByLevel(seasonClassModel);
 				if (seasonClassInfoByLevel == null || string.IsNullOrEmpty(seasonClassInfoByLevel.skillId))
 				{
 					continue;
 				}
 				// Season skill level from character level: level 70 gives (70-5)/10+1 = 7, and
 				// level 15 gives 2. Integer division, so below level 15 the result is 1 or less.
-				int num = (item5.level - 5) / 10 + 1;
-				StaticData.Skill skill4 = SingletonMonoBehaviour<StaticDataManager>.Instance.skill["SeasonClass"][seasonClassInfoByLevel.skillId];
-				Skill skill5 = new Skill(skill4, num);
-				if (skill5.SkillData.skillType == StaticData.SkillBase.SkillType.INSTANT)
+				int seasonSkillLevel = (seasonClassModel.level - 5) / 10 + 1;
+				StaticData.Skill seasonSkillData = SingletonMonoBehaviour<StaticDataManager>.Instance.skill["SeasonClass"][seasonClassInfoByLevel.skillId];
+				Skill seasonSkill = new Skill(seasonSkillData, seasonSkillLevel);
+				if (seasonSkill.SkillData.skillType == StaticData.SkillBase.SkillType.INSTANT)
 				{
-					instanceSkillList.Add(skill5);
+					instanceSkillList.Add(seasonSkill);
 				}
 				else
 				{
-					this.skillList.Add(skill5);
-					AddModSkill(dictionary, skill4, num);
+					this.skillList.Add(seasonSkill);
+					AddModSkill(dictionary, seasonSkillData, seasonSkillLevel);
 				}
 			}
 		}
@@ -585,14 +585,14 @@ public class SkillController : MonoBehaviour
 
 	public Vector3 AutoTarget(Vector2 distance, Vector2 twoAngle, Vector3 forward, bool enablePriorityTargeting)
 	{
-		Vector3 zero = Vector3.zero;
+		Vector3 aim = Vector3.zero;
 		// A zero range or zero cone turns auto-aim off, and the skill fires along the given
 		// forward.
 		if (distance.magnitude <= 0f || twoAngle.magnitude <= 0f)
 		{
 			return forward;
 		}
-		GameObject gameObject = null;
+		GameObject target = null;
 		Collider[] array = Physics.OverlapSphere(base.transform.position, distance.magnitude);
 		Collider[] array2 = array;
 		foreach (Collider collider in array2)
@@ -604,63 +604,63 @@ public class SkillController : MonoBehaviour
 			{
 				continue;
 			}
-			Vector3 vector = collider.transform.position.ToXZ() - tr.position.ToXZ();
-			float magnitude = vector.magnitude;
+			Vector3 toCandidate = collider.transform.position.ToXZ() - tr.position.ToXZ();
+			float candidateDistance = toCandidate.magnitude;
 			// The ring runs from distance.x to distance.y on the XZ plane. The sphere query uses
 			// the vector's full magnitude as its radius, so it is at least as large as distance.y.
-			if (!(magnitude >= distance.x) || !(magnitude <= distance.y))
+			if (!(candidateDistance >= distance.x) || !(candidateDistance <= distance.y))
 			{
 				continue;
 			}
-			float num = Vector3.Angle(forward, vector);
-			float num2 = (tr.worldToLocalMatrix.MultiplyVector(vector).x < 0f) ? twoAngle.x : twoAngle.y;
-			num2 = Mathf.Abs(num2);
-			if (!(num <= num2))
+			float candidateAngle = Vector3.Angle(forward, toCandidate);
+			float coneHalfAngle = (tr.worldToLocalMatrix.MultiplyVector(toCandidate).x < 0f) ? twoAngle.x : twoAngle.y;
+			coneHalfAngle = Mathf.Abs(coneHalfAngle);
+			if (!(candidateAngle <= coneHalfAngle))
 			{
 				continue;
 			}
-			if (!gameObject)
+			if (!target)
 			{
-				gameObject = collider.gameObject;
+				target = collider.gameObject;
 				continue;
 			}
-			Vector3 vector2 = gameObject.transform.position - tr.position;
+			Vector3 toTarget = target.transform.position - tr.position;
 			if (enablePriorityTargeting)
 			{
-				EnemyController component2 = gameObject.GetComponent<EnemyController>();
+				EnemyController targetEnemy = target.GetComponent<EnemyController>();
 				EnemyController enemyController = component as EnemyController;
-				if (component2 != null && enemyController != null && component2.npcData.Rank < enemyController.npcData.Rank && enemyController.npcData.Rank != NpcData.NPCRankType.EVENT)
+				if (targetEnemy != null && enemyController != null && targetEnemy.npcData.Rank < enemyController.npcData.Rank && enemyController.npcData.Rank != NpcData.NPCRankType.EVENT)
 				{
-					gameObject = collider.gameObject;
+					target = collider.gameObject;
 					continue;
 				}
 			}
-			float num3 = Vector3.Angle(forward, vector2);
+			float targetAngle = Vector3.Angle(forward, toTarget);
 			// The candidate replaces the current pick only when the pick sits at a wider angle. So
 			// the target closest to the facing direction wins, and ties go to the nearer target,
 			// then to the one further right in local space.
-			if (num3 > num)
+			if (targetAngle > candidateAngle)
 			{
-				gameObject = collider.gameObject;
+				target = collider.gameObject;
 			}
 			else
 			{
-				if (!(num3 == num))
+				if (!(targetAngle == candidateAngle))
 				{
 					continue;
 				}
-				float magnitude2 = vector2.magnitude;
-				if (magnitude2 > magnitude)
+				float targetDistance = toTarget.magnitude;
+				if (targetDistance > candidateDistance)
 				{
-					gameObject = collider.gameObject;
+					target = collider.gameObject;
 				}
-				else if (magnitude2 == magnitude)
+				else if (targetDistance == candidateDistance)
 				{
-					float x = tr.worldToLocalMatrix.MultiplyVector(vector).x;
-					float x2 = tr.worldToLocalMatrix.MultiplyVector(vector2).x;
-					if (x > x2)
+					float candidateX = tr.worldToLocalMatrix.MultiplyVector(toCandidate).x;
+					float targetX = tr.worldToLocalMatrix.MultiplyVector(toTarget).x;
+					if (candidateX > targetX)
 					{
-						gameObject = collider.gameObject;
+						target = collider.gameObject;
 						// On a full tie, a candidate that was last call's target is kept and the
 						// scan stops, so the aim does not flip between equal targets from one call
 						// to the next.
@@ -672,18 +672,18 @@ public class SkillController : MonoBehaviour
 				}
 			}
 		}
-		if ((bool)gameObject)
+		if ((bool)target)
 		{
-			zero = gameObject.transform.position.ToXZ() - base.transform.position.ToXZ();
+			aim = target.transform.position.ToXZ() - base.transform.position.ToXZ();
 		}
 		// With no target found, or a target exactly on this position, the caller's forward is used
 		// so the result is never a zero vector.
-		if (zero == Vector3.zero)
+		if (aim == Vector3.zero)
 		{
-			zero = forward;
+			aim = forward;
 		}
-		prevTarget = gameObject;
-		return zero;
+		prevTarget = target;
+		return aim;
 	}
 
 	public UseSkillResult UseSkillRequest(BuffData buffData, int buffLevel)
