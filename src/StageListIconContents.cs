@@ -97,23 +97,23 @@ public class StageListIconContents : MonoBehaviour
 		line.spriteName = "deco_mapline_" + lineNumList[index];
 		line.MakePixelPerfect();
 		((Component)line).transform.localScale = new Vector3(1.2f, 1.2f, 1f);
-		int num = SingletonMonoBehaviour<UISelectStageModeManager>.Instance.numPerGroup;
+		int perGroup = SingletonMonoBehaviour<UISelectStageModeManager>.Instance.numPerGroup;
 		// Position within the row; rows after the first run backwards. For example, with
 		// numPerGroup 6, index 8 gives 6 - 2 - 1 = 3.
-		int num2 = ((Mathf.FloorToInt((float)(index / num)) != 0) ? (num - Mathf.FloorToInt((float)(index % num)) - 1) : Mathf.FloorToInt((float)(index % num)));
+		int rowPosition = ((Mathf.FloorToInt((float)(index / perGroup)) != 0) ? (perGroup - Mathf.FloorToInt((float)(index % perGroup)) - 1) : Mathf.FloorToInt((float)(index % perGroup)));
 		// Index 5 is pinned to TopLeft; otherwise the pivot alternates by the parity of the row
 		// position and flips side on later rows.
 		if (index == 5)
 		{
 			((Component)line).gameObject.GetComponent<UIWidget>().pivot = UIWidget.Pivot.TopLeft;
 		}
-		else if (Mathf.FloorToInt((float)(index / num)) == 0)
+		else if (Mathf.FloorToInt((float)(index / perGroup)) == 0)
 		{
-			((Component)line).gameObject.GetComponent<UIWidget>().pivot = ((Mathf.FloorToInt((float)(num2 % 2)) != 0) ? UIWidget.Pivot.BottomLeft : UIWidget.Pivot.TopLeft);
+			((Component)line).gameObject.GetComponent<UIWidget>().pivot = ((Mathf.FloorToInt((float)(rowPosition % 2)) != 0) ? UIWidget.Pivot.BottomLeft : UIWidget.Pivot.TopLeft);
 		}
 		else
 		{
-			((Component)line).gameObject.GetComponent<UIWidget>().pivot = ((Mathf.FloorToInt((float)(num2 % 2)) != 0) ? UIWidget.Pivot.BottomRight : UIWidget.Pivot.TopRight);
+			((Component)line).gameObject.GetComponent<UIWidget>().pivot = ((Mathf.FloorToInt((float)(rowPosition % 2)) != 0) ? UIWidget.Pivot.BottomRight : UIWidget.Pivot.TopRight);
 		}
 		((Component)line).transform.localPosition = Vector3.zero;
 		// Stage numbers are 1-based and padded to two digits.
@@ -265,8 +265,8 @@ public class StageListIconContents : MonoBehaviour
 	{
 		// The tip is shifted for icons at the map edges: indices 0 and 11 go right by 30, 5 and 6
 		// go left by 50.
-		float num = ((index == 0 || index == 11) ? 30f : ((index != 5 && index != 6) ? 3f : (-50f)));
-		tipInfo.transform.localPosition = new Vector3(num, tipInfo.transform.localPosition.y, 1f);
+		float tipX = ((index == 0 || index == 11) ? 30f : ((index != 5 && index != 6) ? 3f : (-50f)));
+		tipInfo.transform.localPosition = new Vector3(tipX, tipInfo.transform.localPosition.y, 1f);
 		tipInfo.SetActive(true);
 	}
 

@@ -35,7 +35,7 @@ public class StatusStandardChecker
 		{
 			return false;
 		}
-		int num = 0;
+		int count = 0;
 		foreach (global::Lobby.Inventory.SlotData slotData in itemList)
 		{
 			if (slotData.Part == global::StaticData.ItemData.Equip.PartType.WEAPON || slotData.Part == global::StaticData.ItemData.Equip.PartType.HEAD || slotData.Part == global::StaticData.ItemData.Equip.PartType.UPPER || slotData.Part == global::StaticData.ItemData.Equip.PartType.LOWER || slotData.Part == global::StaticData.ItemData.Equip.PartType.HAND || slotData.Part == global::StaticData.ItemData.Equip.PartType.FOOT || slotData.Part == global::StaticData.ItemData.Equip.PartType.EAR || slotData.Part == global::StaticData.ItemData.Equip.PartType.NECK || slotData.Part == global::StaticData.ItemData.Equip.PartType.FINGER)
@@ -45,12 +45,12 @@ public class StatusStandardChecker
 				{
 					return false;
 				}
-				num++;
+				count++;
 			}
 		}
-		// This catches empty slots. With eight parts at +10 and no ring, num is 8, which is below
+		// This catches empty slots. With eight parts at +10 and no ring, count is 8, which is below
 		// 9, so the check fails.
-		if (num < global::StatusStandardChecker.EQUIPMENT_PART_TYPE_COUNT)
+		if (count < global::StatusStandardChecker.EQUIPMENT_PART_TYPE_COUNT)
 		{
 			return false;
 		}
@@ -73,18 +73,18 @@ public class StatusStandardChecker
 		{
 			return false;
 		}
-		int num = 0;
+		int count = 0;
 		foreach (global::Lobby.Inventory.SlotData slotData in itemList)
 		{
 			if (slotData.Part == global::StaticData.ItemData.Equip.PartType.WEAPON || slotData.Part == global::StaticData.ItemData.Equip.PartType.HEAD || slotData.Part == global::StaticData.ItemData.Equip.PartType.UPPER || slotData.Part == global::StaticData.ItemData.Equip.PartType.LOWER || slotData.Part == global::StaticData.ItemData.Equip.PartType.HAND || slotData.Part == global::StaticData.ItemData.Equip.PartType.FOOT || slotData.Part == global::StaticData.ItemData.Equip.PartType.EAR || slotData.Part == global::StaticData.ItemData.Equip.PartType.NECK || slotData.Part == global::StaticData.ItemData.Equip.PartType.FINGER)
 			{
 				if (slotData.itemData.Grade >= standard.grade)
 				{
-					num++;
+					count++;
 				}
 			}
 		}
-		return num >= standard.count;
+		return count >= standard.count;
 	}
 
 	/// <summary>
@@ -103,18 +103,18 @@ public class StatusStandardChecker
 		{
 			return false;
 		}
-		int num = 0;
+		int count = 0;
 		foreach (global::Lobby.Inventory.SlotData slotData in itemList)
 		{
 			if (slotData.Part == global::StaticData.ItemData.Equip.PartType.WEAPON || slotData.Part == global::StaticData.ItemData.Equip.PartType.HEAD || slotData.Part == global::StaticData.ItemData.Equip.PartType.UPPER || slotData.Part == global::StaticData.ItemData.Equip.PartType.LOWER || slotData.Part == global::StaticData.ItemData.Equip.PartType.HAND || slotData.Part == global::StaticData.ItemData.Equip.PartType.FOOT || slotData.Part == global::StaticData.ItemData.Equip.PartType.EAR || slotData.Part == global::StaticData.ItemData.Equip.PartType.NECK || slotData.Part == global::StaticData.ItemData.Equip.PartType.FINGER)
 			{
 				if (slotData.itemData.Grade >= standard.grade)
 				{
-					num++;
+					count++;
 				}
 			}
 		}
-		return num >= standard.count;
+		return count >= standard.count;
 	}
 
 	/// <summary>
@@ -132,18 +132,18 @@ public class StatusStandardChecker
 		{
 			return false;
 		}
-		int num = 0;
+		int count = 0;
 		foreach (global::Lobby.Inventory.SlotData slotData in itemList)
 		{
 			if (slotData.Part == global::StaticData.ItemData.Equip.PartType.WEAPON || slotData.Part == global::StaticData.ItemData.Equip.PartType.HEAD || slotData.Part == global::StaticData.ItemData.Equip.PartType.UPPER || slotData.Part == global::StaticData.ItemData.Equip.PartType.LOWER || slotData.Part == global::StaticData.ItemData.Equip.PartType.HAND || slotData.Part == global::StaticData.ItemData.Equip.PartType.FOOT || slotData.Part == global::StaticData.ItemData.Equip.PartType.EAR || slotData.Part == global::StaticData.ItemData.Equip.PartType.NECK || slotData.Part == global::StaticData.ItemData.Equip.PartType.FINGER)
 			{
 				if (slotData.itemData.Grade >= standard.grade)
 				{
-					num++;
+					count++;
 				}
 			}
 		}
-		return num >= standard.count;
+		return count >= standard.count;
 	}
 
 	/// <summary>
@@ -161,9 +161,9 @@ public class StatusStandardChecker
 		// This is integer subtraction followed by float division. With totalPower 1000 and 800
 		// without identified status, the share is 0.2, which meets a 20% standard. A totalPower of
 		// 0 gives NaN or infinity rather than an exception.
-		float num = (float)(totalPower - powerWithoutIdentifiedStatus) / (float)totalPower;
-		float num2 = standard.percent / 100f;
-		return num >= num2;
+		float share = (float)(totalPower - powerWithoutIdentifiedStatus) / (float)totalPower;
+		float requiredShare = standard.percent / 100f;
+		return share >= requiredShare;
 	}
 
 	/// <summary>
@@ -177,15 +177,15 @@ public class StatusStandardChecker
 		{
 			return true;
 		}
-		int num = 0;
+		int count = 0;
 		foreach (global::Lobby.Inventory.SlotData slotData in itemList)
 		{
 			if (slotData.Part == global::StaticData.ItemData.Equip.PartType.METEOR && slotData.itemData.Grade >= standard.grade)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num >= standard.count;
+		return count >= standard.count;
 	}
 
 	/// <summary>
@@ -222,15 +222,15 @@ public class StatusStandardChecker
 		{
 			return true;
 		}
-		int num = 0;
+		int count = 0;
 		foreach (global::Lobby.Inventory.SlotData slotData in itemList)
 		{
 			if (slotData.Part == global::StaticData.ItemData.Equip.PartType.AVATAR_ACCESSORY || slotData.Part == global::StaticData.ItemData.Equip.PartType.AVATAR_BODY || slotData.Part == global::StaticData.ItemData.Equip.PartType.AVATAR_WEAPON)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num >= standard.count;
+		return count >= standard.count;
 	}
 
 	/// <summary>
@@ -255,15 +255,15 @@ public class StatusStandardChecker
 		{
 			return true;
 		}
-		int num = 0;
+		int count = 0;
 		foreach (global::CharInfo charInfo in subCharacterList)
 		{
 			if ((int)charInfo.level >= global::StatusStandardChecker.SUBCHARACTER_STANDARD_LEVEL)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num >= standard.count;
+		return count >= standard.count;
 	}
 
 	/// <summary>
@@ -320,9 +320,9 @@ public class StatusStandardChecker
 		{
 			return true;
 		}
-		float num = (float)(totalPower - powerWithoutSocket) / (float)totalPower;
-		float num2 = standard.percent / 100f;
-		return num >= num2;
+		float share = (float)(totalPower - powerWithoutSocket) / (float)totalPower;
+		float requiredShare = standard.percent / 100f;
+		return share >= requiredShare;
 	}
 
 	/// <summary>

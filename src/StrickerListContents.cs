@@ -146,12 +146,12 @@ public class StrickerListContents : MonoBehaviour
 			buttonBlocker.SetActive(true);
 			// remainTime is in milliseconds; for example, 5,400,000 shows as 1:30. Minutes are not
 			// padded, so 1:05 shows as 1:5.
-			long num = _stricker.remainTime / 3600000;
-			long num2 = _stricker.remainTime / 60000 % 60;
+			long hours = _stricker.remainTime / 3600000;
+			long minutes = _stricker.remainTime / 60000 % 60;
 			stringBuilder.Length = 0;
-			stringBuilder.Append(num);
+			stringBuilder.Append(hours);
 			stringBuilder.Append(":");
-			stringBuilder.Append(num2);
+			stringBuilder.Append(minutes);
 			remainTime.text = stringBuilder.ToString();
 		}
 		else

@@ -73,32 +73,32 @@ public class TooltipMeteor : TooltipWindow
 		// The lock button shows only when the item is in the player's own meteor tab and the
 		// meteor list is in Manage mode. A preview of an item that is not owned gets no lock
 		// control.
-		bool flag = false;
+		bool showLock = false;
 		if (SceneManager.GetActiveScene().name == StaticdataConstants.SCENE_METEOR)
 		{
-			bool flag2 = false;
+			bool owned = false;
 			List<SlotData> all = SingletonMonoBehaviour<InventoryManager>.Instance.GetAll(ItemData.InventoryTabType.METEOR_TAB);
 			foreach (SlotData item in all)
 			{
 				if (item.UniqueId == itemSlotInfo.UniqueId)
 				{
-					flag2 = true;
+					owned = true;
 					break;
 				}
 			}
-			if (flag2)
+			if (owned)
 			{
 				MeteorListManagerController meteorListManagerController = UnityEngine.Object.FindObjectOfType<MeteorListManagerController>();
 				if (meteorListManagerController.mode == MeteorListManagerController.InvenMode.Manage)
 				{
-					flag = true;
+					showLock = true;
 				}
 			}
 		}
 		if (btnLock != null)
 		{
-			btnLock.SetActive(flag);
-			if (flag)
+			btnLock.SetActive(showLock);
+			if (showLock)
 			{
 				// The toggle state is the inverse of isLock, so a locked item shows the toggle as
 				// false.
@@ -118,40 +118,40 @@ public class TooltipMeteor : TooltipWindow
 		labelName.text = buffer.ToString();
 		part.text = StaticFunctions.GetColorItemGrade(itemSlotInfo.itemData.Grade) + string.Format(Locale.Locale.Localize("UI.Common.TooltipPart"), Locale.Locale.Localize("UI.ItemGrade." + itemSlotInfo.itemData.Grade.ToString()), Locale.Locale.Localize("UI.Part." + itemSlotInfo.itemData.EquipInfo.Part.ToString()));
 		buffer.Length = 0;
-		bool flag3 = false;
+		bool classMatches = false;
 		CharInfo currentCharacterInfo = SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo;
 		List<string> equipableClassNameList = itemSlotInfo.getEquipableClassNameList();
 		// When the item fits every class, the label shows the single "All" text instead of listing
-		// each class. Otherwise flag3 becomes true only when the current character's class is in
+		// each class. Otherwise classMatches becomes true only when the current character's class is in
 		// the list.
 		if (equipableClassNameList.Count == Enum.GetValues(typeof(ClassData.ClassType)).Length)
 		{
-			flag3 = true;
+			classMatches = true;
 			buffer.Append(Locale.Locale.Localize("UI.Class.All"));
 		}
 		else
 		{
-			foreach (string item2 in equipableClassNameList)
+			foreach (string className in equipableClassNameList)
 			{
-				if (currentCharacterInfo.classType.ToString() == item2)
+				if (currentCharacterInfo.classType.ToString() == className)
 				{
-					flag3 = true;
+					classMatches = true;
 				}
 				if (buffer.Length == 0)
 				{
-					buffer.Append(Locale.Locale.Localize("UI.Class." + item2));
+					buffer.Append(Locale.Locale.Localize("UI.Class." + className));
 				}
 				else
 				{
 					buffer.Append("/");
-					buffer.Append(Locale.Locale.Localize("UI.Class." + item2));
+					buffer.Append(Locale.Locale.Localize("UI.Class." + className));
 				}
 			}
 		}
 		if (labelClass != null)
 		{
 			// Red marks a class this character cannot use. White marks a usable one.
-			labelClass.text = ((!flag3) ? "[e84242]" : "[FFFFFF]") + buffer.ToString();
+			labelClass.text = ((!classMatches) ? "[e84242]" : "[FFFFFF]") + buffer.ToString();
 		}
 		if (labelLevel != null)
 		{
@@ -190,65 +190,65 @@ public class TooltipMeteor : TooltipWindow
 			{
 			case ItemData.Equip.CategoryType.METEOR_NORMAL:
 			{
-				FieldInfo[] fields2 = typeof(ClassData.Status).GetFields();
-				foreach (FieldInfo fieldInfo2 in fields2)
+				FieldInfo[] statusFields = typeof(ClassData.Status).GetFields();
+				foreach (FieldInfo field in statusFields)
 				{
 					// FieldInfo.ToString() gives "Type Name", so index 1 is the field name. That
 					// name is matched against the enum name of the main status.
-					string[] array2 = fieldInfo2.ToString().Split(' ');
-					if (array2[1] == itemSlotInfo.itemData.EquipInfo.MeteorMainStatus.ToString())
+					string[] nameParts = field.ToString().Split(' ');
+					if (nameParts[1] == itemSlotInfo.itemData.EquipInfo.MeteorMainStatus.ToString())
 					{
-						float num2 = (float)fieldInfo2.GetValue(meteorLevelData.Status);
+						float mainStatusValue = (float)field.GetValue(meteorLevelData.Status);
 						buffer.Length = 0;
 						buffer.Append("[cccc66]");
-						buffer.Append(Locale.Locale.Localize("UI.Status." + array2[1]));
+						buffer.Append(Locale.Locale.Localize("UI.Status." + nameParts[1]));
 						buffer.Append("[-]");
 						LabelMainStateName.text = buffer.ToString();
 						// These six stats are rates stored as fractions and are shown as percent.
 						// For example, 0.035 shows as "3.50%". Other stats are floored to whole
 						// numbers.
-						if (array2[1] == "AttackDamage" || array2[1] == "ReceivingDamageReduction" || array2[1] == "PTAttackPowerRate" || array2[1] == "MTAttackPowerRate" || array2[1] == "PTDamageReductionRate" || array2[1] == "MTDamageReductionRate")
+						if (nameParts[1] == "AttackDamage" || nameParts[1] == "ReceivingDamageReduction" || nameParts[1] == "PTAttackPowerRate" || nameParts[1] == "MTAttackPowerRate" || nameParts[1] == "PTDamageReductionRate" || nameParts[1] == "MTDamageReductionRate")
 						{
 							buffer.Length = 0;
-							buffer.Append(Locale.Locale.GetFormattedNumber(num2 * 100f, "N"));
+							buffer.Append(Locale.Locale.GetFormattedNumber(mainStatusValue * 100f, "N"));
 							buffer.Append("%");
 							LabelMainStateValue.text = buffer.ToString();
 						}
 						else
 						{
-							LabelMainStateValue.text = Locale.Locale.GetFormattedNumber(Mathf.FloorToInt(num2));
+							LabelMainStateValue.text = Locale.Locale.GetFormattedNumber(Mathf.FloorToInt(mainStatusValue));
 						}
 						break;
 					}
 				}
-				int num3 = 0;
+				int subStatusCount = 0;
 				// Identified meteors list their rolled extra stats. Only positive values count,
-				// and at most two are shown, because the loop stops once num3 passes 1.
+				// and at most two are shown, because the loop stops once subStatusCount passes 1.
 				if (itemSlotInfo.identifyInfo.Count > 0)
 				{
-					foreach (ItemIdentifyModel item3 in itemSlotInfo.identifyInfo)
+					foreach (ItemIdentifyModel identify in itemSlotInfo.identifyInfo)
 					{
-						float num4 = (float)item3.value;
-						if (num4 > 0f)
+						float identifyValue = (float)identify.value;
+						if (identifyValue > 0f)
 						{
-							if (item3.statusName == "AttackDamage" || item3.statusName == "ReceivingDamageReduction" || item3.statusName == "PTAttackPowerRate" || item3.statusName == "MTAttackPowerRate" || item3.statusName == "PTDamageReductionRate" || item3.statusName == "MTDamageReductionRate")
+							if (identify.statusName == "AttackDamage" || identify.statusName == "ReceivingDamageReduction" || identify.statusName == "PTAttackPowerRate" || identify.statusName == "MTAttackPowerRate" || identify.statusName == "PTDamageReductionRate" || identify.statusName == "MTDamageReductionRate")
 							{
 								buffer.Length = 0;
-								buffer.Append(Locale.Locale.GetFormattedNumber(num4 * 100f, "N"));
+								buffer.Append(Locale.Locale.GetFormattedNumber(identifyValue * 100f, "N"));
 								buffer.Append("%");
-								subStatusList[num3].text = buffer.ToString();
+								subStatusList[subStatusCount].text = buffer.ToString();
 							}
 							else
 							{
-								subStatusList[num3].text = Locale.Locale.GetFormattedNumber(Mathf.FloorToInt(num4));
+								subStatusList[subStatusCount].text = Locale.Locale.GetFormattedNumber(Mathf.FloorToInt(identifyValue));
 							}
 							buffer.Length = 0;
 							buffer.Append("UI.Status.");
-							buffer.Append(item3.statusName);
-							subStatusTitleList[num3].text = Locale.Locale.Localize(buffer.ToString());
-							num3++;
+							buffer.Append(identify.statusName);
+							subStatusTitleList[subStatusCount].text = Locale.Locale.Localize(buffer.ToString());
+							subStatusCount++;
 						}
-						if (num3 > 1)
+						if (subStatusCount > 1)
 						{
 							break;
 						}
@@ -262,19 +262,19 @@ public class TooltipMeteor : TooltipWindow
 						else
 						{
 							SkillData skillData2 = SingletonMonoBehaviour<StaticDataManager>.Instance.skill["Meteor"];
-							string text = Locale.Locale.Localize("UI.Meteor.IdentifySkill." + itemSlotInfo.itemSkillId[0]);
-							string text2 = skillData2.Get(itemSlotInfo.itemSkillId[0]).AsSkillMeteor().skillInfoPerLevelList[(int)itemSlotInfo.level].descParamList[0].value + "%";
+							string skillName = Locale.Locale.Localize("UI.Meteor.IdentifySkill." + itemSlotInfo.itemSkillId[0]);
+							string skillValue = skillData2.Get(itemSlotInfo.itemSkillId[0]).AsSkillMeteor().skillInfoPerLevelList[(int)itemSlotInfo.level].descParamList[0].value + "%";
 							LabelSkillName.UpdateNGUIText();
 							// When the name plus the value would be wider than the label minus 30
 							// pixels, the value goes into its own label.
-							if (NGUIText.CalculatePrintedSize(text + " " + text2).x > LabelSkillName.width - 30)
+							if (NGUIText.CalculatePrintedSize(skillName + " " + skillValue).x > LabelSkillName.width - 30)
 							{
-								LabelSkillName.text = text;
-								LabelSkillValue.text = text2;
+								LabelSkillName.text = skillName;
+								LabelSkillValue.text = skillValue;
 							}
 							else
 							{
-								LabelSkillName.text = text + " " + text2;
+								LabelSkillName.text = skillName + " " + skillValue;
 							}
 						}
 					}
@@ -283,34 +283,34 @@ public class TooltipMeteor : TooltipWindow
 				{
 					// For an unidentified meteor, the preview shows 20% of the level's base value
 					// for each stat that has a positive identified value, capped at two.
-					FieldInfo[] fields3 = typeof(ClassData.Status).GetFields();
-					foreach (FieldInfo fieldInfo3 in fields3)
+					FieldInfo[] identifiedFields = typeof(ClassData.Status).GetFields();
+					foreach (FieldInfo identifiedField in identifiedFields)
 					{
-						string[] array3 = fieldInfo3.ToString().Split(' ');
-						float num5 = (float)fieldInfo3.GetValue(itemSlotInfo.identifiedStatus);
-						if (num5 > 0f)
+						string[] identifiedNameParts = identifiedField.ToString().Split(' ');
+						float previewValue = (float)identifiedField.GetValue(itemSlotInfo.identifiedStatus);
+						if (previewValue > 0f)
 						{
-							if (num3 > 1)
+							if (subStatusCount > 1)
 							{
 								break;
 							}
-							num5 = Convert.ToSingle(fieldInfo3.GetValue(meteorLevelData.Status)) * 0.2f;
-							if (array3[1] == "AttackDamage" || array3[1] == "ReceivingDamageReduction" || array3[1] == "PTAttackPowerRate" || array3[1] == "MTAttackPowerRate" || array3[1] == "PTDamageReductionRate" || array3[1] == "MTDamageReductionRate")
+							previewValue = Convert.ToSingle(identifiedField.GetValue(meteorLevelData.Status)) * 0.2f;
+							if (identifiedNameParts[1] == "AttackDamage" || identifiedNameParts[1] == "ReceivingDamageReduction" || identifiedNameParts[1] == "PTAttackPowerRate" || identifiedNameParts[1] == "MTAttackPowerRate" || identifiedNameParts[1] == "PTDamageReductionRate" || identifiedNameParts[1] == "MTDamageReductionRate")
 							{
 								buffer.Length = 0;
-								buffer.Append(Locale.Locale.GetFormattedNumber(num5 * 100f, "N"));
+								buffer.Append(Locale.Locale.GetFormattedNumber(previewValue * 100f, "N"));
 								buffer.Append("%");
-								subStatusList[num3].text = buffer.ToString();
+								subStatusList[subStatusCount].text = buffer.ToString();
 							}
 							else
 							{
-								subStatusList[num3].text = Locale.Locale.GetFormattedNumber(Mathf.FloorToInt(num5));
+								subStatusList[subStatusCount].text = Locale.Locale.GetFormattedNumber(Mathf.FloorToInt(previewValue));
 							}
 							buffer.Length = 0;
 							buffer.Append("UI.Status.");
-							buffer.Append(array3[1]);
-							subStatusTitleList[num3].text = Locale.Locale.Localize(buffer.ToString());
-							num3++;
+							buffer.Append(identifiedNameParts[1]);
+							subStatusTitleList[subStatusCount].text = Locale.Locale.Localize(buffer.ToString());
+							subStatusCount++;
 						}
 					}
 					if (itemSlotInfo.itemData.Grade == ItemData.ItemGrade.Superior)
@@ -321,12 +321,12 @@ public class TooltipMeteor : TooltipWindow
 				// The slot after the last filled stat gets a "random status" hint for the stats
 				// still left. For example, StatusCount 3 with one stat shown leaves 3 - 2 = 1. The
 				// hint is written only while a slot below index 2 is free.
-				if (num3 < meteorStatusData.StatusCount - 1)
+				if (subStatusCount < meteorStatusData.StatusCount - 1)
 				{
-					string text3 = string.Format(Locale.Locale.Localize("UI.Pet.PetBook.RandomStatus"), meteorStatusData.StatusCount - (num3 + 1));
-					if (num3 < 2)
+					string randomStatusText = string.Format(Locale.Locale.Localize("UI.Pet.PetBook.RandomStatus"), meteorStatusData.StatusCount - (subStatusCount + 1));
+					if (subStatusCount < 2)
 					{
-						subStatusTitleList[num3].text = text3;
+						subStatusTitleList[subStatusCount].text = randomStatusText;
 					}
 				}
 				break;
@@ -335,8 +335,8 @@ public class TooltipMeteor : TooltipWindow
 				// A MeteorSlot of -1 shows placeholder random texts instead of real values.
 				if (itemSlotInfo.MeteorSlot == -1)
 				{
-					string text4 = string.Format(Locale.Locale.Localize("UI.Pet.PetBook.RandomStatus"), 1);
-					subStatusTitleList[0].text = text4;
+					string randomStatusText = string.Format(Locale.Locale.Localize("UI.Pet.PetBook.RandomStatus"), 1);
+					subStatusTitleList[0].text = randomStatusText;
 					if (itemSlotInfo.itemData.Grade == ItemData.ItemGrade.Superior)
 					{
 						LabelSkillName2.text = string.Format(Locale.Locale.Localize("UI.Meteor.IdentifySkill.RandomOption"), 1);
@@ -344,20 +344,20 @@ public class TooltipMeteor : TooltipWindow
 				}
 				else
 				{
-					float num = 0f;
+					float specialValue = 0f;
 					if (itemSlotInfo.itemData.EquipInfo.MeteorMainStatus == ItemIdentify.StatusType.All)
 					{
-						num = meteorLevelData.AllStatus;
+						specialValue = meteorLevelData.AllStatus;
 					}
 					else
 					{
-						FieldInfo[] fields = typeof(ClassData.Status).GetFields();
-						foreach (FieldInfo fieldInfo in fields)
+						FieldInfo[] statusFields = typeof(ClassData.Status).GetFields();
+						foreach (FieldInfo field in statusFields)
 						{
-							string[] array = fieldInfo.ToString().Split(' ');
-							if (array[1] == itemSlotInfo.itemData.EquipInfo.MeteorMainStatus.ToString())
+							string[] nameParts = field.ToString().Split(' ');
+							if (nameParts[1] == itemSlotInfo.itemData.EquipInfo.MeteorMainStatus.ToString())
 							{
-								num = (float)fieldInfo.GetValue(meteorLevelData.Status);
+								specialValue = (float)field.GetValue(meteorLevelData.Status);
 								break;
 							}
 						}
@@ -369,7 +369,7 @@ public class TooltipMeteor : TooltipWindow
 						buffer.Append(itemSlotInfo.itemData.EquipInfo.MeteorMainStatus);
 						// The special meteor's value is always shown as a percent. With All, it
 						// comes from AllStatus instead of a single stat field.
-						labelStatusEvolution.text = string.Format(Locale.Locale.Localize("UI.Meteor.Tooltip.Special"), Locale.Locale.Localize(buffer.ToString()), Locale.Locale.GetFormattedNumber(num * 100f, "N"));
+						labelStatusEvolution.text = string.Format(Locale.Locale.Localize("UI.Meteor.Tooltip.Special"), Locale.Locale.Localize(buffer.ToString()), Locale.Locale.GetFormattedNumber(specialValue * 100f, "N"));
 					}
 					if (itemSlotInfo.itemData.Grade == ItemData.ItemGrade.Superior)
 					{
@@ -379,13 +379,13 @@ public class TooltipMeteor : TooltipWindow
 						}
 						else
 						{
-							string[] array4 = itemSlotInfo.itemSkillId[0].Split('_');
+							string[] skillIdParts = itemSlotInfo.itemSkillId[0].Split('_');
 							// The skill id's first segment is replaced with a fixed localization
 							// prefix. The rest of the id picks the text key.
-							array4[0] = "UI.Socket.Opal.Sck_OPAL";
+							skillIdParts[0] = "UI.Socket.Opal.Sck_OPAL";
 							SkillData skillData = SingletonMonoBehaviour<StaticDataManager>.Instance.skill["Meteor"];
 							SkillSimpleInfoPerLevel skillSimpleInfoPerLevel = skillData.Get(itemSlotInfo.itemSkillId[0]).AsSkillMeteor().skillInfoPerLevelList[(int)itemSlotInfo.level];
-							LabelSkillName2.text = string.Format(Locale.Locale.Localize(string.Join("_", array4)), skillSimpleInfoPerLevel.descParamList[0].value);
+							LabelSkillName2.text = string.Format(Locale.Locale.Localize(string.Join("_", skillIdParts)), skillSimpleInfoPerLevel.descParamList[0].value);
 						}
 					}
 				}

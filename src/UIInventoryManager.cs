@@ -263,21 +263,21 @@ public class UIInventoryManager : SingletonMonoBehaviour<UIInventoryManager>, IB
 			}
 			else
 			{
-				string text = string.Empty;
+				string message = string.Empty;
 				// The price is read from the first label under the lock's parent, so its text must
 				// stay a plain integer for Convert.ToInt32.
-				string text2 = _go.transform.parent.gameObject.GetComponentInChildren<UILabel>().text;
-				if (Convert.ToInt32(text2) > SingletonMonoBehaviour<AccountManager>.Instance.Cash)
+				string priceText = _go.transform.parent.gameObject.GetComponentInChildren<UILabel>().text;
+				if (Convert.ToInt32(priceText) > SingletonMonoBehaviour<AccountManager>.Instance.Cash)
 				{
 					popupType = PopupType.NotEnoughCash;
-					text = Locale.Locale.Localize("UI.SelectStage.NotEnoughRequestCash");
+					message = Locale.Locale.Localize("UI.SelectStage.NotEnoughRequestCash");
 				}
 				else
 				{
 					popupType = PopupType.OpenSlot;
-					text = string.Format(Locale.Locale.Localize("UI.Inven.ReauestOpenSlot"), locks[openableSlotNum].GetComponentInChildren<UILabel>().text);
+					message = string.Format(Locale.Locale.Localize("UI.Inven.ReauestOpenSlot"), locks[openableSlotNum].GetComponentInChildren<UILabel>().text);
 				}
-				UI_OnShowPopup(Popup.PopupSetType.TwoButton, text);
+				UI_OnShowPopup(Popup.PopupSetType.TwoButton, message);
 			}
 		}
 		else
@@ -643,14 +643,14 @@ public class UIInventoryManager : SingletonMonoBehaviour<UIInventoryManager>, IB
 		numSlot = fullSize;
 		// Page count rounded up with at least one page, e.g. fullSize 25 on a 12-slot page gives
 		// (24/12)+1 = 3; fullSize 0 gives 1.
-		int num = (numSlot - 1) / (itemList.Column * itemList.Row) + 1;
+		int pageCount = (numSlot - 1) / (itemList.Column * itemList.Row) + 1;
 		// Keeps a page past the last full page reachable so the locked rows there can still be
 		// shown and bought.
-		if (currentPage > num)
+		if (currentPage > pageCount)
 		{
-			num = currentPage;
+			pageCount = currentPage;
 		}
-		itemList.InitItemList(_list, currentPage, num, fullSize);
+		itemList.InitItemList(_list, currentPage, pageCount, fullSize);
 		builder.Length = 0;
 		builder.Append(Locale.Locale.Localize("UI.Inven.ItemCount"));
 		builder.Append(" : ");
@@ -929,20 +929,20 @@ public class UIInventoryManager : SingletonMonoBehaviour<UIInventoryManager>, IB
 
 	private void OnSetSlotLock(int _maxNum, int _curPage, int _size)
 	{
-		// Page capacity is Column*Row; because num is a float, _maxNum / num is real division
+		// Page capacity is Column*Row; because pageSize is a float, _maxNum / pageSize is real division
 		// floored, e.g. 3 columns x 4 rows = 12, _maxNum 30 gives floor(2.5) = 2, so pages 1 and 2
 		// show no lock rows.
-		float num = itemList.Column * itemList.Row;
-		if (_curPage - 1 >= Mathf.FloorToInt(_maxNum / num))
+		float pageSize = itemList.Column * itemList.Row;
+		if (_curPage - 1 >= Mathf.FloorToInt(_maxNum / pageSize))
 		{
 			if ((float)((_curPage - 1) * itemList.Column * itemList.Row) > (float)_maxNum)
 			{
-				// When the page starts beyond the slot limit, every row is locked and num2 counts
+				// When the page starts beyond the slot limit, every row is locked and rowsPastLimit counts
 				// the rows already lying past the limit before this page, so lock prices continue
 				// from there. Example: Column 3, Row 4, _maxNum 12, page 3 starts at 24, (24-12)/3
 				// = 4.
-				int num2 = Mathf.FloorToInt(((float)((_curPage - 1) * itemList.Column * itemList.Row) - (float)_maxNum) / (float)itemList.Column);
-				OnSetSlotLockActive(0, num2);
+				int rowsPastLimit = Mathf.FloorToInt(((float)((_curPage - 1) * itemList.Column * itemList.Row) - (float)_maxNum) / (float)itemList.Column);
+				OnSetSlotLockActive(0, rowsPastLimit);
 			}
 			else
 			{
@@ -962,17 +962,17 @@ public class UIInventoryManager : SingletonMonoBehaviour<UIInventoryManager>, IB
 
 	private void OnSetSlotLockActive(int _value, int _openCount)
 	{
-		// num is the index of the next purchasable row, passed to GetInvenSlotAddCost so each
+		// costIndex is the index of the next purchasable row, passed to GetInvenSlotAddCost so each
 		// active lock shows the price of its own purchase in order.
-		int num = _openCount;
+		int costIndex = _openCount;
 		for (int i = 0; i < locks.Count; i++)
 		{
 			// Locks at index _value and above are shown; rows below _value are open.
 			locks[i].SetActive(i >= _value);
 			if (locks[i].activeSelf)
 			{
-				locks[i].GetComponentInChildren<UILabel>().text = SingletonMonoBehaviour<InventoryManager>.Instance.GetInvenSlotAddCost(InventoryTabType.EQUIPMENT_TAB, num).ToString();
-				num++;
+				locks[i].GetComponentInChildren<UILabel>().text = SingletonMonoBehaviour<InventoryManager>.Instance.GetInvenSlotAddCost(InventoryTabType.EQUIPMENT_TAB, costIndex).ToString();
+				costIndex++;
 			}
 		}
 	}

@@ -85,24 +85,24 @@ public class UITowerTrialManager : SingletonMonoBehaviour<UITowerTrialManager>
         }
 
         float timeRemain = SingletonMonoBehaviour<TowerStageManager>.Instance.timeRemain;
-        float num = timeRemain % 60.0f;
-        float num2 = timeRemain / 60.0f;
+        float remainSeconds = timeRemain % 60.0f;
+        float remainMinutes = timeRemain / 60.0f;
 
-        string minutes = Mathf.FloorToInt(num2).ToString();
+        string minutes = Mathf.FloorToInt(remainMinutes).ToString();
         string seconds;
 
         // Seconds under ten get a leading zero so the field is always two digits before the
         // decimal.
-        if (num < 10.0f)
+        if (remainSeconds < 10.0f)
         {
             this.builder.Length = 0;
             this.builder.Append("0");
-            this.builder.Append(num.ToString("f1"));
+            this.builder.Append(remainSeconds.ToString("f1"));
             seconds = this.builder.ToString();
         }
         else
         {
-            seconds = num.ToString("f1");
+            seconds = remainSeconds.ToString("f1");
         }
 
         // Below ten seconds the warning effect takes over the colour; otherwise the normal colour
@@ -118,7 +118,7 @@ public class UITowerTrialManager : SingletonMonoBehaviour<UITowerTrialManager>
 
         // A negative remainder means time has run out; the clamped text avoids showing negative
         // minutes or seconds.
-        if (num < 0)
+        if (remainSeconds < 0)
         {
             return "0:00.0";
         }
