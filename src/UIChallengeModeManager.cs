@@ -107,8 +107,8 @@ public class UIChallengeModeManager : SingletonMonoBehaviour<UIChallengeModeMana
 		// skips inactive objects.
 		if (TowerTrialClose.activeSelf)
 		{
-			UILabel component = GameObject.Find("Label_Closelevel").GetComponent<UILabel>();
-			component.text = string.Format(Locale.Locale.Localize("UI.Common.Level"), Constants.OPEN_TOWERTRIAL_LEVEL.ToString());
+			UILabel closeLevelLabel = GameObject.Find("Label_Closelevel").GetComponent<UILabel>();
+			closeLevelLabel.text = string.Format(Locale.Locale.Localize("UI.Common.Level"), Constants.OPEN_TOWERTRIAL_LEVEL.ToString());
 		}
 		// Expedition unlocks if any character on the account reaches the level, not only the
 		// current one.
@@ -124,16 +124,16 @@ public class UIChallengeModeManager : SingletonMonoBehaviour<UIChallengeModeMana
 		ExpeditionClose.SetActive(expeditionLocked);
 		if (ExpeditionClose.activeSelf)
 		{
-			UILabel component2 = GameObject.Find("Label_ExpeditionCloselevel").GetComponent<UILabel>();
-			component2.text = string.Format(Locale.Locale.Localize("UI.Common.Level"), Constants.OPEN_EXPEDITION_ACCOUTLEVEL.ToString());
+			UILabel expeditionCloseLevelLabel = GameObject.Find("Label_ExpeditionCloselevel").GetComponent<UILabel>();
+			expeditionCloseLevelLabel.text = string.Format(Locale.Locale.Localize("UI.Common.Level"), Constants.OPEN_EXPEDITION_ACCOUTLEVEL.ToString());
 		}
 		OnGeExpeditionClearInfo();
 		// League rankings are per base class, so every league title shows the current character's
 		// class.
-		string text = Locale.Locale.Localize("UI.Class." + SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.classData.GetBaseClassTypeName());
-		titleMonsetWaveRankLeague.text = "[" + text + "]";
-		titleTowerTrialRankLeague.text = "[" + text + "]";
-		titleWorldRaidRankLeague.text = "[" + text + "]";
+		string className = Locale.Locale.Localize("UI.Class." + SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.classData.GetBaseClassTypeName());
+		titleMonsetWaveRankLeague.text = "[" + className + "]";
+		titleTowerTrialRankLeague.text = "[" + className + "]";
+		titleWorldRaidRankLeague.text = "[" + className + "]";
 		setRewardInfoIcon();
 	}
 
@@ -143,18 +143,18 @@ public class UIChallengeModeManager : SingletonMonoBehaviour<UIChallengeModeMana
 		// league labels show "--" instead of a rank.
 		if (model.rankingInfo.point == 0L)
 		{
-			string text = string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), "--", "--");
-			labelMonsetWaveRank.text = text;
-			labelMonsetWaveRankLeague.text = text;
+			string noRecordText = string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), "--", "--");
+			labelMonsetWaveRank.text = noRecordText;
+			labelMonsetWaveRankLeague.text = noRecordText;
 		}
 		else
 		{
 			// Shown as a top percentage, e.g. rank 25 of 1000 gives 2.50. There is no guard for a
 			// zero cntRank here; the point check above is the only gate.
-			float num = (float)model.rankingInfo.rank / (float)model.rankingInfo.cntRank * 100f;
-			labelMonsetWaveRank.text = string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), model.rankingInfo.rank.ToString(), num.ToString("f2"));
-			float num2 = (float)model.rankingInfo.rankLeague / (float)model.rankingInfo.cntRankLeague * 100f;
-			labelMonsetWaveRankLeague.text = string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), model.rankingInfo.rankLeague.ToString(), num2.ToString("f2"));
+			float rankPercent = (float)model.rankingInfo.rank / (float)model.rankingInfo.cntRank * 100f;
+			labelMonsetWaveRank.text = string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), model.rankingInfo.rank.ToString(), rankPercent.ToString("f2"));
+			float leaguePercent = (float)model.rankingInfo.rankLeague / (float)model.rankingInfo.cntRankLeague * 100f;
+			labelMonsetWaveRankLeague.text = string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), model.rankingInfo.rankLeague.ToString(), leaguePercent.ToString("f2"));
 		}
 		labelMonsetWaveTopRanker.text = model.topRankerName;
 		labelMonsetWaveTopRankerLeague.text = ((model.topLeagueRankerName != null) ? model.topLeagueRankerName : string.Empty);
@@ -166,16 +166,16 @@ public class UIChallengeModeManager : SingletonMonoBehaviour<UIChallengeModeMana
 		// back to "--".
 		if (model.rankingInfo.floor < 1)
 		{
-			string text = string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), "--", "--");
-			labelTowerTrialRank.text = text;
-			labelTowerTrialRankLeague.text = text;
+			string noRecordText = string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), "--", "--");
+			labelTowerTrialRank.text = noRecordText;
+			labelTowerTrialRankLeague.text = noRecordText;
 		}
 		else
 		{
-			float num = (float)model.rankingInfo.rank / (float)model.rankingInfo.cntRank * 100f;
-			labelTowerTrialRank.text = string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), model.rankingInfo.rank.ToString(), num.ToString("f2"));
-			float num2 = (float)model.rankingInfo.rankLeague / (float)model.rankingInfo.cntRankLeague * 100f;
-			labelTowerTrialRankLeague.text = string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), model.rankingInfo.rankLeague.ToString(), num2.ToString("f2"));
+			float rankPercent = (float)model.rankingInfo.rank / (float)model.rankingInfo.cntRank * 100f;
+			labelTowerTrialRank.text = string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), model.rankingInfo.rank.ToString(), rankPercent.ToString("f2"));
+			float leaguePercent = (float)model.rankingInfo.rankLeague / (float)model.rankingInfo.cntRankLeague * 100f;
+			labelTowerTrialRankLeague.text = string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), model.rankingInfo.rankLeague.ToString(), leaguePercent.ToString("f2"));
 		}
 		labelTowerTrialTopRanker.text = model.topRankerName;
 		labelTowerTrialTopRankerLeague.text = ((model.topLeagueRankerName != null) ? model.topLeagueRankerName : string.Empty);
@@ -213,8 +213,8 @@ public class UIChallengeModeManager : SingletonMonoBehaviour<UIChallengeModeMana
 		WorldRaidClose.SetActive(SingletonMonoBehaviour<PlayerManager>.Instance.level < _min);
 		if (WorldRaidClose.activeSelf)
 		{
-			UILabel component = GameObject.Find("Label_WorldRaidCloselevel").GetComponent<UILabel>();
-			component.text = string.Format(Locale.Locale.Localize("UI.Common.Level"), _min.ToString());
+			UILabel closeLevelLabel = GameObject.Find("Label_WorldRaidCloselevel").GetComponent<UILabel>();
+			closeLevelLabel.text = string.Format(Locale.Locale.Localize("UI.Common.Level"), _min.ToString());
 		}
 	}
 
@@ -224,16 +224,16 @@ public class UIChallengeModeManager : SingletonMonoBehaviour<UIChallengeModeMana
 		// as an unranked player.
 		if (info.rankingInfo == null || info.rankingInfo.rank < 1)
 		{
-			string text = string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), "--", "--");
-			labelWorldRaidRank.text = text;
-			labelWorldRaidRankLeague.text = text;
+			string noRecordText = string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), "--", "--");
+			labelWorldRaidRank.text = noRecordText;
+			labelWorldRaidRankLeague.text = noRecordText;
 		}
 		else
 		{
-			float num = (float)info.rankingInfo.rank / (float)info.rankingInfo.cntRank * 100f;
-			labelWorldRaidRank.text = string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), info.rankingInfo.rank.ToString(), num.ToString("f2"));
-			float num2 = (float)info.rankingInfo.rankLeague / (float)info.rankingInfo.cntRankLeague * 100f;
-			labelWorldRaidRankLeague.text = string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), info.rankingInfo.rankLeague.ToString(), num2.ToString("f2"));
+			float rankPercent = (float)info.rankingInfo.rank / (float)info.rankingInfo.cntRank * 100f;
+			labelWorldRaidRank.text = string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), info.rankingInfo.rank.ToString(), rankPercent.ToString("f2"));
+			float leaguePercent = (float)info.rankingInfo.rankLeague / (float)info.rankingInfo.cntRankLeague * 100f;
+			labelWorldRaidRankLeague.text = string.Format(Locale.Locale.Localize("UI.Rank.MyRankInfo"), info.rankingInfo.rankLeague.ToString(), leaguePercent.ToString("f2"));
 		}
 		labelWorldRaidTopRanker.text = ((info.topRankerName != null) ? info.topRankerName : string.Empty);
 		labelWorldRaidTopRankerLeague.text = ((info.topLeagueRankerName != null) ? info.topLeagueRankerName : string.Empty);
@@ -256,8 +256,8 @@ public class UIChallengeModeManager : SingletonMonoBehaviour<UIChallengeModeMana
 	{
 		// expeditionMaxArea counts the area currently open, so the cleared count is one less. For
 		// example, 5 shows 4, and 1 or less shows "--".
-		string text = (SingletonMonoBehaviour<AccountManager>.Instance.expeditionMaxArea - 1 <= 0) ? "--" : (SingletonMonoBehaviour<AccountManager>.Instance.expeditionMaxArea - 1).ToString();
-		labelExpeditionClear.text = string.Format(Locale.Locale.Localize("UI.Expedition.Region"), text);
+		string clearedAreas = (SingletonMonoBehaviour<AccountManager>.Instance.expeditionMaxArea - 1 <= 0) ? "--" : (SingletonMonoBehaviour<AccountManager>.Instance.expeditionMaxArea - 1).ToString();
+		labelExpeditionClear.text = string.Format(Locale.Locale.Localize("UI.Expedition.Region"), clearedAreas);
 	}
 
 	private void OnGetSceneChallenge(string response)
@@ -303,8 +303,8 @@ public class UIChallengeModeManager : SingletonMonoBehaviour<UIChallengeModeMana
 				builder.Append(Constants.OPEN_TOWERTRIAL_LEVEL.ToString());
 				builder.Append("[-]");
 				// The [e10702]…[-] tags are NGUI color markup around the mode name and the level.
-				string text = string.Format(Locale.Locale.Localize("UI.Tutorial.CloseButton.TowerTrial"), "[e10702][" + Locale.Locale.Localize("UI.Challenge.TowerTrial") + "][-]", builder.ToString());
-				UI_OnShowPopup(Popup.PopupSetType.OneButton, text);
+				string message = string.Format(Locale.Locale.Localize("UI.Tutorial.CloseButton.TowerTrial"), "[e10702][" + Locale.Locale.Localize("UI.Challenge.TowerTrial") + "][-]", builder.ToString());
+				UI_OnShowPopup(Popup.PopupSetType.OneButton, message);
 			}
 			else
 			{
@@ -342,8 +342,8 @@ public class UIChallengeModeManager : SingletonMonoBehaviour<UIChallengeModeMana
 			if (ExpeditionClose.activeSelf)
 			{
 				builder.Length = 0;
-				string text2 = string.Format(Locale.Locale.Localize("UI.Common.Level"), Constants.OPEN_EXPEDITION_ACCOUTLEVEL.ToString());
-				builder.Append(string.Format(Locale.Locale.Localize("UI.Challenge.ExpeditionClose"), text2));
+				string openLevel = string.Format(Locale.Locale.Localize("UI.Common.Level"), Constants.OPEN_EXPEDITION_ACCOUTLEVEL.ToString());
+				builder.Append(string.Format(Locale.Locale.Localize("UI.Challenge.ExpeditionClose"), openLevel));
 				popupType = PopupType.Error;
 				UI_OnShowPopup(Popup.PopupSetType.OneButton, builder.ToString());
 			}

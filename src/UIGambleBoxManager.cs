@@ -159,28 +159,28 @@ public class UIGambleBoxManager : SingletonMonoBehaviour<UIGambleBoxManager>, IB
 		if (this.labelNpcMsg != null)
 		{
 			int level = SingletonMonoBehaviour<PlayerManager>.Instance.level;
-			int num = level % 5;
+			int remainder = level % 5;
 			// Integer division already floors, so this is the level rounded down to a multiple of
 			// 5. Example: level 14 gives remainder 4 and base 10; level 23 gives remainder 3 and
 			// base 20.
-			int num2 = Mathf.FloorToInt((float)(level / 5)) * 5;
-			string arg = string.Empty;
+			int levelBase = Mathf.FloorToInt((float)(level / 5)) * 5;
+			string levelText = string.Empty;
 			// One level short of the next multiple of 5, the message shows both bounds. Example:
 			// level 14 shows "10,15" and level 4 shows "5". Below level 5 the message always shows
 			// "5".
-			if (num == 4)
+			if (remainder == 4)
 			{
 				this.builder.Length = 0;
-				this.builder.Append(num2);
+				this.builder.Append(levelBase);
 				this.builder.Append(",");
-				this.builder.Append(num2 + 5);
-				arg = ((level >= 5) ? ((level % 5 != 0) ? this.builder.ToString() : num2.ToString()) : "5");
+				this.builder.Append(levelBase + 5);
+				levelText = ((level >= 5) ? ((level % 5 != 0) ? this.builder.ToString() : levelBase.ToString()) : "5");
 			}
 			else
 			{
-				arg = ((level >= 5) ? num2.ToString() : "5");
+				levelText = ((level >= 5) ? levelBase.ToString() : "5");
 			}
-			this.labelNpcMsg.text = string.Format(Locale.Locale.Localize("UI.GambleBox.NpcMessage"), arg);
+			this.labelNpcMsg.text = string.Format(Locale.Locale.Localize("UI.GambleBox.NpcMessage"), levelText);
 		}
 	}
 
@@ -227,53 +227,53 @@ public class UIGambleBoxManager : SingletonMonoBehaviour<UIGambleBoxManager>, IB
 		// IsFree is reset before each click so that a free flag from an earlier Silver or Golden
 		// box does not carry over to other boxes.
 		this.PopupGambleBoxSelect.IsFree = false;
-		int num = 0;
+		int boxLevel = 0;
 		switch (boxId)
 		{
 		case GambleBoxController.BoxId.BronzeBox:
 			// The Bronze box uses the level directly, capped at 10.
 			if (this.currentBoxLevel < 10)
 			{
-				num = this.currentBoxLevel;
+				boxLevel = this.currentBoxLevel;
 			}
 			else
 			{
-				num = 10;
+				boxLevel = 10;
 			}
-			this.PopupGambleBoxSelect.OnSetData(_info, this.BoxInfos, position, this.gambleBoxController.GetGambleResultItem(_info.Id, num), discountRatio);
+			this.PopupGambleBoxSelect.OnSetData(_info, this.BoxInfos, position, this.gambleBoxController.GetGambleResultItem(_info.Id, boxLevel), discountRatio);
 			break;
 		case GambleBoxController.BoxId.SilverBox:
 			if (this.currentBoxLevel < 10)
 			{
-				num = 1;
+				boxLevel = 1;
 			}
 			else if (this.currentBoxLevel > 20)
 			{
-				num = 10;
+				boxLevel = 10;
 			}
 			else
 			{
 				// Levels 10 to 20 map onto the range 1..10. Example: level 10 gives 10, level 11
 				// gives 1 and level 20 gives 10. Below 10 the value is pinned to 1 and above 20 to
 				// 10.
-				num = (this.currentBoxLevel - 1) % 10 + 1;
+				boxLevel = (this.currentBoxLevel - 1) % 10 + 1;
 			}
 			this.PopupGambleBoxSelect.IsFree = _isFree;
-			this.PopupGambleBoxSelect.OnSetData(_info, this.BoxInfos, position, this.gambleBoxController.GetGambleResultItem(_info.Id, num), discountRatio);
+			this.PopupGambleBoxSelect.OnSetData(_info, this.BoxInfos, position, this.gambleBoxController.GetGambleResultItem(_info.Id, boxLevel), discountRatio);
 			break;
 		case GambleBoxController.BoxId.GoldenBox:
 			// The Golden box only varies above level 20, using the same mapping. Example: level 23
 			// gives 3 and level 30 gives 10. At level 20 or below it is always 1.
 			if (this.currentBoxLevel > 20)
 			{
-				num = (this.currentBoxLevel - 1) % 10 + 1;
+				boxLevel = (this.currentBoxLevel - 1) % 10 + 1;
 			}
 			else
 			{
-				num = 1;
+				boxLevel = 1;
 			}
 			this.PopupGambleBoxSelect.IsFree = _isFree;
-			this.PopupGambleBoxSelect.OnSetData(_info, this.BoxInfos, position, this.gambleBoxController.GetGambleResultItem(_info.Id, num), discountRatio);
+			this.PopupGambleBoxSelect.OnSetData(_info, this.BoxInfos, position, this.gambleBoxController.GetGambleResultItem(_info.Id, boxLevel), discountRatio);
 			break;
 		case GambleBoxController.BoxId.PlatinumBox:
 			this.PopupGambleBoxSelect.OnSetData(_info, this.BoxInfos, position, this.gambleBoxController.GetGambleResultItem(_info.Id, 1), discountRatio);
@@ -336,40 +336,40 @@ public class UIGambleBoxManager : SingletonMonoBehaviour<UIGambleBoxManager>, IB
 		// The passed list is kept by reference and the SpecialBox entry is appended to it. Calling
 		// this again with BoxInfos adds one more SpecialBox entry each time.
 		this.BoxInfos = boxInfos;
-		string text = string.Empty;
+		string chosenBoxName = string.Empty;
 		int keyOrTicketCount = 0;
-		int num = -1;
-		int num2 = 0;
+		int requiredItemCount = -1;
+		int priceForCash = 0;
 		foreach (Lobby.GambleBox.UIStruct.GambleBox current in boxInfos)
 		{
 			string[] names = Enum.GetNames(typeof(UIGambleBoxManager.SpecialBoxId));
 			for (int i = 0; i < names.Length; i++)
 			{
-				string text2 = names[i];
-				if (text2.ToString() == current.Id)
+				string specialBoxName = names[i];
+				if (specialBoxName.ToString() == current.Id)
 				{
 					// PriceForCash is taken from every matching box, so with no ticketed box the
 					// synthetic entry uses the last special box's price.
-					num2 = current.PriceForCash;
+					priceForCash = current.PriceForCash;
 					// Only the first special box with a positive ticket count is chosen. If none
 					// has tickets, the icon path becomes "icon_" with no suffix.
-					if (text == string.Empty && current.KeyOrTicketCount > 0)
+					if (chosenBoxName == string.Empty && current.KeyOrTicketCount > 0)
 					{
-						text = text2;
+						chosenBoxName = specialBoxName;
 						keyOrTicketCount = current.KeyOrTicketCount;
-						num = current.RequiredItemCount;
-						num2 = current.PriceForCash;
+						requiredItemCount = current.RequiredItemCount;
+						priceForCash = current.PriceForCash;
 					}
 					this.builder.Length = 0;
 					this.builder.Append("Label_");
-					this.builder.Append(text2);
+					this.builder.Append(specialBoxName);
 					this.builder.Append("_TicketCnt");
-					GameObject gameObject = GameObject.Find(this.builder.ToString());
-					if (gameObject != null)
+					GameObject countLabel = GameObject.Find(this.builder.ToString());
+					if (countLabel != null)
 					{
 						// NGUI colour tags grey out a zero count and highlight a positive one.
-						gameObject.GetComponent<UILabel>().text = ((current.KeyOrTicketCount <= 0) ? "[959595]" : "[f4fe58]") + current.KeyOrTicketCount.ToString();
-						gameObject.GetComponentInChildren<UISprite>().alpha = ((current.KeyOrTicketCount <= 0) ? 0.6f : 1f);
+						countLabel.GetComponent<UILabel>().text = ((current.KeyOrTicketCount <= 0) ? "[959595]" : "[f4fe58]") + current.KeyOrTicketCount.ToString();
+						countLabel.GetComponentInChildren<UISprite>().alpha = ((current.KeyOrTicketCount <= 0) ? 0.6f : 1f);
 					}
 				}
 			}
@@ -378,11 +378,11 @@ public class UIGambleBoxManager : SingletonMonoBehaviour<UIGambleBoxManager>, IB
 		gambleBox.Id = GambleBoxController.BoxId.SpecialBox.ToString();
 		gambleBox.KeyOrTicketId = GambleBoxController.BoxKeyId.Special_GambleBox_Key.ToString();
 		gambleBox.KeyOrTicketCount = keyOrTicketCount;
-		gambleBox.imgPath = "icon_" + text;
+		gambleBox.imgPath = "icon_" + chosenBoxName;
 		// A RequiredItemCount of zero or less, including the -1 used when no box was chosen, falls
 		// back to the cash price.
-		gambleBox.RequiredItemCount = ((num <= 0) ? num2 : num);
-		gambleBox.PriceForCash = num2;
+		gambleBox.RequiredItemCount = ((requiredItemCount <= 0) ? priceForCash : requiredItemCount);
+		gambleBox.PriceForCash = priceForCash;
 		this.BoxInfos.Add(gambleBox);
 		foreach (Lobby.GambleBox.UIStruct.GambleBox current2 in this.BoxInfos)
 		{
@@ -641,15 +641,15 @@ public class UIGambleBoxManager : SingletonMonoBehaviour<UIGambleBoxManager>, IB
 	private void updateSaleEvent()
 	{
 		this.SaleEventDictionary.Clear();
-		int num = 0;
+		int copyCount = 0;
 		foreach (CaratSaleEventController current in this.SaleEventList)
 		{
 			if (current.type == GameEvent.GameEventType.GAMBLE_SPECIAL_BOX_CASH_DISCOUNT_RATE)
 			{
 				if (this.SaleEventDictionary.ContainsKey(current.type.ToString()))
 				{
-					this.SaleEventDictionary.Add(current.type.ToString() + num, current);
-					num++;
+					this.SaleEventDictionary.Add(current.type.ToString() + copyCount, current);
+					copyCount++;
 				}
 				else
 				{
@@ -676,7 +676,7 @@ public class UIGambleBoxManager : SingletonMonoBehaviour<UIGambleBoxManager>, IB
 					this.SaleEventDictionary[key].SetGameEvent(current2);
 					// The same special-box event is given to the first controller and to every
 					// numbered copy.
-					for (int i = 0; i < num; i++)
+					for (int i = 0; i < copyCount; i++)
 					{
 						key = current2.type.ToString() + i;
 						this.SaleEventDictionary[key].SetGameEvent(current2);
