@@ -200,15 +200,15 @@ public class AwakenQuest
 		{
 			return string.Format(global::Locale.Locale.Localize("UI.GuideMission.Condition.StageEliteAll.Clear"), maxCount, currentCount);
 		}
-		string[] array = stageId.Split(new char[]
+		string[] idParts = stageId.Split(new char[]
 		{
 			'_'
 		});
 		// Takes the last '_' segment of the id and drops its first two characters, so that segment
 		// must be at least two characters long or Substring throws. For example "x_ab12" shows
 		// "12".
-		string text = array[array.Length - 1];
-		return string.Format(global::Locale.Locale.Localize("UI.GuideMission.Condition.StageElite.Clear"), text.Substring(2), currentCount, maxCount);
+		string lastPart = idParts[idParts.Length - 1];
+		return string.Format(global::Locale.Locale.Localize("UI.GuideMission.Condition.StageElite.Clear"), lastPart.Substring(2), currentCount, maxCount);
 	}
 
 	private string getEliteBoxOpenString(string boxId, long currentCount, long maxCount)

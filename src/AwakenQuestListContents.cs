@@ -114,7 +114,7 @@ public class AwakenQuestListController : UnityEngine.MonoBehaviour
 		}
 		// The complete-all flag stays true only if every row is COMPLETED. This includes an empty
 		// list, which enables the button.
-		bool flag = true;
+		bool allCompleted = true;
 		// maxCount counts only quests of this controller's type, and it is the denominator for the
 		// rate.
 		global::System.Collections.Generic.List<AwakenQuest> list = _list.FindAll((AwakenQuest obj) => obj.missionType == this.type);
@@ -122,22 +122,22 @@ public class AwakenQuestListController : UnityEngine.MonoBehaviour
 		this.completedCount = 0;
 		for (int i = 0; i < list.Count; i++)
 		{
-			global::UnityEngine.GameObject gameObject = global::UnityEngine.Object.Instantiate<global::UnityEngine.GameObject>(this.AwakenQuestButton);
-			gameObject.transform.parent = base.transform;
-			gameObject.transform.localScale = UnityEngine.Vector3.one;
-			AwakenQuestContentBase component = gameObject.GetComponent<AwakenQuestContentBase>();
+			global::UnityEngine.GameObject row = global::UnityEngine.Object.Instantiate<global::UnityEngine.GameObject>(this.AwakenQuestButton);
+			row.transform.parent = base.transform;
+			row.transform.localScale = UnityEngine.Vector3.one;
+			AwakenQuestContentBase component = row.GetComponent<AwakenQuestContentBase>();
 			component.OnSetData(list[i]);
 			if (list[i].questState != StaticData.QuestState.COMPLETED)
 			{
-				flag = false;
+				allCompleted = false;
 			}
 			else if (list[i].questState == StaticData.QuestState.COMPLETED)
 			{
 				this.completedCount++;
 			}
-			this.ListData.Add(gameObject);
+			this.ListData.Add(row);
 		}
-		this.buttonComplete.isEnabled = flag;
+		this.buttonComplete.isEnabled = allCompleted;
 		this.OnSetMissionCompleteRate(this.completedCount, this.maxCount);
 		this.grid.sorting = UIGrid.Sorting.Custom;
 		this.grid.onCustomSort = new global::System.Comparison<UnityEngine.Transform>(this.MyCustomSort);
@@ -151,8 +151,8 @@ public class AwakenQuestListController : UnityEngine.MonoBehaviour
 			this.completeRateGauge.OnSetGauege(_current, _max);
 			// A max of zero gives NaN here, and FloorToInt of NaN does not give a usable
 			// percentage. Otherwise the value is floored, so 2 of 3 shows "66%".
-			float num = (float)_current / (float)_max * 100f;
-			this.labelcompleteRate.text = UnityEngine.Mathf.FloorToInt(num).ToString() + "%";
+			float rate = (float)_current / (float)_max * 100f;
+			this.labelcompleteRate.text = UnityEngine.Mathf.FloorToInt(rate).ToString() + "%";
 		}
 	}
 
@@ -188,20 +188,20 @@ public class AwakenQuestListController : UnityEngine.MonoBehaviour
 				awakenQuestContentBase.ChangeState();
 			}
 		}
-		bool flag = true;
+		bool allCompleted = true;
 		this.completedCount = 0;
 		foreach (AwakenQuestContentBase awakenQuestContentBase2 in componentsInChildren)
 		{
 			if (awakenQuestContentBase2.getState() != StaticData.QuestState.COMPLETED)
 			{
-				flag = false;
+				allCompleted = false;
 			}
 			else if (awakenQuestContentBase2.getState() == StaticData.QuestState.COMPLETED)
 			{
 				this.completedCount++;
 			}
 		}
-		this.buttonComplete.isEnabled = flag;
+		this.buttonComplete.isEnabled = allCompleted;
 		this.grid.Reposition();
 		this.OnSetMissionCompleteRate(this.completedCount, this.maxCount);
 	}

@@ -72,20 +72,20 @@ public class DoppelgangerController : PlayerController
 		}
 
 		// Instantiated copies have "(Clone)" in their name; only those get a half-size shadow.
-		bool flag = gameObject.name.Contains("(Clone)");
-		Transform transform = base.transform.Find("shadow_mesh");
+		bool isClone = gameObject.name.Contains("(Clone)");
+		Transform shadow = base.transform.Find("shadow_mesh");
 
 		if (SingletonMonoBehaviour<UserSettingManager>.Instance.showShadow)
 		{
-			if (flag)
+			if (isClone)
 			{
-				transform.localScale *= 0.5f;
+				shadow.localScale *= 0.5f;
 			}
 
 		}
 		else
 		{
-			transform.gameObject.SetActive(value: false);
+			shadow.gameObject.SetActive(value: false);
 		}
 
 		tr = base.transform;
@@ -319,17 +319,17 @@ public class DoppelgangerController : PlayerController
 	{
 		// Damage actually applied is added to the raid total and the raid screen. The battle
 		// record receives the raw damage.damage value instead.
-		int num = ApplyDamage(damage, isCritical, isThorns, defType);
-		(SingletonMonoBehaviour<StageManager>.Instance.CurrentStage as WorldRaidStageController).BossDamage += num;
+		int appliedDamage = ApplyDamage(damage, isCritical, isThorns, defType);
+		(SingletonMonoBehaviour<StageManager>.Instance.CurrentStage as WorldRaidStageController).BossDamage += appliedDamage;
 
 		if (SingletonMonoBehaviour<UIRaidInGameManager>.IsInit)
 		{
-			SingletonMonoBehaviour<UIRaidInGameManager>.Instance.BossDamaged(num);
+			SingletonMonoBehaviour<UIRaidInGameManager>.Instance.BossDamaged(appliedDamage);
 		}
 		
 		SingletonMonoBehaviour<BattleManager>.Instance.DamageNpc(GetInstanceID(), damage.damage, GetDataId(), GetRank(), damage.skillId, Level);
 
-		return num;
+		return appliedDamage;
 	}
 
 	public override StaticData.NpcData.NPCRankType GetRank()

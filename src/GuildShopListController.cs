@@ -84,7 +84,7 @@ public class GuildShopListController : MonoBehaviour
 		{
 			throw new MissingComponentException("UIGrid Not Found");
 		}
-		int num = 0;
+		int index = 0;
 		foreach (UIStruct.Product product in productList)
 		{
 			ItemData itemData = SingletonMonoBehaviour<StaticData.StaticDataManager>.Instance.itemInfo[product.ItemId];
@@ -95,11 +95,11 @@ public class GuildShopListController : MonoBehaviour
 				{
 					continue;
 				}
-				GameObject gameObject = UnityEngine.Object.Instantiate(Content);
-				gameObject.transform.parent = base.transform;
-				gameObject.transform.localScale = Vector3.one;
-				GuildShopContent component = gameObject.GetComponent<GuildShopContent>();
-				component.SetData(product, num++, onClick);
+				GameObject contentObject = UnityEngine.Object.Instantiate(Content);
+				contentObject.transform.parent = base.transform;
+				contentObject.transform.localScale = Vector3.one;
+				GuildShopContent component = contentObject.GetComponent<GuildShopContent>();
+				component.SetData(product, index++, onClick);
 				contents.Add(product.ProductId, component);
 			}
 		}

@@ -116,14 +116,14 @@ public class MonsterWaveRewardController : MonoBehaviour
 		MonsterWaveController monsterWaveController = SingletonMonoBehaviour<StageManager>.Instance.CurrentStage as MonsterWaveController;
 		// The record is checked before it is saved, so the new-record mark reflects the score this
 		// screen shows.
-		bool flag = monsterWaveController.IsNewScore(SingletonMonoBehaviour<StageManager>.Instance.CurrentStageID, resultModel.ConquerPointTotal);
-		if (flag)
+		bool isNewScore = monsterWaveController.IsNewScore(SingletonMonoBehaviour<StageManager>.Instance.CurrentStageID, resultModel.ConquerPointTotal);
+		if (isNewScore)
 		{
 			monsterWaveController.SetNewScore(SingletonMonoBehaviour<StageManager>.Instance.CurrentStageID, resultModel.ConquerPointTotal);
 		}
 		if (newScore != null)
 		{
-			newScore.gameObject.SetActive(flag);
+			newScore.gameObject.SetActive(isNewScore);
 		}
 		if (SingletonMonoBehaviour<PlayerManager>.Instance.MonsterWaveGoldBonusRate > 0f)
 		{

@@ -34,10 +34,10 @@ public class NumberFormatLabel : MonoBehaviour {
   }
 
   private long GetStringToInt(string str) {
-    long num = 0;
+    long parsed = 0;
     // Text that does not parse, such as text with separators or text that overflows a long, is
     // shown as 0.
-    long.TryParse(str, out num);
-    return num;
+    long.TryParse(str, out parsed);
+    return parsed;
   }
 }

@@ -97,23 +97,23 @@ public class PopupEventWindow : PopupWindow {
 		gameObject.GetComponent<UISoundController>().prefabName = "Sound/Prefab/UI/Button_Click";
 		gameObject.GetComponent<UISoundController>().Play();
 
-		int num;
+		int nextPage;
 
 		// The direction comes from the button's object name, so renaming that object in the scene
 		// makes it page back.
 		if(_go.name == "Button_ItemList_Forward")
 		{
-			num = currentPage < totalPage ? currentPage + 1 : currentPage;
+			nextPage = currentPage < totalPage ? currentPage + 1 : currentPage;
 		}
 		else
 		{
-			num = currentPage > 0 ? currentPage - 1 : currentPage;
+			nextPage = currentPage > 0 ? currentPage - 1 : currentPage;
 		}
 		
 		// Only the page text and arrows are refreshed; the list slots are not refilled when the
 		// page changes.
-		if(currentPage != num) {
-			currentPage = num;
+		if(currentPage != nextPage) {
+			currentPage = nextPage;
 			SetPageText();
 		}
 	}

@@ -25,10 +25,10 @@ public class PopupGoldShop : PopupWindow
 	{
 		if (popupGoldShop == null)
 		{
-			GameObject gameObject2 = UnityEngine.Object.Instantiate(Resources.Load("UI/Panel_GoldShop")) as GameObject;
-			GameObject gameObject = GameObject.Find("Root Panel");
-			popupGoldShop = gameObject2.GetComponent<PopupGoldShop>();
-			popupGoldShop.transform.parent = gameObject.transform;
+			GameObject panel = UnityEngine.Object.Instantiate(Resources.Load("UI/Panel_GoldShop")) as GameObject;
+			GameObject rootPanel = GameObject.Find("Root Panel");
+			popupGoldShop = panel.GetComponent<PopupGoldShop>();
+			popupGoldShop.transform.parent = rootPanel.transform;
 			popupGoldShop.transform.localPosition = Vector3.zero;
 			popupGoldShop.transform.localScale = Vector3.one;
 		}
@@ -44,10 +44,10 @@ public class PopupGoldShop : PopupWindow
 	{
 		// The sale price is used only when it is positive and lower than the list price. Example:
 		// price 100 with sale 80 charges 80, while sale 0 charges 100.
-		float num = (float)((product.SalePrice > 0 && product.Price > product.SalePrice) ? product.SalePrice : product.Price);
+		float price = (float)((product.SalePrice > 0 && product.Price > product.SalePrice) ? product.SalePrice : product.Price);
 		// Not enough cash offers to open the cash shop and closes this pop-up. Otherwise the
 		// product is remembered for the confirm callback.
-		if (num > SingletonMonoBehaviour<AccountManager>.Instance.Cash)
+		if (price > SingletonMonoBehaviour<AccountManager>.Instance.Cash)
 		{
 			Popup.ShowPopup(Popup.PopupSetType.TwoButton, "Root Panel", 500, 300, Locale.Locale.Localize("UI.SelectStage.NotEnoughRequestCash"), 101, string.Empty, Locale.Locale.Localize("UI.Common.Yes"), Locale.Locale.Localize("UI.Common.No"), delegate
 			{

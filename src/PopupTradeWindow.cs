@@ -220,7 +220,7 @@ public class PopupTradeWindow : PopupWindow
                     // The copies are sorted by ascending itemPower so that the weakest eligible
                     // copy is used first.
                     youngerEquipmentList.Sort((a, b) => { return a.itemPower.CompareTo(b.itemPower); });
-                    bool flag = false;
+                    bool copyChosen = false;
                     foreach (Lobby.Inventory.SlotData each in youngerEquipmentList)
                     {
                         // A copy already chosen for an earlier material is skipped, so each unique
@@ -228,14 +228,14 @@ public class PopupTradeWindow : PopupWindow
                         if (idList.Contains((each.UniqueId)) == false)
                         {
                             idList.Add(each.UniqueId);
-                            flag = true;
+                            copyChosen = true;
                             break;
                         }
                     }
 
                     // If every matching copy has already been used, the purchase stops without any
                     // request.
-                    if (flag == false)
+                    if (copyChosen == false)
                     {
                         return;
                     }

@@ -447,21 +447,21 @@ public class ScoreManager : SingletonMonoBehaviour<ScoreManager>
 		{
 			// Thresholds use the score just computed: below 21000 is B, then each 5000 up gives A,
 			// S, SS, and 36000 or more gives SSS.
-			int num = score;
+			int currentScore = score;
 			Rank result = Rank.B;
-			if (num < 21000)
+			if (currentScore < 21000)
 			{
 				result = Rank.B;
 			}
-			else if (num < 26000)
+			else if (currentScore < 26000)
 			{
 				result = Rank.A;
 			}
-			else if (num < 31000)
+			else if (currentScore < 31000)
 			{
 				result = Rank.S;
 			}
-			else if (num < 36000)
+			else if (currentScore < 36000)
 			{
 				result = Rank.SS;
 			}

@@ -121,19 +121,19 @@ public class SkillSlotController : MonoBehaviour
 	/// </summary>
 	public void ChangeSlotSkill(string index, string skillId)
 	{
-		SkillButtonController skillButtonController = skillSlotList.Find((SkillButtonController obj) => obj.index.ToString() == index);
-		SkillButtonController skillButtonController2 = null;
-		int num = -1;
+		SkillButtonController targetSlot = skillSlotList.Find((SkillButtonController obj) => obj.index.ToString() == index);
+		SkillButtonController sourceSlot = null;
+		int sourceIndex = -1;
 		for (int i = 0; i < skillSlotList.Count; i++)
 		{
 			if (skillSlotList[i].skillname == skillId)
 			{
-				num = i;
-				skillButtonController2 = skillSlotList[i];
+				sourceIndex = i;
+				sourceSlot = skillSlotList[i];
 				break;
 			}
 		}
-		if (skillButtonController2 != null)
+		if (sourceSlot != null)
 		{
 			// Slot 4 cannot be the target while it is empty and the skill is coming from another
 			// slot.
@@ -144,33 +144,33 @@ public class SkillSlotController : MonoBehaviour
 			}
 			// Moving a skill out of slot 4: a normal skill in the target just moves over and slot
 			// 4 is left empty.
-			if (num == 4)
+			if (sourceIndex == 4)
 			{
-				if (!skillButtonController.skillname.Contains(Constants.SUPER_AWAKEN))
+				if (!targetSlot.skillname.Contains(Constants.SUPER_AWAKEN))
 				{
-					skillButtonController.OnSetData(skillButtonController2.skillname, default(ClassData.Status));
-					skillButtonController2.OnSetData(null, default(ClassData.Status));
-					skillButtonController.IsSelected = true;
+					targetSlot.OnSetData(sourceSlot.skillname, default(ClassData.Status));
+					sourceSlot.OnSetData(null, default(ClassData.Status));
+					targetSlot.IsSelected = true;
 					return;
 				}
 				// The super-awaken buff skill cannot be displaced from the target slot by the
 				// skill in slot 4; a popup names it instead.
-				if (skillButtonController.skillname.Contains("Buff_SuperAwaken"))
+				if (targetSlot.skillname.Contains("Buff_SuperAwaken"))
 				{
-					global::StaticData.Skill skill = SingletonMonoBehaviour<StaticDataManager>.Instance.skill[SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.classTypeString][skillButtonController.skillname];
+					global::StaticData.Skill skill = SingletonMonoBehaviour<StaticDataManager>.Instance.skill[SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.classTypeString][targetSlot.skillname];
 					SingletonMonoBehaviour<UISkillManager>.Instance.UI_OnShowPopup(Popup.PopupSetType.OneButton, string.Format(Locale.Locale.Localize("UI.Skill.SuperAwakening.Slot.Buff"), skill.nameId.Localize()));
 					return;
 				}
 			}
 			// Swap: the source slot is cleared and then gets the target's old skill, unless that
 			// is the same skill.
-			skillButtonController2.OnSetData(null, default(ClassData.Status));
-			if (skillButtonController.skillname != skillId)
+			sourceSlot.OnSetData(null, default(ClassData.Status));
+			if (targetSlot.skillname != skillId)
 			{
-				skillButtonController2.OnSetData(skillButtonController.skillname, default(ClassData.Status));
+				sourceSlot.OnSetData(targetSlot.skillname, default(ClassData.Status));
 			}
 		}
-		skillButtonController.OnSetData(skillId, default(ClassData.Status));
+		targetSlot.OnSetData(skillId, default(ClassData.Status));
 		foreach (SkillButtonController skillSlot in skillSlotList)
 		{
 			skillSlot.IsSelected = skillSlot.index.ToString() == index;

@@ -48,7 +48,7 @@ public class StageStarGague : MonoBehaviour
 	{
 		// Intermediate steps and chests appear only when more than 12 stars are possible; the last
 		// chest is always shown.
-		bool flag = inMaxStartCount > 12;
+		bool showSteps = inMaxStartCount > 12;
 		if (currentStarCount != null)
 		{
 			currentStarCount.text = "x" + inCurrentStartCount;
@@ -59,7 +59,7 @@ public class StageStarGague : MonoBehaviour
 		}
 		if (step1 != null)
 		{
-			step1.SetActive(flag);
+			step1.SetActive(showSteps);
 			if (step1.activeSelf)
 			{
 				// Step labels use integer division; for example, 16 stars over 4 rewards reads 4,
@@ -69,7 +69,7 @@ public class StageStarGague : MonoBehaviour
 		}
 		if (step2 != null)
 		{
-			step2.SetActive(flag);
+			step2.SetActive(showSteps);
 			if (step2.activeSelf)
 			{
 				step2.GetComponentInChildren<UILabel>().text = (inMaxStartCount / rewardList.Count * 2).ToString();
@@ -77,7 +77,7 @@ public class StageStarGague : MonoBehaviour
 		}
 		if (step3 != null)
 		{
-			step3.SetActive(flag);
+			step3.SetActive(showSteps);
 			if (step3.activeSelf)
 			{
 				step3.GetComponentInChildren<UILabel>().text = (inMaxStartCount / rewardList.Count * 3).ToString();
@@ -98,7 +98,7 @@ public class StageStarGague : MonoBehaviour
 			}
 			else
 			{
-				rewardList[i].SetActive(flag);
+				rewardList[i].SetActive(showSteps);
 			}
 			if (rewardList[i].activeSelf)
 			{

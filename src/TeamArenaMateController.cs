@@ -49,13 +49,13 @@ public class TeamArenaMateController : TeamArenaCharacterController
 			// every enhance level.
 			if (equipedWeaponEnhanceLevel > 0)
 			{
-				string text = this.ClassInfo.WeaponEnhanceEffectList[equipedWeaponEnhanceLevel];
-				if (!string.IsNullOrEmpty(text))
+				string enhanceEffectPath = this.ClassInfo.WeaponEnhanceEffectList[equipedWeaponEnhanceLevel];
+				if (!string.IsNullOrEmpty(enhanceEffectPath))
 				{
 					base.gameObject.QuietSendMessage(MessageConstants.ADD_EFFECT, MessageData.Data(new object[]
 					{
 						"path",
-						text
+						enhanceEffectPath
 					}));
 				}
 			}
@@ -294,11 +294,11 @@ public class TeamArenaMateController : TeamArenaCharacterController
 		SlotData slotData = SingletonMonoBehaviour<InventoryManager>.Instance.GetAllPetList().Find((SlotData o) => o.teamArenaCharacterId == this.mateInfo.id);
 		if (slotData != null)
 		{
-			List<SlotData> list2 = new List<SlotData>();
-			SlotData slotData2 = slotData.Clone();
-			slotData2.Part = ItemData.Equip.PartType.PET;
-			list2.Add(slotData2);
-			list.AddRange(SingletonMonoBehaviour<GameUtilManager>.Instance.statusModule.GetItemSkillList(list2));
+			List<SlotData> petSlots = new List<SlotData>();
+			SlotData petSlot = slotData.Clone();
+			petSlot.Part = ItemData.Equip.PartType.PET;
+			petSlots.Add(petSlot);
+			list.AddRange(SingletonMonoBehaviour<GameUtilManager>.Instance.statusModule.GetItemSkillList(petSlots));
 		}
 		list.AddRange(SingletonMonoBehaviour<GameUtilManager>.Instance.statusModule.GetItemSkillList(SingletonMonoBehaviour<GameUtilManager>.Instance.ConvertToEquipment(this.mateInfo.inventory)));
 		return list;
@@ -318,7 +318,7 @@ public class TeamArenaMateController : TeamArenaCharacterController
 	{
 		// Index 99 asks for the deadly skill. It is looked up once, cached in exSkillId, and
 		// stored as "NONE" when no deadly skill is found, so the search is not repeated.
-		string text = "NONE";
+		string skillId = "NONE";
 		if (index == 99 && this.mateInfo.skillContainer.skillList != null)
 		{
 			if (string.IsNullOrEmpty(this.exSkillId))
@@ -337,14 +337,14 @@ public class TeamArenaMateController : TeamArenaCharacterController
 					this.exSkillId = "NONE";
 				}
 			}
-			text = this.exSkillId;
+			skillId = this.exSkillId;
 		}
 		else if (this.mateInfo.skillContainer.skillSlotList != null)
 		{
 			// Other indexes are read directly, so an index beyond the slot list throws.
-			text = this.mateInfo.skillContainer.skillSlotList[index];
+			skillId = this.mateInfo.skillContainer.skillSlotList[index];
 		}
-		return text;
+		return skillId;
 	}
 
 	[HideInInspector]

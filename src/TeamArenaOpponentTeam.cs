@@ -37,10 +37,10 @@ public class TeamArenaOpponentTeam : MonoBehaviour
         // Averages the per-row power set by each row's SetData, so it must run after the loop
         // above. Integer division truncates, e.g. 1000, 1001 and 1001 give 3002 / 3 = 1000. An
         // empty opponentList divides by zero.
-        int num = 0;
+        int totalPower = 0;
         for (int index = 0; index < opponentList.Count; ++index)
-            num += this.items[index].power;
-        this.averagePowerLabel.text = Locale.Locale.GetFormattedNumber((long)(num / opponentList.Count));
+            totalPower += this.items[index].power;
+        this.averagePowerLabel.text = Locale.Locale.GetFormattedNumber((long)(totalPower / opponentList.Count));
         this.shadow.depth = 0;
     }
 }

@@ -47,12 +47,12 @@ public class TooltipSocket : TooltipWindow
 		labelName.text = buffer.ToString();
 		part.text = StaticFunctions.GetColorItemGrade(grade) + string.Format(Locale.Locale.Localize("UI.Common.TooltipPart"), Locale.Locale.Localize("UI.ItemGrade." + grade), Locale.Locale.Localize("UI.Part." + itemSlotInfo.itemData.EquipInfo.Part));
 		buffer.Length = 0;
-		bool flag = false;
+		bool classMatches = false;
 		CharInfo currentCharacterInfo = SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo;
 		List<string> equipableClassNameList = itemSlotInfo.getEquipableClassNameList();
 		if (equipableClassNameList.Count == Enum.GetValues(typeof(ClassData.ClassType)).Length)
 		{
-			flag = true;
+			classMatches = true;
 			buffer.Append(Locale.Locale.Localize("UI.Class.All"));
 		}
 		else
@@ -61,7 +61,7 @@ public class TooltipSocket : TooltipWindow
 			{
 				if (currentCharacterInfo.classType.ToString() == item)
 				{
-					flag = true;
+					classMatches = true;
 				}
 				if (buffer.Length == 0)
 				{
@@ -74,7 +74,7 @@ public class TooltipSocket : TooltipWindow
 				}
 			}
 		}
-		labelClass.text = ((!flag) ? "[e84242]" : "[FFFFFF]") + buffer.ToString();
+		labelClass.text = ((!classMatches) ? "[e84242]" : "[FFFFFF]") + buffer.ToString();
 		buffer.Length = 0;
 		buffer.Append(Locale.Locale.Localize("UI.Inven.EquipableLevel"));
 		buffer.Append(" : ");
@@ -86,21 +86,21 @@ public class TooltipSocket : TooltipWindow
 		FieldInfo[] fields = typeof(ClassData.Status).GetFields();
 		foreach (FieldInfo fieldInfo in fields)
 		{
-			string[] array = fieldInfo.ToString().Split(' ');
+			string[] nameParts = fieldInfo.ToString().Split(' ');
 			ClassData.Status enhancedStatus = ItemEnhancer.GetEnhancedStatus(ItemData.Equip.PartType.SOCKET, itemSlotInfo.Status, (int)itemSlotInfo.enhanceLevel);
-			float num = (float)fieldInfo.GetValue(enhancedStatus);
-			if (num > 0f)
+			float statusValue = (float)fieldInfo.GetValue(enhancedStatus);
+			if (statusValue > 0f)
 			{
-				if (array[1] == "AttackDamage" || array[1] == "ReceivingDamageReduction")
+				if (nameParts[1] == "AttackDamage" || nameParts[1] == "ReceivingDamageReduction")
 				{
-					statusList[0].text = Locale.Locale.GetFormattedNumber(num * 100f, "N");
+					statusList[0].text = Locale.Locale.GetFormattedNumber(statusValue * 100f, "N");
 					statusList[0].text += "%";
 				}
 				else
 				{
-					statusList[0].text = Locale.Locale.GetFormattedNumber(Mathf.FloorToInt(num));
+					statusList[0].text = Locale.Locale.GetFormattedNumber(Mathf.FloorToInt(statusValue));
 				}
-				labelMainEnhancedStatus.text = " [cccc66]" + Locale.Locale.Localize("UI.Status." + array[1]) + "[-]";
+				labelMainEnhancedStatus.text = " [cccc66]" + Locale.Locale.Localize("UI.Status." + nameParts[1]) + "[-]";
 				statusTitleList[0].text = string.Empty;
 				break;
 			}

@@ -870,8 +870,8 @@ public class UIGuildTowerManager : SingletonMonoBehaviour<UIGuildTowerManager>, 
             foreach (var it in content)
             {
                 // Slot objects must be named "prefix_n". A name without an underscore throws here.
-                string num = it.name.Split('_')[1];
-                bool isFindDefender = num == defenderNum.ToString() ? true : false;
+                string slotNumber = it.name.Split('_')[1];
+                bool isFindDefender = slotNumber == defenderNum.ToString() ? true : false;
 
                 if (isFindDefender)
                 {

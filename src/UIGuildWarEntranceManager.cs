@@ -103,18 +103,18 @@ public class UIGuildWarEntranceManager : SingletonMonoBehaviour<UIGuildWarEntran
 			{
 				// FieldInfo.ToString() gives "Type Name", so [1] is the field name. It is used
 				// both as the locale key suffix and as the StatusType name.
-				var name2 = field.ToString().Split(' ');
-				var num = (float) field.GetValue(DefenseBuff);
-				if (num > 0f)
+				var nameParts = field.ToString().Split(' ');
+				var buffValue = (float) field.GetValue(DefenseBuff);
+				if (buffValue > 0f)
 				{
-					name.Append(Locale.Locale.Localize(statusTag + name2[1]));
+					name.Append(Locale.Locale.Localize(statusTag + nameParts[1]));
 					name.Append(" : ");
 					name.Append("\n");
 					// Enum.Parse throws if a Status field with a positive value has no StatusType
 					// member of the same name.
 					var type = (ItemIdentify.StatusType)Enum.Parse(typeof(ItemIdentify.StatusType),
-						name2[1].ToString());
-					value.Append(StaticFunctions.GetSkillValueStr(type, num));
+						nameParts[1].ToString());
+					value.Append(StaticFunctions.GetSkillValueStr(type, buffValue));
 					value.Append("\n");
 				}
 			}

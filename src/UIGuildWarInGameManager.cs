@@ -56,21 +56,21 @@ public class UIGuildWarInGameManager : SingletonMonoBehaviour<UIGuildWarInGameMa
 
 	    // Timer text shows minutes and tenths of a second. For example, 75.3 s shows "1:15.3" and
 	    // 65.0 s shows "1:05.0".
-	    var num1 = controller.TotalWaveTime % 60f;
-	    var num2 = controller.TotalWaveTime / 60f;
-	    string intVal = Mathf.FloorToInt(num2).ToString();
+	    var seconds = controller.TotalWaveTime % 60f;
+	    var minutes = controller.TotalWaveTime / 60f;
+	    string intVal = Mathf.FloorToInt(minutes).ToString();
 	    string floatVal;
 
-	    if (num1 < 10)
+	    if (seconds < 10)
 	    {
 		    builder.Length = 0;
 		    builder.Append("0");
-		    builder.Append(num1.ToString("f1"));
+		    builder.Append(seconds.ToString("f1"));
 		    floatVal = builder.ToString();
 	    }
 	    else
 	    {
-		    floatVal = num1.ToString("f1");
+		    floatVal = seconds.ToString("f1");
 	    }
 	    
 	    if (controller.TotalWaveTime < 10f)
@@ -79,7 +79,7 @@ public class UIGuildWarInGameManager : SingletonMonoBehaviour<UIGuildWarInGameMa
 	    }
 	    
 	    // A negative remainder means time ran out, so the text clamps to zero.
-	    if (num1 < 0)
+	    if (seconds < 0)
 	    {
 		    return "0:00.0";
 	    }

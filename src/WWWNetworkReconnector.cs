@@ -18,15 +18,15 @@ public class WWWNetworkReconnector : NetworkReconnector {
 		if (string.IsNullOrEmpty(_hostname)) {
 			this.hostname = string.Empty;
 		} else {
-			int num = _hostname.IndexOf("://");
-			if (num > -1 && _hostname.Length > num) {
-				string text = _hostname.Substring(num + 3);
-				num = text.IndexOf(':');
-				if (num == -1) {
-					num = text.IndexOf('/');
+			int index = _hostname.IndexOf("://");
+			if (index > -1 && _hostname.Length > index) {
+				string afterScheme = _hostname.Substring(index + 3);
+				index = afterScheme.IndexOf(':');
+				if (index == -1) {
+					index = afterScheme.IndexOf('/');
 				}
-				if (num > 0) {
-					this.hostname = text.Substring(0, num);
+				if (index > 0) {
+					this.hostname = afterScheme.Substring(0, index);
 				} else {
 					this.hostname = _hostname;
 				}
