@@ -16,7 +16,7 @@ public class UIEventAttend : MonoBehaviour, IBackKeyResponse
     public UILabel labelAttendCount;
 
     private List<EventAttendRewardList> attendRewardList = new List<EventAttendRewardList>();
-    private int num = 7;
+    private int columnCount = 7;
     private float startX = -358f;
     private float startY = 209f;
     private float widthX = 120f;
@@ -55,20 +55,20 @@ public class UIEventAttend : MonoBehaviour, IBackKeyResponse
         }
         else
         {
-            GameObject obj2 = UnityEngine.Object.Instantiate(Resources.Load("UI/UIEventAttend")) as GameObject;
+            GameObject attendWindow = UnityEngine.Object.Instantiate(Resources.Load("UI/UIEventAttend")) as GameObject;
             if (!string.IsNullOrEmpty(parent))
             {
-                GameObject obj3 = GameObject.Find(parent);
-                if (obj3 != null)
+                GameObject parentObject = GameObject.Find(parent);
+                if (parentObject != null)
                 {
-                    obj2.name = "UIEventAttend";
-                    obj2.transform.parent = obj3.transform;
-                    obj2.transform.localScale = Vector3.one;
-                    obj2.GetComponent<UIEventAttend>().OnSetEventAttend(day, isAttend, loginRewardList);
+                    attendWindow.name = "UIEventAttend";
+                    attendWindow.transform.parent = parentObject.transform;
+                    attendWindow.transform.localScale = Vector3.one;
+                    attendWindow.GetComponent<UIEventAttend>().OnSetEventAttend(day, isAttend, loginRewardList);
                 }
             }
-            obj2.transform.localScale = Vector3.one;
-            obj2.transform.localPosition = new Vector3(0f, 0f, 0f);
+            attendWindow.transform.localScale = Vector3.one;
+            attendWindow.transform.localPosition = new Vector3(0f, 0f, 0f);
         }
     }
 
@@ -90,13 +90,13 @@ public class UIEventAttend : MonoBehaviour, IBackKeyResponse
         int _count = _loginRewardList.Count;
         while (_index < _count)
         {
-            GameObject obj2 = (this.attendRewardList.Count <= _index) ? UnityEngine.Object.Instantiate<GameObject>(this.AttendList) : this.attendRewardList[_index].gameObject;
-            obj2.name = "AttendRewardList_" + _index.ToString();
-            obj2.transform.parent = this.AttendListParent.transform;
-            obj2.transform.localScale = Vector3.one;
-            obj2.transform.localPosition = this.GeticonAttendPosition(_index);
-            obj2.GetComponent<EventAttendRewardList>().OnSetData(_loginRewardList[_index].RewardItem.Id, _loginRewardList[_index].RewardItem.Count, _loginRewardList[_index].RewardItem.EnhanceLevel, _day, _loginRewardList[_index].VipLevel);
-            this.attendRewardList.Add(obj2.GetComponent<EventAttendRewardList>());
+            GameObject rewardCell = (this.attendRewardList.Count <= _index) ? UnityEngine.Object.Instantiate<GameObject>(this.AttendList) : this.attendRewardList[_index].gameObject;
+            rewardCell.name = "AttendRewardList_" + _index.ToString();
+            rewardCell.transform.parent = this.AttendListParent.transform;
+            rewardCell.transform.localScale = Vector3.one;
+            rewardCell.transform.localPosition = this.GeticonAttendPosition(_index);
+            rewardCell.GetComponent<EventAttendRewardList>().OnSetData(_loginRewardList[_index].RewardItem.Id, _loginRewardList[_index].RewardItem.Count, _loginRewardList[_index].RewardItem.EnhanceLevel, _day, _loginRewardList[_index].VipLevel);
+            this.attendRewardList.Add(rewardCell.GetComponent<EventAttendRewardList>());
             _index++;
         }
 
@@ -120,8 +120,8 @@ public class UIEventAttend : MonoBehaviour, IBackKeyResponse
     {
         // Seven cells per row. Index 9 goes to column 2, row 1: x = -358 + 2*120 = -118 and y =
         // 209 - 105.5 = 103.5.
-        float x = Mathf.FloorToInt((float)(i % this.num)) * this.widthX + this.startX;
-        float y = Mathf.FloorToInt((float)(i / this.num)) * this.heightY + this.startY;
+        float x = Mathf.FloorToInt((float)(i % this.columnCount)) * this.widthX + this.startX;
+        float y = Mathf.FloorToInt((float)(i / this.columnCount)) * this.heightY + this.startY;
         return new Vector3(x, y, 1f);
     }
 
