@@ -92,12 +92,11 @@ public class MonsterWaveRewardController : MonoBehaviour
 		{
 			string text = Locale.Locale.Localize("UI.MonsterWaveRewardController.NoItem");
 			ItemList[i].GetComponentInChildren<ItemSlot>().SetItemNull();
-			int num = i;
-			if (rewardModel.rewardList != null && num < rewardModel.rewardList.Count)
+			if (rewardModel.rewardList != null && i < rewardModel.rewardList.Count)
 			{
-				SlotData slotData = new SlotData(rewardModel.rewardList[num].itemId);
-				slotData.enhanceLevel = rewardModel.rewardList[num].enhanceLevel;
-				slotData.StackCount = rewardModel.rewardList[num].count;
+				SlotData slotData = new SlotData(rewardModel.rewardList[i].itemId);
+				slotData.enhanceLevel = rewardModel.rewardList[i].enhanceLevel;
+				slotData.StackCount = rewardModel.rewardList[i].count;
 				ItemList[i].GetComponentInChildren<ItemSlot>().SetItemSlotInfo(slotData);
 				text = (string)slotData.itemData.Name;
 			}
@@ -153,8 +152,7 @@ public class MonsterWaveRewardController : MonoBehaviour
 		{
 			string currentStageID = SingletonMonoBehaviour<StageManager>.Instance.CurrentStageID;
 			string arg = (string)SingletonMonoBehaviour<StaticDataManager>.Instance.monsterWaveGroupInfo[currentStageID].Name;
-			string text = string.Format(Locale.Locale.Localize("UI.MonsterWaveRewardController.FirstClearNotie"), arg);
-			empty = text;
+			empty = string.Format(Locale.Locale.Localize("UI.MonsterWaveRewardController.FirstClearNotie"), arg);
 		}
 		Clear.GetComponentInChildren<UILabel>().text = empty;
 	}

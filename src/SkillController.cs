@@ -244,9 +244,8 @@ public class SkillController : MonoBehaviour
 				_dashSkill = classSkill;
 			}
 		}
-		foreach (string item3 in skillSlotList)
+		foreach (string skillId in skillSlotList)
 		{
-			string skillId = item3;
 			// EmergencyEscape and empty ids keep their slot position as null, so slot indices stay
 			// aligned with the saved slot list.
 			if (string.IsNullOrEmpty(skillId) || skillId.StartsWith("EmergencyEscape"))
@@ -594,8 +593,7 @@ public class SkillController : MonoBehaviour
 		}
 		GameObject target = null;
 		Collider[] array = Physics.OverlapSphere(base.transform.position, distance.magnitude);
-		Collider[] array2 = array;
-		foreach (Collider collider in array2)
+		foreach (Collider collider in array)
 		{
 			ObjectBase component = collider.GetComponent<ObjectBase>();
 			// Skips self, anything without ObjectBase, the dead, and players when this object is a

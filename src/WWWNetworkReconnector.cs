@@ -67,8 +67,7 @@ public class WWWNetworkReconnector : NetworkReconnector {
 	}
 
 	public long CurrentDelay() {
-		long num = this.networkDelay.CurrentDelay();
-		return num;
+		return this.networkDelay.CurrentDelay();
 	}
 
 	public bool IsInDelay() {

@@ -223,10 +223,9 @@ namespace Lobby.Inventory
 				StaticData.Constants.ITEM_SILVER_GAMBLEBOX_KEY_STRING,
 				StaticData.Constants.ITEM_GOLDEN_GAMBLEBOX_KEY_STRING
 			};
-			string[] array2 = array;
-			for (int i = 0; i < array2.Length; i++)
+			for (int i = 0; i < array.Length; i++)
 			{
-				string key = array2[i];
+				string key = array[i];
 				if (this.keyCount.ContainsKey(key) && this.keyCount[key] >= 99)
 				{
 					return true;
@@ -246,10 +245,9 @@ namespace Lobby.Inventory
 				StaticData.Constants.ITEM_HERO_ARMORINGREDIENT_STRING,
 				StaticData.Constants.ITEM_HERO_ACCESSORYINGREDIENT_STRING
 			};
-			string[] array2 = array;
-			for (int i = 0; i < array2.Length; i++)
+			for (int i = 0; i < array.Length; i++)
 			{
-				string key = array2[i];
+				string key = array[i];
 				if (this.keyCount.ContainsKey(key) && this.keyCount[key] >= 99)
 				{
 					return true;
