@@ -147,14 +147,14 @@ public class MonsterWaveRewardController : MonoBehaviour
 
 	private void SetClearText(bool isFirstClear)
 	{
-		string empty = string.Empty;
+		string clearText = string.Empty;
 		if (isFirstClear)
 		{
 			string currentStageID = SingletonMonoBehaviour<StageManager>.Instance.CurrentStageID;
 			string arg = (string)SingletonMonoBehaviour<StaticDataManager>.Instance.monsterWaveGroupInfo[currentStageID].Name;
-			empty = string.Format(Locale.Locale.Localize("UI.MonsterWaveRewardController.FirstClearNotie"), arg);
+			clearText = string.Format(Locale.Locale.Localize("UI.MonsterWaveRewardController.FirstClearNotie"), arg);
 		}
-		Clear.GetComponentInChildren<UILabel>().text = empty;
+		Clear.GetComponentInChildren<UILabel>().text = clearText;
 	}
 
 	private void LoadStage(string sceneName)

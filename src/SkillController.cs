@@ -592,8 +592,8 @@ public class SkillController : MonoBehaviour
 			return forward;
 		}
 		GameObject target = null;
-		Collider[] array = Physics.OverlapSphere(base.transform.position, distance.magnitude);
-		foreach (Collider collider in array)
+		Collider[] nearby = Physics.OverlapSphere(base.transform.position, distance.magnitude);
+		foreach (Collider collider in nearby)
 		{
 			ObjectBase component = collider.GetComponent<ObjectBase>();
 			// Skips self, anything without ObjectBase, the dead, and players when this object is a

@@ -217,15 +217,15 @@ namespace Lobby.Inventory
 
 		public bool IsBoxKeyFull()
 		{
-			string[] array = new string[]
+			string[] boxKeyIds = new string[]
 			{
 				StaticData.Constants.ITEM_BRONZE_GAMBLEBOX_KEY_STRING,
 				StaticData.Constants.ITEM_SILVER_GAMBLEBOX_KEY_STRING,
 				StaticData.Constants.ITEM_GOLDEN_GAMBLEBOX_KEY_STRING
 			};
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < boxKeyIds.Length; i++)
 			{
-				string key = array[i];
+				string key = boxKeyIds[i];
 				if (this.keyCount.ContainsKey(key) && this.keyCount[key] >= 99)
 				{
 					return true;
@@ -236,7 +236,7 @@ namespace Lobby.Inventory
 
 		public bool IsIngredientFull()
 		{
-			string[] array = new string[]
+			string[] ingredientIds = new string[]
 			{
 				StaticData.Constants.ITEM_WEAPONINGREDIENT_STRING,
 				StaticData.Constants.ITEM_ARMORINGREDIENT_STRING,
@@ -245,9 +245,9 @@ namespace Lobby.Inventory
 				StaticData.Constants.ITEM_HERO_ARMORINGREDIENT_STRING,
 				StaticData.Constants.ITEM_HERO_ACCESSORYINGREDIENT_STRING
 			};
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < ingredientIds.Length; i++)
 			{
-				string key = array[i];
+				string key = ingredientIds[i];
 				if (this.keyCount.ContainsKey(key) && this.keyCount[key] >= 99)
 				{
 					return true;
