@@ -533,10 +533,10 @@ public class GuildTowerInfo
                 UIGuildTowerManager.Instance.UI_OnError("GuildTowerAlreadyOpen");
                 break;
             // This code shows the result with locally cached data instead of an error message.
-            case 30252:
+            case (int)ErrorCode.Stage.GUILD_TOWER_BATTLE_EXPIRED:
                 OnRequestFinishGuildTowerBattleClosed();
                 break;
-            case 30253:
+            case (int)ErrorCode.Stage.GUILD_TOWER_PLAY_LIMIT:
                 UIGuildTowerManager.Instance.UI_OnError("GuildTowerBattleOverBattleCount");
                 break;
             case 30210:
@@ -545,7 +545,7 @@ public class GuildTowerInfo
             case 20032:
                 SceneLoader.Load(StaticData.StaticdataConstants.SCENE_GUILDTOWER, null);
                 break;
-            case 10000:
+            case WWWNetworkConnector.ERROR_NETWORK:
                 if (UIGuildTowerManager.IsInit)
                 {
                     SceneLoader.Load(StaticData.StaticdataConstants.SCENE_GUILDTOWER, null);

@@ -214,7 +214,7 @@ public class SkillContainer
             case 20021: // 비용
                 UISkillManager.Instance.UI_SkillLevelUpError(UISkillManager.ErrorType.NotEnoughGold);
                 return true;
-            case 20026: // 레벨
+            case (int)KritikaMobile.Network.Model.ERROR_CODE.LEVEL_IS_TOO_LOW: // 레벨
                 UISkillManager.Instance.UI_SkillLevelUpError(UISkillManager.ErrorType.LowLevel);
                 return true;
             case 20022: // 구매

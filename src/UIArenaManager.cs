@@ -243,7 +243,7 @@ public partial class UIArenaManager : SingletonMonoBehaviour<UIArenaManager>
     {
         // Error code 10000 offers a reconnect popup that retries the whole finish request. Any
         // other error sends the player back to the lobby. Both branches return true.
-        if (errorModel.ErrorCode == 10000)
+        if (errorModel.ErrorCode == WWWNetworkConnector.ERROR_NETWORK)
         {
             PopupNotice.Open(PopupNotice.type.Reconnect, new PopupNotice.OnConfirm(UI_ExitStage));
             return true;

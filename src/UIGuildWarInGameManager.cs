@@ -242,7 +242,7 @@ public class UIGuildWarInGameManager : SingletonMonoBehaviour<UIGuildWarInGameMa
 
     private bool OnGuildWarCharacterUpdateError(GeneralErrorModel errorModel)
     {
-	    if (errorModel.ErrorCode == 10000)
+	    if (errorModel.ErrorCode == KritikaMobile.Network.WWWNetworkConnector.ERROR_NETWORK)
 	    {
 		    PopupNotice.Open(PopupNotice.type.Reconnect, RequestUpdateCharacter);
 		    return true;

@@ -316,7 +316,7 @@ public class UIMonsterWaveManager : SingletonMonoBehaviour<UIMonsterWaveManager>
 	bool OnMonsterWaveCharacterUpdateError(GeneralErrorModel errorModel)
 	{
 		// RECONNECT
-		if (errorModel.ErrorCode == 10000)
+		if (errorModel.ErrorCode == WWWNetworkConnector.ERROR_NETWORK)
 		{
 			// Error code 10000 offers a reconnect that resends the same request; every other error
 			// returns to the lobby. Both return true.

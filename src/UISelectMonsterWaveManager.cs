@@ -456,7 +456,7 @@ public class UISelectMonsterWaveManager : SingletonMonoBehaviour<UISelectMonster
     {
         switch (errorModel.ErrorCode)
         {
-            case 10000:
+            case KritikaMobile.Network.WWWNetworkConnector.ERROR_NETWORK:
                 PopupNotice.Open(PopupNotice.type.Reconnect, new PopupNotice.OnConfirm(UI_ResultMonsterWaveSweep));
                 break;
 

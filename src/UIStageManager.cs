@@ -598,7 +598,7 @@ public class UIStageManager : SingletonMonoBehaviour<UIStageManager>
 		// Error 10000 shows a reconnect popup whose confirm button resends the whole request. The
 		// flag is cleared first so that resend is not blocked. The three other listed codes send
 		// the player to the lobby. Returning true marks the error as handled here.
-		if(errorModel.ErrorCode == 10000) {
+		if(errorModel.ErrorCode == WWWNetworkConnector.ERROR_NETWORK) {
 			goSelectRewarding = false;
 			reconnectPopupShown = true;
 			PopupNotice.Open (PopupNotice.type.Reconnect,

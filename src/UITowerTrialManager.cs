@@ -327,7 +327,7 @@ public class UITowerTrialManager : SingletonMonoBehaviour<UITowerTrialManager>
     {
         // Code 10000 offers a reconnect and resends the whole request on confirm. The codes on the
         // next check send the player to the lobby instead.
-        if (errorModel.ErrorCode == 10000)
+        if (errorModel.ErrorCode == WWWNetworkConnector.ERROR_NETWORK)
         {
             PopupNotice.Open(PopupNotice.type.Reconnect, delegate()
             {

@@ -126,7 +126,7 @@ public class WorldRaidController
         {
             case 30800: // 클리어 하지 않음
             case 30801: // 월드레이드 등에 필요한 값이 없음
-            case 30802: // Param 조작의 가능성
+            case (int)ErrorCode.Stage.WRONG_OPERATION: // Param 조작의 가능성
             case 20032: // 요구재료 아이템 부족.
                 SceneLoader.Load(StaticdataConstants.SCENE_WORLDRAID);
                 break;
