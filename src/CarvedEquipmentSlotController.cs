@@ -57,7 +57,7 @@ public class CarvedEquipmentSlotController : MonoBehaviour
 	public void OnSetListDataInternal(List<SlotData> _list)
 	{
 		table = base.GetComponent<UITable>();
-		if ((Object)table == (Object)null)
+		if (table == null)
 		{
 			throw new MissingComponentException("UITable Not Found");
 		}
@@ -97,7 +97,7 @@ public class CarvedEquipmentSlotController : MonoBehaviour
 		}
 		SetCarvedEquipment();
 		table.Reposition();
-		((Component)((Component)table).transform.parent).gameObject.GetComponent<UIScrollView>().ResetPosition();
+		table.transform.parent.gameObject.GetComponent<UIScrollView>().ResetPosition();
 	}
 
 	private void SetCarvedEquipment()

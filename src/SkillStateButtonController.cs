@@ -129,10 +129,10 @@ public class SkillStateButtonController : MonoBehaviour
 	{
 		skillInfo = _skillInfo;
 		BgButton.spriteName = "button_skill";
-		((Component)labelTitle).gameObject.SetActive(true);
-		((Component)labelCost).gameObject.SetActive(true);
-		((Component)labelButton).gameObject.SetActive(true);
-		((Component)IconCostType).gameObject.SetActive(true);
+		labelTitle.gameObject.SetActive(true);
+		labelCost.gameObject.SetActive(true);
+		labelButton.gameObject.SetActive(true);
+		IconCostType.gameObject.SetActive(true);
 		IconLock.SetActive(false);
 		labelNextMasterLevel.text = string.Empty;
 		base.gameObject.GetComponent<UIButton>().isEnabled = true;
@@ -152,7 +152,7 @@ public class SkillStateButtonController : MonoBehaviour
 				setButtonData("UI.Skill.LevelUp", "UI.Skill.LevelUp", skillInfo.nextLevelPoint);
 			}
 			IconCostType.spriteName = "icon_skill";
-			((Component)IconCostType).transform.localPosition = new Vector3(-178f, 0f, 0f);
+			IconCostType.transform.localPosition = new Vector3(-178f, 0f, 0f);
 			// Account skills can only be levelled while the account has points left.
 			base.gameObject.GetComponent<UIButton>().isEnabled = SingletonMonoBehaviour<AccountManager>.Instance.point > 0;
 		}
@@ -176,7 +176,7 @@ public class SkillStateButtonController : MonoBehaviour
 				setButtonData("UI.Common.SuperAwaken", "UI.Common.SuperAwaken", SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.skillContainer.GetAwakenVersionSkillList(skillInfo.id)[0].nextLevelPoint);
 			}
 			IconCostType.spriteName = "icon_SuperAwaken_point";
-			((Component)IconCostType).transform.localPosition = new Vector3(-273f, -19f, 0f);
+			IconCostType.transform.localPosition = new Vector3(-273f, -19f, 0f);
 			IconCostType.SetDimensions(40, 49);
 		}
 		else if (skillLearnType == SkillContainer.SkillInfo.SkillLearnType.AwakenPoint)
@@ -198,7 +198,7 @@ public class SkillStateButtonController : MonoBehaviour
 			}
 			IconCostType.spriteName = "icon_awakenig_point";
 			IconCostType.MakePixelPerfect();
-			((Component)IconCostType).transform.localPosition = new Vector3(-273f, -13f, 0f);
+			IconCostType.transform.localPosition = new Vector3(-273f, -13f, 0f);
 			IconCostType.width = 50;
 			IconCostType.height = 59;
 		}
@@ -228,7 +228,7 @@ public class SkillStateButtonController : MonoBehaviour
 				}
 				IconCostType.spriteName = "icon_GOLD";
 			}
-			((Component)IconCostType).transform.localPosition = new Vector3(-273f, -19f, 0f);
+			IconCostType.transform.localPosition = new Vector3(-273f, -19f, 0f);
 			IconCostType.MakePixelPerfect();
 		}
 	}
@@ -253,17 +253,17 @@ public class SkillStateButtonController : MonoBehaviour
 		builder.Append(" : ");
 		builder.Append(skillInfo.nextSkillSpec.minLevelToLearn);
 		labelNextMasterLevel.text = builder.ToString();
-		((Component)IconCostType).gameObject.SetActive(false);
+		IconCostType.gameObject.SetActive(false);
 		IconLock.SetActive(true);
 	}
 
 	private void setMax()
 	{
 		base.gameObject.GetComponent<UIButton>().isEnabled = false;
-		((Component)labelTitle).gameObject.SetActive(false);
-		((Component)labelCost).gameObject.SetActive(false);
-		((Component)IconCostType).gameObject.SetActive(false);
+		labelTitle.gameObject.SetActive(false);
+		labelCost.gameObject.SetActive(false);
+		IconCostType.gameObject.SetActive(false);
 		labelButton.text = Locale.Locale.Localize("UI.Skill.Full");
-		((Component)IconCostType).transform.localPosition = new Vector3(-273f, -19f, 0f);
+		IconCostType.transform.localPosition = new Vector3(-273f, -19f, 0f);
 	}
 }

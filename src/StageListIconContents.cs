@@ -96,7 +96,7 @@ public class StageListIconContents : MonoBehaviour
 		lineNumList = new string[13] { "01", "02", "03", "04", "03", "05", "01", "02", "03", "04", "03", "03", "03" };
 		line.spriteName = "deco_mapline_" + lineNumList[index];
 		line.MakePixelPerfect();
-		((Component)line).transform.localScale = new Vector3(1.2f, 1.2f, 1f);
+		line.transform.localScale = new Vector3(1.2f, 1.2f, 1f);
 		int perGroup = SingletonMonoBehaviour<UISelectStageModeManager>.Instance.numPerGroup;
 		// Position within the row; rows after the first run backwards. For example, with
 		// numPerGroup 6, index 8 gives 6 - 2 - 1 = 3.
@@ -105,17 +105,17 @@ public class StageListIconContents : MonoBehaviour
 		// position and flips side on later rows.
 		if (index == 5)
 		{
-			((Component)line).gameObject.GetComponent<UIWidget>().pivot = UIWidget.Pivot.TopLeft;
+			line.gameObject.GetComponent<UIWidget>().pivot = UIWidget.Pivot.TopLeft;
 		}
 		else if (Mathf.FloorToInt((float)(index / perGroup)) == 0)
 		{
-			((Component)line).gameObject.GetComponent<UIWidget>().pivot = ((Mathf.FloorToInt((float)(rowPosition % 2)) != 0) ? UIWidget.Pivot.BottomLeft : UIWidget.Pivot.TopLeft);
+			line.gameObject.GetComponent<UIWidget>().pivot = ((Mathf.FloorToInt((float)(rowPosition % 2)) != 0) ? UIWidget.Pivot.BottomLeft : UIWidget.Pivot.TopLeft);
 		}
 		else
 		{
-			((Component)line).gameObject.GetComponent<UIWidget>().pivot = ((Mathf.FloorToInt((float)(rowPosition % 2)) != 0) ? UIWidget.Pivot.BottomRight : UIWidget.Pivot.TopRight);
+			line.gameObject.GetComponent<UIWidget>().pivot = ((Mathf.FloorToInt((float)(rowPosition % 2)) != 0) ? UIWidget.Pivot.BottomRight : UIWidget.Pivot.TopRight);
 		}
-		((Component)line).transform.localPosition = Vector3.zero;
+		line.transform.localPosition = Vector3.zero;
 		// Stage numbers are 1-based and padded to two digits.
 		labelIndex.text = GetAddZero(index + 1);
 		stageId = _id;
@@ -171,7 +171,7 @@ public class StageListIconContents : MonoBehaviour
 
 	public void OnSetEndLine()
 	{
-		((Component)line).gameObject.SetActive(false);
+		line.gameObject.SetActive(false);
 	}
 
 	private string GetAddZero(int _num)

@@ -51,6 +51,6 @@ public class StageRewardItemListController : MonoBehaviour
 		// The parent of the table must carry a UIScrollView; the scroll resets only after the
 		// table has repositioned.
 		table.Reposition();
-		((Component)((Component)table).transform.parent).gameObject.GetComponent<UIScrollView>().ResetPosition();
+		table.transform.parent.gameObject.GetComponent<UIScrollView>().ResetPosition();
 	}
 }

@@ -68,7 +68,7 @@ public class StrickerListContents : MonoBehaviour
 				iconSelected.SetActive(selectFlag);
 				if (selectFlag)
 				{
-					((Component)base.gameObject.transform.parent).gameObject.GetComponent<StrickerListContoller>().OnSelectStrickerListContents(index);
+					base.gameObject.transform.parent.gameObject.GetComponent<StrickerListContoller>().OnSelectStrickerListContents(index);
 				}
 			}
 		}

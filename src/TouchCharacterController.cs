@@ -23,7 +23,7 @@ public class TouchCharacterController : UnityEngine.MonoBehaviour {
         // before any press plays an animation.
         set {
             _target = value;
-            ani = ((UnityEngine.Component)target).gameObject.GetComponent<UnityEngine.Animation>();
+            ani = target.gameObject.GetComponent<UnityEngine.Animation>();
         }
     }
     private void PlaySound() {
@@ -38,12 +38,12 @@ public class TouchCharacterController : UnityEngine.MonoBehaviour {
         delay = sound.soundLength;
     }
     private void PlayIdle() {
-        if ((UnityEngine.Object)ani != (UnityEngine.Object)null) {
+        if (ani != null) {
             ani.Play(IDLE_CLIP_NAME);
         }
     }
     private void PlayAni() {
-        if ((UnityEngine.Object)ani != (UnityEngine.Object)null) {
+        if (ani != null) {
             // A null or empty animation list leaves the character as it is; otherwise one clip is
             // picked at random, as the upper bound of the int Range is exclusive.
             string clipName = (object)classData.LobbyAnimation == null || classData.LobbyAnimation.Count == 0 ? null : classData.LobbyAnimation[UnityEngine.Random.Range(0, classData.LobbyAnimation.Count)];

@@ -50,7 +50,7 @@ public class UIPowerChangeDisplay : UnityEngine.MonoBehaviour {
     public static void UI_OnShowPowerChange(string parent, bool isUp, int value) {
         // An existing display is reused, so repeated changes restart one popup rather than
         // stacking new ones.
-        if ((UnityEngine.Object)UnityEngine.GameObject.Find("UIPowerChangeDisplay") != (UnityEngine.Object)null) {
+        if (UnityEngine.GameObject.Find("UIPowerChangeDisplay") != null) {
             UnityEngine.GameObject.Find("UIPowerChangeDisplay").GetComponent<UIPowerChangeDisplay>().OnSetValue(isUp, value);
             return;
         }
@@ -59,7 +59,7 @@ public class UIPowerChangeDisplay : UnityEngine.MonoBehaviour {
         // new instance stays unnamed and blank.
         if (!string.IsNullOrEmpty(parent)) {
             UnityEngine.GameObject parentObject = UnityEngine.GameObject.Find(parent);
-            if ((UnityEngine.Object)parentObject != (UnityEngine.Object)null) {
+            if (parentObject != null) {
                 ((UnityEngine.Object)instance).name = "UIPowerChangeDisplay";
                 instance.transform.parent = parentObject.transform;
                 instance.GetComponent<UIPowerChangeDisplay>().OnSetValue(isUp, value);
@@ -71,7 +71,7 @@ public class UIPowerChangeDisplay : UnityEngine.MonoBehaviour {
     public void OnSetValue(bool isUp, int value) {
         // Does nothing until an object with this exact name exists, so the rename must happen
         // before this call.
-        if ((UnityEngine.Object)UnityEngine.GameObject.Find("UIPowerChangeDisplay") == (UnityEngine.Object)null) {
+        if (UnityEngine.GameObject.Find("UIPowerChangeDisplay") == null) {
             return;
         }
         OnResetIcon();
@@ -87,7 +87,7 @@ public class UIPowerChangeDisplay : UnityEngine.MonoBehaviour {
         OnShow();
     }
     private void OnResetIcon() {
-        if ((UnityEngine.Object)UnityEngine.GameObject.Find("UIPowerChangeDisplay") == (UnityEngine.Object)null) {
+        if (UnityEngine.GameObject.Find("UIPowerChangeDisplay") == null) {
             return;
         }
         // These were started through IEnumerator, which stopping by name does not reach, so all
@@ -95,10 +95,10 @@ public class UIPowerChangeDisplay : UnityEngine.MonoBehaviour {
         base.StopAllCoroutines();
         base.StopCoroutine("OnHidePowerChangeDisplay");
         base.StopCoroutine("OnClearPowerChangeDisplay");
-        if ((UnityEngine.Object)icon.GetComponent<TweenAlpha>() != (UnityEngine.Object)null) {
+        if (icon.GetComponent<TweenAlpha>() != null) {
             icon.GetComponent<TweenAlpha>().ResetToBeginning();
         }
-        if ((UnityEngine.Object)icon.GetComponent<TweenPosition>() != (UnityEngine.Object)null) {
+        if (icon.GetComponent<TweenPosition>() != null) {
             icon.GetComponent<TweenPosition>().ResetToBeginning();
         }
     }

@@ -72,13 +72,13 @@ public class UISystemMessage : UnityEngine.MonoBehaviour {
     /// parent can be found.
     /// </summary>
     public static void UI_Init(string parent) {
-        if ((UnityEngine.Object)UnityEngine.GameObject.Find("UISystemMessage") != (UnityEngine.Object)null) {
+        if (UnityEngine.GameObject.Find("UISystemMessage") != null) {
             return;
         }
         UnityEngine.GameObject instance = (object)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("UI/UISystemMessage")) as UnityEngine.GameObject;
         if (!string.IsNullOrEmpty(parent)) {
             UnityEngine.GameObject parentObject = UnityEngine.GameObject.Find(parent);
-            if ((UnityEngine.Object)parentObject != (UnityEngine.Object)null) {
+            if (parentObject != null) {
                 ((UnityEngine.Object)instance).name = "UISystemMessage";
                 instance.transform.parent = parentObject.transform;
             }
@@ -89,14 +89,14 @@ public class UISystemMessage : UnityEngine.MonoBehaviour {
     public static void UI_OnSetMessage(string parent, string message) {
         // Queues the message on the existing display if there is one; otherwise it creates the
         // display first and sends the message only if the parent is found.
-        if ((UnityEngine.Object)UnityEngine.GameObject.Find("UISystemMessage") != (UnityEngine.Object)null) {
+        if (UnityEngine.GameObject.Find("UISystemMessage") != null) {
             UnityEngine.GameObject.Find("UISystemMessage").GetComponent<UISystemMessage>().OnSetMessage(message);
             return;
         }
         UnityEngine.GameObject instance = (object)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("UI/UISystemMessage")) as UnityEngine.GameObject;
         if (!string.IsNullOrEmpty(parent)) {
             UnityEngine.GameObject parentObject = UnityEngine.GameObject.Find(parent);
-            if ((UnityEngine.Object)parentObject != (UnityEngine.Object)null) {
+            if (parentObject != null) {
                 ((UnityEngine.Object)instance).name = "UISystemMessage";
                 instance.transform.parent = parentObject.transform;
                 instance.GetComponent<UISystemMessage>().OnSetMessage(message);
@@ -106,14 +106,14 @@ public class UISystemMessage : UnityEngine.MonoBehaviour {
         instance.transform.localPosition = new UnityEngine.Vector3(0f, 0f, 0f);
     }
     public static void UI_OnSetOverflowItemList(string parent, System.Collections.Generic.List<string> list) {
-        if ((UnityEngine.Object)UnityEngine.GameObject.Find("UISystemMessage") != (UnityEngine.Object)null) {
+        if (UnityEngine.GameObject.Find("UISystemMessage") != null) {
             UnityEngine.GameObject.Find("UISystemMessage").GetComponent<UISystemMessage>().OnSetOverflowItemList(list);
             return;
         }
         UnityEngine.GameObject instance = (object)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("UI/UISystemMessage")) as UnityEngine.GameObject;
         if (!string.IsNullOrEmpty(parent)) {
             UnityEngine.GameObject parentObject = UnityEngine.GameObject.Find(parent);
-            if ((UnityEngine.Object)parentObject != (UnityEngine.Object)null) {
+            if (parentObject != null) {
                 ((UnityEngine.Object)instance).name = "UISystemMessage";
                 instance.transform.parent = parentObject.transform;
                 instance.GetComponent<UISystemMessage>().OnSetOverflowItemList(list);
@@ -123,7 +123,7 @@ public class UISystemMessage : UnityEngine.MonoBehaviour {
         instance.transform.localPosition = new UnityEngine.Vector3(0f, 0f, 0f);
     }
     public void OnSetOverflowItemList(System.Collections.Generic.List<string> _list) {
-        if ((UnityEngine.Object)UnityEngine.GameObject.Find("UISystemMessage") == (UnityEngine.Object)null) {
+        if (UnityEngine.GameObject.Find("UISystemMessage") == null) {
             return;
         }
         UISystemMessage systemMessage = UnityEngine.GameObject.Find("UISystemMessage").GetComponent<UISystemMessage>();
@@ -147,7 +147,7 @@ public class UISystemMessage : UnityEngine.MonoBehaviour {
         OnSetSystemMsg();
     }
     public void OnSetMessage(string message) {
-        if ((UnityEngine.Object)UnityEngine.GameObject.Find("UISystemMessage") == (UnityEngine.Object)null) {
+        if (UnityEngine.GameObject.Find("UISystemMessage") == null) {
             return;
         }
         // Messages are added to the object found by name, which may not be this instance.

@@ -60,13 +60,13 @@ public abstract class UIListController<T> : UIControl.IListControllerListener<T>
             return;
         }
         // An assigned template takes priority over ObjectPath.
-        if ((UnityEngine.Object)ObjectTemplate == (UnityEngine.Object)null && !string.IsNullOrEmpty(ObjectPath)) {
+        if (ObjectTemplate == null && !string.IsNullOrEmpty(ObjectPath)) {
             ObjectTemplate = (object)UnityEngine.Resources.Load(ObjectPath) as UnityEngine.GameObject;
         }
         soundController = base.gameObject.AddComponent<UISoundController>();
         soundController.prefabName = "Sound/Prefab/UI/Button_Click";
         InitSlot();
-        if ((UnityEngine.Object)labelPage != (UnityEngine.Object)null) {
+        if (labelPage != null) {
             labelPage.text = string.Empty;
         }
         if ((bool)(UnityEngine.Object)buttonForward) {
@@ -170,7 +170,7 @@ public abstract class UIListController<T> : UIControl.IListControllerListener<T>
         SetPageItem();
     }
     private void SetPageText() {
-        if ((UnityEngine.Object)labelPage != (UnityEngine.Object)null) {
+        if (labelPage != null) {
             if (totalPage < 0) {
                 labelPage.text = string.Empty;
             } else {
