@@ -70,7 +70,7 @@ public class CarvedEquipmentSlotController : MonoBehaviour
 		selectEquipmentId = string.Empty;
 		for (int i = 0; i < _list.Count; i++)
 		{
-			Vector3 vector = default(Vector3);
+			Vector3 position = default(Vector3);
 			GameObject slot = (GameObject)Object.Instantiate(EquipmentSlot);
 			GameObject itemSlot = (GameObject)Object.Instantiate(Resources.Load(ItemSlotPrefab));
 			itemSlot.AddComponent<UIDragScrollView>();
@@ -79,14 +79,14 @@ public class CarvedEquipmentSlotController : MonoBehaviour
 			slot.transform.localScale = Vector3.one;
 			// Rows fill left to right. With ColumnCount 4, entry 5 goes to column 1, row 1: x =
 			// startPos.x + Width, y = startPos.y - Height.
-			vector.x = startPos.x + (float)(i % ColumnCount * Width);
-			vector.y = startPos.y - (float)(Mathf.FloorToInt((float)(i / ColumnCount)) * Height);
-			vector.z = 0f;
-			slot.transform.localPosition = vector;
-			vector.x = 0f;
-			vector.y = 0f;
-			vector.z = 0f;
-			itemSlot.transform.localPosition = vector;
+			position.x = startPos.x + (float)(i % ColumnCount * Width);
+			position.y = startPos.y - (float)(Mathf.FloorToInt((float)(i / ColumnCount)) * Height);
+			position.z = 0f;
+			slot.transform.localPosition = position;
+			position.x = 0f;
+			position.y = 0f;
+			position.z = 0f;
+			itemSlot.transform.localPosition = position;
 			slot.SetActive(true);
 			equipmentSlotList.Add(itemSlot);
 		}

@@ -42,11 +42,11 @@ public class StageRewardItemListController : MonoBehaviour
 		rewardItemSlotList.Clear();
 		for (int i = 0; i < _list.Count; i++)
 		{
-			GameObject gameObject = Object.Instantiate(RewardItemSlot);
-			gameObject.transform.parent = base.transform;
-			gameObject.transform.localScale = Vector3.one;
-			gameObject.GetComponent<StageRewardItemContents>().OnSetData(firstClearCount > i, _list[i]);
-			rewardItemSlotList.Add(gameObject);
+			GameObject slot = Object.Instantiate(RewardItemSlot);
+			slot.transform.parent = base.transform;
+			slot.transform.localScale = Vector3.one;
+			slot.GetComponent<StageRewardItemContents>().OnSetData(firstClearCount > i, _list[i]);
+			rewardItemSlotList.Add(slot);
 		}
 		// The parent of the table must carry a UIScrollView; the scroll resets only after the
 		// table has repositioned.

@@ -453,7 +453,7 @@ public class UIChallengeModeManager : SingletonMonoBehaviour<UIChallengeModeMana
 	/// </summary>
 	public void BackKeyResponse()
 	{
-		GameObject gameObject = GameObject.Find("Button_GoLobby");
-		OnClickButtonEvent(gameObject);
+		GameObject lobbyButton = GameObject.Find("Button_GoLobby");
+		OnClickButtonEvent(lobbyButton);
 	}
 }

@@ -1545,8 +1545,8 @@ public class UICombineManager : SingletonMonoBehaviour<UICombineManager>, IBackK
     {
         // Back key acts like the lobby button, so it closes the open popup first and leaves the
         // scene only when none is open.
-        GameObject gameObject = GameObject.Find(ButtonType.Button_GoLobby.ToString());
-        OnClickButtonEvent(gameObject);
+        GameObject lobbyButton = GameObject.Find(ButtonType.Button_GoLobby.ToString());
+        OnClickButtonEvent(lobbyButton);
     }
 
     #endregion
