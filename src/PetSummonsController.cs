@@ -201,7 +201,7 @@ public class PetSummonsController : MonoBehaviour, IPetPage
         string summonName = string.Empty;
         string price1 = "40";
         string priceUnit = Locale.Locale.Localize("UI.Common.Gold");
-        GambleBox gambleBox2 = null;
+        GambleBox summonBox = null;
 
         //인벤토리가 꽉찼는지 체크
         Lobby.Inventory.AbstractInventoryController petInventoryController = SingletonMonoBehaviour<InventoryManager>.Instance.GetInventory(StaticData.ItemData.InventoryTabType.PET_TAB);
@@ -236,8 +236,8 @@ public class PetSummonsController : MonoBehaviour, IPetPage
         switch (type)
         {
             case ButtonType.Button_Low:
-                gambleBox2 = SingletonMonoBehaviour<StaticDataManager>.Instance.gambleBoxData.GambleBoxList.Find(obj => obj.Id == "PetSummonBox_Low");
-                if (gambleBox2 == null)
+                summonBox = SingletonMonoBehaviour<StaticDataManager>.Instance.gambleBoxData.GambleBoxList.Find(obj => obj.Id == "PetSummonBox_Low");
+                if (summonBox == null)
                     return;
 
                 summonsType = SummonsType.Low;
@@ -245,17 +245,17 @@ public class PetSummonsController : MonoBehaviour, IPetPage
 
                 SingletonMonoBehaviour<UIPetManager>.Instance.popupType = UIPetManager.PopupType.Summon_Gold;
 
-                int ticketCount1 = SingletonMonoBehaviour<InventoryManager>.Instance.GetAccountTicketCount("PetSummonBox_Low_Ticket");
-                if (ticketCount1 > 0)
+                int lowTicketCount = SingletonMonoBehaviour<InventoryManager>.Instance.GetAccountTicketCount("PetSummonBox_Low_Ticket");
+                if (lowTicketCount > 0)
                 {
-                    StaticData.ItemData itemData1 = SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo["PetSummonBox_Low_Ticket"];
-                    setTicketData(itemData1, ref price1, ref priceUnit, ticketCount1);
+                    StaticData.ItemData lowTicket = SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo["PetSummonBox_Low_Ticket"];
+                    setTicketData(lowTicket, ref price1, ref priceUnit, lowTicketCount);
                     messageKeyPostFix = "UI.Pet.PopupNotice.Message.SummonsByMaterial";
                 }
                 else
                 {
                     SingletonMonoBehaviour<UIPetManager>.Instance.useTicket = false;
-                    if (SingletonMonoBehaviour<PlayerManager>.Instance.gold < gambleBox2.RequiredGold)
+                    if (SingletonMonoBehaviour<PlayerManager>.Instance.gold < summonBox.RequiredGold)
                     {
                         SingletonMonoBehaviour<UIPetManager>.Instance.popupType = UIPetManager.PopupType.NotEnoughRequestGold;
                         SingletonMonoBehaviour<UIPetManager>.Instance.UI_OnShowPopup(Popup.PopupSetType.TwoButton, "UI.SelectStage.NotEnoughRequestGold");
@@ -263,32 +263,32 @@ public class PetSummonsController : MonoBehaviour, IPetPage
                     }
                     if (SingletonMonoBehaviour<UIPetManager>.Instance.SummonCount > 1)
                     {
-                        SingletonMonoBehaviour<UIPetManager>.Instance.SummonCount = SingletonMonoBehaviour<PlayerManager>.Instance.gold / gambleBox2.RequiredGold < 10 ? SingletonMonoBehaviour<PlayerManager>.Instance.gold / gambleBox2.RequiredGold : 10;
+                        SingletonMonoBehaviour<UIPetManager>.Instance.SummonCount = SingletonMonoBehaviour<PlayerManager>.Instance.gold / summonBox.RequiredGold < 10 ? SingletonMonoBehaviour<PlayerManager>.Instance.gold / summonBox.RequiredGold : 10;
                     }
-                    price1 = gambleBox2.RequiredGold.ToString();
+                    price1 = summonBox.RequiredGold.ToString();
                     priceUnit = Locale.Locale.Localize("UI.Common.Gold");
                     messageKeyPostFix = "UI.Pet.PopupNotice.Message.Summons";
                 }
                 break;
 
             case ButtonType.Button_Middle:
-                gambleBox2 = SingletonMonoBehaviour<StaticDataManager>.Instance.gambleBoxData.GambleBoxList.Find(obj => obj.Id == "PetSummonBox_Middle");
-                if (gambleBox2 == null)
+                summonBox = SingletonMonoBehaviour<StaticDataManager>.Instance.gambleBoxData.GambleBoxList.Find(obj => obj.Id == "PetSummonBox_Middle");
+                if (summonBox == null)
                     return;
 
                 summonsType = SummonsType.Middle;
                 summonName = Locale.Locale.Localize("UI.Pet.Summons.Middle");
-                int ticketCount2 = SingletonMonoBehaviour<InventoryManager>.Instance.GetAccountTicketCount("PetSummonBox_Middle_Ticket");
-                if (ticketCount2 > 0)
+                int middleTicketCount = SingletonMonoBehaviour<InventoryManager>.Instance.GetAccountTicketCount("PetSummonBox_Middle_Ticket");
+                if (middleTicketCount > 0)
                 {
-                    StaticData.ItemData itemData2 = SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo["PetSummonBox_Middle_Ticket"];
-                    setTicketData(itemData2, ref price1, ref priceUnit, ticketCount2);
+                    StaticData.ItemData middleTicket = SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo["PetSummonBox_Middle_Ticket"];
+                    setTicketData(middleTicket, ref price1, ref priceUnit, middleTicketCount);
                     messageKeyPostFix = "UI.Pet.PopupNotice.Message.SummonsByMaterial";
                 }
                 else
                 {
                     SingletonMonoBehaviour<UIPetManager>.Instance.useTicket = false;
-                    int requiredPrice = Mathf.FloorToInt(gambleBox2.RequiredCash * buttonList[(int)ButtonType.Button_Middle].GetComponent<SummonsButton>().GetDiscountRatio());
+                    int requiredPrice = Mathf.FloorToInt(summonBox.RequiredCash * buttonList[(int)ButtonType.Button_Middle].GetComponent<SummonsButton>().GetDiscountRatio());
                     if (SingletonMonoBehaviour<AccountManager>.Instance.Cash < requiredPrice)
                     {
                         SingletonMonoBehaviour<UIPetManager>.Instance.popupType = UIPetManager.PopupType.NotEnoughRequestCash;
@@ -307,22 +307,22 @@ public class PetSummonsController : MonoBehaviour, IPetPage
                 break;
 
             case ButtonType.Button_Rare:
-                gambleBox2 = SingletonMonoBehaviour<StaticDataManager>.Instance.gambleBoxData.GambleBoxList.Find(obj => obj.Id == "PetSummonBox_Rare");
-                if (gambleBox2 == null)
+                summonBox = SingletonMonoBehaviour<StaticDataManager>.Instance.gambleBoxData.GambleBoxList.Find(obj => obj.Id == "PetSummonBox_Rare");
+                if (summonBox == null)
                     return;
 
                 summonsType = SummonsType.Rare;
                 summonName = Locale.Locale.Localize("UI.Pet.Summons.Rare");
-                int ticketCount3 = SingletonMonoBehaviour<InventoryManager>.Instance.GetAccountTicketCount("PetSummonBox_Rare_Ticket");
-                if (ticketCount3 > 0)
+                int rareTicketCount = SingletonMonoBehaviour<InventoryManager>.Instance.GetAccountTicketCount("PetSummonBox_Rare_Ticket");
+                if (rareTicketCount > 0)
                 {
-                    StaticData.ItemData itemData3 = SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo["PetSummonBox_Rare_Ticket"];
-                    setTicketData(itemData3, ref price1, ref priceUnit, ticketCount3);
+                    StaticData.ItemData rareTicket = SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo["PetSummonBox_Rare_Ticket"];
+                    setTicketData(rareTicket, ref price1, ref priceUnit, rareTicketCount);
                 }
                 else
                 {
                     SingletonMonoBehaviour<UIPetManager>.Instance.useTicket = false;
-                    price1 = Mathf.FloorToInt(gambleBox2.RequiredItemCount * (float)SingletonMonoBehaviour<UIPetManager>.Instance.PetSummonStoneDiscountRatio).ToString();
+                    price1 = Mathf.FloorToInt(summonBox.RequiredItemCount * (float)SingletonMonoBehaviour<UIPetManager>.Instance.PetSummonStoneDiscountRatio).ToString();
                     priceUnit = Locale.Locale.Localize("UI.Pet.Summons.Material.Rare");
                 }
                 messageKeyPostFix = "UI.Pet.PopupNotice.Message.SummonsByMaterial";
@@ -331,22 +331,22 @@ public class PetSummonsController : MonoBehaviour, IPetPage
                 break;
 
             case ButtonType.Button_Legendary:
-                gambleBox2 = SingletonMonoBehaviour<StaticDataManager>.Instance.gambleBoxData.GambleBoxList.Find(obj => obj.Id == "PetSummonBox_Legendary");
-                if (gambleBox2 == null)
+                summonBox = SingletonMonoBehaviour<StaticDataManager>.Instance.gambleBoxData.GambleBoxList.Find(obj => obj.Id == "PetSummonBox_Legendary");
+                if (summonBox == null)
                     return;
 
                 summonsType = SummonsType.High;
                 summonName = Locale.Locale.Localize("UI.Pet.Summons.High");
-                int ticketCount4 = SingletonMonoBehaviour<InventoryManager>.Instance.GetAccountTicketCount("PetSummonBox_Legendary_Ticket");
-                if (ticketCount4 > 0)
+                int legendaryTicketCount = SingletonMonoBehaviour<InventoryManager>.Instance.GetAccountTicketCount("PetSummonBox_Legendary_Ticket");
+                if (legendaryTicketCount > 0)
                 {
-                    StaticData.ItemData itemData4 = SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo["PetSummonBox_Legendary_Ticket"];
-                    setTicketData(itemData4, ref price1, ref priceUnit, ticketCount4);
+                    StaticData.ItemData legendaryTicket = SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo["PetSummonBox_Legendary_Ticket"];
+                    setTicketData(legendaryTicket, ref price1, ref priceUnit, legendaryTicketCount);
                 }
                 else
                 {
                     SingletonMonoBehaviour<UIPetManager>.Instance.useTicket = false;
-                    price1 = Mathf.FloorToInt(gambleBox2.RequiredItemCount * (float)SingletonMonoBehaviour<UIPetManager>.Instance.PetSummonStoneDiscountRatio).ToString();
+                    price1 = Mathf.FloorToInt(summonBox.RequiredItemCount * (float)SingletonMonoBehaviour<UIPetManager>.Instance.PetSummonStoneDiscountRatio).ToString();
                     priceUnit = Locale.Locale.Localize("UI.Pet.Summons.Material.High");
                 }
                 messageKeyPostFix = "UI.Pet.PopupNotice.Message.SummonsByMaterial";
@@ -355,22 +355,22 @@ public class PetSummonsController : MonoBehaviour, IPetPage
                 break;
 
             case ButtonType.Button_Superior:
-                gambleBox2 = SingletonMonoBehaviour<StaticDataManager>.Instance.gambleBoxData.GambleBoxList.Find(obj => obj.Id == "PetSummonBox_Superior");
-                if (gambleBox2 == null)
+                summonBox = SingletonMonoBehaviour<StaticDataManager>.Instance.gambleBoxData.GambleBoxList.Find(obj => obj.Id == "PetSummonBox_Superior");
+                if (summonBox == null)
                     return;
 
                 summonsType = SummonsType.Highest;
                 summonName = Locale.Locale.Localize("UI.Pet.Summons.Highest");
-                int ticketCount5 = SingletonMonoBehaviour<InventoryManager>.Instance.GetAccountTicketCount("PetSummonBox_Superior_Ticket");
-                if (ticketCount5 > 0)
+                int superiorTicketCount = SingletonMonoBehaviour<InventoryManager>.Instance.GetAccountTicketCount("PetSummonBox_Superior_Ticket");
+                if (superiorTicketCount > 0)
                 {
-                    StaticData.ItemData itemData5 = SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo["PetSummonBox_Superior_Ticket"];
-                    setTicketData(itemData5, ref price1, ref priceUnit, ticketCount5);
+                    StaticData.ItemData superiorTicket = SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo["PetSummonBox_Superior_Ticket"];
+                    setTicketData(superiorTicket, ref price1, ref priceUnit, superiorTicketCount);
                 }
                 else
                 {
                     SingletonMonoBehaviour<UIPetManager>.Instance.useTicket = false;
-                    price1 = Mathf.FloorToInt(gambleBox2.RequiredItemCount * (float)SingletonMonoBehaviour<UIPetManager>.Instance.PetSummonStoneDiscountRatio).ToString();
+                    price1 = Mathf.FloorToInt(summonBox.RequiredItemCount * (float)SingletonMonoBehaviour<UIPetManager>.Instance.PetSummonStoneDiscountRatio).ToString();
                     priceUnit = Locale.Locale.Localize("UI.Pet.Summons.Material.Highest");
                 }
                 messageKeyPostFix = "UI.Pet.PopupNotice.Message.SummonsByMaterial";
@@ -379,22 +379,22 @@ public class PetSummonsController : MonoBehaviour, IPetPage
                 break;
 
             case ButtonType.Button_Superior_Attack:
-                gambleBox2 = SingletonMonoBehaviour<StaticDataManager>.Instance.gambleBoxData.GambleBoxList.Find(obj => obj.Id == "PetSummonBox_Superior_Attack");
-                if (gambleBox2 == null)
+                summonBox = SingletonMonoBehaviour<StaticDataManager>.Instance.gambleBoxData.GambleBoxList.Find(obj => obj.Id == "PetSummonBox_Superior_Attack");
+                if (summonBox == null)
                     return;
 
                 summonsType = SummonsType.HighestAttack;
                 summonName = Locale.Locale.Localize("UI.Pet.Summons.Superior.Attack");
-                int ticketCount6 = SingletonMonoBehaviour<InventoryManager>.Instance.GetAccountTicketCount("PetSummonBox_Superior_Attack_Ticket");
-                if (ticketCount6 > 0)
+                int superiorAttackTicketCount = SingletonMonoBehaviour<InventoryManager>.Instance.GetAccountTicketCount("PetSummonBox_Superior_Attack_Ticket");
+                if (superiorAttackTicketCount > 0)
                 {
-                    StaticData.ItemData itemData6 = SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo["PetSummonBox_Superior_Attack_Ticket"];
-                    setTicketData(itemData6, ref price1, ref priceUnit, ticketCount6);
+                    StaticData.ItemData superiorAttackTicket = SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo["PetSummonBox_Superior_Attack_Ticket"];
+                    setTicketData(superiorAttackTicket, ref price1, ref priceUnit, superiorAttackTicketCount);
                 }
                 else
                 {
                     SingletonMonoBehaviour<UIPetManager>.Instance.useTicket = false;
-                    price1 = gambleBox2.RequiredItemCount.ToString();
+                    price1 = summonBox.RequiredItemCount.ToString();
                     priceUnit = Locale.Locale.Localize("UI.Pet.Summons.Material.Superior.Attack");
                 }
                 messageKeyPostFix = "UI.Pet.PopupNotice.Message.SummonsByMaterial";
@@ -403,22 +403,22 @@ public class PetSummonsController : MonoBehaviour, IPetPage
                 break;
 
             case ButtonType.Button_Superior_Ability:
-                gambleBox2 = SingletonMonoBehaviour<StaticDataManager>.Instance.gambleBoxData.GambleBoxList.Find(obj => obj.Id == "PetSummonBox_Superior_Ability");
-                if (gambleBox2 == null)
+                summonBox = SingletonMonoBehaviour<StaticDataManager>.Instance.gambleBoxData.GambleBoxList.Find(obj => obj.Id == "PetSummonBox_Superior_Ability");
+                if (summonBox == null)
                     return;
 
                 summonsType = SummonsType.HighestAbility;
                 summonName = Locale.Locale.Localize("UI.Pet.Summons.Superior.Ability");
-                int ticketCount7 = SingletonMonoBehaviour<InventoryManager>.Instance.GetAccountTicketCount("PetSummonBox_Superior_Ability_Ticket");
-                if (ticketCount7 > 0)
+                int superiorAbilityTicketCount = SingletonMonoBehaviour<InventoryManager>.Instance.GetAccountTicketCount("PetSummonBox_Superior_Ability_Ticket");
+                if (superiorAbilityTicketCount > 0)
                 {
-                    StaticData.ItemData itemData7 = SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo["PetSummonBox_Superior_Ability_Ticket"];
-                    setTicketData(itemData7, ref price1, ref priceUnit, ticketCount7);
+                    StaticData.ItemData superiorAbilityTicket = SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo["PetSummonBox_Superior_Ability_Ticket"];
+                    setTicketData(superiorAbilityTicket, ref price1, ref priceUnit, superiorAbilityTicketCount);
                 }
                 else
                 {
                     SingletonMonoBehaviour<UIPetManager>.Instance.useTicket = false;
-                    price1 = gambleBox2.RequiredItemCount.ToString();
+                    price1 = summonBox.RequiredItemCount.ToString();
                     priceUnit = Locale.Locale.Localize("UI.Pet.Summons.Material.Superior.Ability");
                 }
                 messageKeyPostFix = "UI.Pet.PopupNotice.Message.SummonsByMaterial";
@@ -427,22 +427,22 @@ public class PetSummonsController : MonoBehaviour, IPetPage
                 break;
 
             case ButtonType.Button_Superior_Defense:
-                gambleBox2 = SingletonMonoBehaviour<StaticDataManager>.Instance.gambleBoxData.GambleBoxList.Find(obj => obj.Id == "PetSummonBox_Superior_Defense");
-                if (gambleBox2 == null)
+                summonBox = SingletonMonoBehaviour<StaticDataManager>.Instance.gambleBoxData.GambleBoxList.Find(obj => obj.Id == "PetSummonBox_Superior_Defense");
+                if (summonBox == null)
                     return;
 
                 summonsType = SummonsType.HighestDefense;
                 summonName = Locale.Locale.Localize("UI.Pet.Summons.Superior.Defense");
-                int ticketCount8 = SingletonMonoBehaviour<InventoryManager>.Instance.GetAccountTicketCount("PetSummonBox_Superior_Defense_Ticket");
-                if (ticketCount8 > 0)
+                int superiorDefenseTicketCount = SingletonMonoBehaviour<InventoryManager>.Instance.GetAccountTicketCount("PetSummonBox_Superior_Defense_Ticket");
+                if (superiorDefenseTicketCount > 0)
                 {
-                    StaticData.ItemData itemData8 = SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo["PetSummonBox_Superior_Defense_Ticket"];
-                    setTicketData(itemData8, ref price1, ref priceUnit, ticketCount8);
+                    StaticData.ItemData superiorDefenseTicket = SingletonMonoBehaviour<StaticDataManager>.Instance.itemInfo["PetSummonBox_Superior_Defense_Ticket"];
+                    setTicketData(superiorDefenseTicket, ref price1, ref priceUnit, superiorDefenseTicketCount);
                 }
                 else
                 {
                     SingletonMonoBehaviour<UIPetManager>.Instance.useTicket = false;
-                    price1 = gambleBox2.RequiredItemCount.ToString();
+                    price1 = summonBox.RequiredItemCount.ToString();
                     priceUnit = Locale.Locale.Localize("UI.Pet.Summons.Material.Superior.Defense");
                 }
                 messageKeyPostFix = "UI.Pet.PopupNotice.Message.SummonsByMaterial";

@@ -92,8 +92,8 @@ public class TeamArenaMateController : TeamArenaCharacterController
 					// gemSocketItemId) is itself equipped.
 					if (inventoryModel.itemId.Contains("OPAL"))
 					{
-						InventoryModel inventoryModel2 = this.mateInfo.inventory.Find((InventoryModel o) => o.gemSocketItemId == inventoryModel.id);
-						if (inventoryModel2 != null && inventoryModel2.equipPart != -1)
+						InventoryModel socketedInto = this.mateInfo.inventory.Find((InventoryModel o) => o.gemSocketItemId == inventoryModel.id);
+						if (socketedInto != null && socketedInto.equipPart != -1)
 						{
 							list.Add(slotData);
 						}
@@ -106,22 +106,22 @@ public class TeamArenaMateController : TeamArenaCharacterController
 			}
 		}
 		list.AddRange(SingletonMonoBehaviour<InventoryManager>.Instance.GetMeteorEquipments(this.mateInfo));
-		SlotData slotData2 = list.Find((SlotData o) => o.itemData.EquipInfo.Part == ItemData.Equip.PartType.PET);
+		SlotData petSlot = list.Find((SlotData o) => o.itemData.EquipInfo.Part == ItemData.Equip.PartType.PET);
 		// Any equipped pet is removed, so only the pet assigned to this team arena character below
 		// adds stats.
-		while (slotData2 != null)
+		while (petSlot != null)
 		{
-			list.Remove(slotData2);
-			slotData2 = list.Find((SlotData o) => o.itemData.EquipInfo.Part == ItemData.Equip.PartType.PET);
+			list.Remove(petSlot);
+			petSlot = list.Find((SlotData o) => o.itemData.EquipInfo.Part == ItemData.Equip.PartType.PET);
 		}
-		SlotData slotData3 = SingletonMonoBehaviour<InventoryManager>.Instance.GetAllPetList().Find((SlotData o) => o.teamArenaCharacterId == this.mateInfo.id);
-		if (slotData3 != null)
+		SlotData ownedPet = SingletonMonoBehaviour<InventoryManager>.Instance.GetAllPetList().Find((SlotData o) => o.teamArenaCharacterId == this.mateInfo.id);
+		if (ownedPet != null)
 		{
-			SlotData slotData4 = slotData3.Clone();
+			SlotData petCopy = ownedPet.Clone();
 			// The clone is given the PET part so the status module treats it as equipped, without
 			// changing the shared pet list entry.
-			slotData4.Part = ItemData.Equip.PartType.PET;
-			list.Add(slotData4);
+			petCopy.Part = ItemData.Equip.PartType.PET;
+			list.Add(petCopy);
 		}
 		ClassData.Status totalStatusTeamArena = SingletonMonoBehaviour<GameUtilManager>.Instance.statusModule.GetTotalStatusTeamArena((int)this.mateInfo.level, list, this.mateInfo.skillContainer.skillList, this.mateInfo.classType, SingletonMonoBehaviour<AccountManager>.Instance.skillContainer.skillList, SingletonMonoBehaviour<AccountManager>.Instance.avatarWeaponCount, SingletonMonoBehaviour<AccountManager>.Instance.avatarBodyCount, SingletonMonoBehaviour<AccountManager>.Instance.avatarWingCount, this.mateInfo.guildTowerList, this.mateInfo.seasonClassList, null);
 		// A main character also receives its sub-character stats.
@@ -131,24 +131,24 @@ public class TeamArenaMateController : TeamArenaCharacterController
 		}
 		this.CopyStatus(totalStatusTeamArena);
 		this.skillItems = new List<SlotData>();
-		foreach (InventoryModel inventoryModel3 in this.mateInfo.inventory)
+		foreach (InventoryModel socketItem in this.mateInfo.inventory)
 		{
 			// Equip part 15 marks OPAL skill gems. As above, they count only when their host item
 			// is equipped.
-			if (inventoryModel3.equipPart == 15 && inventoryModel3.itemId.Contains("OPAL"))
+			if (socketItem.equipPart == 15 && socketItem.itemId.Contains("OPAL"))
 			{
-				InventoryModel inventoryModel4 = this.mateInfo.inventory.Find((InventoryModel o) => o.gemSocketItemId == inventoryModel3.id);
-				if (inventoryModel4 != null && inventoryModel4.equipPart != -1)
+				InventoryModel socketedInto = this.mateInfo.inventory.Find((InventoryModel o) => o.gemSocketItemId == socketItem.id);
+				if (socketedInto != null && socketedInto.equipPart != -1)
 				{
-					this.skillItems.Add(new SlotData(inventoryModel3));
+					this.skillItems.Add(new SlotData(socketItem));
 				}
 			}
 		}
-		foreach (SlotData slotData5 in SingletonMonoBehaviour<InventoryManager>.Instance.GetMeteorEquipments(this.mateInfo))
+		foreach (SlotData meteor in SingletonMonoBehaviour<InventoryManager>.Instance.GetMeteorEquipments(this.mateInfo))
 		{
-			if (!slotData5.itemSkillId.IsNullOrEmpty<string>())
+			if (!meteor.itemSkillId.IsNullOrEmpty<string>())
 			{
-				this.skillItems.Add(slotData5);
+				this.skillItems.Add(meteor);
 			}
 		}
 		this.ApplyRemainBonusStatus(this.skillItems);
