@@ -151,12 +151,10 @@ public class StageBase : MonoBehaviour
 		List<string> effectPathList = new List<string>();
 		List<string> runtimeEffectPathList = new List<string>();
 		GameObject[] sectorList = GameObject.FindGameObjectsWithTag("Sector");
-		GameObject[] array = sectorList;
-		foreach (GameObject sector in array)
+		foreach (GameObject sector in sectorList)
 		{
 			EnemyController[] enemyControllerArray = sector.GetComponentsInChildren<EnemyController>(true);
-			EnemyController[] array2 = enemyControllerArray;
-			foreach (EnemyController enemy in array2)
+			foreach (EnemyController enemy in enemyControllerArray)
 			{
 				NpcData npcData = SingletonMonoBehaviour<StaticDataManager>.Instance.npcInfo[enemy.npcIdStr];
 				foreach (ActionData actionData in SingletonMonoBehaviour<StaticDataManager>.Instance.Action[npcData.ActionListId].values)
