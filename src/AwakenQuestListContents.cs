@@ -190,13 +190,13 @@ public class AwakenQuestListController : UnityEngine.MonoBehaviour
 		}
 		bool allCompleted = true;
 		this.completedCount = 0;
-		foreach (AwakenQuestContentBase awakenQuestContentBase2 in componentsInChildren)
+		foreach (AwakenQuestContentBase quest in componentsInChildren)
 		{
-			if (awakenQuestContentBase2.getState() != StaticData.QuestState.COMPLETED)
+			if (quest.getState() != StaticData.QuestState.COMPLETED)
 			{
 				allCompleted = false;
 			}
-			else if (awakenQuestContentBase2.getState() == StaticData.QuestState.COMPLETED)
+			else if (quest.getState() == StaticData.QuestState.COMPLETED)
 			{
 				this.completedCount++;
 			}

@@ -168,11 +168,11 @@ public class PopupFriendWindow : PopupWindow
 		this.currentFriendList = (from obj in this.currentFriendList
 		orderby obj.lastAccessTime descending
 		select obj).ToList<FriendModel>();
-		foreach (FriendApplyModel current2 in _friendApplyList)
+		foreach (FriendApplyModel apply in _friendApplyList)
 		{
-			if (!current2.deleted)
+			if (!apply.deleted)
 			{
-				this.receivedFriendList.Add(current2);
+				this.receivedFriendList.Add(apply);
 			}
 		}
 		// The stored request list is what the lobby's new-friend mark is computed against, so it
@@ -587,14 +587,14 @@ public class PopupFriendWindow : PopupWindow
 		}
 		else
 		{
-			foreach (FriendApplyModel current2 in this.receivedFriendList)
+			foreach (FriendApplyModel apply in this.receivedFriendList)
 			{
-				if (current2.id == _friendId)
+				if (apply.id == _friendId)
 				{
 					int applyIndex = this.receivedFriendList.FindIndex((FriendApplyModel obj) => obj.id == _friendId);
 					if (applyIndex >= 0)
 					{
-						this.receivedFriendList.Remove(current2);
+						this.receivedFriendList.Remove(apply);
 						this.friendList.FriendApplyListData = this.receivedFriendList;
 						this.friendList.OnRemoveFriend(applyIndex);
 					}

@@ -384,13 +384,13 @@ public class UIGambleBoxManager : SingletonMonoBehaviour<UIGambleBoxManager>, IB
 		gambleBox.RequiredItemCount = ((requiredItemCount <= 0) ? priceForCash : requiredItemCount);
 		gambleBox.PriceForCash = priceForCash;
 		this.BoxInfos.Add(gambleBox);
-		foreach (Lobby.GambleBox.UIStruct.GambleBox current2 in this.BoxInfos)
+		foreach (Lobby.GambleBox.UIStruct.GambleBox boxInfo in this.BoxInfos)
 		{
-			foreach (GambleBoxContents current3 in this.BoxList)
+			foreach (GambleBoxContents boxContents in this.BoxList)
 			{
-				if (current3.boxId.ToString() == current2.Id)
+				if (boxContents.boxId.ToString() == boxInfo.Id)
 				{
-					current3.OnSetData(current2);
+					boxContents.OnSetData(boxInfo);
 				}
 			}
 		}
@@ -662,24 +662,24 @@ public class UIGambleBoxManager : SingletonMonoBehaviour<UIGambleBoxManager>, IB
 				this.SaleEventDictionary.Add(current.type.ToString(), current);
 			}
 		}
-		foreach (GameEvent current2 in SingletonMonoBehaviour<AccountManager>.Instance.gameEventContainer.gameEventList)
+		foreach (GameEvent gameEvent in SingletonMonoBehaviour<AccountManager>.Instance.gameEventContainer.gameEventList)
 		{
-			if (this.SaleEventDictionary.ContainsKey(current2.type.ToString()))
+			if (this.SaleEventDictionary.ContainsKey(gameEvent.type.ToString()))
 			{
-				if (current2.type == GameEvent.GameEventType.GAMBLE_PLATINUM_BOX_CASH_DISCOUNT_RATE || current2.type == GameEvent.GameEventType.GAMBLE_GOLDEN_BOX_CASH_DISCOUNT_RATE || current2.type == GameEvent.GameEventType.GAMBLE_SOCKET_GOLDEN_BOX_CASH_DISCOUNT_RATE || current2.type == GameEvent.GameEventType.GAMBLE_SOCKET_LEGENDARY_BOX_CASH_DISCOUNT_RATE)
+				if (gameEvent.type == GameEvent.GameEventType.GAMBLE_PLATINUM_BOX_CASH_DISCOUNT_RATE || gameEvent.type == GameEvent.GameEventType.GAMBLE_GOLDEN_BOX_CASH_DISCOUNT_RATE || gameEvent.type == GameEvent.GameEventType.GAMBLE_SOCKET_GOLDEN_BOX_CASH_DISCOUNT_RATE || gameEvent.type == GameEvent.GameEventType.GAMBLE_SOCKET_LEGENDARY_BOX_CASH_DISCOUNT_RATE)
 				{
-					this.SaleEventDictionary[current2.type.ToString()].SetGameEvent(current2);
+					this.SaleEventDictionary[gameEvent.type.ToString()].SetGameEvent(gameEvent);
 				}
-				else if (current2.type == GameEvent.GameEventType.GAMBLE_SPECIAL_BOX_CASH_DISCOUNT_RATE)
+				else if (gameEvent.type == GameEvent.GameEventType.GAMBLE_SPECIAL_BOX_CASH_DISCOUNT_RATE)
 				{
-					string key = current2.type.ToString();
-					this.SaleEventDictionary[key].SetGameEvent(current2);
+					string key = gameEvent.type.ToString();
+					this.SaleEventDictionary[key].SetGameEvent(gameEvent);
 					// The same special-box event is given to the first controller and to every
 					// numbered copy.
 					for (int i = 0; i < copyCount; i++)
 					{
-						key = current2.type.ToString() + i;
-						this.SaleEventDictionary[key].SetGameEvent(current2);
+						key = gameEvent.type.ToString() + i;
+						this.SaleEventDictionary[key].SetGameEvent(gameEvent);
 					}
 				}
 			}

@@ -508,18 +508,18 @@ public class UIInventoryManager : SingletonMonoBehaviour<UIInventoryManager>, IB
 		FieldInfo[] fields = typeof(PartType).GetFields();
 		foreach (FieldInfo fieldInfo in fields)
 		{
-			bool flag = true;
+			bool nothingEquipped = true;
 			// Parts with nothing equipped compare each listed item against the whole character
 			// power instead of an equipped item.
 			foreach (SlotData equippedItem in equipedItemList)
 			{
 				if (fieldInfo.Name.ToString() == equippedItem.itemData.EquipInfo.Part.ToString())
 				{
-					flag = false;
+					nothingEquipped = false;
 					break;
 				}
 			}
-			if (!flag)
+			if (!nothingEquipped)
 			{
 				continue;
 			}
@@ -534,27 +534,27 @@ public class UIInventoryManager : SingletonMonoBehaviour<UIInventoryManager>, IB
 		}
 		// Equipped items are marked and show zero difference; non-equipment shows zero; same-part
 		// items show their power minus the equipped item's power.
-		foreach (SlotData equippedItem2 in equipedItemList)
+		foreach (SlotData equippedItem in equipedItemList)
 		{
 			for (int k = 0; k < itemList.itemList.Count; k++)
 			{
-				SlotData itemSlotInfo2 = itemList.itemList[k].GetComponent<ItemSlot>().itemSlotInfo;
-				if (itemSlotInfo2 == null)
+				SlotData itemSlotInfo = itemList.itemList[k].GetComponent<ItemSlot>().itemSlotInfo;
+				if (itemSlotInfo == null)
 				{
 					continue;
 				}
-				if (equippedItem2.UniqueId == itemSlotInfo2.UniqueId)
+				if (equippedItem.UniqueId == itemSlotInfo.UniqueId)
 				{
 					itemList.itemList[k].GetComponent<ItemSlot>().SetEquip(true);
 					itemList.itemList[k].GetComponent<ItemSlot>().SetCompare(0);
 				}
-				else if (itemSlotInfo2.itemData.EquipInfo.Part == PartType.NONE)
+				else if (itemSlotInfo.itemData.EquipInfo.Part == PartType.NONE)
 				{
 					itemList.itemList[k].GetComponent<ItemSlot>().SetCompare(0);
 				}
-				else if (equippedItem2.itemData.EquipInfo.Part == itemSlotInfo2.itemData.EquipInfo.Part)
+				else if (equippedItem.itemData.EquipInfo.Part == itemSlotInfo.itemData.EquipInfo.Part)
 				{
-					itemList.itemList[k].GetComponent<ItemSlot>().SetCompare(itemSlotInfo2.Power - equippedItem2.Power);
+					itemList.itemList[k].GetComponent<ItemSlot>().SetCompare(itemSlotInfo.Power - equippedItem.Power);
 				}
 			}
 		}
@@ -563,8 +563,8 @@ public class UIInventoryManager : SingletonMonoBehaviour<UIInventoryManager>, IB
 		{
 			for (int l = 0; l < itemList.itemList.Count; l++)
 			{
-				SlotData itemSlotInfo3 = itemList.itemList[l].GetComponent<ItemSlot>().itemSlotInfo;
-				if (equipPotion != null && itemSlotInfo3 != null && itemSlotInfo3.itemData.EquipInfo.Part == PartType.NONE && equipPotion.UniqueId == itemSlotInfo3.UniqueId)
+				SlotData itemSlotInfo = itemList.itemList[l].GetComponent<ItemSlot>().itemSlotInfo;
+				if (equipPotion != null && itemSlotInfo != null && itemSlotInfo.itemData.EquipInfo.Part == PartType.NONE && equipPotion.UniqueId == itemSlotInfo.UniqueId)
 				{
 					itemList.itemList[l].GetComponent<ItemSlot>().SetEquip(true);
 					break;
@@ -853,11 +853,11 @@ public class UIInventoryManager : SingletonMonoBehaviour<UIInventoryManager>, IB
 		}
 		else
 		{
-			foreach (SlotData equippedItem2 in equipedItemList)
+			foreach (SlotData equippedItem in equipedItemList)
 			{
-				if (equippedItem2.Part == _itemSlotInfo.itemData.EquipInfo.Part)
+				if (equippedItem.Part == _itemSlotInfo.itemData.EquipInfo.Part)
 				{
-					slotData = equippedItem2;
+					slotData = equippedItem;
 					break;
 				}
 			}
