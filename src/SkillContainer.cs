@@ -440,8 +440,8 @@ public class SkillContainer
         // updateSkillList에 없을 경우 -> skillData의 firstLevel 확인 하고 firstLevel의 minLevel이 현재 레벨보다 낮을 경우 new처리
         foreach (var skill in skillData.values)
         {
-            StaticData.Skill skillData2 = skill as StaticData.Skill;
-            var targetSkill = updateSkillList.Find(obj => obj.skillId == skillData2.id);
+            StaticData.Skill staticSkill = skill as StaticData.Skill;
+            var targetSkill = updateSkillList.Find(obj => obj.skillId == staticSkill.id);
 
             if (targetSkill == null)
             {
@@ -466,22 +466,22 @@ public class SkillContainer
         for (int i = 0; i < updateSkillList.Count; ++i)
         {
             // A learned id missing from the static data is skipped.
-            StaticData.Skill skillData2 = skillData[updateSkillList[i].skillId];
-            if (skillData2 == null)
+            StaticData.Skill staticSkill = skillData[updateSkillList[i].skillId];
+            if (staticSkill == null)
                 continue;
 
-            if (skillData2.skillInfoPerLevelList.Length > updateSkillList[i].skillLevel)
+            if (staticSkill.skillInfoPerLevelList.Length > updateSkillList[i].skillLevel)
             {
-                SkillInfoPerLevel skillInfoPerLevel = skillData2.skillInfoPerLevelList[updateSkillList[i].skillLevel];
+                SkillInfoPerLevel skillInfoPerLevel = staticSkill.skillInfoPerLevelList[updateSkillList[i].skillLevel];
                 if (skillInfoPerLevel != null)
                 {
                     if (skillInfoPerLevel.minLevelToLearn <= PlayerManager.Instance.level)
                     {
-                        var id = newSkillIdList.Find(obj => obj == skillData2.id);
+                        var id = newSkillIdList.Find(obj => obj == staticSkill.id);
 
                         if (id == null)
                         {
-                            newSkillIdList.Add(skillData2.id);
+                            newSkillIdList.Add(staticSkill.id);
                         }
                     }
                 }

@@ -441,7 +441,7 @@ public class SkillController : MonoBehaviour
 	private Skill CreateSkill(string skillName, int skillLevel)
 	{
 		SkillData skillData = SingletonMonoBehaviour<StaticDataManager>.Instance.skill[_classType.ToString()];
-		SkillData skillData2 = SingletonMonoBehaviour<StaticDataManager>.Instance.skill["Item"];
+		SkillData itemSkillData = SingletonMonoBehaviour<StaticDataManager>.Instance.skill["Item"];
 		StaticData.Skill skill = null;
 		if (skillData.IsContain(skillName))
 		{
@@ -449,15 +449,15 @@ public class SkillController : MonoBehaviour
 		}
 		else
 		{
-			if (!skillData2.IsContain(skillName))
+			if (!itemSkillData.IsContain(skillName))
 			{
 				return null;
 			}
-			skill = skillData2[skillName];
+			skill = itemSkillData[skillName];
 		}
 		// Level 0 or below falls back to level 1.
-		int skillLevel2 = ((skillLevel <= 0) ? 1 : skillLevel);
-		Skill result = new Skill(skill, skillLevel2);
+		int level = ((skillLevel <= 0) ? 1 : skillLevel);
+		Skill result = new Skill(skill, level);
 		return result;
 	}
 
@@ -468,11 +468,11 @@ public class SkillController : MonoBehaviour
 
 	private void UseSkill(Skill skill, Vector3 direction)
 	{
-		Vector3 direction2 = AutoTarget(skill.SkillData, direction);
+		Vector3 aimDirection = AutoTarget(skill.SkillData, direction);
 		SkillInfoPerLevel levelInfo = skill.levelInfo;
 		if (!string.IsNullOrEmpty(levelInfo.actionId) && (bool)actionController)
 		{
-			actionController.StartAction(levelInfo.actionId, direction2);
+			actionController.StartAction(levelInfo.actionId, aimDirection);
 		}
 		StateBase[] stateList = levelInfo.stateList;
 		if (!ListExtension.IsNullOrEmpty(stateList) && (bool)stateController)
@@ -564,8 +564,8 @@ public class SkillController : MonoBehaviour
 					{
 						break;
 					}
-					Skill skill2 = skillSlotList[i];
-					if (skill2 != null && skill2.IsUsable(objectBase))
+					Skill slotSkill = skillSlotList[i];
+					if (slotSkill != null && slotSkill.IsUsable(objectBase))
 					{
 						// Returns a 1-based slot number, and 0 means none is usable. Example: slot
 						// index 2 usable gives 3.

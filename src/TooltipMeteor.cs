@@ -261,9 +261,9 @@ public class TooltipMeteor : TooltipWindow
 						}
 						else
 						{
-							SkillData skillData2 = SingletonMonoBehaviour<StaticDataManager>.Instance.skill["Meteor"];
+							SkillData meteorSkillData = SingletonMonoBehaviour<StaticDataManager>.Instance.skill["Meteor"];
 							string skillName = Locale.Locale.Localize("UI.Meteor.IdentifySkill." + itemSlotInfo.itemSkillId[0]);
-							string skillValue = skillData2.Get(itemSlotInfo.itemSkillId[0]).AsSkillMeteor().skillInfoPerLevelList[(int)itemSlotInfo.level].descParamList[0].value + "%";
+							string skillValue = meteorSkillData.Get(itemSlotInfo.itemSkillId[0]).AsSkillMeteor().skillInfoPerLevelList[(int)itemSlotInfo.level].descParamList[0].value + "%";
 							LabelSkillName.UpdateNGUIText();
 							// When the name plus the value would be wider than the label minus 30
 							// pixels, the value goes into its own label.

@@ -102,20 +102,20 @@ public class TooltipPet : TooltipWindow
 		{
 			// Other grades list at most two valid fixed skills. Skills missing from the data do
 			// not count toward that limit.
-			int num = 0;
-			foreach (ItemData.ItemSkill itemSkill2 in itemSlotInfo.itemData.ItemSkillList)
+			int shownCount = 0;
+			foreach (ItemData.ItemSkill itemSkill in itemSlotInfo.itemData.ItemSkillList)
 			{
-				SkillData skillData2 = SingletonMonoBehaviour<StaticDataManager>.Instance.skill["Item"];
-				if (skillData2 != null && !skillData2.empty)
+				SkillData itemSkillData = SingletonMonoBehaviour<StaticDataManager>.Instance.skill["Item"];
+				if (itemSkillData != null && !itemSkillData.empty)
 				{
-					global::StaticData.Skill skill2 = skillData2[itemSkill2.skillId];
-					if (skill2 != null)
+					global::StaticData.Skill skill = itemSkillData[itemSkill.skillId];
+					if (skill != null)
 					{
-						stringBuilder.Append(Locale.Locale.Localize((string)skill2.nameId) + "\n");
-						num++;
+						stringBuilder.Append(Locale.Locale.Localize((string)skill.nameId) + "\n");
+						shownCount++;
 					}
 				}
-				if (num > 1)
+				if (shownCount > 1)
 				{
 					break;
 				}
