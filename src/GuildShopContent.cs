@@ -87,10 +87,10 @@ public class GuildShopContent : MonoBehaviour
 				TimeSpan timeSpan = _nextAvailableTime.Subtract(dateTime);
 				// Days are folded into hours, e.g. 1 day 3 h 5 min gives "27", "5" and the
 				// seconds.
-				string arg = Mathf.Abs(timeSpan.Days * 24 + timeSpan.Hours).ToString();
-				string arg2 = Mathf.Abs(timeSpan.Minutes).ToString();
-				string arg3 = Mathf.Abs(timeSpan.Seconds).ToString();
-				labelNextPurchase.text = string.Format(Locale.Locale.Localize("UI.Guild.Shop.TimeLeft"), arg, arg2, arg3);
+				string hours = Mathf.Abs(timeSpan.Days * 24 + timeSpan.Hours).ToString();
+				string minutes = Mathf.Abs(timeSpan.Minutes).ToString();
+				string seconds = Mathf.Abs(timeSpan.Seconds).ToString();
+				labelNextPurchase.text = string.Format(Locale.Locale.Localize("UI.Guild.Shop.TimeLeft"), hours, minutes, seconds);
 			}
 		}
 	}
@@ -178,9 +178,9 @@ public class GuildShopContent : MonoBehaviour
 			}
 			else
 			{
-				string path2 = "UI/atlas/UI_Atlas_Item";
-				UIAtlas atlas2 = (UIAtlas)Resources.Load(path2);
-				iconItem.atlas = atlas2;
+				string path = "UI/atlas/UI_Atlas_Item";
+				UIAtlas atlas = (UIAtlas)Resources.Load(path);
+				iconItem.atlas = atlas;
 			}
 			// Socket icons are named per enhance level, e.g. icon "gem" at level 3 gives "gem_3".
 			if (itemData.EquipInfo.Part == StaticData.ItemData.Equip.PartType.SOCKET)
