@@ -119,8 +119,8 @@ public class GambleBoxContents : MonoBehaviour, IDiscountRatio, ITicketAvailable
 				// The sprite name comes from the enum name's first segment, e.g.
 				// Ring_GambleBox_Ticket gives "icon_gamble_ring"; glove and shoes map to hand and
 				// foot.
-				string[] array = keyIdName.Split('_');
-				string part = array[0];
+				string[] nameParts = keyIdName.Split('_');
+				string part = nameParts[0];
 				if (boxKeyId == GambleBoxController.BoxKeyId.Glove_GambleBox_Ticket)
 				{
 					part = "hand";

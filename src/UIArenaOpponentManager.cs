@@ -456,11 +456,11 @@ public class UIArenaOpponentManager : SingletonMonoBehaviour<UIArenaOpponentMana
 		string msg = string.Format(Locale.Locale.Localize("UI.Arena.TestEnd"), arenaPoint.ToString());
 		PopupArenaFinishPreBattle.SetActive(true);
 
-		var array = PopupArenaFinishPreBattle.GetComponentsInChildren<UILabel>();
+		var labels = PopupArenaFinishPreBattle.GetComponentsInChildren<UILabel>();
 
-		for (int i = 0; i < array.Length; i++) {
-			if (array[i].name == "Label_ArenaPreBattleFinishInfo") {
-				array[i].text = msg;
+		for (int i = 0; i < labels.Length; i++) {
+			if (labels[i].name == "Label_ArenaPreBattleFinishInfo") {
+				labels[i].text = msg;
 			}
 		}
 	}

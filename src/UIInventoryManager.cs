@@ -250,10 +250,10 @@ public class UIInventoryManager : SingletonMonoBehaviour<UIInventoryManager>, IB
 				break;
 			}
 		}
-		string[] array = _go.name.Split('_');
+		string[] nameParts = _go.name.Split('_');
 		// Lock object names are expected as "<prefix>_<index>"; int.Parse throws if the part after
 		// the underscore is not a number.
-		if (openableSlotNum == int.Parse(array[1]))
+		if (openableSlotNum == int.Parse(nameParts[1]))
 		{
 			// A lock price label of "0" is treated as the purchase limit having been reached.
 			if (locks[openableSlotNum].GetComponentInChildren<UILabel>().text == "0")
@@ -865,8 +865,8 @@ public class UIInventoryManager : SingletonMonoBehaviour<UIInventoryManager>, IB
 		popupItems.gameObject.SetActive(true);
 		// Slot names of the form "Equip-..." open the popup with only the equipped item; others
 		// show the clicked item against it.
-		string[] array = _slotName.Split('-');
-		if (array[0] == "Equip")
+		string[] nameParts = _slotName.Split('-');
+		if (nameParts[0] == "Equip")
 		{
 			popupItems.Set(slotData, null);
 		}
@@ -915,10 +915,10 @@ public class UIInventoryManager : SingletonMonoBehaviour<UIInventoryManager>, IB
 	{
 		for (int i = 0; i < 10; i++)
 		{
-			string[] array = equips[i].gameObject.name.Split('-');
+			string[] nameParts = equips[i].gameObject.name.Split('-');
 			// Equipment slot names are "<prefix>-<part>" with the part in lower case, matching
 			// PartType names.
-			if (array[1] == _slotData.Part.ToString().ToLower())
+			if (nameParts[1] == _slotData.Part.ToString().ToLower())
 			{
 				equips[i].gameObject.SetActive(true);
 				equips[i].SetItemSlotInfo(_slotData);
