@@ -199,14 +199,14 @@ public class Popup : MonoBehaviour, IBackKeyResponse
 					str.Append(Locale.Locale.Localize("UI.Lobby.Combine"));
 					str.Append("][-]");
 					
-					StringBuilder str2 = new StringBuilder();
-					str2.Length = 0;
-					str2.Append("[e10702]");
-					str2.Append(Locale.Locale.Localize("UI.Status.Level"));
-					str2.Append (Constants.OPEN_COMBINE_LEVEL);
-					str2.Append("[-]");
+					StringBuilder levelBuilder = new StringBuilder();
+					levelBuilder.Length = 0;
+					levelBuilder.Append("[e10702]");
+					levelBuilder.Append(Locale.Locale.Localize("UI.Status.Level"));
+					levelBuilder.Append (Constants.OPEN_COMBINE_LEVEL);
+					levelBuilder.Append("[-]");
 					
-					string combineMessage = string.Format( Locale.Locale.Localize("UI.Tutorial.CloseButton.Combine"), str.ToString(), str2.ToString());
+					string combineMessage = string.Format( Locale.Locale.Localize("UI.Tutorial.CloseButton.Combine"), str.ToString(), levelBuilder.ToString());
 					Popup.ShowPopup(Popup.PopupSetType.OneButton, "Root Panel", 550, 300, combineMessage, 20, "Combine");
 					return;
 				}
@@ -233,14 +233,14 @@ public class Popup : MonoBehaviour, IBackKeyResponse
 					str.Append(Locale.Locale.Localize("UI.Lobby.Pet"));
 					str.Append("][-]");
 					
-					StringBuilder str2 = new StringBuilder();
-					str2.Length = 0;
-					str2.Append("[e10702]");
-					str2.Append(Locale.Locale.Localize("UI.Status.Level"));
-					str2.Append (Constants.OPEN_PET_LEVEL);
-					str2.Append("[-]");
+					StringBuilder levelBuilder = new StringBuilder();
+					levelBuilder.Length = 0;
+					levelBuilder.Append("[e10702]");
+					levelBuilder.Append(Locale.Locale.Localize("UI.Status.Level"));
+					levelBuilder.Append (Constants.OPEN_PET_LEVEL);
+					levelBuilder.Append("[-]");
 
-					string PetMessage = string.Format( Locale.Locale.Localize("UI.Tutorial.CloseButton.Pet"), str.ToString(), str2.ToString());
+					string PetMessage = string.Format( Locale.Locale.Localize("UI.Tutorial.CloseButton.Pet"), str.ToString(), levelBuilder.ToString());
 					Popup.ShowPopup(Popup.PopupSetType.OneButton, "Root Panel", 550, 300, PetMessage, 20, "Pet");
 					return;
 				}
