@@ -79,7 +79,7 @@ public class TeamMemberListContents : MonoBehaviour
         this.info = _info;
         this.iconClass.spriteName = SingletonMonoBehaviour<StaticDataManager>.Instance.ClassInfo[this.info.classType.ToString()].friendSpriteName;
         this.labelName.text = this.info.name;
-        this.labelLevel.text = string.Format(Locale.Locale.Localize("UI.Common.Level"), (object)((SecureTypeForUnity.SecureTypeBase)this.info.level).ToString());
+        this.labelLevel.text = string.Format(Locale.Locale.Localize("UI.Common.Level"), ((SecureTypeForUnity.SecureTypeBase)this.info.level).ToString());
         System.Text.StringBuilder buffer = SingletonMonoBehaviour<UIStringBuilder>.Instance.buffer;
         buffer.Length = 0;
         buffer.Append(Locale.Locale.Localize("UI.Status.Power"));

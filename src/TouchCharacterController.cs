@@ -46,7 +46,7 @@ public class TouchCharacterController : UnityEngine.MonoBehaviour {
         if (ani != null) {
             // A null or empty animation list leaves the character as it is; otherwise one clip is
             // picked at random, as the upper bound of the int Range is exclusive.
-            string clipName = (object)classData.LobbyAnimation == null || classData.LobbyAnimation.Count == 0 ? null : classData.LobbyAnimation[UnityEngine.Random.Range(0, classData.LobbyAnimation.Count)];
+            string clipName = classData.LobbyAnimation == null || classData.LobbyAnimation.Count == 0 ? null : classData.LobbyAnimation[UnityEngine.Random.Range(0, classData.LobbyAnimation.Count)];
             if (clipName == null) {
                 return;
             }

@@ -45,6 +45,6 @@ public class TypeButtonContoller : UnityEngine.MonoBehaviour {
         base.gameObject.GetComponent<UISoundController>().prefabName = "Sound/Prefab/UI/Button_Click";
         base.gameObject.GetComponent<UISoundController>().Play();
         // QuietSendMessage is used so that a missing receiver or handler does not raise an error.
-        UnityEngine.GameObjectExtention.QuietSendMessage(EventReceiver, MessageConstants.ON_TYPE_BUTTON, (object)MessageData.Data(new object[]{"Type", type}));
+        UnityEngine.GameObjectExtention.QuietSendMessage(EventReceiver, MessageConstants.ON_TYPE_BUTTON, MessageData.Data(new object[]{"Type", type}));
     }
 }

@@ -18,25 +18,25 @@ public class UIItemAndNameLabel : UnityEngine.MonoBehaviour {
             Lobby.Inventory.SlotData rewardSlot = new Lobby.Inventory.SlotData(StaticData.StaticdataConstants.CASH);
             rewardSlot.StackCount = (SecureInt)1;
             itemSlot.SetItemSlotInfo(rewardSlot);
-            labelName.text = string.Format(Locale.Locale.Localize("UI.Rank.RewardItem.Desc"), (object)Locale.Locale.Localize((string)rewardSlot.itemData.Name), (object)reward.Count);
+            labelName.text = string.Format(Locale.Locale.Localize("UI.Rank.RewardItem.Desc"), Locale.Locale.Localize((string)rewardSlot.itemData.Name), reward.Count);
             break;
         case StaticData.RankingReward.RewardType.GOLD:
             rewardSlot = new Lobby.Inventory.SlotData(StaticData.StaticdataConstants.GOLD);
             rewardSlot.StackCount = (SecureInt)1;
             itemSlot.SetItemSlotInfo(rewardSlot);
-            labelName.text = string.Format(Locale.Locale.Localize("UI.Rank.RewardItem.Desc"), (object)Locale.Locale.Localize((string)rewardSlot.itemData.Name), (object)reward.Count);
+            labelName.text = string.Format(Locale.Locale.Localize("UI.Rank.RewardItem.Desc"), Locale.Locale.Localize((string)rewardSlot.itemData.Name), reward.Count);
             break;
         case StaticData.RankingReward.RewardType.GSP:
             rewardSlot = new Lobby.Inventory.SlotData(StaticData.Constants.ITEM_GUILD_SHOP_POINT);
             rewardSlot.StackCount = (SecureInt)1;
             itemSlot.SetItemSlotInfo(rewardSlot);
-            labelName.text = string.Format(Locale.Locale.Localize("UI.Rank.RewardItem.Desc"), (object)Locale.Locale.Localize((string)rewardSlot.itemData.Name), (object)reward.Count);
+            labelName.text = string.Format(Locale.Locale.Localize("UI.Rank.RewardItem.Desc"), Locale.Locale.Localize((string)rewardSlot.itemData.Name), reward.Count);
             break;
         case StaticData.RankingReward.RewardType.LAPIS:
             rewardSlot = new Lobby.Inventory.SlotData("LAPIS");
             rewardSlot.StackCount = (SecureInt)1;
             itemSlot.SetItemSlotInfo(rewardSlot);
-            labelName.text = string.Format(Locale.Locale.Localize("UI.Rank.RewardItem.Desc"), (object)Locale.Locale.Localize((string)rewardSlot.itemData.Name), (object)reward.Count);
+            labelName.text = string.Format(Locale.Locale.Localize("UI.Rank.RewardItem.Desc"), Locale.Locale.Localize((string)rewardSlot.itemData.Name), reward.Count);
             break;
         // Drop-rule rewards show a fixed icon, the lapis one while the guild war manager is
         // initialised, with the rule description from static data as text.

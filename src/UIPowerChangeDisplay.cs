@@ -54,7 +54,7 @@ public class UIPowerChangeDisplay : UnityEngine.MonoBehaviour {
             UnityEngine.GameObject.Find("UIPowerChangeDisplay").GetComponent<UIPowerChangeDisplay>().OnSetValue(isUp, value);
             return;
         }
-        UnityEngine.GameObject instance = (object)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("UI/UIPowerChangeDisplay")) as UnityEngine.GameObject;
+        UnityEngine.GameObject instance = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("UI/UIPowerChangeDisplay")) as UnityEngine.GameObject;
         // The display is named and receives its value only when the parent is found; otherwise the
         // new instance stays unnamed and blank.
         if (!string.IsNullOrEmpty(parent)) {

@@ -75,7 +75,7 @@ public class UISystemMessage : UnityEngine.MonoBehaviour {
         if (UnityEngine.GameObject.Find("UISystemMessage") != null) {
             return;
         }
-        UnityEngine.GameObject instance = (object)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("UI/UISystemMessage")) as UnityEngine.GameObject;
+        UnityEngine.GameObject instance = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("UI/UISystemMessage")) as UnityEngine.GameObject;
         if (!string.IsNullOrEmpty(parent)) {
             UnityEngine.GameObject parentObject = UnityEngine.GameObject.Find(parent);
             if (parentObject != null) {
@@ -93,7 +93,7 @@ public class UISystemMessage : UnityEngine.MonoBehaviour {
             UnityEngine.GameObject.Find("UISystemMessage").GetComponent<UISystemMessage>().OnSetMessage(message);
             return;
         }
-        UnityEngine.GameObject instance = (object)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("UI/UISystemMessage")) as UnityEngine.GameObject;
+        UnityEngine.GameObject instance = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("UI/UISystemMessage")) as UnityEngine.GameObject;
         if (!string.IsNullOrEmpty(parent)) {
             UnityEngine.GameObject parentObject = UnityEngine.GameObject.Find(parent);
             if (parentObject != null) {
@@ -110,7 +110,7 @@ public class UISystemMessage : UnityEngine.MonoBehaviour {
             UnityEngine.GameObject.Find("UISystemMessage").GetComponent<UISystemMessage>().OnSetOverflowItemList(list);
             return;
         }
-        UnityEngine.GameObject instance = (object)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("UI/UISystemMessage")) as UnityEngine.GameObject;
+        UnityEngine.GameObject instance = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("UI/UISystemMessage")) as UnityEngine.GameObject;
         if (!string.IsNullOrEmpty(parent)) {
             UnityEngine.GameObject parentObject = UnityEngine.GameObject.Find(parent);
             if (parentObject != null) {
@@ -139,7 +139,7 @@ public class UISystemMessage : UnityEngine.MonoBehaviour {
                     itemName = Locale.Locale.Localize((string)itemData.Name);
                 }
             }
-            message = string.Format(Locale.Locale.Localize("UI.UISystemMessage.OverFlow"), (object)itemName);
+            message = string.Format(Locale.Locale.Localize("UI.UISystemMessage.OverFlow"), itemName);
             systemMessage.msgList.Add(message);
         }
         // Calling this while a chain is running starts a second chain, so messages then come out

@@ -61,7 +61,7 @@ public abstract class UIListController<T> : UIControl.IListControllerListener<T>
         }
         // An assigned template takes priority over ObjectPath.
         if (ObjectTemplate == null && !string.IsNullOrEmpty(ObjectPath)) {
-            ObjectTemplate = (object)UnityEngine.Resources.Load(ObjectPath) as UnityEngine.GameObject;
+            ObjectTemplate = UnityEngine.Resources.Load(ObjectPath) as UnityEngine.GameObject;
         }
         soundController = base.gameObject.AddComponent<UISoundController>();
         soundController.prefabName = "Sound/Prefab/UI/Button_Click";
@@ -134,7 +134,7 @@ public abstract class UIListController<T> : UIControl.IListControllerListener<T>
         }
         // The incoming list is copied, so sorting never reorders the caller's list.
         dataList = new System.Collections.Generic.List<T>((System.Collections.Generic.IEnumerable<T>)_list);
-        if ((object)sortFunc != null) {
+        if (sortFunc != null) {
             StaticFunctions.InsertionSort<T>(dataList, sortFunc);
         }
         int total = GetTotalDisplayableItem();
