@@ -115,9 +115,9 @@ namespace GameClient.Tests
         {
             LogInAndSelect("1");
             PopupChattingWindow window = OpenLobbyChat();
-            window.tabs[1].value = true;
-            window.tabs[0].value = true;
-            window.tabs[1].value = true;
+            window.tabs[1].SendMessage("OnClick");
+            window.tabs[0].SendMessage("OnClick");
+            window.tabs[1].SendMessage("OnClick");
             Assert.Equal(string.Empty, window.messageTarget.value);
             Assert.Equal(Locale.Locale.Localize("UI.Chatting.Target"), window.messageTargetField.text);
         }
