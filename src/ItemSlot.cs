@@ -193,9 +193,8 @@ public class ItemSlot : UIListController<SlotData>.IListItem
 
 		if (itemSlotInfo.itemData.EquipInfo.Part == StaticData.ItemData.Equip.PartType.METEOR)
 		{
-			// A meteor equipped by another character is dimmed with the cooldown overlay; this
-			// reads currentCharacterInfo without the null check used above.
-			if (!string.IsNullOrEmpty(itemSlotInfo.MeteorEquippedCharacterId) && itemSlotInfo.MeteorEquippedCharacterId != SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.id)
+			// A meteor equipped by another character is dimmed with the cooldown overlay.
+			if (!string.IsNullOrEmpty(itemSlotInfo.MeteorEquippedCharacterId) && SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo != null && itemSlotInfo.MeteorEquippedCharacterId != SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.id)
 			{
 				iconCooldown.gameObject.SetActive(true);
 
