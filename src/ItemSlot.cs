@@ -876,8 +876,7 @@ public class ItemSlot : UIListController<SlotData>.IListItem
 	}
 
 	/// <summary>
-	/// Puts the slot in its empty state; iconCompare, labelDefault and iconGrade are used without
-	/// null checks here.
+	/// Puts the slot in its empty state.
 	/// </summary>
 	public virtual void SetItemNull()
 	{
@@ -891,13 +890,16 @@ public class ItemSlot : UIListController<SlotData>.IListItem
 		SetIsEquip(false);
 		SetIsEnhance(false);
 		SetGemcrafting(0);
-		iconCompare.SetActive(false);
+		if (null != iconCompare)
+			iconCompare.SetActive(false);
 		IsSelected = false;
 		OnSetSelected();
 
 		SetCount(0);
-		labelDefault.text = string.Empty;
-		iconGrade.gameObject.SetActive(false);
+		if (null != labelDefault)
+			labelDefault.text = string.Empty;
+		if (null != iconGrade)
+			iconGrade.gameObject.SetActive(false);
 
 		if (null != iconLock)
 			iconLock.SetActive(false);
