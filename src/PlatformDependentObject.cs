@@ -42,9 +42,8 @@ public class PlatformDependentObject : MonoBehaviour {
 			available = true;
 		}
 		
-		// The 3D touch flag turns the object on only when force touch is reported as not
-		// supported.
-		if ( UNITY_IOS_3D_TOUCH && ForceTouchPlugin.GetForceTouchState() == ForceTouchState.ForceTouchNotSupported )
+		// The 3D touch flag turns the object on only when force touch is supported.
+		if ( UNITY_IOS_3D_TOUCH && ForceTouchPlugin.GetForceTouchState() != ForceTouchState.ForceTouchNotSupported )
 		{
 			available = true;
 		}
