@@ -105,10 +105,10 @@ public class PopupDamageRankList : PopupWindow {
 			return;
 		}
 
-		// The list is hidden when nobody fought, but the sort below still runs, so
-		// battleMemberList must not be null here.
+		// The list is hidden when nobody fought, and a missing list is not sorted.
 		this.GuildTowerRankListController.gameObject.SetActive(towerInfo.battleMemberList != null && towerInfo.battleMemberList.Count > 0);
 
+		if (null != towerInfo.battleMemberList)
 		switch (selectedTabType)
 		{
 			case GuildTowerRankListContents.TabType.MaxDamage:
