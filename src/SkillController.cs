@@ -197,6 +197,48 @@ public class SkillController : MonoBehaviour
 				AddModSkill(dictionary, skill, item.skillLevel);
 			}
 		}
+		// With an active daily premium on a main or sub character, the real season list is
+		// replaced by every season class at level 70, so all season skills load at level 7.
+		if (SingletonMonoBehaviour<AccountManager>.Instance.dailyPremiumKaratModule.remainDays > -1 && (SingletonMonoBehaviour<GameUtilManager>.Instance.IsMainCharacter(SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.order) || SingletonMonoBehaviour<GameUtilManager>.Instance.IsSubCharacter(SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.order)))
+		{
+			if (seasonClassList == null)
+			{
+				seasonClassList = new List<KritikaMobile.Network.Model.SeasonClassInfoModel>();
+			}
+			seasonClassList.Clear();
+			foreach (SeasonClassInfo seasonClass in SingletonMonoBehaviour<StaticDataManager>.Instance.seasonClassData.seasonClassList)
+			{
+				KritikaMobile.Network.Model.SeasonClassInfoModel seasonClassInfoModel = new KritikaMobile.Network.Model.SeasonClassInfoModel();
+				seasonClassInfoModel.className = seasonClass.className.ToString();
+				seasonClassInfoModel.level = 70;
+				seasonClassList.Add(seasonClassInfoModel);
+			}
+		}
+		if (seasonClassList != null)
+		{
+			foreach (KritikaMobile.Network.Model.SeasonClassInfoModel seasonClassModel in seasonClassList)
+			{
+				SeasonClassInfo seasonClassInfoByLevel = StaticFunctions.GetSeasonClassInfoByLevel(seasonClassModel);
+				if (seasonClassInfoByLevel == null || string.IsNullOrEmpty(seasonClassInfoByLevel.skillId))
+				{
+					continue;
+				}
+				// Season skill level from character level: level 70 gives (70-5)/10+1 = 7, and
+				// level 15 gives 2. Integer division, so below level 15 the result is 1 or less.
+				int seasonSkillLevel = (seasonClassModel.level - 5) / 10 + 1;
+				StaticData.Skill seasonSkillData = SingletonMonoBehaviour<StaticDataManager>.Instance.skill["SeasonClass"][seasonClassInfoByLevel.skillId];
+				Skill seasonSkill = new Skill(seasonSkillData, seasonSkillLevel);
+				if (seasonSkill.SkillData.skillType == StaticData.SkillBase.SkillType.INSTANT)
+				{
+					instanceSkillList.Add(seasonSkill);
+				}
+				else
+				{
+					this.skillList.Add(seasonSkill);
+					AddModSkill(dictionary, seasonSkillData, seasonSkillLevel);
+				}
+			}
+		}
 		foreach (CharInfo.Skill classSkillInfo in skillList)
 		{
 			if (string.IsNullOrEmpty(classSkillInfo.skillId) || !skillData.IsContain(classSkillInfo.skillId))
@@ -255,48 +297,6 @@ public class SkillController : MonoBehaviour
 			}
 			// A slot whose skill was not loaded becomes null.
 			this.skillSlotList.Add(this.skillList.Find((Skill obj) => obj.SkillData.id == skillId));
-		}
-		// With an active daily premium on a main or sub character, the real season list is
-		// replaced by every season class at level 70, so all season skills load at level 7.
-		if (SingletonMonoBehaviour<AccountManager>.Instance.dailyPremiumKaratModule.remainDays > -1 && (SingletonMonoBehaviour<GameUtilManager>.Instance.IsMainCharacter(SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.order) || SingletonMonoBehaviour<GameUtilManager>.Instance.IsSubCharacter(SingletonMonoBehaviour<PlayerManager>.Instance.currentCharacterInfo.order)))
-		{
-			if (seasonClassList == null)
-			{
-				seasonClassList = new List<KritikaMobile.Network.Model.SeasonClassInfoModel>();
-			}
-			seasonClassList.Clear();
-			foreach (SeasonClassInfo seasonClass in SingletonMonoBehaviour<StaticDataManager>.Instance.seasonClassData.seasonClassList)
-			{
-				KritikaMobile.Network.Model.SeasonClassInfoModel seasonClassInfoModel = new KritikaMobile.Network.Model.SeasonClassInfoModel();
-				seasonClassInfoModel.className = seasonClass.className.ToString();
-				seasonClassInfoModel.level = 70;
-				seasonClassList.Add(seasonClassInfoModel);
-			}
-		}
-		if (seasonClassList != null)
-		{
-			foreach (KritikaMobile.Network.Model.SeasonClassInfoModel seasonClassModel in seasonClassList)
-			{
-				SeasonClassInfo seasonClassInfoByLevel = StaticFunctions.GetSeasonClassInfoByLevel(seasonClassModel);
-				if (seasonClassInfoByLevel == null || string.IsNullOrEmpty(seasonClassInfoByLevel.skillId))
-				{
-					continue;
-				}
-				// Season skill level from character level: level 70 gives (70-5)/10+1 = 7, and
-				// level 15 gives 2. Integer division, so below level 15 the result is 1 or less.
-				int seasonSkillLevel = (seasonClassModel.level - 5) / 10 + 1;
-				StaticData.Skill seasonSkillData = SingletonMonoBehaviour<StaticDataManager>.Instance.skill["SeasonClass"][seasonClassInfoByLevel.skillId];
-				Skill seasonSkill = new Skill(seasonSkillData, seasonSkillLevel);
-				if (seasonSkill.SkillData.skillType == StaticData.SkillBase.SkillType.INSTANT)
-				{
-					instanceSkillList.Add(seasonSkill);
-				}
-				else
-				{
-					this.skillList.Add(seasonSkill);
-					AddModSkill(dictionary, seasonSkillData, seasonSkillLevel);
-				}
-			}
 		}
 		AddSeasonSkill(ssm);
 		defaultAttackID = GetCurrentSkillVersionId(Constants.NORMAL_ATTACK, skillData, skillList);
