@@ -42,18 +42,16 @@ namespace SkillModule
             var retDescParams = new Dictionary<string, DescParam>();
 
             // Copies the entries so the swap below leaves the shared static dictionary's key set
-            // intact.
+            // and entries intact.
             foreach (var keyvalue in sipl.descParamDic)
             {
-                retDescParams.Add(keyvalue.Key, keyvalue.Value);
+                retDescParams.Add(keyvalue.Key, keyvalue.Value.Clone());
             }
 
             // Only one attack-rate line is shown; the physical side wins when the balance gives
             // both a share.
             if (PT > 0)
             {
-                // If DescParam is a class, the entry is the same object held by the static
-                // dictionary, so setting name and value here also changes it there.
                 var temp = retDescParams[DescAprKey];
                 temp.name = DescPTAprKey;
 

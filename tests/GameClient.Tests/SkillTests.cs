@@ -355,5 +355,15 @@ namespace GameClient.Tests
             Assert.Equal(2, Server.accountModel.skillList.Single().skillLevel);
             Assert.Equal(Constants.MASTERSKILL_RESET_GOLD - 1, ServerCharacter("2").gold);
         }
+
+        [Fact]
+        public void TheLearnPreviewShowsTheAttackRateOfTheSkillTable()
+        {
+            LogInAndSelect("1");   // Gradi 30 레벨, 배운 스킬 없음
+            OpenSkills();
+
+            // 목록을 만들며 물리 비율로 고쳐 쓴 설명이 표의 값 (150) 을 바꾸지 않는다
+            Assert.Contains(Localize("UI.Skill.AttackPowerRate") + " : 150%\n", Screen.labelNextSkillSpecList[0].text);
+        }
     }
 }
