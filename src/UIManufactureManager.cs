@@ -195,9 +195,9 @@ public class UIManufactureManager : SingletonMonoBehaviour<UIManufactureManager>
         {
             if(_getInventories.InvenType == StaticData.ItemData.InventoryTabType.EQUIPMENT_TAB)
             {
-                // This uses a strict greater-than, so a bag holding exactly Size items does not
-                // count as full. Only the first EQUIPMENT_TAB inventory found is checked.
-                return _getInventories.ItemCount > _getInventories.Size;
+                // The bag counts as full once it holds Size items. Only the first EQUIPMENT_TAB
+                // inventory found is checked.
+                return _getInventories.ItemCount >= _getInventories.Size;
             }
         }
         return false;

@@ -124,5 +124,22 @@ namespace GameClient.Tests
             Assert.Equal(500, ServerCharacter("6").gold);
             Assert.Equal(items, ServerCharacter("6").inventory.Count);
         }
+
+        // 장비 가방이 칸 수만큼 꼭 찼으면 등급 칸은 빈 칸을 먼저 만들라고 하고 제작 창을 열지 않는다.
+        [Fact]
+        public void AFullBagAsksForAFreeSlotBeforeMaking()
+        {
+            List<InventoryModel> bag = ServerCharacter("7").inventory;   // 장비 가방에는 물약 둘이 있다
+            string equipment = ServerInventory().Find(m => m.equipPart == -1 && StaticDataManager.Instance.itemInfo[m.itemId].InventoryTab == Tab.EQUIPMENT_TAB).itemId;
+            for (int i = bag.Count; i < ServerCharacter("7").inventorySlotSize; i++)
+                bag.Add(new InventoryModel { id = 3000 + i, itemId = equipment, count = 1, equipPart = -1 });
+            OpenManufacture("7");
+
+            Press("Grade_armor_Low");
+            Popup full = Shown();
+            Assert.Equal(Locale.Locale.Localize("UI.SelectStage.SelectOpenSlot"), full.message);
+            Assert.False(screen.PopupManufactureBox.gameObject.activeSelf);
+            Click(full.buttonHide.transform);   // 상자를 닫기 단추로 닫는다
+        }
     }
 }
