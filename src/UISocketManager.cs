@@ -334,9 +334,8 @@ public class UISocketManager : SingletonMonoBehaviour<UISocketManager>, IBackKey
 				return -1;
 			}
 
-			// Equal enhance levels return 1 whichever side is asked, so ties are not symmetric and
-			// their order after sorting is not fixed.
-			return 1;
+			// A lower enhance level sorts after; equal ones compare as equal.
+			return (int)socketA.enhanceLevel < (int)socketB.enhanceLevel ? 1 : 0;
 
 		});
 
