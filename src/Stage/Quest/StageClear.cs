@@ -9,8 +9,8 @@ using LogUtil = FenberixLogger;
 namespace Stage.Quest
 {
     /// <summary>
-    /// Counts clears of one stage at one difficulty with a given clear type. It is satisfied when
-    /// the count reaches the target from static data.
+    /// Counts clears of one stage at its minimum difficulty or higher with a given clear type. It
+    /// is satisfied when the count reaches the target from static data.
     /// </summary>
     public class StageClear : ICondition
     {
@@ -82,11 +82,11 @@ namespace Stage.Quest
             bool bIncrement = false;
 
             // Event params are [0] clear type as int, [1] stage id and [2] difficulty as int. With
-            // fewer than three params or any mismatch, the event is ignored.
+            // fewer than three params, a mismatch or a lower difficulty, the event is ignored.
             if (param.Length >= 3
                 && (int)param[0] == (int)clearType
                 && this.stageId.Equals(param[1] as string)
-                && this.difficulty.Equals((StageData.StageDifficultyType)(int)param[2]))
+                && this.difficulty <= (StageData.StageDifficultyType)(int)param[2])
             {
                 // The cap keeps IsSatisfied's equality test valid. Extra clears return false and
                 // write nothing.
