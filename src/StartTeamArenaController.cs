@@ -40,6 +40,7 @@ public class StartTeamArenaController : MonoBehaviour
         // before this call.
         SingletonMonoBehaviour<NetworkManager>.Instance.RequestAuto("TeamArena/Start", MessageData.Data(
                 "StageId", "TeamArena",
+                "BuffItemList", buffList,
                 "CharacterId", SingletonMonoBehaviour<ArenaManager>.Instance.teamMate[0].id,
                 "CharacterName", SingletonMonoBehaviour<ArenaManager>.Instance.teamMate[0].name,
                 "MainWeaponInfo", SingletonMonoBehaviour<PlayerManager>.Instance.MainWeaponInfo(),
