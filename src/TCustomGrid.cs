@@ -249,8 +249,9 @@ public class TCustomGrid : UIWidgetContainer
     {
         itemListCount = listController.GetListCount();
         // After a removal, the cell that showed the final item may have nothing left to show. The
-        // refresh below reactivates it if it still does.
-        if (lastItem)
+        // refresh below rebinds from the removal row down and reactivates it if it still does; a
+        // removal in a row below that cell leaves it as it is.
+        if (lastItem && inIndex / cellLine * -cellHeight >= lastItem.transform.localPosition.y)
             lastItem.gameObject.SetActive(false);
         if (cellLine > 1)
         {
