@@ -87,9 +87,9 @@ public class UIMaillistContents : MonoBehaviour
         builder.Append(difference.Days);
         builder.Append(Locale.Locale.Localize("UI.Common.Day"));
         var daysText = builder.ToString();
-        // Remaining time is only written for expiry dates before that year; otherwise the label is
-        // left blank.
-        if (date.Year < 2024)
+        // Remaining time is written for every expiry a mail can have; only an expiry in the last
+        // year DateTime holds leaves the label blank.
+        if (date.Year < DateTime.MaxValue.Year)
         {
             builder.Length = 0;
             builder.Append(Locale.Locale.Localize("UI.MailContents.limitTime"));

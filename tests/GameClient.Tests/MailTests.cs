@@ -94,6 +94,17 @@ namespace GameClient.Tests
             Assert.False(window.gameObject.activeSelf);
         }
 
+        // 메일 줄의 남은 시간: 보낸 지 사흘이 기한이라 방금 온 메일은 2일 23시간이 남았다고 보인다.
+        [Fact]
+        public void AMailRowShowsTheTimeLeftBeforeItExpires()
+        {
+            Post("1", Mail.Type.ACCOUNT, 100);
+            PopupMailWindow window = OpenMailWindow();
+
+            UIMaillistContents row = Assert.Single(Rows(window));
+            Assert.Equal(Locale.Locale.Localize("UI.MailContents.limitTime") + "2" + Locale.Locale.Localize("UI.Common.Day") + " 23" + Locale.Locale.Localize("UI.Common.Hour"), row.labelDate.text);
+        }
+
         // 스태미나 탭의 모두 받기: 안 읽은 스태미나 메일을 모두 읽어 스태미나가 오른다.
         [Fact]
         public void GainAllOnTheStaminaTabReadsEveryStaminaMail()
