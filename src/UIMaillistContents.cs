@@ -320,8 +320,8 @@ public class UIMaillistContents : MonoBehaviour
             StartCoroutine(SystemManager.Instance.ShowSystemMessage());
         }
 
-        // In stage view, the screen returns to the world map after one second.
-        if (UILobbyManager.Instance.currentViewMode == UILobbyManager.ViewMode.STAGE)
+        // In the lobby's stage view, the screen returns to the world map after one second.
+        if (UILobbyManager.IsInit && UILobbyManager.Instance.currentViewMode == UILobbyManager.ViewMode.STAGE)
             StartCoroutine(UILobbyManager.Instance.GotoWorldMapScence(1.0f));
 
         OnRead();

@@ -105,6 +105,29 @@ namespace GameClient.Tests
             Assert.Equal(Locale.Locale.Localize("UI.MailContents.limitTime") + "2" + Locale.Locale.Localize("UI.Common.Day") + " 23" + Locale.Locale.Localize("UI.Common.Hour"), row.labelDate.text);
         }
 
+        // 인벤토리 씬에서 바로 가기 메뉴의 메일로 연 창: 아이템 메일을 받으면 그 줄이 받았음으로 바뀐다.
+        [Fact]
+        public void AnItemMailTakenFromTheShortCutOutsideTheLobbyIsShownRead()
+        {
+            Mail gift = Post("1", Mail.Type.ACCOUNT, 0, 0, new Mail.MailItem { itemId = "HPPotion", count = 3 });
+            OpenMailWindow();
+            Press(GameObject.Find("Button_ShortCut"));
+            Press(Object.FindObjectOfType<ShortCutController>().transform.Find(StaticdataConstants.SCENE_INVENTORY).gameObject);
+            RunUntil(() => Application.loadedLevelName == StaticdataConstants.SCENE_INVENTORY, 10, "the inventory");
+            Frames();
+            Assert.False(UILobbyManager.IsInit);
+            Press(GameObject.Find("Button_ShortCut"));
+            Press(Object.FindObjectOfType<ShortCutController>().transform.Find("Mail").gameObject);
+            PopupMailWindow window = Object.FindObjectOfType<PopupMailWindow>();
+            UIMaillistContents row = Assert.Single(Rows(window));
+
+            Press(row.okButton);
+
+            Assert.True(gift.read);
+            Assert.True(row.deleteButton.activeSelf);
+            Assert.False(UILobbyManager.IsInit);   // 로비 관리자가 인벤토리 씬에 새로 생겨 매 프레임 예외를 내지 않는다
+        }
+
         // 스태미나 탭의 모두 받기: 안 읽은 스태미나 메일을 모두 읽어 스태미나가 오른다.
         [Fact]
         public void GainAllOnTheStaminaTabReadsEveryStaminaMail()
